@@ -1,0 +1,16 @@
+namespace Lorvidex.Data
+{
+    /// <summary>
+    /// The user reject values start at 4. The values below them are processing failures.
+    /// </summary>
+    public enum ProcessingErrorCode
+    {
+        DataPoolError=0,
+        ImageError=1,
+        ScriptingError=2,
+        InternalError=3,
+        UserRejectDelete=4,
+        UserRejectRescan=5,
+        UserReject=6,
+    }
+}

@@ -1,0 +1,13 @@
+namespace Lorvidex.Data
+{
+    /// <summary>
+    /// Invalid is 0, so a default value reads as Invalid.
+    /// </summary>
+    public enum ViewModelState
+    {
+        Invalid=0,
+        Working=1,
+        Ready=2,
+        WorkingError=3
+    }
+}

@@ -1,0 +1,12 @@
+namespace Lorvidex.Services
+{
+    /// <summary>
+    /// Cancel is 0 and so is the default mode.
+    /// </summary>
+    public enum DatapoolClosingMode
+    {
+        Cancel = 0,
+        Save = 1,
+        Reject = 2
+    }
+}

@@ -1,0 +1,14 @@
+using DrabeTix.Data.Xml.Templates;
+
+namespace Lorvidex.Data
+{
+    public partial class ItemQualifier
+    {
+        /// <summary>
+        /// Parameterless constructor of the partial class.
+        /// </summary>
+        public ItemQualifier()
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace DrabeTix.Cluster;
+
+/// <summary>
+/// Callback für das Lesen des Zeitstempel
+/// </summary>
+public delegate double SampleHistogram();

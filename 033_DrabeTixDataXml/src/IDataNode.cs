@@ -1,0 +1,163 @@
+using System.Xml;
+
+namespace DrabeTix.Data.Xml {
+
+	/// <summary>
+	/// Base interface for all nodes of DataPool.
+	/// </summary>
+	public interface IDataNode {
+
+		#region Basic properties
+
+		/// <summary>
+		/// Name of element. Corresponds to element tag name in underlying XML tree.
+		/// </summary>
+		string Name { get; }
+
+		/// <summary>
+		/// Value of element element. This is combination of (Text modulo class conversion + ":" + State)
+		/// </summary>
+		string Value { get; set; }
+
+		/// <summary>
+		/// Parent node of node.
+		/// </summary>
+		IDataNode ParentNode { get; }
+
+		/// <summary>
+		/// Child nodes of node.
+		/// </summary>
+		DataNodeCollection ChildNodes { get; }
+
+		/// <summary>
+		/// Attributes of node.
+		/// </summary>
+		/// <seealso cref="GetAttribute"/>
+		NameValue[] Attributes { get; }
+
+		/// <summary>
+		/// Returns the attribute of this node with the given name
+		/// </summary>
+		string GetAttribute(string name);
+
+		/// <summary>
+		/// Set the attribute value of this node
+		/// where the attribute has the given name.
+		/// </summary>
+		void SetAttribute(string name, string value);
+
+		/// <summary>
+		/// Returns true if the node has any attributes.
+		/// </summary>
+		bool HasAttributes {
+			get;
+		}
+
+		/// <summary>
+		/// Returns true if the node has an attribute with the given name.
+		/// </summary>
+		bool HasAttribute(string name);
+
+		/// <summary>
+		/// Remove the specified attribute from this element.
+		/// </summary>
+		void RemoveAttribute(string name);
+
+		#endregion
+
+		#region Implementational properties
+
+		/// <summary>
+		/// The string representation of node as it appears in XML document (without child elements).
+		/// </summary>
+		string Text { get; set; }
+
+		/// <summary>
+		/// Returns pool storing this node.
+		/// </summary>
+		DataPool OwnerDataPool { get; }
+
+		/// <summary>
+		/// Returns underlying XmlNode object of node.
+		/// </summary>
+		XmlNode InnerXmlNode { get; }
+
+		#endregion
+
+		/// <summary>
+		/// XPath query relative to this node, returning pool node wrappers.
+		/// </summary>
+		DataNodeCollection SelectNodes(string xpath);
+
+		IDataNode SelectSingleNode(string xpath);
+
+		#region public Rename()
+		/// <summary>
+		/// Renames this node.
+		/// </summary>
+		/// <param name="newName"> New tag name for node.</param>
+		void Rename(string newName);
+		#endregion
+
+		/// <summary>
+		/// Path of node in data tree.
+		/// </summary>
+		string FullPath { get; }
+
+		/// <summary>
+		/// Clone node.
+		/// </summary>
+		object Clone();
+
+		/// <summary>
+		/// Sequence helpers over the underlying XML child nodes.
+		/// </summary>
+		XmlNode GetSequencedXmlChildNode(string name);
+		XmlNode ToSequence(XmlNode xmlNode);
+	}//IDataNode
+
+	/// <summary>
+	/// State of values. Corresponds to rst-files.
+	/// </summary>
+	public enum DataState {
+		/// <summary>
+		/// The value is empty.
+		/// </summary>
+		Empty,
+
+		/// <summary>
+		/// A processing error has ocurred.
+		/// </summary>
+		Error,
+
+		/// <summary>
+		/// No state.
+		/// </summary>
+		None,
+
+		/// <summary>
+		/// The value is to be taken.
+		/// </summary>
+		Ok,
+
+		/// <summary>
+		/// The value has been rejected.
+		/// </summary>
+		Reject,
+
+		/// <summary>
+		/// No decition has been made wether or not the value should be taken over.
+		/// </summary>
+		Uncertain,
+
+		/// <summary>
+		/// The algorithm has not yet sent the result back to identification.
+		/// </summary>
+		Unconfirmed,
+
+		/// <summary>
+		/// Value confirmed.
+		/// </summary>
+		Confirmed
+	}//state
+}///namespace DrabeTix.Data.Xml

@@ -1,0 +1,9 @@
+using System.Xml.Serialization;
+
+namespace DrabeTix.Runtime.Design.Guidance
+{
+    internal class GuidanceManagerSettings
+	{
+
+    }
+}

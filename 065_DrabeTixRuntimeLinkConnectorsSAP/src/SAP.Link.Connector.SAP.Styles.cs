@@ -1,0 +1,25 @@
+namespace DrabeTix.Runtime.Link.Connectors.SAP
+{
+   /// <summary>
+   /// unknown is the first member, so it is both the default value and 0.
+   /// </summary>
+   public enum InstallState
+   {
+      unknown,
+      notinstalled,
+      installed,
+   }
+   /// <summary>
+   /// The values follow declaration order, from Ok = 0 to Check_Submit = 5. Reordering the members
+   /// changes any stored or transmitted integer value.
+   /// </summary>
+   public enum SAPExportStatus
+   {
+      Ok,
+      Error,
+      Cancel,
+      Reject,
+      Check,
+      Check_Submit
+   }
+}

@@ -1,0 +1,128 @@
+using System;
+using System.Windows.Controls;
+using Microsoft.Practices.Composite.Presentation.Commands;
+using Microsoft.Practices.Unity;
+using System.Collections.Generic;
+using System.Windows.Controls.Primitives;
+using System.Windows.Media.Imaging;
+using DrabeTix.Resources.ResourceManager;
+using System.Windows;
+using Infragistics.Windows.Ribbon;
+using Lorvidex.Data;
+using System.Windows.Automation;
+using Lorvidex.Services;
+using Assembly = System.Reflection.Assembly;
+using Lorvidex.DalmeVia.Advanced.Module.ProjectSetup;
+using DalmeVia.Common;
+
+namespace Lorvidex.Data.Server
+{
+    /// <summary>
+    /// This class represents the "Server" landing page.
+    /// </summary>
+    public class JobsWorkspace : Workspace
+    {
+        #region Constructor
+        /// <summary>
+        /// Created on first Show and then reused, so the jobs view keeps its state between visits.
+        /// </summary>
+        DrabeTix.Runtime.Project.Design.Server.JobsControl innerControl;
+
+        public JobsWorkspace(IUnityContainer services, ValidationAspect aspect)
+            : base(services, aspect)
+        {
+            // Keeps the Home ribbon tab visible while this page is active.
+            this.UWeldaVor.Register("RibbonTab.Home", System.Windows.Visibility.Visible);
+        }
+        #endregion
+
+        #region Overrides
+        public override string Caption
+        {
+            get
+            {
+                return Lorvidex.Properties.Resources.Jobs;
+            }
+        }
+
+        public override void Run()
+        {
+            base.Run();
+        }
+
+        /// <summary>
+        /// The control is added each time the page is shown and removed in Hide. Those two calls
+        /// must stay paired, or the region would get the same control twice.
+        /// </summary>
+        public override void Show()
+        {
+            base.Show();
+
+            if (ContentRegion != null)
+            {
+                if (innerControl == null)
+                {
+                    innerControl = new DrabeTix.Runtime.Project.Design.Server.JobsControl();
+                }
+
+                ContentRegion.Add(innerControl);
+                ContentRegion.Activate(innerControl);
+            }
+        }
+
+        /// <summary>
+        /// The control is removed before the base Hide runs. If the control was never created,
+        /// there is nothing to remove.
+        /// </summary>
+        public override void Hide()
+        {
+            if (ContentRegion != null && innerControl != null)
+            {
+                ContentRegion.Remove(innerControl);
+            }
+
+            base.Hide();
+        }
+
+        public override void SetFocus()
+        {
+            if (innerControl != null)
+            {
+                innerControl.Focus();
+            }
+        }
+
+        #region Toolbar
+
+       
+        /// <summary>
+        /// A new bitmap is built on every read, so each caller gets its own image.
+        /// </summary>
+        public override System.Windows.Media.ImageSource ToolbarIcon
+        {
+            get
+            {
+                var image = new BitmapImage();
+                image.BeginInit();
+                image.UriSource = new Uri("pack://application:,,,/Lorvidex.DalmeVia.Advanced.Infrastructure.ResourceCabinet;component/48/server_document.png");
+                image.EndInit();
+
+                return image;
+            }
+        }
+        /// <summary>
+        /// This id must match the string the start page uses to put this page in the server group
+        /// and hide it from limited users.
+        /// </summary>
+        public override string Id
+        {
+            get
+            {
+                return "JobsWorkspace";
+            }
+        }
+
+        #endregion
+        #endregion
+    }
+}

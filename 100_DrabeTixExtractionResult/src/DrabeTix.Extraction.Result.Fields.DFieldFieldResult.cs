@@ -1,0 +1,9 @@
+namespace DrabeTix.Extraction.Result
+{
+    /// <summary>
+    /// A field result that adds nothing to DField.
+    /// </summary>
+    public class DFieldFieldResult : DField
+    {
+    }
+}

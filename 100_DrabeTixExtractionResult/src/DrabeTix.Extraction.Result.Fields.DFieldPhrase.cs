@@ -1,0 +1,9 @@
+namespace DrabeTix.Extraction.Result
+{
+    /// <summary>
+    /// A phrase field that adds nothing to DField.
+    /// </summary>
+    public class DFieldPhrase : DField
+    {
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using DrabeTix.Data.Xml.Norm.Design;
+using System.Drawing;
+
+namespace DrabeTix.Rules.DataTypeLocator.Design {
+	/// <summary>
+	/// Name is the display label; Category and Image are always null for this step.
+	/// </summary>
+	public class LocateRegexActionDescriptor : INormActionDescriptor {
+		#region INormActionDescriptor Members
+
+		public Type Designer {
+			get { return typeof(LocateRegexActionDesigner); }
+		}
+
+		public string Name {
+			get { return "Locate Regular Expressions"; }
+		}
+
+		public string Category {
+			get { return null; }
+		}
+
+		public Image Image {
+			get {
+				return null;
+			}
+		}
+
+		#endregion
+	
+	}
+}

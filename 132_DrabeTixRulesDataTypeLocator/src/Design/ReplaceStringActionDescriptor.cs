@@ -1,0 +1,37 @@
+using System;
+using DrabeTix.Data.Xml.Norm.Design;
+using System.Drawing;
+
+namespace DrabeTix.Rules.DataTypeLocator.Design {
+
+	/// <summary>
+	/// Name is the display label; Category and Image are always null for this step.
+	/// </summary>
+	public class ReplaceStringActionDescriptor : INormActionDescriptor {
+		#region INormActionDescriptor Members
+
+		public Type Designer {
+			get { return typeof(ReplaceStringActionDesigner); }
+		}
+
+		public string Name {
+			get { return "Replace Strings"; }
+		}
+
+		public string Category {
+			get {
+				return null;
+			}
+		}
+
+		public Image Image {
+			get {
+				return null;
+			}
+		}
+
+		#endregion
+
+	}
+
+}

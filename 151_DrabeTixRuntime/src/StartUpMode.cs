@@ -1,0 +1,15 @@
+namespace DrabeTix.Runtime
+{
+	/// <summary>
+	/// 
+	/// </summary>
+	public enum StartUpMode
+	{
+		/// <summary>
+		/// Values are explicit so stored or transmitted numeric settings keep their meaning if
+		/// members are reordered.
+		/// </summary>
+		Remote = 0,
+		Local = 1,
+	}
+}

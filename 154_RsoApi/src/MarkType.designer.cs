@@ -1,0 +1,40 @@
+namespace RsoApi
+{
+    public enum MarkType
+    {
+        CornerTopLeft = 0,
+        CornerTopRight = 1,
+        CornerBottomRight = 2,
+        CornerBottomLeft = 3,
+        TPieceTop = 4,
+        TPieceRight = 5,
+        TPieceBottom = 6,
+        TPieceLeft = 7,
+        Cross = 8,
+        CutOffCornerTopLeft = 9,
+        CutOffCornerTopRight = 10,
+        CutOffCornerBottomRight = 11,
+        CutOffCornerBottomLeft = 12,
+        CutOffTPieceTop = 13,
+        CutOffTPieceRight = 14,
+        CutOffTPieceBottom = 15,
+        CutOffTPieceLeft = 16,
+        CutOffCross = 17,
+        UShapeLeft = 18,
+        UShapeRight = 19,
+        UShapeTop = 20,
+        UShapeBottom = 21,
+        CutOffUShapeLeft = 22,
+        CutOffUShapeRight = 23,
+        CutOffUShapeTop = 24,
+        CutOffUShapeBottom = 25,
+        RectangleTopLeft = 26,
+        RectangleTopRight = 27,
+        RectangleBottomRight = 28,
+        RectangleBottomLeft = 29,
+        FilledRectangleTopLeft = 30,
+        FilledRectangleTopRight = 31,
+        FilledRectangleBottomRight = 32,
+        FilledRectangleBottomLeft = 33
+    }
+}

@@ -1,0 +1,8 @@
+namespace InvoiceCaptureCenter.SLD
+{
+    public interface ISLDService
+    {
+        SLDConfigurationData SLDConfigurationData { get; set; }
+        void Collect(SLDConfigurationData config);
+    }
+}

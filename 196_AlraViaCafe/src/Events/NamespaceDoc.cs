@@ -1,0 +1,7 @@
+namespace AlraVia.Cafe.Events {
+	/// <summary>
+	/// Namespace description.
+	/// </summary>
+	class NamespaceDoc {
+	}
+}

@@ -1,0 +1,15 @@
+namespace AlraVia.Cafe
+{
+	/// <summary>
+	/// Summary description for NamespaceDoc.
+	/// </summary>
+	internal class NamespaceDoc
+	{
+		/// <summary>
+		/// Exists only to carry namespace documentation.
+		/// </summary>
+		public NamespaceDoc()
+		{
+        }
+	}
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace AlraVia.Customization.Model
+{
+    /// <summary>
+    /// EventHandler for BeforeModelItemCreate
+    /// </summary>
+    public delegate void BeforeModelItemCreateEventHandler(object sender, BeforeModelItemCreateEvent eventArgs);
+}

@@ -1,0 +1,15 @@
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+using System.Security;
+using System.Security.Permissions;
+using System.Runtime.Versioning;
+
+/// <summary>
+/// Opaque 8-byte native layout; the declared Size defines the space.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 8)]
+[NativeCppClass]
+internal struct ICLRRuntimeHost
+{
+    private long data;
+}

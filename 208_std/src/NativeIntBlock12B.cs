@@ -1,0 +1,12 @@
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Opaque 12-byte native layout; the declared Size defines the space.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 12)]
+[NativeCppClass]
+internal struct NativeIntBlock12B
+{
+    private int data;
+}

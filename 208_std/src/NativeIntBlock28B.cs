@@ -1,0 +1,12 @@
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Opaque 28-byte native layout; the declared Size defines the space.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 28)]
+[NativeCppClass]
+internal struct NativeIntBlock28B
+{
+    private int data;
+}

@@ -1,0 +1,13 @@
+using System.Runtime.InteropServices;
+using System.Runtime.CompilerServices;
+
+/// <summary>
+/// Opaque 32-byte native layout; the declared Size defines the space.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, Size = 32)]
+[NativeCppClass]
+[UnsafeValueType]
+internal struct _SAttrValuesArray
+{
+    private long data;
+}

@@ -1,0 +1,10 @@
+namespace Nordaza.Scan.ScanCore.Operations
+{
+	/// <summary>
+	/// FinishedDelegate is declared outside these files.
+	/// </summary>
+	public interface INotifyFinished
+	{
+		event FinishedDelegate FinishedEvent;
+	}
+}

@@ -1,0 +1,7 @@
+namespace Nordaza.Scan.View
+{
+	/// <summary>
+	/// Event text is changed
+	/// </summary>
+	public delegate void TextChange(string text);
+}

@@ -1,0 +1,7 @@
+namespace BELRAVEL.Adapters
+{
+	/// <summary>
+	/// GestureEventHandler description
+	/// </summary>
+	public delegate void GestureEventHandler(object sender, GestureEventArgs e);
+}

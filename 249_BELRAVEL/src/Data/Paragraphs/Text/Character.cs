@@ -1,0 +1,14 @@
+using System.Drawing;
+
+namespace BELRAVEL.Data.Paragraphs.Text
+{
+  /// <summary>
+  /// One recognised character; it only adds a distinct type over TextBox.
+  /// </summary>
+  internal class Character : TextBox
+  {
+    public Character(string text, Rectangle box): base(text, box)
+    {
+    }
+  }
+}

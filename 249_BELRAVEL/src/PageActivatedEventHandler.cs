@@ -1,0 +1,7 @@
+namespace BELRAVEL
+{
+    /// <summary>
+    /// PageActivatedEventHandler description
+    /// </summary>
+    public delegate void PageActivatedEventHandler(IController sender, IPageActivatedEventArgs e);
+}

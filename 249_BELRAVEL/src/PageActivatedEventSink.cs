@@ -1,0 +1,4 @@
+using BELRAVEL.Data.Xml.Configuration;
+
+namespace BELRAVEL {
+}

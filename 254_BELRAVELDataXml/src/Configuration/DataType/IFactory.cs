@@ -1,0 +1,19 @@
+using System;
+using System.Xml;
+
+namespace BELRAVEL.Data.Xml.Configuration.DataType
+{
+	/// <summary>
+	/// Not COM-visible; it builds data types either with defaults or from an existing XmlElement.
+	/// </summary>
+	public interface IFactory
+	{
+		Type Type{get;}
+
+		string DefaultCaption{get;}
+	
+		IDataType Create();
+
+		IDataType Create(XmlElement element);
+	}
+}
