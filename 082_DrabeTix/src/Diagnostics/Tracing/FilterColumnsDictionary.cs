@@ -19,6 +19,14 @@ namespace DrabeTix.Diagnostics.Tracing
 		}
 		
 		/// <summary>
+		///		The names of the filter columns.
+		/// </summary>
+		public ICollection Keys
+		{
+			get{return Dictionary.Keys;}
+		}
+
+		/// <summary>
 		///		Removes a filter column from the collection.
 		/// </summary>
 		public void Remove(string key)

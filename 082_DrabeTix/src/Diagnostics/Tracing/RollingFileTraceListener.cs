@@ -187,7 +187,7 @@ namespace DrabeTix.Diagnostics.Tracing
 						// RemoveOldLogFiles uses.
 						fileName = Path.Combine(TraceManager.RootPath, fileName);
 					}
-					File.Delete(fileName);
+					System.IO.File.Delete(fileName);
 				}
 				catch (Exception exc)
 				{
@@ -318,8 +318,8 @@ namespace DrabeTix.Diagnostics.Tracing
 					{
 						// A file goes once it has been unwritten for maxDateRollBackups days. A
 						// value of 0 matches every file last written before now.
-						if(File.GetLastWriteTime(oldLogFileName) < DateTime.Now - TimeSpan.FromDays(maxDateRollBackups))
-							File.Delete(oldLogFileName);
+						if(System.IO.File.GetLastWriteTime(oldLogFileName) < DateTime.Now - TimeSpan.FromDays(maxDateRollBackups))
+							System.IO.File.Delete(oldLogFileName);
 					}
 					catch{}
 				}

@@ -1,7 +1,6 @@
 using System;
 using System.Security.Permissions;
 using System.Threading;
-using DrabeTix.ApplicationEnvironment.Configuration;
 
 namespace DrabeTix.Diagnostics.Tracing
 {

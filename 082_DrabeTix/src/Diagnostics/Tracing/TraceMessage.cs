@@ -5,7 +5,6 @@ using System.IO;
 using System.Text;
 using System.Threading;
 
-using DrabeTix.IO;
 
 namespace DrabeTix.Diagnostics.Tracing
 {

@@ -1,0 +1,58 @@
+using System.IO;
+using System.Reflection;
+using DrabeTix.Diagnostics;
+using DrabeTix.Diagnostics.Tracing;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	public class DrabeTixTests
+	{
+		[Fact]
+		public void CommandLineArgumentsReadsSwitchesValuesAndFiles()
+		{
+			// The class parses the process's own command line once; the same parse is run here on
+			// a command line of a program of the suite.
+			typeof(CommandLineArguments).GetMethod("Parse", BindingFlags.Static | BindingFlags.NonPublic)
+				.Invoke(null, new object[] { new[] { "Server.exe", "-?", "/xtest", "-proxyUrl=http://host:81/a=b", "--Impl:'Some Impl'", "/outFile", "log.txt", "data.xml", "/xtest=again" } });
+
+			Assert.Equal("true", CommandLineArguments.Parameters["?"]);
+			Assert.Equal("true", CommandLineArguments.Parameters["xtest"]);
+			Assert.Equal("http://host:81/a=b", CommandLineArguments.Parameters["proxyUrl"]);
+			Assert.Equal("Some Impl", CommandLineArguments.Parameters["impl"]);
+			Assert.Equal("log.txt", CommandLineArguments.Parameters["outfile"]);
+			Assert.True(CommandLineArguments.Files.Contains("data.xml"));
+			Assert.False(CommandLineArguments.Files.Contains("log.txt"));
+		}
+
+		[Fact]
+		public void FileListenerWritesAtTheConfiguredLevelAndNotBelow()
+		{
+			string dir = TestFiles.NewFolder();
+			string log = Path.Combine(dir, "trace.log");
+			string config = Path.Combine(dir, "test.traceconfig");
+			File.WriteAllText(config,
+				"<trace>" +
+				"  <listener name=\"testfile\" type=\"DrabeTix.Diagnostics.Tracing.FileTraceListener, DrabeTix\">" +
+				"    <File value=\"" + log + "\"/><ImmediateFlush value=\"true\"/><WriteHeader value=\"false\"/>" +
+				"  </listener>" +
+				"  <category name=\"Enterprise.Tests.Levels\" additivity=\"false\">" +
+				"    <level value=\"warning\"/><listener-ref ref=\"testfile\"/>" +
+				"  </category>" +
+				"</trace>");
+
+			Assert.True(TraceConfigurator.Configure(new FileInfo(config)));
+			ITrace tracer = TraceManager.GetTracer("Enterprise.Tests.Levels");
+			tracer.WriteInfo("info below the level");
+			tracer.WriteWarning("warning at the level");
+			tracer.WriteError("error above the level");
+			TraceManager.Shutdown();
+
+			string written = File.ReadAllText(log);
+			Assert.DoesNotContain("info below the level", written);
+			Assert.Contains("Warning: ", written);
+			Assert.Contains("warning at the level", written);
+			Assert.Contains("error above the level", written);
+		}
+	}
+}
