@@ -1,4 +1,3 @@
-using System.Globalization;
 using System.Resources;
 
 namespace DrabeTix.Diagnostics.Tracing.Properties
@@ -10,11 +9,9 @@ namespace DrabeTix.Diagnostics.Tracing.Properties
 	{
 		static readonly ResourceManager resourceManager = new ResourceManager("DrabeTix.Diagnostics.Tracing.Properties.Resources", typeof(Resources).Assembly);
 
-		internal static CultureInfo Culture { get; set; }
-
 		static string Get(string name)
 		{
-			return resourceManager.GetString(name, Culture);
+			return resourceManager.GetString(name);
 		}
 
 		internal static string DisplayLevelDebugFinest => Get(nameof(DisplayLevelDebugFinest));
