@@ -42,9 +42,9 @@ namespace DrabeTix.SnapMatch.Core
 					// A string longer than 65535 chars wraps silently when cast to ushort, and the
 					// written length then no longer matches the data.
 					byte[] lenField = BitConverter.GetBytes((ushort)value.Length);
-					Buffer.BlockCopy(lenField, 0, temp, 0, lenField.Length);
+					System.Buffer.BlockCopy(lenField, 0, temp, 0, lenField.Length);
 
-					Buffer.BlockCopy(value.ToCharArray(), 0, temp, lenField.Length, value.Length * 2);
+					System.Buffer.BlockCopy(value.ToCharArray(), 0, temp, lenField.Length, value.Length * 2);
 
 					stream.Write(temp, 0, temp.Length);
 				}
@@ -79,7 +79,7 @@ namespace DrabeTix.SnapMatch.Core
 
 			// The bytes are copied in native (little-endian on Windows) UTF-16 order, matching the
 			// write side.
-			Buffer.BlockCopy(temp, 0, chars, 0, noOfChars * 2);
+			System.Buffer.BlockCopy(temp, 0, chars, 0, noOfChars * 2);
 
 			return new String(chars);
 		}
@@ -122,9 +122,9 @@ namespace DrabeTix.SnapMatch.Core
 					byte[] temp = new byte[(value.Length + 1) * sizeof(float)];
 
 					byte[] lenField = BitConverter.GetBytes(value.Length);
-					Buffer.BlockCopy(lenField, 0, temp, 0, lenField.Length);
+					System.Buffer.BlockCopy(lenField, 0, temp, 0, lenField.Length);
 
-					Buffer.BlockCopy(value, 0, temp, lenField.Length, value.Length * sizeof(float));
+					System.Buffer.BlockCopy(value, 0, temp, lenField.Length, value.Length * sizeof(float));
 
 					stream.Write(temp, 0, temp.Length);
 				}
@@ -154,7 +154,7 @@ namespace DrabeTix.SnapMatch.Core
 
 				value = new float[noOfFloats];
 
-				Buffer.BlockCopy(temp, 0, value, 0, temp.Length);
+				System.Buffer.BlockCopy(temp, 0, value, 0, temp.Length);
 			}
 		}
 
@@ -299,7 +299,7 @@ namespace DrabeTix.SnapMatch.Core
 
 				byte[] byteArray = new byte[value.Length * sizeof(int)];
 
-				Buffer.BlockCopy(value, 0, byteArray, 0, byteArray.Length);
+				System.Buffer.BlockCopy(value, 0, byteArray, 0, byteArray.Length);
 
 				stream.Write(byteArray, 0, byteArray.Length);
 			}
@@ -319,7 +319,7 @@ namespace DrabeTix.SnapMatch.Core
 
 				stream.Read(byteArray, 0, byteArray.Length);
 
-				Buffer.BlockCopy(byteArray, 0, value, 0, byteArray.Length);
+				System.Buffer.BlockCopy(byteArray, 0, value, 0, byteArray.Length);
 			}
 		}
 
@@ -339,7 +339,7 @@ namespace DrabeTix.SnapMatch.Core
 
 				byte[] byteArray = new byte[value.Length * sizeof(ushort)];
 
-				Buffer.BlockCopy(value, 0, byteArray, 0, byteArray.Length);
+				System.Buffer.BlockCopy(value, 0, byteArray, 0, byteArray.Length);
 
 				stream.Write(byteArray, 0, byteArray.Length);
 			}
@@ -359,7 +359,7 @@ namespace DrabeTix.SnapMatch.Core
 
 				stream.Read(byteArray, 0, byteArray.Length);
 
-				Buffer.BlockCopy(byteArray, 0, value, 0, byteArray.Length);
+				System.Buffer.BlockCopy(byteArray, 0, value, 0, byteArray.Length);
 			}
 		}
 

@@ -4,9 +4,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Reflection;
-using DrabeTix.SnapMatch.Core.Index;
-using DrabeTix.SnapMatch.Core.PhraseTransformation;
-using DrabeTix.SnapMatch.Core.TextImportResponse;
 
 namespace DrabeTix.SnapMatch.Core {
     /// <summary>

@@ -27,8 +27,8 @@ namespace DrabeTix.SnapMatch.Core
     {
             UInt16 len = data[offset];
             Char[] characters = new Char[len];
-			// Buffer.BlockCopy counts bytes, so slot indexes and char counts are doubled.
-			Buffer.BlockCopy(data, (offset + 1) * 2, characters, 0, len * 2);
+			// System.Buffer.BlockCopy counts bytes, so slot indexes and char counts are doubled.
+			System.Buffer.BlockCopy(data, (offset + 1) * 2, characters, 0, len * 2);
             return new string(characters);
     }
 
@@ -45,9 +45,9 @@ namespace DrabeTix.SnapMatch.Core
         throw new OverflowException("AppendString");
       int i = length;
       data[length] = (UInt16)str.Length;
-		// Buffer.BlockCopy offsets are in bytes: slot (length + 1) starts at byte (length + 1) *
+		// System.Buffer.BlockCopy offsets are in bytes: slot (length + 1) starts at byte (length + 1) *
 		// 2.
-		Buffer.BlockCopy(str.ToCharArray(), 0, data, (length + 1) * 2, str.Length * 2);
+		System.Buffer.BlockCopy(str.ToCharArray(), 0, data, (length + 1) * 2, str.Length * 2);
             length += str.Length + 1;
             return i;
     }
