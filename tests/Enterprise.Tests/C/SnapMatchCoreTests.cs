@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text;
 using DrabeTix.SnapMatch.Core;
 using Xunit;
 
@@ -60,6 +61,46 @@ namespace Enterprise.Tests
 			List<MatchResult> results = loaded.GetRunInterface().FindData(new MatchInput("Bluebird Bakery, Market Square 3, Lakeside"));
 
 			Assert.Equal("V300", results[0].RecordName);
+		}
+
+		[Fact]
+		public void DocumentsAdaptionKeepsFeaturesSeenInFiveDocumentsAcrossSaveAndLoad()
+		{
+			ICoreFactory factory = CoreFactory.Create(VendorColumns());
+			IDocumentsAdaption adaption = factory.GetDocumentsAdaptionInterface();
+			for (int i = 0; i < 5; i++)
+			{
+				adaption.AddDocument("Invoice number " + i + " payable within 30 days");
+			}
+			adaption.AddDocument("Delivery note");
+			MemoryStream saved = new MemoryStream();
+			adaption.Save(saved);
+
+			IDocumentsAdaption loaded = CoreFactory.Create(VendorColumns()).GetDocumentsAdaptionInterface();
+			saved.Position = 0;
+			loaded.Load(saved);
+			StringWriter stopFeatures = new StringWriter();
+			loaded.WriteStopFeatures(stopFeatures);
+			saved.Position = 0;
+
+			Assert.Contains("Documents Count 6", loaded.GetTextInformation(saved));
+			Assert.Contains("\t5", stopFeatures.ToString());
+			Assert.DoesNotContain("\t1", stopFeatures.ToString());
+		}
+
+		[Fact]
+		public void LoadRefusesAStreamThatIsNoIndex()
+		{
+			IPersistence persistence = CoreFactory.Create(new CoreParameters()).GetPersistenceInterface();
+
+			MemoryStream otherVersion = new MemoryStream();
+			otherVersion.Write(new byte[] { 15, 0, 15, 0 }, 0, 4);
+			byte[] header = Encoding.Unicode.GetBytes("IndexVersion199");
+			otherVersion.Write(header, 0, header.Length);
+			otherVersion.Position = 0;
+
+			Assert.Throws<InvalidDataException>(() => persistence.Load(otherVersion));
+			Assert.Throws<InvalidDataException>(() => persistence.Load(new MemoryStream(new byte[] { 3, 0, 0, 0 })));
 		}
 	}
 }
