@@ -19,26 +19,41 @@ namespace Enterprise.Tests
 			return parameters;
 		}
 
+		static readonly string[][] Vendors =
+		{
+			new[] { "V100", "Miller Hardware Supplies", "Oak Street 12", "Springfield" },
+			new[] { "V200", "Northwind Office Furniture", "Harbour Road 7", "Portsmouth" },
+			new[] { "V300", "Bluebird Bakery", "Market Square 3", "Lakeside" },
+		};
+
 		static void AddVendors(IInitialization init)
 		{
 			init.BeginInit();
-			init.AddRecord("V100", 0, new[] { "V100", "Miller Hardware Supplies", "Oak Street 12", "Springfield" });
-			init.AddRecord("V200", 1, new[] { "V200", "Northwind Office Furniture", "Harbour Road 7", "Portsmouth" });
-			init.AddRecord("V300", 2, new[] { "V300", "Bluebird Bakery", "Market Square 3", "Lakeside" });
+			for (int i = 0; i < Vendors.Length; i++)
+			{
+				init.AddRecord(Vendors[i][0], i, Vendors[i]);
+			}
 			init.EndInit();
 		}
 
 		[Fact]
-		public void IndexedRecordIsFoundFromDocumentText()
+		public void IndexedRecordIsFoundFromDocumentTextWithOcrSlipsAndItsCellsAreFilledIn()
 		{
 			ICoreFactory factory = CoreFactory.Create(VendorColumns());
 			AddVendors(factory.GetInitializationInterface());
+			IRun run = factory.GetRunInterface();
+			MatchInput input = new MatchInput("INVOICE\nNorthwlnd Offce Furniture\nHarbour Raod 7\nPortsmouth\nTotal 120.00");
 
-			List<MatchResult> results = factory.GetRunInterface().FindData(
-				new MatchInput("INVOICE\nNorthwind Office Furniture\nHarbour Road 7\nPortsmouth\nTotal 120.00"));
-
-			Assert.NotEmpty(results);
+			List<MatchResult> results = run.FindData(input);
 			Assert.Equal("V200", results[0].RecordName);
+			Assert.Null(results[0].MatchCellResults);
+
+			run.GetCellsToRecordIdCallBack = id => Vendors[id];
+			results = run.FindData(input);
+			Assert.Equal("V200", results[0].RecordName);
+			Assert.Equal(4, results[0].MatchCellResults.Count);
+			Assert.Equal("Northwind Office Furniture", results[0].MatchCellResults[1].RecordValue);
+			Assert.Equal("Northwlnd Offce Furniture", results[0].MatchCellResults[1].FoundValue);
 		}
 
 		[Fact]
