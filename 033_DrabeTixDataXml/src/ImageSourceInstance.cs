@@ -156,7 +156,7 @@ namespace DrabeTix.Data.Xml
                 XmlAttribute xmlAttribute = this.innerXmlNode.Attributes["XResolution"];
                 if( xmlAttribute == null )
                     return 0.0;
-                return Double.Parse(xmlAttribute.Value, System.Globalization.CultureInfo.InvariantCulture);
+                return double.Parse(xmlAttribute.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
             set
             {
@@ -171,7 +171,7 @@ namespace DrabeTix.Data.Xml
                 XmlAttribute xmlAttribute = this.innerXmlNode.Attributes["YResolution"];
                 if( xmlAttribute == null )
                     return 0.0;
-                return Double.Parse(xmlAttribute.Value, System.Globalization.CultureInfo.InvariantCulture);
+                return double.Parse(xmlAttribute.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
             set
             {

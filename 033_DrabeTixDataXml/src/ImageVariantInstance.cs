@@ -181,7 +181,7 @@ namespace DrabeTix.Data.Xml
 				XmlAttribute xmlAttribute = this.innerXmlNode.Attributes["XResolution"];
 				if( xmlAttribute == null )
 					return 0.0;
-				return Double.Parse(xmlAttribute.Value, System.Globalization.CultureInfo.InvariantCulture);
+				return double.Parse(xmlAttribute.Value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			set
 			{
@@ -196,7 +196,7 @@ namespace DrabeTix.Data.Xml
 				XmlAttribute xmlAttribute = this.innerXmlNode.Attributes["YResolution"];
 				if( xmlAttribute == null )
 					return 0.0;
-				return Double.Parse(xmlAttribute.Value, System.Globalization.CultureInfo.InvariantCulture);
+				return double.Parse(xmlAttribute.Value, System.Globalization.CultureInfo.InvariantCulture);
 			}
 			set
 			{

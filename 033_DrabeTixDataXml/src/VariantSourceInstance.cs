@@ -5,8 +5,6 @@ using System.Reflection;
 
 using DrabeTix;
 using DrabeTix.Data;
-using DrabeTix.Text;
-using DrabeTix.Data.Transfer;
 using DrabeTix.Diagnostics;
 
 namespace DrabeTix.Data.Xml
