@@ -26,7 +26,7 @@ namespace DrabeTix.Runtime
       /// </summary>
       static AssemblyLoader()
       {  
-         ImagePlugin.Load();
+         ImagePlugin.Load(null);
 			AssemblyResolver.Instance.Initialize();
       }
 

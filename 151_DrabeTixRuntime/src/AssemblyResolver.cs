@@ -43,7 +43,7 @@ namespace DrabeTix.Runtime
 
       public void Initialize()
       {
-         ImagePlugin.Load();
+         ImagePlugin.Load(null);
       }
 
       public void Initialize(string installDir)

@@ -22,6 +22,10 @@ namespace DrabeTix.Runtime
 	/// <summary>
 	/// 
 	/// </summary>
+	public interface IConfigurableBase
+	{
+	}
+
 	public interface IConfigurable2<T> : IConfigurableBase
 	{
 		/// <summary>

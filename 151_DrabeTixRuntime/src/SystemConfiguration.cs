@@ -250,7 +250,7 @@ namespace DrabeTix.Runtime
 					cacheFolder = Path.Combine(
 						Path.Combine(
 						SpecialFolders.GetTempPath(), 
-						Path.Combine(RuntimeEnvironment.ProductName,  RuntimeEnvironment.Version)),
+						Path.Combine(ProductInfo.Name,  ProductInfo.Version)),
 						"Cache");
 				}
 			}

@@ -10,6 +10,11 @@ namespace DrabeTix.Runtime.Processor
 		/// folder.
 		/// </summary>
 		Buffered = 0,
-		NonBuffered = 1
+		NonBuffered = 1,
+
+		/// <summary>
+		/// Keep is Buffered under the name the runtime's system configuration uses.
+		/// </summary>
+		Keep = Buffered
 	}
 }

@@ -1,0 +1,13 @@
+using System;
+
+namespace DrabeTix.Runtime
+{
+	/// <summary>Raised when no resolver finds the assembly of a module.</summary>
+	public class AssemblyNotFoundException : Exception
+	{
+		public AssemblyNotFoundException(string message)
+			: base(message)
+		{
+		}
+	}
+}
