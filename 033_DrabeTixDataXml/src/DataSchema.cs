@@ -62,17 +62,15 @@ namespace DrabeTix.Data.Xml
 			get { return typeItems; }
 		}
 
-		/// <summary>True when the type is the base type or derives from it.</summary>
-		public bool IsTypeOf(string typeName, string baseTypeName)
+		/// <summary>True when the type or element is of the type, directly or through its base types.</summary>
+		public bool IsTypeOf(SchemaItem item, string typeName)
 		{
-			for (SchemaItem type = typeItems[typeName]; type != null; type = type.GetBaseType())
+			for (SchemaItem type = item; type != null; type = type.GetBaseType())
 			{
-				if (type.Name == baseTypeName)
-					return true;
-				if (type.BaseType == baseTypeName)
+				if (type.Name == typeName || type.BaseType == typeName)
 					return true;
 			}
-			return typeName == baseTypeName;
+			return false;
 		}
 
 		/// <summary>
