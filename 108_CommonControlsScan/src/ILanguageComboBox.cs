@@ -16,6 +16,45 @@ namespace CommonControls_Scan
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		void UpdateSettings();
 
+		[DispId(2)]
+		string Caption
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
+
+		[DispId(3)]
+		int IsInsidePropertyPage
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			set;
+		}
+
+		[DispId(4)]
+		long ParentWindow
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			set;
+		}
+
+		[DispId(5)]
+		string Label
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
+
+		[DispId(6)]
+		int ItemCount
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
 		/// <summary>
 		/// Dispatch id 7 must match the control's own; late-bound callers bind by this number.
 		/// </summary>
@@ -23,5 +62,14 @@ namespace CommonControls_Scan
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[return: MarshalAs(UnmanagedType.BStr)]
 		string GetItemString([In] int index);
+
+		[DispId(8)]
+		int SelectedIndex
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			set;
+		}
 	}
 }

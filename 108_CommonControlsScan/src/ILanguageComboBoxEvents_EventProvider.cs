@@ -123,9 +123,34 @@ namespace CommonControls_Scan
             this.m_wkConnectionPointContainer = new System.WeakReference((IConnectionPointContainer) connectionPointContainer, false);
         }
 
+        ~ILanguageComboBoxEvents_EventProvider()
+        {
+            this.Disconnect();
+        }
+
+        // Disconnects every sink that is still advised and releases the connection point.
+        private void Disconnect()
+        {
+            lock (this)
+            {
+                if (this.m_ConnectionPoint == null)
+                    return;
+                try
+                {
+                    foreach (ILanguageComboBoxEvents_SinkHelper helper in this.m_aEventSinkHelpers)
+                        this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
+                    Marshal.ReleaseComObject(this.m_ConnectionPoint);
+                }
+                catch (Exception)
+                {
+                }
+                this.m_ConnectionPoint = null;
+            }
+        }
+
         public void Dispose()
         {
-            this.Finalize();
+            this.Disconnect();
             GC.SuppressFinalize(this);
         }
     }

@@ -16,6 +16,30 @@ namespace CommonControls_Scan
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		void UpdateSettings();
 
+		[DispId(2)]
+		int IsInsidePropertyPage
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			set;
+		}
+
+		[DispId(3)]
+		string Label
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
+
+		[DispId(4)]
+		int ItemCount
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
 		/// <summary>
 		/// Dispatch id 5 here, unlike 7 on the language box; keep each as the control defines it.
 		/// </summary>
@@ -23,5 +47,14 @@ namespace CommonControls_Scan
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[return: MarshalAs(UnmanagedType.BStr)]
 		string GetItemString([In] int index);
+
+		[DispId(6)]
+		int SelectedIndex
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			set;
+		}
 	}
 }

@@ -15,6 +15,45 @@ namespace CommonControls_Scan
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		public virtual extern void UpdateSettings();
 
+		[DispId(2)]
+		public virtual extern string Caption
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[param: MarshalAs(UnmanagedType.BStr)]
+			set;
+		}
+
+		[DispId(3)]
+		public virtual extern int IsInsidePropertyPage
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			set;
+		}
+
+		[DispId(4)]
+		public virtual extern long ParentWindow
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			set;
+		}
+
+		[DispId(5)]
+		public virtual extern string Label
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			[return: MarshalAs(UnmanagedType.BStr)]
+			get;
+		}
+
+		[DispId(6)]
+		public virtual extern int ItemCount
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+		}
+
 		/// <summary>
 		/// Must keep dispatch id 7 to match ILanguageComboBox, or late-bound calls reach another
 		/// member.
@@ -23,5 +62,16 @@ namespace CommonControls_Scan
 		[MethodImpl(MethodImplOptions.InternalCall)]
 		[return: MarshalAs(UnmanagedType.BStr)]
 		public virtual extern string GetItemString([In] int index);
+
+		[DispId(8)]
+		public virtual extern int SelectedIndex
+		{
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			get;
+			[MethodImpl(MethodImplOptions.InternalCall)]
+			set;
+		}
+
+		public virtual extern event ILanguageComboBoxEvents_SelectionChangedEventHandler SelectionChanged;
 	}
 }
