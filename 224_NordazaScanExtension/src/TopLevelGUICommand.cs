@@ -30,6 +30,7 @@ namespace Nordaza.Scan.Extension
 
 		public void AddCommands(IGUICommand[] newCommands)
 		{
+			if (newCommands != null) m_subCommands.AddRange(newCommands);
 		}
 
 		#region IGUICommand Members

@@ -1,0 +1,137 @@
+// Stand-in for the client configuration library (Nordaza.Clients.ConfigManager) that the scan
+// clients and their extensions use; its source is not part of this suite. A configuration node is
+// a registry key; members are those the callers use.
+using System;
+using System.Reflection;
+using Microsoft.Win32;
+
+namespace Nordaza.Clients.ConfigManager
+{
+	/// <summary>A named set of values with sub-nodes.</summary>
+	public interface IConfigNode
+	{
+		IConfigNode GetSubNode(string name);
+		/// <summary>Throws MissingValueException when the value is not there.</summary>
+		string GetString(string name);
+		void SetString(string name, string value);
+	}
+
+	public enum RegistryRoot
+	{
+		HKLM,
+	}
+
+	public class MissingValueException : Exception
+	{
+		public MissingValueException(string name) : base("Missing configuration value: " + name) { }
+	}
+
+	/// <summary>A configuration node kept as the registry key root\path.</summary>
+	public class RegistryConfigNode : IConfigNode
+	{
+		private readonly RegistryRoot m_root;
+		private readonly string m_path;
+
+		public RegistryConfigNode(RegistryRoot root, string path)
+		{
+			m_root = root;
+			m_path = path;
+		}
+
+		private RegistryKey BaseKey
+		{
+			get { return Registry.LocalMachine; }
+		}
+
+		public IConfigNode GetSubNode(string name)
+		{
+			return new RegistryConfigNode(m_root, m_path + "\\" + name);
+		}
+
+		internal object GetValue(string name)
+		{
+			using (RegistryKey key = BaseKey.OpenSubKey(m_path))
+			{
+				object value = key == null ? null : key.GetValue(name);
+				if (value == null) throw new MissingValueException(name);
+				return value;
+			}
+		}
+
+		internal void SetValue(string name, object value)
+		{
+			using (RegistryKey key = BaseKey.CreateSubKey(m_path))
+				key.SetValue(name, value);
+		}
+
+		public string GetString(string name)
+		{
+			return Convert.ToString(GetValue(name));
+		}
+
+		public void SetString(string name, string value)
+		{
+			SetValue(name, value);
+		}
+	}
+
+	/// <summary>Marks a field that ConfigNodeOperations copies to and from the value of this name.</summary>
+	[AttributeUsage(AttributeTargets.Field)]
+	public class ConfigNodeValueAttribute : Attribute
+	{
+		public ConfigNodeValueAttribute(string name)
+		{
+			Name = name;
+		}
+
+		public string Name { get; private set; }
+	}
+
+	/// <summary>Copies the ConfigNodeValue fields of an object to and from a node.</summary>
+	public static class ConfigNodeOperations
+	{
+		private static void ForEachValue(object obj, Action<FieldInfo, string> action)
+		{
+			for (Type type = obj.GetType(); type != null; type = type.BaseType)
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					foreach (ConfigNodeValueAttribute attribute in field.GetCustomAttributes(typeof(ConfigNodeValueAttribute), false))
+						action(field, attribute.Name);
+		}
+
+		/// <summary>Writes the fields of obj into node; bools and integers as numbers, the rest as text.</summary>
+		public static void Transform(IConfigNode node, object obj)
+		{
+			RegistryConfigNode target = (RegistryConfigNode)node;
+			ForEachValue(obj, (field, name) =>
+			{
+				object value = field.GetValue(obj);
+				if (value is bool) target.SetValue(name, (bool)value ? 1 : 0);
+				else if (value is int) target.SetValue(name, value);
+				else target.SetValue(name, Convert.ToString(value));
+			});
+		}
+
+		/// <summary>
+		/// Reads the fields of obj from node. A missing value throws MissingValueException when
+		/// mustExist is set, otherwise the field keeps its value.
+		/// </summary>
+		public static void Transform(object obj, IConfigNode node, bool mustExist)
+		{
+			RegistryConfigNode source = (RegistryConfigNode)node;
+			ForEachValue(obj, (field, name) =>
+			{
+				object value;
+				try
+				{
+					value = source.GetValue(name);
+				}
+				catch (MissingValueException)
+				{
+					if (mustExist) throw;
+					return;
+				}
+				field.SetValue(obj, Convert.ChangeType(value, field.FieldType));
+			});
+		}
+	}
+}
