@@ -1,0 +1,99 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+using Nordaza.Clients.CommonLibrary;
+using Nordaza.Scan.Extension.SAP;
+
+namespace Nordaza.Scan.Extension.SAPExtension
+{
+	/// <summary>
+	/// The SAP session of the scan client, shared by the SAP extension's commands: the settings
+	/// (Config), the main window, and the login and incident dialogs. Both dialogs need the SAP
+	/// .NET connector registered in the global assembly cache and say so when it is not.
+	/// </summary>
+	public class SessionManager : IDisposable
+	{
+		private static SessionManager s_instance;
+
+		public static SessionManager Instance
+		{
+			get
+			{
+				lock (typeof(SessionManager))
+				{
+					if (s_instance == null) s_instance = new SessionManager();
+					return s_instance;
+				}
+			}
+		}
+
+		public Config Config { get; set; }
+
+		public IWin32Window Parent { get; set; }
+
+		private bool ConnectorAvailable(IWin32Window parent)
+		{
+			if (SapNcoValidator.IsSAPConnectorInGAC()) return true;
+			MessageBox.Show(parent, Stringtable.SAPNetConnectorNotGACRegistered, Stringtable.MsgBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+			return false;
+		}
+
+		/// <summary>
+		/// Shows the SAP login settings; OK stores them (the password only for this session).
+		/// </summary>
+		public void DisplayLogin(IWin32Window parent)
+		{
+			if (!ConnectorAvailable(parent)) return;
+			using (Form form = new Form())
+			{
+				form.Text = StringTable.GetString("SapLoginMenuTxt");
+				form.FormBorderStyle = FormBorderStyle.FixedDialog;
+				form.StartPosition = FormStartPosition.CenterParent;
+				string[] labels = { "Application server", "System number", "Client", "Language", "User", "Password" };
+				string[] values = { Config.ApplicationServer, Config.SystemNumber, Config.Client, Config.Language, Config.User, "" };
+				TextBox[] boxes = new TextBox[labels.Length];
+				for (int i = 0; i < labels.Length; i++)
+				{
+					form.Controls.Add(new Label { Text = labels[i] + ":", Location = new Point(10, 13 + i * 28), Size = new Size(110, 20) });
+					boxes[i] = new TextBox { Text = values[i], Location = new Point(125, 10 + i * 28), Size = new Size(170, 20) };
+					form.Controls.Add(boxes[i]);
+				}
+				boxes[5].UseSystemPasswordChar = true;
+				Button ok = new Button { Text = "OK", DialogResult = DialogResult.OK, Location = new Point(139, 180) };
+				Button cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel, Location = new Point(220, 180) };
+				form.Controls.AddRange(new Control[] { ok, cancel });
+				form.AcceptButton = ok;
+				form.CancelButton = cancel;
+				form.ClientSize = new Size(305, 212);
+				if (form.ShowDialog(parent) != DialogResult.OK) return;
+				Config.ConnectionTypeTraditional = true;
+				Config.ApplicationServer = boxes[0].Text;
+				Config.SystemNumber = boxes[1].Text;
+				Config.Client = boxes[2].Text;
+				Config.Language = boxes[3].Text;
+				Config.User = boxes[4].Text;
+				Config.Password = SecureStringHelper.CreateSecureString(boxes[5].Text.ToCharArray());
+				Config.Serialize();
+			}
+		}
+
+		/// <summary>
+		/// Reports an incident to the SAP incident manager after a login. The incident dialog
+		/// itself is not in the source.
+		/// </summary>
+		public void DisplayReportIncident(IWin32Window parent)
+		{
+			if (!ConnectorAvailable(parent)) return;
+			if (!Config.IsFilled) DisplayLogin(parent);
+			throw new NotSupportedException("The SAP incident report dialog is not part of this source.");
+		}
+
+		public void Dispose()
+		{
+			lock (typeof(SessionManager))
+			{
+				if (s_instance == this) s_instance = null;
+			}
+		}
+	}
+}
