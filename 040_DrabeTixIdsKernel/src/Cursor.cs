@@ -144,7 +144,7 @@ public class Cursor : System.Collections.IEnumerable, IDisposable
 	public virtual unsafe System.Collections.IEnumerator GetEnumerator()
 	{
 		// The enumerator shares m_pCursor, so it must not be used after Dispose frees it.
-		return new ICursorImpl(m_pCursor);
+		return new ICursorImpl((global::idskernel.ItemList*)m_pCursor);
 	}
 
 	protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool disposing)

@@ -110,7 +110,7 @@ namespace DrabeTix.IdsKernel {
             try {
                 safeItem = new SafeItem<INode>(ApplicationManager.Application, "Node");
                 this.project.Data.Selector.createWorkItems((INode)safeItem.Item, imageToRun, pageNo);
-                IEnumerator<IItem> enumerator = safeItem.Item.Children.GetEnumerator();
+                System.Collections.IEnumerator enumerator = safeItem.Item.Children.GetEnumerator();
                 IWorkItem workItem = (IWorkItem)null;
                 try {
                     // Only the first created item is used. If the selector creates none, null is
