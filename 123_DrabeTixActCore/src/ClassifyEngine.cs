@@ -5,7 +5,6 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.Serialization.Formatters.Binary;
-using DrabeTix.Act.Base.Contract;
 
 namespace DrabeTix.Act.Core
 {

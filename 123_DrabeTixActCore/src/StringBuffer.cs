@@ -25,7 +25,7 @@ namespace DrabeTix.Act.Core {
         internal string GetString(int offset) {
             ushort size = data[offset];
             char[] charData = new char[size];
-            Buffer.BlockCopy(data, (offset + 1) * sizeof(ushort), charData, 0, size * sizeof(ushort));
+            System.Buffer.BlockCopy(data, (offset + 1) * sizeof(ushort), charData, 0, size * sizeof(ushort));
             return new string(charData);
         }
 
@@ -41,7 +41,7 @@ namespace DrabeTix.Act.Core {
             }
             int result = Length;
             data[length] = (ushort)documentLinks.Length;
-            Buffer.BlockCopy(documentLinks.ToCharArray(), 0, data, (length + 1) * sizeof(ushort), documentLinks.Length * sizeof(ushort));
+            System.Buffer.BlockCopy(documentLinks.ToCharArray(), 0, data, (length + 1) * sizeof(ushort), documentLinks.Length * sizeof(ushort));
             length += (documentLinks.Length + 1);
             return result;
         }
@@ -51,7 +51,7 @@ namespace DrabeTix.Act.Core {
         /// </summary>
         internal void ReduceCapacity() {
             var newData = new ushort[length];
-            Buffer.BlockCopy(data, 0, newData, 0, length * sizeof(ushort));
+            System.Buffer.BlockCopy(data, 0, newData, 0, length * sizeof(ushort));
             data = newData;
             capacity = length;
         }
