@@ -415,8 +415,8 @@ namespace DrabeTix.Algorithms.TextSorter {
 
             Box box = segm.Zone;
             // wir machen eine Fuzzy Bewertung zwischen 1 und 50 inklusive
-            double fuzzyWidth = MathFunctions.FuzzyThresh(box.Width, FuzzyType.Large, 1, 50);
-            double fuzzyHeight = MathFunctions.FuzzyThresh(box.Height, FuzzyType.Large, 1, 20);
+            double fuzzyWidth = MathFunctions.FuzzyThresh(box.Width, FuzzyType.Small, 1, 50);
+            double fuzzyHeight = MathFunctions.FuzzyThresh(box.Height, FuzzyType.Small, 1, 20);
             // Fuzzy-Bewertung zwischen 1 und 100
             double fuzzyOcr = 0;
             if (validChars == 1)
@@ -433,11 +433,11 @@ namespace DrabeTix.Algorithms.TextSorter {
             double distOfBorders = Math.Min(distOld, borderDist);
             // Fuzzy-Bewertung zwischen 0 und 0.07
             double fuzzyDistOfBorders = MathFunctions.FuzzyThresh(distOfBorders,
-                FuzzyType.Large, 0, 0.07); // Constants.SpeckleSingleSegmentThreshold
+                FuzzyType.Small, 0, 0.07); // Constants.SpeckleSingleSegmentThreshold
             double form = 0.16; // Constants.SpeckleFormFactor
             double borderDistFactor = 10; // Constants.SpeckleBorderFactor
-            // Weighted blend: a speck right at a border scores maxFuzzy * 0.16 / 10.16, about 1.6%
-            // of maxFuzzy; a speck well inside scores maxFuzzy itself.
+            // Weighted blend: a speck right at a border scores maxFuzzy itself; a speck well inside
+            // scores maxFuzzy * 0.16 / 10.16, about 1.6% of it.
             double val = maxFuzzy * (form + borderDistFactor * fuzzyDistOfBorders) / (form + borderDistFactor);
 
             return val;
@@ -479,8 +479,8 @@ namespace DrabeTix.Algorithms.TextSorter {
             // squared to 0.64.
             numHeights = Math.Pow(numHeights, 2); // Constants.TextlineExponent
 
-            // The fuzzy value rises with the horizontal gap, so lines further apart score higher.
-            maxWidth = MathFunctions.FuzzyThresh(diffX, FuzzyType.Large, 0, docInfo.MaxRightBorder);
+            // The fuzzy value falls as the horizontal gap grows, so nearer lines score higher.
+            maxWidth = MathFunctions.FuzzyThresh(diffX, FuzzyType.Small, 0, docInfo.MaxRightBorder);
             maxWidth = Math.Pow(maxWidth, 0.52); // Constants.TextlineHorposExponent
 
             // higher values are good, 1.0 is optimal
