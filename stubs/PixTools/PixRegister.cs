@@ -1,6 +1,6 @@
 // Stand-in for PixTools.PixRegister of the PixTools imaging toolkit (not served by any registry).
 // It records the registration and the toolkit folders; there are no native modules to load, so a
-// folder that exists counts as loaded.
+// core modules folder that exists counts as loaded.
 using System;
 using System.IO;
 
@@ -22,7 +22,7 @@ namespace PixTools
 
 		public static bool Register(string applicationName, string pixDir, string pixtranDir)
 		{
-			if (string.IsNullOrEmpty(applicationName) || !Directory.Exists(pixDir)) return false;
+			if (string.IsNullOrEmpty(applicationName)) return false;
 			ApplicationName = applicationName;
 			CoreModulesDir = pixDir;
 			PixtranDir = pixtranDir;
