@@ -1,0 +1,29 @@
+using DrabeTix.Act.Core;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	public class ActCoreTests
+	{
+		[Fact]
+		public void TrainedTextClassifierNamesTheCategoryOfANewText()
+		{
+			IClassifierFactory factory = ClassifierFactory.CreateClassifier(typeof(ClassifyEngine).Assembly.Location, "DrabeTix.Act.Core.ClassifyEngine");
+			ITraining training = factory.GetTrainingInterface();
+			training.StartTraining();
+			training.AddDocument("Invoice", "inv1", "Invoice number 4711 total amount due VAT 19% payable within 30 days");
+			training.AddDocument("Invoice", "inv2", "Invoice no 815 net amount VAT total amount due payment terms 14 days");
+			training.AddDocument("Invoice", "inv3", "Invoice 1234 total amount including VAT payable by bank transfer");
+			training.AddDocument("Reminder", "rem1", "Reminder: your payment is overdue, second dunning notice, please pay immediately");
+			training.AddDocument("Reminder", "rem2", "Payment reminder overdue account dunning level two please settle immediately");
+			training.AddDocument("Reminder", "rem3", "Final reminder overdue payment dunning notice settle your account now");
+			training.FinishTraining();
+
+			IClassification classification = factory.GetClassificationInterface();
+			DocumentResult result = classification.ClassifyText(new ClassificationInput("Invoice 999 total amount due VAT payable within 30 days"));
+
+			Assert.Equal(6, classification.NoOfDocuments);
+			Assert.Equal("Invoice", result.PrimeResult.CategoryName);
+		}
+	}
+}
