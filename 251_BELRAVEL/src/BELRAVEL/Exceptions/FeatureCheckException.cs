@@ -11,7 +11,7 @@ namespace BELRAVEL.Exceptions{
     /// Raised when a feature value differs from the expected one. Details lists the active set's
     /// features to help diagnose the mismatch.
     /// </summary>
-    public class FeatureCheckException : Exception, IHasDetails
+    public partial class FeatureCheckException : Exception, IHasDetails
 	{
 		private object m_ExpectedValue;
         private object m_GotValue;

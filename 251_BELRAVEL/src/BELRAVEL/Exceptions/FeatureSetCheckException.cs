@@ -9,7 +9,7 @@ namespace BELRAVEL.Exceptions
     /// Raised when the activation key's feature set and the active set differ. Details includes
     /// only the names that are present.
     /// </summary>
-    public class FeatureSetCheckException : Exception, IHasDetails
+    public partial class FeatureSetCheckException : Exception, IHasDetails
 	{
 		private string m_FeatureSetFromActivationKey;
         private string m_ActiveFeatureSetName;

@@ -13,7 +13,7 @@ using Activator = BELRAVEL.Security.Activator;
 
 namespace BELRAVEL.Features {
 	[StrongNameIdentityPermission(SecurityAction.LinkDemand,PublicKey="00240000048000009400000006020000002400005253413100040000010001005dfd3042e83d8edc452ca3b8f41022d73c591b9c720a43e43d0f722b3b27d0f5867f4aaedae1695df1aadaf6da9c5a8c9aa56fd01d2d05d702c321e2dd81240e96ab0cd4299b6cec1cc7162e79788ac3b57354cd0c08f30d90dd427f6e3652a49aab53f0c5f0eba9fbce84b0e2895974656a149126826e8e6245afeaab45e6a9")]
-	public sealed class FeaturesManager {
+	public sealed partial class FeaturesManager {
 
 		#region Statics
 			private static FeaturesManager instance=null;
@@ -98,6 +98,10 @@ namespace BELRAVEL.Features {
 				GC.KeepAlive( this );
 
 				return value;
+			}
+			set{
+				m_ActiveFeatureSet = (ActiveFeatureSetHolder*)MachineIdHolder.Create(value);
+				FireOnFeatureSetChanged();
 			}
 		}
 

@@ -4,7 +4,7 @@ using System.Reflection;
 
 namespace BELRAVEL.Security
 {
-	public unsafe class Locker<T> : IDisposable
+	public unsafe partial class Locker<T> : IDisposable
 	{
 		public T LockedObject
 		{

@@ -1,0 +1,107 @@
+// Members that the files of this library call and that the first commit does not hold.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Xml;
+using BELRAVEL.Data.Crypt;
+using BELRAVEL.Features;
+
+namespace BELRAVEL.Exceptions
+{
+	public partial class ExecutionAccessException
+	{
+		public ExecutionAccessException(StackTrace stackTrace)
+			: base(string.Format(Crypter.LoadResourceString("Errors.InvalidAssemblyCall"), stackTrace))
+		{
+			m_StackTrace = stackTrace;
+		}
+	}
+
+	public partial class FeatureCheckException
+	{
+		public FeatureCheckException(string featureSetName, string activeFeatureSet, object expectedValue, object gotValue)
+		{
+			m_FeatureSetName = featureSetName;
+			m_ActiveFeatureSet = activeFeatureSet;
+			m_ExpectedValue = expectedValue;
+			m_GotValue = gotValue;
+		}
+
+		public override string Message => Details;
+	}
+
+	public partial class FeatureSetCheckException
+	{
+		public FeatureSetCheckException(string featureSetFromActivationKey, string activeFeatureSetName)
+		{
+			m_FeatureSetFromActivationKey = featureSetFromActivationKey;
+			m_ActiveFeatureSetName = activeFeatureSetName;
+		}
+
+		public override string Message => Details;
+	}
+}
+
+namespace BELRAVEL.Security
+{
+	public sealed partial class ActivationKey
+	{
+		/// <summary>The feature set carried in the key as a document; null when the key only names a set.</summary>
+		public XmlDocument FeatureSetXml
+		{
+			get
+			{
+				string data = PlainFeatureSet;
+				if (string.IsNullOrEmpty(data) || data[0] != '<')
+					return null;
+				XmlDocument document = new XmlDocument();
+				document.LoadXml(data);
+				return document;
+			}
+		}
+	}
+}
+
+namespace BELRAVEL.Features
+{
+	public sealed partial class FeaturesManager
+	{
+		/// <summary>Adds the feature set of a definition file (*.fd).</summary>
+		internal FeatureSet AddFeatureSet(string file)
+		{
+			XmlDocument document = new XmlDocument();
+			document.Load(file);
+			return AddFeatureSet(document);
+		}
+	}
+
+	internal sealed partial class FeatureSetLoader
+	{
+		/// <summary>True when the program carries this library's own public key token.</summary>
+		private static bool IsAssemblyFromProduct
+		{
+			get
+			{
+				Assembly entry = Assembly.GetEntryAssembly();
+				if (entry == null)
+					return false;
+				byte[] own = typeof(FeatureSetLoader).Assembly.GetName().GetPublicKeyToken() ?? new byte[0];
+				byte[] other = entry.GetName().GetPublicKeyToken() ?? new byte[0];
+				return own.Length > 0 && Convert.ToBase64String(own) == Convert.ToBase64String(other);
+			}
+		}
+	}
+}
+
+namespace BELRAVEL.Setup
+{
+	public sealed partial class SetupAction
+	{
+		/// <summary>The install actions of the setup.</summary>
+		private void Install()
+		{
+			MoveActivationKey();
+		}
+	}
+}
