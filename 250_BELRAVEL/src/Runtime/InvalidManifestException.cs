@@ -7,7 +7,7 @@ namespace BELRAVEL.Runtime
 	/// The exception thrown if the manifest is not valid.
 	/// </summary>
 	/// <remarks>This could be from a missing element, attribute or a malformat XML.</remarks>
-	public class InvalidManifestException : PluginRegistryException
+	public partial class InvalidManifestException : PluginRegistryException
 	{
 		/// <summary>
 		/// Initializes a new instance of the InvalidManifestException class.

@@ -10,6 +10,7 @@ using System.Windows.Forms;
 
 namespace BELRAVEL.GUI.Controls
 {
+	using Win32 = BELRAVEL.Interop.Win32;
 	[ToolboxBitmap(typeof(System.Windows.Forms.ListView))]
 	public class ListView : System.Windows.Forms.ListView
 	{

@@ -7,6 +7,7 @@ using WinCursor = System.Windows.Forms.Cursor;
 
 namespace BELRAVEL.GUI.Cursor
 {
+	using Win32 = BELRAVEL.Interop.Win32;
 	public abstract class OverlayBase
 	{
 		private WinCursor cursor;

@@ -10,6 +10,7 @@ using WinCursor = System.Windows.Forms.Cursor;
 
 namespace BELRAVEL.GUI.Cursor
 {
+	using Win32 = BELRAVEL.Interop.Win32;
 	public class OverlayPlus : OverlayBase
 	{
 		public OverlayPlus(WinCursor basedCursor)
