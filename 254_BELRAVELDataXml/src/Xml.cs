@@ -14,7 +14,7 @@ namespace BELRAVEL.Data.Xml
 		/// <summary>
 		/// Gives non-COM code the raw XmlElement behind a wrapper.
 		/// </summary>
-		XmlElement Element { get; }
+		System.Xml.XmlElement Element { get; }
 	}
 
 	/// <summary>
@@ -61,7 +61,7 @@ namespace BELRAVEL.Data.Xml
 		/// Gets the internally used XmlAttribute.
 		/// </summary>
 		[ComVisible(false)]
-		XmlAttribute InnerAttribute
+		System.Xml.XmlAttribute InnerAttribute
 		{
 			// Hidden from COM, because XmlAttribute is a .NET-only type.
 			get;
@@ -187,7 +187,7 @@ namespace BELRAVEL.Data.Xml
 		/// Gets the internally used XmlElement.
 		/// </summary>
 		[ComVisible(false)]
-		XmlElement InnerElement
+		System.Xml.XmlElement InnerElement
 		{
 			// Hidden from COM, because XmlElement is a .NET-only type. COM clients use Xml,
 			// InnerXml and the collections instead.

@@ -221,6 +221,15 @@ namespace BELRAVEL.Data.Crypt
 			}
 		}
 
+		/// <summary>Crypts the first length characters of the text as UTF-8 bytes.</summary>
+		public static MemoryStream Crypt(string text, ref uint length)
+		{
+			TokenTransfer.CheckToken(Assembly.GetCallingAssembly().Location, MethodBase.GetCurrentMethod().Name);
+			byte[] bytes = Encoding.UTF8.GetBytes(text.Substring(0, (int)Math.Min(length, (uint)text.Length)));
+			length = (uint)bytes.Length;
+			return Crypt(new MemoryStream(bytes), ref length);
+		}
+
 		private static MemoryStream DecryptImpl(MemoryStream data, ref uint length)
 		{
 			byte[] crypted = data.ToArray();

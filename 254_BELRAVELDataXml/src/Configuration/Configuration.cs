@@ -11,6 +11,8 @@ using ns = BELRAVEL.Data.Xml.Configuration;
 
 namespace BELRAVEL.Data.Xml.Configuration
 {
+	using XmlElement = System.Xml.XmlElement;
+	using XmlAttribute = System.Xml.XmlAttribute;
     /// <summary>
     /// Представляет объект для работы с Описанием конфигурации документа 
     /// (Реализует интерфейс IConfiguration)
@@ -137,7 +139,7 @@ namespace BELRAVEL.Data.Xml.Configuration
                 EnsureDocumentElement();
 
 
-                return new XmlElement(DocumentElement);
+                return new BELRAVEL.Data.Xml.XmlElement(DocumentElement);
             }
         }
 

@@ -7,6 +7,7 @@ using ns = BELRAVEL.Data.Xml.Configuration;
 
 namespace BELRAVEL.Data.Xml.Configuration
 {
+	using XmlElement = System.Xml.XmlElement;
     /// <summary>
     /// Представляет объект для работы с набором описаний типов данных
     /// (Реализует интерфейс IDataTypes)

@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace BELRAVEL.Data.Xml.Configuration
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// Represents a field element.
 	/// </summary>

@@ -6,6 +6,8 @@ using System.Collections;
 
 namespace BELRAVEL.Data.Xml.Configuration
 {
+	using XmlElement = System.Xml.XmlElement;
+	using XmlAttribute = System.Xml.XmlAttribute;
 	/// <summary>
 	/// Represents the data types for a field.
 	/// </summary>
@@ -127,7 +129,7 @@ namespace BELRAVEL.Data.Xml.Configuration
 		/// <returns>An <see cref="IDataType"/> object.</returns>
 		public IDataType GetById(string id)
 		{
-			return Configuration.DataType.Factories.Create(GetLinkedElement(id));
+			return DataType.Factories.Create(GetLinkedElement(id));
 		}
 
 		/// <summary>
@@ -137,7 +139,7 @@ namespace BELRAVEL.Data.Xml.Configuration
 		/// <returns>An <see cref="IDataType"/> object.</returns>
 		public IDataType GetByIndex(int index)
 		{
-			return Configuration.DataType.Factories.Create(GetLinkedElement(index));
+			return DataType.Factories.Create(GetLinkedElement(index));
 		}
 
 		/// <summary>
@@ -374,7 +376,7 @@ namespace BELRAVEL.Data.Xml.Configuration
 		{
 			// Each link gets its own fresh GUID as id and points to the datatype through the
 			// "link" attribute.
-			XmlElement link = element.OwnerDocument.CreateElement(Configuration.DataType.DataType.XmlElementName);
+			XmlElement link = element.OwnerDocument.CreateElement(DataType.DataType.XmlElementName);
 
 			XmlAttribute attribute = element.OwnerDocument.CreateAttribute(UniqueXmlElement.XmlIdName);
 			attribute.Value = Guid.NewGuid().ToString();

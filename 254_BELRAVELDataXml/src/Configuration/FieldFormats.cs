@@ -6,6 +6,8 @@ using System.Collections;
 
 namespace BELRAVEL.Data.Xml.Configuration
 {
+	using XmlElement = System.Xml.XmlElement;
+	using XmlAttribute = System.Xml.XmlAttribute;
 	/// <summary>
 	/// Represents the data formats for a field.
 	/// </summary>
@@ -136,7 +138,7 @@ namespace BELRAVEL.Data.Xml.Configuration
 		/// <returns>An <see cref="IFormat"/> object.</returns>
 		public IFormat GetByIndex(int index)
 		{
-			return Configuration.Format.Factories.Create(GetLinkedElement(index));
+			return Format.Factories.Create(GetLinkedElement(index));
 		}
 
 		/// <summary>
@@ -366,7 +368,7 @@ namespace BELRAVEL.Data.Xml.Configuration
 		private XmlElement CreateLink(IFormat format)
 		{
 			// A link has a new GUID as its own id and the target format id in "link".
-			XmlElement link = element.OwnerDocument.CreateElement(Configuration.Format.Format.XmlElementName);
+			XmlElement link = element.OwnerDocument.CreateElement(Format.Format.XmlElementName);
 
 			XmlAttribute attribute = element.OwnerDocument.CreateAttribute(UniqueXmlElement.XmlIdName);
 			attribute.Value = Guid.NewGuid().ToString();

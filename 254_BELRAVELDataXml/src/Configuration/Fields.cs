@@ -5,6 +5,7 @@ using System.Collections;
 
 namespace BELRAVEL.Data.Xml.Configuration
 {
+	using XmlElement = System.Xml.XmlElement;
     /// <summary>
     /// Represents a collection of fields in the parameters.
     /// </summary>

@@ -5,6 +5,7 @@ using System.Collections;
 
 namespace BELRAVEL.Data.Xml.Configuration
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// Represents a collection of formats in the configuration.
 	/// </summary>
@@ -154,7 +155,7 @@ namespace BELRAVEL.Data.Xml.Configuration
 		/// <returns>An <see cref="IFormat"/> object.</returns>
 		public IFormat GetByIndex(int index)
 		{
-			return Configuration.Format.Factories.Create(Get(index));
+			return Format.Factories.Create(Get(index));
 		}
 
 		/// <summary>

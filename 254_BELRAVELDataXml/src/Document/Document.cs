@@ -7,6 +7,7 @@ using System.Xml;
 
 namespace BELRAVEL.Data.Xml.Document
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// Represents an Xml Document.
 	/// </summary>
@@ -88,7 +89,7 @@ namespace BELRAVEL.Data.Xml.Document
 			{
 				EnsureDocumentElement();
 				// The root is ensured first so the wrapper never receives null.
-				return new XmlElement(DocumentElement);
+				return new BELRAVEL.Data.Xml.XmlElement(DocumentElement);
 			}
 		}
 

@@ -23,7 +23,7 @@ namespace BELRAVEL.Data.Xml.Document
 		void Save(string File);
 		//Eigenschaften
 		string Xml{get;set;}
-		Document.IPages Pages{get;}
+		IPages Pages{get;}
 		IXmlVersion Version{get;}
 		IXmlElement XmlElement{get;}
 	}

@@ -2,6 +2,7 @@ using System.Xml;
 
 namespace BELRAVEL.Data.Xml.Document
 {
+
 	/// <summary>
 	/// Wraps an image element, with an optional orientation attribute and a base64 data child.
 	/// </summary>

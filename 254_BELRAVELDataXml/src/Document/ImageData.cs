@@ -6,6 +6,7 @@ using ns = BELRAVEL.Data.Xml.Document;
 
 namespace BELRAVEL.Data.Xml.Document
 {
+	using XmlElement = System.Xml.XmlElement;
     /// <summary>
     /// Wraps an existing element whose first child, when present, is a CDATA section holding the
     /// image bytes as base64.

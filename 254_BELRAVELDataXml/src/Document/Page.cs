@@ -13,6 +13,7 @@ using ns = BELRAVEL.Data.Xml.Document;
 
 namespace BELRAVEL.Data.Xml.Document
 {
+	using XmlElement = System.Xml.XmlElement;
     /// <summary>
     /// IReflect members forward to the class's own type, so COM late binding sees the real .NET
     /// members.
@@ -56,7 +57,7 @@ namespace BELRAVEL.Data.Xml.Document
             get
             {
                 XmlElement element = this.GetOrCreateChild(Document.XmlElementInfoName);
-                return new XmlElement(element);
+                return new BELRAVEL.Data.Xml.XmlElement(element);
             }
         }
 

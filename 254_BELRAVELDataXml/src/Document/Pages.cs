@@ -10,6 +10,7 @@ using ns = BELRAVEL.Data.Xml.Document;
 
 namespace BELRAVEL.Data.Xml.Document
 {
+	using XmlElement = System.Xml.XmlElement;
     /// <summary>
     /// Wraps the "pages" element; each accessor returns a new Page wrapper over the same XML node.
     /// </summary>

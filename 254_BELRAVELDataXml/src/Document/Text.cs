@@ -6,6 +6,7 @@ using ns = BELRAVEL.Data.Xml.Document;
 
 namespace BELRAVEL.Data.Xml.Document
 {
+	using XmlElement = System.Xml.XmlElement;
     /// <summary>
     /// Child accessors create missing elements, so reading Raw, Proposal or MetaInformation changes
     /// the XML.

@@ -8,6 +8,8 @@ using ns = BELRAVEL.Data.Xml.Document;
 
 namespace BELRAVEL.Data.Xml.Document
 {
+	using XmlElement = System.Xml.XmlElement;
+	using XmlAttribute = System.Xml.XmlAttribute;
     /// <summary>
     /// Holds metadata values as one encrypted, base64-encoded XML string in the CDATA child of the
     /// element.

@@ -6,6 +6,7 @@ using ns = BELRAVEL.Data.Xml.Document;
 
 namespace BELRAVEL.Data.Xml.Document
 {
+	using XmlElement = System.Xml.XmlElement;
     /// <summary>
     /// Raw recognised text in one CDATA child, with its encoding in an attribute.
     /// </summary>

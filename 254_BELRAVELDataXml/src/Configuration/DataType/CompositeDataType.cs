@@ -5,6 +5,7 @@ using BELRAVEL.Exceptions;
 
 namespace BELRAVEL.Data.Xml.Configuration.DataType
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// COM-visible composite data type whose children are held under one child element.
 	/// </summary>

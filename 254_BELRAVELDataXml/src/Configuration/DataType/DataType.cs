@@ -7,6 +7,7 @@ using BELRAVEL.Exceptions;
 
 namespace BELRAVEL.Data.Xml.Configuration.DataType
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// XML-backed data type description that mirrors Format in attributes, stamps and late-bound
 	/// access.

@@ -6,6 +6,7 @@ using BELRAVEL.Exceptions;
 
 namespace BELRAVEL.Data.Xml.Configuration.DataType
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// creates datatype instances, register custom datatypes
 	/// </summary>

@@ -3,6 +3,7 @@ using System.Xml;
 
 namespace BELRAVEL.Data.Xml.Configuration.DataType
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// Not COM-visible; it builds data types either with defaults or from an existing XmlElement.
 	/// </summary>

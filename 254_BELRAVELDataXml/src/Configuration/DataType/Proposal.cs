@@ -7,6 +7,7 @@ using BELRAVEL.Exceptions;
 
 namespace BELRAVEL.Data.Xml.Configuration.DataType
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// describes a proposal
 	/// </summary>

@@ -2,6 +2,7 @@ using BELRAVEL.Exceptions;
 
 namespace BELRAVEL.Data.Xml.Configuration.DataType
 {
+	using XmlElement = System.Xml.XmlElement;
 	using System;
 	using System.Xml;
 	using System.Runtime.InteropServices;

@@ -5,6 +5,7 @@ using BELRAVEL.Exceptions;
 
 namespace BELRAVEL.Data.Xml.Configuration.Format
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// Composite Format
 	/// </summary>

@@ -4,6 +4,7 @@ using BELRAVEL.Exceptions;
 
 namespace BELRAVEL.Data.Xml.Configuration.Format
 {
+
 	/// <summary>
 	/// A pool of format factory classes
 	/// </summary>

@@ -5,6 +5,7 @@ using System.Globalization;
 
 namespace BELRAVEL.Data.Xml.Configuration.Format
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// Creates formats by reflection, using non-public constructors as well.
 	/// </summary>

@@ -7,6 +7,7 @@ using System.Globalization;
 
 namespace BELRAVEL.Data.Xml.Configuration.Format
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// XML-backed format description; IReflect answers from its own runtime type, so late-bound
 	/// clients see the real members.

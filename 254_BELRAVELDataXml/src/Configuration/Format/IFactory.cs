@@ -3,6 +3,7 @@ using System.Xml;
 
 namespace BELRAVEL.Data.Xml.Configuration.Format
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// Not COM-visible; it builds formats either with defaults or from an existing XmlElement.
 	/// </summary>

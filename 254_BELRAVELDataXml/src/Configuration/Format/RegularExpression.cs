@@ -6,6 +6,7 @@ using Lannevia.Version;
 
 namespace BELRAVEL.Data.Xml.Configuration.Format
 {
+	using XmlElement = System.Xml.XmlElement;
 	/// <summary>
 	/// The format for a regular expression format
 	/// </summary>
