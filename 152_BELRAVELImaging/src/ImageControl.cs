@@ -7,6 +7,7 @@ using BELRAVEL.Interop;
 
 namespace BELRAVEL.Imaging
 {
+	using Win32 = BELRAVEL.Interop.Win32;
 	public class ImageControl : UserControl
 	{
 		/// <summary>

@@ -84,11 +84,11 @@ namespace BELRAVEL.Imaging
             // only in Close.
             Memory = Marshal.AllocHGlobal(buffer.Length);
             Marshal.Copy(buffer, 0, Memory, buffer.Length);
-            FileBuffer = Marshal.AllocHGlobal(Convert.ToInt32(8));
+            FileBuffer = Marshal.AllocHGlobal(IntPtr.Size + sizeof(Int32));
 
             Marshal.WriteIntPtr(FileBuffer, Memory);
-            // Save reads the length back from offset 4, so these offsets must stay in step.
-            Marshal.WriteInt32(FileBuffer, sizeof(Int32), buffer.Length);
+            // Save reads the length back from offset IntPtr.Size, so these offsets must stay in step.
+            Marshal.WriteInt32(FileBuffer, IntPtr.Size, buffer.Length);
 
             Img.ImgFileSetBuffer(Handle, FileBuffer);
             AssertValid();
@@ -126,7 +126,7 @@ namespace BELRAVEL.Imaging
                 ImageFileException.ThrowException((int)BELRAVEL.Imaging.Interop.Errors.IMG_ERROR_ARGEN);
 
             // Writes the stored bytes as loaded or built; pages are not encoded again.
-            byte[] buffer = new byte[Marshal.ReadInt32(FileBuffer, 4)];
+            byte[] buffer = new byte[Marshal.ReadInt32(FileBuffer, IntPtr.Size)];
             Marshal.Copy(Memory, buffer, 0, buffer.Length);
 
             Stream.Write(buffer, 0, buffer.Length);

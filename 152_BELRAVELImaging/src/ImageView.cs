@@ -5,6 +5,7 @@ using BELRAVEL.Imaging.Interop;
 
 namespace BELRAVEL.Imaging
 {
+	using Win32 = BELRAVEL.Interop.Win32;
     /// <summary>
     /// a view of an image
     /// </summary>
