@@ -360,28 +360,7 @@ namespace BELRAVEL.Imaging.Interop
 			MemoryStream stream = new MemoryStream();
 			string type = (f.ContentType ?? "TIFF").ToUpperInvariant();
 			if (type.Contains("TIF"))
-			{
-				ImageCodecInfo codec = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Tiff.Guid);
-				EncoderValue compression = f.Compression == (short)Interop.Compression.COMPRESSION_CCITTFAX4 ? EncoderValue.CompressionCCITT4
-					: f.Compression == (short)Interop.Compression.COMPRESSION_NONE ? EncoderValue.CompressionNone : EncoderValue.CompressionLZW;
-				Bitmap first = Prepare(f.Pages[0], compression);
-				using (EncoderParameters p = new EncoderParameters(2))
-				{
-					p.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)(f.Pages.Count > 1 ? EncoderValue.MultiFrame : EncoderValue.LastFrame));
-					p.Param[1] = new EncoderParameter(System.Drawing.Imaging.Encoder.Compression, (long)compression);
-					first.Save(stream, codec, p);
-					for (int i = 1; i < f.Pages.Count; i++)
-					{
-						p.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
-						first.SaveAdd(Prepare(f.Pages[i], compression), p);
-					}
-					if (f.Pages.Count > 1)
-					{
-						p.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.Flush);
-						first.SaveAdd(p);
-					}
-				}
-			}
+				WriteTiff(stream, f.Pages);
 			else
 			{
 				ImageFormat format = type.Contains("JP") ? ImageFormat.Jpeg : type.Contains("PNG") ? ImageFormat.Png : ImageFormat.Bmp;
@@ -391,27 +370,64 @@ namespace BELRAVEL.Imaging.Interop
 			return f.Output;
 		}
 
-		/// <summary>CCITT needs a 1-bit page; it is thresholded from the page's brightness.</summary>
-		private static Bitmap Prepare(Data page, EncoderValue compression)
+		/// <summary>
+		/// Writes the pages as a baseline TIFF, one uncompressed RGB strip per page (GDI+ on this
+		/// platform cannot add pages to a TIFF); the compression tag set on the file is not applied.
+		/// </summary>
+		private static void WriteTiff(Stream stream, List<Data> pages)
 		{
-			if (compression != EncoderValue.CompressionCCITT4)
-				return page.Bitmap;
-			Bitmap bw = new Bitmap(page.Bitmap.Width, page.Bitmap.Height, PixelFormat.Format1bppIndexed);
-			bw.SetResolution(page.Bitmap.HorizontalResolution, page.Bitmap.VerticalResolution);
-			BitmapData bits = bw.LockBits(new Rectangle(0, 0, bw.Width, bw.Height), ImageLockMode.WriteOnly, PixelFormat.Format1bppIndexed);
-			byte[] row = new byte[bits.Stride];
-			for (int y = 0; y < bw.Height; y++)
+			BinaryWriter w = new BinaryWriter(stream);
+			w.Write((byte)'I'); w.Write((byte)'I'); w.Write((short)42);
+			long nextLink = stream.Position;
+			w.Write(0);
+			foreach (Data page in pages)
 			{
-				Array.Clear(row, 0, row.Length);
-				for (int x = 0; x < bw.Width; x++)
+				Bitmap bmp = page.Bitmap;
+				int width = bmp.Width, height = bmp.Height;
+				long pixels = stream.Position;
+				BitmapData bits = bmp.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.ReadOnly, PixelFormat.Format24bppRgb);
+				byte[] row = new byte[width * 3];
+				byte[] rgb = new byte[width * 3];
+				for (int y = 0; y < height; y++)
 				{
-					if (page.Bitmap.GetPixel(x, y).GetBrightness() >= 0.5f)
-						row[x >> 3] |= (byte)(0x80 >> (x & 7));
+					Marshal.Copy(bits.Scan0 + y * bits.Stride, row, 0, row.Length);
+					for (int x = 0; x < width; x++)
+					{
+						rgb[x * 3] = row[x * 3 + 2];
+						rgb[x * 3 + 1] = row[x * 3 + 1];
+						rgb[x * 3 + 2] = row[x * 3];
+					}
+					w.Write(rgb);
 				}
-				Marshal.Copy(row, 0, bits.Scan0 + y * bits.Stride, row.Length);
+				bmp.UnlockBits(bits);
+				if ((stream.Position & 1) != 0) w.Write((byte)0);
+				long extra = stream.Position;
+				w.Write((short)8); w.Write((short)8); w.Write((short)8); w.Write((short)0);
+				w.Write((int)Math.Round(bmp.HorizontalResolution * 100)); w.Write(100);
+				w.Write((int)Math.Round(bmp.VerticalResolution * 100)); w.Write(100);
+				long ifd = stream.Position;
+				stream.Position = nextLink;
+				w.Write((int)ifd);
+				stream.Position = ifd;
+				int[][] entries =
+				{
+					new[] { 256, 4, 1, width }, new[] { 257, 4, 1, height }, new[] { 258, 3, 3, (int)extra },
+					new[] { 259, 3, 1, 1 }, new[] { 262, 3, 1, 2 }, new[] { 273, 4, 1, (int)pixels },
+					new[] { 277, 3, 1, 3 }, new[] { 278, 4, 1, height }, new[] { 279, 4, 1, width * height * 3 },
+					new[] { 282, 5, 1, (int)extra + 8 }, new[] { 283, 5, 1, (int)extra + 16 }, new[] { 296, 3, 1, 2 }
+				};
+				w.Write((short)entries.Length);
+				foreach (int[] e in entries)
+				{
+					w.Write((short)e[0]); w.Write((short)e[1]); w.Write(e[2]);
+					if (e[1] == 3 && e[2] == 1) { w.Write((short)e[3]); w.Write((short)0); }
+					else w.Write(e[3]);
+				}
+				nextLink = stream.Position;
+				w.Write(0);
 			}
-			bw.UnlockBits(bits);
-			return bw;
+			w.Flush();
+			stream.Position = stream.Length;
 		}
 
 		/// <summary>Closes the file; a named file opened for writing gets its pages written first.</summary>

@@ -141,7 +141,8 @@ namespace BELRAVEL.Security
 			byte* token = stackalloc byte[8];
 			for (int i = 0; i < 8; i++)
 				token[i] = 0;
-			if (!string.IsNullOrEmpty(location) && File.Exists(location))
+			// FillToken asserts an 8-byte token; an unsigned caller keeps the empty one.
+			if (!string.IsNullOrEmpty(location) && File.Exists(location) && AssemblyName.GetAssemblyName(location).GetPublicKeyToken()?.Length == 8)
 				FillToken(location, token);
 			CheckToken(token, function);
 		}

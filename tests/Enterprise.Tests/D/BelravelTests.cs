@@ -1,0 +1,137 @@
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Linq;
+using System.Text;
+using BELRAVEL.Data.Crypt;
+using BELRAVEL.Data.Mime;
+using BELRAVEL.Data.Provider;
+using BELRAVEL.Data.Provider.Converter;
+using BELRAVEL.Data.Provider.Converter.DrabeTix;
+using BELRAVEL.Data.Xml.Configuration;
+using BELRAVEL.Data.Xml.Document;
+using BELRAVEL.Imaging;
+using BELRAVEL.Security;
+using BELRAVEL.TalneZo;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	public class BelravelTests
+	{
+		/// <summary>A TIFF with one page per given width, each 20 pixels high, put together by ImageFile.</summary>
+		private static byte[] MakeTiff(params int[] widths)
+		{
+			BELRAVEL.Imaging.Image[] pages = widths.Select(w =>
+			{
+				MemoryStream png = new MemoryStream();
+				new Bitmap(w, 20).Save(png, ImageFormat.Png);
+				return new ImageFile(png.ToArray()).GetImage(0);
+			}).ToArray();
+			MemoryStream tiff = new MemoryStream();
+			new ImageFile(pages).Save(tiff);
+			return tiff.ToArray();
+		}
+
+		[Fact]
+		[ExecutionAccess]
+		public void CrypterRoundTripsDataAndDecryptStaysBehindActivation()
+		{
+			byte[] plain = Encoding.UTF8.GetBytes("<values><value name=\"Amount\">12.50</value></values>");
+			uint length = (uint)plain.Length;
+			MemoryStream crypted = Wrapper.Crypt(new MemoryStream(plain), ref length);
+
+			Assert.True(Crypter.IsCrypted(crypted));
+			Assert.DoesNotContain("Amount", Encoding.UTF8.GetString(crypted.ToArray()));
+			uint plainLength = length;
+			Assert.Equal(plain, Crypter.DecryptNoCheck(new MemoryStream(crypted.ToArray()), ref plainLength).ToArray());
+			Assert.Equal((uint)plain.Length, plainLength);
+			// No activation key is installed here, so the checked decrypt gives nothing.
+			Assert.Null(Crypter.Decrypt(new MemoryStream(crypted.ToArray()), ref length));
+			Assert.False(Crypter.IsCrypted(new MemoryStream(plain)));
+		}
+
+		[Fact]
+		public void DecryptOutsideAnExecutionAccessMethodIsRefused()
+		{
+			uint length = 4;
+			Assert.Throws<BELRAVEL.Exceptions.ExecutionAccessException>(() => Crypter.DecryptNoCheck(new MemoryStream(new byte[] { 1, 2, 3, 4 }), ref length));
+		}
+
+		[Fact]
+		public void MimeDatabaseRecognizesTiffPdfAndXmlThroughThePlugins()
+		{
+			Assert.Equal("image/tiff", MimeDatabase.Find(MakeTiff(10)).Name);
+			Assert.Equal("application/pdf", MimeDatabase.Find(Encoding.ASCII.GetBytes("%PDF-1.4\n%\u00e2\n1 0 obj")).Name);
+			Assert.Equal("application/drabetix.extraction.result", MimeDatabase.Find(Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><drabetix />")).Name);
+			Assert.Equal(MimeType.BELRAVEL, MimeDatabase.Find(Encoding.UTF8.GetBytes("<document />")));
+			Assert.Null(MimeDatabase.Find(Encoding.ASCII.GetBytes("plain text")));
+		}
+
+		[Fact]
+		public void ConfigurationSavesAndLoadsItsFields()
+		{
+			string file = Path.Combine(TestFiles.NewFolder(), "invoice.xml");
+			Configuration configuration = new Configuration("Invoice");
+			configuration.Fields.Add(new Field("Amount"));
+			configuration.Fields.Add(new Field("Date"));
+			configuration.Save(file);
+
+			Configuration loaded = new Configuration();
+			loaded.Load(file);
+			Assert.Equal("Invoice", loaded.Name);
+			Assert.Equal(2, loaded.Fields.Count);
+			Assert.Equal("Date", loaded.Fields.Next(loaded.Fields.GetByName("Amount")).Name);
+		}
+
+		[Fact]
+		public void ProviderReadsADocumentFile()
+		{
+			string file = Path.Combine(TestFiles.NewFolder(), "scan.belravel");
+			Document source = new Document();
+			Pages pages = (Pages)source.Pages;
+			Page page = pages.Create();
+			page.FileName = "page1.tif";
+			pages.Append(page);
+			pages.Append(pages.Create());
+			source.Save(file);
+
+			IDocument document = new Document();
+			new Provider().PrepareFile(file, ref document);
+
+			Assert.Equal(2, document.Pages.Count);
+			Assert.Equal("page1.tif", ((Page)document.Pages.First).FileName);
+		}
+
+		[Fact]
+		public void MultiToSingleConverterSplitsATiffIntoItsPages()
+		{
+			object[] output = new MultiToSingleConverter().Convert(MakeTiff(30, 40, 50), new Hashtable());
+
+			Assert.Equal(3, output.Length);
+			Assert.Equal(new[] { 30, 40, 50 }, output.Select(o => { using (ImageFile f = new ImageFile((byte[])o)) return f.GetImage(0).Width; }));
+			Assert.Equal("image/tiff", MimeDatabase.Find((byte[])output[2]).Name);
+		}
+
+		[Fact]
+		public void ImageFileReadsPagesAndRotatesThem()
+		{
+			string file = Path.Combine(TestFiles.NewFolder(), "two.tif");
+			File.WriteAllBytes(file, MakeTiff(60, 80));
+			using (ImageFile imageFile = new ImageFile(file))
+			{
+				Assert.Equal(2, imageFile.Count);
+				BELRAVEL.Imaging.Image image = imageFile.GetImage(1);
+				Assert.Equal(80, image.Width);
+				image.Angle = 90;
+				Assert.Equal(20, image.Width);
+				Assert.Equal(80, image.Height);
+				string saved = Path.Combine(Path.GetDirectoryName(file), "page.tif");
+				image.Save(saved);
+				using (ImageFile reread = new ImageFile(saved))
+					Assert.Equal(20, reread.GetImage(0).Width);
+			}
+		}
+	}
+}
