@@ -115,6 +115,32 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		[ExecutionAccess]
+		public void ReadResultConvertsAnExtractionResultIntoAPage()
+		{
+			string result = "<drabetix><result>" +
+				"<classify><foundclass>Invoice</foundclass></classify>" +
+				"<belravel><ocr><characterdetails><line><box>10 10 200 30</box><value>Total 12.50</value><confidence>90</confidence>" +
+				"<geoword><box>10 10 60 30</box><value>Total</value></geoword></line></characterdetails></ocr></belravel>" +
+				"<index><Amount><state>ok</state><name>Amount</name><value>12.50</value><box>120 10 200 30</box></Amount></index>" +
+				"</result></drabetix>";
+
+			object[] output = new ReadResult().Convert(Encoding.UTF8.GetBytes(result), new Hashtable());
+
+			Page page = new Page();
+			page.Element.InnerXml = (string)Assert.Single(output);
+			byte[] raw = System.Convert.FromBase64String(page.Text.Raw.Data);
+			uint length = (uint)raw.Length;
+			string lines = Encoding.UTF8.GetString(Crypter.DecryptNoCheck(new MemoryStream(raw), ref length).ToArray());
+			Assert.Contains("value=\"Total 12.50\"", lines);
+			Assert.Contains("<word box=\"10 10 60 30\" value=\"Total\"", lines);
+			byte[] proposal = System.Convert.FromBase64String(page.Text.Proposal.Data);
+			length = (uint)proposal.Length;
+			Assert.Contains("<datatype name=\"Amount\">", Encoding.UTF8.GetString(Crypter.DecryptNoCheck(new MemoryStream(proposal), ref length).ToArray()));
+			Assert.NotNull(page.Text.MetaInformation.Data);
+		}
+
+		[Fact]
 		public void ImageFileReadsPagesAndRotatesThem()
 		{
 			string file = Path.Combine(TestFiles.NewFolder(), "two.tif");
