@@ -4,6 +4,8 @@ using System.Diagnostics;
 using System.IO;
 using System.Reflection;
 using System.Xml;
+using Lannevia.Version;
+using Microsoft.Win32;
 using BELRAVEL.Data.Crypt;
 using BELRAVEL.Features;
 
@@ -78,17 +80,28 @@ namespace BELRAVEL.Features
 
 	internal sealed partial class FeatureSetLoader
 	{
-		/// <summary>True when the program carries this library's own public key token.</summary>
+		/// <summary>
+		/// True when this library runs from the bin folder of the installation that the setup wrote
+		/// to the registry, as BELRAVEL.Runtime.Platform decides it.
+		/// </summary>
 		private static bool IsAssemblyFromProduct
 		{
 			get
 			{
-				Assembly entry = Assembly.GetEntryAssembly();
-				if (entry == null)
+				try
+				{
+					using (RegistryKey key = Registry.LocalMachine.OpenSubKey(string.Format("{0}Directories", Product.RegistrySDKPath)))
+					{
+						string installDir = key?.GetValue("InstallationPath") as string;
+						if (string.IsNullOrEmpty(installDir) || !Directory.Exists(Path.Combine(installDir, "bin")))
+							return false;
+						return new Uri(Path.GetDirectoryName(typeof(FeatureSetLoader).Assembly.Location)) == new Uri(Path.Combine(installDir, "bin"));
+					}
+				}
+				catch
+				{
 					return false;
-				byte[] own = typeof(FeatureSetLoader).Assembly.GetName().GetPublicKeyToken() ?? new byte[0];
-				byte[] other = entry.GetName().GetPublicKeyToken() ?? new byte[0];
-				return own.Length > 0 && Convert.ToBase64String(own) == Convert.ToBase64String(other);
+				}
 			}
 		}
 	}
