@@ -1,7 +1,7 @@
 // Stand-in for the native C API of the DrabeTix extraction server (dscf_*). The engine is not
 // rebuilt: the server keeps its state (initialized, created, loaded project) and checks the
-// order of the calls as the engine does, and classifying an image writes an empty result
-// document (no fields found). Return codes: 0 is success.
+// order of the calls as the engine does, and classifying an image writes an empty, crypted
+// result document (no fields found). Return codes: 0 is success.
 using System.IO;
 using System.Text;
 
@@ -77,7 +77,10 @@ namespace BELRAVEL.Data.Provider.Converter.DrabeTix.Interop
 				return Result(ErrorNoProject);
 			if (!File.Exists(imageFile))
 				return Result(ErrorFileNotFound);
-			File.WriteAllText(resultFile, "<?xml version=\"1.0\" encoding=\"utf-8\"?><drabetix />", new UTF8Encoding(false));
+			// The engine writes its results crypted, as the converter reads them.
+			byte[] result = new UTF8Encoding(false).GetBytes("<?xml version=\"1.0\" encoding=\"utf-8\"?><drabetix />");
+			uint length = (uint)result.Length;
+			File.WriteAllBytes(resultFile, BELRAVEL.Data.Crypt.Crypter.Crypt(new MemoryStream(result), ref length).ToArray());
 			return Result(0);
 		}
 

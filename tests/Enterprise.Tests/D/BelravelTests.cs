@@ -141,6 +141,32 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void ExtractionConverterPluginRunsTheServerAndReadResultKeepsTheImage()
+		{
+			string folder = TestFiles.NewFolder();
+			File.WriteAllText(Path.Combine(folder, "invoice.prj"), "project");
+			string manifestFile = Path.Combine(folder, "extraction.plugin");
+			File.WriteAllText(manifestFile,
+				"<plugin name=\"BELRAVEL.Data.Provider.Converter.DrabeTix.ConvertDocument\" lib=\"" + typeof(ConvertDocument).Assembly.Location + "\" version=\"22.4\" caption=\"Extraction\">" +
+				"<extensions><extension plugin=\"BELRAVEL.Data.Provider.CreateDocument\" point=\"IConvertDocument\"><config>" +
+				"<type source=\"image/tiff\" target=\"application/drabetix.extraction.result\" /><project src=\"invoice.prj\" /><release path=\".\" />" +
+				"</config></extension></extensions></plugin>");
+			System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+			xml.Load(manifestFile);
+			IConvertDocument converter = (IConvertDocument)new BELRAVEL.Runtime.Manifest(folder, manifestFile, xml).CreateExecutableExtension();
+			byte[] tiff = MakeTiff(25);
+
+			Assert.True(converter.Available);
+			byte[] result = (byte[])Assert.Single(converter.Convert(tiff, new Hashtable()));
+
+			Assert.True(Crypter.IsCrypted(new MemoryStream(result)));
+			// The next converter of the chain turns the result into a page that carries the image.
+			Page page = new Page();
+			page.Element.InnerXml = (string)Assert.Single(new ReadResult().Convert(result, new Hashtable()));
+			Assert.Equal(25, new ImageFile(page.Image.Data.Data).GetImage(0).Width);
+		}
+
+		[Fact]
 		public void ImageFileReadsPagesAndRotatesThem()
 		{
 			string file = Path.Combine(TestFiles.NewFolder(), "two.tif");
