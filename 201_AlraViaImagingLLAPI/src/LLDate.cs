@@ -114,7 +114,7 @@ namespace AlraVia.Imaging.LLAPI
                 // Use format string litteral to avoid back and forth conversions string to int and int to string
                 writer.Write($"D/{dt.Year}/{dt.Month}/{dt.Day}:{dt.Hour}:{dt.Minute}:{dt.Second}:{dt.Millisecond}{dtKindString}{dtKind}");
             }
-			else if (DateOnly && ((serializationParameters.DateTimeSerialization == DateTimeSerializationStyle.DateOnly) || (serializationParameters.DateTimeSerialization == DateTimeSerializationStyle.DateOnlyWithZeroedTime)))
+			else if (DateOnly && ((serializationParameters.DateTimeSerialization == DateTimeSerializationStyle.DateOnlyJustDate) || (serializationParameters.DateTimeSerialization == DateTimeSerializationStyle.DateOnlyWithZeroedTime)))
 			{
 				// Use format string litteral to avoid back and forth conversions string to int and int to string
 				if (serializationParameters.DateTimeSerialization == DateTimeSerializationStyle.DateOnlyWithZeroedTime)

@@ -518,6 +518,11 @@ namespace AlraVia.Imaging.LLAPI
 			}
 		}
 
+		public virtual LLResponseAssoc Execute(string functionName, List<KeyValuePair<LLValue, LLValue>> inParameters)
+		{
+			return Execute(functionName, inParameters.ToArray());
+		}
+
 		protected virtual LLResponseAssoc Call(LLAssoc parameters)
 		{
 			LapiRequest request = null;

@@ -7,8 +7,6 @@ using System.Windows.Forms;
 
 namespace Alravia.REST
 {
-    using CommonLibrary_Scan.Helper;
-    using CommonLibrary_Scan.Logging;
 
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]

@@ -581,11 +581,11 @@ namespace Alravia.REST
                 }
                 catch (Exception e)
                 {
-                    errorMessageShort = StringTable.GetString("ErrorApiOkWithJsonParseErrorShort");
+                    errorMessageShort = Nordaza.Clients.CommonLibrary.StringTable.GetString("ErrorApiOkWithJsonParseErrorShort");
                     if (!string.IsNullOrEmpty(errorMessageShort))
                         errorMessageShort = e.Message;
 
-                    errorMessageLong = StringTable.GetString("ErrorApiOkWithJsonParseErrorLong");
+                    errorMessageLong = Nordaza.Clients.CommonLibrary.StringTable.GetString("ErrorApiOkWithJsonParseErrorLong");
                     if (!string.IsNullOrEmpty(errorMessageLong))
                         errorMessageLong = e.Message + ":" + rawResult;
                 }
@@ -599,11 +599,11 @@ namespace Alravia.REST
                 }
                 catch (Exception e)
                 {
-                    errorMessageShort = StringTable.GetString("ErrorApiFailedWithJsonParseErrorShort");
+                    errorMessageShort = Nordaza.Clients.CommonLibrary.StringTable.GetString("ErrorApiFailedWithJsonParseErrorShort");
                     if (!string.IsNullOrEmpty(errorMessageShort))
                         errorMessageShort = e.Message;
 
-                    errorMessageLong = StringTable.GetString("ErrorApiFailedWithJsonParseErrorLong");
+                    errorMessageLong = Nordaza.Clients.CommonLibrary.StringTable.GetString("ErrorApiFailedWithJsonParseErrorLong");
                     if (!string.IsNullOrEmpty(errorMessageLong))
                         errorMessageLong = e.Message + ":" + rawResult;
                 }
@@ -928,7 +928,7 @@ namespace Alravia.REST
             _webBrowserFrom.FormClosed += WebBrowserFrom_FormClosed;
             _webBrowserFrom.Width = 800;
             _webBrowserFrom.Height = 800;
-            _webBrowserFrom.Text = StringTable.GetString("LivelinkLogin");
+            _webBrowserFrom.Text = Nordaza.Clients.CommonLibrary.StringTable.GetString("LivelinkLogin");
 
             Task.Run(GetAuthorizationCode);
             _webBrowserFrom.ShowDialog();

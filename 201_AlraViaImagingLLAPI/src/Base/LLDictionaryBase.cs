@@ -194,7 +194,7 @@ namespace AlraVia.Imaging.LLAPI.Base {
 			if (key == null)
 				throw new ArgumentNullException("key");
 
-			return GetValue<T>(new LLString(key));
+			return GetValue<T>((LLValue)new LLString(key));
 		}
 
 		/// <summary>
@@ -207,7 +207,7 @@ namespace AlraVia.Imaging.LLAPI.Base {
 		public T GetValue<T>(int key) where T : LLValue {
 			// The key is wrapped as an LLInteger, while the long overload wraps it as an LLLong.
 			// Which stored keys each form finds is decided by KeyComparer.
-			return GetValue<T>(new LLInteger(key));
+			return GetValue<T>((LLValue)new LLInteger(key));
 		}
 
 		/// <summary>
@@ -218,7 +218,7 @@ namespace AlraVia.Imaging.LLAPI.Base {
 		/// <param name="key">Key associated with value</param>
 		/// <returns>Value associated with key, or null if it isn't found</returns>
 		public T GetValue<T>(long key) where T : LLValue {
-			return GetValue<T>(new LLLong(key));
+			return GetValue<T>((LLValue)new LLLong(key));
 		}
 
 		/// <summary>
@@ -274,7 +274,7 @@ namespace AlraVia.Imaging.LLAPI.Base {
 		/// <param name="key">Key to search for</param>
 		/// <returns>True if the key exists in the dictionary, false otherwise</returns>
 		public bool ContainsKey(int key) {
-			return ContainsKey(new LLInteger(key));
+			return ContainsKey((LLValue)new LLInteger(key));
 		}
 
 		/// <summary>
@@ -283,7 +283,7 @@ namespace AlraVia.Imaging.LLAPI.Base {
 		/// <param name="key">Key to search for</param>
 		/// <returns>True if the key exists in the dictionary, false otherwise</returns>
 		public bool ContainsKey(long key) {
-			return ContainsKey(new LLLong(key));
+			return ContainsKey((LLValue)new LLLong(key));
 		}
 
 		/// <summary>
@@ -292,7 +292,7 @@ namespace AlraVia.Imaging.LLAPI.Base {
 		/// <param name="key">Key to search for</param>
 		/// <returns>True if the key exists in the dictionary, false otherwise</returns>
 		public bool ContainsKey(string key) {
-			return ContainsKey(new LLString(key));
+			return ContainsKey((LLValue)new LLString(key));
 		}
 
 		/// <summary>
@@ -420,7 +420,7 @@ namespace AlraVia.Imaging.LLAPI.Base {
 			get {
 				// The int and long getters go through the LLValue indexer so missing keys raise
 				// the same LapiException; their setters write to InternalDictionary directly.
-				return this[new LLInteger(key)];
+				return this[(LLValue)new LLInteger(key)];
 			}
 			set {
 				InternalDictionary[new LLInteger(key)] = value;
@@ -434,7 +434,7 @@ namespace AlraVia.Imaging.LLAPI.Base {
 		/// <returns>A value associated with the key</returns>
 		public LLValue this[long key] {
 			get {
-				return this[new LLLong(key)];
+				return this[(LLValue)new LLLong(key)];
 			}
 			set {
 				InternalDictionary[new LLLong(key)] = value;
@@ -451,7 +451,7 @@ namespace AlraVia.Imaging.LLAPI.Base {
 				if (key == null)
 					throw new ArgumentNullException("key");
 
-				return this[new LLString(key)];
+				return this[(LLValue)new LLString(key)];
 			}
 			set {
 				InternalDictionary[new LLString(key)] = value;

@@ -14,6 +14,10 @@ namespace AlraVia.Imaging.LLAPI.Base {
 	/// functions that exist in BinaryReader are in this class.
 	/// </remarks>
 	public class PeekableBinaryReader : IDisposable {
+		/// <summary>
+		/// What a read gives at the end of the stream.
+		/// </summary>
+		public const char NONE_CHAR = char.MaxValue;
 
 		/// <summary>
 		/// Constructor
