@@ -1,0 +1,60 @@
+using System.Net;
+using System.Net.Sockets;
+using System.ServiceModel;
+using Dalmemex.Client.CSharp;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	public class DirectoryClientTests
+	{
+		private static DirectoryServer.DirectoryServer StartServer()
+		{
+			var probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			var server = new DirectoryServer.DirectoryServer(port);
+			server.Start();
+			return server;
+		}
+
+		private static T WithBindings<T>(T client) where T : DalmemexClientBase
+		{
+			client.DalmemexWebSvcPortBindingV2 = new BasicHttpBinding();
+			client.DalmemexUserGroupWebSvcPortBindingV2 = new BasicHttpBinding();
+			client.AuthenticationPortBinding = new BasicHttpBinding();
+			return client;
+		}
+
+		[Fact]
+		public void AUserLogsOnAndGetsATicketForAResource()
+		{
+			using (var server = StartServer())
+			{
+				var client = WithBindings(new DalmemexRichClient(server.Url));
+
+				Assert.True(client.LoginWithPassword("jdoe", "Secret!1"));
+				string ticket = client.RequestTicketForResource("scan-resource");
+
+				Assert.Equal("jdoe@Default", client.UserId);
+				Assert.False(string.IsNullOrEmpty(ticket));
+				Assert.DoesNotContain("\r\n", ticket);
+			}
+		}
+
+		[Fact]
+		public void AWrongPasswordIsRefused()
+		{
+			using (var server = StartServer())
+			{
+				var client = WithBindings(new DalmemexRichClient(server.Url));
+
+				var error = Assert.Throws<DalmemexException>(() => client.LoginWithPassword("jdoe", "wrong"));
+
+				Assert.Equal("Invalid user name or password", error.Message);
+				Assert.Equal(1, error.ErrorCode);
+			}
+		}
+	}
+}
