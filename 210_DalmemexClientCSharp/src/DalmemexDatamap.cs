@@ -13,14 +13,9 @@ namespace Dalmemex.Client.CSharp
         private readonly Dictionary<string, string> _privateDataMap = new Dictionary<string, string>();
         private readonly DalmemexSecretKey _sessionKey;
 
-        public DalmemexDatamap(DalmemexSecretKey sessionKey)
+        public DalmemexDatamap(DalmemexSecretKey sessionKey, DalmemexSecretKey longTermKey, byte[] encoded)
         {
             _sessionKey = sessionKey;
-        }
-
-        public DalmemexDatamap(DalmemexSecretKey sessionKey, DalmemexSecretKey longTermKey, byte[] encoded)
-            : this(sessionKey)
-        {
             if (encoded == null || encoded.Length == 0)
                 return;
             byte[][] maps = DalmemexUtils.SplitByteArray(DalmemexSecurityProvider.Instance.Decrypt(encoded, sessionKey ?? longTermKey));

@@ -335,20 +335,6 @@ namespace Dalmemex.Client.CSharp.DalmemexAuthenticationServiceV2 {
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://v2.services.dalmemex.alravia.com/")]
     public partial class responseGetList : dsResponse {
         
-        private string[] listField;
-        
-        /// <remarks/>
-        [System.Xml.Serialization.XmlElementAttribute("list", Form=System.Xml.Schema.XmlSchemaForm.Unqualified, IsNullable=true)]
-        public string[] list {
-            get {
-                return this.listField;
-            }
-            set {
-                this.listField = value;
-                this.RaisePropertyChanged("list");
-            }
-        }
-        
     }
     
     /// <remarks/>
