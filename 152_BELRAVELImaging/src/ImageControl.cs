@@ -8,13 +8,13 @@ using BELRAVEL.Interop;
 namespace BELRAVEL.Imaging
 {
 	using Win32 = BELRAVEL.Interop.Win32;
-	public class ImageControl : UserControl
+	public partial class ImageControl : UserControl
 	{
 		/// <summary>
 		/// Maps sizes and rectangles between image and window coordinates. With image false, every
 		/// call returns its argument unchanged.
 		/// </summary>
-		private class Transformer : ITransformer
+		private partial class Transformer : ITransformer
 		{
 			private readonly ImageControl control;
 			private readonly bool image;

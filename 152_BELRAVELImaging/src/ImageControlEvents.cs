@@ -1,5 +1,6 @@
 // The transformer interface and the event types of ImageControl that the first commit does not
-// hold; ImageControl raises the events and implements the interface in its Transformer class.
+// hold; ImageControl raises the events and implements the interface in its Transformer class,
+// whose point, metric, english and scroll conversions (called by BELRAVEL) stand here.
 using System.Drawing;
 using System.Windows.Forms;
 
@@ -13,6 +14,62 @@ namespace BELRAVEL.Imaging
 		Rectangle ToWindow(Rectangle pixel);
 		int ToImage(int value);
 		Rectangle ToImage(Rectangle pixel);
+
+		Point WindowPixelToImagePixel(Point point);
+		Rectangle WindowPixelToImagePixel(Rectangle rectangle);
+		Point ImagePixelToWindowPixel(Point point);
+		Rectangle ImagePixelToWindowPixel(Rectangle rectangle);
+		Point ImagePixelToMetric(Point point);
+		Rectangle ImagePixelToMetric(Rectangle rectangle);
+		Point ImagePixelToEnglish(Point point);
+		Rectangle ImagePixelToEnglish(Rectangle rectangle);
+		Point MetricToImagePixel(Point point);
+		Rectangle MetricToImagePixel(Rectangle rectangle);
+		Point EnglishToImagePixel(Point point);
+		Rectangle EnglishToImagePixel(Rectangle rectangle);
+		Point ImagePixelToScrollPosition(Point point);
+	}
+
+	public partial class ImageControl
+	{
+		/// <summary>
+		/// The image transformer maps image pixels through zoom and offset to window pixels, the
+		/// view transformer leaves them as they are. Metric and english units (of the unrotated
+		/// page) map to the pixels of the image as it is shown, rotated. A scroll position is the
+		/// window pixel measured from the top-left of the scroll area.
+		/// </summary>
+		private partial class Transformer
+		{
+			public Point WindowPixelToImagePixel(Point point) => image ? control.WindowToImage(point) : point;
+
+			public Rectangle WindowPixelToImagePixel(Rectangle rectangle) => image ? control.WindowToImage(rectangle) : rectangle;
+
+			public Point ImagePixelToWindowPixel(Point point) => image ? control.ImageToWindow(point) : point;
+
+			public Rectangle ImagePixelToWindowPixel(Rectangle rectangle) => image ? control.ImageToWindow(rectangle) : rectangle;
+
+			public Point ImagePixelToMetric(Point point) => control.Image == null ? point : control.Image.PixelToMetric(control.Image.TransformToOrigin(point));
+
+			public Rectangle ImagePixelToMetric(Rectangle rectangle) => control.Image == null ? rectangle : control.Image.PixelToMetric(control.Image.TransformToOrigin(rectangle));
+
+			public Point ImagePixelToEnglish(Point point) => control.Image == null ? point : control.Image.PixelToEnglish(control.Image.TransformToOrigin(point));
+
+			public Rectangle ImagePixelToEnglish(Rectangle rectangle) => control.Image == null ? rectangle : control.Image.PixelToEnglish(control.Image.TransformToOrigin(rectangle));
+
+			public Point MetricToImagePixel(Point point) => control.Image == null ? point : control.Image.TransformToRotated(control.Image.MetricToPixel(point));
+
+			public Rectangle MetricToImagePixel(Rectangle rectangle) => control.Image == null ? rectangle : control.Image.TransformToRotated(control.Image.MetricToPixel(rectangle));
+
+			public Point EnglishToImagePixel(Point point) => control.Image == null ? point : control.Image.TransformToRotated(control.Image.EnglishToPixel(point));
+
+			public Rectangle EnglishToImagePixel(Rectangle rectangle) => control.Image == null ? rectangle : control.Image.TransformToRotated(control.Image.EnglishToPixel(rectangle));
+
+			public Point ImagePixelToScrollPosition(Point point)
+			{
+				Point window = ImagePixelToWindowPixel(point);
+				return new Point(window.X - control.AutoScrollPosition.X, window.Y - control.AutoScrollPosition.Y);
+			}
+		}
 	}
 
 	public delegate void ImageControlPaintHandler(ImageControl Control, Graphics PaintGraphics, PaintEventArgs e);

@@ -6,8 +6,14 @@ using System.Windows.Forms;
 namespace BELRAVEL.Imaging
 {
 	/// <summary>A rectangle kept as its left-top and right-bottom corners.</summary>
-	internal class Rect
+	public class Rect
 	{
+		public Rect(Point leftTop, Point rightBottom)
+		{
+			LeftTop = leftTop;
+			RightBottom = rightBottom;
+		}
+
 		public Rect(Rectangle rectangle)
 		{
 			LeftTop = new Point(rectangle.Left, rectangle.Top);
@@ -20,6 +26,14 @@ namespace BELRAVEL.Imaging
 
 		/// <summary>The rectangle between the corners as they stand, not reordered.</summary>
 		public Rectangle Rectangle => Rectangle.FromLTRB(LeftTop.X, LeftTop.Y, RightBottom.X, RightBottom.Y);
+
+		/// <summary>Orders the corners so that LeftTop holds the smaller coordinates.</summary>
+		public void Normalize()
+		{
+			Point leftTop = new Point(System.Math.Min(LeftTop.X, RightBottom.X), System.Math.Min(LeftTop.Y, RightBottom.Y));
+			RightBottom = new Point(System.Math.Max(LeftTop.X, RightBottom.X), System.Math.Max(LeftTop.Y, RightBottom.Y));
+			LeftTop = leftTop;
+		}
 	}
 
 	/// <summary>Pans the image with the mouse from its creation until its key is released or the control loses focus.</summary>

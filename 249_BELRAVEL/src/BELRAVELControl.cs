@@ -381,7 +381,7 @@ namespace BELRAVEL {
             ImageControl.BackColor = SystemColors.ControlDark;
             ImageControl.Center = true;
             ImageControl.Dock = DockStyle.Fill;
-            ImageControl.FitStyle = Imaging.FitStyle.Both;
+            ImageControl.FitStyle = FitStyle.FitToWindowStyle;
             ImageControl.Image = null;
             ImageControl.Location = new System.Drawing.Point(0, 0);
             ImageControl.Margin = 10;
@@ -462,7 +462,7 @@ namespace BELRAVEL {
         /// </summary>
         private void contextMenuStrip_Opening(object sender, CancelEventArgs e) {
             ContextMenuStrip menu = (ContextMenuStrip)sender;
-            if (menu != null && Win32.IsKeyPressed(Win32.VK_CONTROL) && Win32.IsKeyPressed(Win32.VK_ALT)) {
+            if (menu != null && Interop.Win32.IsKeyPressed(Interop.Win32.VK_CONTROL) && Interop.Win32.IsKeyPressed(Interop.Win32.VK_ALT)) {
                 if (menu.Items.Count > 0 && !(menu.Items[menu.Items.Count - 1] is ToolStripSeparator)) {
                     menu.Items.Add(menuItemSeparator);
                 }

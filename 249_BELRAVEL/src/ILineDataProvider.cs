@@ -9,9 +9,9 @@ namespace BELRAVEL {
 	/// </summary>
 	string GetValue(Line line);
 
-	Rectangle GetZone(Line line);
+	System.Drawing.Rectangle GetZone(Line line);
 
-	Rectangle GetCompleteZone(Line line);
+	System.Drawing.Rectangle GetCompleteZone(Line line);
 
 	int GetConfidence(Line line);
 

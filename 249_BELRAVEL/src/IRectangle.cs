@@ -20,7 +20,7 @@ namespace BELRAVEL {
 	/// Managed view of Left, Top, Width and Height, hidden from COM.
 	/// </summary>
 	[ComVisible(false)]
-	Rectangle DrawingRectangle { get; }
+	System.Drawing.Rectangle DrawingRectangle { get; }
 
     }
 }

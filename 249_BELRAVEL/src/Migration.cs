@@ -70,7 +70,7 @@ namespace BELRAVEL
         {
             // The old folder is %AppData%\<previousCompany>\<RegistryName>, and each version is a
             // subfolder of it, for example ...\Lorvidex\<RegistryName>\1.5.
-            string appDataFolder = Path.Combine(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), previousCompany), Product.RegistryName);
+            string appDataFolder = Path.Combine(Path.Combine(Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData), previousCompany), Product.RegistryName);
             string newAppDataFolder = Product.ApplicationDataFolder;
             // None means "not asked yet"; with askUser false the answer is taken as Yes from the
             // start.

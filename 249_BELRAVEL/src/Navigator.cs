@@ -64,7 +64,7 @@ namespace BELRAVEL {
 	/// Hidden from COM because Graphics cannot be marshalled to script hosts.
 	/// </summary>
 	[ComVisible(false)]
-	[DispId(13)] void Draw(Graphics graphics, Rectangle bound);
+	[DispId(13)] void Draw(Graphics graphics, System.Drawing.Rectangle bound);
 
     }
 

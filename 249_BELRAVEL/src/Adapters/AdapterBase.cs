@@ -12,6 +12,8 @@ using BELRAVEL.Event;
 
 namespace BELRAVEL.Adapters
 {
+    using Point = System.Drawing.Point;
+    using Rectangle = System.Drawing.Rectangle;
     /// <summary>
     /// Provides the base class for all adapters, controlling the BELRAVEL and displaying hits and sum style
     /// symbols

@@ -3,6 +3,7 @@ using System.Drawing;
 
 namespace BELRAVEL.Adapters
 {
+    using Rectangle = System.Drawing.Rectangle;
     /// <summary>
     /// Provides the arguments of the committed event, which is fired if the
     /// user has committed a result and a data type has edited.

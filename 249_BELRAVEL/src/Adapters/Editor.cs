@@ -8,6 +8,8 @@ using BELRAVEL.GUI;
 
 namespace BELRAVEL.Adapters
 {
+	using Point = System.Drawing.Point;
+	using Rectangle = System.Drawing.Rectangle;
 	/// <summary>
 	/// Provides the editor for the BELRAVEL control. The editor is a simple
     /// text ctrl. A xp scroll bar is already implemented.

@@ -5,6 +5,7 @@ using BELRAVEL.Data.Xml.Configuration;
 
 namespace BELRAVEL.Adapters
 {
+	using Point = System.Drawing.Point;
 	/// <summary>
 	/// Adapter that overlays recognized line, word and character boxes on the page image and routes
 	/// image mouse events to them.

@@ -2,6 +2,8 @@ using System.Drawing;
 
 namespace BELRAVEL.Adapters
 {
+    using Point = System.Drawing.Point;
+    using Rectangle = System.Drawing.Rectangle;
     /// <summary>
     /// IPageManager description.
     /// </summary>

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 
 namespace BELRAVEL.Adapters {
+    using Point = System.Drawing.Point;
     internal class MoveDiff {
 
 	public void Start(Point point) { this.point = point; }

@@ -5,6 +5,9 @@ using BELRAVEL.Interop;
 
 namespace BELRAVEL.Adapters
 {
+	using Point = System.Drawing.Point;
+	using Rectangle = System.Drawing.Rectangle;
+	using Win32 = BELRAVEL.Interop.Win32;
 	/// <summary>
 	/// Floating, topmost, non-activating panel that stacks labels near the mouse cursor and lets
 	/// mouse input pass through it.

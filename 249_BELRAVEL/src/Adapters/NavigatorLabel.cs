@@ -4,6 +4,7 @@ using System.Runtime.InteropServices;
 
 namespace BELRAVEL.Adapters
 {
+	using Rectangle = System.Drawing.Rectangle;
 	/// <summary>
 	/// COM-visible label; TextChanged is raised to COM clients through the event sink interface.
 	/// </summary>

@@ -4,6 +4,8 @@ using System.Drawing;
 
 namespace BELRAVEL.Adapters
 {
+	using Point = System.Drawing.Point;
+	using Rectangle = System.Drawing.Rectangle;
 	/// <summary>
 	/// Ordered label stack: title, text, error. Each enabled label takes a band of the panel's
 	/// height, with a one-pixel separator between bands.

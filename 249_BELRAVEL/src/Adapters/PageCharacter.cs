@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 namespace BELRAVEL.Adapters
 {
+	using Rectangle = System.Drawing.Rectangle;
 	/// <summary>
 	/// Leaf of the text tree; it adds no behaviour and draws the default box.
 	/// </summary>

@@ -3,6 +3,8 @@ using System.Windows.Forms;
 
 namespace BELRAVEL.Adapters
 {
+	using Point = System.Drawing.Point;
+	using Rectangle = System.Drawing.Rectangle;
 	/// <summary>
 	/// A line draws nothing itself; only its words are painted.
 	/// </summary>

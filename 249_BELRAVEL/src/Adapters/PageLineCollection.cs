@@ -5,6 +5,7 @@ using System.Xml;
 
 namespace BELRAVEL.Adapters
 {
+	using Point = System.Drawing.Point;
 	internal class PageLineCollection : List<PageLine>
 	{
 		public PageLineCollection()

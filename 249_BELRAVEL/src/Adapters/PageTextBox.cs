@@ -5,6 +5,8 @@ using System.Xml;
 
 namespace BELRAVEL.Adapters
 {
+	using Point = System.Drawing.Point;
+	using Rectangle = System.Drawing.Rectangle;
 	/// <summary>
 	/// Base for recognized text elements: holds text and a box in document coordinates, tracks
 	/// hover and active state, and raises change hooks only when a value really changes.

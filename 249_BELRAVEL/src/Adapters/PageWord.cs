@@ -3,6 +3,8 @@ using System.Windows.Forms;
 
 namespace BELRAVEL.Adapters
 {
+	using Point = System.Drawing.Point;
+	using Rectangle = System.Drawing.Rectangle;
 	/// <summary>
 	/// Word that highlights while hovered and stays filled while active; clicking toggles it.
 	/// </summary>

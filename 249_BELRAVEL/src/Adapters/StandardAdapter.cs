@@ -21,9 +21,12 @@ using BELRAVEL.GUI.Drawing;
 
 namespace BELRAVEL.Adapters
 {
+  using Point = System.Drawing.Point;
+  using Rectangle = System.Drawing.Rectangle;
   using Image = BELRAVEL.Imaging.Image;
   using TextBox = BELRAVEL.Data.Paragraphs.Text.TextBox;
   using Win32 = BELRAVEL.Interop.Win32;
+  using ITransformer = BELRAVEL.Imaging.ITransformer;
 
   internal class StandardAdapter : IAdapter, IDisposable
   {
@@ -1193,7 +1196,7 @@ namespace BELRAVEL.Adapters
         }
         else if (e.KeyCode == System.Windows.Forms.Keys.NumPad0 || e.KeyCode == System.Windows.Forms.Keys.D0)
         {
-          this.control.FitStyle = FitStyle.Page;
+          this.control.FitStyle = FitStyle.FitToWindowStyle;
         }
       }
     }

@@ -5,6 +5,9 @@ using BELRAVEL.Data.Paragraphs.Text;
 
 namespace BELRAVEL.Data.Paragraphs
 {
+	using Rectangle = System.Drawing.Rectangle;
+	using Word = BELRAVEL.Data.Paragraphs.Text.Word;
+	using Character = BELRAVEL.Data.Paragraphs.Text.Character;
 	/// <summary>
 	/// IParagraph description
 	/// </summary>

@@ -5,6 +5,8 @@ using BELRAVEL.Data.Xml.Document;
 
 namespace BELRAVEL.Data.Paragraphs
 {
+	using Point = System.Drawing.Point;
+	using Rectangle = System.Drawing.Rectangle;
 	/// <summary>
 	/// IParagraphFactory description
 	/// </summary>

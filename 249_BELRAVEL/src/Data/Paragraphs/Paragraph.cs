@@ -6,6 +6,10 @@ using BELRAVEL.Data.Paragraphs.Text;
 
 namespace BELRAVEL.Data.Paragraphs
 {
+	using Character = BELRAVEL.Data.Paragraphs.Text.Character;
+	using Rectangle = System.Drawing.Rectangle;
+	using Word = BELRAVEL.Data.Paragraphs.Text.Word;
+	using Line = BELRAVEL.Data.Paragraphs.Text.Line;
 	internal class Paragraph : IParagraph, IComparable, ICloneable
     {
         /// <summary>

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 
 namespace BELRAVEL.Data.Paragraphs
 {
+	using Word = BELRAVEL.Data.Paragraphs.Text.Word;
 	internal class ParagraphComparerByPositionInFulltext : IComparer<IParagraph>
     {
         /// <summary>

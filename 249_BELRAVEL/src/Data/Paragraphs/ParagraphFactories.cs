@@ -7,6 +7,8 @@ using BELRAVEL.Data.Xml.Document;
 
 namespace BELRAVEL.Data.Paragraphs
 {
+    using Point = System.Drawing.Point;
+    using Rectangle = System.Drawing.Rectangle;
     /// <summary>
     /// Composite factory. Queries go to the factories in registration order, and the first non-null
     /// answer wins.

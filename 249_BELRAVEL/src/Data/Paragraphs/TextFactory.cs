@@ -8,6 +8,8 @@ using BELRAVEL.Data.Paragraphs.Text;
 
 namespace BELRAVEL.Data.Paragraphs
 {
+    using Point = System.Drawing.Point;
+    using Rectangle = System.Drawing.Rectangle;
     /// <summary>
     /// Supplies paragraphs for one page from its recognized lines and from the text boxes of field
     /// or data-type results.

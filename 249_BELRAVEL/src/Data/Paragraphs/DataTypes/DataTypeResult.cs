@@ -15,6 +15,8 @@ using BELRAVEL.Data.Crypt;
 
 namespace BELRAVEL.Data.Paragraphs.DataTypes
 {
+  using Rectangle = System.Drawing.Rectangle;
+  using Character = BELRAVEL.Data.Paragraphs.Text.Character;
   /// <summary>
   /// Collects boxed values for data types from regex matches on the source full text and from
   /// proposals stored with the page.

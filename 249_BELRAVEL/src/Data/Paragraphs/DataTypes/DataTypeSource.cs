@@ -9,6 +9,10 @@ using BELRAVEL.Data.Paragraphs.Text;
 
 namespace BELRAVEL.Data.Paragraphs.DataTypes
 {
+  using Rectangle = System.Drawing.Rectangle;
+  using Word = BELRAVEL.Data.Paragraphs.Text.Word;
+  using Line = BELRAVEL.Data.Paragraphs.Text.Line;
+  using Character = BELRAVEL.Data.Paragraphs.Text.Character;
   /// <summary>
   /// Flattens the lines into one string plus a parallel character list, so FullText[i] belongs to
   /// characters[i] and regex positions map back to boxes.

@@ -10,6 +10,10 @@ using BELRAVEL.GUI;
 
 namespace BELRAVEL.Data.Paragraphs.Diagnostics
 {
+  using Rectangle = System.Drawing.Rectangle;
+  using Word = BELRAVEL.Data.Paragraphs.Text.Word;
+  using Line = BELRAVEL.Data.Paragraphs.Text.Line;
+  using Character = BELRAVEL.Data.Paragraphs.Text.Character;
   /// <summary>
   /// Diagnostics window that lists the current page text as a tree of lines, words and characters
   /// and highlights the selected entry on the image control.
@@ -39,13 +43,13 @@ namespace BELRAVEL.Data.Paragraphs.Diagnostics
 
       InitializeComponent();
 
-      Text = BELRAVEL.Lannevia.Version.Product.Name;
+      Text = Lannevia.Version.Product.Name;
 
       windowState = new FormState();
       windowState.Parent = this;
       // The splitter position is saved and restored under this registry key through the two state
       // events below.
-      windowState.RegistryPath = BELRAVEL.Lannevia.Version.Product.RegistryBase + @"\StandardAdapter\ParagraphDiagnosticWindowState";
+      windowState.RegistryPath = Lannevia.Version.Product.RegistryBase + @"\StandardAdapter\ParagraphDiagnosticWindowState";
 
       windowState.SaveStateEvent += new FormState.WindowStateDelegate(windowState_SaveStateEvent);
 			windowState.LoadStateEvent += new FormState.WindowStateDelegate(windowState_LoadStateEvent);

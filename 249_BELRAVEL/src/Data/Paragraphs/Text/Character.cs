@@ -2,6 +2,7 @@ using System.Drawing;
 
 namespace BELRAVEL.Data.Paragraphs.Text
 {
+  using Rectangle = System.Drawing.Rectangle;
   /// <summary>
   /// One recognised character; it only adds a distinct type over TextBox.
   /// </summary>

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 
 namespace BELRAVEL.Data.Paragraphs.Text
 {
+  using Point = System.Drawing.Point;
   internal class Characters : List<Character>
   {
     public Characters()

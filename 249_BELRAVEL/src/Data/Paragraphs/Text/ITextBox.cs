@@ -2,6 +2,7 @@ using System.Drawing;
 
 namespace BELRAVEL.Data.Paragraphs.Text
 {
+	using Rectangle = System.Drawing.Rectangle;
 	/// <summary>
 	/// ITextBox description
 	/// </summary>

@@ -2,6 +2,7 @@ using System.Drawing;
 
 namespace BELRAVEL.Data.Paragraphs.Text
 {
+  using Rectangle = System.Drawing.Rectangle;
   /// <summary>
   /// Recognised line; its words are added after construction, as Lines.FromXml does.
   /// </summary>

@@ -9,6 +9,8 @@ using BELRAVEL.Data.Crypt;
 
 namespace BELRAVEL.Data.Paragraphs.Text
 {
+  using Point = System.Drawing.Point;
+  using Rectangle = System.Drawing.Rectangle;
   /// <summary>
   /// Container for Lines.
   /// </summary>

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 
 namespace BELRAVEL.Data.Paragraphs.Text
 {
+  using Rectangle = System.Drawing.Rectangle;
   /// <summary>
   /// Represents a word.
   /// </summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 namespace BELRAVEL.Data.Paragraphs.Text
 {
+  using Point = System.Drawing.Point;
   internal class Words : List<Word>
   {
     public Words() {}
