@@ -79,7 +79,7 @@ namespace BELRAVEL.Imaging
 		{
 			Size offset = TheControl.Offset;
 			RectangleF clip = graphics.ClipBounds;
-			Rectangle clipBounds = new Rectangle(Convert.ToInt32(clip.Left - offset.Width) - 1, 
+			Rectangle clipBounds = Rectangle.FromLTRB(Convert.ToInt32(clip.Left - offset.Width) - 1, 
 				Convert.ToInt32(clip.Top - offset.Height) - 1, Convert.ToInt32(clip.Right) + 1, Convert.ToInt32(clip.Bottom) + 1);
 
 			IntPtr dc = graphics.GetHdc();

@@ -473,7 +473,11 @@ namespace BELRAVEL.Imaging.Interop
 			Rectangle clip = Rectangle.FromLTRB(invalid.left, invalid.top, invalid.right, invalid.bottom);
 			clip.Intersect(new Rectangle(0, 0, d.Bitmap.Width, d.Bitmap.Height));
 			using (Graphics g = Graphics.FromHdc(dc))
+			{
+				Point origin = Win32.GetViewportOrigin(dc);
+				g.TranslateTransform(origin.X, origin.Y);
 				g.DrawImage(d.Bitmap, clip, clip, GraphicsUnit.Pixel);
+			}
 			return 1;
 		}
 

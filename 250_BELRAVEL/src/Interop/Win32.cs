@@ -51,8 +51,41 @@ namespace BELRAVEL.Interop
 		[DllImport("user32.dll")] public static extern bool GetIconInfo(IntPtr hIcon, out ICONINFO info);
 		[DllImport("user32.dll")] public static extern IntPtr CreateIconIndirect(ref ICONINFO info);
 		[DllImport("gdi32.dll")] public static extern bool DeleteObject(IntPtr hObject);
-		[DllImport("gdi32.dll")] public static extern int SetMapMode(IntPtr hdc, int mode);
-		[DllImport("gdi32.dll")] public static extern bool SetViewportOrgEx(IntPtr hdc, int x, int y, int point);
+		[DllImport("gdi32.dll", EntryPoint = "SetMapMode")] private static extern int NativeSetMapMode(IntPtr hdc, int mode);
+		[DllImport("gdi32.dll", EntryPoint = "SetViewportOrgEx")] private static extern bool NativeSetViewportOrgEx(IntPtr hdc, int x, int y, int point);
+
+		private static readonly System.Collections.Generic.Dictionary<IntPtr, System.Drawing.Point> viewportOrigins = new System.Collections.Generic.Dictionary<IntPtr, System.Drawing.Point>();
+
+		/// <summary>Where gdi32 lacks the call (Mono maps it to libgdiplus) only the text mode exists: 1 is answered.</summary>
+		public static int SetMapMode(IntPtr hdc, int mode)
+		{
+			try { return NativeSetMapMode(hdc, mode); }
+			catch (EntryPointNotFoundException) { return 1; }
+			catch (DllNotFoundException) { return 1; }
+		}
+
+		/// <summary>Where gdi32 lacks the call the origin is kept for managed drawing on the context (GetViewportOrigin).</summary>
+		public static bool SetViewportOrgEx(IntPtr hdc, int x, int y, int point)
+		{
+			try { return NativeSetViewportOrgEx(hdc, x, y, point); }
+			catch (EntryPointNotFoundException) { }
+			catch (DllNotFoundException) { }
+			lock (viewportOrigins)
+			{
+				viewportOrigins[hdc] = new System.Drawing.Point(x, y);
+			}
+			return true;
+		}
+
+		/// <summary>The origin that SetViewportOrgEx kept for the context; empty where gdi32 moved it itself.</summary>
+		public static System.Drawing.Point GetViewportOrigin(IntPtr hdc)
+		{
+			lock (viewportOrigins)
+			{
+				System.Drawing.Point origin;
+				return viewportOrigins.TryGetValue(hdc, out origin) ? origin : System.Drawing.Point.Empty;
+			}
+		}
 		[DllImport("ole32.dll")] public static extern int CreateBindCtx(int reserved, out IBindCtx bindCtx);
 		[DllImport("ole32.dll", CharSet = CharSet.Unicode)] public static extern int CreateItemMoniker(string delim, string item, out IMoniker moniker);
 	}

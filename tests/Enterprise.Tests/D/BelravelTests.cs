@@ -185,5 +185,41 @@ namespace Enterprise.Tests
 					Assert.Equal(20, reread.GetImage(0).Width);
 			}
 		}
+
+		[Fact]
+		public void ControlShowsThePagesAndFieldsOfADocument()
+		{
+			string folder = TestFiles.NewFolder();
+			Document source = new Document();
+			Pages pages = (Pages)source.Pages;
+			foreach (int width in new[] { 30, 40 })
+			{
+				Page page = pages.Create();
+				page.Image.Data.Data = MakeTiff(width);
+				pages.Append(page);
+			}
+			string documentFile = Path.Combine(folder, "scan.belravel");
+			source.Save(documentFile);
+			Configuration configuration = new Configuration("Invoice");
+			configuration.Fields.Add(new Field("Amount"));
+			configuration.Fields.Add(new Field("Date"));
+			string configurationFile = Path.Combine(folder, "invoice.xml");
+			configuration.Save(configurationFile);
+
+			string output;
+			Assert.Equal(0, ConfigImporterTests.Run("BelravelHost.exe", "xvfb-run", out output, null, documentFile, configurationFile));
+			Assert.Contains("loaded: canceled=False errors=False pages=2", output);
+			Assert.Matches("page 1: \\S+ image 30x20, field Amount", output);
+			Assert.Matches("page 2: \\S+ image 40x20, field Date", output);
+		}
+
+		[Fact]
+		public void ControlActivationWithTheClientsKeyIsRefused()
+		{
+			string output;
+			Assert.Equal(1, ConfigImporterTests.Run("BelravelHost.exe", "xvfb-run", out output, null));
+			Assert.Contains("activation: refused", output);
+			Assert.Contains("activated: False", output);
+		}
 	}
 }
