@@ -41,8 +41,8 @@ namespace CaptureEngines.TiffText
 		/// </summary>
 		public int Len
 		{
-			// Len counts values, not bytes: 36 bytes of Long type give 9.
-			get { return ByteCount / m_Type.ByteCount; }
+			// A PropertyItem's Len counts bytes: GDI+ stores that many bytes of Value.
+			get { return ByteCount; }
 		}
 
 		/// <summary>

@@ -29,7 +29,7 @@ namespace ZENRATOR.IntelligentNormalization
       var valueNode = fulltextNode.SelectSingleNode("value");
       // Classification happens in the constructor; only recognized formats get a zone and page.
       var fullTextCandidate = new DecimalCandidate(valueNode?.InnerText); // employ DecimalNormalizer
-      if (fullTextCandidate.Format != DecimalFormat.Unknown)
+      if (fullTextCandidate.Format != DecimalFormat.none)
       {
         fullTextCandidate.Zone = GetGeometry(fulltextNode);
         fullTextCandidate.Page = page;

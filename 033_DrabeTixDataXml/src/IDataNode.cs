@@ -158,6 +158,16 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// Value confirmed.
 		/// </summary>
-		Confirmed
+		Confirmed,
+
+		/// <summary>
+		/// Normalization (CymeVio): the value was normalized; its callers read it as Empty.
+		/// </summary>
+		dsDone = Empty,
+
+		/// <summary>
+		/// Normalization (CymeVio): the value could not be normalized.
+		/// </summary>
+		dsDirty
 	}//state
 }///namespace DrabeTix.Data.Xml
