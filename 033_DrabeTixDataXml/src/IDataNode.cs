@@ -161,13 +161,23 @@ namespace DrabeTix.Data.Xml {
 		Confirmed,
 
 		/// <summary>
-		/// Normalization (CymeVio): the value was normalized; its callers read it as Empty.
+		/// Normalization (CymeVio): the value was normalized.
 		/// </summary>
-		dsDone = Empty,
+		dsDone,
 
 		/// <summary>
 		/// Normalization (CymeVio): the value could not be normalized.
 		/// </summary>
-		dsDirty
+		dsDirty,
+
+		/// <summary>
+		/// A table row that nobody has confirmed yet (ZENRATOR.Table learns only the others).
+		/// </summary>
+		New,
+
+		/// <summary>
+		/// A table row that the table extraction found; it waits for a decision.
+		/// </summary>
+		Conflicting
 	}//state
 }///namespace DrabeTix.Data.Xml

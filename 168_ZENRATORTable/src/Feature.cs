@@ -19,8 +19,8 @@ namespace ZENRATOR.Table
                        Func<TableCell, GeowordStore, TableParams, T> getValue,
                        Func<T, ColumnModel, TableParams, double> computeCellLikelihood,
                        Func<T, double, ColumnModel, ColumnModel, TableParams, double> computeCellProbability,
-                       Func<TableLine, double> computeLineCosts,
-                       Func<TableLine, TableParams, double> computeLineProbability)
+                       Func<TableLine, double> computeLineCosts = null,
+                       Func<TableLine, TableParams, double> computeLineProbability = null)
         {
             this.ComputeLineCosts = computeLineCosts;
             this.ComputeLineProbability = computeLineProbability;

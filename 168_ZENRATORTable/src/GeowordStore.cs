@@ -309,13 +309,13 @@ namespace ZENRATOR.Table {
             costsBeforeCut.AddKey2Costs(relCostsKey2);
             costs.AddKey2Costs(relCostsKey2);
 
-            int whiteAbove = ColumnModel.GetWhiteAbove(cell.Zone, store, parameters);
+            double whiteAbove = ColumnModel.GetWhiteAbove(cell.Zone, store, parameters);
             double whiteAboveLikelihood = colModel.WhiteAbove.GetLikelihood(whiteAbove, parameters);
             double relCostsWhiteAbove = 1.0 / whiteAboveLikelihood;
             costsBeforeCut.AddWhiteAboveCosts(relCostsWhiteAbove);
             costs.AddWhiteAboveCosts(relCostsWhiteAbove);
 
-            int whiteBelow = ColumnModel.GetWhiteBelow(cell.Zone, store, parameters);
+            double whiteBelow = ColumnModel.GetWhiteBelow(cell.Zone, store, parameters);
             double whiteBelowLikelihood = colModel.WhiteBelow.GetLikelihood(whiteBelow, parameters);
             double relCostsWhiteBelow = 1.0 / whiteBelowLikelihood;
             costsBeforeCut.AddWhiteBelowCosts(relCostsWhiteBelow);
@@ -360,12 +360,12 @@ namespace ZENRATOR.Table {
             double relCostsBoxWidth = 1.0 / boxWidthLikelihood;
             if (!costs.AddBoxWidthCosts(relCostsBoxWidth)) return null;
 
-            int whiteLeft = ColumnModel.GetWhiteLeft(cell.Zone, store, parameters);
+            double whiteLeft = ColumnModel.GetWhiteLeft(cell.Zone, store, parameters);
             double whiteLeftLikelihood = colModel.WhiteLeft.GetLikelihood(whiteLeft, parameters);
             double relCostsWhiteLeft = 1.0 / whiteLeftLikelihood;
             if (!costs.AddWhiteLeftCosts(relCostsWhiteLeft)) return null;
 
-            int whiteRight = ColumnModel.GetWhiteRight(cell.Zone, store, parameters);
+            double whiteRight = ColumnModel.GetWhiteRight(cell.Zone, store, parameters);
             double whiteRightLikelihood = colModel.WhiteRight.GetLikelihood(whiteRight, parameters);
             double relCostsWhiteRight = 1.0 / whiteRightLikelihood;
             if (!costs.AddWhiteRightCosts(relCostsWhiteRight)) return null;

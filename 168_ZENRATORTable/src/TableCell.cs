@@ -1,4 +1,3 @@
-using ZENRATOR.Shared;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

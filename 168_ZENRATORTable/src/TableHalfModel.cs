@@ -1,4 +1,3 @@
-using DrabeTix.Data.TextFormat;
 using System;
 using System.Drawing;
 using System.Globalization;

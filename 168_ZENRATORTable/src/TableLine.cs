@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZENRATOR.IntelligentNormalization.Util;
 using System.Drawing;
 
 namespace ZENRATOR.Table

@@ -1296,7 +1296,7 @@ namespace ZENRATOR.Table
 
 			// if the last one is unknown, it should be a description
 			ColumnModel last = list[this.Positive.ColumnModels.Length - 1];
-			if (last.Description.Type == TableItemType.Unknown)
+			if (last.Description.Type == TableItemType.Generic)
 			{
 				last.Description.Type = TableItemType.Description;
 			}
