@@ -61,7 +61,7 @@ namespace ZENRATOR.Table
 		/// <summary>
 		/// Computes average and deviation from the values known.
 		/// </summary>
-		public void Update(TableParams parameters = null)
+		public void Update(TableParams parameters)
 		{
 			if (history.Count == 0)
 			{
