@@ -158,6 +158,26 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// Value confirmed.
 		/// </summary>
-		Confirmed
+		Confirmed,
+
+		/// <summary>
+		/// Normalization (CymeVio): the value was normalized.
+		/// </summary>
+		dsDone,
+
+		/// <summary>
+		/// Normalization (CymeVio): the value could not be normalized.
+		/// </summary>
+		dsDirty,
+
+		/// <summary>
+		/// A table row that nobody has confirmed yet (ZENRATOR.Table learns only the others).
+		/// </summary>
+		New,
+
+		/// <summary>
+		/// A table row that the table extraction found; it waits for a decision.
+		/// </summary>
+		Conflicting
 	}//state
 }///namespace DrabeTix.Data.Xml
