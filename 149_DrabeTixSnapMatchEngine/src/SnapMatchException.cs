@@ -1,0 +1,22 @@
+using System;
+
+namespace DrabeTix.SnapMatch.Engine
+{
+  /// <summary>
+  /// An error of the SnapMatch engine: an index or a documents adaption that cannot be read or
+  /// written, or data that does not fit the index.
+  /// </summary>
+  [Serializable]
+  public class SnapMatchException : Exception
+  {
+    public SnapMatchException(string message)
+      : base(message)
+    {
+    }
+
+    public SnapMatchException(string message, Exception innerException)
+      : base(message, innerException)
+    {
+    }
+  }
+}
