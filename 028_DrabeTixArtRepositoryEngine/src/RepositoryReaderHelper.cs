@@ -5,6 +5,7 @@ using System.Drawing;
 
 namespace DrabeTix.Art.Repository.Engine
 {
+  using Table = DrabeTix.Data.Xml.Table; // inside, so that it wins over the repository's Table enum
   /// <summary>
   /// Helper class to write a repository document in a datapool document.
   /// </summary>

@@ -10,9 +10,9 @@ using DrabeTix.Data.Xml;
 
 using Document = DrabeTix.Data.Xml.Document;
 using Field = DrabeTix.Data.Xml.Field;
-using Table = DrabeTix.Data.Xml.Table;
 
 namespace DrabeTix.Art.Repository.Engine {
+  using Table = DrabeTix.Data.Xml.Table; // inside, so that it wins over the repository's Table enum
   /// <summary>
   /// Static steps that fill a DocumentV3 repository record from a captured Document: general
   /// details, fields, table sample rows, page images and full texts.

@@ -104,6 +104,12 @@ namespace DrabeTix.Data.Xml
 			return (instance != null && variantType.IsInstanceOfType(instance)) ? instance : null;
 		}
 
+		/// <summary>Gets the image source instance whose page this is, or null.</summary>
+		public ImageSourceInstance Origin
+		{
+			get { return ParentInstance as ImageSourceInstance; }
+		}
+
 		/// <summary>Gets the reference (OCR image) variant of the page, else its first variant.</summary>
 		public SourceInstance GetDefaultVariant()
 		{

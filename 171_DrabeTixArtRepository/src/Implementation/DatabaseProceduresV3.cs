@@ -11,6 +11,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using DrabeTix.Diagnostics;
 using DrabeTix.Diagnostics.Tracing;
+using StringCollection = System.Collections.Specialized.StringCollection;
 
 namespace DrabeTix.Art.Repository.Implementation
 {
