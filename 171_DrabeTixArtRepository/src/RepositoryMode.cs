@@ -13,5 +13,7 @@ namespace DrabeTix.Art.Repository
 		/// </summary>
 		ART = 1,
 		ACT = 2,
+		Document = 4,
+		DeveloperStudio = 8,
 	}
 }
