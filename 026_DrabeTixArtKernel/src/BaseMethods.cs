@@ -99,9 +99,7 @@ namespace DrabeTix.Art.Kernel
 
             CDsArtKernelHeap *heap = CDsArtKernelHeap.Create((uint)byteArray.Length);
 
-            // Reads the buffer pointer from the second 32-bit slot of the native heap, so this
-            // relies on that layout and 32-bit pointers.
-            System.IntPtr buffer = (System.IntPtr)(*((int *)heap + 1));
+            System.IntPtr buffer = (System.IntPtr)heap->pHeap;
 
             System.Runtime.InteropServices.Marshal.Copy(byteArray, 0, buffer, byteArray.Length);
 
@@ -124,7 +122,7 @@ namespace DrabeTix.Art.Kernel
                 // Length throws.
                 heap = CDsArtKernelHeap.Create((uint)byteArray.Length);
 
-                System.IntPtr buffer = (System.IntPtr)(*((int *)heap + 1));
+                System.IntPtr buffer = (System.IntPtr)heap->pHeap;
 
                 System.Runtime.InteropServices.Marshal.Copy(byteArray, 0, buffer, byteArray.Length);
 
