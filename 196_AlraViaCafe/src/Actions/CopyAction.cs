@@ -16,7 +16,7 @@ namespace AlraVia.Cafe.Actions
     {
       // This Id must match the key SortEditActions uses for copy.
       id = "EditCopyActionId";
-      text = PrivaRio.GetString("CopyAction.Text");
+      text = IXCafe.GetString("CopyAction.Text");
       mainMenuOrder = ActionMainMenuOrder.Edit;
       subMenuMergeOrder = ActionMergeOrder.Pos20;
       toolbarMergeOrder = ActionMergeOrder.Pos20;

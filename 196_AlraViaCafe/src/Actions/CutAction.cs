@@ -16,7 +16,7 @@ namespace AlraVia.Cafe.Actions
     {
       // This Id must match the key SortEditActions uses for cut.
       id = "EditCutActionId";
-      text = PrivaRio.GetString("CutAction.Text");
+      text = IXCafe.GetString("CutAction.Text");
       mainMenuOrder = ActionMainMenuOrder.Edit;
       subMenuMergeOrder = ActionMergeOrder.Pos20;
       toolbarMergeOrder = ActionMergeOrder.Pos20;

@@ -1,8 +1,6 @@
 using System.Windows.Forms;
 using AlraVia.Cafe.Config;
 using AlraVia.Cafe.Controllers;
-using AlraVia.Cafe.Action_Dialogs;
-using AlraVia.Cafe.Cons;
 using AlraVia.Cafe.Events;
 using AlraVia.Cafe.Icons;
 using AlraVia.Cafe.Util;

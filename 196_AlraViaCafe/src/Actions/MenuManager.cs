@@ -11,7 +11,6 @@ using AlraVia.Cafe.Exceptions;
 using AlraVia.Cafe.Icons;
 using AlraVia.Cafe.Util;
 using AlraVia.Cafe.Views;
-using AlraVia.Cafe.Emma.Controllers;
 
 namespace AlraVia.Cafe.Actions
 {

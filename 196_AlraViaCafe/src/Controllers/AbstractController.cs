@@ -45,7 +45,7 @@ namespace AlraVia.Cafe.Controllers
 					if (50 < i)
 					{
 						errorDescr += "...\r\n";
-						errorDescr += "[" + PrivaRio.GetString("AbstractController.ShowInternalErrorDetails.RemainderTruncated") + "]";
+						errorDescr += "[" + IXCafe.GetString("AbstractController.ShowInternalErrorDetails.RemainderTruncated") + "]";
 						break;
 					}
 					errorDescr += modelItem.LastValidateError.Description;
@@ -58,7 +58,7 @@ namespace AlraVia.Cafe.Controllers
                 errorDescr = errorDescr.Trim();
 				if (errorDescr == "")
 				{
-					errorDescr = PrivaRio.GetString("AbstractController.ShowInternalErrorDetails.UnavailableText");
+					errorDescr = IXCafe.GetString("AbstractController.ShowInternalErrorDetails.UnavailableText");
 				}
 				MessageEvent mev = new MessageEvent(controller, errorDescr, MessageEventType.Information);
 				controller.ProcessAppEvent(mev);
@@ -177,7 +177,7 @@ namespace AlraVia.Cafe.Controllers
 				// owner.
 				subItems = amModelItem.GetSubItems(EnumerationMode.ExcludeByReference | EnumerationMode.IncludeAll);
 			}
-			else if (modelItem.State != ModelItemState.NotInitialized)
+			else if (modelItem.State != ModelItemState.SavedAndNotLoaded)
 			{
 				subItems = modelItem as IEnumerable;
 			}
@@ -351,7 +351,7 @@ namespace AlraVia.Cafe.Controllers
 				UpdateValidationState(ValidateErrorType.Internal);
 				error = cafeException;
 				ProcessAppEvent(new MessageEvent(this,
-					PrivaRio.FormatString("AbstractController.UpdateModelItemFailed", (ModelItem.Identifier == null ? "unknown item" : ModelItem.Identifier)),
+					IXCafe.FormatString("AbstractController.UpdateModelItemFailed", (ModelItem.Identifier == null ? "unknown item" : ModelItem.Identifier)),
 					cafeException,
 					MessageEventType.SystemErrorDetails));
 			}
@@ -519,7 +519,7 @@ namespace AlraVia.Cafe.Controllers
 							{
 								// In dynamic children, the Controller of those objects is interdependent from the content of the ModelItems
 								// This exception itself is not a fatal exception. We just cannot retrieve the correct number of the children and from what type they are.
-								CafeLog.WriteMessage(LogType.UserError, ex, PrivaRio.GetString("AbstractController.NoMatchingControllerDescriptor"), false);
+								CafeLog.WriteMessage(LogType.UserError, ex, IXCafe.GetString("AbstractController.NoMatchingControllerDescriptor"), false);
 							}
 						}
 						else
@@ -561,7 +561,7 @@ namespace AlraVia.Cafe.Controllers
 				{
 					error = cafeException;
 					ProcessAppEvent(new MessageEvent(this,
-						PrivaRio.FormatString("AbstractController.UpdateModelItemFailed", (ModelItem.Identifier == null ? "unknown item" : ModelItem.Identifier)),
+						IXCafe.FormatString("AbstractController.UpdateModelItemFailed", (ModelItem.Identifier == null ? "unknown item" : ModelItem.Identifier)),
 						cafeException,
 						MessageEventType.SystemErrorDetails));
 				}
@@ -664,7 +664,7 @@ namespace AlraVia.Cafe.Controllers
 				{
 					error = cafeException;
 					ProcessAppEvent(new MessageEvent(this,
-						PrivaRio.FormatString("AbstractController.UpdateModelItemFailed", (ModelItem.Identifier == null ? "unknown item" : ModelItem.Identifier)),
+						IXCafe.FormatString("AbstractController.UpdateModelItemFailed", (ModelItem.Identifier == null ? "unknown item" : ModelItem.Identifier)),
 						cafeException,
 						MessageEventType.SystemErrorDetails));
 				}
@@ -1222,7 +1222,7 @@ namespace AlraVia.Cafe.Controllers
 				if (controller.SupportsModelItem(modelItemToUse))
 				{
 					children.Add(controller);
-					PrivaRio.OptionManager.AddOptions(controller.GetOptions());
+					IXCafe.OptionManager.AddOptions(controller.GetOptions());
 				}
 				else
 				{
@@ -1232,7 +1232,7 @@ namespace AlraVia.Cafe.Controllers
 			}
 			else
 			{
-				CafeLog.WriteMessage(LogType.UserError, PrivaRio.GetString("AbstractController.NoMatchingControllerDescriptor"));
+				CafeLog.WriteMessage(LogType.UserError, IXCafe.GetString("AbstractController.NoMatchingControllerDescriptor"));
 			}
 			return controller;
 		}
@@ -1285,17 +1285,17 @@ namespace AlraVia.Cafe.Controllers
 						}
 					}
 					children.Insert(index, controller);
-					PrivaRio.OptionManager.AddOptions(controller.GetOptions());
+					IXCafe.OptionManager.AddOptions(controller.GetOptions());
 				}
 				else
 				{
-					CafeLog.WriteMessage(LogType.UserError, PrivaRio.GetString("AbstractController.NoMatchingControllerDescriptor"));
+					CafeLog.WriteMessage(LogType.UserError, IXCafe.GetString("AbstractController.NoMatchingControllerDescriptor"));
 				}
 				return controller;
 			}
 			catch (System.Exception exception)
 			{
-				string errorMessage = PrivaRio.FormatString("AbstractController.CannotInstantiateClass", descriptor.AssemblyName, descriptor.ClassName);
+				string errorMessage = IXCafe.FormatString("AbstractController.CannotInstantiateClass", descriptor.AssemblyName, descriptor.ClassName);
 				CafeException cafeException = exception as CafeException ?? new CafeException(errorMessage, exception);
 				ProcessAppEvent(new MessageEvent(this, errorMessage, cafeException, MessageEventType.SystemErrorDetails));
 				CafeLog.WriteMessage(LogType.Error, errorMessage);
@@ -1419,7 +1419,7 @@ namespace AlraVia.Cafe.Controllers
 						// has a controller is not added twice.
 						if (ChildrenExpanded && Children.FindModelItemRuntimeId(modelItem.RuntimeId) != null)
 						{
-							CafeLog.WriteMessage(LogType.Warning, PrivaRio.GetString("AbstractController.ModelItemControllerExists"));
+							CafeLog.WriteMessage(LogType.Warning, IXCafe.GetString("AbstractController.ModelItemControllerExists"));
 							return;
 						}
 
@@ -1438,13 +1438,13 @@ namespace AlraVia.Cafe.Controllers
 						}
 						if (!isMatching)
 						{
-							CafeLog.WriteMessage(LogType.UserError, PrivaRio.GetString("AbstractController.NoMatchingControllerDescriptor"));
+							CafeLog.WriteMessage(LogType.UserError, IXCafe.GetString("AbstractController.NoMatchingControllerDescriptor"));
 						}
 
 					}
 					catch (System.Exception exception)
 					{
-					    CafeLog.WriteMessage(LogType.UserError, exception, PrivaRio.GetString("AbstractController.NoMatchingControllerDescriptor"), false);
+					    CafeLog.WriteMessage(LogType.UserError, exception, IXCafe.GetString("AbstractController.NoMatchingControllerDescriptor"), false);
 					}
 				}
 			}
@@ -1524,7 +1524,7 @@ namespace AlraVia.Cafe.Controllers
 			IController controller = Children.FindModelItemRuntimeId(modelItem.RuntimeId);
 			if (controller == null)
 			{
-				CafeLog.WriteMessage(LogType.Warning, PrivaRio.GetString("AbstractController.ModelItemControllerDoesNotExist"));
+				CafeLog.WriteMessage(LogType.Warning, IXCafe.GetString("AbstractController.ModelItemControllerDoesNotExist"));
 				return;
 			}
 
@@ -1758,7 +1758,7 @@ namespace AlraVia.Cafe.Controllers
 			{
 				if (IsMatchingModelItem(child.ModelItem, modelItem))
 				{
-					CafeLog.WriteMessage(LogType.Warning, PrivaRio.GetString("AbstractController.ModelItemControllerExists"));
+					CafeLog.WriteMessage(LogType.Warning, IXCafe.GetString("AbstractController.ModelItemControllerExists"));
 					return;
 				}
 			}
@@ -1808,7 +1808,7 @@ namespace AlraVia.Cafe.Controllers
 
 			if (controller == null)
 			{
-				CafeLog.WriteMessage(LogType.Warning, PrivaRio.GetString("AbstractController.ModelItemControllerDoesNotExist"));
+				CafeLog.WriteMessage(LogType.Warning, IXCafe.GetString("AbstractController.ModelItemControllerDoesNotExist"));
 				return;
 			}
 
@@ -1870,7 +1870,7 @@ namespace AlraVia.Cafe.Controllers
 
 		protected virtual bool HandleNoMatchingChildControllerFound(IModelItem modelItem)
 		{
-			CafeLog.WriteMessage(LogType.UserError, PrivaRio.GetString("AbstractController.NoMatchingControllerDescriptor"));
+			CafeLog.WriteMessage(LogType.UserError, IXCafe.GetString("AbstractController.NoMatchingControllerDescriptor"));
 			return false;
 		}
 

@@ -264,7 +264,7 @@ namespace AlraVia.Cafe.Controllers
             bool ok = ViewHandler.ApplyViewChanges();
 
             // Done is pushed with a diff of 1 above the current status text.
-            ProcessAppEvent(new MessageEvent(this, PrivaRio.GetString("CafeTreeView.ProgressFeedback.Done"), 1, MessageEventType.StatusInfo));
+            ProcessAppEvent(new MessageEvent(this, IXCafe.GetString("CafeTreeView.ProgressFeedback.Done"), 1, MessageEventType.StatusInfo));
 
             return ok;
         }
@@ -294,7 +294,7 @@ namespace AlraVia.Cafe.Controllers
             }
             if (canSave == false)
             {
-                string text = PrivaRio.GetString("CafeMainController.CannotSaveChanges");
+                string text = IXCafe.GetString("CafeMainController.CannotSaveChanges");
                 MessageEvent messageEvent = new MessageEvent(this, text, MessageEventType.UserError);
                 ProcessAppEvent(messageEvent);
                 return false;
@@ -359,7 +359,7 @@ namespace AlraVia.Cafe.Controllers
             // assembly name adds the page.
             Hashtable hashtable             = new Hashtable();
             restartOptionsModified.Clear();
-            foreach (IOption o in PrivaRio.OptionManager.Options)
+            foreach (IOption o in IXCafe.OptionManager.Options)
             {
                 if (o.FormClassName != null && hashtable[o.FormClassName] == null)
                 {
@@ -401,7 +401,7 @@ namespace AlraVia.Cafe.Controllers
             if (optionsForm.DialogResult == DialogResult.OK)
             {
                 optionsForm.UpdateOptions();
-                PrivaRio.OptionManager.Save(userSettings);
+                IXCafe.OptionManager.Save(userSettings);
             }
 
             StringCollection titles = new StringCollection();
@@ -426,7 +426,7 @@ namespace AlraVia.Cafe.Controllers
                         lst += ", ";
                     }
                 }
-                string text = PrivaRio.FormatString("CafeMainController.ShowOptions.RestartMessageText", ApplicationName);
+                string text = IXCafe.FormatString("CafeMainController.ShowOptions.RestartMessageText", ApplicationName);
                 ProcessAppEvent(new MessageEvent(this, text, MessageEventType.Information));
             }
 
@@ -477,7 +477,7 @@ namespace AlraVia.Cafe.Controllers
             }
             catch (ArgumentException)
             {
-                string text = PrivaRio.FormatString("CafeMainController.ShowHelp.ArgumentException", helpFileName, MainControllerSettings.mainHelpKeyword);
+                string text = IXCafe.FormatString("CafeMainController.ShowHelp.ArgumentException", helpFileName, MainControllerSettings.mainHelpKeyword);
                 MessageEvent messageEvent = new MessageEvent(this, text, MessageEventType.SystemError);
                 ProcessAppEvent(messageEvent);
             }
@@ -485,7 +485,7 @@ namespace AlraVia.Cafe.Controllers
 
         protected virtual void ShowAboutBox()
         {
-            string text = PrivaRio.FormatString("CafeMainController.AboutBox.Title", ApplicationName);
+            string text = IXCafe.FormatString("CafeMainController.AboutBox.Title", ApplicationName);
             MessageEvent messageEvent = new MessageEvent(this, text, MessageEventType.Information);
             ProcessAppEvent(messageEvent);
         }
@@ -503,16 +503,16 @@ namespace AlraVia.Cafe.Controllers
             // otherwise closing goes ahead without asking.
             if (0 < rootController.CommandHistory.BackCount || rootController.IsModified)
             {
-                string text = PrivaRio.GetString("CafeMainController.SaveModelChanges");
+                string text = IXCafe.GetString("CafeMainController.SaveModelChanges");
                 MessageEvent messageEvent = new MessageEvent(this, text, MessageEventType.YesNoCancel);
                 ProcessAppEvent(messageEvent);
                 if (messageEvent.Result == DialogResult.Yes)
                 {
                     // Choosing Yes with validation errors, or with view edits that could not be
                     // applied, keeps the window open instead of losing the changes.
-                    if (rootController.ValidateErrorType != ErrorType.None)
+                    if (rootController.ValidateErrorType != AlraVia.Cafe.Model.ValidateErrorType.None)
                     {
-                        text = PrivaRio.GetString("CafeMainController.CannotSaveChanges");
+                        text = IXCafe.GetString("CafeMainController.CannotSaveChanges");
                         messageEvent = new MessageEvent(this, text, MessageEventType.UserError);
                         ProcessAppEvent(messageEvent);
                         okToClose = false;
@@ -589,7 +589,7 @@ namespace AlraVia.Cafe.Controllers
                                 {
                                     // Busy is only shown outside a command group; inside a group,
                                     // HandleGroupCommandsEvent owns the status text.
-                                    ProcessAppEvent(new MessageEvent(this, PrivaRio.GetString("CafeTreeView.ProgressFeedback.Busy"), MessageEventType.StatusInfo));
+                                    ProcessAppEvent(new MessageEvent(this, IXCafe.GetString("CafeTreeView.ProgressFeedback.Busy"), MessageEventType.StatusInfo));
                                 }
                                 // The flag must be set before HandleCommandEvent and reset after
                                 // it, because the parent and the view handler may raise further
@@ -603,7 +603,7 @@ namespace AlraVia.Cafe.Controllers
                                 if (groupCommandsEventLevel == 0)
                                 {
                                     // This is to remove the 'Working ...' message from the status panel 
-                                    ProcessAppEvent(new MessageEvent(this, PrivaRio.GetString("CafeTreeView.ProgressFeedback.Done"), MessageEventType.StatusInfo));
+                                    ProcessAppEvent(new MessageEvent(this, IXCafe.GetString("CafeTreeView.ProgressFeedback.Done"), MessageEventType.StatusInfo));
                                 }
                             }
                             else // executing for a second time
@@ -751,7 +751,7 @@ namespace AlraVia.Cafe.Controllers
             {
                 if (groupCommandsEventLevel == 0)
                 {
-                    ProcessAppEvent(new MessageEvent(this, PrivaRio.GetString("CafeTreeView.ProgressFeedback.Busy"), MessageEventType.StatusInfo));
+                    ProcessAppEvent(new MessageEvent(this, IXCafe.GetString("CafeTreeView.ProgressFeedback.Busy"), MessageEventType.StatusInfo));
                     ProcessAppEvent(new WaitEvent(this, WaitEventType.WaitBegin));
                     // A fresh collection per outermost group ensures commands from a previous
                     // group never leak into the next undo step.
@@ -799,7 +799,7 @@ namespace AlraVia.Cafe.Controllers
                 }
                 // Done is sent on every End, including the inner ones, and it replaces the top
                 // status entry.
-                ProcessAppEvent(new MessageEvent(this, PrivaRio.GetString("CafeTreeView.ProgressFeedback.Done"), MessageEventType.StatusInfo));
+                ProcessAppEvent(new MessageEvent(this, IXCafe.GetString("CafeTreeView.ProgressFeedback.Done"), MessageEventType.StatusInfo));
             }
             else if (groupCommandsEvent.Mode == GroupCommandsMode.Reset)
             {
@@ -832,15 +832,15 @@ namespace AlraVia.Cafe.Controllers
                 string progressText = "";
                 if (commandEvent.Mode == CommandEventMode.Execute)
                 {
-                    progressText = PrivaRio.GetString("CafeMainController.Executing");
+                    progressText = IXCafe.GetString("CafeMainController.Executing");
                 }
                 else if (commandEvent.Mode == CommandEventMode.Undo)
                 {
-                    progressText = PrivaRio.GetString("CafeMainController.Undoing");
+                    progressText = IXCafe.GetString("CafeMainController.Undoing");
                 }
                 else if (commandEvent.Mode == CommandEventMode.Redo)
                 {
-                    progressText = PrivaRio.GetString("CafeMainController.Redoing");
+                    progressText = IXCafe.GetString("CafeMainController.Redoing");
                 }
                 // The progress text is the mode word followed by the command text, for example
                 // "Undoing: Rename...". The mode word is left empty for other modes, which gives
@@ -880,7 +880,7 @@ namespace AlraVia.Cafe.Controllers
         {
             if (groupCommandsEventLevel == 0)
             {
-                ProcessAppEvent(new MessageEvent(this, PrivaRio.GetString("CafeTreeView.ProgressFeedback.Busy"), MessageEventType.StatusInfo));
+                ProcessAppEvent(new MessageEvent(this, IXCafe.GetString("CafeTreeView.ProgressFeedback.Busy"), MessageEventType.StatusInfo));
             }
 
             AreaType lastSelectedAreaType = AppState.LastSelectedAreaType;
@@ -911,7 +911,7 @@ namespace AlraVia.Cafe.Controllers
 
             if (groupCommandsEventLevel == 0)
             {
-                ProcessAppEvent(new MessageEvent(this, PrivaRio.GetString("CafeTreeView.ProgressFeedback.Done"), MessageEventType.StatusInfo));
+                ProcessAppEvent(new MessageEvent(this, IXCafe.GetString("CafeTreeView.ProgressFeedback.Done"), MessageEventType.StatusInfo));
             }
         }
 
@@ -919,7 +919,7 @@ namespace AlraVia.Cafe.Controllers
         {
             if (groupCommandsEventLevel == 0)
             {
-                ProcessAppEvent(new MessageEvent(this, PrivaRio.GetString("CafeTreeView.ProgressFeedback.Busy"), MessageEventType.StatusInfo));
+                ProcessAppEvent(new MessageEvent(this, IXCafe.GetString("CafeTreeView.ProgressFeedback.Busy"), MessageEventType.StatusInfo));
             }
 
             AreaType lastSelectedAreaType = AppState.LastSelectedAreaType;
@@ -955,7 +955,7 @@ namespace AlraVia.Cafe.Controllers
 
             if (groupCommandsEventLevel == 0)
             {
-                ProcessAppEvent(new MessageEvent(this, PrivaRio.GetString("CafeTreeView.ProgressFeedback.Done"), MessageEventType.StatusInfo));
+                ProcessAppEvent(new MessageEvent(this, IXCafe.GetString("CafeTreeView.ProgressFeedback.Done"), MessageEventType.StatusInfo));
             }
         }
 
@@ -999,7 +999,7 @@ namespace AlraVia.Cafe.Controllers
                 // The view handler is only informed here, outside a selection or command, so tab
                 // events during those are not forwarded at all.
                 ViewHandler.ProcessAppEvent(tabSelectEvent, this);
-                ProcessAppEvent(new MessageEvent(this, PrivaRio.GetString("CafeTreeView.ProgressFeedback.Done"), MessageEventType.StatusInfo));
+                ProcessAppEvent(new MessageEvent(this, IXCafe.GetString("CafeTreeView.ProgressFeedback.Done"), MessageEventType.StatusInfo));
             }
         }
 
@@ -1131,8 +1131,8 @@ namespace AlraVia.Cafe.Controllers
                                     statusInfoStack.Add(messageEvent.Text);
                                 }
                                 string text = "";
-                                string busyText = PrivaRio.GetString("CafeTreeView.ProgressFeedback.Busy");
-                                string doneText = PrivaRio.GetString("CafeTreeView.ProgressFeedback.Done");
+                                string busyText = IXCafe.GetString("CafeTreeView.ProgressFeedback.Busy");
+                                string doneText = IXCafe.GetString("CafeTreeView.ProgressFeedback.Done");
                                 // The entries are joined with single spaces, and the Busy and Done
                                 // texts are left out unless they are the only entry. For example,
                                 // the stack ["Busy", "Executing: Rename..."] displays as
@@ -1205,7 +1205,7 @@ namespace AlraVia.Cafe.Controllers
             {
                 this.mainController         = mainController;
 
-                text                        = PrivaRio.GetString("CafeMainController.SaveAction.Text");
+                text                        = IXCafe.GetString("CafeMainController.SaveAction.Text");
                 multiMode                   = ActionMultiMode.None;
                 iconName                    = "AlraVia.Cafe.Icons.save_16x16_8bit";
 
@@ -1236,9 +1236,9 @@ namespace AlraVia.Cafe.Controllers
                 get 
                 {
                     string t = base.Text;
-                    if (PrivaRio.DebugMode)
+                    if (IXCafe.DebugMode)
                     {
-                        t = t + " " + PrivaRio.GetString("CafeMainController.SaveAction.DebugMode.Text");
+                        t = t + " " + IXCafe.GetString("CafeMainController.SaveAction.DebugMode.Text");
                     }
                     return t;
                 }
@@ -1254,7 +1254,7 @@ namespace AlraVia.Cafe.Controllers
 
             public override void Execute()
             {
-                string text = PrivaRio.GetString("CafeMainController.SaveAction.Progress");
+                string text = IXCafe.GetString("CafeMainController.SaveAction.Progress");
                 mainController.ProcessAppEvent(new MessageEvent(this, text, 1, MessageEventType.StatusInfo));
 
                 mainController.SaveModel();
@@ -1267,7 +1267,7 @@ namespace AlraVia.Cafe.Controllers
                     textBoxBase.ClearUndo();
                 }
 
-                text = PrivaRio.GetString("CafeTreeView.ProgressFeedback.Done");
+                text = IXCafe.GetString("CafeTreeView.ProgressFeedback.Done");
                 mainController.ProcessAppEvent(new MessageEvent(this, text, 1, MessageEventType.StatusInfo));
             }
 
@@ -1277,7 +1277,7 @@ namespace AlraVia.Cafe.Controllers
 
             public override bool Executable
             {
-                get { return ! PrivaRio.DebugMode; }
+                get { return ! IXCafe.DebugMode; }
             }
 
             #endregion
@@ -1293,7 +1293,7 @@ namespace AlraVia.Cafe.Controllers
             {
                 this.mainController = mainController;
 
-                text = PrivaRio.GetString("CafeMainController.ApplyAction.Text");
+                text = IXCafe.GetString("CafeMainController.ApplyAction.Text");
                 multiMode = ActionMultiMode.None;
                 iconName                    = "AlraVia.Cafe.Icons.apply_16x16_8bit";
 
@@ -1328,7 +1328,7 @@ namespace AlraVia.Cafe.Controllers
             {
                 this.mainController = mainController;
 
-                text                        = PrivaRio.GetString("CafeMainController.ExitAction.Text");
+                text                        = IXCafe.GetString("CafeMainController.ExitAction.Text");
                 multiMode                   = ActionMultiMode.None;
 
                 MainMenuOrder               = ActionMainMenuOrder.File;
@@ -1362,7 +1362,7 @@ namespace AlraVia.Cafe.Controllers
                 this.controller             = controller;
                 this.commandHistory         = commandHistory;
 
-                text                        = PrivaRio.GetString("CafeMainController.UndoAction.Text");
+                text                        = IXCafe.GetString("CafeMainController.UndoAction.Text");
                 iconName                    = "AlraVia.Cafe.Icons.undo_16x16_8bit";
 
                 MainMenuOrder               = ActionMainMenuOrder.Edit;
@@ -1509,7 +1509,7 @@ namespace AlraVia.Cafe.Controllers
                 this.controller = controller;
                 this.commandHistory = commandHistory;
 
-                text                        = PrivaRio.GetString("CafeMainController.RedoAction.Text");
+                text                        = IXCafe.GetString("CafeMainController.RedoAction.Text");
                 iconName                    = "AlraVia.Cafe.Icons.redo_16x16_8bit";
 
                 MainMenuOrder               = ActionMainMenuOrder.Edit;
@@ -1607,7 +1607,7 @@ namespace AlraVia.Cafe.Controllers
             {
                 this.mainController = mainController;
 
-                text = PrivaRio.GetString("CafeMainController.ShowOptionsAction.Text");
+                text = IXCafe.GetString("CafeMainController.ShowOptionsAction.Text");
                 multiMode = ActionMultiMode.None;
 
                 MainMenuOrder               = ActionMainMenuOrder.Tools;
@@ -1637,7 +1637,7 @@ namespace AlraVia.Cafe.Controllers
             public ShowContextHelpAction(CafeMainController mainController)
             {
                 this.mainController = mainController;
-                text                        = PrivaRio.GetString("CafeMainController.ShowContextHelpAction.Text");
+                text                        = IXCafe.GetString("CafeMainController.ShowContextHelpAction.Text");
                 MainMenuOrder               = ActionMainMenuOrder.Help;
                 SubMenuMergeOrder           = ActionMergeOrder.Top;
                 ToolbarMergeOrder           = ActionMergeOrder.Bottom;
@@ -1669,7 +1669,7 @@ namespace AlraVia.Cafe.Controllers
             public ShowHelpAction(CafeMainController mainController)
             {
                 this.mainController = mainController;
-                text                        = PrivaRio.GetString("CafeMainController.ShowHelpAction.Text");
+                text                        = IXCafe.GetString("CafeMainController.ShowHelpAction.Text");
                 MainMenuOrder               = ActionMainMenuOrder.Help;
                 SubMenuMergeOrder           = ActionMergeOrder.Top;
                 iconName                    = "AlraVia.Cafe.Icons.mainhelp_16x16_8bit";
@@ -1701,7 +1701,7 @@ namespace AlraVia.Cafe.Controllers
                 this.mainController = mainController;
                 // The about text is formatted with the application name when the action is
                 // created.
-                text                        = String.Format(PrivaRio.GetString("CafeMainController.ShowAboutBoxAction.Text"), this.mainController.ApplicationName);
+                text                        = String.Format(IXCafe.GetString("CafeMainController.ShowAboutBoxAction.Text"), this.mainController.ApplicationName);
                 iconName                    = "";
 
                 MainMenuOrder               = ActionMainMenuOrder.Help;
@@ -1732,7 +1732,7 @@ namespace AlraVia.Cafe.Controllers
                 this.controller         = controller;
                 this.viewHandler        = viewHandler;
                 this.navigationHistory  = navigationHistory;
-                text                    = PrivaRio.GetString("CafeMainController.BackAction.Text");
+                text                    = IXCafe.GetString("CafeMainController.BackAction.Text");
                 iconName                = "AlraVia.Cafe.Icons.back_16x16_8bit";
 
                 MainMenuOrder           = ActionMainMenuOrder.View;
@@ -1760,7 +1760,7 @@ namespace AlraVia.Cafe.Controllers
                 // does not drop them.
                 viewHandler.ApplyViewChanges();
 
-                string text = PrivaRio.GetString("CafeMainController.BackAction.Progress");
+                string text = IXCafe.GetString("CafeMainController.BackAction.Progress");
                 controller.ProcessAppEvent(new MessageEvent(this, text, 1, MessageEventType.StatusInfo));
 
                 // Undo(false) moves the history position back, and Send replays the stored events
@@ -1787,7 +1787,7 @@ namespace AlraVia.Cafe.Controllers
                 this.controller         = controller;
                 this.viewHandler        = viewHandler;
                 this.navigationHistory  = navigationHistory;
-                text                    = PrivaRio.GetString("CafeMainController.ForwardAction.Text");
+                text                    = IXCafe.GetString("CafeMainController.ForwardAction.Text");
                 iconName                = "AlraVia.Cafe.Icons.forward_16x16_8bit";
 
                 MainMenuOrder           = ActionMainMenuOrder.View;
@@ -1812,7 +1812,7 @@ namespace AlraVia.Cafe.Controllers
             {
                 viewHandler.ApplyViewChanges();
 
-                string text = PrivaRio.GetString("CafeMainController.ForwardAction.Progress");
+                string text = IXCafe.GetString("CafeMainController.ForwardAction.Progress");
                 controller.ProcessAppEvent(new MessageEvent(this, text, 1, MessageEventType.StatusInfo));
 
                 // Redo(false) moves the history position forward, and Send replays the stored

@@ -140,7 +140,7 @@ namespace AlraVia.Cafe.Controllers
 
         public CafeRootController() : base(null, null, new AppState(), null, null)
 		{	    
-            PrivaRio.OptionManager.AddOption(new DebugModeOption());
+            IXCafe.OptionManager.AddOption(new DebugModeOption());
 		}
 		
 		#endregion
@@ -282,12 +282,12 @@ namespace AlraVia.Cafe.Controllers
 				catch( CafeException e )
 				{
 					// log error message
-					String logMessage = PrivaRio.FormatString( "CafeRootController.CommandFailed", 
+					String logMessage = IXCafe.FormatString( "CafeRootController.CommandFailed", 
 						((CommandEventMode)commandEvent.Mode).ToString(),
 						command.Text,
 						e.Message );
 					MessageEvent failureEvent = new MessageEvent( this, logMessage, e, MessageEventType.SystemErrorDetails);
-					CafeLog.WriteMessage(LogType.Error, e, logMessage);
+					CafeLog.WriteMessage(LogType.Error, e, logMessage, true);
 				
 					// Send a failed message to the recipient controller if specified, else to the 
 					// sender, in order to display this message to the user.
@@ -373,8 +373,8 @@ namespace AlraVia.Cafe.Controllers
 				}
 				catch( CafeException ex )
 				{
-					string logMessage = PrivaRio.FormatString( "CafeRootController.SaveFailed", ex.Message );
-					CafeLog.WriteMessage(LogType.Error, ex, logMessage);
+					string logMessage = IXCafe.FormatString( "CafeRootController.SaveFailed", ex.Message );
+					CafeLog.WriteMessage(LogType.Error, ex, logMessage, true);
 				
 					MessageEvent failedEvent = new MessageEvent( this, logMessage, ex, MessageEventType.SystemErrorDetails);
 					creator.ProcessAppEvent( failedEvent );					
@@ -449,7 +449,7 @@ namespace AlraVia.Cafe.Controllers
 
 			if( this.rootControllerDescriptor == null )
 			{
-				throw new CafeException( PrivaRio.GetString("CafeRootController.HierarchyLoadError") );
+				throw new CafeException( IXCafe.GetString("CafeRootController.HierarchyLoadError") );
 			}
 			
 			// write to log file
@@ -529,7 +529,7 @@ namespace AlraVia.Cafe.Controllers
                                     {
                                         // create the option for this plug-in
                                         Options.IOption option = new PluginAvailabilityOption( pluginId, pluginAvailableLoadByDefault);
-                                        PrivaRio.OptionManager.AddOption(option);
+                                        IXCafe.OptionManager.AddOption(option);
                                         // The value is read back after registration, so the
                                         // setting held by the option manager decides, with the XML
                                         // value only as the default.
@@ -631,7 +631,7 @@ namespace AlraVia.Cafe.Controllers
     					}
     					catch(Exception ex0)
     					{
-    						CafeLog.WriteMessage(LogType.UserError, ex0, "Configuration error: wrong format of XML file " + fileInfo.Name + ".");
+    						CafeLog.WriteMessage(LogType.UserError, ex0, "Configuration error: wrong format of XML file " + fileInfo.Name + ".", false);
     					}
     				}
     			}
@@ -772,7 +772,7 @@ namespace AlraVia.Cafe.Controllers
             // PrivaRio is always loaded when an application is executed
             assemblyNames.Add("PrivaRio");
             Hierarchy.IterateDescriptorHierarchy(rootControllerDescriptor, new AssemblyNameAdder( assemblyNames), null);
-            PrivaRio.IconManager = new IconManager(assemblyNames);
+            IXCafe.IconManager = new IconManager(assemblyNames);
 
 			// create controllers
 			// both MainController and RootController are static controllers that exist
@@ -798,7 +798,7 @@ namespace AlraVia.Cafe.Controllers
 			// go get all static options
             foreach (IController staticController in GetIterator(ControllerIteratorMode.StaticControllers))
             {
-                PrivaRio.OptionManager.AddOptions(staticController.GetOptions());
+                IXCafe.OptionManager.AddOptions(staticController.GetOptions());
             }
         }
 
@@ -824,7 +824,7 @@ namespace AlraVia.Cafe.Controllers
 				if ( appController is IAppController )
 				{
 				    hasApplicationControllers = true;
-				    PrivaRio.OptionManager.AddOptions( appController.GetOptions() );
+				    IXCafe.OptionManager.AddOptions( appController.GetOptions() );
 					// Options are registered before login so the controller can read them while
 					// logging in.
 					AppControllerLoginResult loginResult = (appController as IAppController).Login(commandLineArguments);
@@ -1110,7 +1110,7 @@ namespace AlraVia.Cafe.Controllers
         {
             public DebugModeOption()
             {
-                text = PrivaRio.GetString("CafeRootController.DebugModeOption.Text");
+                text = IXCafe.GetString("CafeRootController.DebugModeOption.Text");
                 type = typeof(Boolean);
                 // The default is true, but the current value is set to false.
                 optionValue = true;
@@ -1156,8 +1156,8 @@ namespace AlraVia.Cafe.Controllers
 			Version os = Environment.OSVersion.Version;
 			Version clr = Environment.Version;
 			CafeLog.WriteMessage(LogType.ImpNote, "Platform: \"" + Environment.OSVersion.Platform + "\".");
-			CafeLog.WriteMessage(LogType._notifications, "OS Version: \"" + os.Major + "." + os.Minor + " (Build " + os.Build + ")\".");
-			CafeLog.WriteMessage(LogType._notifications, "CLR Version: \"" + clr.Major + "." + clr.Minor + " (Build " + clr.Build + ")\".");
+			CafeLog.WriteMessage(LogType.ImpNote, "OS Version: \"" + os.Major + "." + os.Minor + " (Build " + os.Build + ")\".");
+			CafeLog.WriteMessage(LogType.ImpNote, "CLR Version: \"" + clr.Major + "." + clr.Minor + " (Build " + clr.Build + ")\".");
 			CafeLog.WriteMessage(LogType.ImpNote, "Product name: \"" + Application.ProductName + "\".");
             CafeLog.WriteMessage(LogType.ImpNote, "Product version: \"" + Application.ProductVersion + "\".");
             CafeLog.WriteMessage(LogType.ImpNote, "Current culture: \"" + Application.CurrentCulture.DisplayName + "\".");

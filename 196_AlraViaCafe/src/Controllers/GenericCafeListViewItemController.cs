@@ -4,8 +4,6 @@ using AlraVia.Cafe.Exceptions;
 using AlraVia.Cafe.Events;
 using AlraVia.Cafe.Config;
 using AlraVia.Cafe.Model.Xml;
-using AlraVia.Cafe.Business;
-using AlraVia.Cafe.Model.Xml.Meta;
 
 namespace AlraVia.Cafe.Controllers
 {

@@ -4,9 +4,7 @@ using AlraVia.Cafe.Model;
 using AlraVia.Cafe.Events;
 using AlraVia.Cafe.Config;
 using AlraVia.Cafe.Controllers;
-using AlraVia.Cafe.DocTypes;
 using AlraVia.Cafe.Actions;
-using AlraVia.Cafe.Lib.Console;
 using System.Security.Cryptography;
 
 namespace AlraVia.Cafe.Controllers
@@ -37,7 +35,7 @@ namespace AlraVia.Cafe.Controllers
             {
                 this.controller = controller;
 
-                text = PrivaRio.GetString( "ServletController.ReloadAction.Text" );
+                text = IXCafe.GetString( "ServletController.ReloadAction.Text" );
                 MainMenuOrder = ActionMainMenuOrder.DataDictionary;
                 SubMenuMergeOrder = ActionMergeOrder.Pos20;
                 ToolbarMergeOrder = ActionMergeOrder.Pos70;
@@ -54,7 +52,7 @@ namespace AlraVia.Cafe.Controllers
                 {
                     if ( 0 < this.controller.Views.Count )
                     {
-                        return PrivaRio.GetString( "ServletController.ReloadAction.ShortText" ) + " " + this.controller.Views[0].Title;
+                        return IXCafe.GetString( "ServletController.ReloadAction.ShortText" ) + " " + this.controller.Views[0].Title;
                     }
                     else
                     {

@@ -3,9 +3,6 @@ using AlraVia.Cafe.Util;
 using AlraVia.Cafe.Events;
 using AlraVia.Cafe.Views;
 using System.Windows.Forms;
-using AlraVia.Cafe.Lib.Net;
-using AlraVia.Cafe.Lib.Net.CAPI;
-using AlraVia.Cafe.Lib.Console;
 
 namespace AlraVia.Cafe.Controllers {
 	/// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using AlraVia.Cafe.Forms;
-using AlraVia.Cafe.Lib.Console;
 
 
 

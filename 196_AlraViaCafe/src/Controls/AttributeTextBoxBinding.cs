@@ -4,8 +4,6 @@ using System.Windows.Forms;
 using AlraVia.Cafe.Model;
 using System.Drawing;
 using AlraVia.Cafe.Forms;
-using AlraVia.Cafe.Document;
-using AlraVia.Cafe.Model.Search;
 
 namespace AlraVia.Cafe.Controls
 {

@@ -32,7 +32,7 @@ namespace AlraVia.Cafe.Controls
                 appState.AfterOptionChange += appStateOptionChangeHandler;
             }
 
-            IOption langOption = IXCafe.IXCafe.OptionManager.GetOption("ConfigLanguageOption");
+            IOption langOption = IXCafe.OptionManager.GetOption("ConfigLanguageOption");
             if (langOption != null && langOption.Value != null)
                 currentLangCode = langOption.Value as string;
             
@@ -84,7 +84,7 @@ namespace AlraVia.Cafe.Controls
                 }
             }
 
-            this.Text = IXCafe.IXCafe.FormatString("LocalizeGroupBox.LocalizableTexts", englishName);
+            this.Text = IXCafe.FormatString("LocalizeGroupBox.LocalizableTexts", englishName);
         }
 
         /// <summary>

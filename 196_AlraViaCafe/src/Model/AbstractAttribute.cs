@@ -5,11 +5,7 @@ namespace AlraVia.Cafe.Model
 	using System;
 	using System.Diagnostics;
 
-	using AlraVia.Cafe.Command;
-	using AlraVia.Cafe.History;
-	using AlraVia.Cafe.ModelSupport;
 	using AlraVia.Cafe.Options;
-	using AlraVia.Cafe.Mementos;
 	using AlraVia.Cafe.Util;
 
 	#endregion
@@ -38,7 +34,7 @@ namespace AlraVia.Cafe.Model
 		private bool			isMandatory				= false;
 		private bool			enableValidation		= true;
 		private bool			enableWriteThrough 		= true;
-		private PersistenceMode persistenceMode 		= PersistenceMode.NotSpecified;
+		private PersistenceMode persistenceMode 		= PersistenceMode.Unspecified;
 		private bool			isPersistent 			= false;
 		private bool			isSystemType 			= false;
 		private bool			valueTransportable		= false;

@@ -1017,8 +1017,8 @@ namespace AlraVia.Cafe.Model
                             string errorMessage = CreateGeneralErrorMessage();
                             error = new ValidateError(errorType, "", errorMessage);
 
-                            CafeLog.WriteMessage(LogType.Trace, errorMessage,
-                                                 PrivaRio.FormatString(
+                            CafeLog.WriteMessage(LogType.Info, errorMessage,
+                                                 IXCafe.FormatString(
                                                      "Generic.AbstractModelItem.ConsistencyCheckError", errorMessage),
                                                  false);
                         }

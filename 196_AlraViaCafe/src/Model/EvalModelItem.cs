@@ -1,8 +1,6 @@
 using System;
 using System.Reflection;
-using AlraVia.Cafe.Metadata;
 using AlraVia.Cafe.Events;
-using AlraVia.Cafe.Events.Publishing.RuntimeEvents;
 
 namespace AlraVia.Cafe.Model
 {

@@ -1,7 +1,5 @@
 using System;
 using System.IO;	// for FileInfo
-using AlraVia.Cafe.Spring;
-using AlraVia.Cafe.Metadata;
 
 namespace AlraVia.Cafe.Model
 {

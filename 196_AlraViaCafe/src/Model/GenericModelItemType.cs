@@ -1,7 +1,5 @@
-using AlraVia.Cafe.Database;
 using AlraVia.Cafe.Model;
 using AlraVia.Cafe.Events;
-using AlraVia.Cafe.Spring;
 
 namespace AlraVia.Cafe.Model
 {

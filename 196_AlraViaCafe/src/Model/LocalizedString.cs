@@ -3,8 +3,6 @@ using System.Collections;
 using System.Globalization;
 using System.ComponentModel;
 
-using AlraVia.Cafe.Spring;
-using AlraVia.Cafe.PropertySchema;
 
 namespace AlraVia.Cafe.Model
 {

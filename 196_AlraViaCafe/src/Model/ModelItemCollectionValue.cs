@@ -1,6 +1,5 @@
 using System;
 using AlraVia.Cafe.Exceptions;
-using AlraVia.Cafe.Log;
 
 
 
@@ -244,7 +243,7 @@ namespace AlraVia.Cafe.Model
 			ModelItemCollectionValue att = null;
 			// A non-default persistence mode is carried over as a mode; otherwise the by-reference
 			// flag is used. Only settings are cloned, not the items.
-			if (PersistenceMode.Default != PersistenceMode)
+			if (PersistenceMode.Unspecified != PersistenceMode)
 			{
 				att = new ModelItemCollectionValue(this.Name, Type, this.col.KeyMode, this.PersistenceMode);
 			}

@@ -1,9 +1,5 @@
 namespace AlraVia.Cafe.Model
 {
-	using AlraVia.Cafe.Logger;
-	using AlraVia.Cafe.Framework;
-	using AlraVia.Cafe.RefenceData;
-	using AlraVia.Cafe.Properties;
 
 	public class ModelItemUndoState
 	{

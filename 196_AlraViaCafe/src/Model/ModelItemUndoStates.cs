@@ -68,7 +68,7 @@ namespace AlraVia.Cafe.Model
                 ModelItemState state = undoState.state;
                 // Once the item has left New, restoring New would make it count as unsaved again,
                 // so it is treated as saved instead.
-                if ((state == ModelItemState.New) && (modelItem.State != ModelItemState.New))
+                if ((state == ModelItemState.NewlyCreated) && (modelItem.State != ModelItemState.NewlyCreated))
                 {
                     // make sure the model item is not considered 'new'
                     state = ModelItemState.SavedAndLoaded;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using AlraVia.Cafe.Client;
 
 namespace AlraVia.Cafe.Model
 {
@@ -82,7 +81,7 @@ namespace AlraVia.Cafe.Model
                 {
                     // Clearing Modified also resets a nested item that this attribute owns by
                     // value. Items in the SavedAndLoaded or New state are left alone.
-                    if (val is IModelItem && (val as IModelItem).State != ModelItemState.SavedAndLoaded && (val as IModelItem).State != ModelItemState.New && !this.IsByReference)
+                    if (val is IModelItem && (val as IModelItem).State != ModelItemState.SavedAndLoaded && (val as IModelItem).State != ModelItemState.NewlyCreated && !this.IsByReference)
                     {
                         (val as IModelItem).ResetState(true);
                     }

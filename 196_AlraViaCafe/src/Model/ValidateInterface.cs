@@ -28,7 +28,9 @@ namespace AlraVia.Cafe.Model
         Unknown,
         User,
         Internal,
-        SubModelItem
+        SubModelItem,
+        Invalid,
+        Error = Invalid
     }
 
     /// <summary>

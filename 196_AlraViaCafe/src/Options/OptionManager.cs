@@ -286,7 +286,7 @@ namespace AlraVia.Cafe.Options {
         public void WriteLoggingIntro(IOption option) {
             // A null option value would make ConvertOptionValueToString throw while this message
             // is built.
-            CafeLog.WriteMessage(LogType.Optional, "Option \"" + option.Id + "\": Name = \"" + option.Text + "\", Value = \"" + ConvertOptionValueToString(option.Value) + "\".");
+            CafeLog.WriteMessage(LogType.Info, "Option \"" + option.Id + "\": Name = \"" + option.Text + "\", Value = \"" + ConvertOptionValueToString(option.Value) + "\".");
         }
 
         #endregion

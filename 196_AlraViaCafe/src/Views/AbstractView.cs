@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using IXCafe;
 using AlraVia.Cafe.Actions;
 using AlraVia.Cafe.Config;
 using AlraVia.Cafe.Controllers;
@@ -186,7 +185,7 @@ namespace AlraVia.Cafe.Views
             {
                 if (Descriptor.HelpContext != "")
                 {
-                    HelpManager.SetHelpTopic(this, Descriptor.HelpContext);
+                    IXCafe.HelpManager.SetHelpTopic(this, Descriptor.HelpContext);
                 }
                 return true;
             }

@@ -125,7 +125,7 @@ namespace AlraVia.Cafe.Views
 			errorProviderForErrors.BlinkStyle = ErrorBlinkStyle.NeverBlink;
 			errorProviderForWarnings = new ErrorProvider();
 			errorProviderForWarnings.BlinkStyle = ErrorBlinkStyle.NeverBlink;
-			errorProviderForWarnings.Icon = PrivaRio.IconManager.GetStandardIcon(MessageBoxIcon.Warning);
+			errorProviderForWarnings.Icon = IXCafe.IconManager.GetStandardIcon(MessageBoxIcon.Warning);
 
 			firstControlEnter = new EventHandler(FirstControl_Enter);
 		}
@@ -515,7 +515,7 @@ namespace AlraVia.Cafe.Views
 					if (!SupportsModelItem(modelItem))
 					{
 						supportsModelItems = false;
-						string logMessage = PrivaRio.FormatString("BasePropertyView.ModelItemNotSupported", modelItem.Identifier, this.GetType().FullName);
+						string logMessage = IXCafe.FormatString("BasePropertyView.ModelItemNotSupported", modelItem.Identifier, this.GetType().FullName);
 						CafeLog.WriteMessage(LogType.Info, logMessage);
 						break;
 					}
@@ -819,7 +819,7 @@ namespace AlraVia.Cafe.Views
 				}
 				catch (Exception exc)
 				{
-					string logMessage = PrivaRio.FormatString("BasePropertyView.UpdateView.Exception", Title, exc.Message);
+					string logMessage = IXCafe.FormatString("BasePropertyView.UpdateView.Exception", Title, exc.Message);
 					CafeLog.WriteMessage(LogType.Error, exc, logMessage, false);
 
 					//Use Internal instead of Invalid. Internal means that this gui cannot be shown, e.g. because of some internal update error. 

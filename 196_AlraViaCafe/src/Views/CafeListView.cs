@@ -821,7 +821,7 @@ namespace AlraVia.Cafe.Views
                 selectEventData.AddNavigationHistory = false;
                 selectEventData.UpdateAreas = SendSelectionAppEvents;
                 selectEventData.SelectedAreaType = this.Descriptor.AreaType;
-                SelectEvent selectEvent = new SelectEvent(this, selectEventData, null);
+                SelectEvent selectEvent = new SelectEvent(this, selectEventData, (IController)null);
                 if (Controller != null)
                 {
                     Controller.ProcessAppEvent(selectEvent);
@@ -1458,9 +1458,9 @@ namespace AlraVia.Cafe.Views
                 compare = 0;
                 // Items inserted at Top or Bottom (InsertOrder other than InNormalSortOrder) come
                 // first in ascending order and last in descending order, whatever their values.
-                if (listViewItem1.InsertOrder != InsertOrder.InNormalSortOrder)
+                if (listViewItem1.InsertOrder != InsertOrder.Sorted)
                     compare = cafeListView.InternalSortOrder == SortOrder.Ascending ? -1 : 1;
-                else if (listViewItem2.InsertOrder != InsertOrder.InNormalSortOrder)
+                else if (listViewItem2.InsertOrder != InsertOrder.Sorted)
                     compare = cafeListView.InternalSortOrder == SortOrder.Ascending ? 1 : -1;
                 else if (firstObject is string)
                     compare = CompareStrings(firstObject as string, secondObject as string, cafeListView.InternalSortOrder);
@@ -1851,7 +1851,7 @@ namespace AlraVia.Cafe.Views
                 {
                     Items.Insert(index, cafeListViewItem);
                 }
-                else if (insertOrder != InsertOrder.InNormalSortOrder)
+                else if (insertOrder != InsertOrder.Sorted)
                 {
                     // Top and Bottom inserts ignore index, and the InsertOrder is kept on the item
                     // so the comparer leaves it pinned there.

@@ -10,7 +10,6 @@ using Crownwood.DotNetMagic.Common;
 using Crownwood.DotNetMagic.Controls;
 using Crownwood.DotNetMagic.Docking;
 using Crownwood.DotNetMagic.Forms;
-using Crownwood.DotNetMagic.Win32;
 using AlraVia.Cafe.Actions;
 using AlraVia.Cafe.Config;
 using AlraVia.Cafe.Controllers;

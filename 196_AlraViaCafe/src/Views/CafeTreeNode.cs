@@ -246,7 +246,7 @@ namespace AlraVia.Cafe.Views
 			// While a placeholder child is present no real node is added; the children appear when
 			// the placeholder is replaced on expand.
 			if (!this.hasDummyChildNode && controller.Descriptor.DisplayType == ControllerDisplayType.TreeView
-				&& controller.Visibility == Visibility.Visible)
+				&& controller.Visibility == ControllerVisibility.Visible)
 			{
 				CafeTreeNode childNode = new CafeTreeNode(controller, this.TreeView as CafeTreeView);
 				controller.Views.Add(childNode);
@@ -497,7 +497,7 @@ namespace AlraVia.Cafe.Views
 		private void RecursiveExpandData(IController controller)
 		{
 			if (controller.Descriptor.DisplayType == ControllerDisplayType.TreeView 
-				&& controller.Visibility == Visibility.Visible)
+				&& controller.Visibility == ControllerVisibility.Visible)
 			{
 				CafeTreeNode cafeTreeNode = new CafeTreeNode(controller, this.TreeView as CafeTreeView);
 				this.Insert(cafeTreeNode, controller.InsertOrder, controller.InsertIndex);
@@ -578,7 +578,7 @@ namespace AlraVia.Cafe.Views
 		{
 			if (controller.Descriptor.DisplayType == ControllerDisplayType.TreeView)
 			{
-				if (controller.Visibility == Visibility.Visible)
+				if (controller.Visibility == ControllerVisibility.Visible)
 					controllers.Add(controller);
 			}
 			else
@@ -619,7 +619,7 @@ namespace AlraVia.Cafe.Views
 			public ExpandAllAction(CafeTreeNode view)
 			{
 				this.view = view;
-				this.text = PrivaRio.GetString("CafeTreeNode.ExpandAllAction.Text");
+				this.text = IXCafe.GetString("CafeTreeNode.ExpandAllAction.Text");
 				this.multiMode = ActionMultiMode.None;
 				this.MainMenuOrder = ActionMainMenuOrder.View;
 				this.SubMenuMergeOrder = ActionMergeOrder.Pos60;

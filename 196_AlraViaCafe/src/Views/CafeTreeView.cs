@@ -10,7 +10,6 @@ using AlraVia.Cafe.CopyPaste;
 using AlraVia.Cafe.Events;
 using AlraVia.Cafe.Exceptions;
 using AlraVia.Cafe.Options;
-using AlraVia.Cafe.Scripting;
 using AlraVia.Cafe.Icons;
 using AlraVia.Cafe.Util;
 

@@ -6,7 +6,6 @@ using Crownwood.DotNetMagic.Controls;
 
 using AlraVia.Cafe;
 using AlraVia.Cafe.Controllers;
-using AlraVia.Cafe.Language;
 using AlraVia.Cafe.Events;
 using AlraVia.Cafe.Actions;
 using AlraVia.Cafe.Config;

@@ -8,7 +8,6 @@ using Crownwood.DotNetMagic.Controls;
 
 using AlraVia.Cafe;
 using AlraVia.Cafe.Controllers;
-using AlraVia.Cafe.Language;
 using AlraVia.Cafe.Events;
 using AlraVia.Cafe.Actions;
 

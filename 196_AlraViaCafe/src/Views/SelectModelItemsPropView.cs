@@ -4,7 +4,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 
-using AlraVia.Cafe.Rendering;
 using AlraVia.Cafe.Config;
 using AlraVia.Cafe.Controllers;
 using AlraVia.Cafe.Forms;

@@ -1090,11 +1090,11 @@ namespace AlraVia.Cafe.Views
 							{
 								if ( singleSelect )
 								{
-									view.SetText( PrivaRio.GetString( "ViewHandler.NothingToDisplay" ) );
+									view.SetText( IXCafe.GetString( "ViewHandler.NothingToDisplay" ) );
 								}
 								else
 								{
-									view.SetText( PrivaRio.GetString( "ViewHandler.NoCommonProperties" ) );
+									view.SetText( IXCafe.GetString( "ViewHandler.NoCommonProperties" ) );
 								}
 							}
 
@@ -1823,7 +1823,7 @@ namespace AlraVia.Cafe.Views
 			else
 			{
 				// cannot create an edit control -> transmit an error message
-				String msgId = PrivaRio.FormatString( "ViewHandler.HandleEditModelItemEvent.NoViewDescriptor", editEvent.Sender.GetType().FullName );
+				String msgId = IXCafe.FormatString( "ViewHandler.HandleEditModelItemEvent.NoViewDescriptor", editEvent.Sender.GetType().FullName );
 				CafeLog.WriteMessage( LogType.UserWarning, msgId );
 
 				editEvent.State = AppEventState.ProcessedFailed;
@@ -1891,7 +1891,7 @@ namespace AlraVia.Cafe.Views
 			// created for it; otherwise an ApplicationException is thrown.
 			if( !areaMap.ContainsKey(viewDesc.AreaType) )
             {
-                throw new ApplicationException(PrivaRio.FormatString("ViewHandler.MsgAreaNotRegistered", viewDesc.AreaType.ToString()));
+                throw new ApplicationException(IXCafe.FormatString("ViewHandler.MsgAreaNotRegistered", viewDesc.AreaType.ToString()));
             }
 			IViewContainer viewContainer = areaMap[viewDesc.AreaType] as IViewContainer;
 
@@ -1932,7 +1932,7 @@ namespace AlraVia.Cafe.Views
 				}
 				catch( CafeException e )
 				{
-					String message = PrivaRio.FormatString( "ViewHandler.CreateViewFailed", e.Message );
+					String message = IXCafe.FormatString( "ViewHandler.CreateViewFailed", e.Message );
 					MessageEvent evt = new MessageEvent( this, message, e, MessageEventType.SystemErrorDetails );
 					controller.ProcessAppEvent( evt );
 				}
@@ -1945,21 +1945,21 @@ namespace AlraVia.Cafe.Views
 					{
 						CafeException cc = te.InnerException as CafeException;
 
-						String message = PrivaRio.FormatString( "ViewHandler.CreateViewFailed", cc.Message );
+						String message = IXCafe.FormatString( "ViewHandler.CreateViewFailed", cc.Message );
 						MessageEvent evt = new MessageEvent( this, message, cc, MessageEventType.SystemErrorDetails );
 						controller.ProcessAppEvent( evt );
 					}
 					else
 					{
 						Exception ex = te;
-						String message = PrivaRio.FormatString( "ViewHandler.CreateViewFailed", ex.Message );
+						String message = IXCafe.FormatString( "ViewHandler.CreateViewFailed", ex.Message );
 						MessageEvent evt = new MessageEvent( this, message, MessageEventType.SystemError );
 						controller.ProcessAppEvent( evt );
 					}
 				}
 				catch( Exception ex )
 				{
-					String message = PrivaRio.FormatString( "ViewHandler.CreateViewFailed", ex.Message );
+					String message = IXCafe.FormatString( "ViewHandler.CreateViewFailed", ex.Message );
 					MessageEvent evt = new MessageEvent( this, message, MessageEventType.SystemError );
 					controller.ProcessAppEvent( evt );
 				}
@@ -1988,7 +1988,7 @@ namespace AlraVia.Cafe.Views
 				    }
 
                     // options are only added to the list when they are actually needed -> save memory
-				    PrivaRio.OptionManager.AddOptions( foundView.GetOptions() );
+				    IXCafe.OptionManager.AddOptions( foundView.GetOptions() );
 				    wasCreated = true;
                 }
 			}
@@ -2127,11 +2127,11 @@ namespace AlraVia.Cafe.Views
 				string area = controller.Descriptor.DisplayName;
 				if ( area != "" )
 				{
-					propertiesAreaView.Title = PrivaRio.FormatString( "ViewHandler.PropertiesOf", area );
+					propertiesAreaView.Title = IXCafe.FormatString( "ViewHandler.PropertiesOf", area );
 					return;
 				}
 			}
-			propertiesAreaView.Title = PrivaRio.GetString( "ViewHandler.Properties" );
+			propertiesAreaView.Title = IXCafe.GetString( "ViewHandler.Properties" );
 		}
 
 		private void SetActiveListAreaTab( ControllerCollection controllerCollection )
@@ -2224,12 +2224,12 @@ namespace AlraVia.Cafe.Views
 				( selectedControllerCollection.Count != 1 || 
 				openController != selectedControllerCollection[ 0 ] ) )
 			{
-				result = PrivaRio.FormatString( "ViewHandler.ObjectsSelected", 
+				result = IXCafe.FormatString( "ViewHandler.ObjectsSelected", 
 					selectedControllerCollection.Count.ToString() );
 			}
 			else if ( cafeListView != null )
 			{
-				result = PrivaRio.FormatString( "ViewHandler.ObjectsInFolder", 
+				result = IXCafe.FormatString( "ViewHandler.ObjectsInFolder", 
 					cafeListView.Items.Count.ToString() );
 			}
 

@@ -1,6 +1,4 @@
 using System;
-using AlraVia.Cafe.Model.XmlWrapper;
-using AlraVia.Cafe.Client;
 
 namespace AlraVia.Cafe.Model.Serialize
 {

@@ -596,7 +596,7 @@ namespace AlraVia.Cafe.Model.Xml
         /// <param name="parentNodePath">search path - separated using slash ('/').</param>
         /// <param name="create">create XMLElement if it does not exist</param>
         /// <returns>null if no xmlNode could be found, a valid pointer to an xmlNode if found</returns>
-        public static XmlNode GetFirstXmlChildNodeByName(XmlNode xmlNode, string parentNodePath, bool create)
+        public static XmlNode GetFirstXmlChildNodeByName(XmlNode xmlNode, string parentNodePath, bool create = false)
         {
             // split parentNodePath
             string[] nodeNames = parentNodePath.Split(new char[] { '/' });

@@ -248,7 +248,7 @@ namespace AlraVia.Cafe.Model.Xml
 
                     string parentPath = "";
                     string name = "";
-                    XmlAttributeDescriptor.SplitNodePath(modelItemAttribute.SourceName, out parentPath, out name);
+                    XmlAttributeDescriptor.SplitNodePath(modelItemAttribute.SourceName, ref parentPath, ref name);
                     XmlNode directParentXmlNode = XmlNode;
                     // A source name such as "items/item" places the collection under an "items"
                     // element, created if missing.
