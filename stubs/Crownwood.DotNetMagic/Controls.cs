@@ -137,7 +137,7 @@ namespace Crownwood.DotNetMagic.Controls
     }
 
     /// <summary>Tabbed groups that hold one leaf, shown filling the control.</summary>
-    public class TabbedGroups : UserControl
+    public class TabbedGroups : UserControl, ISupportInitialize
     {
         public delegate void PageCloseRequestHandler(TabbedGroups tg, TGCloseRequestEventArgs e);
         public event PageCloseRequestHandler PageCloseRequest;
@@ -172,6 +172,14 @@ namespace Crownwood.DotNetMagic.Controls
                 foreach (TabGroupLeaf each in rootSequence)
                     each.TabControl.HideTabsMode = value == DisplayTabModes.HideAll ? HideTabsModes.HideAlways : HideTabsModes.ShowAlways;
             }
+        }
+
+        public void BeginInit() { }
+
+        /// <summary>With AtLeastOneLeaf the single leaf becomes the active one when none is set.</summary>
+        public void EndInit()
+        {
+            if (activeLeaf == null && AtLeastOneLeaf) activeLeaf = leaf;
         }
 
         public TabGroupLeaf FirstLeaf() { return rootSequence.Count > 0 ? (TabGroupLeaf)rootSequence[0] : null; }

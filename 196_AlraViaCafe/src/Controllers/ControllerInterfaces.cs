@@ -12,8 +12,9 @@ using AlraVia.Cafe.Views;
 namespace AlraVia.Cafe.Controllers
 {
 	public enum ControllerChildrenType { Unknown, Static, Dynamic }
-	public enum ControllerVisibility { Visible, Invisible, Tree, ViewList, Unavailable }
-	public enum AppControllerLoginResult { Success, OK, Cancel }
+	/// <summary>Where a controller shows: Visible (the same as Tree) in the navigation tree, ViewList only in lists.</summary>
+	public enum ControllerVisibility { Visible, Tree = Visible, Invisible, ViewList, Unavailable }
+	public enum AppControllerLoginResult { Success, OK = Success, Cancel }
 
 	/// <summary>Which controllers an iterator visits and how.</summary>
 	[Flags]

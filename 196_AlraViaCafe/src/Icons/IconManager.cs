@@ -593,6 +593,8 @@ namespace AlraVia.Cafe.Icons
         /// </summary>
         public static Bitmap IconToAlphaBitmap(Icon ico)
         {
+            // GetIconInfo is a Windows call; elsewhere the icon's own bitmap is used.
+            if (Environment.OSVersion.Platform != PlatformID.Win32NT) return ico.ToBitmap();
             ICONINFO info;
             GetIconInfo(ico.Handle, out info);
             Bitmap bmp = System.Drawing.Image.FromHbitmap(info.hbmColor);

@@ -41,8 +41,11 @@ namespace AlraVia.Cafe.Model
 			return null;
 		}
 
+		/// <summary>Adds the attribute; an item's own attributes get the item as their parent.</summary>
 		public void Add(AbstractAttribute attribute)
 		{
+			if (owner != null)
+				attribute.ParentItem = owner;
 			list.Add(attribute);
 			byName[attribute.Name] = attribute;
 		}

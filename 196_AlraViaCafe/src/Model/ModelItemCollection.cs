@@ -313,6 +313,19 @@ namespace AlraVia.Cafe.Model
 
 		#region Model item members
 
+		/// <summary>A collection is named by its source name; it has no identifier attribute.</summary>
+		public override string Identifier
+		{
+			get { return sourceName; }
+			set { sourceName = value; }
+		}
+
+		public override string DisplayIdentifier
+		{
+			get { return sourceName; }
+			set { sourceName = value; }
+		}
+
 		/// <summary>The items of the collection and, with PerformRecursive, their sub items.</summary>
 		public override IEnumerable GetSubItems(EnumerationMode mode)
 		{
