@@ -40,7 +40,11 @@ namespace Crownwood.DotNetMagic.Controls
             {
                 if (control != null) Controls.Remove(control);
                 control = value;
-                if (control != null) { control.Dock = DockStyle.Fill; Controls.Add(control); }
+                if (control != null)
+                {
+                    control.Dock = DockStyle.Fill;
+                    Controls.Add(control);
+                }
             }
         }
     }
@@ -56,8 +60,19 @@ namespace Crownwood.DotNetMagic.Controls
         public bool Contains(TabPage page) { return List.Contains(page); }
         public int IndexOf(TabPage page) { return List.IndexOf(page); }
         public void Remove(TabPage page) { List.Remove(page); }
-        protected override void OnInsertComplete(int index, object value) { owner.BaseTabPages.Insert(index, (TabPage)value); }
-        protected override void OnRemoveComplete(int index, object value) { owner.BaseTabPages.Remove((TabPage)value); }
+        protected override void OnInsertComplete(int index, object value)
+        {
+            owner.BaseTabPages.Insert(index, (TabPage)value);
+            if (owner.SelectedTab == null) owner.SelectedTab = (TabPage)value;
+            ShowSelected();
+        }
+        protected override void OnRemoveComplete(int index, object value) { owner.BaseTabPages.Remove((TabPage)value); ShowSelected(); }
+
+        // The selected page is shown, also when it took the place of a removed selected page.
+        private void ShowSelected()
+        {
+            owner.Reselect();
+        }
         protected override void OnClearComplete() { owner.BaseTabPages.Clear(); }
     }
 
@@ -79,18 +94,11 @@ namespace Crownwood.DotNetMagic.Controls
         public event EventHandler PageLostFocus;
         private HideTabsModes hideTabsMode;
 
-        /// <summary>With HideAlways the tab headers are hidden and only the page shows.</summary>
+        /// <summary>Whether the tab headers hide; the stand-in always draws them.</summary>
         public HideTabsModes HideTabsMode
         {
             get { return hideTabsMode; }
-            set
-            {
-                hideTabsMode = value;
-                bool hide = value == HideTabsModes.HideAlways;
-                Appearance = hide ? TabAppearance.FlatButtons : TabAppearance.Normal;
-                ItemSize = hide ? new Size(0, 1) : Size.Empty;
-                SizeMode = hide ? TabSizeMode.Fixed : TabSizeMode.Normal;
-            }
+            set { hideTabsMode = value; }
         }
 
         protected override void OnControlAdded(ControlEventArgs e)
@@ -103,14 +111,29 @@ namespace Crownwood.DotNetMagic.Controls
         public event SelectTabHandler SelectionChanging;
         public event SelectTabHandler SelectionChanged;
 
+        private bool reselecting;
+
+        /// <summary>Selects the selected page again, so that the page shown is the selected one.</summary>
+        internal void Reselect()
+        {
+            int index = SelectedIndex;
+            if (index < 0 || reselecting) return;
+            reselecting = true;
+            SelectedIndex = -1;
+            SelectedIndex = index;
+            reselecting = false;
+        }
+
         protected override void OnSelecting(TabControlCancelEventArgs e)
         {
+            if (reselecting) return;
             if (SelectionChanging != null) SelectionChanging(this, lastSelected, e.TabPage as TabPage);
             base.OnSelecting(e);
         }
 
         protected override void OnSelectedIndexChanged(EventArgs e)
         {
+            if (reselecting) { base.OnSelectedIndexChanged(e); return; }
             TabPage old = lastSelected;
             lastSelected = SelectedTab;
             base.OnSelectedIndexChanged(e);
@@ -162,7 +185,7 @@ namespace Crownwood.DotNetMagic.Controls
         public bool LayoutLock { get; set; }
         public VisualStyle Style { get; set; }
 
-        /// <summary>With HideAll the tab headers of the leaves are hidden.</summary>
+        /// <summary>Whether the tab headers of the leaves hide (see TabControl.HideTabsMode).</summary>
         public DisplayTabModes DisplayTabMode
         {
             get { return displayTabMode; }

@@ -12,8 +12,8 @@ using AlraVia.Cafe.Views;
 namespace AlraVia.Cafe.Controllers
 {
 	public enum ControllerChildrenType { Unknown, Static, Dynamic }
-	/// <summary>Where a controller shows: Visible (the same as Tree) in the navigation tree, ViewList only in lists.</summary>
-	public enum ControllerVisibility { Visible, Tree = Visible, Invisible, ViewList, Unavailable }
+	/// <summary>Whether a controller shows: Visible (also read as Tree and ViewList) in the tree, where its descriptor asks for a tree node, and in lists; Invisible nowhere; Unavailable not even for choosing.</summary>
+	public enum ControllerVisibility { Visible, Tree = Visible, ViewList = Visible, Invisible, Unavailable }
 	public enum AppControllerLoginResult { Success, OK = Success, Cancel }
 
 	/// <summary>Which controllers an iterator visits and how.</summary>

@@ -191,18 +191,6 @@ namespace AlraVia.Cafe.Model
 			return null;
 		}
 
-		/// <summary>Tells the parent item and the listeners that an item came in.</summary>
-		public void OnAdded(IModelItem item)
-		{
-			OnChanged();
-		}
-
-		/// <summary>Tells the parent item and the listeners that an item went out.</summary>
-		public void OnRemoved(IModelItem item)
-		{
-			OnChanged();
-		}
-
 		/// <summary>Sets the state from the items: Modified when one of them is new or modified or an item was deleted.</summary>
 		public void RefreshState()
 		{
