@@ -122,6 +122,10 @@ namespace Crownwood.DotNetMagic.Controls
             SelectedIndex = -1;
             SelectedIndex = index;
             reselecting = false;
+            // A page that came to be selected by adding or removing pages is reported like a click.
+            TabPage old = lastSelected;
+            lastSelected = SelectedTab;
+            if (old != lastSelected && SelectionChanged != null) SelectionChanged(this, old, lastSelected);
         }
 
         protected override void OnSelecting(TabControlCancelEventArgs e)

@@ -1,0 +1,191 @@
+using System;
+using System.Linq;
+using System.Windows.Forms;
+using AlraVia.Cafe.Commands;
+using AlraVia.Cafe.Config;
+using AlraVia.Cafe.Controllers;
+using AlraVia.Cafe.Events;
+using AlraVia.Cafe.Model;
+using AlraVia.Cafe.Views;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	/// <summary>
+	/// The Cafe framework (PrivaRio) as an application joins it: a root controller reads the
+	/// configuration, logs in its application controller and opens the main form; views and
+	/// commands are then driven by the events that the views send.
+	/// </summary>
+	public class CafeTests : IClassFixture<CafeTests.Library>
+	{
+		/// <summary>
+		/// One application for the tests of this class (Windows Forms keeps the idle handlers of
+		/// an application for the life of the process); each test leaves the library as it found it.
+		/// </summary>
+		public class Library
+		{
+			public readonly CafeTestApplication App;
+
+			public Library()
+			{
+				CafeTestApplication.EnsureDisplay();
+				string config = CafeTestApplication.WriteConfig(TestFiles.NewFolder(),
+					"<library name='City'><book name='b1' title='One'/><book name='b2' title='Two'/><book name='b3' title='Three'/></library>");
+				App = new CafeTestApplication(config);
+				Assert.True(App.Start(new string[0]));
+				App.MainForm.Show();
+				Pump();
+			}
+		}
+
+		private readonly CafeTestApplication app;
+		private readonly IController books;
+
+		public CafeTests(Library library)
+		{
+			app = library.App;
+			books = app.AppControllers[0].Children[0];
+		}
+
+		private static void Pump()
+		{
+			for (int i = 0; i < 20; i++)
+			{
+				Application.DoEvents();
+				Application.RaiseIdle(EventArgs.Empty);
+			}
+		}
+
+		private static T Find<T>(Control parent) where T : Control
+		{
+			foreach (Control child in parent.Controls)
+			{
+				T found = child as T ?? Find<T>(child);
+				if (found != null)
+					return found;
+			}
+			return null;
+		}
+
+		private string[] BookNames()
+		{
+			return books.ModelItemCollection.Cast<IModelItem>().Select(b => b.Identifier).ToArray();
+		}
+
+		private void Run(ICommand command)
+		{
+			books.ProcessAppEvent(new CommandEvent(books, command));
+		}
+
+		/// <summary>Undoes or redoes the last command the way the Undo and Redo actions do.</summary>
+		private void Run(CommandEventMode mode)
+		{
+			ICommand command = mode == CommandEventMode.Undo ? app.CommandHistory.Undo(true) : app.CommandHistory.Redo(true);
+			books.ProcessAppEvent(new CommandEvent(books, command, mode));
+		}
+
+		private void Select(IController controller, AreaType area)
+		{
+			SelectEventData data = new SelectEventData { SelectedAreaType = area };
+			controller.ProcessAppEvent(area == AreaType.Navigation ? new SelectOpenEvent(this, data, controller) : new SelectEvent(this, data, controller));
+			Pump();
+		}
+
+		[Fact]
+		public void MainFormOpensWithMenusToolbarTreeAndAreas()
+		{
+			MenuStrip menu = Find<MenuStrip>(app.MainForm);
+			Assert.Equal(new[] { "&File", "&Edit", "&View", "&Tools", "&Help" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray());
+			ToolStripMenuItem view = (ToolStripMenuItem)menu.Items[2];
+			string[] viewItems = view.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToArray();
+			foreach (string item in new[] { "&Back", "&Forward", "&Navigation", "&Properties", "&Assistance", "&Restore window layout" })
+				Assert.Contains(item, viewItems);
+			Assert.NotEmpty(Find<ToolStrip>(app.MainForm).Items);
+
+			CafeTreeView tree = Find<CafeTreeView>(app.MainForm);
+			Assert.Equal("Library", tree.Nodes[0].Text);
+			Assert.NotNull(Find<ListAreaView>(app.MainForm));
+			Assert.NotNull(Find<PropertiesAreaView>(app.MainForm));
+			Assert.NotNull(Find<HelpAreaView>(app.MainForm));
+			Assert.True(app.MainForm.Visible);
+		}
+
+		[Fact]
+		public void OpeningACollectionListsItsItemsAndSelectingOneShowsItsPropertyView()
+		{
+			Select(books, AreaType.Navigation);
+			CafeListView list = Find<CafeListView>(Find<ListAreaView>(app.MainForm));
+			Assert.Equal(new[] { "b1", "b2", "b3" }, list.Items.Cast<CafeListViewItem>().Select(i => i.Controller.ModelItem.Identifier).OrderBy(t => t).ToArray());
+			Assert.True(list.Visible);
+
+			Select(books.Children[1], AreaType.List);
+			Assert.Same(books.Children[1], app.AppState.SelectedItems[0]);
+			Assert.NotNull(Find<BasePropertyView>(Find<PropertiesAreaView>(app.MainForm)));
+		}
+
+		[Fact]
+		public void CreateCommandAddsTheItemToModelAndXmlAndUndoRedoFollow()
+		{
+			CafeTestBook book = new CafeTestBook();
+			book.Identifier = "b4";
+			Run(new CreateModelItemCommand(books, books.ModelItemCollection, book));
+			Assert.Equal(new[] { "b1", "b2", "b3", "b4" }, BookNames());
+			Assert.Equal(4, books.Children.Count);
+
+			Run(CommandEventMode.Undo);
+			Assert.Equal(new[] { "b1", "b2", "b3" }, BookNames());
+			Run(CommandEventMode.Redo);
+			Assert.Equal(new[] { "b1", "b2", "b3", "b4" }, BookNames());
+			Run(CommandEventMode.Undo);
+		}
+
+		[Fact]
+		public void DeleteCommandRemovesTheItemAndUndoPutsItBackInPlace()
+		{
+			IModelItem b2 = books.ModelItemCollection[1];
+			Run(new DeleteModelItemCommand(books, books.ModelItemCollection, b2));
+			Assert.Equal(new[] { "b1", "b3" }, BookNames());
+
+			Run(CommandEventMode.Undo);
+			Assert.Equal(new[] { "b1", "b2", "b3" }, BookNames());
+		}
+
+		[Fact]
+		public void MoveCommandMovesTheItemAndUndoMovesItBack()
+		{
+			IModelItem b1 = books.ModelItemCollection[0];
+			Run(new MoveModelItemCommand(books, books.ModelItemCollection, b1, 2, 0, 2));
+			Assert.Equal(new[] { "b2", "b3", "b1" }, BookNames());
+
+			Run(CommandEventMode.Undo);
+			Assert.Equal(new[] { "b1", "b2", "b3" }, BookNames());
+		}
+
+		[Fact]
+		public void ModifyCommandChangesTheItemAndUndoRestoresIt()
+		{
+			CafeTestBook b1 = (CafeTestBook)books.ModelItemCollection[0];
+			CafeTestBook changed = (CafeTestBook)b1.Clone();
+			changed.Title = "First";
+			Run(new ModifyModelItemCommand("Rename", books, b1, changed));
+			Assert.Equal("First", b1.Title);
+
+			Run(CommandEventMode.Undo);
+			Assert.Equal("One", b1.Title);
+		}
+
+		[Fact]
+		public void UndoMenuCommandRunsItsHandler()
+		{
+			Run(new DeleteModelItemCommand(books, books.ModelItemCollection, books.ModelItemCollection[0]));
+			Assert.Equal(new[] { "b2", "b3" }, BookNames());
+			Pump();
+
+			ToolStripMenuItem edit = (ToolStripMenuItem)Find<MenuStrip>(app.MainForm).Items[1];
+			ToolStripItem undo = edit.DropDownItems.Cast<ToolStripItem>().First(i => i.Text.StartsWith("&Undo"));
+			Assert.True(undo.Enabled);
+			undo.PerformClick();
+			Assert.Equal(new[] { "b1", "b2", "b3" }, BookNames());
+		}
+	}
+}
