@@ -112,7 +112,7 @@ namespace Crownwood.DotNetMagic.Docking
 
         public void ShowContent(Content content)
         {
-            if (content.Host == null) return;
+            if (content.Host == null || (content.Visible && content.Host.Visible)) return;
             content.Host.Visible = true;
             content.Visible = true;
             if (ContentShown != null) ContentShown(content, EventArgs.Empty);
@@ -120,7 +120,7 @@ namespace Crownwood.DotNetMagic.Docking
 
         public void HideContent(Content content)
         {
-            if (content.Host == null) return;
+            if (content.Host == null || !content.Visible) return;
             content.Host.Visible = false;
             content.Visible = false;
             if (ContentHidden != null) ContentHidden(content, EventArgs.Empty);

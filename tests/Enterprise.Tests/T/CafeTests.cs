@@ -67,6 +67,43 @@ namespace Enterprise.Tests
 			return null;
 		}
 
+		/// <summary>Runs the action that opens a modal dialog, and closes the dialog once it shows; returns its title and page texts.</summary>
+		private static string[] WithDialog(Action open)
+		{
+			string[] seen = null;
+			Timer timer = new Timer { Interval = 100 };
+			timer.Tick += delegate
+			{
+				Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
+				if (dialog == null)
+					return;
+				timer.Stop();
+				seen = new[] { dialog.GetType().Name, dialog.Text }.Concat(Texts(dialog)).ToArray();
+				dialog.DialogResult = DialogResult.Cancel;
+			};
+			timer.Start();
+			open();
+			timer.Dispose();
+			Assert.NotNull(seen);
+			return seen;
+		}
+
+		private static System.Collections.Generic.IEnumerable<string> Texts(Control parent)
+		{
+			foreach (Control child in parent.Controls)
+			{
+				yield return child.Text;
+				foreach (string text in Texts(child))
+					yield return text;
+			}
+		}
+
+		private ToolStripItem MenuItem(int menu, string text)
+		{
+			ToolStripMenuItem item = (ToolStripMenuItem)Find<MenuStrip>(app.MainForm).Items[menu];
+			return item.DropDownItems.Cast<ToolStripItem>().First(i => i.Text.StartsWith(text));
+		}
+
 		private string[] BookNames()
 		{
 			return books.ModelItemCollection.Cast<IModelItem>().Select(b => b.Identifier).ToArray();
@@ -181,11 +218,43 @@ namespace Enterprise.Tests
 			Assert.Equal(new[] { "b2", "b3" }, BookNames());
 			Pump();
 
-			ToolStripMenuItem edit = (ToolStripMenuItem)Find<MenuStrip>(app.MainForm).Items[1];
-			ToolStripItem undo = edit.DropDownItems.Cast<ToolStripItem>().First(i => i.Text.StartsWith("&Undo"));
+			ToolStripItem undo = MenuItem(1, "&Undo");
 			Assert.True(undo.Enabled);
 			undo.PerformClick();
 			Assert.Equal(new[] { "b1", "b2", "b3" }, BookNames());
+		}
+	
+
+		[Fact]
+		public void EditEventOpensTheEditDialogWithTheItemsPropertyView()
+		{
+			IController book = books.Children[0];
+			ControllerCollection toEdit = new ControllerCollection();
+			toEdit.Add(book);
+			string[] dialog = WithDialog(() => book.ProcessAppEvent(
+				new EditModelItemEvent(this, book, toEdit, book.Descriptor.ViewDescriptors, "Edit book", true)));
+			Assert.Equal("GenericDialogForm", dialog[0]);
+			Assert.Equal("Edit book", dialog[1]);
+		}
+
+		[Fact]
+		public void OptionsMenuCommandOpensTheOptionsDialogWithTheMessagesPage()
+		{
+			string[] dialog = WithDialog(() => MenuItem(3, "&Options").PerformClick());
+			Assert.Equal("OptionsForm", dialog[0]);
+			Assert.Contains(dialog.Skip(2), t => !string.IsNullOrEmpty(t));
+		}
+
+		[Fact]
+		public void AreaMenuCommandHidesAndShowsTheArea()
+		{
+			HelpAreaView assistance = Find<HelpAreaView>(app.MainForm);
+			MenuItem(2, "&Assistance").PerformClick();
+			Pump();
+			Assert.False(assistance.Parent.Visible);
+			MenuItem(2, "&Assistance").PerformClick();
+			Pump();
+			Assert.True(assistance.Parent.Visible);
 		}
 	}
 }
