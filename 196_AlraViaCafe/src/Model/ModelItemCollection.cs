@@ -113,8 +113,14 @@ namespace AlraVia.Cafe.Model
 		{
 			EnsureItemsLoaded();
 			list.Insert(index, item);
-			if (!isByReference && item is AbstractModelItem)
-				(item as AbstractModelItem).ParentItem = this;
+			if (!isByReference)
+			{
+				if (item is AbstractModelItem)
+					(item as AbstractModelItem).ParentItem = this;
+				// An owned item is written into the parent item's source as well.
+				if (ParentItem is IModelItemInternal)
+					(ParentItem as IModelItemInternal).ConnectSubItem(item);
+			}
 			SetStateModified();
 		}
 
@@ -129,7 +135,12 @@ namespace AlraVia.Cafe.Model
 			if (list.Remove(item))
 			{
 				if (!isByReference)
+				{
 					hasDeletedItems = true;
+					// An owned item leaves the parent item's source too; a later insert brings it back.
+					if (ParentItem is IModelItemInternal)
+						(ParentItem as IModelItemInternal).DisconnectSubItem(item, true);
+				}
 				SetStateModified();
 			}
 		}
@@ -145,9 +156,17 @@ namespace AlraVia.Cafe.Model
 			EnsureItemsLoaded();
 			if (list.Count == 0)
 				return;
+			List<T> removed = new List<T>(list);
 			list.Clear();
 			if (!isByReference)
+			{
 				hasDeletedItems = true;
+				if (ParentItem is IModelItemInternal)
+				{
+					foreach (T item in removed)
+						(ParentItem as IModelItemInternal).DisconnectSubItem(item, true);
+				}
+			}
 			SetStateModified();
 			if (notify)
 				OnChanged();

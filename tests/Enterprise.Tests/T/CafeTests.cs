@@ -168,9 +168,12 @@ namespace Enterprise.Tests
 			Run(new CreateModelItemCommand(books, books.ModelItemCollection, book));
 			Assert.Equal(new[] { "b1", "b2", "b3", "b4" }, BookNames());
 			Assert.Equal(4, books.Children.Count);
+			System.Xml.XmlNode libraryNode = ((CafeTestLibrary)app.AppControllers[0].ModelItem).XmlNode;
+			Assert.Equal(4, libraryNode.SelectNodes("book").Count);
 
 			Run(CommandEventMode.Undo);
 			Assert.Equal(new[] { "b1", "b2", "b3" }, BookNames());
+			Assert.Equal(3, libraryNode.SelectNodes("book").Count);
 			Run(CommandEventMode.Redo);
 			Assert.Equal(new[] { "b1", "b2", "b3", "b4" }, BookNames());
 			Run(CommandEventMode.Undo);
