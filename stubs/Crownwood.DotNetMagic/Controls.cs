@@ -122,6 +122,13 @@ namespace Crownwood.DotNetMagic.Controls
             SelectedIndex = -1;
             SelectedIndex = index;
             reselecting = false;
+            // A form hosted in the page (not top level) is shown with it, without a frame.
+            Form form = SelectedTab.Control as Form;
+            if (form != null && !form.Visible)
+            {
+                form.FormBorderStyle = FormBorderStyle.None;
+                form.Visible = true;
+            }
             // A page that came to be selected by adding or removing pages is reported like a click.
             TabPage old = lastSelected;
             lastSelected = SelectedTab;

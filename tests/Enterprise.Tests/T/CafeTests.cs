@@ -157,7 +157,9 @@ namespace Enterprise.Tests
 
 			Select(books.Children[1], AreaType.List);
 			Assert.Same(books.Children[1], app.AppState.SelectedItems[0]);
-			Assert.NotNull(Find<BasePropertyView>(Find<PropertiesAreaView>(app.MainForm)));
+			BasePropertyView propertyView = Find<BasePropertyView>(Find<PropertiesAreaView>(app.MainForm));
+			Assert.Equal("Book", propertyView.Title);
+			Assert.True(propertyView.Visible);
 		}
 
 		[Fact]
