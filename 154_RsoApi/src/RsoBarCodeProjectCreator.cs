@@ -35,8 +35,8 @@ namespace RsoApi
             FormRecoOperator formRecoOperator = formOperator.Forms.InsertFormRecoOperator("Unknown");
             BarCodeField barCodeField = formRecoOperator.RecoOperators.InsertBarCodeField("BarCodeField");
 
-            if (fieldDescription.CoordinatesToOriginalImage) formOperator.ResultCoordinates = FormOperator.EResultCoordinates.RELATIVE_TO_PAGE;
-            else formOperator.ResultCoordinates = FormOperator.EResultCoordinates.RELATIVE_TO_FORM;
+            if (fieldDescription.CoordinatesToOriginalImage) formOperator.ResultCoordinates = FormOperator.EResultCoordinates.WorkItem;
+            else formOperator.ResultCoordinates = FormOperator.EResultCoordinates.SegmentationRectangle;
 
             // Without a country the engine keeps its own default.
             if (!string.IsNullOrEmpty(fieldDescription.Country)) formOperator.Country = fieldDescription.Country;
@@ -74,8 +74,8 @@ namespace RsoApi
             {
                 throw new ArgumentOutOfRangeException(string.Format("RsoBarCodeProjectCreator: Image quality out of range (1 - 10) [{0}].", e.Message));
             }
-            barCodeField.SpotFilter = barCodeFieldDescription.SpotFilter;
-            barCodeField.SearchOrder = barCodeFieldDescription.SearchOrder;
+            barCodeField.SpotFilter = (BarCodeField.ESpotFilter)barCodeFieldDescription.SpotFilter;
+            barCodeField.SearchOrder = (BarCodeField.ESearchOrder)barCodeFieldDescription.SearchOrder;
             barCodeField.HorizontalBarCodes = barCodeFieldDescription.HorizontalBarCodes;
             barCodeField.VerticalBarCodes = barCodeFieldDescription.VerticalBarCodes;
             barCodeField.SkewedBarCodes = barCodeFieldDescription.SkewedBarCodes;
@@ -106,7 +106,7 @@ namespace RsoApi
             // This works only on a project built by CreateProject. On any other shape a cast
             // yields null and the next access throws NullReferenceException.
             BarCodeField barCodeField =
-                (project.Operator as FormOperator).Forms.get_FormRecoOperator("Unknown").RecoOperators.get_PRecoOperator(0) as BarCodeField;
+                (project.Operator as FormOperator).Forms.FormRecoOperator("Unknown").RecoOperators.PRecoOperator(0) as BarCodeField;
 
             RsoHelper.SetRecoStarFieldZone(fieldDescription, barCodeField.Zone);
         }

@@ -120,8 +120,8 @@ namespace RsoApi
             // throw.
             if (readField is FullPageField)
                 pz = ((FullPageField)readField).Zone;
-            else pz = ((FormIcrField)readField).Zone; 
-			pz.Unit = PZone.EUnit.Mm;
+            else pz = ((IcrField)readField).Zone; 
+			pz.Unit = PZone.EUnit.eMM;
 			// the -Top should not be necessary, but seems to be for RSTP?!
 			pz.Offset = PZone.EOffset.GlobalRelativeOnComponent;
             pz.Left = 0;

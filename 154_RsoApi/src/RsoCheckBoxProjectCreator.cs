@@ -270,8 +270,8 @@ namespace RsoApi
             {
                 throw new ArgumentOutOfRangeException(String.Format("RsoCheckBoxProjectCreator: Minimum confidence out of range (0 - 100) [{0}].", e.Message));
             }
-            checkBoxField.Preprinted = description.Preprinted;
-			checkBoxField.MarkMode = description.MarkMode;
+            checkBoxField.Preprinted = (CheckBoxField.EPreprinted)description.Preprinted;
+			checkBoxField.MarkMode = (CheckBoxField.EMarkMode)description.MarkMode;
 
 			
 			// Each distance goes to the horizontal or vertical list by its Direction; anything

@@ -184,7 +184,7 @@ namespace RsoApi
                 {
                     charSetsObject = ((PRecoOperator)(baseFieldOperator as FullPageField)).CharacterSets;
                 }
-                else charSetsObject = ((PRecoOperator)(baseFieldOperator as FormIcrField)).CharacterSets;
+                else charSetsObject = ((PRecoOperator)(baseFieldOperator as IcrField)).CharacterSets;
 
                 string maximumCharSet = charSetsObject.Maximum; // maximum might contain symbol fonts like Yen,Won, which are, however, not contained in default charset. So add them here for such cases.
                 charSet = charSetsObject.Default;

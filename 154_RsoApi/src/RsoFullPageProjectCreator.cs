@@ -56,22 +56,22 @@ namespace RsoApi
             if (!string.IsNullOrEmpty(desc.CharacterSet))
             {
                 fullPageField.CharacterSet = RsoHelper.GetRecoStarCharacterSet(desc.CharacterSet);
-                fullPageField.RestrictOutputToCharacterSet = RecoStar.Parameter.Recognition.FullPageField.ERestrictOutputToCharacterSet.eYes;
+                fullPageField.RestrictOutputToCharacterSet = RecoStar.Parameter.Recognition.FullPageField.ERestrictOutputToCharacterSet.RC_SET;
             }
             else
             {
-                fullPageField.RestrictOutputToCharacterSet = RecoStar.Parameter.Recognition.FullPageField.ERestrictOutputToCharacterSet.eNo;
+                fullPageField.RestrictOutputToCharacterSet = RecoStar.Parameter.Recognition.FullPageField.ERestrictOutputToCharacterSet.RC_OFF;
             }
-            fullPageField.ReaderSelection = desc.Reader;
+            fullPageField.ReaderSelection = (RecoStar.Parameter.Recognition.IcrField.EReaderSelection)desc.Reader;
             fullPageField.ProcessingMode = RsoHelper.GetRecoStarProcessingMode(desc.ETextMode);
             if (desc.UseLogicalContext)
-                fullPageField.LogicalContext = RecoStar.Parameter.Recognition.FullPageField.ELogicalContext.eOn;
+                fullPageField.LogicalContext = RecoStar.Parameter.Recognition.FullPageField.ELogicalContext.LC_ON;
             else
-                fullPageField.LogicalContext = RecoStar.Parameter.Recognition.FullPageField.ELogicalContext.eOff;
+                fullPageField.LogicalContext = RecoStar.Parameter.Recognition.FullPageField.ELogicalContext.LC_OFF;
             if (desc.UseTrigrams)
-                fullPageField.TrigramMode = RecoStar.Parameter.Recognition.FullPageField.ETrigramMode.eExtra;
+                fullPageField.TrigramMode = RecoStar.Parameter.Recognition.FullPageField.ETrigramMode.TM_STANDARD;
             else
-                fullPageField.TrigramMode = RecoStar.Parameter.Recognition.FullPageField.ETrigramMode.eOff;
+                fullPageField.TrigramMode = RecoStar.Parameter.Recognition.FullPageField.ETrigramMode.TM_OFF;
             fullPageField.DictionaryFileName = desc.DictionaryFileName;
             // For Off, and for any mode GetPassThroughString does not list, an empty pass-through
             // string is written.

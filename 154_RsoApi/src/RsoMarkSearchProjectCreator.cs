@@ -24,20 +24,20 @@ namespace RsoApi
 
             RecoStar.Parameter.Recognition.FormOperator formOp = project.InsertMember( "FormOperator", "Operator" ) as RecoStar.Parameter.Recognition.FormOperator;
             // The form name "Unknown" must match the lookup in SetRuntimeParameter.
-            RecoStar.Parameter.Recognition.FormRecoOperators recoOps = formOp.Forms.InsertFormRecoOperator( "Unknown" );
+            RecoStar.Parameter.Recognition.FormRecoOperator recoOps = formOp.Forms.InsertFormRecoOperator( "Unknown" );
             RecoStar.Parameter.Recognition.MarkSearchField markSearchField = recoOps.InsertMember( "MarkSearchField", "FieldRegistration" ) as RecoStar.Parameter.Recognition.MarkSearchField;
 
             if (fieldDescription.CoordinatesToOriginalImage)
-                formOp.ResultCoordinates = RecoStar.Parameter.Recognition.FormOperator.EResultCoordinates.eImage;
+                formOp.ResultCoordinates = RecoStar.Parameter.Recognition.FormOperator.EResultCoordinates.WorkItem;
             else
-                formOp.ResultCoordinates = RecoStar.Parameter.Recognition.FormOperator.EResultCoordinates.eField;
+                formOp.ResultCoordinates = RecoStar.Parameter.Recognition.FormOperator.EResultCoordinates.SegmentationRectangle;
 
             RsoHelper.SetRecoStarFieldZone(fieldDescription, markSearchField.Zone);
             if (!string.IsNullOrEmpty(fieldDescription.Country))
             {
                 formOp.Country = fieldDescription.Country;
             }
-            markSearchField.Type = desc.Type;
+            markSearchField.Type = (RecoStar.Parameter.Recognition.MarkSearchField.EType)desc.Type;
             // Each size in 1/100 mm is cast to the enum, so 2.5 mm becomes 250. Any failure while
             // setting a value is rethrown as ArgumentOutOfRangeException.
             try
@@ -91,7 +91,7 @@ namespace RsoApi
         {
             // This finds the zone through the "Unknown" form that CreateProject inserted, so it
             // only works on such projects.
-            RecoStar.Parameter.PZone zone = (RecoStar.Parameter.PZone)((RecoStar.Parameter.Recognition.FormOperator)project.Operator).Forms.get_FormRecoOperator("Unknown").FieldRegistration.GetParameter("Zone");
+            RecoStar.Parameter.PZone zone = (RecoStar.Parameter.PZone)((RecoStar.Parameter.Recognition.FormOperator)project.Operator).Forms.FormRecoOperator("Unknown").FieldRegistration.GetParameter("Zone");
 
             RsoHelper.SetRecoStarFieldZone(fieldDescription, zone);
         }

@@ -40,9 +40,9 @@ namespace RsoApi
 				formOperator.Country = fieldDescription.Country;
 
 			if (fieldDescription.CoordinatesToOriginalImage)
-				formOperator.ResultCoordinates = FormOperator.EResultCoordinates.RESULTS_TO_ORIGINAL_IMAGE;
+				formOperator.ResultCoordinates = FormOperator.EResultCoordinates.WorkItem;
 			else
-				formOperator.ResultCoordinates = FormOperator.EResultCoordinates.RESULTS_TO_MASTER_IMAGE;
+				formOperator.ResultCoordinates = FormOperator.EResultCoordinates.SegmentationRectangle;
 
 			RsoTextProjectCreator.InsertReadField(textFieldDescription, formReco);
 
@@ -55,7 +55,7 @@ namespace RsoApi
 		{
 			// This relies on the layout built by CreateProject, where the read field is the first
 			// reco operator of the "Unknown" form.
-			PFieldOperator textFieldOperator = (PFieldOperator)((FormOperator)project.Operator).Forms.get_FormRecoOperator("Unknown").RecoOperators.get_PRecoOperator(0);
+			PFieldOperator textFieldOperator = (PFieldOperator)((FormOperator)project.Operator).Forms.FormRecoOperator("Unknown").RecoOperators.PRecoOperator(0);
 			// InsertReadField only ever inserts these two field kinds, so anything that is not a
 			// full-page field is treated as an IcrField.
 			PZone zone = textFieldOperator is FullPageField
@@ -108,9 +108,9 @@ namespace RsoApi
 			else
 				icrField.TopBoundaryHandling = icrField.BottomBoundaryHandling = IcrField.EBoundaryHandling.BH_OFF;
 
-			icrField.ReaderSelection = textFieldDescription.Reader;
-			icrField.Font = textFieldDescription.Font;
-			icrField.SyntaxMode = textFieldDescription.Syntax;
+			icrField.ReaderSelection = (IcrField.EReaderSelection)textFieldDescription.Reader;
+			icrField.Font = (IcrField.EFont)textFieldDescription.Font;
+			icrField.SyntaxMode = (IcrField.ESyntaxMode)textFieldDescription.Syntax;
 			icrField.LogicalContext = textFieldDescription.UseLogicalContext ? IcrField.ELogicalContext.LC_ON : IcrField.ELogicalContext.LC_OFF;
 			icrField.TrigramMode = textFieldDescription.UseTrigrams ? IcrField.ETrigramMode.TM_STANDARD : IcrField.ETrigramMode.TM_OFF;
 
@@ -233,7 +233,7 @@ namespace RsoApi
 			// Only alphanumerical and numerical syntax carry over; every other syntax becomes
 			// standard.
 			if (textFieldDescription.Syntax == TextSyntax.Alphanumerical || textFieldDescription.Syntax == TextSyntax.Numerical)
-				fullPageField.SyntaxMode = textFieldDescription.Syntax;
+				fullPageField.SyntaxMode = (FullPageField.ESyntaxMode)textFieldDescription.Syntax;
 			else
 				fullPageField.SyntaxMode = FullPageField.ESyntaxMode.SE_STANDARD;
 
@@ -292,7 +292,7 @@ namespace RsoApi
 				throw new ArgumentOutOfRangeException(string.Format("RsoTextProjectCreator: Min confidence out of range [{0}].", ex.Message));
 			}
 
-			fullPageField.ReaderSelection = textFieldDescription.Reader;
+			fullPageField.ReaderSelection = (IcrField.EReaderSelection)textFieldDescription.Reader;
 			fullPageField.ProcessingMode = RsoHelper.GetRecoStarProcessingMode(textFieldDescription.ETextMode);
 			// Unlike the IcrField path, the passthrough is always set here, whatever the country
 			// or description type.

@@ -1,15 +1,67 @@
 // Stand-in for RecoStar's PImageWorkItem, the OCR engine's image work item (the engine is
 // native code that no registry serves). It holds the pixel size and resolution of an image and
 // the affine mapping from its pixels to the source image it was made from (identity for a
-// scanned source; a rotation or scaling for an image the engine's imaging made of it).
+// scanned source; a rotation or scaling for an image the engine's imaging made of it), and the
+// image itself with its TIFF tags, whose embedded electronic text (eText) the stand-in engine reads.
 using System.Drawing;
 using System.Drawing.Drawing2D;
+using System.Drawing.Imaging;
+using System.IO;
+using CaptureEngines.TiffText;
 
 namespace RecoStar
 {
-	public class PImageWorkItem
+	public class PImageWorkItem : PWorkItem
 	{
 		readonly Matrix toSource;
+
+		/// <summary>The image, with its TIFF tags; null for an item made from its size only.</summary>
+		internal Bitmap Image { get; private set; }
+
+		public PImageWorkItem(Bitmap image)
+			: this(image.Width, image.Height, image.HorizontalResolution)
+		{
+			Image = image;
+		}
+
+		public static PImageWorkItem LoadFromFile(string path)
+		{
+			return new PImageWorkItem(new Bitmap(path));
+		}
+
+		public MemoryStream SaveToMemoryStream(string format)
+		{
+			var stream = new MemoryStream();
+			Bitmap image = Image ?? new Bitmap(PixelWidth, PixelHeight);
+			image.Save(stream, format == "TIFF" ? ImageFormat.Tiff : ImageFormat.Png);
+			stream.Position = 0;
+			return stream;
+		}
+
+		/// <summary>Does the image carry electronic text in its TIFF tags?</summary>
+		public bool HasEText()
+		{
+			return ReadEText().Characters.Count > 0;
+		}
+
+		internal TiffText ReadEText()
+		{
+			TiffText text = new TiffText();
+			text.Clear();
+			// Only a TIFF page (one with the image width tag, 256) carries text tags.
+			if (Image != null && System.Array.IndexOf(Image.PropertyIdList, 256) >= 0)
+			{
+				TiffPage page = new TiffPage();
+				page.SetPageImage(Image);
+				text = page.GetTextFromTiffTags();
+			}
+			return text;
+		}
+
+		public override PWorkItem CloneManagedOnly()
+		{
+			return new PImageWorkItem(PixelWidth, PixelHeight, ResolutionX, toSource.Clone()) { Image = Image };
+		}
 
 		public PImageWorkItem(int pixelWidth, int pixelHeight, double resolutionX)
 			: this(pixelWidth, pixelHeight, resolutionX, new Matrix())
