@@ -24,11 +24,6 @@ namespace RecoStar
 			Image = image;
 		}
 
-		public static PImageWorkItem LoadFromFile(string path)
-		{
-			return new PImageWorkItem(new Bitmap(path));
-		}
-
 		public MemoryStream SaveToMemoryStream(string format)
 		{
 			var stream = new MemoryStream();

@@ -15,6 +15,7 @@ using CaptureEngines.TiffText;
 using RecoStar.Parameter;
 using RecoStar.Parameter.Recognition;
 using RecoStar.Result.Parser;
+using RecoStar.Runtime;
 
 namespace RecoStar
 {
@@ -93,21 +94,9 @@ namespace RecoStar
 		{
 			if (handlers == null)
 				return;
-			var message = new Message { Category = category, MessageId = id, Description = description, SourcePath = "", SourceClassName = source.GetType().Name };
+			var message = new Message { Category = category, MessageId = id, Description = description, SourcePath = "", SourceClassName = (source as Type ?? source.GetType()).Name };
 			foreach (MessageHandler handler in handlers)
 				handler.OnMessage(message);
-		}
-	}
-
-	public static class RSOLicense
-	{
-		public static bool IsLoaded { get; private set; }
-
-		/// <summary>The stand-in holds no licence, so no file loads one.</summary>
-		public static bool LoadFromFile(string path)
-		{
-			MessageHandler.Post(EMessageCategory.eErrorMessage, EMessageId.eNoLicense, "No licence could be loaded from " + path, typeof(RSOLicense));
-			return false;
 		}
 	}
 
@@ -288,6 +277,18 @@ namespace RecoStar
 
 namespace RecoStar.Runtime
 {
+	public static class RSOLicense
+	{
+		public static bool IsLoaded { get; private set; }
+
+		/// <summary>The stand-in holds no licence, so no file loads one.</summary>
+		public static bool LoadFromFile(string path)
+		{
+			MessageHandler.Post(EMessageCategory.eErrorMessage, EMessageId.eNoLicense, "No licence could be loaded from " + path, typeof(RSOLicense));
+			return false;
+		}
+	}
+
 	public static class InternalFunctions
 	{
 		internal static string LibraryPath;
