@@ -27,7 +27,7 @@ namespace DrabeTix.Dispatch.Instrumentation
             this.traceListView.EnableColumn("Category", true);
 
             // This replaces the Fine level set in InitializeComponent.
-            this.traceListView.Filter.TraceLevel = TraceLevel.Verbose;
+            this.traceListView.Filter.TraceLevel = DrabeTix.Diagnostics.Tracing.TraceLevel.Finest;
         }
 
 
@@ -75,7 +75,7 @@ namespace DrabeTix.Dispatch.Instrumentation
             traceListener1.Name = "";
             traceListener1.Protected = true;
             traceListener1.QueueMessages = false;
-            traceListener1.Threshold = DrabeTix.Diagnostics.Tracing.TraceLevel.Verbose;
+            traceListener1.Threshold = DrabeTix.Diagnostics.Tracing.TraceLevel.Finest;
             traceListener1.TraceOutputOptions = System.Diagnostics.TraceOptions.None;
             this.traceListView.TraceListener = traceListener1;
             // 

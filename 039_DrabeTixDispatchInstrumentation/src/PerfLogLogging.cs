@@ -42,6 +42,14 @@ namespace DrabeTix.Dispatch.Instrumentation
         }
 
         /// <summary>
+        /// measures the elapsed time of a step without text
+        /// </summary>
+        public void WriteLine(string stepName)
+        {
+            WriteLine(stepName, "");
+        }
+
+        /// <summary>
         /// measures the elapsed time and ads it to the statistics
         /// </summary>
         public void WriteLine(string stepName, string text)

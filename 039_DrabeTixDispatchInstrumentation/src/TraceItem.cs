@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.Collections.Generic;
 using DrabeTix.Diagnostics;
 using DrabeTix.Collections;
 

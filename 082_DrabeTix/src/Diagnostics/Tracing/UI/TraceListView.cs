@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Windows.Forms;
 
@@ -37,20 +38,127 @@ namespace DrabeTix.Diagnostics.Tracing.UI
 				{
 					TraceMessage message;
 					while ((message = TraceMessage.Parse(reader)) != null)
-					{
-						ListViewItem item = new ListViewItem(message.GetValueOf("DateTime"));
-						item.SubItems.Add(message.TraceType.ToString());
-						item.SubItems.Add(message.Category);
-						item.SubItems.Add(message.Message);
-						item.Tag = message;
-						Items.Add(item);
-					}
+						Items.Add(CreateItem(message));
 				}
 				finally
 				{
 					EndUpdate();
 				}
 			}
+		}
+
+		/// <summary>
+		/// One row of the message: the value of each column by the column's name.
+		/// </summary>
+		private ListViewItem CreateItem(TraceMessage message)
+		{
+			ListViewItem item = new ListViewItem();
+			for (int i = 0; i < Columns.Count; i++)
+			{
+				string text = Columns[i].Text == "TraceType" ? message.TraceType.ToString() : message.GetValueOf(Columns[i].Text);
+				if (i == 0)
+					item.Text = text;
+				else
+					item.SubItems.Add(text);
+			}
+			item.Tag = message;
+			return item;
+		}
+
+		/// <summary>
+		/// Shows (adds at the end) or hides the column of that name; rows added later fill it.
+		/// </summary>
+		public void EnableColumn(string name, bool enable)
+		{
+			int index = -1;
+			for (int i = 0; i < Columns.Count; i++)
+				if (Columns[i].Text == name)
+					index = i;
+			if (enable && index < 0)
+				Columns.Add(name);
+			else if (!enable && index >= 0)
+				Columns.RemoveAt(index);
+		}
+
+		/// <summary>
+		/// The messages of the trace listener that pass this filter are added as rows.
+		/// </summary>
+		public Filter Filter { get; set; } = new Filter();
+
+		/// <summary>
+		/// Scrolls to each row that the trace listener adds.
+		/// </summary>
+		public bool AutoScroll { get; set; }
+
+		/// <summary>
+		/// The most rows kept (the oldest go first); 0 keeps all.
+		/// </summary>
+		public int MaxMessages { get; set; }
+
+		/// <summary>
+		/// This view has no tool bar or caption of its own; the flags are kept for the forms that set them.
+		/// </summary>
+		public bool ToolBarVisible { get; set; }
+
+		public bool HeaderVisible { get; set; }
+
+		/// <summary>
+		/// Shows or hides the column headers.
+		/// </summary>
+		public bool ListViewHeaderVisible
+		{
+			get { return HeaderStyle != ColumnHeaderStyle.None; }
+			set { HeaderStyle = value ? ColumnHeaderStyle.Clickable : ColumnHeaderStyle.None; }
+		}
+
+		private TraceListener traceListener;
+
+		/// <summary>
+		/// The listener, joined to the root tracer, whose messages this view shows.
+		/// </summary>
+		public TraceListener TraceListener
+		{
+			get { return traceListener; }
+			set
+			{
+				Tracer root = TraceManager.RootTracer as Tracer;
+				if (traceListener != null)
+				{
+					traceListener.TraceMessage -= OnListenerMessage;
+					if (root != null)
+						root.Listeners.Remove(traceListener);
+				}
+				traceListener = value;
+				if (traceListener != null)
+				{
+					traceListener.TraceMessage += OnListenerMessage;
+					if (root != null && !DesignMode)
+						root.Listeners.Add(traceListener);
+				}
+			}
+		}
+
+		private void OnListenerMessage(object sender, EventArgs e)
+		{
+			TraceMessage message = ((TraceMessageEventArgs)e).TraceMessage;
+			if (Filter != null && !Filter.IsVisible(message, true))
+				return;
+			if (InvokeRequired)
+			{
+				if (IsHandleCreated)
+					BeginInvoke(new AddTraceMessageDelegate(AddMessage), message);
+			}
+			else
+				AddMessage(message);
+		}
+
+		private void AddMessage(TraceMessage message)
+		{
+			ListViewItem item = Items.Add(CreateItem(message));
+			while (MaxMessages > 0 && Items.Count > MaxMessages)
+				Items.RemoveAt(0);
+			if (AutoScroll)
+				item.EnsureVisible();
 		}
 
 		/// <summary>
