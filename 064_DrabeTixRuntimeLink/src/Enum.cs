@@ -52,7 +52,13 @@ namespace DrabeTix.Runtime.Link
   {
     RowsPackageOk,
     LastRowsPackageOk,
-    RowsPackageError
+    RowsPackageError,
+    // The same acknowledgements under the names that the download link and the SAP link use.
+    RowsPackageOK = RowsPackageOk,
+    FinalRowsPackageOK = LastRowsPackageOk,
+    Complete = RowsPackageOk,
+    CompleteAndLastRows = LastRowsPackageOk,
+    Error = RowsPackageError
   }
 
 }
