@@ -8,6 +8,11 @@ namespace DrabeTix.Runtime.Base
         vim,
 		bob,
 		cloud,
-		adhoc
+		adhoc,
+		// The names that the SAP link gives the same kinds: configurations of the VIM function
+		// (free variables), scenarios, and the cloud profiles of the remote scenarios.
+		Freevariable = vim,
+		Scenario = bob,
+		RemoteScenario = cloud
 	}
 } //namespace 

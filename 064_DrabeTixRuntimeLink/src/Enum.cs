@@ -9,7 +9,12 @@ namespace DrabeTix.Runtime.Link
   public enum ActivityName
   {
     Extraction,
-    Validation
+    Validation,
+    // The names that the SAP link uses for the same activities.
+    AutoExtraction = Extraction,
+    Verification = Validation,
+    // Documents that the SAP link's cloud activity puts into the archive.
+    ARCHIVE_PUT
   }
 
   public enum DocumentPart
@@ -19,7 +24,10 @@ namespace DrabeTix.Runtime.Link
     Item,
     Annotation, 
     Alternative,
-    List
+    List,
+    // The line item arrays and their items, as the SAP link's results name them.
+    LineItemArray,
+    LineItemArrayItem
   }
 
   public enum GlobalFieldName

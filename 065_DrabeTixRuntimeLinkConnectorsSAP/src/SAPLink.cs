@@ -2754,7 +2754,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
             return documentUri;
         }
 
-        public SAP.Middleware.Connector.RfcDestination GetDestination() {
+        public global::SAP.Middleware.Connector.RfcDestination GetDestination() {
             return this.destination;
         }
         #endregion

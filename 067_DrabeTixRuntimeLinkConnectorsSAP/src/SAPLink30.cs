@@ -7,7 +7,6 @@ using SAP.Middleware.Connector;
 using DrabeTix.Runtime.Link;
 using System.Net.NetworkInformation;
 using System.Globalization;
-using IESys.Archive;
 using System.Net;
 namespace DrabeTix.Runtime.Link.Connectors.SAP
 {

@@ -22,7 +22,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP.Properties
    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-   internal class Resources {
+   internal partial class Resources {
       /// <summary>
       /// This is created lazily by ResourceManager on first use and then shared by every lookup
       /// below.

@@ -1,37 +1,6 @@
 namespace DrabeTix.Runtime.Link.Connectors.SAP.Properties {
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Resources {
-        
-        private static global::System.Resources.ResourceManager resourceMan;
-        
-        private static global::System.Globalization.CultureInfo resourceCulture;
-        
-        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        internal Resources() {
-        }
-        
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
-            get {
-                if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("DrabeTix.Runtime.Link.Connectors.SAP.Properties.Resources", typeof(Resources).Assembly);
-                    resourceMan = temp;
-                }
-                return resourceMan;
-            }
-        }
-        
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
-            get {
-                return resourceCulture;
-            }
-            set {
-                resourceCulture = value;
-            }
-        }
+    // The rest of the Resources class of 065 (SAP.Link.Connector.SAP.cs), which holds its resource manager.
+    internal partial class Resources {
         
         internal static string Apply {
             get {
@@ -242,11 +211,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP.Properties {
                 return ResourceManager.GetString("UseSAPLOGONINIInformation", resourceCulture);
             }
         }
-        
-        internal static string Value {
-            get {
-                return ResourceManager.GetString("Value", resourceCulture);
-            }
-        }
+
+        // Value stands in 065 (SAP.Link.Connector.SAP.cs).
     }
 }
