@@ -2,10 +2,12 @@
 // for the SAP system behind it. A destination's parameter ASHOST names a system file
 // "<ASHOST>.xml" in the folder SAPNCO_SYSTEMS (else the current folder):
 //   <system user="U" password="P" client="100">
-//     <function name="F"> <result field="E" value="1"/> <table name="T"> <row A="1" B="x"/> </table> </function>
+//     <function name="F"> <parameter name="I"/> <result field="E" value="1"/>
+//       <table name="T" when="I=X"> <row A="1" B="x"/> </table> </function>
 //   </system>
 // Logging on checks user, password and client against the file; a call of a function hands
-// back the values and table rows that the file keeps for it, and keeps what the caller set.
+// back the values and table rows that the file keeps for it (those with when="I=X" only where
+// the caller set I to X), and keeps what the caller set.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -238,6 +238,10 @@ namespace SAP.Middleware.Connector
             RfcRepository logOn = destination.Repository;
             foreach (XmlElement element in definition.ChildNodes.OfType())
             {
+                // when="FIELD=value": only for a call whose FIELD the caller set to that value.
+                string when = element.GetAttribute("when");
+                if (when.Length > 0 && GetString(when.Substring(0, when.IndexOf('='))) != when.Substring(when.IndexOf('=') + 1))
+                    continue;
                 if (element.Name == "result")
                     SetValue(element.GetAttribute("field"), element.GetAttribute("value"));
                 else if (element.Name == "table")
