@@ -7,7 +7,9 @@
 //   </system>
 // Logging on checks user, password and client against the file; a call of a function hands
 // back the values and table rows that the file keeps for it (those with when="I=X" only where
-// the caller set I to X), and keeps what the caller set.
+// the caller set I to X); fields="A,B" names a table's columns and type="S" its line type, a
+// <structure name="S" fields="A,B"/> of the system. Each call is kept in the file as
+// a <call> element of its function: the values and table rows that the caller set.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -112,7 +114,7 @@ namespace SAP.Middleware.Connector
             get
             {
                 if (repository == null)
-                    repository = new RfcRepository(this, LogOn());
+                    repository = new RfcRepository(this, LogOn(), SystemFile);
                 return repository;
             }
         }
@@ -122,10 +124,14 @@ namespace SAP.Middleware.Connector
             LogOn();
         }
 
+        private string SystemFile
+        {
+            get { return Path.Combine(Environment.GetEnvironmentVariable("SAPNCO_SYSTEMS") ?? ".", (AppServerHost ?? "") + ".xml"); }
+        }
+
         private XmlElement LogOn()
         {
-            string folder = Environment.GetEnvironmentVariable("SAPNCO_SYSTEMS") ?? ".";
-            string file = Path.Combine(folder, (AppServerHost ?? "") + ".xml");
+            string file = SystemFile;
             if (string.IsNullOrEmpty(AppServerHost) || !File.Exists(file))
                 throw new RfcCommunicationException("Partner '" + AppServerHost + "' not reached.");
             XmlDocument system = new XmlDocument();
@@ -142,19 +148,31 @@ namespace SAP.Middleware.Connector
     {
         private readonly RfcDestination destination;
         private readonly XmlElement system;
+        private readonly string file;
 
-        internal RfcRepository(RfcDestination destination, XmlElement system)
+        internal RfcRepository(RfcDestination destination, XmlElement system, string file)
         {
             this.destination = destination;
             this.system = system;
+            this.file = file;
+        }
+
+        internal XmlElement Function(string name)
+        {
+            foreach (XmlNode node in system.ChildNodes)
+                if (node is XmlElement && node.Name == "function" && ((XmlElement)node).GetAttribute("name") == name)
+                    return (XmlElement)node;
+            throw new RfcInvalidParameterException("Function module " + name + " does not exist.");
+        }
+
+        internal void Save()
+        {
+            system.OwnerDocument.Save(file);
         }
 
         public IRfcFunction CreateFunction(string name)
         {
-            XmlElement definition = system.SelectSingleNode("function[@name='" + name + "']") as XmlElement;
-            if (definition == null)
-                throw new RfcInvalidParameterException("Function module " + name + " does not exist.");
-            return new RfcFunction(name, definition);
+            return new RfcFunction(name, Function(name));
         }
 
         public RfcFunctionMetadata GetFunctionMetadata(string name)
@@ -162,9 +180,20 @@ namespace SAP.Middleware.Connector
             return CreateFunction(name).Metadata;
         }
 
+        /// <summary>
+        /// The structure that the system declares as &lt;structure name="S" fields="A,B"/&gt;.
+        /// </summary>
         public RfcStructureMetadata GetStructureMetadata(string name)
         {
-            return new RfcStructureMetadata(name);
+            foreach (XmlNode node in system.ChildNodes)
+                if (node is XmlElement && node.Name == "structure" && ((XmlElement)node).GetAttribute("name") == name)
+                {
+                    RfcStructureMetadata metadata = new RfcStructureMetadata(name);
+                    foreach (string field in ((XmlElement)node).GetAttribute("fields").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                        metadata.Add(field.Trim());
+                    return metadata;
+                }
+            throw new RfcInvalidParameterException("Structure " + name + " does not exist.");
         }
     }
 }

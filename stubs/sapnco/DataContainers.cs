@@ -228,25 +228,74 @@ namespace SAP.Middleware.Connector
         {
             this.definition = definition;
             foreach (XmlElement element in definition.ChildNodes.OfType())
+            {
+                if (element.Name == "call")
+                    continue;
                 metadata.Add(element.GetAttribute(element.HasAttribute("field") ? "field" : "name"));
+                // fields="A,B": the columns of the table, known before a call.
+                // type="S": the name of the table's line type.
+                if (element.Name == "table" && element.HasAttribute("type"))
+                    values[element.GetAttribute("name")] = new RfcTable(new RfcStructureMetadata(element.GetAttribute("type")));
+                if (element.Name == "table" && element.HasAttribute("fields"))
+                    foreach (string field in element.GetAttribute("fields").Split(','))
+                        ((RfcContainer)GetTable(element.GetAttribute("name"))).Metadata.Add(field.Trim());
+            }
+        }
+
+        /// <summary>
+        /// The system keeps what the caller hands in: a call element under the function with the
+        /// values set and the rows of the tables.
+        /// </summary>
+        private void Record(XmlElement function)
+        {
+            XmlElement call = function.OwnerDocument.CreateElement("call");
+            foreach (KeyValuePair<string, object> value in values)
+            {
+                IRfcTable table = value.Value as IRfcTable;
+                if (table == null)
+                {
+                    if (!(value.Value is IRfcStructure) && value.Value != null)
+                        call.SetAttribute(XmlConvert.EncodeLocalName(value.Key), Convert.ToString(value.Value, CultureInfo.InvariantCulture));
+                    continue;
+                }
+                if (table.RowCount == 0)
+                    continue;
+                XmlElement tableElement = (XmlElement)call.AppendChild(function.OwnerDocument.CreateElement("table"));
+                tableElement.SetAttribute("name", value.Key);
+                foreach (IRfcStructure row in table)
+                {
+                    XmlElement rowElement = (XmlElement)tableElement.AppendChild(function.OwnerDocument.CreateElement("row"));
+                    foreach (string field in row.Metadata.names)
+                        if (row.GetValue(field) != null && !(row.GetValue(field) is byte[]))
+                            rowElement.SetAttribute(XmlConvert.EncodeLocalName(field), row.GetString(field));
+                }
+            }
+            function.AppendChild(call);
         }
 
         public new RfcFunctionMetadata Metadata { get { return (RfcFunctionMetadata)metadata; } }
 
         public void Invoke(RfcDestination destination)
         {
-            RfcRepository logOn = destination.Repository;
-            foreach (XmlElement element in definition.ChildNodes.OfType())
+            RfcRepository repository = destination.Repository;
+            XmlElement current = repository.Function(Metadata.Name);
+            Record(current);
+            repository.Save();
+            foreach (XmlElement element in current.ChildNodes.OfType())
             {
                 // when="FIELD=value": only for a call whose FIELD the caller set to that value.
                 string when = element.GetAttribute("when");
                 if (when.Length > 0 && GetString(when.Substring(0, when.IndexOf('='))) != when.Substring(when.IndexOf('=') + 1))
+                    continue;
+                if (element.Name == "call")
                     continue;
                 if (element.Name == "result")
                     SetValue(element.GetAttribute("field"), element.GetAttribute("value"));
                 else if (element.Name == "table")
                 {
                     IRfcTable table = GetTable(element.GetAttribute("name"));
+                    foreach (string field in element.GetAttribute("fields").Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+                        ((RfcContainer)table).Metadata.Add(field.Trim());
                     foreach (XmlElement row in element.ChildNodes.OfType())
                     {
                         table.Append();

@@ -1,6 +1,12 @@
 using System;
+using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Xml;
+using DrabeTix.Data.Xml;
 using DrabeTix.Runtime.Base;
 using DrabeTix.Runtime.Link;
 using DrabeTix.Runtime.Link.Connectors.SAP;
@@ -13,11 +19,22 @@ namespace Enterprise.Tests
 	/// </summary>
 	public class SAPLinkTests
 	{
+		static readonly int archivePort = FreePort();
 		static readonly string systems = WriteSystem();
+
+		static int FreePort()
+		{
+			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			return port;
+		}
 
 		static string WriteSystem()
 		{
 			string dir = TestFiles.NewFolder();
+			string document = "http://localhost:" + archivePort + "/archive/?get&amp;pVersion=0045&amp;contRep=A1&amp;docId=D1";
 			File.WriteAllText(Path.Combine(dir, "DEV.xml"),
 @"<system user='CAPTURE' password='secret' client='100'>
   <function name='RFC_FUNCTION_SEARCH'><parameter name='FUNCNAME'/></function>
@@ -29,6 +46,22 @@ namespace Enterprise.Tests
     <table name='T_CONFIG_LIST' when='PI_IDF=X'><row APPL_NAME='INVOICES' VERSION='3' DESCRIPTION='Incoming invoices'/></table>
     <table name='PT_APPLDOCS' when='PI_IDF=X'><row APPL_NAME='INVOICES' DOC_CNT='4'/><row APPL_NAME='INVOICES' DOC_CNT='2'/></table>
   </function>
+  <function name='/OTX/PF01_IF_GET_NEW_DOC_LIST'>
+    <parameter name='PI_MAXSIZE'/>
+    <result field='PE_RC' value='0'/>
+    <table name='T_JOB_QUERY' fields='AR_OBJECT'/>
+    <table name='RETURN'/>
+    <table name='T_JOB_METADATA' fields='DOCID,EXTFIELD,EXTVALUE'/>
+    <table name='T_JOB_LIST' fields='DOCID,RETRY_NO,IMAGE_URL,IMAGE_DOCTYPE,DOC_URL,DOC_DOCTYPE'>
+      <row DOCID='D1' RETRY_NO='0' IMAGE_URL='" + document + @"' IMAGE_DOCTYPE='PNG' DOC_URL='' DOC_DOCTYPE=''/>
+    </table>
+  </function>
+  <function name='/OTX/PF01_IF_OCR_DATA_UPDATE_N'>
+    <parameter name='CALL_POINT'/>
+    <result field='PE_RC' value='0'/>
+    <table name='T_RESULTITEM' type='/OTX/PF01_S_RESULTDATA_ROW_N'/>
+  </function>
+  <structure name='/OTX/PF01_S_RESULTDATA_ROW_N' fields='DOCID,DOCPART,EXTFIELD,EXTINDEX,EXTVALUE'/>
 </system>");
 			Environment.SetEnvironmentVariable("SAPNCO_SYSTEMS", dir);
 			return dir;
@@ -53,6 +86,64 @@ namespace Enterprise.Tests
 			ApplicationInfo application = link.GetApplicationVersions().Single();
 			Assert.Equal("INVOICES", application.ApplicationName);
 			Assert.Equal(6, application.ApplicationDocCount);
+		}
+	
+		/// <summary>
+		/// The archive's content server for one document: "?info" answers its length, "?get" its bytes.
+		/// </summary>
+		static Thread ServeArchive(byte[] image)
+		{
+			HttpListener listener = new HttpListener();
+			listener.Prefixes.Add("http://localhost:" + archivePort + "/archive/");
+			listener.Start();
+			Thread server = new Thread(() =>
+			{
+				for (int i = 0; i < 2; i++)
+				{
+					HttpListenerContext context = listener.GetContext();
+					byte[] body = context.Request.Url.Query.StartsWith("?info")
+						? System.Text.Encoding.ASCII.GetBytes("X-Content-Length: " + image.Length + "\r\n")
+						: image;
+					context.Response.ContentType = context.Request.Url.Query.StartsWith("?info") ? "text/plain" : "image/png";
+					context.Response.OutputStream.Write(body, 0, body.Length);
+					context.Response.Close();
+				}
+				listener.Stop();
+			});
+			server.Start();
+			return server;
+		}
+
+		[Fact]
+		public void ADocumentGoesFromSAPThroughItsDataPoolAndItsResultsBackToSAP()
+		{
+			MemoryStream png = new MemoryStream();
+			using (Bitmap page = new Bitmap(40, 20))
+				page.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+			Thread archive = ServeArchive(png.ToArray());
+
+			ExtractionLink link = new ExtractionLink(new LinkConfiguration(Configuration("secret")));
+			IExtractionActivity activity = link.GetActivities(new[] { "INVOICE" }, 10).Single();
+			Assert.Equal("D1", activity.DocumentId);
+			Assert.Equal(png.Length, activity.DataPool.RootNode.Resources[0].BinaryData.Length);
+			Assert.True(archive.Join(10000));
+
+			// The pool travels as a file; its annotations lead back to the activity.
+			MemoryStream saved = new MemoryStream();
+			activity.DataPool.Save(saved);
+			saved.Position = 0;
+			DataPool received = new DataPool();
+			received.Load(saved);
+			IExtractionActivity back = ExtractionLink.DeserializeFromDataPool(received, SecurityProtocolType.Tls12);
+			back.ReturnResult(new[] { new ResultField(DocumentPart.Header, "INVOICE_NUMBER", "4711", DataState.Ok, null) }, null, null, null);
+
+			XmlDocument system = new XmlDocument();
+			system.Load(Path.Combine(systems, "DEV.xml"));
+			XmlElement call = (XmlElement)system.SelectSingleNode("//function[@name='/OTX/PF01_IF_OCR_DATA_UPDATE_N']/call");
+			Assert.Equal("EX", call.GetAttribute("CALL_POINT"));
+			XmlElement row = (XmlElement)call.SelectSingleNode("table[@name='T_RESULTITEM']/row");
+			Assert.Equal("D1", row.GetAttribute("DOCID"));
+			Assert.Equal("4711", row.GetAttribute("EXTVALUE"));
 		}
 	}
 }
