@@ -104,7 +104,7 @@ namespace DrabeTix.Runtime.Link
             if (resultFields == null)
                 throw new ArgumentNullException("resultFields", Properties.Resources.ArgumentResultFieldsMustNotBeNull);
             if (terminated)
-                throw new Exception(Properties.Resources.ActivityHasAlreadyBeenTerminatedByAPreviousCallToMethodReturnResult);
+                throw new Exception(string.Format(Properties.Resources.ActivityHasAlreadyBeenTerminatedByAPreviousCallToMethodReturnResult, "ReturnResult"));
             try
             {
                 trace.Enter(DocumentId, resultFields.Length);
@@ -133,7 +133,7 @@ namespace DrabeTix.Runtime.Link
         public void ReturnCloudResult(string regid, DataTable resultFields, int status, RejectReason rejectreason, DataTable checkresults)
         {
             if (terminated)
-                throw new Exception(Properties.Resources.ActivityHasAlreadyBeenTerminatedByAPreviousCallToMethodReturnResult);
+                throw new Exception(string.Format(Properties.Resources.ActivityHasAlreadyBeenTerminatedByAPreviousCallToMethodReturnResult, "ReturnResult"));
             Cloud.ReturnResults(regid, resultFields, status, rejectreason, checkresults);
             terminated = true;
         }

@@ -135,7 +135,10 @@ namespace Enterprise.Tests
 			DataPool received = new DataPool();
 			received.Load(saved);
 			IExtractionActivity back = ExtractionLink.DeserializeFromDataPool(received, SecurityProtocolType.Tls12);
-			back.ReturnResult(new[] { new ResultField(DocumentPart.Header, "INVOICE_NUMBER", "4711", DataState.Ok, null) }, null, null, null);
+			ResultField[] results = { new ResultField(DocumentPart.Header, "INVOICE_NUMBER", "4711", DataState.Ok, null) };
+			back.ReturnResult(results, null, null, null);
+			Exception again = Assert.ThrowsAny<Exception>(() => back.ReturnResult(results, null, null, null));
+			Assert.Contains("already been terminated by a previous call to method ReturnResult", again.Message);
 
 			XmlDocument system = new XmlDocument();
 			system.Load(Path.Combine(systems, "DEV.xml"));
