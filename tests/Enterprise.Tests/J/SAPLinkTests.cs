@@ -64,6 +64,8 @@ namespace Enterprise.Tests
   <structure name='/OTX/PF01_S_RESULTDATA_ROW_N' fields='DOCID,DOCPART,EXTFIELD,EXTINDEX,EXTVALUE'/>
 </system>");
 			Environment.SetEnvironmentVariable("SAPNCO_SYSTEMS", dir);
+			File.WriteAllText(Path.Combine(dir, "saplogon.ini"), "[Description]\nItem1=DEV System\n[Server]\nItem1=DEV\n[Database]\nItem1=00\n");
+			Environment.SetEnvironmentVariable("SAPLOGON_INI_FILE", Path.Combine(dir, "saplogon.ini"));
 			return dir;
 		}
 
@@ -87,7 +89,23 @@ namespace Enterprise.Tests
 			Assert.Equal("INVOICES", application.ApplicationName);
 			Assert.Equal(6, application.ApplicationDocCount);
 		}
-	
+
+		[Fact]
+		public void TheCheckLogsOnToTheSystemOfTheLogonListAndKeepsThePasswordEncrypted()
+		{
+			Assert.NotNull(systems);
+			SAPLinkConfiguration config = new SAPLinkConfiguration();
+			config.SystemName = "DEV System";
+			config.ConnectionString = "CLIENT=100 USER=CAPTURE PASSWD=secret";
+			config.Check();
+			Assert.Contains("ASHOST=\u007FDEV\u007F", config.ConnectionString);
+			Assert.DoesNotContain("secret", config.ConnectionString);
+			Assert.Contains("PASSWD=\u007Fsecret\u007F", config.ConnectionStringEnc);
+
+			config.ConnectionString = "CLIENT=100 USER=CAPTURE PASSWD=wrong";
+			Assert.ThrowsAny<Exception>(() => config.Check());
+		}
+
 		/// <summary>
 		/// The archive's content server for one document: "?info" answers its length, "?get" its bytes.
 		/// </summary>
