@@ -7,12 +7,33 @@ namespace DrabeTix.Data.Xml.Norm
 /// <summary>
 /// A normalization definition: its modules, each with the tasks that normalize target fields.
 /// </summary>
-public class Normalization
+public class Normalization : NormalizationBase
 {
     private NormModuleList modules = new NormModuleList();
 
     [XmlArrayItem("Module")]
     public NormModuleList Modules { get { return this.modules; } set { this.modules = value; } }
+
+    /// <summary>
+    /// Also gives each module this normalization and each task the sequence its SequenceId names.
+    /// </summary>
+    public override void HandleReferences(bool addActions)
+    {
+        base.HandleReferences(addActions);
+        foreach (NormModule module in modules)
+        {
+            module.Normalization = this;
+            foreach (NormTask task in module.Tasks)
+            {
+                task.Module = module;
+                foreach (NormSequence sequence in Sequences)
+                {
+                    if (sequence.Id == task.SequenceId)
+                        task.Sequence = sequence;
+                }
+            }
+        }
+    }
 }
 
 /// <summary>
@@ -67,6 +88,8 @@ public class NormTask
 {
     private NormModule module;
     private BindingList<NormTarget> targets = new BindingList<NormTarget>();
+    private NormSequence sequence;
+    private string sequenceId;
 
     public NormTask()
     {
@@ -76,6 +99,25 @@ public class NormTask
     {
         this.module = module;
     }
+
+    /// <summary>
+    /// The task joins the module's Tasks.
+    /// </summary>
+    public NormTask(NormModule module, NormSequence sequence)
+        : this(module)
+    {
+        this.sequence = sequence;
+        module.Tasks.Add(this);
+    }
+
+    /// <summary>
+    /// The sequence that normalizes the targets; in XML it is named by SequenceId.
+    /// </summary>
+    [XmlIgnore]
+    public NormSequence Sequence { get { return this.sequence; } set { this.sequence = value; } }
+
+    [XmlAttribute]
+    public string SequenceId { get { return sequence != null ? sequence.Id : sequenceId; } set { sequenceId = value; } }
 
     /// <summary>
     /// Kept out of XML; the module that holds the task in its Tasks.
