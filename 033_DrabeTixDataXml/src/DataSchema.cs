@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
 using DrabeTix.Data.Xml.Schema;
@@ -16,11 +17,12 @@ namespace DrabeTix.Data.Xml
 
 		internal bool isDirty;
 		private SchemaItemCollection typeItems;
+		private ElementItem rootElement;
 
 		public event EventHandler<SchemaItemEventArgs> ItemAdded;
 		public event EventHandler<SchemaItemEventArgs> ItemRemoved;
 		public event EventHandler<SchemaItemRenamedEventArgs> ItemRenamed;
-		public event EventHandler Updating;
+		public event EventHandler<EventArgs> Updating;
 
 		public DataSchema()
 		{
@@ -45,6 +47,9 @@ namespace DrabeTix.Data.Xml
 				}
 				typeItems.Add(typeItem);
 			}
+			XmlElement root = (XmlElement)xsd.SelectSingleNode("/xs:schema/xs:element[@name]", ns);
+			if (root != null)
+				rootElement = new ElementItem(this, root.GetAttribute("name"), root.GetAttribute("type"));
 			isDirty = false;
 		}
 
@@ -60,6 +65,118 @@ namespace DrabeTix.Data.Xml
 		public SchemaItemCollection TypeItems
 		{
 			get { return typeItems; }
+		}
+
+		/// <summary>True once a type or element was added, removed or changed since loading.</summary>
+		public bool IsDirty
+		{
+			get { return isDirty; }
+		}
+
+		/// <summary>The document's root element (the schema's top-level element); null when none.</summary>
+		public ElementItem RootElement
+		{
+			get { return rootElement; }
+		}
+
+		/// <summary>The types that derive from the type, directly or through their base types.</summary>
+		public SchemaItemCollection GetTypesOf(string typeName)
+		{
+			SchemaItemCollection types = new SchemaItemCollection(null);
+			foreach (SchemaItem type in typeItems)
+			{
+				if (type.Name != typeName && IsTypeOf(type, typeName))
+					types.Add(type);
+			}
+			return types;
+		}
+
+		/// <summary>
+		/// The types that an element of the type must not be given: the type itself and every type
+		/// that holds it, by an element or as its base type, directly or further up. Adding one of
+		/// them would make the type hold itself without end.
+		/// </summary>
+		public SchemaItemCollection CollectTypesResultingInAnOverflow(SchemaItemCollection collected, string typeName)
+		{
+			if (collected == null)
+				collected = new SchemaItemCollection(null);
+			SchemaItem type = typeItems[typeName];
+			if (type == null || collected.Contains(type))
+				return collected;
+			collected.Add(type);
+			foreach (SchemaItem holder in typeItems)
+			{
+				bool holds = holder.BaseType == typeName;
+				foreach (SchemaItem child in holder.Children)
+					holds |= child.BaseType == typeName;
+				if (holds)
+					CollectTypesResultingInAnOverflow(collected, holder.Name);
+			}
+			return collected;
+		}
+
+		/// <summary>A new collection of the elements that the item's type declares.</summary>
+		public SchemaItemCollection GetChildren(SchemaItem item)
+		{
+			SchemaItem type = item is TypeItem ? item : typeItems[item.BaseType];
+			SchemaItemCollection children = new SchemaItemCollection(null);
+			if (type != null)
+			{
+				foreach (SchemaItem child in type.Children)
+					children.Add(child);
+			}
+			return children;
+		}
+
+		/// <summary>The element at the path ("/root/element/..."); null when the path leads nowhere.</summary>
+		public ElementItem GetElementByPath(string path)
+		{
+			string[] names = path.Split('/');
+			if (rootElement == null || names.Length < 2 || names[0].Length != 0 || names[1] != rootElement.Name)
+				return null;
+			SchemaItem element = rootElement;
+			for (int i = 2; i < names.Length && element != null; i++)
+			{
+				SchemaItem type = typeItems[element.BaseType];
+				element = type == null ? null : type.Children[names[i]];
+			}
+			return element as ElementItem;
+		}
+
+		public bool IsPathLinked(string path)
+		{
+			return GetElementByPath(path) != null;
+		}
+
+		/// <summary>The paths of the element, wherever the document holds it.</summary>
+		public string[] GetAllElementPaths(ElementItem element)
+		{
+			List<string> paths = new List<string>();
+			CollectPaths(rootElement, "/" + rootElement.Name, new List<string>(), paths, delegate(SchemaItem type, SchemaItem child) { return child == element; });
+			return paths.ToArray();
+		}
+
+		/// <summary>The paths of the element of that name that the type declares, wherever the document holds it.</summary>
+		public string[] GetAllElementPaths(SchemaItem typeItem, string elementName)
+		{
+			List<string> paths = new List<string>();
+			CollectPaths(rootElement, "/" + rootElement.Name, new List<string>(), paths, delegate(SchemaItem type, SchemaItem child) { return type == typeItem && child.Name == elementName; });
+			return paths.ToArray();
+		}
+
+		private void CollectPaths(SchemaItem element, string path, List<string> typesOnPath, List<string> paths, Func<SchemaItem, SchemaItem, bool> match)
+		{
+			SchemaItem type = typeItems[element.BaseType];
+			if (type == null || typesOnPath.Contains(type.Name))
+				return;
+			typesOnPath.Add(type.Name);
+			foreach (SchemaItem child in type.Children)
+			{
+				if (match(type, child))
+					paths.Add(path + "/" + child.Name);
+				CollectPaths(child, path + "/" + child.Name, typesOnPath, paths, match);
+			}
+			typesOnPath.RemoveAt(typesOnPath.Count - 1);
 		}
 
 		/// <summary>True when the type or element is of the type, directly or through its base types.</summary>

@@ -5,6 +5,7 @@ using System;
 namespace DrabeTix.Data.Xml.Norm
 {
 
+[XmlInclude(typeof(TypeTarget)), XmlInclude(typeof(FieldTarget)), XmlInclude(typeof(XPathTarget))]
 public class NormTarget : INotifyPropertyChanged
 {
     private string name;
@@ -34,5 +35,36 @@ public class NormTarget : INotifyPropertyChanged
     }
     public event PropertyChangedEventHandler PropertyChanged;
 
+}
+
+/// <summary>
+/// A target naming a field type: the task normalizes every field of that type.
+/// </summary>
+public class TypeTarget : NormTarget
+{
+    public TypeTarget() { }
+    public TypeTarget(string name) : base(name) { }
+}
+
+/// <summary>
+/// A target naming a field by its path in the schema; Tag holds what the editor links to it.
+/// </summary>
+public class FieldTarget : NormTarget
+{
+    private object tag;
+    public FieldTarget() { }
+    public FieldTarget(string name) : base(name) { }
+
+    [XmlIgnore]
+    public object Tag { get { return tag; } set { tag = value; } }
+}
+
+/// <summary>
+/// A target naming the nodes an XPath selects.
+/// </summary>
+public class XPathTarget : NormTarget
+{
+    public XPathTarget() { }
+    public XPathTarget(string name) : base(name) { }
 }
 }

@@ -116,6 +116,12 @@ public class NormTask
     [XmlIgnore]
     public NormSequence Sequence { get { return this.sequence; } set { this.sequence = value; } }
 
+    /// <summary>
+    /// A task is named by its sequence.
+    /// </summary>
+    [XmlIgnore]
+    public string Name { get { return sequence != null ? sequence.Name : null; } }
+
     [XmlAttribute]
     public string SequenceId { get { return sequence != null ? sequence.Id : sequenceId; } set { sequenceId = value; } }
 

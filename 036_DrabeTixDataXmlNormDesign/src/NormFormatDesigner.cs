@@ -14,7 +14,7 @@ namespace DrabeTix.Data.Xml.Norm.Design
   /// </summary>
   public class NormFormatDesigner : System.Windows.Forms.UserControl
   {
-    private DrabeTix.Data.Xml.Norm.Design.FormatAction settings;
+    private DrabeTix.Data.Xml.Norm.FormatAction settings;
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.GroupBox groupBoxOutputFormat;
     private System.Windows.Forms.TextBox textBoxFormatString;
@@ -57,7 +57,7 @@ namespace DrabeTix.Data.Xml.Norm.Design
       this.comboBoxDataType.SelectedIndex = 0;
     }
 
-    public NormFormatDesigner(DrabeTix.Data.Xml.Norm.Design.FormatAction settings) : this()
+    public NormFormatDesigner(DrabeTix.Data.Xml.Norm.FormatAction settings) : this()
     {
       this.Settings = settings;
     }
@@ -65,7 +65,7 @@ namespace DrabeTix.Data.Xml.Norm.Design
     //Properties
     [Browsable(false)]
     [ReadOnly(true)]
-    public DrabeTix.Data.Xml.Norm.Design.FormatAction Settings
+    public DrabeTix.Data.Xml.Norm.FormatAction Settings
     {
       // Reading this property copies the current control values into the settings object before
       // returning it.
@@ -188,14 +188,14 @@ namespace DrabeTix.Data.Xml.Norm.Design
       comboBoxDataType.Enabled = checkBoxType.Checked;
       // Reading Settings pushes the new check state, and with it DataType, into the settings
       // object.
-      DrabeTix.Data.Xml.Norm.Design.FormatAction settingsTest = this.Settings;
+      DrabeTix.Data.Xml.Norm.FormatAction settingsTest = this.Settings;
     }
 
     private void comboBoxDataType_SelectedIndexChanged(object sender, System.EventArgs e)
     {
       comboBoxDataType.Enabled = checkBoxType.Checked;
       // Reading Settings stores the newly selected type when the check box is ticked.
-      DrabeTix.Data.Xml.Norm.Design.FormatAction settingsTest = this.Settings;
+      DrabeTix.Data.Xml.Norm.FormatAction settingsTest = this.Settings;
     }
       
     protected override void Dispose( bool disposing )

@@ -12,7 +12,7 @@ namespace DrabeTix.Data.Xml.Norm.Design
   /// </summary>
   public class NormRegExDesigner : System.Windows.Forms.UserControl
   {
-    private DrabeTix.Data.Xml.Norm.Design.RegExAction settings;
+    private DrabeTix.Data.Xml.Norm.RegExAction settings;
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.Label labelPattern;
     private System.Windows.Forms.TextBox textBoxPattern;
@@ -26,7 +26,7 @@ namespace DrabeTix.Data.Xml.Norm.Design
       this.InitializeComponent();
     }
 
-    public NormRegExDesigner(DrabeTix.Data.Xml.Norm.Design.RegExAction action) : this()
+    public NormRegExDesigner(DrabeTix.Data.Xml.Norm.RegExAction action) : this()
     {
       this.Settings = action;
     }
@@ -34,7 +34,7 @@ namespace DrabeTix.Data.Xml.Norm.Design
     //Properties
     [Browsable(false)]
     [ReadOnly(true)]
-    public DrabeTix.Data.Xml.Norm.Design.RegExAction Settings
+    public DrabeTix.Data.Xml.Norm.RegExAction Settings
     {
       // Copies both boxes again, so the caller gets the visible text even if no event has run yet.
       get

@@ -12,7 +12,7 @@ namespace DrabeTix.Data.Xml.Norm.Design
   /// </summary>
   public class NormSequenceDesigner : System.Windows.Forms.UserControl
   {
-    private DrabeTix.Data.Xml.Norm.Design.NormSequence settings;
+    private DrabeTix.Data.Xml.Norm.NormSequence settings;
     private System.ComponentModel.IContainer components;
     private System.Windows.Forms.GroupBox groupBoxSubSequence;
     private System.Windows.Forms.RadioButton radioButtonFirstOf;
@@ -26,7 +26,7 @@ namespace DrabeTix.Data.Xml.Norm.Design
       this.InitializeComponent();
     }
 
-    public NormSequenceDesigner(DrabeTix.Data.Xml.Norm.Design.NormSequence action) : this()
+    public NormSequenceDesigner(DrabeTix.Data.Xml.Norm.NormSequence action) : this()
     {
       this.Settings = action;
     }
@@ -34,7 +34,7 @@ namespace DrabeTix.Data.Xml.Norm.Design
     //Properties
     [Browsable(false)]
     [ReadOnly(true)]
-    public DrabeTix.Data.Xml.Norm.Design.NormSequence Settings
+    public DrabeTix.Data.Xml.Norm.NormSequence Settings
     {
       get
       {

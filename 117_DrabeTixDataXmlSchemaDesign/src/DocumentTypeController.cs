@@ -307,7 +307,7 @@ namespace DrabeTix.Data.Xml.Schema.Design
         /// </summary>
         public IController CreateNewClass(string className)
         {
-            DocumentTypeItem item = GetTypeItem();
+            SchemaItem item = GetTypeItem();
 
             ClassController controller = new ClassController(this.mainController, this, this, className, true);
             this.Children.Add(controller);
@@ -323,13 +323,13 @@ namespace DrabeTix.Data.Xml.Schema.Design
         /// </summary>
         public void RenameClass(string oldName, string newName, string path)
         {
-            DocumentTypeItem item = GetTypeItem();
+            SchemaItem item = GetTypeItem();
             item.RenameClass(oldName, newName, path);
         }
 
         public void RemoveClass(string path)
         {
-            DocumentTypeItem item = GetTypeItem();
+            SchemaItem item = GetTypeItem();
             item.RemoveClass(path);
             ((SchemaController)this.MainController).UpdateAll();
         }
@@ -339,7 +339,7 @@ namespace DrabeTix.Data.Xml.Schema.Design
         /// </summary>
         public void AddClass(string path)
         {
-            DocumentTypeItem item = GetTypeItem();
+            SchemaItem item = GetTypeItem();
             item.AddClass(path);
         }
     }

@@ -45,7 +45,7 @@ namespace DrabeTix.Data.Xml.Schema.Design
 				controller.CreateNewElement("row", rowController.Name);
 			newElement.Rename("row");
 			((ElementItem)((SchemaItemController)newElement).SchemaItem).MinOccurs = 0;
-			((ElementItem)((SchemaItemController)newElement).SchemaItem).MaxOccurs = Decimal.MaxValue;
+			((ElementItem)((SchemaItemController)newElement).SchemaItem).MaxOccurs = decimal.MaxValue;
 			return controller;
 		}
 	}

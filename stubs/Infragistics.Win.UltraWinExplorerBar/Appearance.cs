@@ -11,6 +11,8 @@ namespace Infragistics.Win
 	public class Appearance
 	{
 		public object Image { get; set; }
+
+		public System.Drawing.Color ForeColor { get; set; }
 	}
 }
 
