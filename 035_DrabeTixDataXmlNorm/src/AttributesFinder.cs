@@ -23,7 +23,7 @@ namespace DrabeTix.Data.Xml.Norm
                 Type[] assemblyTypes;
                 try
                 {
-                    Assembly assembly = Assembly.LoadFrom(file);
+                    Assembly assembly = Load(file);
                     if (assembly != attributeType.Assembly && !Array.Exists(assembly.GetReferencedAssemblies(), delegate(AssemblyName name) { return name.Name == attributeAssembly; }))
                         continue;
                     assemblyTypes = assembly.GetTypes();
@@ -39,6 +39,21 @@ namespace DrabeTix.Data.Xml.Norm
                 }
             }
             return types.ToArray();
+        }
+
+        /// <summary>
+        /// An assembly already loaded under the file's name is taken, so its types stay the ones
+        /// the callers hold.
+        /// </summary>
+        private static Assembly Load(string file)
+        {
+            string name = AssemblyName.GetAssemblyName(file).FullName;
+            foreach (Assembly loaded in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (loaded.FullName == name)
+                    return loaded;
+            }
+            return Assembly.LoadFrom(file);
         }
     }
 }

@@ -770,11 +770,12 @@ namespace DrabeTix.Data.Xml.Norm.Design
 		private void treeView_AfterSelect(object sender, TreeViewEventArgs e)
 		{
 			// Menu states must be current before the drop-downs are built, because each drop-down
-			// is built only when its item is enabled.
+			// is built only when its item is enabled (a disabled one gets an empty drop-down: Mono
+			// refuses a null one).
 			UpdateMenues();
-			newActionToolStripMenuItem.DropDown = newActionToolStripMenuItem.Enabled ? GetNewActionMenu() : null;
-			addExistingActionToolStripMenuItem.DropDown = addExistingActionToolStripMenuItem.Enabled ? GetAddExistingActionMenu() : null;
-			newPredefinedActionToolStripMenuItem.DropDown = newPredefinedActionToolStripMenuItem.Enabled ? GetNewPredefinedActionMenu() : null;
+			newActionToolStripMenuItem.DropDown = newActionToolStripMenuItem.Enabled ? GetNewActionMenu() : new ContextMenuStrip();
+			addExistingActionToolStripMenuItem.DropDown = addExistingActionToolStripMenuItem.Enabled ? GetAddExistingActionMenu() : new ContextMenuStrip();
+			newPredefinedActionToolStripMenuItem.DropDown = newPredefinedActionToolStripMenuItem.Enabled ? GetNewPredefinedActionMenu() : new ContextMenuStrip();
 			
 			NormAction selectedAction = null;
 			if (treeView.SelectedNode != null)
