@@ -147,7 +147,7 @@ namespace Infragistics.Win.UltraWinTree
 
 	public delegate void AfterNodeSelectEventHandler(object sender, SelectEventArgs e);
 
-	public class UltraTree : TreeView
+	public class UltraTree : TreeView, System.ComponentModel.ISupportInitialize
 	{
 		private Override treeOverride = new Override();
 
@@ -182,6 +182,16 @@ namespace Infragistics.Win.UltraWinTree
 		public event AfterNodeChangedEventHandler AfterActivate;
 		public new event AfterNodeChangedEventHandler AfterLabelEdit;
 		public new event AfterNodeChangedEventHandler AfterCheck;
+
+		public void BeginInit()
+		{
+			BeginUpdate();
+		}
+
+		public void EndInit()
+		{
+			EndUpdate();
+		}
 
 		public UltraTreeNode GetNodeFromPoint(int x, int y)
 		{
