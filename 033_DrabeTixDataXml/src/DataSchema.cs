@@ -79,6 +79,40 @@ namespace DrabeTix.Data.Xml
 			get { return rootElement; }
 		}
 
+		/// <summary>The type of the root element, whose elements are the document types; null without a root.</summary>
+		public SchemaItem RootType
+		{
+			get { return rootElement == null ? null : typeItems[rootElement.BaseType]; }
+		}
+
+		/// <summary>
+		/// Gives the node every element that its type (or a base type) declares once and that the
+		/// node lacks, made as the element's type says, and so on below; new fields get the state.
+		/// Elements that may stand more than once (table rows) start with none.
+		/// </summary>
+		public void CompleteData(IDataNode node, string typeName, DataState state)
+		{
+			for (SchemaItem type = typeItems[typeName]; type != null; type = type.GetBaseType())
+			{
+				foreach (SchemaItem element in type.Children)
+				{
+					ElementItem item = element as ElementItem;
+					if (item != null && item.MaxOccurs > 1)
+						continue;
+					IDataNode child = node.ChildNodes[element.Name];
+					if (child == null)
+					{
+						child = node.OwnerDataPool.CreateNodeOfType(element.BaseType, element.Name);
+						node.ChildNodes.Add(child);
+						Field field = child as Field;
+						if (field != null)
+							field.State = state;
+					}
+					CompleteData(child, element.BaseType, state);
+				}
+			}
+		}
+
 		/// <summary>The types that derive from the type, directly or through their base types.</summary>
 		public SchemaItemCollection GetTypesOf(string typeName)
 		{

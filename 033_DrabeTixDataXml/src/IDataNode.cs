@@ -158,6 +158,11 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// Value confirmed.
 		/// </summary>
-		Confirmed
+		Confirmed,
+
+		/// <summary>
+		/// Made from the schema, with no value yet.
+		/// </summary>
+		New
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using BELRAVEL;
 using BELRAVEL.Imaging;
-using BELRAVEL.Utility;
 using DrabeTix.Data.Xml.Design.Utility;
 using DrabeTix.Data.Xml.Schema;
 using System.Drawing;
