@@ -5,6 +5,7 @@ using System;
 namespace DrabeTix.Data.Xml.Norm
 {
 
+[XmlInclude(typeof(TypeTarget)), XmlInclude(typeof(FieldTarget)), XmlInclude(typeof(XPathTarget))]
 public class NormTarget : INotifyPropertyChanged
 {
     private string name;
