@@ -212,25 +212,25 @@ namespace AlraVia.Customization.Model
         {
             if (CheckRightContains(right, AccessRights.SaveToFile))
             {
-                return PermissionType.Policy;
+                return DataDict.PermissionType.Policy;
             }
             if (CheckRightContains(right, AccessRights.Print))
             {
-                return PermissionType.Policy;
+                return DataDict.PermissionType.Policy;
             }
             if (CheckRightContains(right, AccessRights.CopyToClipboard))
             {
-                return PermissionType.Policy;
+                return DataDict.PermissionType.Policy;
             }
             if (CheckRightContains(right, AccessRights.MailAsAttachment))
             {
-                return PermissionType.Policy;
+                return DataDict.PermissionType.Policy;
             }
             if (CheckRightContains(right, AccessRights.MailAsLink))
             {
-                return PermissionType.Policy;
+                return DataDict.PermissionType.Policy;
             }
-            return PermissionType.Right;
+            return DataDict.PermissionType.Right;
         }
 
         /// <summary>

@@ -135,4 +135,32 @@ namespace AlraVia.Cafe.Model
 		DDO
 	} // public enum SourceType
 	#endregion SourceType
+	#region IErrorItem
+	/// <summary>
+	/// The kinds of error that a model item standing in for a missing or illegal item reports.
+	/// </summary>
+	public enum ErrorItemErrorType
+	{
+		Unknown,
+		Undefined,
+		Error,
+		IllegalType,
+		MissingType,
+		NotExist,
+		NOT_FOUND_ERROR,
+		IdMissing,
+		CannotCreateItem,
+		Consistency,
+		ErrorFoundNoAction,
+		RefToNotExistingObject
+	} // public enum ErrorItemErrorType
+
+	/// <summary>
+	/// A model item that stands in for an item that could not be read or created.
+	/// </summary>
+	public interface IErrorItem
+	{
+		ErrorItemErrorType ErrorType { get; set; }
+	} // public interface IErrorItem
+	#endregion IErrorItem
 } //namespace AlraVia.Cafe.Model

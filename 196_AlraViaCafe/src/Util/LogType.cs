@@ -14,7 +14,15 @@ namespace AlraVia.Cafe.Util
 		ImpNote = 3,
 		Info =  4,
 		UserError = 11,
-		UserWarning = 12
+		UserWarning = 12,
+		/// <summary>
+		/// The most detailed level, below Info.
+		/// </summary>
+		Debug = 5,
+		// Other names that the customization libraries give these levels.
+		LogTypeError = Error,
+		LogTypeInfo = Info,
+		LogDebug = Debug
 	}
 
 }

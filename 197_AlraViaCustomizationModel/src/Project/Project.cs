@@ -1,5 +1,4 @@
 using AlraVia.Cafe.Model;
-using AlraVia.Customization.Application.Constants;
 using AlraVia.Customization.Model.DataDict;
 using AlraVia.Customization.Model.Project.Constants;
 using AlraVia.Customization.Model.UserManagement;

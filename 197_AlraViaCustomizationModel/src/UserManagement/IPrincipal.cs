@@ -5,7 +5,7 @@ namespace AlraVia.Customization.Model.UserManagement
     /// <summary>
     /// Common contract for users and groups held by user management.
     /// </summary>
-    public interface IPrincipal : IPropertySetInternal
+    public interface IPrincipal : IModelItem, IPropertySetInternal
     {
         string FullName { get; set; }
         long Id { get; set; }

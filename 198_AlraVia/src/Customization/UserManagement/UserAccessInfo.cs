@@ -1,4 +1,3 @@
-using AlraVia.Cafe.Api.IX;
 
 namespace AlraVia.Customization.UserManagement
 {

@@ -642,7 +642,7 @@ namespace AlraVia.Customization.UserManagement
                     }
                 }
             }
-            Trace.WriteLine("Could not find user or group:" + name);
+            System.Diagnostics.Trace.WriteLine("Could not find user or group:" + name);
             return null;
         }
 
