@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using DrabeTix.Diagnostics;
-using DalmeVia.Common.NormOp;
 
 namespace DalmeVia.Common
 {

@@ -1,4 +1,3 @@
-using Normalization;
 using System;
 
 namespace DalmeVia.Common

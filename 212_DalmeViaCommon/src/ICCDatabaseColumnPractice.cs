@@ -1,4 +1,3 @@
-using Normalization;
 
 namespace DalmeVia.Common
 {

@@ -3,7 +3,7 @@ using System;
 namespace DalmeVia.Common
 {
   [Serializable]
-  public class SystemPractice : DrabeTix.Practice
+  public class SystemPractice : Practice
   {
     /// <summary>
     /// Only this constructor sets canART; the named one passes false to base.
