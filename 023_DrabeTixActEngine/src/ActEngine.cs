@@ -1143,7 +1143,7 @@ namespace DrabeTix.Act.Engine
 		
             // One is enough.
             var classifierAvailable = indexHolder.ClassifierInitialized;
-            if (indexHolder.Parameters.ClassificationType != ClassificationType.Fulltext)
+            if (indexHolder.Parameters.ClassificationType != ClassificationType.Text)
                 classifierAvailable |= indexHolder.InitializeImageClassification();
 
             return classifierAvailable;

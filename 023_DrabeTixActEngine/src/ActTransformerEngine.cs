@@ -1,10 +1,7 @@
 using System;
 using System.Globalization;
 using System.IO;
-using DrabeTix.Act.Collections;
 using DrabeTix.Act.Core;
-using DrabeTix.Act.Indexer;
-using DrabeTix.Art.Shared;
 using DrabeTix.Diagnostics;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Data.Xml;
@@ -348,7 +345,7 @@ namespace DrabeTix.Act.Engine
         {
             string imagePath = "";
             // Only the first image source is used for image classification.
-            foreach (Source source in doc.Sources)
+            foreach (Data.Xml.Source source in doc.Sources)
             {
                 if (source is ImageSource)
                 {
@@ -383,7 +380,7 @@ namespace DrabeTix.Act.Engine
                 if (pool.RootNode.Documents.Count > 0)
                 {
                     int imgCnt = 0;
-                    foreach (Source source in doc.Sources)
+                    foreach (Data.Xml.Source source in doc.Sources)
                     {
                         if (source is ImageSource)
                         {
@@ -514,7 +511,7 @@ namespace DrabeTix.Act.Engine
 
         private static void ResolveImagesRefsInData(Document doc, string destFolder)
         {
-            foreach (Source source in doc.SelectNodes("//sources/image"))
+            foreach (Data.Xml.Source source in doc.SelectNodes("//sources/image"))
             {
                 var imgSrc = source as ImageSource;
                 if (imgSrc != null)
@@ -551,7 +548,7 @@ namespace DrabeTix.Act.Engine
         {
             for (int i = 0; i < sourceDoc.Sources.Count; i++)
             {
-                Source src = sourceDoc.Sources[i];
+                Data.Xml.Source src = sourceDoc.Sources[i];
                 if (src is ImageSource)
                 {
                     destinDoc.Sources.Add(src);
@@ -588,7 +585,7 @@ namespace DrabeTix.Act.Engine
 
         private static ImageSource GetFirstImageSource(Document doc)
         {
-            foreach (Source src in doc.Sources)
+            foreach (Data.Xml.Source src in doc.Sources)
             {
                 if (src is ImageSource)
                 {

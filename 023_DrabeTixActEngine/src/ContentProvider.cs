@@ -81,7 +81,7 @@ namespace DrabeTix.Act.Engine {
       int pageCounter = 0;
 
       StringBuilder fulltexts = new StringBuilder();
-      Data.Xml.Sources sources = doc.Sources;
+      Data.Xml.SourceCollection sources = doc.Sources;
 
       // Only image sources count toward the page limit; other source kinds are skipped without
       // being counted.

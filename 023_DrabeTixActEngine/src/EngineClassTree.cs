@@ -1,5 +1,7 @@
 using DrabeTix.Data.Xml.Classes;
 using DrabeTix.Data.Xml.Schema;
+using ClassEventArgs = DrabeTix.Data.Xml.Classes.ClassEventArgs;
+using DataSchema = DrabeTix.Data.Xml.DataSchema;
 using System;
 using System.Collections.Generic;
 

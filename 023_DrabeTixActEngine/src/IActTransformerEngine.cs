@@ -1,5 +1,4 @@
 using System;
-using DrabeTix.Act.Collections;
 using DrabeTix.Data.Xml;
 
 namespace DrabeTix.Act.Engine

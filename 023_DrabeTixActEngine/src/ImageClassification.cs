@@ -30,7 +30,7 @@ namespace DrabeTix.Act.Engine
 		/// <value><c>true</c> if trained; otherwise, <c>false</c>.</value>
 		public bool Trained
         {
-            get { return classifier.State == ImageClassifierState.Trained; }
+            get { return classifier.State == ImageClassifierState.ClassifierReady; }
         }
 
         /// <summary>
@@ -192,7 +192,7 @@ namespace DrabeTix.Act.Engine
 		{
             // The classifier is reset to the Initialized state so that templates are rebuilt on
             // top of the freshly initialised tree.
-            classifier.ClearToState(ImageClassifierState.Initialized);
+            classifier.ClearToState(ImageClassifierState.ImageTreeReady);
             string icDir = GetICDirectory(parameters.CacheFileName, "Templates");
 			if (CleanedICDirectory(icDir, hasToTrain))
 			{
@@ -202,7 +202,7 @@ namespace DrabeTix.Act.Engine
 
 		private void BuildClassifier(ParameterSerializer parameters)
 		{
-            classifier.ClearToState(ImageClassifierState.Initialized);
+            classifier.ClearToState(ImageClassifierState.ImageTreeReady);
             string icDir = GetICDirectory(parameters.CacheFileName, "Templates");
 			classifier.BuildClassifier(icDir);
         }

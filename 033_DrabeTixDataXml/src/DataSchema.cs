@@ -16,6 +16,8 @@ namespace DrabeTix.Data.Xml
 
 		internal bool isDirty;
 		private SchemaItemCollection typeItems;
+		private Classes.IClassTree documentClasses;
+		private Classes.IClassTree globalClasses;
 
 		public event EventHandler<SchemaItemEventArgs> ItemAdded;
 		public event EventHandler<SchemaItemEventArgs> ItemRemoved;
@@ -60,6 +62,18 @@ namespace DrabeTix.Data.Xml
 		public SchemaItemCollection TypeItems
 		{
 			get { return typeItems; }
+		}
+
+		/// <summary>The class tree of the document types, made on first use.</summary>
+		public Classes.IClassTree DocumentClasses
+		{
+			get { return documentClasses ?? (documentClasses = new Classes.ClassTree(this, false)); }
+		}
+
+		/// <summary>The class tree of the root type's global classes, made on first use.</summary>
+		public Classes.IClassTree GlobalClasses
+		{
+			get { return globalClasses ?? (globalClasses = new Classes.ClassTree(this, true)); }
 		}
 
 		/// <summary>True when the type or element is of the type, directly or through its base types.</summary>

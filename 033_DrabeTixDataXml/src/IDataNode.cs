@@ -178,6 +178,16 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// A table row that the table extraction found; it waits for a decision.
 		/// </summary>
-		Conflicting
+		Conflicting,
+
+		/// <summary>
+		/// The value was found and accepted (the classification passed its thresholds).
+		/// </summary>
+		Correct,
+
+		/// <summary>
+		/// The value was found but not accepted as it is (the classification was rejected).
+		/// </summary>
+		Modified
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -15,5 +15,7 @@ namespace DrabeTix.Art.Repository
 		ACT = 2,
 		Document = 4,
 		DeveloperStudio = 8,
+		NetTcp = 16,
+		ShowArtRepositoryLogin = 32,
 	}
 }
