@@ -8,6 +8,20 @@ namespace DrabeTix.Act.Engine
         Wrong,
         Reject,
         RejectCorrect,
-        Correct
+        Correct,
+        // The states below are read by the design's views and the training; the thresholds
+        // give only the four above, and Invalid marks "no state yet".
+        Empty,
+        None,
+        Substitution,
+        UnknownReference,
+        Unknown,
+        Invalid,
+        False,
+        Warning,
+        Unrecognized,
+        AutoTrained,
+        Good,
+        Medium
     }
 }

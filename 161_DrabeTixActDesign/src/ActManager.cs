@@ -6,6 +6,7 @@ using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Act.Engine;
 using DrabeTix.Art.Repository;
 using DrabeTix.Data.Xml.Schema;
+using DataSchema = DrabeTix.Data.Xml.DataSchema;
 using DrabeTix.Act.Design;
 using System.Xml;
 using DrabeTix.Act.Core;

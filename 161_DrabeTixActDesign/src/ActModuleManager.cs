@@ -9,9 +9,12 @@ using DrabeTix.Act.Design.Analysis;
 using DrabeTix.Act.Design.StartTraining;
 using DrabeTix.Act.Design.Training;
 using DrabeTix.Act.Engine;
+using DrabeTix.Act.Core;
 using DrabeTix.Art.Repository;
 using DrabeTix.Art.Repository.Gui;
+using DrabeTix.Art.Repository.Gui.AdminImplementation;
 using DrabeTix.Data.Xml.Schema;
+using DataSchema = DrabeTix.Data.Xml.DataSchema;
 using DrabeTix.Diagnostics.Tracing;
 using BELRAVEL.Imaging;
 using Image = BELRAVEL.Imaging.Image;
@@ -265,7 +268,7 @@ namespace DrabeTix.Act.Design
 
 			List<ITrainingExtension> trainingExtensions=new List<ITrainingExtension>();
 			// Only the first loaded extension is used; an empty extension list throws here.
-			trainingExtensions.Add(actManager.IStartTraining.LoadExtensions()[0]); // load document extensions
+			trainingExtensions.Add((ITrainingExtension)actManager.IStartTraining.LoadExtensions()[0]); // load document extensions
 			TrainingDialog trainingDialog=
 				new TrainingDialog(actManager.IStartTraining.TempTrainingFolder,actManager.IStartTraining.runtimeProxy,
 				trainingExtensions,actManager.IStartTraining.BasePath);

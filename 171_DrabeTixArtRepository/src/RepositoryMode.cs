@@ -17,5 +17,7 @@ namespace DrabeTix.Art.Repository
 		DeveloperStudio = 8,
 		NetTcp = 16,
 		ShowArtRepositoryLogin = 32,
+		ReadWrite = 64,
+		Use = 128,
 	}
 }

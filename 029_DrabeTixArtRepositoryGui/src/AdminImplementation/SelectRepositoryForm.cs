@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Windows.Forms;
 using DrabeTix.Art.Repository.Gui.Internal;
@@ -35,6 +36,15 @@ namespace DrabeTix.Art.Repository.Gui.AdminImplementation
 			servers.Items.Clear();
 			foreach (ServerConnection serverConnection in serverConnections)
 				servers.Items.Add(serverConnection);
+		}
+
+		/// <summary>The servers of the list, with any added by selection.</summary>
+		public ReadOnlyCollection<ServerConnection> GetServerConnections()
+		{
+			List<ServerConnection> serverConnections = new List<ServerConnection>();
+			foreach (ServerConnection serverConnection in servers.Items)
+				serverConnections.Add(serverConnection);
+			return new ReadOnlyCollection<ServerConnection>(serverConnections);
 		}
 
 		public ServerConnection SelectedServerConnection

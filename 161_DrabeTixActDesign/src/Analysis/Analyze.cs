@@ -12,6 +12,7 @@ namespace DrabeTix.Act.Design.Analysis
     using DrabeTix.Act.Design.StartTraining;
     using DrabeTix.Act.Design.Parameters;
     using DrabeTix.Diagnostics.Tracing;
+    using Configuration = DrabeTix.Act.Design.Configuration;
 
     /// <summary>
     /// Shows how stored documents are classified and lets the user pick samples for training. When
@@ -37,9 +38,9 @@ namespace DrabeTix.Act.Design.Analysis
             if (Configuration.DiagnoseSetting("InactiveDocuments") != null)
             {
                 // All is also the starting mode, assigned inside the call.
-                analyzeModes.Add("All", currentAnalyzeMode = AnalyzeMode.All);
-                analyzeModes.Add("Samples", AnalyzeMode.Sample);
-                analyzeModes.Add("Candidates", AnalyzeMode.Candidate);
+                analyzeModes.Add("All", currentAnalyzeMode = AnalyzeMode.SamplesAndCandidates);
+                analyzeModes.Add("Samples", AnalyzeMode.Samples);
+                analyzeModes.Add("Candidates", AnalyzeMode.Candidates);
                 // The menu captions are the dictionary keys. classificationMap_DemandRefresh looks
                 // a clicked caption up in analyzeModes, so both must match exactly.
                 classificationMap.SetAnalyzeMenueItems(analyzeModes.Keys);

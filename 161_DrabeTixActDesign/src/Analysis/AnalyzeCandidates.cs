@@ -63,13 +63,13 @@ namespace DrabeTix.Act.Design.Analysis
 
             // Walks the resource cursor from the first document. Keys are OriginFileName, so two
             // documents sharing an origin file make Dictionary.Add throw ArgumentException.
-            actTrainResources.MoveSelectedDocument(Move.First);
+            actTrainResources.MoveSelectedDocument(DrabeTix.Act.Design.Training.Move.First);
             for (int i = 0; i < actTrainResources.DocumentCount; i++)
             {
                 ActTrainDocumentResource actTrainDocumentResource =
                     (ActTrainDocumentResource)actTrainResources.ActiveExistingDocument();
                 trainDocuments.Add(actTrainDocumentResource.OriginFileName, actTrainDocumentResource);
-                actTrainResources.MoveSelectedDocument(Move.Next);
+                actTrainResources.MoveSelectedDocument(DrabeTix.Act.Design.Training.Move.Next);
             }
         }
 

@@ -161,7 +161,7 @@ namespace DrabeTix.Act.Design.AutoCompleteComboBox
             if (text.Length == 0)
             {
                 this.dropdownListBoxForm.Items.Clear();
-                this.dropdownListBoxForm.Items.AddRange(allItems.ToArray(typeof(object)));
+                this.dropdownListBoxForm.Items.AddRange((object[])allItems.ToArray(typeof(object)));
                 lastMatch = text.ToLower();
                 removedItems = new ArrayList();
                 selectedItem = null;

@@ -116,11 +116,11 @@ namespace DrabeTix.Act.Design.Parameters
 				switch (comboBoxClassifierModes.SelectedIndex)
 				{
 					case 0:
-						return new ClassifierMode[] { ClassifierMode.LargePageSizeClassification, ClassifierMode.LargePageContentClassification,};
+						return new ClassifierMode[] { ClassifierMode.Compact, ClassifierMode.Large,};
 					case 1:
-						return new ClassifierMode[] { ClassifierMode.LargePageSizeClassification, };
+						return new ClassifierMode[] { ClassifierMode.Compact, };
 					case 2:
-						return new ClassifierMode[] { ClassifierMode.LargePageContentClassification };
+						return new ClassifierMode[] { ClassifierMode.Large };
 				}
 				return new ClassifierMode[] { };
 			}

@@ -326,10 +326,10 @@ namespace DrabeTix.Act.Design.Parameters
             {
                 switch (thresholds.GetDocumentState(documentResult))
                 {
-                    case State.Substituted:
+                    case State.Wrong:
                         sum += optimize.CostFactor;
                         break;
-                    case State.Cancelled:
+                    case State.Correct:
                         break;
                     default:
                         sum += 1;
@@ -352,11 +352,11 @@ namespace DrabeTix.Act.Design.Parameters
             {
                 switch (thresholds.GetDocumentState(documentResult))
                 {
-                    case State.Substituted:
+                    case State.Wrong:
                         sum += optimize.CostFactor;
                         substitutionCount++;
                         break;
-                    case State.Cancelled:
+                    case State.Correct:
                         break;
                     default:
                         sum += 1;

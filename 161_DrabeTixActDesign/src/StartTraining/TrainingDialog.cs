@@ -615,7 +615,7 @@ namespace DrabeTix.Act.Design.StartTraining
 			// every image was already embedded or none exists.
 			string taggedImage = string.Empty;
 			// Embed XML pools
-			foreach (Source source in data.RootNode.SelectNodes("//sources/image"))
+			foreach (DrabeTix.Data.Xml.Source source in data.RootNode.SelectNodes("//sources/image"))
 			{
 				if (source is ImageSource && source.IsEmbedded == false)
 				{
@@ -862,7 +862,7 @@ namespace DrabeTix.Act.Design.StartTraining
 			List<int> ocrQualities = new List<int>();
 			foreach (Document doc in pool.RootNode.Documents)
 			{
-				foreach (Source source in doc.Sources)
+				foreach (DrabeTix.Data.Xml.Source source in doc.Sources)
 				{
 					if (source is ImageSource)
 					{

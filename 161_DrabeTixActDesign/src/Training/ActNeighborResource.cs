@@ -80,7 +80,7 @@ namespace DrabeTix.Act.Design.Training
 
         public override System.IO.Stream GetImageStream()
         {
-            Source image = ActResources.Engine.GetImage(sampleID, Page);
+            Engine.Source image = ActResources.Engine.GetImage(sampleID, Page);
             // Page must be below GetPageCount, because SourceInformations holds exactly one entry
             // per page.
             SourceInformations[Page].LoadedOrientation = image.Orientation;

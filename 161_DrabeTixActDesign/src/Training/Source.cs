@@ -208,7 +208,7 @@ namespace DrabeTix.Act.Design.Training
             // 
             this.imageControl.Center=true;
             resources.ApplyResources(this.imageControl, "imageControl");
-            this.imageControl.FitStyle = BELRAVEL.Imaging.FitStyle.Width;
+            this.imageControl.FitStyle = BELRAVEL.FitStyle.FitToWidthStyle;
             this.imageControl.Image = null;
             this.imageControl.Name = "imageControl";
             this.imageControl.ScaleToGrey = true;
@@ -934,7 +934,7 @@ namespace DrabeTix.Act.Design.Training
 		//Zoom to fit
 		public void FitToSize()
 		{
-			imageControl.FitStyle = BELRAVEL.Imaging.FitStyle.Width;
+			imageControl.FitStyle = BELRAVEL.FitStyle.FitToWidthStyle;
 			imageControl.Refresh();
 		}
 
@@ -943,10 +943,10 @@ namespace DrabeTix.Act.Design.Training
 		{
 			// Leaving width fit starts from the fitted zoom. Each step multiplies by 0.7, so 1.0
 			// becomes 0.7 and then 0.49, with no lower bound.
-			if(imageControl.FitStyle == BELRAVEL.Imaging.FitStyle.Width)
+			if(imageControl.FitStyle == BELRAVEL.FitStyle.FitToWidthStyle)
 			{
 				zoom = imageControl.GetZoom();
-				imageControl.FitStyle = BELRAVEL.Imaging.FitStyle.Zoom;
+				imageControl.FitStyle = BELRAVEL.FitStyle.FitToZoomStyle;
 			}
 			zoom *= 0.7F;
 			imageControl.SetZoom(zoom);
@@ -956,10 +956,10 @@ namespace DrabeTix.Act.Design.Training
 		//Zoom +
 		public void ZoomIn()
 		{
-			if(imageControl.FitStyle == BELRAVEL.Imaging.FitStyle.Width)
+			if(imageControl.FitStyle == BELRAVEL.FitStyle.FitToWidthStyle)
 			{
 				zoom = imageControl.GetZoom();
-				imageControl.FitStyle = BELRAVEL.Imaging.FitStyle.Zoom;
+				imageControl.FitStyle = BELRAVEL.FitStyle.FitToZoomStyle;
 			}
 			// Dividing by 0.7 undoes one ZoomOut: 1.0 becomes about 1.43, with no upper bound.
 			zoom /= 0.7F;
