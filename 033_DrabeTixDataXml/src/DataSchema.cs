@@ -18,6 +18,8 @@ namespace DrabeTix.Data.Xml
 		internal bool isDirty;
 		private SchemaItemCollection typeItems;
 		private ElementItem rootElement;
+		private Classes.IClassTree documentClasses;
+		private Classes.IClassTree globalClasses;
 
 		public event EventHandler<SchemaItemEventArgs> ItemAdded;
 		public event EventHandler<SchemaItemEventArgs> ItemRemoved;
@@ -211,6 +213,18 @@ namespace DrabeTix.Data.Xml
 				CollectPaths(child, path + "/" + child.Name, typesOnPath, paths, match);
 			}
 			typesOnPath.RemoveAt(typesOnPath.Count - 1);
+		}
+
+		/// <summary>The class tree of the document types, made on first use.</summary>
+		public Classes.IClassTree DocumentClasses
+		{
+			get { return documentClasses ?? (documentClasses = new Classes.ClassTree(this, false)); }
+		}
+
+		/// <summary>The class tree of the root type's global classes, made on first use.</summary>
+		public Classes.IClassTree GlobalClasses
+		{
+			get { return globalClasses ?? (globalClasses = new Classes.ClassTree(this, true)); }
 		}
 
 		/// <summary>True when the type or element is of the type, directly or through its base types.</summary>

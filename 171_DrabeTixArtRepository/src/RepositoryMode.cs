@@ -15,5 +15,9 @@ namespace DrabeTix.Art.Repository
 		ACT = 2,
 		Document = 4,
 		DeveloperStudio = 8,
+		NetTcp = 16,
+		ShowArtRepositoryLogin = 32,
+		ReadWrite = 64,
+		Use = 128,
 	}
 }
