@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Xml;
+using DrabeTix.Data.Xml.Schema;
 
 namespace DrabeTix.Data.Xml
 {

@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Xml;
-using DrabeTix.Data.Xml.Schema;
 
-namespace DrabeTix.Data.Xml
+namespace DrabeTix.Data.Xml.Schema
 {
 	/// <summary>
 	/// The schema of a data pool, read from an XML schema (xsd): one <see cref="TypeItem"/> per

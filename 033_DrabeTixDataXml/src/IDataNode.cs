@@ -178,6 +178,25 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// A table row that the table extraction found; it waits for a decision.
 		/// </summary>
-		Conflicting
+		Conflicting,
+
+		/// <summary>
+		/// Field rules and normalization (DalmeVia.Common, InvoiceCENTER.Data): the value was not
+		/// normalized yet, is valid, must not be empty, was changed by a rule, is suspicious, or
+		/// belongs to another object.
+		/// </summary>
+		NotNormed, Valid, NotNull, Changed, Suspicious, ForeignObject,
+
+		/// <summary>
+		/// Invoice data (InvoiceCENTER.Data): how a value came about and how its check went.
+		/// </summary>
+		Known, Predefined, Checked, Modified, filled, AUTO, MANUAL, NormERR, Normalized, Edited,
+		Unchanged, Absent, Warning, defaultValue, incollection, untested, DIRTY, ILLEGAL, UNKNOWN,
+
+		/// <summary>
+		/// The names that the invoice data files spell in another case: the same states.
+		/// </summary>
+		ok = Ok, none = None, error = Error, empty = Empty, EMPTY = Empty, NONE = None,
+		reject = Reject, valid = Valid, VALID = Valid, CONFIRMED = Confirmed
 	}//state
 }///namespace DrabeTix.Data.Xml

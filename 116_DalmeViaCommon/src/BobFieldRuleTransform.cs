@@ -789,7 +789,7 @@ namespace DalmeVia.Common
 			ListDictionary fieldArguments = new ListDictionary();
 			Transform(inField, "", actionpoint, fieldArguments);
 		}
-		private bool checksumcolumn(IField field, Table table, string column, string formatCulture, decimal tol)
+		public static bool checksumcolumn(IField field, Table table, string column, string formatCulture, decimal tol)
 		{
 			bool state = false;
 			decimal columnsum = default(decimal);

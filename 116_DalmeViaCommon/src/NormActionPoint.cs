@@ -43,6 +43,11 @@ namespace DalmeVia.Common
         /// <summary>
         /// Action point of the extraction.
         /// </summary>
-        PreInvoiceNorm
+        PreInvoiceNorm,
+
+        /// <summary>
+        /// Action point before an OCR value of the raw data is looked up (InvoiceCENTER.Data).
+        /// </summary>
+        BeforePatternCheck
     }
 }

@@ -233,7 +233,7 @@ namespace InvoiceCENTER.Data
 			return VatRates.Any(r => 
 				   r > 0
 				   ? Math.Abs(S.tot - S.vat * (1 + 1 / r)) < Math.Abs(Tolerance * S.tot)
-				   : S.vat == 0);
+				   : S.vat == 0m);
 		}
 
 		// net -> total
@@ -256,7 +256,7 @@ namespace InvoiceCENTER.Data
 			return VatRates.Any(r =>
 				   r > 0
 				   ? Math.Abs(S.vat - S.net * r) < Math.Abs(Tolerance * S.vat)
-				   : S.vat == 0);
+				   : S.vat == 0m);
 		}
 
 		// net -> vat
@@ -268,7 +268,7 @@ namespace InvoiceCENTER.Data
 			return VatRates.Any(r =>
 				   r > 0
 				   ? Math.Abs(S.vat - (S.net + OVats.Sum(v => (decimal)v)) * r) < Math.Abs(Tolerance * S.vat)
-				   : S.vat == 0);
+				   : S.vat == 0m);
 		}
 
 		// net + vat = total
@@ -281,7 +281,7 @@ namespace InvoiceCENTER.Data
 			if (S.vat.State != DataState.Checked)
 				S.vat.String = "0.00";   // set text of data
 			// Any total larger than net passes, even when net + vat does not add up to it.
-			return (Math.Abs(S.tot - (S.net + S.vat)) < Math.Abs(Tolerance * S.tot))
+			return (Math.Abs(S.tot - ((decimal)S.net + S.vat)) < Math.Abs(Tolerance * S.tot))
 				|| S.tot > S.net;
 		}
 
@@ -334,7 +334,7 @@ namespace InvoiceCENTER.Data
 				// Net * Vatrate should be vat
 				return false;
 			}	
-			return Math.Abs(tot - (net + vat)) < Tolerance * tot;
+			return Math.Abs(tot - ((decimal)net + vat)) < Tolerance * tot;
 		}
 
 		/// <summary>

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Data.Xml;
-using IntelliGenes.Net.Normalization;
 using System.Data;
 using System.Collections;
 namespace InvoiceCENTER.Data

@@ -1,7 +1,6 @@
 using DrabeTix.Data.Xml;
 using System;
 using System.Collections;
-using Normalization;
 namespace InvoiceCENTER.Data
 {
 	// Composites several amount fields, i.e. things like pre-VAT subtotal, VAT amounts and final price.
@@ -304,10 +303,10 @@ namespace InvoiceCENTER.Data
 			IcAmount[] ia = new IcAmount[1 + Partials.Length];
 			ia[0] = Subtotal.Clone();
 			Partials.CopyTo(ia, 1);
-			int s = Math.Sign(Total);
+			int s = Math.Sign((decimal)Total);
 			foreach (IcAmount icAm in ia)
 			{
-				if (Math.Sign(icAm) != s)
+				if (Math.Sign((decimal)icAm) != s)
 					return 0;
 			}
 			return s;

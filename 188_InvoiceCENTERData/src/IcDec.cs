@@ -73,7 +73,7 @@ namespace InvoiceCENTER.Data
 		/// </summary>
 		public void Norm()
 		{
-			decimal parsed = Decimal.MinValue;
+			decimal parsed = decimal.MinValue;
 			// Starts as NormERR, so any caught parse error leaves the field in error; other
 			// exceptions, e.g. OverflowException, propagate.
 			State = DataState.NormERR;

@@ -389,7 +389,7 @@ namespace InvoiceCENTER.Data
       // Groups the order numbers' Value annotations; the later orderby sorts by count, highest
       // first, and ties keep ascending value order. For 7,5,7 the result is 7 with a count of 2.
       var sorted = from vidGroup in
-                     from vid in AllONumbers.Select((Field fld) => { return ((Field)fld.Annotations["Value"]).Value; })
+                     from vid in AllONumbers.Select((Field fld) => { return fld.Annotations["Value"].Value; })
                      group vid by vid
                    orderby vidGroup.First()
                    orderby vidGroup.Count() descending

@@ -8,7 +8,6 @@ namespace InvoiceCENTER.Data
 
     using System.Collections.Generic;
 
-    using Normalization;
 
     using CymeVio;
 

@@ -1,6 +1,5 @@
 using System.Data.OleDb;
 using System.Data.SqlClient;
-using NormalizationInfrastructure;
 using CymeVio;
 using DrabeTix.Data.Xml;
 namespace InvoiceCENTER.Data

@@ -632,7 +632,7 @@ namespace InvoiceCENTER.Data
                                             // formatCultureName is empty unless an earlier
                                             // NormFormat step in the same sequence set a format
                                             // culture.
-                                            cs = checksumcolumn(inField, table, column.Value, formatCultureName, allowedTolerance);
+                                            cs = BobFieldRuleTransform.checksumcolumn(inField, table, column.Value, formatCultureName, allowedTolerance);
                                         }
                                     }
 
@@ -1044,10 +1044,10 @@ namespace InvoiceCENTER.Data
                                     if (functionNode != null)
                                     {
                                         //determine the value of Tolerance
-                                        Decimal tolerance = 0.1m;
+                                        decimal tolerance = 0.1m;
                                         if (toleranceNode != null)
                                         {
-                                            tolerance = Decimal.Parse(toleranceNode.Value);
+                                            tolerance = decimal.Parse(toleranceNode.Value);
                                         }
 
                                         bool cs = true;

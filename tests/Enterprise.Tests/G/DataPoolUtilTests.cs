@@ -1,6 +1,7 @@
 using System.IO;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Design;
+using DrabeTix.Data.Xml.Schema;
 using Xunit;
 
 namespace Enterprise.Tests
