@@ -191,12 +191,6 @@ namespace DrabeTix.Data.Xml {
 		/// Invoice data (InvoiceCENTER.Data): how a value came about and how its check went.
 		/// </summary>
 		Known, Predefined, Checked, Modified, filled, AUTO, MANUAL, NormERR, Normalized, Edited,
-		Unchanged, Absent, Warning, defaultValue, incollection, untested, DIRTY, ILLEGAL, UNKNOWN,
-
-		/// <summary>
-		/// The names that the invoice data files spell in another case: the same states.
-		/// </summary>
-		ok = Ok, none = None, error = Error, empty = Empty, EMPTY = Empty, NONE = None,
-		reject = Reject, valid = Valid, VALID = Valid, CONFIRMED = Confirmed
+		Unchanged, Absent, Warning, defaultValue, incollection, untested, DIRTY, ILLEGAL, UNKNOWN
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -70,10 +70,10 @@ namespace InvoiceCENTER.Data
             System.Globalization.CultureInfo usedCulture;
             // The metadata date replaces the date read from the page only when it normalizes
             // cleanly. Otherwise the value chosen by the base constructor is kept.
-            if (no.normalizeFormat(no.DateType, ARTD.String, ref d, "dd.MM.yyy", cult, new System.Globalization.CultureInfo("de-DE"), out usedCulture) == DataState.ok)
+            if (no.normalizeFormat(no.DateType, ARTD.String, ref d, "dd.MM.yyy", cult, new System.Globalization.CultureInfo("de-DE"), out usedCulture) == DataState.Ok)
             {
                 ARTD.String = d;
-                ARTD.State = DataState.ok;
+                ARTD.State = DataState.Ok;
                 value = ARTD;
             }
         }
@@ -356,7 +356,7 @@ namespace InvoiceCENTER.Data
             // CompleteData.
             if (CeAmountTab.SelectSingleNode("total/annotations/annotation[@key='ParentNode' and text() = 'CeTotals_"+variant+"']") == null) //test whether we are finished: if we are, there is no Node with this Key/Value Pair, but there must be one, to be sure its not an empty table
             {
-                invoiceSchema.CompleteData(CeAmountTab, "CeAmountsType", DataState.none);
+                invoiceSchema.CompleteData(CeAmountTab, "CeAmountsType", DataState.None);
                 if (((TableRow)CeAmountTab.Rows[0]).Annotations["ParentNode"] != null) 
                 {
                     ((TableRow)CeAmountTab.Rows[0]).Annotations["ParentNode"].Value = "CeTotals_" + variant;
@@ -401,7 +401,7 @@ namespace InvoiceCENTER.Data
             else
             {
                 // With no such total, page "1" is assumed, and both tables are marked
-                // DataState.none below.
+                // DataState.None below.
                 PageNumber = "1";
             }
             VatGroups = new IcTable((Field)field.Clone(), Xpath);
@@ -412,8 +412,8 @@ namespace InvoiceCENTER.Data
             Totals.filterRows("*[name()!='total' or */*[@key='Page'] !='" + PageNumber + "']");
             if (LastPage == null)
             {
-                VatGroups.State = DataState.none;
-                Totals.State = DataState.none;
+                VatGroups.State = DataState.None;
+                Totals.State = DataState.None;
             }
         }
 
@@ -496,19 +496,19 @@ namespace InvoiceCENTER.Data
                 // CeTab[0, ...] is still read once.
                 US = CeTab[Count++, name + "_US"]; //don't use all the virtual stuff from IcRow!! It's to slow.
             }
-            while (Count < CeTab.Rows.Length && US.State != DataState.ok); 
+            while (Count < CeTab.Rows.Length && US.State != DataState.Ok); 
             IcFld nonUS = null;
             Count = 0;
             do
             {
                 nonUS = CeTab[Count++, name + "_XX"]; //don't use all the virtual stuff from IcRow!! It's to slow.
             }
-            while (Count < CeTab.Rows.Length && nonUS.State != DataState.ok);
+            while (Count < CeTab.Rows.Length && nonUS.State != DataState.Ok);
             // Cultures such as "en-US", "ja-JP" or "ko-KR" use the US variant. The pattern needs a
             // lower-case language code and an upper-case region, so "EN-US" does not count as US.
             if (Regex.IsMatch(cult, @"^\s*\p{Ll}{2}\-(US|JP|KR)"))
             {
-                value = US; // may be DataState.error), could be that we find more valid data with default parameters.
+                value = US; // may be DataState.Error), could be that we find more valid data with default parameters.
             }
             else
             {
@@ -516,13 +516,13 @@ namespace InvoiceCENTER.Data
             }
             // If the culture's variant is not ok and the choice is not limited to the country, any
             // ok non-empty value is taken. US is checked last, so it wins when both are ok.
-            if (value.State != DataState.ok && CountryOnly == false)
+            if (value.State != DataState.Ok && CountryOnly == false)
             {
-                if (nonUS.State == DataState.ok && nonUS.String != "")
+                if (nonUS.State == DataState.Ok && nonUS.String != "")
                 {
                     value = nonUS; // preferd, because it's not empty
                 }
-                if (US.State == DataState.ok && US.String != "")
+                if (US.State == DataState.Ok && US.String != "")
                 {
                     value = US;
                 }
@@ -541,7 +541,7 @@ namespace InvoiceCENTER.Data
         {
             // A field that is already ok takes precedence over choosing between the _US and _XX
             // candidates.
-            if (AField.State == DataState.ok)
+            if (AField.State == DataState.Ok)
             {
                 value = new IcFld(AField);
             }
@@ -615,7 +615,7 @@ namespace InvoiceCENTER.Data
                             // text holds four space-separated integers.
                             string[] b = box != null ? box.Value.Split(' ') : new string[] { "0", "0", "0", "0" };
                             Rectangle re = new Rectangle(int.Parse(b[0]), int.Parse(b[1]), int.Parse(b[2]), int.Parse(b[3]));
-                            Field nn = new Field(doc.OwnerDataPool, "geoword", value, re, DataState.ok);
+                            Field nn = new Field(doc.OwnerDataPool, "geoword", value, re, DataState.Ok);
                             nn.Sources.Add((ImageSource)source.Clone());
                             nn.Annotations.Add(new Annotation(doc.OwnerDataPool, "Page", PageIndex.ToString()));
                             tRow.Fields.Add(nn);
@@ -645,7 +645,7 @@ namespace InvoiceCENTER.Data
                 {
                     Format.TransformSingleField_3(fld, NormActionPoint.BeforePatternCheck);
                 }
-                if (fld.State == DataState.ok)
+                if (fld.State == DataState.Ok)
                 {
                     SqlDataReader rdr = null;
                     // Selects the column list in par[1,0], filtered on par[0,0] = @CV1, and every
@@ -707,7 +707,7 @@ namespace InvoiceCENTER.Data
                 }
                 // This keeps only values longer than three characters after the transformation, so
                 // a format that shortens a value can drop it.
-                if (fld.Value.Length > 3 && fld.State == DataState.ok)
+                if (fld.Value.Length > 3 && fld.State == DataState.Ok)
                 {
                     choosen.Add((Field)fld);
                 }
@@ -716,7 +716,7 @@ namespace InvoiceCENTER.Data
             for (int i = 0; i < choosen.Count; i++)
             {
                 Field fld = (Field)choosen[i];
-                if (fld.State == DataState.ok)
+                if (fld.State == DataState.Ok)
                 {
                     // Filters on every pair in par from index 0 on, with the transformed value as
                     // the first filter and the rest taken from par.
@@ -761,7 +761,7 @@ namespace InvoiceCENTER.Data
                 {
                     Format.TransformSingleField_3(fld, NormActionPoint.BeforePatternCheck);
                 }
-                if (fld.State == DataState.ok)
+                if (fld.State == DataState.Ok)
                 {
                     fld.Rename(FieldName);
                     FieldList.Add(fld);

@@ -205,7 +205,7 @@ namespace InvoiceCENTER.Data
 			IcTable full_vatgroups = ira.Totals;
 
 			IcVatGroups.saveData( DSdoc, "VatGroups" );
-			if( full_vatgroups.State != DataState.EMPTY )
+			if( full_vatgroups.State != DataState.Empty )
 			{
 				// Only row 0 of the totals table is used for the document-level values, and each
 				// column is written only if present.

@@ -351,7 +351,7 @@ namespace InvoiceCENTER.Data
 				}
 			}
 			else
-				newField = new Field(Root.OwnerDataPool, ColName, "", DataState.valid);
+				newField = new Field(Root.OwnerDataPool, ColName, "", DataState.Valid);
 			// Like saveData, this replaces any existing child of Root with the same name.
 			Field fld = (Field) newField.Clone();
 			Field old = (Field)Root.FieldsAndDocuments[ColName];

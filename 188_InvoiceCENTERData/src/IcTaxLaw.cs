@@ -185,7 +185,7 @@ namespace InvoiceCENTER.Data
         // Any failure sets LegalRequirements to "X" with state empty. When every check passes it
         // stays empty and untested.
         if (RetString.IndexOf("1") >= 0)
-            ret[1] = new IcFld(new Field(pool, "LegalRequirements", "X", DataState.empty));
+            ret[1] = new IcFld(new Field(pool, "LegalRequirements", "X", DataState.Empty));
         else
                 ret[1] = new IcFld(new Field(pool, "LegalRequirements", "", DataState.untested));
             return ret;

@@ -158,15 +158,15 @@ namespace InvoiceCENTER.Data
                 case 0:
                     return DataState.UNKNOWN;
                 case 1:
-                    return DataState.VALID;
+                    return DataState.Valid;
                 case 2:
-                    return DataState.NONE;
+                    return DataState.None;
                 case 4:
                     return DataState.DIRTY;
                 case 8:
                     return DataState.ILLEGAL;
                 case 16:
-                    return DataState.CONFIRMED;
+                    return DataState.Confirmed;
                 default:
                     return DataState.UNKNOWN;
             }
@@ -184,7 +184,7 @@ namespace InvoiceCENTER.Data
                 && ((string)fldArg["normDelete"]) == "true")
             { //IC-602: In case of norm3 conf, if field norm fails remove field
                 Field tmpInField = (Field)inField.Clone();
-                tmpInField.State = DataState.VALID;
+                tmpInField.State = DataState.Valid;
                 TransformFromConf(tmpInField, fldArg, TableName, null);
                 if (tmpInField.State == DataState.ILLEGAL)
                 {
@@ -270,7 +270,7 @@ namespace InvoiceCENTER.Data
                                 // Fallback for when the document itself is the configured field. A
                                 // NONE state is skipped so the output of an earlier norm pass is
                                 // not transformed again.
-                                if (TableName + inField.Name == NodeVal && inField.State != DataState.NONE)
+                                if (TableName + inField.Name == NodeVal && inField.State != DataState.None)
                                 { //IC-602: In case of norm3 conf, this fixes the problem of applying transformation to previous output when "dirty" norming value of original field
 
                                     selField = inField;
@@ -284,7 +284,7 @@ namespace InvoiceCENTER.Data
                     }
                 }
                 else if ((FieldsInConfNode.ContainsKey((String)(TableName + inField.Name)) && inField.GetType().Name == "Field"
-                    && inField.State != DataState.NONE))
+                    && inField.State != DataState.None))
                 { //IC-602: In case of norm3 conf, this fixes the problem of applying transformation to previous output when "dirty" norming value of original field
                     TransformSingleField(inField, fldArg, TableName);
                 }
@@ -408,7 +408,7 @@ namespace InvoiceCENTER.Data
         {
             if (String.IsNullOrEmpty(inField.Value))
             {
-                inField.State = (inField.Annotations["NotNull"] != null) ? DataState.ILLEGAL : DataState.VALID;
+                inField.State = (inField.Annotations["NotNull"] != null) ? DataState.ILLEGAL : DataState.Valid;
                 return;
             }
 
@@ -460,7 +460,7 @@ namespace InvoiceCENTER.Data
                 foreach (XmlNode paramSubSec  in paramSubSectionList)
                 {
                     errorField = inField.State == DataState.ILLEGAL;
-                    okField = inField.State == DataState.VALID;
+                    okField = inField.State == DataState.Valid;
                     idxorSet = paramSubSec.Name == "Or" || paramSubSec.Name == "Set";
 
                     if (processData && errorField && !idxorSet)
@@ -476,11 +476,11 @@ namespace InvoiceCENTER.Data
                     {
                         if (errorField && idxorSet)
                         {
-                            inField.State = DataState.VALID;
+                            inField.State = DataState.Valid;
                         }
                         if (okField && !idxorSet)
                         {
-                            inField.State = DataState.VALID;
+                            inField.State = DataState.Valid;
                         }
 
                         if (okField && idxorSet)
@@ -636,7 +636,7 @@ namespace InvoiceCENTER.Data
                                         }
                                     }
 
-                                    inField.State = cs ? DataState.VALID : DataState.ILLEGAL;
+                                    inField.State = cs ? DataState.Valid : DataState.ILLEGAL;
                                     trace.WriteFiner("  CheckColumnSum " + inField.State.ToString() + " " + inField.Value + " " + column.Value);
                                 }
                                 break;
@@ -664,7 +664,7 @@ namespace InvoiceCENTER.Data
                                             break;
                                     }
 
-                                    inField.State = cs ? DataState.VALID : DataState.ILLEGAL;
+                                    inField.State = cs ? DataState.Valid : DataState.ILLEGAL;
                                     trace.WriteFiner("  Checksum " + inField.State.ToString() + " " + inField.Value + " " + method.Value);
                                 }
                                 break;
@@ -686,7 +686,7 @@ namespace InvoiceCENTER.Data
                                     // @stateNoMatch take the numeric DataState codes of
                                     // stateDS2DM_legacy or "noChange"; when they are absent, the
                                     // normalizer's own state is used.
-                                    if (StateDS == DataState.VALID)
+                                    if (StateDS == DataState.Valid)
                                     {
                                         inField.Value = sNormedString;
 
@@ -768,7 +768,7 @@ namespace InvoiceCENTER.Data
                                 }
 
                                 inField.State = StateDS;
-                                if (inField.State == DataState.VALID)
+                                if (inField.State == DataState.Valid)
                                 {
                                     if (normFieldType.Value == "Date")
                                     {
@@ -852,7 +852,7 @@ namespace InvoiceCENTER.Data
 
                                 inField.State = StateDS;
 
-                                if (inField.State == DataState.VALID)
+                                if (inField.State == DataState.Valid)
                                 {
                                     if (normFieldType.Value == "Date")
                                     {
@@ -915,7 +915,7 @@ namespace InvoiceCENTER.Data
                                             SqlDataReader reader = command.ExecuteReader();
                                             if (reader.HasRows)
                                             {
-                                                StateDS = DataState.VALID;
+                                                StateDS = DataState.Valid;
                                             }
                                             else
                                             {
@@ -1023,7 +1023,7 @@ namespace InvoiceCENTER.Data
                                             // writes the translated value.
                                             if (checkonly == null || !bool.TryParse(checkonly.Value, out check) || !check)
                                             {
-                                                if (inField.State == DataState.VALID)
+                                                if (inField.State == DataState.Valid)
                                                 {
                                                     inField.Value = sNormedString;
                                                 }
@@ -1094,7 +1094,7 @@ namespace InvoiceCENTER.Data
                                             }
                                         }
 
-                                        inField.State = cs ? DataState.VALID : DataState.ILLEGAL;
+                                        inField.State = cs ? DataState.Valid : DataState.ILLEGAL;
                                         trace.WriteFiner("  CheckFunction " + inField.State.ToString() + " " + inField.Value);
                                     }
                                 }
@@ -1467,7 +1467,7 @@ namespace InvoiceCENTER.Data
 
             if (transl != null)
             {
-                StateDS = DataState.VALID;
+                StateDS = DataState.Valid;
                 sNormedString = transl.Value;
             }
             else
