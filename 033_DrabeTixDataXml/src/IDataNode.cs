@@ -188,6 +188,19 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// The value was found but not accepted as it is (the classification was rejected).
 		/// </summary>
-		Modified
+		Modified,
+
+		/// <summary>
+		/// Field rules and normalization (DalmeVia.Common, InvoiceCENTER.Data): the value was not
+		/// normalized yet, is valid, must not be empty, was changed by a rule, is suspicious, or
+		/// belongs to another object.
+		/// </summary>
+		NotNormed, Valid, NotNull, Changed, Suspicious, ForeignObject,
+
+		/// <summary>
+		/// Invoice data (InvoiceCENTER.Data): how a value came about and how its check went.
+		/// </summary>
+		Known, Predefined, Checked, filled, AUTO, MANUAL, NormERR, Normalized, Edited,
+		Unchanged, Absent, Warning, defaultValue, incollection, untested, DIRTY, ILLEGAL, UNKNOWN
 	}//state
 }///namespace DrabeTix.Data.Xml

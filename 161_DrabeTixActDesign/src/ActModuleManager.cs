@@ -14,7 +14,7 @@ using DrabeTix.Art.Repository;
 using DrabeTix.Art.Repository.Gui;
 using DrabeTix.Art.Repository.Gui.AdminImplementation;
 using DrabeTix.Data.Xml.Schema;
-using DataSchema = DrabeTix.Data.Xml.DataSchema;
+using DataSchema = DrabeTix.Data.Xml.Schema.DataSchema;
 using DrabeTix.Diagnostics.Tracing;
 using BELRAVEL.Imaging;
 using Image = BELRAVEL.Imaging.Image;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Xml;
 using DrabeTix.Act.Engine;
-using DataSchema = DrabeTix.Data.Xml.DataSchema;
+using DataSchema = DrabeTix.Data.Xml.Schema.DataSchema;
 
 namespace DrabeTix.Act.Design
 {
