@@ -72,6 +72,16 @@ namespace DrabeTix.Data.Xml
 			get { return (RootNode)XmlToDataNode(XmlDocument.DocumentElement); }
 		}
 
+		/// <summary>Removes the source's instance and every source of the pool's documents and fields that refers to it.</summary>
+		public void RemoveSourceTotally(Source source)
+		{
+			List<XmlNode> nodes = new List<XmlNode>();
+			foreach (XmlNode node in XmlDocument.SelectNodes("//*[@guid='" + source.Guid + "']"))
+				nodes.Add(node);
+			foreach (XmlNode node in nodes)
+				node.ParentNode.RemoveChild(node);
+		}
+
 		/// <summary>Gets or sets the schema that creates new child nodes by name.</summary>
 		public DataSchema DataSchema
 		{

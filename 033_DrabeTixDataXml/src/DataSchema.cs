@@ -177,6 +177,22 @@ namespace DrabeTix.Data.Xml
 			return element as ElementItem;
 		}
 
+		/// <summary>The elements along the path ("/root/element/..."), the root first, as far as the path leads.</summary>
+		public SchemaItem[] GetElementsByPath(string path)
+		{
+			List<SchemaItem> elements = new List<SchemaItem>();
+			string[] names = path.Split('/');
+			if (rootElement == null || names.Length < 2 || names[0].Length != 0 || names[1] != rootElement.Name)
+				return elements.ToArray();
+			for (SchemaItem element = rootElement; element != null; )
+			{
+				elements.Add(element);
+				SchemaItem type = elements.Count + 1 < names.Length ? typeItems[element.BaseType] : null;
+				element = type == null ? null : type.Children[names[elements.Count + 1]];
+			}
+			return elements.ToArray();
+		}
+
 		public bool IsPathLinked(string path)
 		{
 			return GetElementByPath(path) != null;

@@ -178,6 +178,36 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// A table row that the table extraction found; it waits for a decision.
 		/// </summary>
-		Conflicting
+		Conflicting,
+
+		/// <summary>
+		/// The ART engine (155): a field or document that was read well; <c>mixed</c> when its parts disagree; <c>empty</c> and <c>error</c> are the same states as <see cref="Empty"/> and <see cref="Error"/> (the state is parsed without regard to case).
+		/// </summary>
+		good, mixed, empty = Empty, error = Error,
+
+		/// <summary>
+		/// The ART engine (155): table rows of the learnt sample (<c>newSource</c>), rows with no state yet (<c>undefined</c>) and the other rows (<c>changelikeNewSource</c>).
+		/// </summary>
+		newSource, undefined, changelikeNewSource,
+
+		/// <summary>
+		/// The ART engine (155): a field added empty because the sample holds it and the extraction did not.
+		/// </summary>
+		Related,
+
+		/// <summary>
+		/// The ART engine (155): a document accepted or rejected in learning.
+		/// </summary>
+		StateAccepted, StateRejected,
+
+		/// <summary>
+		/// The ART engine (155): a document that no extraction was tried on, one of unknown class, and one extracted.
+		/// </summary>
+		Undone, Inactive, Done,
+
+		/// <summary>
+		/// The ART engine (155): the states of a document and its fields after voting over several samples.
+		/// </summary>
+		Failed, Okay, Questionable, Rejected
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -11,7 +11,6 @@ using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema;
 using DrabeTix.Art.Kernel;
-using DrabeTix.Art.Repository;
 using DrabeTix.Art.Repository.Engine;
 using DrabeTix.ApplicationEnvironment;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml.XPath;
 
-using DrabeTix.Art.Kernel;
 using DrabeTix.Art.Engine.Interface;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;

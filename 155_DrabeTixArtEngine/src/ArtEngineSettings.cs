@@ -370,7 +370,7 @@ namespace DrabeTix.Art.Engine
 				eng.Settings.InstanceName = InvertedIndexHelper.GetInstanceName (ComputerName);
 				eng.Settings.LoginUser = LoginUser;
 				eng.Settings.LoginPassword = LoginPassword;
-				eng.Settings.RepositoryMode = RepositoryMode.ServerRepository;
+				eng.Settings.RepositoryMode = RepositoryMode.ART;
 				eng.Settings.RepositoryName = RepositoryName;
 
 				//Connect to database in order to retrieve real database and repository names
@@ -397,7 +397,7 @@ namespace DrabeTix.Art.Engine
 			DrabeTix.Art.Repository.Settings settings = new DrabeTix.Art.Repository.Settings ();
 			InvertedIndexHelper.FillWithComputerName (computerName, settings);
 			settings.RepositoryName = repositoryName;
-			settings.RepositoryMode = RepositoryMode.ServerRepository;
+			settings.RepositoryMode = RepositoryMode.ART;
 			settings.DatabaseName = databaseName;
 			settings.LoginUser = loginUser;
 			// The password is passed in its stored form, not decrypted.

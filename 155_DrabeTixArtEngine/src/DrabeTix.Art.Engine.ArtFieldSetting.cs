@@ -3,8 +3,6 @@ using System.ComponentModel;
 
 using DrabeTix.Data.Xml.Schema.Design;
 using DrabeTix.Art.Engine.Interface;
-using DrabeTix.Data.Xml.ComponentModel;
-using DrabeTix.Data.Xml.ComponentModel.Design;
 
 namespace DrabeTix.Art.Engine
 {

@@ -305,7 +305,7 @@ namespace DrabeTix.Art.Engine
 		/// <param name="value">value of Field</param>
 		/// <param name="zone">zone of Field</param>
 		/// <returns>created Field</returns>
-		public static Field AppendField(Document doc, string fieldName, string value, Rectangle zone)
+		public static Field AppendField(this Document doc, string fieldName, string value, Rectangle zone)
 		{
 			Field result = new Field(doc.OwnerDataPool, fieldName, value, zone);
 			doc.Fields.Add(result);
@@ -321,7 +321,7 @@ namespace DrabeTix.Art.Engine
 		/// </summary>
 		/// <param name="row">row to be determined</param>
 		/// <returns>true if row is a sample row, otherwise false.</returns>
-		public static bool IsSampleRow(TableRow row)      
+		public static bool IsSampleRow(this TableRow row)      
 		{
 			RowType? type = GetRowType(row);    
 			return type != null && type.Value == RowType.Sample;
@@ -502,7 +502,7 @@ namespace DrabeTix.Art.Engine
 		/// </summary>
 		/// <param name="field">row to be determined</param>
 		/// <returns>art-confidence of current profile of row</returns>
-		public static int? GetArtConfidence(Field field)
+		public static int? GetArtConfidence(this Field field)
 		{
 			string artConfStr = GetArtSubNodeText(NodeNameArtConfidence, field);
 			// Unset yields null; text that is not an integer makes int.Parse throw.
@@ -519,7 +519,7 @@ namespace DrabeTix.Art.Engine
 		/// <param name="field">row to be changed</param>
 		/// <param name="ocrConf">ocr-confidence</param>
 		/// <param name="createArtNode">whether to create art nodes if they don't already exist</param>
-		public static void SetOcrConfidence(Field field, int ocrConf, bool createArtNode)
+		public static void SetOcrConfidence(this Field field, int ocrConf, bool createArtNode)
 		{                            
 			SetArtSubNodeText(NodeNameOcrConfidence, field, ocrConf.ToString(), createArtNode);
 		}
@@ -530,7 +530,7 @@ namespace DrabeTix.Art.Engine
 		/// <param name="field">row to be changed</param>
 		/// <param name="artConf">art-confidence</param>
 		/// <param name="createArtNode">whether to create art nodes if they don't already exist</param>
-		public static void SetArtConfidence(Field field, int artConf, bool createArtNode)
+		public static void SetArtConfidence(this Field field, int artConf, bool createArtNode)
 		{                            
 			SetArtSubNodeText(NodeNameArtConfidence, field, artConf.ToString(), createArtNode);
 		}
@@ -671,7 +671,7 @@ namespace DrabeTix.Art.Engine
 		/// </summary>
 		/// <param name="doc">document to be determined</param>
 		/// <returns>id of document which is corresponding to the document</returns>
-		public static int? GetSampleDocumentId(Document doc) 
+		public static int? GetSampleDocumentId(this Document doc) 
 		{                  
 			string sampleDocumentIdStr = GetArtSubNodeText(NodeNameSampleDocumentId, doc);
 			if (sampleDocumentIdStr.Length > 0)
@@ -686,7 +686,7 @@ namespace DrabeTix.Art.Engine
 		/// </summary>
 		/// <param name="doc">document to be determined</param>
 		/// <returns>id of document</returns>
-		public static int? GetDocumentId(Document doc)
+		public static int? GetDocumentId(this Document doc)
 		{                
 			string documentIdStr = GetArtSubNodeText(NodeNameDocumentId, doc);
 			if (documentIdStr.Length > 0)
@@ -724,7 +724,7 @@ namespace DrabeTix.Art.Engine
 		/// </summary>
 		/// <param name="doc">document to be determined</param>
 		/// <returns>document-state of document</returns>
-		public static string GetState(Document doc)   
+		public static string GetState(this Document doc)   
 		{            
 			return GetArtSubNodeText(NodeNameState, doc);
 		}

@@ -4,7 +4,6 @@ namespace DrabeTix.Art.Engine
 	using System.Security.Permissions;
 	using System.Runtime.Serialization;
 	using DSArtKernel = DrabeTix.Art.Kernel;
-	using Interface = DrabeTix.Art.Engine.Interface;
 
 
 	/// <summary>

@@ -323,7 +323,7 @@ namespace DrabeTix.Art.Engine
             settings.ComputerName = serverName;
             settings.InstanceName = instanceName;
             settings.RepositoryName = repositoryName;
-            settings.RepositoryMode = RepositoryMode.SqlServer;
+            settings.RepositoryMode = RepositoryMode.ART;
             settings.LoginUser = loginUser;
             settings.LoginPassword = loginPassword;
 
@@ -502,7 +502,7 @@ namespace DrabeTix.Art.Engine
         {
             try
             {
-                return kernelParameters.get_Pinned(documentTypeName, fieldTypeName);
+                return kernelParameters[documentTypeName, fieldTypeName];
             }
             catch (DsArtKernelWrprException e)
             {
@@ -514,7 +514,7 @@ namespace DrabeTix.Art.Engine
         {
             try
             {
-                return kernelParameters.get_Pinned(documentTypeName, fieldTypeName, columnTypeName);
+                return kernelParameters[documentTypeName, fieldTypeName, columnTypeName];
             }
             catch (DsArtKernelWrprException e)
             {
@@ -526,7 +526,7 @@ namespace DrabeTix.Art.Engine
         {
             try
             {
-                kernelParameters.set_Pinned(documentTypeName, fieldTypeName, value);
+                kernelParameters[documentTypeName, fieldTypeName] = value;
             }
             catch (DsArtKernelWrprException e)
             {
@@ -538,7 +538,7 @@ namespace DrabeTix.Art.Engine
         {
             try
             {
-                kernelParameters.set_Pinned(documentTypeName, fieldTypeName, columnTypeName, value);
+                kernelParameters[documentTypeName, fieldTypeName, columnTypeName] = value;
             }
             catch (DsArtKernelWrprException e)
             {

@@ -273,7 +273,7 @@ namespace DrabeTix.Art.Engine
 		{
 			this.kernelFulltextConverter.Set( compiledFulltext );
 			
-			KPage[] pages = this.kernelFulltextConverter.Convert();
+			Kernel.PageBox[] pages = this.kernelFulltextConverter.Convert();
 
 			return PageBox.Convert( pages );
 		}
@@ -285,7 +285,7 @@ namespace DrabeTix.Art.Engine
 		{
 			this.kernelFulltextConverter.Set( compiledFulltext );
 
-			KPage kpage = this.kernelFulltextConverter.ConvertPage(page );
+			Kernel.WordBox[] kpage = this.kernelFulltextConverter.ConvertPage(page );
 			
 			return WordBox.Convert( kpage );
 		}

@@ -23,7 +23,7 @@ namespace DrabeTix.Art.Engine
 			DocumentData doc = Clone( runtimeDocument );
 
 			TableParams parameter = new TableParams();
-			parameter.Algorithm = TableParams.AlgorithmEnum.Graph;
+			parameter.Algorithm = TableParams.AlgorithmEnum.Traditional;
 
 			foreach( Data.Xml.IField field in sampleDocument.Doc.Fields )
 			{

@@ -200,7 +200,7 @@ namespace DrabeTix.Art.Engine
         {
             EngineV3 engine = new EngineV3();
             FillWithComputerName(computer, engine.Settings);
-            engine.Settings.RepositoryMode = RepositoryMode.Repository;
+            engine.Settings.RepositoryMode = RepositoryMode.ART;
             engine.Settings.RepositoryName = repository;
             engine.Settings.LoginUser = user;
             engine.Settings.LoginPassword = password;

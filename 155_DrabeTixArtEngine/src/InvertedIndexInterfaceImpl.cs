@@ -1,7 +1,6 @@
 namespace DrabeTix.Art.Engine
 {
 	using System.Collections.Generic;
-	using Interface = DrabeTix.Art.Engine.Interface;
 	using XML = DrabeTix.Data.Xml;
 
 

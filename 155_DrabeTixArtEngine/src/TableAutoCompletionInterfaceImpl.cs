@@ -2,7 +2,6 @@ namespace DrabeTix.Art.Engine
 {
 	using System;
 	using DSArtKernel = DrabeTix.Art.Kernel;
-	using Interface = DrabeTix.Art.Engine.Interface;
 	using XML = DrabeTix.Data.Xml;
 
 

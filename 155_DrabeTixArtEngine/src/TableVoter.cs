@@ -176,8 +176,8 @@ namespace DrabeTix.Art.Engine {
 						// The art reading is kept when its fuzzy reliability reaches 0.5, which
 						// depends only on art confidence within 90 to 100; relevance and the width
 						// deviations do not affect the choice.
-						double reliability = MathFunctions.FuzzyThresh(artCell.Confidence, FuzzyType.Max, 90, 100);
-						double relevance = MathFunctions.FuzzyThresh(artRelDeviation - ieeRelDeviation, FuzzyType.Min, -0.5, 0.5);
+						double reliability = MathFunctions.FuzzyThresh(artCell.Confidence, FuzzyType.Large, 90, 100);
+						double relevance = MathFunctions.FuzzyThresh(artRelDeviation - ieeRelDeviation, FuzzyType.Small, -0.5, 0.5);
 						if(reliability >= 0.5) {
 							votedField = (Field)votedPool.ImportNode(artCell);
 						} else {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using DrabeTix.Art.Engine;
 using DrabeTix.Art.Engine.Interface;
-using DrabeTix.Art.Engine.Utilities;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema;
 using DrabeTix.Diagnostics.Tracing;

@@ -222,7 +222,7 @@ namespace DrabeTix.Art.Engine
             for (int index = 0; index < fieldNodes.Count; index++)
             {
                 string val = fieldNodes[index].Value;
-                Zone zone = (fieldNodes[index] as Field).Zone;
+                var zone = (fieldNodes[index] as Field).Zone;
                 // Key example: value "4711", zone text Z and image URL U give "4711~Z~U". Equal
                 // values in different zones stay separate groups.
                 val += "~" + (fieldNodes[index] as Field).Zone.ToString();

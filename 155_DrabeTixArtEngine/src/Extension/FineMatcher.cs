@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DrabeTix.Art.Engine;
-using DrabeTix.Art.Repository;
 using DrabeTix.Data.Xml;
 using System.Drawing;
 using DrabeTix.Algorithms.MathBase;
