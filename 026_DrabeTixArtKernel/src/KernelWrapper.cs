@@ -108,12 +108,15 @@ namespace DrabeTix.Art.Kernel
 		}
 
 		/// <summary>
-		/// Fills a document from a kernel document: its fields (with the source document's page
-		/// images where one is given) and its tables with their rows and cells.
+		/// Fills a document from a kernel document: the source document's page images where one is
+		/// given, its fields (with those images) and its tables with their rows and cells.
 		/// </summary>
 		public static unsafe void ConvertDocument(CDsArtKernelDocument* dsArtKernelDocument, Document sourceDoc, ref Document doc)
 		{
 			SourceCollection images = sourceDoc != null ? sourceDoc.Sources : null;
+			if (images != null)
+				foreach (ImageSource image in images)
+					ImportImage(image, doc);
 			CDsArtKernelFields* fields = dsArtKernelDocument->DocumentFields;
 			for (uint i = 0; i < fields->count; i++)
 			{

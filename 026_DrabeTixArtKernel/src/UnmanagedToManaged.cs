@@ -71,7 +71,10 @@ namespace DrabeTix.Art.Kernel
 				return null;
 			}
 
-			var dataPool = new DataPool();
+			// The pool holds the source document's instances and resources (its pages and their
+			// variants), to which the document's images refer, and no document of its own.
+			var dataPool = sourceDoc == null ? new DataPool() : new DataPool((System.Xml.XmlDocument)sourceDoc.OwnerDataPool.XmlDocument.Clone());
+			dataPool.RootNode.Documents.Clear();
 			string name = new string(dsArtKernelDocument->pName);
 			Document doc = new Document(dataPool, name);
 			ConvertDocument(dsArtKernelDocument, sourceDoc, ref doc);

@@ -2,7 +2,9 @@
 // repository. The learning engine itself is not rebuilt; this kernel learns by example in the
 // plainest way:
 // - compiling a document keeps the words of its full texts (characterdetails/line/geoword with
-//   value and box "x y width height", one full text per page) as lines "page x y w h word";
+//   value and box "x y width height", one full text per page) as lines "page x y w h word", each
+//   followed by its characters (logword/char with box and choices "1 c confidence") as lines
+//   "<tab>x y w h code confidence";
 // - the inverted index maps each learnt sample to its set of words, and a document's sample
 //   candidates are the samples sharing words with it, best first (shared / all distinct words);
 // - extracting a document with a sample reads, for each field of the sample, the document's words
@@ -23,12 +25,19 @@ namespace DrabeTix.Art.KernelUnmanaged
 		public int Page;
 		public int X, Y, Width, Height;
 		public string Text;
+		public List<KernelChar> Chars;
 
 		public bool Intersects(CDsArtKernelZone zone)
 		{
 			return Page == zone.PageNumber && X < zone.PosX + zone.Width && zone.PosX < X + Width
 				&& Y < zone.PosY + zone.Height && zone.PosY < Y + Height;
 		}
+	}
+
+	/// <summary>A character of a compiled word.</summary>
+	internal struct KernelChar
+	{
+		public int X, Y, Width, Height, Code, Confidence;
 	}
 
 	/// <summary>The state of one kernel engine, which all its interfaces share.</summary>
@@ -60,6 +69,12 @@ namespace DrabeTix.Art.KernelUnmanaged
 					if (value == null || box == null || value.InnerText.Trim().Length == 0)
 						continue;
 					text.Append(number).Append(' ').Append(box.InnerText.Trim()).Append(' ').Append(value.InnerText.Trim()).Append('\n');
+					foreach (XmlNode character in word.SelectNodes("logword/char"))
+					{
+						string[] choices = character.SelectSingleNode("choices").InnerText.Split(' ');
+						text.Append('\t').Append(character.SelectSingleNode("box").InnerText.Trim()).Append(' ').Append((int)choices[1][0])
+							.Append(' ').Append(choices[2]).Append('\n');
+					}
 				}
 			}
 			return Encoding.UTF8.GetBytes(text.ToString());
@@ -71,10 +86,16 @@ namespace DrabeTix.Art.KernelUnmanaged
 			foreach (string line in Encoding.UTF8.GetString(compiled ?? new byte[0]).Split('\n'))
 			{
 				string[] parts = line.Split(new char[] { ' ' }, 6);
+				if (line.StartsWith("\t"))
+				{
+					int[] box = parts.Select(p => int.Parse(p, CultureInfo.InvariantCulture)).ToArray();
+					words[words.Count - 1].Chars.Add(new KernelChar { X = box[0], Y = box[1], Width = box[2], Height = box[3], Code = box[4], Confidence = box[5] });
+					continue;
+				}
 				if (parts.Length < 6)
 					continue;
 				int[] numbers = parts.Take(5).Select(p => int.Parse(p, CultureInfo.InvariantCulture)).ToArray();
-				words.Add(new KernelWord { Page = numbers[0], X = numbers[1], Y = numbers[2], Width = numbers[3], Height = numbers[4], Text = parts[5] });
+				words.Add(new KernelWord { Page = numbers[0], X = numbers[1], Y = numbers[2], Width = numbers[3], Height = numbers[4], Text = parts[5], Chars = new List<KernelChar>() });
 			}
 			return words;
 		}
@@ -141,7 +162,7 @@ namespace DrabeTix.Art.KernelUnmanaged
 		/// <summary>
 		/// The document's words inside each zone of the sample's fields and table cells make the
 		/// extracted document (its class is the sample's); a field whose zone holds no word stays
-		/// empty, with the sample's zone.
+		/// empty, with no zone and no confidences.
 		/// </summary>
 		internal static unsafe CDsArtKernelDocument* Extract(byte[] compiled, CDsArtKernelDocument* sample, double sampleConfidence)
 		{
@@ -177,7 +198,7 @@ namespace DrabeTix.Art.KernelUnmanaged
 				CDsArtKernelField* sampleField = &sampleFields->pFields[i];
 				CDsArtKernelZone zone = *sampleField->pZone;
 				List<KernelWord> inside = words.Where(w => w.Intersects(zone)).OrderBy(w => w.Y).ThenBy(w => w.X).ToList();
-				CDsArtKernelZone found = zone;
+				CDsArtKernelZone found = new CDsArtKernelZone { PageNumber = zone.PageNumber };
 				if (inside.Count > 0)
 				{
 					int left = inside.Min(w => w.X), top = inside.Min(w => w.Y);

@@ -239,8 +239,13 @@ namespace DrabeTix.Art.KernelUnmanaged
 		{
 			System.Text.StringBuilder text = new System.Text.StringBuilder();
 			foreach (KernelWord w in Words.Where(w => w.Page != page))
+			{
 				text.Append(w.Page > page ? w.Page - 1 : w.Page).Append(' ').Append(w.X).Append(' ').Append(w.Y).Append(' ')
 					.Append(w.Width).Append(' ').Append(w.Height).Append(' ').Append(w.Text).Append('\n');
+				foreach (KernelChar c in w.Chars)
+					text.Append('\t').Append(c.X).Append(' ').Append(c.Y).Append(' ').Append(c.Width).Append(' ').Append(c.Height)
+						.Append(' ').Append(c.Code).Append(' ').Append(c.Confidence).Append('\n');
+			}
 			return CDsArtKernelHeap.Create(System.Text.Encoding.UTF8.GetBytes(text.ToString()));
 		}
 
@@ -298,6 +303,18 @@ namespace DrabeTix.Art.KernelUnmanaged
 				box->pZone = Zone(new List<KernelWord> { words[i] }, words[i].Page);
 				box->value = NativeMemory.Copy(words[i].Text);
 				box->pCharBoxes = (CDsArtKernelCharBoxes*)NativeMemory.Alloc(sizeof(CDsArtKernelCharBoxes));
+				List<KernelChar> chars = words[i].Chars;
+				box->pCharBoxes->count = (uint)chars.Count;
+				box->pCharBoxes->pCharBoxes = (CDsArtKernelCharBox*)NativeMemory.Alloc(chars.Count * sizeof(CDsArtKernelCharBox));
+				for (int c = 0; c < chars.Count; c++)
+				{
+					CDsArtKernelCharBox* charBox = &box->pCharBoxes->pCharBoxes[c];
+					charBox->pZone = (CDsArtKernelZone*)NativeMemory.Alloc(sizeof(CDsArtKernelZone));
+					*charBox->pZone = new CDsArtKernelZone { PosX = chars[c].X, PosY = chars[c].Y, Width = (uint)chars[c].Width, Height = (uint)chars[c].Height, PageNumber = words[i].Page };
+					charBox->charUnicode = chars[c].Code;
+					// the wrapper reads this member as the character's confidence
+					charBox->heightToBaseline = chars[c].Confidence;
+				}
 			}
 			return boxes;
 		}
