@@ -2,8 +2,10 @@ using BELRAVEL;
 using BELRAVEL.Data.Xml.Document;
 using System.ComponentModel;
 using System.Drawing;
+using Point = System.Drawing.Point;
 using System.Timers;
 using System.Windows.Forms;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace DrabeTix.Data.Xml.Design
 {

@@ -7,13 +7,13 @@ using BELRAVEL.Data.Provider;
 using BELRAVEL.Data.Xml.Document;
 using BELRAVEL.Imaging;
 using BELRAVEL.TalneZo;
-using DrabeTix.Ide.Broker.UI.Event;
 using XML = System.Xml;
 using System.IO;
 using DrabeTix.Data.Xml.Design.Utility;
 
 namespace DrabeTix.Data.Xml.Design
 {
+	using IPage = BELRAVEL.Data.Xml.Document.IPage;
     /// <summary>
     /// Konvertiert die in einer zugeordneten Datenpool enthaltenen Dokumente in ein BELRAVEL-Dokument.
     /// </summary>

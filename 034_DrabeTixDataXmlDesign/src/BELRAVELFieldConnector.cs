@@ -3,12 +3,11 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
-using DrabeTix.Data.Xml.Design.Properties;
 using DrabeTix.Data.Xml.Design.Utility;
 using BELRAVEL;
 using BELRAVEL.Data.Xml.Configuration;
 using BELRAVEL.Imaging;
-using BELRAVEL.Normalization;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace DrabeTix.Data.Xml.Design
 {

@@ -1,15 +1,14 @@
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;
-using DrabeTix.Data.Xml.Design.Properties;
 using DrabeTix.Data.Xml.Design.Utility;
 using BELRAVEL;
 using BELRAVEL.Data.Xml.Document;
 using BELRAVEL.Imaging;
-using BELRAVEL.Normalization;
 
 namespace DrabeTix.Data.Xml.Design
 {
+	using Page = BELRAVEL.Data.Xml.Document.Page;
 	/// <summary>
 	/// Aktiviert BELRAVEL (Smart Capture Editor) über die Steuerelementkollektion gebundener Objekte
 	/// </summary>

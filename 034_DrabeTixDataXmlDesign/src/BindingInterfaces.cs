@@ -114,9 +114,10 @@ namespace DrabeTix.Data.Xml.Design
 	public interface ISCEDocumentExpander
 	{
 		/// <summary>
-		/// Loads the image of the page at that index into the page.
+		/// Loads the image of the page at that index into the page; true when the page's fields
+		/// were built anew.
 		/// </summary>
-		void FillPage(BELRAVEL.Data.Xml.Document.Page page, int imageIndex);
+		bool FillPage(BELRAVEL.Data.Xml.Document.IPage page, int imageIndex);
 	}
 
 	/// <summary>
@@ -137,5 +138,21 @@ namespace DrabeTix.Data.Xml.Design
 	public interface IDrawingObject
 	{
 		void OnPaint(ImageControl control, Graphics paintGraphics, PaintEventArgs e, IDocumentDataSource dataSource, IColorSchema colors);
+	}
+
+	/// <summary>
+	/// A data source whose fields are drawn in the colours that its host sets.
+	/// </summary>
+	public interface ISupportColorSchema
+	{
+		IColorSchema ColorSchema { get; set; }
+	}
+
+	/// <summary>
+	/// Gives the caption that the extraction control shows for a field.
+	/// </summary>
+	public interface ISCENameProvider
+	{
+		string GetFieldCaption(FieldBindingProxy field);
 	}
 }

@@ -2,11 +2,13 @@ using BELRAVEL;
 using BELRAVEL.Data.Xml;
 using BELRAVEL.Data.Xml.Document;
 using BELRAVEL.Imaging;
+using Image = BELRAVEL.Imaging.Image;
 using BELRAVEL.Interop;
 using System.Windows.Forms;
 
 namespace DrabeTix.Data.Xml.Design
 {
+	using IPage = BELRAVEL.Data.Xml.Document.IPage;
 	/// <summary>
 	/// Rotates the active page's image view and keeps the angle in the page XML so it is restored
 	/// when the page is shown again.
