@@ -3,11 +3,12 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
+using DrabeTix.Data.Xml.Design.Properties;
 using DrabeTix.Data.Xml.Design.Utility;
 using BELRAVEL;
 using BELRAVEL.Data.Xml.Configuration;
 using BELRAVEL.Imaging;
-using Rectangle = System.Drawing.Rectangle;
+using BELRAVEL.Normalization;
 
 namespace DrabeTix.Data.Xml.Design
 {
