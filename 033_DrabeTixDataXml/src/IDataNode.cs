@@ -181,9 +181,9 @@ namespace DrabeTix.Data.Xml {
 		Conflicting,
 
 		/// <summary>
-		/// The ART engine (155): a field or document that was read well; <c>mixed</c> when its parts disagree; <c>empty</c> and <c>error</c> are the same states as <see cref="Empty"/> and <see cref="Error"/> (the state is parsed without regard to case).
+		/// The ART engine (155): a field or document that was read well, and one whose parts disagree.
 		/// </summary>
-		good, mixed, empty = Empty, error = Error,
+		good, mixed,
 
 		/// <summary>
 		/// The ART engine (155): table rows of the learnt sample (<c>newSource</c>), rows with no state yet (<c>undefined</c>) and the other rows (<c>changelikeNewSource</c>).

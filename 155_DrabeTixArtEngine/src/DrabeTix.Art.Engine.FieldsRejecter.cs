@@ -50,7 +50,7 @@ namespace DrabeTix.Art.Engine
                         // down derives their state from their rows.
                         if( !( fld is DrabeTix.Data.Xml.Table ) )
                         {
-                            fld.State = DataState.empty;
+                            fld.State = DataState.Empty;
                         }
                     }
                 }
@@ -61,7 +61,7 @@ namespace DrabeTix.Art.Engine
                     {
                         if( alternative.Confidence < fieldRejectThreshold )
                         {
-                            alternative.State = DataState.empty;
+                            alternative.State = DataState.Empty;
                         }
                     }
                 }
@@ -80,18 +80,18 @@ namespace DrabeTix.Art.Engine
 
                         break;
 
-                    case DataState.empty:
+                    case DataState.Empty:
 
                         if( documentState == DataState.good )
                         {
-                            documentState = DataState.empty;
+                            documentState = DataState.Empty;
                         }
 
                         break;
                 }
 
                 // Set confidence
-                if( fld.State != DataState.error )
+                if( fld.State != DataState.Error )
                 {
                     if( fld.Confidence < documentConfidence )
                     {
@@ -111,7 +111,7 @@ namespace DrabeTix.Art.Engine
 
                     foreach( IField row in ( fld as DrabeTix.Data.Xml.Table ).Rows )
                     {
-                        if( row.State == DataState.empty )
+                        if( row.State == DataState.Empty )
                         {
                             emptyRowFound = true;
                         }
@@ -121,7 +121,7 @@ namespace DrabeTix.Art.Engine
                     // This runs after the switch above, so the document state does not reflect it.
                     if( fld.State == DataState.good & emptyRowFound == true )
                     {
-                        fld.State = DataState.empty;
+                        fld.State = DataState.Empty;
                     }
                 }
             }
