@@ -9,12 +9,20 @@ namespace Enterprise.Tests
 {
 	public class ArtKernelTests
 	{
-		// A one-page document whose page carries a full text with these words (text, x, y).
-		static Document NewDocument(string name, params object[] words)
+		// A one-page document whose page carries a full text with these words (text, x, y), each 60
+		// pixels wide and 20 high, with the boxes of its characters.
+		internal static Document NewDocument(string name, params object[] words)
 		{
 			StringBuilder geowords = new StringBuilder();
 			for (int i = 0; i < words.Length; i += 3)
-				geowords.AppendFormat("<geoword><value>{0}</value><box>{1} {2} 60 20</box></geoword>", words[i], words[i + 1], words[i + 2]);
+			{
+				string text = (string)words[i];
+				int x = (int)words[i + 1], y = (int)words[i + 2], width = 60 / text.Length;
+				StringBuilder chars = new StringBuilder();
+				for (int c = 0; c < text.Length; c++)
+					chars.AppendFormat("<char><box>{0} {1} {2} 20</box><choices>1 {3} 95</choices></char>", x + width * c, y, width, text[c]);
+				geowords.AppendFormat("<geoword><value>{0}</value><box>{1} {2} 60 20</box><logword>{3}</logword></geoword>", text, x, y, chars);
+			}
 			string fulltext = "<drabetix><result><image><pagenumber>1</pagenumber></image><belravel><ocr><characterdetails><line>"
 				+ geowords + "</line></characterdetails></ocr></belravel></result></drabetix>";
 			DataPool pool = new DataPool();
