@@ -201,6 +201,36 @@ namespace DrabeTix.Data.Xml {
 		/// Invoice data (InvoiceCENTER.Data): how a value came about and how its check went.
 		/// </summary>
 		Known, Predefined, Checked, filled, AUTO, MANUAL, NormERR, Normalized, Edited,
-		Unchanged, Absent, Warning, defaultValue, incollection, untested, DIRTY, ILLEGAL, UNKNOWN
+		Unchanged, Absent, Warning, defaultValue, incollection, untested, DIRTY, ILLEGAL, UNKNOWN,
+
+		/// <summary>
+		/// The ART engine (155): a field or document that was read well, and one whose parts disagree.
+		/// </summary>
+		good, mixed,
+
+		/// <summary>
+		/// The ART engine (155): table rows of the learnt sample (<c>newSource</c>), rows with no state yet (<c>undefined</c>) and the other rows (<c>changelikeNewSource</c>).
+		/// </summary>
+		newSource, undefined, changelikeNewSource,
+
+		/// <summary>
+		/// The ART engine (155): a field added empty because the sample holds it and the extraction did not.
+		/// </summary>
+		Related,
+
+		/// <summary>
+		/// The ART engine (155): a document accepted or rejected in learning.
+		/// </summary>
+		StateAccepted, StateRejected,
+
+		/// <summary>
+		/// The ART engine (155): a document that no extraction was tried on, one of unknown class, and one extracted.
+		/// </summary>
+		Undone, Inactive, Done,
+
+		/// <summary>
+		/// The ART engine (155): the states of a document and its fields after voting over several samples.
+		/// </summary>
+		Failed, Okay, Questionable, Rejected
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -1,0 +1,51 @@
+using System.Drawing;
+using DrabeTix.Art.Engine;
+using DrabeTix.Art.Engine.Interface;
+using DrabeTix.Data.Xml;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	public class ArtEngineTests
+	{
+		// The engine learns a labelled invoice and a letter into its index, classifies a new
+		// invoice as the learnt invoice and extracts its number where the sample had its number;
+		// the key-based extension then finds the number beside the sample's key word.
+		[Fact]
+		public void LearnsSamplesClassifiesAndExtractsANewDocument()
+		{
+			Document sample = ArtKernelTests.NewDocument("Invoice", "Invoice", 20, 20, "Number:", 20, 100, "R-4711", 300, 100, "Acme", 20, 400);
+			Field number = new Field(sample.OwnerDataPool, "Number", "R-4711", new Rectangle(290, 95, 80, 30));
+			number.Sources.Add((ImageSource)sample.Sources[0].Clone());
+			sample.Fields.Add(number);
+			ArtDataPoolHelper.SetDocumentId(sample, 7, true);
+			Document letter = ArtKernelTests.NewDocument("Letter", "Dear", 20, 20, "Sir", 100, 20);
+			ArtDataPoolHelper.SetDocumentId(letter, 8, true);
+			// The new invoice is scanned 150 pixels further right and 50 lower.
+			Document invoice = ArtKernelTests.NewDocument("Scan", "Invoice", 170, 70, "Number:", 170, 150, "R-5000", 450, 152, "Acme", 170, 450);
+
+			using (Engine engine = Engine.CreateEngine())
+			using (IInvertedIndex index = engine.GetInvertedIndexInterface())
+			using (IExtraction extraction = engine.GetExtractionInterface())
+			{
+				byte[] compiledSample = engine.CompileDocument(sample);
+				index.AddDocument(sample, compiledSample);
+				index.AddDocument(letter, engine.CompileDocument(letter));
+				byte[] compiled = engine.CompileDocument(invoice);
+
+				ISampleCandidate best = index.FindSampleCandidates(invoice, compiled)[0];
+				Assert.Equal(7, best.DocId);
+
+				int sampleConfidence = 0, extractedFields = 0;
+				DataPool result = extraction.ExtractDocument(invoice, compiled, sample, compiledSample, best.InvIndexConfidence, ref sampleConfidence, ref extractedFields);
+				Document extracted = result.RootNode.Documents[0];
+				Assert.Equal("Invoice", extracted.Name);
+				Assert.Equal("", extracted.Fields["Number"].Value);
+
+				DataPool extended = new DrabeTix.Art.Engine.Extension.ArtEngine2().ExtractDocument(
+					new DocumentData(extracted, compiled), new DocumentData(sample, compiledSample), best.InvIndexConfidence);
+				Assert.Equal("R-5000", extended.RootNode.Documents[0].Fields["Number"].Value);
+			}
+		}
+	}
+}
