@@ -83,7 +83,7 @@ namespace DrabeTix.Runtime.Design
                 sitemap.Save(backup);
             try
             {
-                foreach (IDescriptor descriptor in sitemap.components)
+                foreach (IDescriptor descriptor in sitemap.Components)
                 {
                     // this method sends a topic event upgrading every descriptor in the sitemap
                     Dictionary<string, object> args = new Dictionary<string, object>();

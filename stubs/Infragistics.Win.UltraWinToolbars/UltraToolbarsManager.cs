@@ -191,3 +191,30 @@ namespace Infragistics.Win.UltraWinToolbars
 		}
 	}
 }
+
+namespace Infragistics.Win.UltraWinToolbars
+{
+	/// <summary>A combo box tool: the item chosen from its list.</summary>
+	public class ComboBoxTool : ToolBase
+	{
+		public ComboBoxTool(string key)
+			: base(key)
+		{
+		}
+
+		public object SelectedItem { get; set; }
+	}
+
+	/// <summary>The tool whose value changed.</summary>
+	public class ToolEventArgs : EventArgs
+	{
+		private readonly ToolBase tool;
+
+		public ToolEventArgs(ToolBase tool)
+		{
+			this.tool = tool;
+		}
+
+		public ToolBase Tool { get { return tool; } }
+	}
+}

@@ -1,0 +1,78 @@
+using System;
+using System.IO;
+using System.Xml;
+using System.Xml.Serialization;
+using DrabeTix.Data.Xml;
+using DrabeTix.Runtime.Sitemap;
+
+namespace DrabeTix.Runtime.Design
+{
+	/// <summary>
+	/// Reads and writes the settings of a sitemap component: the object that the component takes
+	/// through <see cref="IConfigurable2{T}"/>, kept XML-serialized in the component's "settings"
+	/// element, where the runtime's component pool reads it. Written from its callers (the sitemap
+	/// project, the upgrade manager, the design plug-ins).
+	/// </summary>
+	public class SettingsProvider
+	{
+		private readonly DataSchema schema;
+
+		public SettingsProvider()
+		{
+		}
+
+		public SettingsProvider(DataSchema schema)
+		{
+			this.schema = schema;
+		}
+
+		/// <summary>The settings type of the component, or null when it takes none.</summary>
+		private Type GetSettingsType(IDescriptor descriptor)
+		{
+			IComponentDescriptor component = Component(descriptor);
+			Type type = AssemblyLoader.Instance.LoadAssemby(component.Assembly).GetType(component.Src, true);
+			foreach (Type face in type.GetInterfaces())
+				if (face.IsGenericType && face.GetGenericTypeDefinition() == typeof(IConfigurable2<>))
+					return face.GetGenericArguments()[0];
+			return null;
+		}
+
+		/// <summary>The component's settings; a new settings object when the sitemap holds none.</summary>
+		public object GetComponentSettings(IDescriptor descriptor)
+		{
+			Type settingsType = GetSettingsType(descriptor);
+			if (settingsType == null)
+				return null;
+			XmlNode node = Component(descriptor).InnerXml.SelectSingleNode("settings/*");
+			return node == null
+				? Activator.CreateInstance(settingsType)
+				: new XmlSerializer(settingsType).Deserialize(new XmlNodeReader(node));
+		}
+
+		/// <summary>Writes the settings into the component's "settings" element, replacing what stood there.</summary>
+		public void SetComponentSettings(IDescriptor descriptor, object settings)
+		{
+			XmlNode component = Component(descriptor).InnerXml;
+			XmlDocument doc = component.OwnerDocument;
+			XmlNode element = component.SelectSingleNode("settings");
+			if (element == null)
+				element = component.AppendChild(doc.CreateElement("settings"));
+			element.RemoveAll();
+
+			StringWriter text = new StringWriter();
+			XmlSerializerNamespaces none = new XmlSerializerNamespaces();
+			none.Add("", "");
+			new XmlSerializer(settings.GetType()).Serialize(text, settings, none);
+			XmlDocument serialized = new XmlDocument();
+			serialized.LoadXml(text.ToString());
+			element.AppendChild(doc.ImportNode(serialized.DocumentElement, true));
+		}
+
+		private static IComponentDescriptor Component(IDescriptor descriptor)
+		{
+			return descriptor is IPipelineComponentDescriptor
+				? ((IPipelineComponentDescriptor)descriptor).Component
+				: (IComponentDescriptor)descriptor;
+		}
+	}
+}

@@ -1,0 +1,43 @@
+using System.IO;
+using System.Xml;
+using DrabeTix.Runtime.Design;
+using DrabeTix.Runtime.Sitemap;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	public class RuntimeDesignTests
+	{
+		[Fact]
+		public void OpeningAVersion1SitemapUpgradesItsModulesAndStampsTheVersion()
+		{
+			string file = Path.Combine(TestFiles.NewFolder(), "invoices.sitemap");
+			File.WriteAllText(file,
+				"<sitemap name='invoices' version='1.0'>" +
+				"  <components>" +
+				"    <component name='Art' src='DrabeTix.Modules.Transformers.ArtTransformer' assembly='DrabeTix.Modules.Transformers'>" +
+				"      <connection>Data Source=srv\\ART;Initial Catalog=ART$Sales</connection>" +
+				"    </component>" +
+				"    <component name='Votes' src='DrabeTix.Modules.Transformers.VotingTransformer' assembly='DrabeTix.Modules.Transformers' />" +
+				"  </components>" +
+				"  <pipelines />" +
+				"</sitemap>");
+
+			// As the sitemap project does when it opens a file: the 1.0 module upgrade listens on the
+			// event broker, the upgrade manager publishes one upgrade per module.
+			new UpgradeSitemap_10To20();
+			UpgradeManager upgrader = new UpgradeManager();
+			Assert.True(upgrader.UpgradeSitemap(file, "2.0"));
+			Assert.False(upgrader.UpgradeSitemap(file, "2.0"));
+
+			Sitemap sitemap = new Sitemap(file);
+			Assert.Equal("2.0", sitemap.Version);
+			IComponentDescriptor art = sitemap.getComponentDescriptor("Art");
+			Assert.Equal("srv", art.InnerXml.SelectSingleNode("ComputerName").InnerText);
+			Assert.Equal("Sales", art.InnerXml.SelectSingleNode("RepositoryName").InnerText);
+			Assert.Null(art.InnerXml.SelectSingleNode("connection"));
+			Assert.Equal("DrabeTix.Modules.Transformers.VoterTransformer", sitemap.getComponentDescriptor("Votes").Src);
+			Assert.Equal("1.0", new Sitemap(file + ".bak").Version);
+		}
+	}
+}
