@@ -8,8 +8,9 @@ using DrabeTix.Runtime.Sitemap;
 namespace DrabeTix.Runtime.Design
 {
 	/// <summary>
-	/// Reads and writes the settings of a sitemap component: the object that the component takes
-	/// through <see cref="IConfigurable2{T}"/>, kept XML-serialized in the component's "settings"
+	/// Reads and writes the settings of a sitemap component: the object of the type that the
+	/// component names with <see cref="ComponentSettingsAttribute"/> (else the one it takes through
+	/// <see cref="IConfigurable2{T}"/>), kept XML-serialized in the component's "settings"
 	/// element, where the runtime's component pool reads it. Written from its callers (the sitemap
 	/// project, the upgrade manager, the design plug-ins).
 	/// </summary>
@@ -31,6 +32,9 @@ namespace DrabeTix.Runtime.Design
 		{
 			IComponentDescriptor component = Component(descriptor);
 			Type type = AssemblyLoader.Instance.LoadAssemby(component.Assembly).GetType(component.Src, true);
+			var named = (ComponentSettingsAttribute)Attribute.GetCustomAttribute(type, typeof(ComponentSettingsAttribute));
+			if (named != null)
+				return named.Type ?? AssemblyLoader.Instance.LoadAssemby(named.Assembly).GetType(named.TypeAsString, true);
 			foreach (Type face in type.GetInterfaces())
 				if (face.IsGenericType && face.GetGenericTypeDefinition() == typeof(IConfigurable2<>))
 					return face.GetGenericArguments()[0];
