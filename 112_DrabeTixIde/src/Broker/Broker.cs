@@ -148,36 +148,15 @@ namespace DrabeTix.Ide
 		public bool RunCommand(string command)
 		{
 			bool run = false;
-			foreach (var h in Takers(command, false))
-			{
-				h.Value.Invoke(h.Key, new object[] { this, new CommandRoutedEventArgs(command) });
-				run = true;
-			}
-			return run;
-		}
-
-		/// <summary>Asks the UI handlers of the command whether it is enabled.</summary>
-		public bool IsEnabled(string command)
-		{
-			var args = new CommandUIEventArgs(command);
-			foreach (var h in Takers(command, true))
-			{
-				h.Value.Invoke(h.Key, new object[] { this, args });
-				if (args.Handled)
-					break;
-			}
-			return args.Enabled;
-		}
-
-		IEnumerable<KeyValuePair<object, MethodInfo>> Takers(string command, bool ui)
-		{
 			foreach (var h in handlers.ToArray())
 				foreach (CommandHandlerAttribute a in h.Value.GetCustomAttributes(typeof(CommandHandlerAttribute), false))
-					if ((a is CommandUIHandlerAttribute) == ui && Takes(a.Command, command))
+					if (!(a is CommandUIHandlerAttribute) && Takes(a.Command, command))
 					{
-						yield return h;
+						h.Value.Invoke(h.Key, new object[] { this, new CommandRoutedEventArgs(command) });
+						run = true;
 						break;
 					}
+			return run;
 		}
 
 		static bool Takes(string pattern, string command)
