@@ -1,0 +1,8 @@
+// Stand-in for the Infragistics value list item (Infragistics.Win): an entry of a value list, with the value it stands for.
+namespace Infragistics.Win
+{
+	public class ValueListItem
+	{
+		public object DataValue { get; set; }
+	}
+}
