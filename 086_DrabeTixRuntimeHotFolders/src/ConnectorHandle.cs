@@ -290,7 +290,7 @@ namespace DrabeTix.Runtime.HotFolders
             }
             catch (Exception ex)
             {
-                this.tracer.WriteWarning("Function checkRunningFile failed", ex);
+                tracer.WriteWarning("Function checkRunningFile failed", ex);
             }
         }
         public void runIfNecessary()
