@@ -65,7 +65,8 @@ namespace DrabeTix.Runtime.HotFolders
                 throw new OnlyOneInstanceException();
             }
             instanceMutex = mutex;
-            assemblyFolder = Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName);
+            // the program's folder: under Mono the main module is the runtime, not the program
+            assemblyFolder = AppDomain.CurrentDomain.BaseDirectory;
 
             //loading connectors
             tracer.WriteInfo(String.Format("Creating hotspot engines from [{0}]. Scanning for 'DrabeTix.Runtime.HotFolders.Connectors.*.dll'", assemblyFolder));

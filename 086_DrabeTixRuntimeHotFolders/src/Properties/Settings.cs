@@ -15,7 +15,7 @@ namespace DrabeTix.Runtime.HotFolders.Properties {
 
         /// <summary>Seconds between two polls of the connector instances and of their work folders.</summary>
         [global::System.Configuration.ApplicationScopedSettingAttribute()]
-        [global::System.Configuration.DefaultSettingValueAttribute("10")]
+        [global::System.Configuration.DefaultSettingValueAttribute("5")]
         public int ConnectorPollInterval {
             get {
                 return ((int)(this["ConnectorPollInterval"]));
