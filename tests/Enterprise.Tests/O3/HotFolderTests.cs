@@ -12,14 +12,86 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-	public class HotFolderTests
+	/// <summary>The hot folder engine of the test process (one per machine), started once for the hot folder tests.</summary>
+	public class HotFolderEngine : IDisposable
 	{
+		public readonly Engine Engine = Engine.Instance;
+
+		public HotFolderEngine()
+		{
+			Engine.Start();
+		}
+
+		public void Dispose()
+		{
+			Engine.Stop();
+		}
+	}
+
+	public class HotFolderTests : IClassFixture<HotFolderEngine>
+	{
+		private readonly Engine engine;
+
+		public HotFolderTests(HotFolderEngine fixture)
+		{
+			engine = fixture.Engine;
+		}
+
 		[Fact]
 		public void EngineHandsAFileDroppedIntoTheHotFolderToTheRuntime()
 		{
+			FileSystemConnectorConfiguration config = NewHotFolder();
+			try
+			{
+				File.WriteAllText(Path.Combine(config.Folder, "invoice-4711.txt"), "INVOICE 4711");
+				engine.RunNow(config.InstanceGuid);
+
+				string[] results = WaitForFiles(config, Engine.FOLDERNAME_DONE, "DSH*_invoice-4711_txt.data");
+				Assert.Single(results);
+				DataPool pool = new DataPool();
+				pool.Load(results[0]);
+				Assert.Equal("Stamp", pool.RootNode.Annotations["Pipeline"].Value);
+				Assert.Equal(config.SiteMap, pool.RootNode.Annotations["Sitemap"].Value);
+				Assert.Equal("Invoices", pool.RootNode.Annotations["ConnectorInstanceName"].Value);
+				Assert.Single(pool.RootNode.Sources);
+				Assert.False(File.Exists(Path.Combine(config.Folder, "invoice-4711.txt")));
+			}
+			finally
+			{
+				engine.RemoveInstance(config.InstanceGuid);
+			}
+		}
+
+		[Fact]
+		public void DocumentThatFailsInThePipelineIsKeptAsErrorDocumentAndRunsAgainOnRestart()
+		{
+			FileSystemConnectorConfiguration config = NewHotFolder();
+			try
+			{
+				File.WriteAllText(Path.Combine(config.Folder, "broken.txt"), "?");
+				engine.RunNow(config.InstanceGuid);
+
+				Assert.Single(WaitForFiles(config, Engine.FOLDERNAME_ERROR, "*.error"));
+				ErrorDocument error = Assert.Single(engine.GetErrorDocuments(config.InstanceGuid));
+				Assert.Contains("broken", error.ErrorText);
+				Assert.EndsWith("_broken_txt.data", error.FileName);
+
+				// the restarted document goes back to the runtime and fails anew
+				engine.Restart(config.InstanceGuid, error.FileName);
+				Assert.Single(WaitForFiles(config, Engine.FOLDERNAME_ERROR, "*.error"));
+				Assert.NotEqual(error.DateTime, Assert.Single(engine.GetErrorDocuments(config.InstanceGuid)).DateTime);
+				Assert.Throws<HotFolderException>(() => engine.Restart(config.InstanceGuid, Path.Combine("..", "Done", error.FileName)));
+			}
+			finally
+			{
+				engine.RemoveInstance(config.InstanceGuid);
+			}
+		}
+
+		/// <summary>A file system connector instance on a fresh input folder, with a sitemap whose one pipeline stamps every document.</summary>
+		private FileSystemConnectorConfiguration NewHotFolder()
+		{
 			string folder = TestFiles.NewFolder();
-			string inbox = Path.Combine(folder, "In");
-			Directory.CreateDirectory(inbox);
 			string sitemap = Path.Combine(folder, "hotfolder.sitemap");
 			File.WriteAllText(sitemap,
 				"<sitemap><components>" +
@@ -31,46 +103,30 @@ namespace Enterprise.Tests
 				"    <component type='Stamp'><configure /></component>" +
 				"  </pipeline>" +
 				"</pipelines></sitemap>");
-
-			Engine engine = Engine.Instance;
-			engine.Start();
 			FileSystemConnectorConfiguration config = new FileSystemConnectorConfiguration(Guid.NewGuid());
 			config.InstanceName = "Invoices";
-			config.Folder = inbox;
+			config.Folder = Path.Combine(folder, "In");
+			Directory.CreateDirectory(config.Folder);
 			config.SiteMap = sitemap;
 			config.Enabled = true;
 			engine.Save(config);
-			try
-			{
-				File.WriteAllText(Path.Combine(inbox, "invoice-4711.txt"), "INVOICE 4711");
-				engine.RunNow(config.InstanceGuid);
+			return config;
+		}
 
-				string done = Path.Combine(engine.ConnectorBaseFolder, config.InstanceGuid.ToString(), Engine.FOLDERNAME_DONE);
-				string[] results = new string[0];
-				for (int i = 0; i < 120 && results.Length == 0; i++)
-				{
-					Thread.Sleep(500);
-					results = Directory.Exists(done) ? Directory.GetFiles(done, "DSH*_invoice-4711_txt.data") : results;
-				}
-
-				Assert.Single(results);
-				DataPool pool = new DataPool();
-				pool.Load(results[0]);
-				Assert.Equal("Stamp", pool.RootNode.Annotations["Pipeline"].Value);
-				Assert.Equal(sitemap, pool.RootNode.Annotations["Sitemap"].Value);
-				Assert.Equal("Invoices", pool.RootNode.Annotations["ConnectorInstanceName"].Value);
-				Assert.Single(pool.RootNode.Sources);
-				Assert.False(File.Exists(Path.Combine(inbox, "invoice-4711.txt")));
-			}
-			finally
+		private string[] WaitForFiles(FileSystemConnectorConfiguration config, string folderName, string pattern)
+		{
+			string folder = Path.Combine(engine.ConnectorBaseFolder, config.InstanceGuid.ToString(), folderName);
+			string[] files = new string[0];
+			for (int i = 0; i < 120 && files.Length == 0; i++)
 			{
-				engine.RemoveInstance(config.InstanceGuid);
-				engine.Stop();
+				Thread.Sleep(500);
+				files = Directory.Exists(folder) ? Directory.GetFiles(folder, pattern) : files;
 			}
+			return files;
 		}
 	}
 
-	/// <summary>A matcher module that takes every document.</summary>
+	/// <summary>A matcher module that takes every document that is not in error.</summary>
 	public class AnyDocumentMatcher : IMatcher
 	{
 		public string Name { get; set; }
@@ -81,16 +137,20 @@ namespace Enterprise.Tests
 
 		public bool match(XmlDocument data, XmlNodeList config)
 		{
-			return true;
+			return data.DocumentElement.GetAttribute("state") != "Error";
 		}
 	}
 
-	/// <summary>A transformer module: marks the data pool with its name as the "Pipeline" annotation.</summary>
+	/// <summary>A transformer module: marks the data pool with its name as the "Pipeline" annotation; fails on a document named "broken".</summary>
 	public class AnnotationStamp : BaseTransformer
 	{
 		public override XmlDocument transform(XmlDocument data, IParameters parameters)
 		{
 			DataPool pool = new DataPool(data);
+			if (pool.RootNode.Annotations["Name"].Value == "broken")
+			{
+				throw new InvalidOperationException("The document 'broken' cannot be stamped.");
+			}
 			pool.RootNode.Annotations.Add(new Annotation(pool, "Pipeline", Name));
 			return data;
 		}
