@@ -11,6 +11,7 @@ namespace DrabeTix.Cluster
     Error,
     Offline,
     Blocked,
+    Closing,
     End
   }
 }

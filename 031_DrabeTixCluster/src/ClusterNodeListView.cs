@@ -279,7 +279,7 @@ namespace DrabeTix.Cluster
             ClusterNodeProperties clusterNodeProperties = e.Item as ClusterNodeProperties;
             switch (e.Action)
             {
-                case CollectionStateChangedAction.Insert:
+                case CollectionStateChangedAction.Inserted:
                     // While unsorted, row i is collection item i, so e.Index applies directly.
                     // Once sorted, the row is found by node id, or placed by the sorter when
                     // added.
@@ -292,7 +292,7 @@ namespace DrabeTix.Cluster
                         this.listView.Items.Add(this.MakeItem(null, clusterNodeProperties));
                     }
                     break;
-                case CollectionStateChangedAction.RemoveAt:
+                case CollectionStateChangedAction.Removed:
                     if (this.sortOrder == SortOrder.None)
                     {
                         this.listView.Items.RemoveAt(e.Index);
@@ -302,7 +302,7 @@ namespace DrabeTix.Cluster
                         this.listView.Items.Remove(this.FindListViewItem(clusterNodeProperties));
                     }
                     break;
-                case CollectionStateChangedAction.Set:
+                case CollectionStateChangedAction.ItemStateChanged:
                     if (this.sortOrder == SortOrder.None)
                     {
                         this.MakeItem(this.listView.Items[e.Index], clusterNodeProperties);
@@ -312,7 +312,7 @@ namespace DrabeTix.Cluster
                         this.MakeItem(this.FindListViewItem(clusterNodeProperties), clusterNodeProperties);
                     }
                     break;
-                case CollectionStateChangedAction.Clear:
+                case CollectionStateChangedAction.Cleared:
                     this.listView.Items.Clear();
                     break;
             }
@@ -369,15 +369,15 @@ namespace DrabeTix.Cluster
             // row. The image indexes follow the key order set on imageList.
             switch (clusterNodeProperties.State)
             {
-                case ClusterNodeState.Booting:
+                case ClusterNodeState.Off:
                     item.ImageIndex = 0;
                     item.Text = Resources.ClusterNodeListView_ClusterNodeState_Startup;
                     break;
-                case ClusterNodeState.Online:
+                case ClusterNodeState.Ready:
                     item.ImageIndex = 1;
                     item.Text = Resources.ClusterNodeListView_ClusterNodeState_Ready;
                     break;
-                case ClusterNodeState.Busy:
+                case ClusterNodeState.Processing:
                     item.ImageIndex = 2;
                     item.Text = Resources.ClusterNodeListView_ClusterNodeState_Processing;
                     break;

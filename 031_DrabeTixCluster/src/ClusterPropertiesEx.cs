@@ -62,7 +62,7 @@ namespace DrabeTix.Cluster
                     totalNotSuspendedClusterNodes++;
                 }
 
-                if (node.State == ClusterNodeState.Busy)
+                if (node.State == ClusterNodeState.Processing)
                 {
                     processingClusterNodes++;
 
@@ -77,19 +77,19 @@ namespace DrabeTix.Cluster
                 }
             }
 
-            // This pass adds ready, unreachable and waiting nodes to the idle bucket. Suspended
+            // This pass adds ready and offline nodes to the idle bucket. Suspended
             // nodes fall into no occupancy bucket, so the three buckets can sum to less than the
             // node total.
             for (int i = 0; i < this.ClusterNodes.List.Count; ++i)
             {
                 ClusterNodeProperties node = this.ClusterNodes.List[i];
 
-                if (node.State == ClusterNodeState.ReadyToProcess)
+                if (node.State == ClusterNodeState.Ready)
                 {
                     occ_idle++;
                     readyClusterNodes++;
                 }
-                if (node.State == ClusterNodeState.HostUnreachable || node.State == ClusterNodeState.WaitingForServer)
+                if (node.State == ClusterNodeState.Offline)
                 {
                     occ_idle++;
                 }
@@ -116,7 +116,7 @@ namespace DrabeTix.Cluster
                     pendingOperations++;
                 }
 
-                if (op.State == OperationState.Working)
+                if (op.State == OperationState.Processing)
                 {
                     workingOperations++;
                 }

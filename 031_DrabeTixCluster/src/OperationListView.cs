@@ -303,7 +303,7 @@ namespace DrabeTix.Cluster
 			OperationProperties operationProperties = e.Item as OperationProperties;
 			switch (e.Action)
 			{
-				case CollectionStateChangedAction.Add:
+				case CollectionStateChangedAction.Inserted:
 					// Unsorted rows mirror the collection, so e.Index is the row position. Once
 					// sorted, the sorter places new rows and existing rows are found by Name.
 					if (sortOrder == SortOrder.None)
@@ -316,7 +316,7 @@ namespace DrabeTix.Cluster
 					}
 					break;
 
-				case CollectionStateChangedAction.Remove:
+				case CollectionStateChangedAction.Removed:
 					if (sortOrder == SortOrder.None)
 					{
 						listView.Items.RemoveAt(e.Index);
@@ -327,7 +327,7 @@ namespace DrabeTix.Cluster
 					}
 					break;
 
-				case CollectionStateChangedAction.ItemChange:
+				case CollectionStateChangedAction.ItemStateChanged:
 					if (sortOrder == SortOrder.None)
 					{
 						MakeItem(listView.Items[e.Index], operationProperties);
@@ -338,7 +338,7 @@ namespace DrabeTix.Cluster
 					}
 					break;
 
-				case CollectionStateChangedAction.Reset:
+				case CollectionStateChangedAction.Cleared:
 					// Reset only clears the rows and adds none back.
 					listView.Items.Clear();
 					break;
@@ -413,7 +413,7 @@ namespace DrabeTix.Cluster
 					item.Text = DrabeTix.Cluster.Gui.Properties.Resources.OperationListView_OperationState_Error;
 					break;
 
-				case OperationState.Completed:
+				case OperationState.End:
 					if (operationProperties.HasFailed)
 					{
 						item.ImageIndex = 4;

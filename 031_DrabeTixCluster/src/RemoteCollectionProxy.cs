@@ -54,16 +54,16 @@ public class RemoteCollectionProxy<T>
                         {
                             switch (command.Action)
                             {
-                                case CollectionStateChangedAction.Add:
+                                case CollectionStateChangedAction.Inserted:
                                     this.list.Insert(command.Index, (T)command.Item);
                                     break;
-                                case CollectionStateChangedAction.Remove:
+                                case CollectionStateChangedAction.Removed:
                                     this.list.RemoveAt(command.Index);
                                     break;
-                                case CollectionStateChangedAction.Change:
+                                case CollectionStateChangedAction.ItemStateChanged:
                                     this.list[command.Index] = (T)command.Item;
                                     break;
-                                case CollectionStateChangedAction.Clear:
+                                case CollectionStateChangedAction.Cleared:
                                     this.list.Clear();
                                     break;
                             }
@@ -85,7 +85,7 @@ public class RemoteCollectionProxy<T>
         try
         {
             if (this.StateChanged != null)
-                this.StateChanged(this, new CollectionStateChangedEventArgs(CollectionStateChangedAction.Clear, 0, null));
+                this.StateChanged(this, new CollectionStateChangedEventArgs(CollectionStateChangedAction.Cleared, 0, null));
             if (list != null)
                 list.Clear();
             // The version is reset first so a failed reload doesn't keep a version that no longer
@@ -96,7 +96,7 @@ public class RemoteCollectionProxy<T>
             foreach (object item in allItems.Items)
             {
                 if (this.StateChanged != null)
-                    this.StateChanged(this, new CollectionStateChangedEventArgs(CollectionStateChangedAction.Add, index, item));
+                    this.StateChanged(this, new CollectionStateChangedEventArgs(CollectionStateChangedAction.Inserted, index, item));
                 if (list != null)
                     list.Add((T)item);
                 index++;

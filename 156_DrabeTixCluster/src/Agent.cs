@@ -43,7 +43,6 @@ namespace DrabeTix.Cluster
 			if(theAgent == null)
 			{
 				theAgent = new Agent();
-				RemotingConfiguration.RegisterWellKnownServiceType(typeof(Agent), "DrabeTix.Cluster.Agent", WellKnownObjectMode.Singleton);
 				RemotingServices.Marshal(theAgent, "DrabeTix.Cluster.Agent");
 			}
 			return theAgent;
@@ -1062,7 +1061,7 @@ namespace DrabeTix.Cluster
 		{
 			try
 			{
-				if (this.State == OperationState.Complete)
+				if (this.State == OperationState.End)
 				{
 					return TimeSpan.Zero;
 				}

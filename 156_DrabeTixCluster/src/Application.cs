@@ -405,7 +405,7 @@ namespace DrabeTix.Cluster
 
                 switch (e.Action)
                 {
-                    case CollectionStateChangedAction.Insert:
+                    case CollectionStateChangedAction.Inserted:
                         // A clone is stored so later changes to the live operation do not show up
                         // until the next Set event.
                         operationsProperties.Insert(
@@ -413,12 +413,12 @@ namespace DrabeTix.Cluster
                             (OperationProperties)operation.Properties.Clone());
                         break;
 
-                    case CollectionStateChangedAction.RemoveAt:
+                    case CollectionStateChangedAction.Removed:
                         operationsProperties.RemoveAt(
                             e.Index);
                         break;
 
-                    case CollectionStateChangedAction.Set:
+                    case CollectionStateChangedAction.ItemStateChanged:
                         operationsProperties[e.Index] =
                             (OperationProperties)operation.Properties.Clone();
                         break;
@@ -439,8 +439,8 @@ namespace DrabeTix.Cluster
                 // A Done operation is removed through BeginInvoke instead of here, because
                 // removing it inside the collection's own change notification would alter the
                 // collection while it is still raising the event.
-                if (e.Action == CollectionStateChangedAction.Set && 
-                    operation.State == OperationState.Done)
+                if (e.Action == CollectionStateChangedAction.ItemStateChanged && 
+                    operation.State == OperationState.End)
                 {
                     BeginInvoke(
                         new RemoveOperationDelegate(RemoveOperationSynchronized),
@@ -583,18 +583,18 @@ namespace DrabeTix.Cluster
 
                 switch (e.Action)
                 {
-                    case CollectionStateChangedAction.Insert:
+                    case CollectionStateChangedAction.Inserted:
                         clusterNodeProperties.Insert(
                             e.Index,
                             clusterNode.Properties);
                         break;
 
-                    case CollectionStateChangedAction.RemoveAt:
+                    case CollectionStateChangedAction.Removed:
                         clusterNodeProperties.RemoveAt(
                             e.Index);
                         break;
 
-                    case CollectionStateChangedAction.Set:
+                    case CollectionStateChangedAction.ItemStateChanged:
                         clusterNodeProperties[e.Index] = clusterNode.Properties;
                         break;
                 }

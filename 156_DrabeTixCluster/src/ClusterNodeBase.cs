@@ -145,7 +145,7 @@ namespace DrabeTix.Cluster
 				}
 				catch(Exception e)
 				{
-					state = ClusterNodeState.Failed;
+					state = ClusterNodeState.Error;
 					exception = new ClusterNodeException("Starting ClusterNode failed." + e.Message, e);
 				}
 

@@ -159,7 +159,7 @@ namespace DrabeTix.Cluster
 					// A different node object reported while active means the remote node
 					// restarted under the running operation; the throw routes this to the Failed
 					// path, which fails the orphaned operation.
-					if(State==ClusterNodeState.Active && clusterNode!=innerClusterNode)
+					if(State==ClusterNodeState.Processing && clusterNode!=innerClusterNode)
 					{
 						throw new Exception("ClusterNode rebooted.");
 					}
@@ -1164,7 +1164,7 @@ namespace DrabeTix.Cluster
 			{
 				get
 				{
-					return ClusterNodeState.Active;
+					return ClusterNodeState.Processing;
 				}
 			}
 			#endregion
@@ -1413,7 +1413,7 @@ namespace DrabeTix.Cluster
 			{
 				get
 				{
-					return ClusterNodeState.Closed;
+					return ClusterNodeState.Closing;
 				}
 			}
 			#endregion

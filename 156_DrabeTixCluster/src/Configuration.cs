@@ -164,7 +164,8 @@ namespace DrabeTix.Cluster
 			int idx = 0;
 
 			// A service type already set in the config file keeps its URI; otherwise the default
-			// name is registered as a singleton.
+			// name is used. The instance is only marshaled: a well-known registration of the same
+			// URI beside it makes Marshal fail under Mono ("Uri already in use").
 			for (; idx < entries.Length; idx++)
 			{
 				if (entries[idx].ObjectType == typeof(Application))
@@ -173,34 +174,13 @@ namespace DrabeTix.Cluster
 					break;
 				}
 			}
-			if (idx >= entries.Length)
-			{
-				RemotingConfiguration.RegisterWellKnownServiceType(typeof(Application),
-					uri, WellKnownObjectMode.Singleton);
-			}
 
 			// The existing application instance is published under that URI, so clients reach this
 			// instance and not a newly created singleton.
 			RemotingServices.Marshal(Application.TheApplication, uri);
 
-			// Register agents
-			uri = "DrabeTix.Cluster.Agent";
-			idx = 0;
-			// The same entries array from before the application registration is searched, so an
-			// entry added just above for Application is never matched here.
-			for (; idx < entries.Length; idx++)
-			{
-				if (entries[idx].ObjectType == typeof(Agent))
-				{
-					uri = entries[idx].ObjectUri;
-					break;
-				}
-			}
-			if (idx >= entries.Length)
-			{
-				RemotingConfiguration.RegisterWellKnownServiceType(typeof(Agent),
-					uri, WellKnownObjectMode.Singleton);
-			}
+			// The agent is marshaled under "DrabeTix.Cluster.Agent" by Agent.Instance, which Start
+			// has already run.
 
 			trace.WriteFine("Remoting configured.");
 		}

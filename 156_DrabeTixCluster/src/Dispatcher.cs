@@ -6,7 +6,7 @@ using System.Threading;
 using System.Diagnostics;
 
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.Diagnostics.Exceptions;
+using StringCollection = System.Collections.Specialized.StringCollection;
 using System.Text.RegularExpressions;
 
 namespace DrabeTix.Cluster
@@ -120,8 +120,8 @@ namespace DrabeTix.Cluster
                     }
 
 					ClusterNodeState state = clusterNode.State;
-					// Refreshing nodes are examined, but only Ready ones are counted as free.
-					if (state == ClusterNodeState.Ready || state == ClusterNodeState.Refreshing)
+					// Blocked nodes are examined, but only Ready ones are counted as free.
+					if (state == ClusterNodeState.Ready || state == ClusterNodeState.Blocked)
 					{
 						if (clusterNode.State == ClusterNodeState.Ready)
 						{
@@ -560,8 +560,8 @@ namespace DrabeTix.Cluster
 					if (operation.ClusterNodeID == clusterNode.Name)
 					{
 						// An operation counts as orphaned if the node now runs a different inner
-						// operation, or is Invalid or Off.
-						if (operation.innerOperationName != operationName || clusterNode.State == ClusterNodeState.Invalid ||
+						// operation, or is Offline or Off.
+						if (operation.innerOperationName != operationName || clusterNode.State == ClusterNodeState.Offline ||
 							clusterNode.State == ClusterNodeState.Off) 
 						{
 							orphanedOperations.Add(operation);

@@ -97,7 +97,7 @@ namespace DrabeTix.Cluster
 
 			ClusterNodeDictionary clusterNodeDictionary = Application.TheApplication.ClusterNodes.ClusterNodeDictionary;
 
-			foreach(ClusterNodeSettings clusterNode in clusterNodeDictionary.Values)
+			foreach(ClusterNodeSettings clusterNode in ((System.Collections.IDictionary)clusterNodeDictionary).Values)
 			{
 				if(clusterNode.ServiceType == operationType.ServiceType)
 					return; // there is already at least one cluster node for this service type

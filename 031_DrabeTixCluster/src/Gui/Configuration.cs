@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.Collections;
 
-using DrabeTix.Runtime.Remoting;
 using DrabeTix.Collections;
 
 namespace DrabeTix.Cluster.Gui
