@@ -4,7 +4,6 @@ using System.Xml;
 
 using DrabeTix.Collections;
 using DrabeTix.Cluster;
-using DrabeTix.Cluster.LoadManaging;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime.Configuration;
 using DrabeTix.Runtime.Processor;

@@ -10,7 +10,6 @@ using System.ServiceProcess;
 
 using DrabeTix.Collections;
 using DrabeTix.Cluster;
-using DrabeTix.Cluster.LoadManaging;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime.Configuration;
 using DrabeTix.Runtime.Processor;
@@ -89,7 +88,7 @@ namespace DrabeTix.Runtime
 			// Port 0 lets the system pick a free port for callbacks.
 			TrustedChannels.RegisterTcpChannel(0);
 			
-			if (mConfig.StartUpMode == StartUpMode.Embedded)
+			if (mConfig.StartUpMode == StartUpMode.Local)
 			{
 				trace.WriteFine("Running in embedded mode.");
 				this.processor = new Processor.Processor(mConfig);
@@ -246,7 +245,7 @@ namespace DrabeTix.Runtime
 		
 		public XmlDocument workSync(ISitemap sitemap, XmlDocument data, string tag, string label)
 		{
-			if (this.mConfig.StartUpMode == StartUpMode.Embedded)
+			if (this.mConfig.StartUpMode == StartUpMode.Local)
 			{
 				// The sitemap is reloaded only when none is loaded or the file name differs.
 				if (this.processor.Sitemap == null)
@@ -260,7 +259,7 @@ namespace DrabeTix.Runtime
 				XmlDocument r = this.processor.run(data);
 				return r;
 			}
-			else if (this.mConfig.StartUpMode == StartUpMode.Cluster)
+			else if (this.mConfig.StartUpMode == StartUpMode.Remote)
 			{
 				string operationType = "Sitemap_" + sitemap.Name;
 

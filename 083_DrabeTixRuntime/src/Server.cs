@@ -3,7 +3,6 @@ using System.Xml;
 using System.IO;
 using System.Diagnostics;
 
-using DrabeTix.Cluster.LoadManaging;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime.Sitemap;
 
@@ -81,7 +80,7 @@ namespace DrabeTix.Runtime
 
 			// Exactly one strategy is created; the Run methods pick by the same mode, so the other
 			// strategy field stays null.
-			if (this.config.StartUpMode == StartUpMode.Embedded)
+			if (this.config.StartUpMode == StartUpMode.Local)
 			{
 				trace.WriteFine("Loading ServerLocalStrategy");
 				this.serverLocalStrategy = new ServerLocalStrategy(this.config);
@@ -107,7 +106,7 @@ namespace DrabeTix.Runtime
 
 		public IAsyncResult Run(string sitemap, XmlDocument data, string tag, AsyncCallback callback, object state)
 		{
-			if (this.config.StartUpMode == StartUpMode.Embedded)
+			if (this.config.StartUpMode == StartUpMode.Local)
 			{
 				return this.serverLocalStrategy.Run(sitemap, data, tag, callback, state);
 			}
@@ -116,7 +115,7 @@ namespace DrabeTix.Runtime
 
 		public IAsyncResult Run(string sitemap, XmlDocument data, string tag, string label, AsyncCallback callback, object state, TimeSpan timeout, int priority)
 		{
-			if (this.config.StartUpMode == StartUpMode.Embedded)
+			if (this.config.StartUpMode == StartUpMode.Local)
 			{
 				return this.serverLocalStrategy.Run(sitemap, data, tag, label, callback, state, timeout, priority);
 			}
@@ -125,7 +124,7 @@ namespace DrabeTix.Runtime
 
 		public XmlDocument Run(string sitemap, XmlDocument data)
 		{
-			if (this.config.StartUpMode == StartUpMode.Embedded)
+			if (this.config.StartUpMode == StartUpMode.Local)
 			{
 				return this.serverLocalStrategy.Run(sitemap, data);
 			}
@@ -133,7 +132,7 @@ namespace DrabeTix.Runtime
 		}
 		public XmlDocument Run(ISitemap sitemap, XmlDocument data)
 		{
-			if (this.config.StartUpMode == StartUpMode.Embedded)
+			if (this.config.StartUpMode == StartUpMode.Local)
 			{
 				return this.serverLocalStrategy.Run(sitemap, data);
 			}
@@ -142,7 +141,7 @@ namespace DrabeTix.Runtime
 
 		public XmlDocument Run(string sitemap, XmlDocument data, string tag, string label)
 		{
-			if (this.config.StartUpMode == StartUpMode.Embedded)
+			if (this.config.StartUpMode == StartUpMode.Local)
 			{
 				return this.serverLocalStrategy.Run(sitemap, data, tag, label);
 			}
@@ -151,7 +150,7 @@ namespace DrabeTix.Runtime
 
 		public XmlDocument Run(ISitemap sitemap, XmlDocument data, string tag, string label)
 		{
-			if (this.config.StartUpMode == StartUpMode.Embedded)
+			if (this.config.StartUpMode == StartUpMode.Local)
 			{
 				return this.serverLocalStrategy.Run(sitemap, data, tag, label);
 			}

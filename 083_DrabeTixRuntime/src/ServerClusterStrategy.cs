@@ -3,7 +3,6 @@ using System.Runtime.Remoting;
 using System.ServiceProcess;
 using System.Xml;
 using DrabeTix.Cluster;
-using DrabeTix.Cluster.LoadManaging;
 using DrabeTix.Diagnostics;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime.Configuration;
@@ -101,7 +100,7 @@ namespace DrabeTix.Runtime {
 			myParam["data"] = data.OuterXml;
 
 			// invoke sync call
-			string sXml = (string)proxy.Invoke("work", myParam);
+			string sXml = (string)proxy.Invoke("work", new object[] {myParam});
 
 			// A reply that is not well-formed XML is traced and the caller gets null rather than
 			// an exception.
@@ -167,14 +166,14 @@ namespace DrabeTix.Runtime {
 			// Script-RuntimeProcessorModule
 			myParam["data"] = data.OuterXml;
 
-			return proxy.BeginInvoke("work", myParam, callback, state);
+			return proxy.BeginInvoke("work", new object[] {myParam}, callback, state);
 		}
 
 		public IAsyncResult Run(string sitemap, System.Xml.XmlDocument data, string tag, AsyncCallback callback, object state) {
 			return Run(sitemap, data, tag, string.Empty, callback, state, TimeSpan.Zero, 0);
 		}
 
-		public StartUpMode Mode { get { return StartUpMode.Server; } }
+		public StartUpMode Mode { get { return StartUpMode.Remote; } }
 
 		public void Shutdown() {
 			if (config.CancelOperationsOnShutdown) {

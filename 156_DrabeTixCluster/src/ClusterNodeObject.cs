@@ -155,6 +155,14 @@ namespace DrabeTix.Cluster
 		{
 			this.clusterNode = clusterNode;
 		}
+
+		/// <summary>
+		/// Name of the cluster node that hosts this object.
+		/// </summary>
+		protected string ClusterNodeName
+		{
+			get { return clusterNode.Name; }
+		}
 	}
 
 	/// <summary>
