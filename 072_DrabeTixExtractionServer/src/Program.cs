@@ -4,6 +4,7 @@ using System.IO;
 using System.Runtime.Remoting;
 using System.Windows.Forms;
 using System.Xml.Serialization;
+using DrabeTix.Diagnostics;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Extraction;
 using DrabeTix.Extraction.Server.Properties;

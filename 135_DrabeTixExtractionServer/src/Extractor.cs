@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Xml;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.Extraction.Server.Interface;
+using DrabeTix.Extraction.Server;
 
 namespace DrabeTix.Extraction.Server
 {

@@ -5,7 +5,7 @@ using System.Text;
 using System.Xml;
 using DrabeTix.ApplicationEnvironment;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.Extraction.Server.Interface;
+using DrabeTix.Extraction.Server;
 using DrabeTix.IdsKernel;
 
 namespace DrabeTix.Extraction.Server
@@ -21,7 +21,7 @@ namespace DrabeTix.Extraction.Server
 
         static NetExtractor()
         {
-            ImagePlugin.Load();
+            ImagePlugin.Load(null);
             try
             {
                 application = ApplicationManager.Application;
