@@ -1,6 +1,7 @@
 using System;
 using System.Reflection;
 using System.Threading;
+using DrabeTix.Diagnostics;
 using DrabeTix.Diagnostics.Tracing;
 using System.IO;
 
