@@ -308,7 +308,7 @@ namespace DrabeTix.Splitter
 
             // In this shortcut the saved reference file is copied as the output image. Its file
             // name is rebuilt with the same arguments used when the reference was saved.
-            if (!createUprightImage && (settings.IppMode == IppProcessingMode.Local))
+            if (!createUprightImage && (settings.IppMode == ImagingMode.IPP_NO))
             {
                 string refFileName = SplitterHelper.CreateSplittedFileName(imgInst.Id, ImageSourceInstance.DefaultVariantName_Reference, settings.CacheDir, page.Index, "TIFF");
                 File.Copy(refFileName, outputFileName);

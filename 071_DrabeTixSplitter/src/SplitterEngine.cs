@@ -252,7 +252,7 @@ namespace DrabeTix.Splitter
                 // processing fails.
                 Tracer tracerEx = trace as Tracer;
                 TraceLevel previousTraceLevel = tracerEx.Level;
-                tracerEx.Level = TraceLevel.None;
+                tracerEx.Level = TraceLevel.Off;
                 try
                 {
                     // Process never substitutes a surrogate in this mode, so an engine failure

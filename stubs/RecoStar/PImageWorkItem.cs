@@ -11,7 +11,7 @@ using CaptureEngines.TiffText;
 
 namespace RecoStar
 {
-	public class PImageWorkItem : PWorkItem
+	public class PImageWorkItem : PWorkItem, System.IDisposable
 	{
 		readonly Matrix toSource;
 
@@ -75,6 +75,64 @@ namespace RecoStar
 		public int PixelWidth { get; private set; }
 		public int PixelHeight { get; private set; }
 		public double ResolutionX { get; private set; }
+		public double ResolutionY { get { return Image != null ? Image.VerticalResolution : ResolutionX; } }
+		public int BitsPerPixel { get { return Image != null ? System.Drawing.Image.GetPixelFormatSize(Image.PixelFormat) : 1; } }
+		public bool IsValid { get { return PixelWidth > 0 && PixelHeight > 0; } }
+
+		public static PImageWorkItem LoadFromMemoryStream(MemoryStream stream)
+		{
+			return new PImageWorkItem(new Bitmap(stream));
+		}
+
+		public static PImageWorkItem LoadFromFile(string path)
+		{
+			return LoadFromFile(path, string.Empty);
+		}
+
+		/// <param name="format">The file's format; empty lets the file tell it.</param>
+		public static PImageWorkItem LoadFromFile(string path, string format)
+		{
+			using (var stream = new MemoryStream(File.ReadAllBytes(path)))
+				return LoadFromMemoryStream(stream);
+		}
+
+		public bool SaveToFile(string path, string format)
+		{
+			using (MemoryStream stream = SaveToMemoryStream(format))
+				File.WriteAllBytes(path, stream.ToArray());
+			return true;
+		}
+
+		/// <summary>Drops the electronic text tags, keeping the image.</summary>
+		public void RemoveEText()
+		{
+			if (Image != null)
+				Image = new Bitmap(Image);
+		}
+
+		/// <summary>The image drawn into this image's frame (both mapped through their common source).</summary>
+		public PImageWorkItem Transform(PImageWorkItem image)
+		{
+			var result = new Bitmap(PixelWidth, PixelHeight);
+			result.SetResolution((float)ResolutionX, (float)ResolutionY);
+			using (Graphics g = Graphics.FromImage(result))
+			using (Matrix m = image.toSource.Clone())
+			using (Matrix toImage = toSource.Clone())
+			{
+				toImage.Invert();
+				m.Multiply(toImage, MatrixOrder.Append);
+				g.Clear(Color.White);
+				g.Transform = m;
+				if (image.Image != null)
+					g.DrawImage(image.Image, 0, 0, image.PixelWidth, image.PixelHeight);
+			}
+			return new PImageWorkItem(PixelWidth, PixelHeight, ResolutionX, toSource.Clone()) { Image = result };
+		}
+
+		/// <summary>Items share their image with their clones; the collector frees it.</summary>
+		public void Dispose()
+		{
+		}
 
 		/// <summary>A pixel of this image in source coordinates.</summary>
 		public PointF TransformToSource(PointF imagePoint)

@@ -288,6 +288,7 @@ namespace RecoStar.Parameter.Recognition
 		public enum EResultCoordinates { eImage, eField }
 
 		public FullPageField TextField { get; private set; }
+		public RecoStar.Parameter.Imaging.ImageSequence2Operator ImageProcessing { get; private set; } = new RecoStar.Parameter.Imaging.ImageSequence2Operator();
 		public EResultCoordinates ResultCoordinates { get; set; }
 		public string Country { get; set; }
 

@@ -62,9 +62,9 @@ namespace RecoStar
 		}
 	}
 
-	public enum EMessageId { eUnknown, eClearError, eNoLicense, eWrongInput, eNoOperator }
+	public enum EMessageId { eUnknown, eClearError, eNoLicense, eWrongInput, eNoOperator, OK = eUnknown, FiniDone }
 
-	public enum EMessageCategory { eInformationMessage, eWarningMessage, eErrorMessage, eFatal }
+	public enum EMessageCategory { eInformationMessage, eWarningMessage, eErrorMessage, eFatal, UNKNOWN, WARN = eWarningMessage, ERROR = eErrorMessage, FATAL = eFatal }
 
 	public class Message
 	{
@@ -76,7 +76,7 @@ namespace RecoStar
 	}
 
 	/// <summary>Receives the engine's messages on the thread it was registered on.</summary>
-	public abstract class MessageHandler
+	public abstract class MessageHandler : IDisposable
 	{
 		[ThreadStatic]
 		static List<MessageHandler> handlers;
@@ -89,6 +89,13 @@ namespace RecoStar
 		}
 
 		public abstract void OnMessage(Message message);
+
+		/// <summary>Unregisters the handler.</summary>
+		public void Dispose()
+		{
+			if (handlers != null)
+				handlers.Remove(this);
+		}
 
 		internal static void Post(EMessageCategory category, EMessageId id, string description, object source)
 		{
@@ -140,6 +147,12 @@ namespace RecoStar
 			if (Operator == null)
 				MessageHandler.Post(EMessageCategory.eErrorMessage, EMessageId.eNoOperator, "The project has no operator.", this);
 			return Operator != null;
+		}
+
+		/// <param name="keepIntermediate">The stand-in keeps no intermediate results.</param>
+		public bool Work(PWorkItem input, bool keepIntermediate)
+		{
+			return Work(input);
 		}
 
 		public bool Work(PWorkItem input)
@@ -296,6 +309,11 @@ namespace RecoStar.Runtime
 		public static void SetLibraryPath(string path, bool addToDllSearchPath)
 		{
 			LibraryPath = path;
+		}
+
+		/// <summary>The stand-in's parts are all in managed code: nothing to load.</summary>
+		public static void LoadLibrary(string name)
+		{
 		}
 	}
 

@@ -1,0 +1,88 @@
+// Stand-in for RecoStar's imaging parameters (RecoStar.Parameter.Imaging): the image file reader
+// and the image sequence and binarization operators of a full-page project. The native engine is
+// outside code that no registry serves; the reader reads the pages of an image file with
+// System.Drawing, the operators only hold what the suite sets on them.
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+
+namespace RecoStar.Parameter.Imaging
+{
+	/// <summary>Reads the pages of a (multi-page) image file, one-based.</summary>
+	public class ImageFileReader
+	{
+		Image file;
+
+		public void Open(string path)
+		{
+			file = Image.FromFile(path);
+		}
+
+		public int GetImageCount()
+		{
+			return file == null ? 0 : file.GetFrameCount(FrameDimension.Page);
+		}
+
+		public PImageWorkItem Read(int page)
+		{
+			file.SelectActiveFrame(FrameDimension.Page, page - 1);
+			var bitmap = new Bitmap(file);
+			bitmap.SetResolution(file.HorizontalResolution, file.VerticalResolution);
+			return new PImageWorkItem(bitmap);
+		}
+
+		public void Close()
+		{
+			if (file != null)
+				file.Dispose();
+			file = null;
+		}
+	}
+
+	/// <summary>A list of image operators run in turn.</summary>
+	public class ImageSequence : PMember
+	{
+		readonly List<PMember> items = new List<PMember>();
+
+		public void RemoveAllItems()
+		{
+			items.Clear();
+		}
+	}
+
+	/// <summary>The image processing of a full-page project: colour filter, binarization, then the binary sequence.</summary>
+	public class ImageSequence2Operator : PMember
+	{
+		readonly Dictionary<string, PMember> members = new Dictionary<string, PMember>();
+
+		public ImageSequence2Operator()
+		{
+			members["BinarizeOperator"] = new BinarizeTextOperator();
+			members["BinaryImageSequence"] = new ImageSequence();
+		}
+
+		public PMember BinarizeOperator { get { return Member("BinarizeOperator"); } }
+
+		public ImageSequence BinaryImageSequence { get { return Member("BinaryImageSequence") as ImageSequence; } }
+
+		PMember Member(string name)
+		{
+			PMember member;
+			members.TryGetValue(name, out member);
+			return member;
+		}
+
+		public void RemoveMember(string name)
+		{
+			members.Remove(name);
+		}
+	}
+
+	public class BinarizeTextOperator : PMember
+	{
+		public enum EDoubleResolution { deodFalse, deodTrue }
+
+		public EDoubleResolution DoubleResolution { get; set; }
+	}
+}
