@@ -91,7 +91,7 @@ namespace DrabeTix.Data.Xml.Schema
 		/// node lacks, made as the element's type says, and so on below; new fields get the state.
 		/// Elements that may stand more than once (table rows) start with none.
 		/// </summary>
-		public void CompleteData(IDataNode node, string typeName, DataState state)
+		public void CompleteData(IDataNode node, string typeName, DataState state = DataState.Empty)
 		{
 			for (SchemaItem type = typeItems[typeName]; type != null; type = type.GetBaseType())
 			{

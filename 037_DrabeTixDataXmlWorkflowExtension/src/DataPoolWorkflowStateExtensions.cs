@@ -8,7 +8,9 @@ namespace DrabeTix.Data.Xml.WorkflowExtensions
     {
         Succeeded,
         ToBeProcessed,
-        Escalate
+        Escalate,
+        // The names the export modules give the same states.
+        NotExported = ToBeProcessed, exportWaiting = ToBeProcessed, Started = ToBeProcessed, Hold = ToBeProcessed, Completed = Succeeded
     }
 
     public class ExportStateParams
@@ -48,7 +50,7 @@ namespace DrabeTix.Data.Xml.WorkflowExtensions
         /// Succeeded clears the message, ToBeProcessed goes through the retry rules and may turn
         /// into Escalate, and Escalate is stored as given.
         /// </summary>
-        public static void HandleExportStateParams(Document document, int maxRepetitionCount, ExportStateParams exportStateParams)
+        public static void HandleExportStateParams(this Document document, int maxRepetitionCount, ExportStateParams exportStateParams)
         {
             switch (exportStateParams.state)
             {
@@ -133,7 +135,7 @@ namespace DrabeTix.Data.Xml.WorkflowExtensions
             return exportStateParams;
         }
 
-        public static ExportStateParams GetExportStateParams(Document document)
+        public static ExportStateParams GetExportStateParams(this Document document)
         {
             ExportStateParams exportStateParams = new ExportStateParams();
             exportStateParams.state = GetExportState(document);

@@ -81,7 +81,7 @@ namespace DrabeTix.Modules.FileWriter
 		/// <param name="destFile">Destination file name</param>
 		/// <param name="copyingStarted">Has copying process been started?</param>
 		/// <returns></returns>
-		protected bool StoreFile(ISource source, string destFile, out bool copyingStarted, bool removeEText)
+		protected bool StoreFile(ISource source, string destFile, out bool copyingStarted, bool ignoreETextImages)
 		{
 			// copyingStarted tells the caller whether the destination may have been touched; every
 			// early return leaves it false.
@@ -119,12 +119,12 @@ namespace DrabeTix.Modules.FileWriter
 			copyingStarted = true;
 
 			// copy file
-			if (source.IsEmbedded || removeEText)
+			if (source.IsEmbedded || ignoreETextImages)
 			{
 				// Embedded content and EText removal need the whole file in memory; otherwise the
 				// file is copied directly.
 				var fileContent = source.ReadBytes();
-				if (removeEText)
+				if (ignoreETextImages)
 				{
 					byte[] cleanedContent;
 					ETextRemover.RemoveEText(fileContent, out cleanedContent);

@@ -9,6 +9,7 @@ using System.IO;
 using DrabeTix.Splitter;
 using System.Linq;
 using DrabeTix.ApplicationEnvironment;
+using WorkflowExtensions = DrabeTix.Data.Xml.WorkflowExtensions;
 
 namespace DrabeTix.Modules.FileWriter
 {
@@ -521,7 +522,7 @@ namespace DrabeTix.Modules.FileWriter
 			int pageNo = 0;
 			int docIndex = 0;
 
-			foreach (var doc in pool.RootNode.Documents)
+			foreach (Document doc in pool.RootNode.Documents)
 			{
 				var inputFilesDict = GetInputFilesDict(doc);
 

@@ -2,7 +2,6 @@ using System.IO;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema;
-using DrabeTix.Data.Exception;
 
 namespace DrabeTix.Modules.FileWriter
 {

@@ -10,9 +10,10 @@ using System.Drawing.Imaging;
 namespace RecoStar.Parameter.Imaging
 {
 	/// <summary>Reads the pages of a (multi-page) image file, one-based.</summary>
-	public class ImageFileReader
+	public class ImageFileReader : IDisposable
 	{
 		Image file;
+		int next = 1;
 
 		public void Open(string path)
 		{
@@ -32,11 +33,22 @@ namespace RecoStar.Parameter.Imaging
 			return new PImageWorkItem(bitmap);
 		}
 
+		/// <summary>Reads the page after the one read last, the first at the start.</summary>
+		public PImageWorkItem Read()
+		{
+			return Read(next++);
+		}
+
 		public void Close()
 		{
 			if (file != null)
 				file.Dispose();
 			file = null;
+		}
+
+		public void Dispose()
+		{
+			Close();
 		}
 	}
 
@@ -84,5 +96,57 @@ namespace RecoStar.Parameter.Imaging
 		public enum EDoubleResolution { deodFalse, deodTrue }
 
 		public EDoubleResolution DoubleResolution { get; set; }
+	}
+}
+
+namespace RecoStar.Parameter.Imaging
+{
+	/// <summary>Writes images as the pages of one TIFF file.</summary>
+	public class ImageFileWriter : IDisposable
+	{
+		string path;
+		Bitmap first;
+		EncoderParameters multiFrame;
+
+		public void Open(string path)
+		{
+			this.path = path;
+		}
+
+		public void Write(PImageWorkItem image)
+		{
+			Bitmap page;
+			using (System.IO.MemoryStream stream = image.SaveToMemoryStream("TIFF"))
+				page = new Bitmap(stream);
+			ImageCodecInfo tiff = Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.MimeType == "image/tiff");
+			if (first == null)
+			{
+				first = page;
+				multiFrame = new EncoderParameters(1);
+				multiFrame.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
+				first.Save(path, tiff, multiFrame);
+			}
+			else
+			{
+				multiFrame.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
+				first.SaveAdd(page, multiFrame);
+			}
+		}
+
+		public void Close()
+		{
+			if (first != null)
+			{
+				multiFrame.Param[0] = new EncoderParameter(Encoder.SaveFlag, (long)EncoderValue.Flush);
+				first.SaveAdd(multiFrame);
+				first.Dispose();
+			}
+			first = null;
+		}
+
+		public void Dispose()
+		{
+			Close();
+		}
 	}
 }

@@ -1,0 +1,52 @@
+using System.IO;
+using System.Xml;
+using DrabeTix.Data.Xml;
+using DrabeTix.Runtime;
+using DrabeTix.Runtime.Sitemap;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	public class FileWriterTests
+	{
+		[Fact]
+		public void FileWriterModuleWritesEachDocumentOfTheBatchToItsFile()
+		{
+			string folder = TestFiles.NewFolder();
+			string output = Path.Combine(folder, "out");
+			string sitemap = Path.Combine(folder, "export.sitemap");
+			File.WriteAllText(sitemap,
+				"<sitemap>" +
+				"  <components>" +
+				"    <component name='Export' src='DrabeTix.Modules.FileWriter.FileWriterTransformer' assembly='DrabeTix.Modules.FileWriter.dll'>" +
+				"      <settings><FileWriterSettings>" +
+				"        <CommonSettings><OutputPath>" + output + "</OutputPath></CommonSettings>" +
+				"        <DataSettings><Enabled>true</Enabled><FileSpecification>invoice_&lt;NUMBER&gt;</FileSpecification><Format>OneFilePerDoc</Format></DataSettings>" +
+				"      </FileWriterSettings></settings>" +
+				"    </component>" +
+				"  </components>" +
+				"  <pipelines>" +
+				"    <pipeline name='Export' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
+				"      <component type='Export'><configure /></component>" +
+				"    </pipeline>" +
+				"  </pipelines>" +
+				"</sitemap>");
+			DataPool pool = new DataPool();
+			Document invoice = new Document(pool, "Invoice");
+			invoice.Fields.Add(new Field(pool, "Total", "12.50"));
+			pool.RootNode.Documents.Add(invoice);
+
+			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
+			server.Run(sitemap, pool.XmlDocument);
+			server.Shutdown();
+
+			// The module ends its output path with a backslash, a folder name of its own on Mono without MONO_IOMAP.
+			string[] files = Directory.GetFiles(folder, "invoice_0000.xml", SearchOption.AllDirectories);
+			Assert.Single(files);
+			XmlDocument written = new XmlDocument();
+			using (FileStream file = File.OpenRead(files[0]))
+				written.Load(file);
+			Assert.Equal("12.50", new DataPool(written).RootNode.Documents["Invoice"].Fields["Total"].Value);
+		}
+	}
+}
