@@ -10,6 +10,20 @@ namespace DrabeTix.Data.Xml
 	[DebuggerDisplay("Document {Name}")]
 	public class Document : Field
 	{
+		/// <summary>
+		/// Every field below the document, in document order: its own, those of its tables and sub-documents.
+		/// </summary>
+		public IField[] GetAllFields()
+		{
+			System.Collections.Generic.List<IField> fields = new System.Collections.Generic.List<IField>();
+			foreach (IDataNode node in SelectNodes(".//*[@baseType]"))
+			{
+				if (node is IField && !(node is Document))
+					fields.Add((IField)node);
+			}
+			return fields.ToArray();
+		}
+
 		private const string XMLNAME = "documentType";
 
 		public Document(DataPool dataPool, string name)

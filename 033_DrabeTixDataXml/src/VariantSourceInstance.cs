@@ -94,6 +94,22 @@ namespace DrabeTix.Data.Xml
 		}
 
 		/// <summary>
+		/// The variant whose file name this variant's file shares; empty when none is set.
+		/// </summary>
+		public Guid FilenameGroupId
+		{
+			get
+			{
+				XmlAttribute xmlAttribute = innerXmlNode.Attributes["filenameGroupId"];
+				return xmlAttribute == null ? Guid.Empty : new Guid(xmlAttribute.Value);
+			}
+			set
+			{
+				((XmlElement)InnerXmlNode).SetAttribute("filenameGroupId", value.ToString());
+			}
+		}
+
+		/// <summary>
 		/// Die übergeordnete PageInstance. [Nur lesend]
 		/// </summary>
 		public PageInstance PageInstance

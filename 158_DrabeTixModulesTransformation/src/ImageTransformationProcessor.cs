@@ -37,7 +37,7 @@ namespace DrabeTix.Modules.Transformation
 			string assemblyDir = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 			string libDir = Path.Combine(assemblyDir, @"DSE\bin");
 
-			RecoStar.GlobalFunctions.ChangeLibraryPath(libDir, true);
+			RecoStar.Runtime.GlobalFunctions.ChangeLibraryPath(libDir, true);
 
 			// DomainUnload is never raised in the default AppDomain, so that domain shuts RecoStar
 			// down on ProcessExit instead.
@@ -179,7 +179,7 @@ namespace DrabeTix.Modules.Transformation
 
 		private static void RecostarTerminationHandler(object sender, EventArgs e)
 		{
-			GlobalFunctions.Shutdown();
+			RecoStar.Runtime.GlobalFunctions.Shutdown();
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace DrabeTix.Modules.Transformation
 			// processed.
 			ImageVariantInstance refImageVar = pageInst.SelectInstance(typeof(ImageVariantInstance), SourceInstance.DefaultVariantName_Reference) as ImageVariantInstance;
 
-			return new PointF(refImageVar.XResolution, refImageVar.YResolution);
+			return new PointF((float)refImageVar.XResolution, (float)refImageVar.YResolution);
 		}
 
 		public static ImageVariantInstance GetImageVariant(string variantName, PageInstance pageInst)

@@ -1,4 +1,3 @@
-using DrabeTix.Data.Transformation;
 using DrabeTix.Data.Xml;
 using DrabeTix.Runtime;
 using DrabeTix.Runtime.Processor;
@@ -8,6 +7,8 @@ using System.Xml;
 
 namespace DrabeTix.Modules.Transformation
 {
+	using Transformation = DrabeTix.Data.Xml.Transformation;
+
 	[ComponentDescription("Transformation", "Transformer", "Transforms result coordinates to reference image.", "Sample Vendor Imaging")]
 	[ComponentSettings(typeof(TransformationSettings))]
 	[ComponentDesigner(typeof(TransformationEditor))]	

@@ -319,6 +319,11 @@ namespace RecoStar.Runtime
 
 	public static class GlobalFunctions
 	{
+		public static void ChangeLibraryPath(string path, bool addToDllSearchPath)
+		{
+			InternalFunctions.SetLibraryPath(path, addToDllSearchPath);
+		}
+
 		public static void Shutdown()
 		{
 			InternalFunctions.LibraryPath = null;
