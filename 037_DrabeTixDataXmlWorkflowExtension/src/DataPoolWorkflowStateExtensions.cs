@@ -8,9 +8,7 @@ namespace DrabeTix.Data.Xml.WorkflowExtensions
     {
         Succeeded,
         ToBeProcessed,
-        Escalate,
-        // The names the export modules give the same states.
-        NotExported = ToBeProcessed, exportWaiting = ToBeProcessed, Started = ToBeProcessed, Hold = ToBeProcessed, Completed = Succeeded
+        Escalate
     }
 
     public class ExportStateParams

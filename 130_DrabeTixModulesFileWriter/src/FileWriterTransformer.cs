@@ -194,15 +194,15 @@ namespace DrabeTix.Modules.FileWriter
                                 if (errorMessage != "")
                                     exportStateParams.message = errorMessage;
                                 break;
-                            // A partly written document is put on Hold so it can be retried; the
+                            // A partly written document is left to be processed again so it can be retried; the
                             // error text is kept only when an exception actually occurred.
                             case FileWriterHistory.ExportState.Started:
                                 if (errorMessage != "")
                                     exportStateParams.message = errorMessage;
-                                exportStateParams.state = ExportState.Hold;
+                                exportStateParams.state = ExportState.ToBeProcessed;
                                 break;
                             case FileWriterHistory.ExportState.Completed:
-                                exportStateParams.state = ExportState.Completed;
+                                exportStateParams.state = ExportState.Succeeded;
                                 break;
                         }
                         // Called once per document in every outcome, including NotStarted, with

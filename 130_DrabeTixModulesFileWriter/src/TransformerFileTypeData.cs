@@ -206,7 +206,7 @@ namespace DrabeTix.Modules.FileWriter
 				// but marked completed, which lets a batch resume. The index also feeds <NUMBER>,
 				// so the first document gives "0000".
 				ExportStateParams pars = fileWriterHistory.GetExportStateParams(number);
-				if (pars.state == ExportState.NotExported)
+				if (pars.state == ExportState.ToBeProcessed)
 				{
 					string filename = MakeFilename(rootDoc, doc, number);
 					if (filename == "")

@@ -124,7 +124,7 @@ namespace DrabeTix.Modules.FileWriter
         ExportStateParams state = docState.GetExportStateParams(docNumber);
         // Only documents still marked Started are written. Any other state is treated as already
         // done and is marked completed again without writing.
-        if (state.state == ExportState.Started)
+        if (state.state == ExportState.ToBeProcessed)
         {
           if (this.dataSettings.Format == DataFormat.OneFilePerDoc)
           {

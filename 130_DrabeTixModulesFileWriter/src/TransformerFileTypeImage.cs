@@ -111,7 +111,7 @@ namespace DrabeTix.Modules.FileWriter
 			foreach (Document doc in pool.RootNode.Documents)
 			{
 				WorkflowExtensions.ExportStateParams exportStatePara = fileWriterHistory.GetExportStateParams(docCount);
-				if (exportStatePara.state == WorkflowExtensions.ExportState.NotExported)
+				if (exportStatePara.state == WorkflowExtensions.ExportState.ToBeProcessed)
 				{
 					basDoc = doc;
 					int noOfImages = 0;
@@ -375,7 +375,7 @@ namespace DrabeTix.Modules.FileWriter
 					foreach (Document doc in pool.RootNode.Documents)
 					{
 						WorkflowExtensions.ExportStateParams exportStatePara = fileWriterHistory.GetExportStateParams(docCount);
-						if (exportStatePara.state == WorkflowExtensions.ExportState.NotExported)
+						if (exportStatePara.state == WorkflowExtensions.ExportState.ToBeProcessed)
 						{
 							if (doc.Sources.Count > 0)
 							{
@@ -557,7 +557,7 @@ namespace DrabeTix.Modules.FileWriter
 			foreach (Document doc in pool.RootNode.Documents)
 			{
 				WorkflowExtensions.ExportStateParams exportStatePara = fileWriterHistory.GetExportStateParams(docNumber);
-				if (exportStatePara.state == WorkflowExtensions.ExportState.NotExported)
+				if (exportStatePara.state == WorkflowExtensions.ExportState.ToBeProcessed)
 				{
 					bool copyingStarted = false;
 					bool rc = true;
@@ -616,7 +616,7 @@ namespace DrabeTix.Modules.FileWriter
 			{
 				WorkflowExtensions.ExportStateParams exportStatePara = fileWriterHistory.GetExportStateParams(docNumber);
 				
-				if (exportStatePara.state == WorkflowExtensions.ExportState.NotExported)
+				if (exportStatePara.state == WorkflowExtensions.ExportState.ToBeProcessed)
 				{
 					string zipFilename = FileSpecToFileName(fileSpec, pool.RootNode, doc, docNumber) + ".zip";
 					// Each document gets its own temporary folder under a fresh Guid, so parallel

@@ -77,7 +77,7 @@ namespace DrabeTix.Modules.FileWriter
         DrabeTix.Data.Xml.WorkflowExtensions.ExportStateParams param = fileWriterHistory.GetExportStateParams(i);
         // Only waiting documents are copied; any other state is marked completed so a resumed
         // export skips documents already handled.
-        if (param.state == DrabeTix.Data.Xml.WorkflowExtensions.ExportState.exportWaiting)
+        if (param.state == DrabeTix.Data.Xml.WorkflowExtensions.ExportState.ToBeProcessed)
         {
           // get pdf source and filename
           string variant = string.IsNullOrEmpty(wiringSettings.InputPdf) ? SourceInstance.DefaultVariantName_Pdf : wiringSettings.InputPdf;

@@ -177,7 +177,7 @@ namespace DrabeTix.Modules.FileWriter
         // i must match the document's position in rootDoc.Documents and is incremented on both
         // branches.
         DrabeTix.Data.Xml.WorkflowExtensions.ExportStateParams param = fileWriterHistory.GetExportStateParams(i);
-        if (param.state == DrabeTix.Data.Xml.WorkflowExtensions.ExportState.exportWaiting)
+        if (param.state == DrabeTix.Data.Xml.WorkflowExtensions.ExportState.ToBeProcessed)
         {
           string fileName = MakeFilename( pool.RootNode, doc, i );
           if ( fileName == "" )
