@@ -5,9 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Ide.Plugins.Workbench;
-using DrabeTix.Ide.Tools;
 using DrabeTix.Runtime.Configuration;
-using DrabeTix.Runtime.Environment;
 
 namespace DrabeTix.Ide
 {

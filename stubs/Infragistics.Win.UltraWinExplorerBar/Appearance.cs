@@ -13,6 +13,9 @@ namespace Infragistics.Win
 		public object Image { get; set; }
 
 		public System.Drawing.Color ForeColor { get; set; }
+		public System.Drawing.Color BackColor { get; set; }
+		public System.Drawing.Color BackColor2 { get; set; }
+		public FontData FontData { get; } = new FontData();
 	}
 }
 
@@ -24,5 +27,39 @@ namespace Infragistics
 	internal static class Library
 	{
 		internal const string Name = "Infragistics";
+	}
+}
+
+namespace Infragistics.Win
+{
+	public enum SaveSettingsFormat { Binary, Xml }
+
+	/// <summary>A list of values to pick from, as a combo box tool shows it.</summary>
+	public class ValueList
+	{
+		private readonly ValueListItemsCollection valueListItems = new ValueListItemsCollection();
+
+		public ValueList(int key) { }
+
+		public ValueListItemsCollection ValueListItems { get { return valueListItems; } }
+	}
+
+	public class ValueListItemsCollection : System.Collections.Generic.List<ValueListItem>
+	{
+		public ValueListItem Add(object dataValue)
+		{
+			ValueListItem item = new ValueListItem();
+			item.DataValue = dataValue;
+			Add(item);
+			return item;
+		}
+
+		/// <summary>The items' values.</summary>
+		public object[] All { get { return ConvertAll(i => i.DataValue).ToArray(); } }
+	}
+
+	public class FontData
+	{
+		public string BoldAsString { get; set; }
 	}
 }

@@ -14,6 +14,10 @@ namespace Infragistics.Win.UltraWinToolbars
 
 	public enum DockedPosition { Left, Right, Top, Bottom, Floating }
 
+	public enum ToolDisplayStyle { Default, TextOnlyInMenus, TextOnlyAlways, ImageOnlyOnToolbars, ImageAndText, DefaultForToolType }
+
+	public enum DropDownArrowStyle { Default, None, Standard, Segmented, SegmentedStateButton }
+
 	public class AppearancesSmall
 	{
 		public Appearance Appearance { get; set; }
@@ -22,9 +26,26 @@ namespace Infragistics.Win.UltraWinToolbars
 	public class SharedProps
 	{
 		private readonly AppearancesSmall appearancesSmall = new AppearancesSmall();
+		private readonly AppearancesSmall appearancesLarge = new AppearancesSmall();
+
+		public SharedProps()
+		{
+			Visible = true;
+			Enabled = true;
+			appearancesSmall.Appearance = new Appearance();
+			appearancesLarge.Appearance = new Appearance();
+		}
 
 		public string Caption { get; set; }
+		public string Category { get; set; }
+		public string ToolTipText { get; set; }
+		public Shortcut Shortcut { get; set; }
+		public bool ShowInCustomizer { get; set; }
+		public bool Visible { get; set; }
+		public bool Enabled { get; set; }
+		public ToolDisplayStyle DisplayStyle { get; set; }
 		public AppearancesSmall AppearancesSmall { get { return appearancesSmall; } }
+		public AppearancesSmall AppearancesLarge { get { return appearancesLarge; } }
 	}
 
 	public class InstanceProps
@@ -46,6 +67,57 @@ namespace Infragistics.Win.UltraWinToolbars
 		public string Key { get { return key; } }
 		public SharedProps SharedProps { get { return sharedProps; } }
 		public InstanceProps InstanceProps { get { return instanceProps; } }
+		public object Tag { get; set; }
+		public bool IsFirstInGroupResolved { get { return instanceProps.IsFirstInGroup; } }
+
+		/// <summary>Raised, beside the manager's event, when this tool is clicked.</summary>
+		public event ToolClickEventHandler ToolClick;
+
+		/// <summary>Raised, beside the manager's event, when this tool's value changes.</summary>
+		public event ToolEventHandler ToolValueChanged;
+
+		internal void OnToolClick(ToolClickEventArgs e)
+		{
+			if (ToolClick != null)
+				ToolClick(this, e);
+		}
+
+		internal void OnToolValueChanged(ToolEventArgs e)
+		{
+			if (ToolValueChanged != null)
+				ToolValueChanged(this, e);
+		}
+	}
+
+	public class LabelTool : ToolBase
+	{
+		public LabelTool(string key) : base(key) { }
+	}
+
+	public enum StateButtonMenuDisplayStyle { DisplayCheckmark, DisplayToolImage }
+
+	public class StateButtonTool : ToolBase
+	{
+		public StateButtonTool(string key) : base(key) { }
+
+		public bool Checked { get; set; }
+		public StateButtonMenuDisplayStyle MenuDisplayStyle { get; set; }
+	}
+
+	/// <summary>The list of the manager container's MDI child windows, shown in a menu.</summary>
+	public class MdiWindowListTool : ToolBase
+	{
+		public MdiWindowListTool(string key) : base(key) { }
+	}
+
+	public class PopupMenuTool : ToolBase
+	{
+		private readonly ToolsCollection tools = new ToolsCollection();
+
+		public PopupMenuTool(string key) : base(key) { }
+
+		public ToolsCollection Tools { get { return tools; } }
+		public DropDownArrowStyle DropDownArrowStyle { get; set; }
 	}
 
 	public class ButtonTool : ToolBase
@@ -56,18 +128,54 @@ namespace Infragistics.Win.UltraWinToolbars
 		}
 	}
 
-	public class ToolsCollection : List<ToolBase>
+	public class ToolEnumerator : IDisposable
+	{
+		private readonly List<ToolBase> tools;
+		private int index = -1;
+
+		internal ToolEnumerator(List<ToolBase> tools)
+		{
+			this.tools = tools;
+		}
+
+		public ToolBase Current { get { return tools[index]; } }
+		public bool MoveNext() { return ++index < tools.Count; }
+		public void Dispose() { }
+	}
+
+	public abstract class ToolsCollectionBase : List<ToolBase>
 	{
 		public ToolBase this[string key]
 		{
 			get { return Find(delegate(ToolBase tool) { return tool.Key == key; }); }
 		}
+
+		public bool Exists(string key)
+		{
+			return this[key] != null;
+		}
+
+		public new ToolEnumerator GetEnumerator()
+		{
+			return new ToolEnumerator(this);
+		}
 	}
 
-	public class UltraToolbar
+	public class ToolsCollection : ToolsCollectionBase
+	{
+	}
+
+	/// <summary>What toolbars and menus share: their tools.</summary>
+	public abstract class UltraToolbarBase
+	{
+		private readonly ToolsCollection tools = new ToolsCollection();
+
+		public ToolsCollection Tools { get { return tools; } }
+	}
+
+	public class UltraToolbar : UltraToolbarBase
 	{
 		private readonly string key;
-		private readonly ToolsCollection tools = new ToolsCollection();
 
 		public UltraToolbar(string key)
 		{
@@ -79,8 +187,73 @@ namespace Infragistics.Win.UltraWinToolbars
 		public int DockedColumn { get; set; }
 		public int DockedRow { get; set; }
 		public bool IsMainMenuBar { get; set; }
-		public ToolsCollection Tools { get { return tools; } }
+		public ToolsCollection NonInheritedTools { get { return Tools; } }
+		public Point FloatingLocation { get; set; }
+		public Size FloatingSize { get; set; }
+		public bool IsStockToolbar { get; set; }
+		public bool ShowInToolbarList { get; set; }
+		public bool Visible { get; set; } = true;
+		public ToolbarSettings Settings { get; } = new ToolbarSettings();
 	}
+
+	public class ToolbarSettings
+	{
+		public DefaultableBoolean AllowCustomize { get; set; }
+		public DefaultableBoolean AllowDockBottom { get; set; }
+		public DefaultableBoolean AllowDockLeft { get; set; }
+		public DefaultableBoolean AllowDockRight { get; set; }
+		public DefaultableBoolean AllowDockTop { get; set; }
+		public DefaultableBoolean AllowFloating { get; set; }
+		public DefaultableBoolean AllowHiding { get; set; }
+	}
+
+	public class ToolbarsCollection : List<UltraToolbar>
+	{
+		public UltraToolbar this[string key]
+		{
+			get { return Find(delegate(UltraToolbar toolbar) { return toolbar.Key == key; }); }
+		}
+
+		public bool Exists(string key)
+		{
+			return this[key] != null;
+		}
+
+		public UltraToolbar AddToolbar(string key)
+		{
+			UltraToolbar toolbar = new UltraToolbar(key);
+			Add(toolbar);
+			return toolbar;
+		}
+
+		public new ToolbarEnumerator GetEnumerator()
+		{
+			return new ToolbarEnumerator(this);
+		}
+
+		public class ToolbarEnumerator : IDisposable
+		{
+			private readonly List<UltraToolbar> toolbars;
+			private int index = -1;
+
+			internal ToolbarEnumerator(List<UltraToolbar> toolbars)
+			{
+				this.toolbars = toolbars;
+			}
+
+			public UltraToolbar Current { get { return toolbars[index]; } }
+			public bool MoveNext() { return ++index < toolbars.Count; }
+			public void Dispose() { }
+		}
+	}
+
+	/// <summary>Lets a handler keep the customize dialog from showing.</summary>
+	public class BeforeDisplayCustomizeDialogEventArgs : System.ComponentModel.CancelEventArgs
+	{
+	}
+
+	public delegate void BeforeDisplayCustomizeDialogEventHandler(object sender, BeforeDisplayCustomizeDialogEventArgs e);
+	public delegate void ToolEventHandler(object sender, ToolEventArgs e);
 
 	public class ToolClickEventArgs : EventArgs
 	{
@@ -98,11 +271,15 @@ namespace Infragistics.Win.UltraWinToolbars
 
 	public class UltraToolbarsManager : Component, ISupportInitialize
 	{
-		private readonly List<UltraToolbar> toolbars = new List<UltraToolbar>();
+		private readonly ToolbarsCollection toolbars = new ToolbarsCollection();
+		private int updating;
 		private readonly ToolsCollection tools = new ToolsCollection();
 		private readonly List<UltraToolbarsDockArea> dockAreas = new List<UltraToolbarsDockArea>();
 
 		public event ToolClickEventHandler ToolClick;
+		public event ToolEventHandler ToolValueChanged;
+		public event EventHandler AfterCustomizeDialogClosed;
+		public event BeforeDisplayCustomizeDialogEventHandler BeforeDisplayCustomizeDialog;
 
 		public UltraToolbarsManager(IContainer container)
 		{
@@ -114,7 +291,28 @@ namespace Infragistics.Win.UltraWinToolbars
 		public Control DockWithinContainer { get; set; }
 		public int ShowFullMenusDelay { get; set; }
 		public ToolbarStyle Style { get; set; }
-		public List<UltraToolbar> Toolbars { get { return toolbars; } }
+		public ToolbarsCollection Toolbars { get { return toolbars; } }
+		public Type DockWithinContainerBaseType { get; set; }
+		public Size ImageSizeLarge { get; set; }
+		public SaveSettingsFormat SaveSettingsFormat { get; set; }
+		public bool ShowQuickCustomizeButton { get; set; }
+		public bool ShowShortcutsInToolTips { get; set; }
+		public bool UseLargeImagesOnToolbar { get; set; }
+		public bool UseLargeImagesOnMenu { get; set; }
+
+		public void BeginUpdate()
+		{
+			updating++;
+		}
+
+		/// <summary>Shows the toolbars again once the last update has ended.</summary>
+		public void EndUpdate()
+		{
+			if (updating > 0)
+				updating--;
+			if (updating == 0)
+				EndInit();
+		}
 		public ToolsCollection Tools { get { return tools; } }
 
 		public void BeginInit()
@@ -142,8 +340,18 @@ namespace Infragistics.Win.UltraWinToolbars
 
 		internal void OnToolClick(ToolBase tool)
 		{
+			ToolClickEventArgs e = new ToolClickEventArgs(GetSharedTool(tool));
 			if (ToolClick != null)
-				ToolClick(this, new ToolClickEventArgs(GetSharedTool(tool)));
+				ToolClick(this, e);
+			e.Tool.OnToolClick(e);
+		}
+
+		internal void OnToolValueChanged(ToolBase tool)
+		{
+			ToolEventArgs e = new ToolEventArgs(GetSharedTool(tool));
+			if (ToolValueChanged != null)
+				ToolValueChanged(this, e);
+			e.Tool.OnToolValueChanged(e);
 		}
 	}
 
@@ -203,6 +411,8 @@ namespace Infragistics.Win.UltraWinToolbars
 		}
 
 		public object SelectedItem { get; set; }
+		public ValueList ValueList { get; set; } = new ValueList(0);
+		public object Value { get; set; }
 	}
 
 	/// <summary>The tool whose value changed.</summary>

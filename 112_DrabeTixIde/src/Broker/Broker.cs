@@ -144,6 +144,18 @@ namespace DrabeTix.Ide
 					handlers.Add(new KeyValuePair<object, MethodInfo>(handler, m));
 		}
 
+		/// <summary>A click on the tool runs the command of that name.</summary>
+		public void RegisterCommand(Infragistics.Win.UltraWinToolbars.ToolBase tool, string command)
+		{
+			tool.ToolClick += delegate { RunCommand(command); };
+		}
+
+		/// <summary>Drops every handler, so no command reaches a plug-in that is shutting down.</summary>
+		public void Shutdown()
+		{
+			handlers.Clear();
+		}
+
 		/// <summary>Runs the handlers of the command; returns false when none takes it.</summary>
 		public bool RunCommand(string command)
 		{

@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using System.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Ide;
-using DrabeTix.Ide.Broker;
-using DrabeTix.Ide.Plugins.Menu;
 using DrabeTix.Runtime.Configuration;
 using Infragistics.Win;
 using Infragistics.Win.UltraWinDock;
@@ -22,25 +20,8 @@ namespace DrabeTix.Ide.Plugins.Workbench
 {
 	public partial class FormWorkbench : Form, IWorkbench, ICore
 	{
-		private UltraToolbarsManager ultraToolbarsManager;
-		private UltraDockManager ultraDockManager;
-		private string currentLayout;
-		public string layoutNames;
-		public string layoutSizes;
-		private bool layoutLoading;
-		private string layoutDirectory;
-		private string layoutFilter;
-		private string layoutExtension;
-		public ArrayList GlobalLoadedTools;
-		private List<string> layoutCommands;
-		private string layoutFile;
 
 		#region IWorkbench Member
-		public string Title
-		{
-			get;
-			set;
-		}
 		#endregion
 
 		#region Layout loading and saving

@@ -8,7 +8,7 @@ using Infragistics.Win.UltraWinTabbedMdi;
 using Infragistics.Win.UltraWinDock;
 using Infragistics.Win.UltraWinStatusBar;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.Ide.Broker;
+using DrabeTix.Ide;
 
 namespace DrabeTix.Ide.Plugins.Workbench
 {

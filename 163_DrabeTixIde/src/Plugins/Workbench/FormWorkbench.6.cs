@@ -5,7 +5,6 @@ using System.Resources;
 using System.Windows.Forms;
 
 using DrabeTix.Ide;
-using DrabeTix.Ide.Broker;
 using DrabeTix.Ide.Plugins;
 
 using Infragistics.Win;
@@ -266,6 +265,8 @@ namespace DrabeTix.Ide.Plugins.Workbench
 		/// <param name="name">
 		/// name of the editor and the menu list item
 		/// </param>
+		public void AddEditor(EditorPart editor, string name) { AddEditor((Control)editor, name); }
+
 		public void AddEditor(Control control, string name)
 		{
 			if(control == null)
