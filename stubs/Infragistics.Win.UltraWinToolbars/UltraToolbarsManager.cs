@@ -391,11 +391,45 @@ namespace Infragistics.Win.UltraWinToolbars
 					if (tool.InstanceProps.IsFirstInGroup)
 						button.Margin = new Padding(12, button.Margin.Top, button.Margin.Right, button.Margin.Bottom);
 					ToolBase clicked = tool;
-					button.Click += delegate { toolbarsManager.OnToolClick(clicked); };
+					if (shared is PopupMenuTool)
+						button.Click += delegate { Menu((PopupMenuTool)shared).Show(button, 0, button.Height); };
+					else
+						button.Click += delegate { toolbarsManager.OnToolClick(clicked); };
 					Controls.Add(button);
 				}
 			}
 			Height = 30;
+		}
+
+		/// <summary>A popup menu tool's tools as a drop-down menu, nested popups as submenus.</summary>
+		private ContextMenuStrip Menu(PopupMenuTool popup)
+		{
+			ContextMenuStrip menu = new ContextMenuStrip();
+			AddItems(menu.Items, popup);
+			return menu;
+		}
+
+		private void AddItems(ToolStripItemCollection items, PopupMenuTool popup)
+		{
+			foreach (ToolBase tool in popup.Tools)
+			{
+				ToolBase shared = toolbarsManager.GetSharedTool(tool);
+				if (!shared.SharedProps.Visible)
+					continue;
+				if (tool.InstanceProps.IsFirstInGroup && items.Count > 0)
+					items.Add(new ToolStripSeparator());
+				ToolStripMenuItem item = new ToolStripMenuItem(shared.SharedProps.Caption ?? shared.Key);
+				item.Enabled = shared.SharedProps.Enabled;
+				item.Image = shared.SharedProps.AppearancesSmall.Appearance.Image as Image;
+				if (shared is PopupMenuTool)
+					AddItems(item.DropDownItems, (PopupMenuTool)shared);
+				else
+				{
+					ToolBase clicked = tool;
+					item.Click += delegate { toolbarsManager.OnToolClick(clicked); };
+				}
+				items.Add(item);
+			}
 		}
 	}
 }

@@ -12,11 +12,15 @@ namespace DrabeTix.Ide.Plugins.Workbench
 
 	public delegate void CancelableEditorEventHandler(object sender, CancelableEditorEventArgs e);
 
-	/// <summary>How a command item shows in a menu or toolbar.</summary>
+	/// <summary>
+	/// How a command item shows in a menu or toolbar: the workbench makes a button, popup menu,
+	/// state button, combo box or history list; the other names that plug-ins use stand for these.
+	/// </summary>
 	public enum CommandItemType
 	{
-		Normal, Default, Button, ButtonTool, Action, Command, ComboBox, DropDown, HistoryList,
-		Menu, MenuItem, PopupMenu, StateButtonTool, StateMenu, Text
+		Button, PopupMenu, StateMenu, ComboBox, HistoryList,
+		Normal = Button, Default = Button, ButtonTool = Button, Action = Button, Command = Button, MenuItem = Button, Text = Button,
+		Menu = PopupMenu, StateButtonTool = StateMenu, DropDown = ComboBox
 	}
 
 	/// <summary>Whether a command item shows a check box.</summary>
