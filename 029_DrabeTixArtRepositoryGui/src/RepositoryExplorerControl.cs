@@ -132,10 +132,10 @@ namespace DrabeTix.Art.Repository.Gui
 		{
 			ServerConnection connection = new ServerConnection(serverConnection.ComputerName, serverConnection.InstanceName,
 				serverConnection.LoginUser, serverConnection.LoginPassword, repositoryMode, serverConnection.DatabaseName);
-			return CreateEngine(connection, null).GetRepositoryAdministration().GetRepositories();
+			return Tasks.EnumerateRepositories(connection);
 		}
 
-		private static IEngineV3 CreateEngine(ServerConnection serverConnection, string repositoryName)
+		internal static IEngineV3 CreateEngine(ServerConnection serverConnection, string repositoryName)
 		{
 			IEngineV3 engine = new EngineV3();
 			engine.Settings.ComputerName = serverConnection.ComputerName;

@@ -403,7 +403,7 @@ namespace DrabeTix.Art.Repository.Gui
         /// </summary>
         /// <param name="serverConnection">Server connection to use.</param>
         /// <returns>Returns the names of the existing repositories.</returns>
-        private static StringCollection EnumerateRepositories(ServerConnection serverConnection)
+        internal static StringCollection EnumerateRepositories(ServerConnection serverConnection)
         {
             // No repository name is set, since listing repositories works at the server and
             // database level.

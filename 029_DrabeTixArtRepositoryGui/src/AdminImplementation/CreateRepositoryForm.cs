@@ -43,14 +43,7 @@ namespace DrabeTix.Art.Repository.Gui.AdminImplementation
 			}
 			try
 			{
-				IEngineV3 engine = new EngineV3();
-				engine.Settings.ComputerName = serverConnection.ComputerName;
-				engine.Settings.InstanceName = serverConnection.InstanceName;
-				engine.Settings.LoginUser = serverConnection.LoginUser;
-				engine.Settings.LoginPassword = serverConnection.LoginPassword;
-				engine.Settings.RepositoryMode = serverConnection.RepositoryMode;
-				engine.Settings.DatabaseName = serverConnection.DatabaseName;
-				engine.Settings.RepositoryName = RepositoryName;
+				IEngineV3 engine = RepositoryExplorerControl.CreateEngine(serverConnection, RepositoryName);
 				engine.GetRepositoryAdministration().CreateRepository();
 				DialogResult = DialogResult.OK;
 			}
