@@ -1,0 +1,104 @@
+using System.ComponentModel;
+using System.Windows.Threading;
+using Microsoft.Practices.Composite.Logging;
+using Microsoft.Practices.Composite.UnityExtensions;
+using Microsoft.Practices.Unity;
+
+namespace Lorvidex.Data
+{
+    /// <summary>
+    /// Base of the client's models (shell application, aspects, workspaces, services): holds the
+    /// container, the parent model and the construction strategy, tells its property changes, and
+    /// is activated once into Ready and terminated once.
+    /// </summary>
+    public abstract class ViewModel : DispatcherObject, INotifyPropertyChanged
+    {
+        private ViewModelState state;
+        private bool terminated;
+
+        protected ViewModel(IUnityContainer services, ViewModel parent)
+        {
+            this.Services = services;
+            this.Parent = parent;
+            this.Logger = services.TryResolve<ILoggerFacade>() ?? new NullLogger();
+            // Without a registered strategy, construction runs at once on the caller's thread.
+            this.ConstructionStrategy = services.TryResolve<IConstructionStrategy>() ?? new SyncConstructionStrategy();
+        }
+
+        public event PropertyChangedEventHandler PropertyChanged;
+
+        public IUnityContainer Services { get; }
+
+        public ViewModel Parent { get; }
+
+        public ILoggerFacade Logger { get; }
+
+        public IConstructionStrategy ConstructionStrategy { get; }
+
+        public ViewModelState State
+        {
+            get { return this.state; }
+            set
+            {
+                if (this.state != value)
+                {
+                    this.state = value;
+                    this.SendPropertyChanged("State");
+                    this.SendPropertyChanged("IsReady");
+                }
+            }
+        }
+
+        public bool IsReady
+        {
+            get { return this.state == ViewModelState.Ready; }
+        }
+
+        public void Activate()
+        {
+            this.OnActivated();
+        }
+
+        public void Deactivate()
+        {
+            this.OnDeactivated();
+        }
+
+        /// <summary>Ends the model once; later calls do nothing.</summary>
+        public void Terminate()
+        {
+            if (this.terminated)
+            {
+                return;
+            }
+            this.terminated = true;
+            this.OnTerminating();
+        }
+
+        public void SendPropertyChanged(string propertyName)
+        {
+            this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        protected virtual void OnActivated()
+        {
+            this.State = ViewModelState.Ready;
+        }
+
+        protected virtual void OnDeactivated()
+        {
+        }
+
+        protected virtual void OnTerminating()
+        {
+            this.State = ViewModelState.Invalid;
+        }
+
+        private class NullLogger : ILoggerFacade
+        {
+            public void Log(string message, Category category, Priority priority)
+            {
+            }
+        }
+    }
+}
