@@ -1,4 +1,4 @@
-using Lorvidex.DalmeVia.Advanced.CustomExtension;
+using Module.Validation.CustomExtension;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using System;
