@@ -1,10 +1,11 @@
 namespace Lorvidex.Controls
 {
     /// <summary>
-    /// The only member is 1, so default(ActivationFocusMode), which is 0, matches no named value.
+    /// When a view of a flow panel takes the focus; default(ActivationFocusMode) is None.
     /// </summary>
     public enum ActivationFocusMode
     {
+        None=0,
         AllwaysOnActivate=1,
     }
 }
