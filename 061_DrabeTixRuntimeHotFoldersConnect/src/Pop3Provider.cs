@@ -11,6 +11,7 @@ using System.Text;
 using System.Threading.Tasks;
 using Pop3 = Rebex.Net.Pop3;
 using SslMode = Rebex.Net.SslMode;
+using LogLevel = Rebex.LogLevel;
 
 namespace DrabeTix.Runtime.HotFolders.Connectors
 {

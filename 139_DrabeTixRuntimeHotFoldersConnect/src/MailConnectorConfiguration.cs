@@ -33,7 +33,7 @@ namespace DrabeTix.Runtime.HotFolders.Connectors.Mail
 		private ConnectorSchedule schedule = new ConnectorSchedule();
 		
 		private bool enabled = false;
-		private MailserverType mailserverType = MailserverType.Pop;
+		private MailserverType mailserverType = MailserverType.Pop3;
 		private string hostname = string.Empty;
 		/// <summary>
 		/// Port 110 fits the default POP type; it is not changed when MailserverType changes.
@@ -50,12 +50,12 @@ namespace DrabeTix.Runtime.HotFolders.Connectors.Mail
 		/// Only passed to the IMAP provider; POP ignores the folder names.
 		/// </summary>
 		private string deletedFolderName = "Deleted Items";
-		private MailDeleteMode deleteMode = MailDeleteMode.DeleteAndCopyMessageToDeletedFolder;
+		private MailDeleteMode deleteMode = MailDeleteMode.MoveToFolder;
 		private bool secureConnectionuseSecure = false;
 		private bool useImplicitSecurity = false;
 		private bool addBodyAsTif = true;
 		private bool addHeaderAsTif = true;
-		private TiffFormat tifFormat = TiffFormat.Uncompressed;
+		private TiffFormat tifFormat = TiffFormat.DinA4_Portrait;
 		private int fontSize = 8;
 		/// <summary>
 		/// When true, each image attachment becomes its own Unknown document; when false it is
@@ -432,7 +432,7 @@ namespace DrabeTix.Runtime.HotFolders.Connectors.Mail
 		{
 			IMailProvider mailProvider;
 			// Every type other than Pop gets the IMAP provider.
-			if (this.MailserverType == MailserverType.Pop)
+			if (this.MailserverType == MailserverType.Pop3)
 			{
 				// The log file name is built even when logging is off, so InstanceName must be set
 				// or this throws.

@@ -28,7 +28,7 @@ namespace Enterprise.Tests
 		}
 	}
 
-	public class HotFolderTests : IClassFixture<HotFolderEngine>
+	public partial class HotFolderTests : IClassFixture<HotFolderEngine>
 	{
 		private readonly Engine engine;
 
