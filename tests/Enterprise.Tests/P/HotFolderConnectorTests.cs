@@ -62,11 +62,16 @@ namespace Enterprise.Tests
 		[Fact]
 		public void EngineHandsAMailInTheMailboxWithItsAttachmentToTheRuntime()
 		{
+			MemoryStream scan = new MemoryStream();
+			using (System.Drawing.Bitmap page = new System.Drawing.Bitmap(20, 30))
+			{
+				page.Save(scan, System.Drawing.Imaging.ImageFormat.Png);
+			}
 			string mail = "From: Supplier <billing@example.org>\r\nTo: inbox@example.org\r\nSubject: Invoice 4712\r\n" +
 				"Date: Fri, 11 Dec 2026 10:00:00 +0000\r\nMessage-ID: <4712@example.org>\r\nMIME-Version: 1.0\r\n" +
 				"Content-Type: multipart/mixed; boundary=\"b\"\r\n\r\n--b\r\nContent-Type: text/plain\r\n\r\nPlease find the invoice attached.\r\n" +
-				"--b\r\nContent-Type: application/pdf; name=\"invoice-4712.pdf\"\r\nContent-Disposition: attachment; filename=\"invoice-4712.pdf\"\r\n" +
-				"Content-Transfer-Encoding: base64\r\n\r\n" + Convert.ToBase64String(Encoding.ASCII.GetBytes("%PDF-1.4 invoice 4712")) + "\r\n--b--\r\n";
+				"--b\r\nContent-Type: image/png; name=\"invoice-4712.png\"\r\nContent-Disposition: attachment; filename=\"invoice-4712.png\"\r\n" +
+				"Content-Transfer-Encoding: base64\r\n\r\n" + Convert.ToBase64String(scan.ToArray()) + "\r\n--b--\r\n";
 			using (Pop3Mailbox mailbox = new Pop3Mailbox("inbox", "secret", mail))
 			{
 				MailConnectorConfiguration config = new MailConnectorConfiguration();
