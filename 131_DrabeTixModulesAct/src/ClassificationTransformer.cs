@@ -8,8 +8,10 @@ using System;
 namespace DrabeTix.Modules.Act
 {
 
-    public class ClassificationTransformer : BaseTransformer, IDisposable
+    public class ClassificationTransformer : BaseTransformer, DrabeTix.Runtime.IConfigurable2<ParameterSerializer>, IDisposable
     {
+        private IActTransformerEngine transformerEngine = new ActTransformerEngine();
+
         #region IDisposable Members
 
         public void Dispose()
