@@ -2,6 +2,7 @@ using DrabeTix.Runtime.Processor;
 using System.Xml;
 using DrabeTix.Runtime.Sitemap;
 using DrabeTix.SnapMatch.Engine;
+using Parameters = DrabeTix.SnapMatch.Engine.Parameters;
 
 namespace DrabeTix.Modules.SnapMatch
 {

@@ -20,6 +20,8 @@ namespace DrabeTix.SnapMatch.Engine
 
     private CoreParameters coreParameters = new CoreParameters();
     private ImportParameters importParameters = new ImportParameters();
+    private RuntimeParameters runtimeParameters = new RuntimeParameters();
+    private bool runAsAnyCPU;
     private int minimumFeatureLength = 3;
     private string moduleName = "";
     private string basePath = "";
@@ -40,6 +42,24 @@ namespace DrabeTix.SnapMatch.Engine
     {
       get { return importParameters; }
       set { importParameters = value; }
+    }
+
+    /// <summary>
+    /// How documents are looked up in the index.
+    /// </summary>
+    public RuntimeParameters RuntimeParameters
+    {
+      get { return runtimeParameters; }
+      set { runtimeParameters = value; }
+    }
+
+    /// <summary>
+    /// Runs the lookup in the module server process rather than in the runtime's.
+    /// </summary>
+    public bool RunAsAnyCPU
+    {
+      get { return runAsAnyCPU; }
+      set { runAsAnyCPU = value; }
     }
 
     /// <summary>
@@ -85,6 +105,8 @@ namespace DrabeTix.SnapMatch.Engine
     {
       this.moduleName = moduleName;
       this.basePath = basePath;
+      if (string.IsNullOrEmpty(runtimeParameters.ResultField))
+        runtimeParameters.ResultField = moduleName;
     }
 
     /// <summary>

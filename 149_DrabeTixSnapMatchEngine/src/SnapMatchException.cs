@@ -19,4 +19,17 @@ namespace DrabeTix.SnapMatch.Engine
     {
     }
   }
+
+  /// <summary>
+  /// A document is to be looked up, but the module has no index yet: its data must be imported
+  /// first.
+  /// </summary>
+  [Serializable]
+  public class NoIndexAvailableException : SnapMatchException
+  {
+    public NoIndexAvailableException()
+      : base("No SnapMatch index is loaded. Please import the data of the module first.")
+    {
+    }
+  }
 }
