@@ -1,46 +1,36 @@
 using System;
-using System.IO;
 using System.Xml;
-using DrabeTix.Data.Xml.Schema;
 using DrabeTix.SnapMatch.Engine;
 
 namespace DrabeTix.Modules.SnapMatch
 {
     /// <summary>
-    /// The lookup of the SnapMatch module: the engine's transformer over the module's index,
-    /// configured with the module's settings and the sitemap's data schema.
+    /// The engine of the SnapMatch module: the lookup in the runtime's process, or in the module
+    /// server's when the settings ask to run it as any CPU.
     /// </summary>
     public class SnapMatchTransformerEngine : IDisposable
     {
-        private ITransformer transformer;
+        private ISnapMatchModule module;
 
-        /// <summary>
-        /// Loads the module's latest index; the schema file is taken relative to the settings'
-        /// base path.
-        /// </summary>
         public void Configure(Parameters settings, string schemaFileName)
         {
             Dispose();
-            transformer = Engine.CreateEngine(settings).GetTransformerInterface();
-            if (!string.IsNullOrEmpty(schemaFileName))
-            {
-                transformer.SetDataSchema(new DataSchema(Path.Combine(settings.BasePath, schemaFileName)));
-            }
-            transformer.Load();
+            module = settings.RunAsAnyCPU ? (ISnapMatchModule)new SnapMatchModuleProxy() : new SnapMatchModule();
+            module.Configure(settings, settings.BasePath, settings.ModuleName, schemaFileName);
         }
 
         public XmlDocument Transform(XmlDocument data)
         {
-            return transformer.Transform(data);
+            return module.Transform(data);
         }
 
         public void Dispose()
         {
-            if (transformer != null)
+            if (module != null)
             {
-                transformer.Dispose();
+                module.Dispose();
             }
-            transformer = null;
+            module = null;
         }
     }
 }

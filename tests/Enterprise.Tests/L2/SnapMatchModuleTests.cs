@@ -14,6 +14,22 @@ namespace Enterprise.Tests
 		[Fact]
 		public void SnapMatchModuleFindsTheVendorOfADocumentInItsIndex()
 		{
+			Field vendor = LookUpVendor(false);
+			Assert.Equal("V200", vendor.Value);
+			Assert.Equal("Portsmouth", vendor.Fields["City"].Value);
+		}
+
+		// Run as any CPU, the module's lookup runs in the module server's process.
+		[Fact]
+		public void SnapMatchModuleLooksTheVendorUpInTheModuleServer()
+		{
+			Field vendor = LookUpVendor(true);
+			Assert.Equal("V200", vendor.Value);
+			Assert.Equal("Harbour Road 7", vendor.Fields["Street"].Value);
+		}
+
+		private static Field LookUpVendor(bool runAsAnyCPU)
+		{
 			string folder = TestFiles.NewFolder();
 			string sitemap = Path.Combine(folder, "vendors.sitemap");
 			File.WriteAllText(sitemap,
@@ -28,6 +44,7 @@ namespace Enterprise.Tests
 				"          <Column><Name>City</Name><ToMatch>true</ToMatch></Column>" +
 				"        </Columns></CoreParameters>" +
 				"        <ImportParameters><Separator>;</Separator></ImportParameters>" +
+				"        <RunAsAnyCPU>" + (runAsAnyCPU ? "true" : "false") + "</RunAsAnyCPU>" +
 				"        <RuntimeParameters><UseFullTextAsInput>false</UseFullTextAsInput><InputTextField>Text</InputTextField></RuntimeParameters>" +
 				"      </Parameters></settings>" +
 				"    </component>" +
@@ -54,9 +71,7 @@ namespace Enterprise.Tests
 			DataPool result = new DataPool(server.Run(sitemap, pool.XmlDocument));
 			server.Shutdown();
 
-			Field vendor = result.RootNode.Documents["Invoice"].Fields["Vendors"];
-			Assert.Equal("V200", vendor.Value);
-			Assert.Equal("Portsmouth", vendor.Fields["City"].Value);
+			return result.RootNode.Documents["Invoice"].Fields["Vendors"];
 		}
 	}
 }
