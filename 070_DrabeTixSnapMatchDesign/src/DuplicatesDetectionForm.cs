@@ -5,6 +5,7 @@ namespace DrabeTix.SnapMatch.Design
     using System.IO;
     using DrabeTix.SnapMatch.Core;
     using DrabeTix.SnapMatch.Engine;
+    using IDuplicatesDetection = DrabeTix.SnapMatch.Engine.IDuplicatesDetection;
 
     public partial class DuplicatesDetectionForm : Form
     {

@@ -40,6 +40,16 @@ namespace DrabeTix.SnapMatch.Engine
       return new ImportDataImplementation(parameters);
     }
 
+    public IAdaptionToDocuments GetAdaptionToDocumentsInterface()
+    {
+      return new AdaptToDocumentsImplementation(parameters);
+    }
+
+    public IDuplicatesDetection GetDuplicatesDetectionInterface()
+    {
+      return new DuplicatesDetectionImplementation(parameters, transformerIndexManager);
+    }
+
     public IReport GetReportInterface()
     {
       return new ReportImplementation(parameters);

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Text;
@@ -22,6 +23,7 @@ namespace DrabeTix.SnapMatch.Engine
     private ImportParameters importParameters = new ImportParameters();
     private RuntimeParameters runtimeParameters = new RuntimeParameters();
     private bool runAsAnyCPU;
+    private string documentsAdaptionSourcePath;
     private int minimumFeatureLength = 3;
     private string moduleName = "";
     private string basePath = "";
@@ -60,6 +62,15 @@ namespace DrabeTix.SnapMatch.Engine
     {
       get { return runAsAnyCPU; }
       set { runAsAnyCPU = value; }
+    }
+
+    /// <summary>
+    /// The folder the documents for the documents adaption were last chosen from.
+    /// </summary>
+    public string DocumentsAdaptionSourcePath
+    {
+      get { return documentsAdaptionSourcePath; }
+      set { documentsAdaptionSourcePath = value; }
     }
 
     /// <summary>
@@ -177,52 +188,40 @@ namespace DrabeTix.SnapMatch.Engine
   }
 
   /// <summary>
-  /// Where the data of an index comes from: a text file or a SQL Server query.
+  /// The text file the data of an index is imported from and how it is read.
   /// </summary>
-  public class ImportParameters
+  public class FileImportParameters : INotifyPropertyChanged
   {
-    private ImportTypes importType = ImportTypes.File;
+    public event PropertyChangedEventHandler PropertyChanged;
+
     private string importFileName;
     private int codePage = Encoding.UTF8.CodePage;
     private string separator = "\t";
     private FileDataReader.TextDelimiters textDelimiter = FileDataReader.TextDelimiters.None;
-    private SqlImportParameters sqlImportParameters = new SqlImportParameters();
     private string tempImportFilePath;
-
-    public ImportTypes ImportType
-    {
-      get { return importType; }
-      set { importType = value; }
-    }
 
     public string ImportFileName
     {
       get { return importFileName; }
-      set { importFileName = value; }
+      set { importFileName = value; OnPropertyChanged("ImportFileName"); }
     }
 
     public int CodePage
     {
       get { return codePage; }
-      set { codePage = value; }
+      set { codePage = value; OnPropertyChanged("CodePage"); }
     }
 
     public string Separator
     {
       get { return separator; }
-      set { separator = value; }
+      set { separator = value; OnPropertyChanged("Separator"); }
     }
 
     public FileDataReader.TextDelimiters TextDelimiter
     {
       get { return textDelimiter; }
-      set { textDelimiter = value; }
-    }
-
-    public SqlImportParameters SqlImportParameters
-    {
-      get { return sqlImportParameters; }
-      set { sqlImportParameters = value; }
+      set { textDelimiter = value; OnPropertyChanged("TextDelimiter"); }
     }
 
     /// <summary>
@@ -232,6 +231,33 @@ namespace DrabeTix.SnapMatch.Engine
     {
       get { return tempImportFilePath; }
       set { tempImportFilePath = value; }
+    }
+
+    protected void OnPropertyChanged(string propertyName)
+    {
+      if (PropertyChanged != null)
+        PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+    }
+  }
+
+  /// <summary>
+  /// Where the data of an index comes from: a text file or a SQL Server query.
+  /// </summary>
+  public class ImportParameters : FileImportParameters
+  {
+    private ImportTypes importType = ImportTypes.File;
+    private SqlImportParameters sqlImportParameters = new SqlImportParameters();
+
+    public ImportTypes ImportType
+    {
+      get { return importType; }
+      set { importType = value; }
+    }
+
+    public SqlImportParameters SqlImportParameters
+    {
+      get { return sqlImportParameters; }
+      set { sqlImportParameters = value; }
     }
   }
 

@@ -9,10 +9,25 @@ namespace DrabeTix.SnapMatch.Engine
   public class RunEventArgs : EventArgs
   {
     private readonly Hashtable runtimeDocuments;
+    private readonly bool containsError;
 
     public RunEventArgs(Hashtable runtimeDocuments)
     {
       this.runtimeDocuments = runtimeDocuments;
+    }
+
+    public RunEventArgs(Hashtable runtimeDocuments, bool containsError)
+    {
+      this.runtimeDocuments = runtimeDocuments;
+      this.containsError = containsError;
+    }
+
+    /// <summary>
+    /// True if the run's documents hold an error.
+    /// </summary>
+    public bool ContainsError
+    {
+      get { return containsError; }
     }
 
     public Hashtable RuntimeDocuments

@@ -1,4 +1,5 @@
 using System.Xml.Serialization;
+using DrabeTix.SnapMatch.Core;
 using DrabeTix.SnapMatch.Engine.Filter;
 
 namespace DrabeTix.SnapMatch.Engine
@@ -19,6 +20,8 @@ namespace DrabeTix.SnapMatch.Engine
     private double minimalConfidence = 0.5;
     private int maximumResultCount = 5;
     private FieldPrioritySettings fieldPrioritySettings;
+    private bool pageByPage;
+    private CompactnessParameters compactParams = new CompactnessParameters();
 
     /// <summary>
     /// The field of the document that takes the matched records; empty means the module's name.
@@ -96,6 +99,24 @@ namespace DrabeTix.SnapMatch.Engine
     {
       get { return fieldPrioritySettings; }
       set { fieldPrioritySettings = value; }
+    }
+
+    /// <summary>
+    /// Looks each page up on its own, so a record is found on the page that holds it.
+    /// </summary>
+    public bool PageByPage
+    {
+      get { return pageByPage; }
+      set { pageByPage = value; }
+    }
+
+    /// <summary>
+    /// How close together the words of a record must stand in the document.
+    /// </summary>
+    public CompactnessParameters CompactParams
+    {
+      get { return compactParams; }
+      set { compactParams = value; }
     }
 
     /// <summary>

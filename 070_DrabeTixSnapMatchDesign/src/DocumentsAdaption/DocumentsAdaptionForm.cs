@@ -6,7 +6,6 @@ using System.Windows.Forms;
 
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.SnapMatch.Engine;
-using DrabeTix.SnapMatch.Core.DataStorage;
 using DrabeTix.SnapMatch.Core;
 
 namespace DrabeTix.SnapMatch.Design.DocumentsAdaption

@@ -211,7 +211,7 @@ namespace DrabeTix.SnapMatch.Design.Import
             // A SQL source counts as ready without any file. A file source needs an existing file.
             bool enable = (((FileImportParameters)parameters.ImportParameters).ImportFileName != null &&
                 File.Exists(((FileImportParameters)parameters.ImportParameters).ImportFileName)) ||
-                parameters.ImportParameters.ImportType == ImportTypes.SQL;
+                parameters.ImportParameters.ImportType == ImportTypes.SqlServer;
 
             textBoxError.Text = "";
             if (enable)

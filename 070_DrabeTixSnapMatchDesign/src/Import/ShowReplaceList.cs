@@ -1,6 +1,5 @@
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.SnapMatch.Core;
-using DrabeTix.SnapMatch.Design.Properties;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;

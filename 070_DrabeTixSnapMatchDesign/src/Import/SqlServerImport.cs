@@ -1,4 +1,3 @@
-using DrabeTix.SnapMatch.Design.Properties;
 using DrabeTix.SnapMatch.Engine;
 using System;
 using System.Data;

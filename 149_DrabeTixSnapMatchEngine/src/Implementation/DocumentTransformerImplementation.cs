@@ -43,18 +43,35 @@ namespace DrabeTix.SnapMatch.Engine.Implementation
     protected void TransformDocument(Document doc)
     {
       documentsToProcess++;
-      MatchInput matchInput;
-      if (RuntimeParameters.UseFullTextAsInput)
+      // A document that the documents adaption sent to this module takes its content, not the
+      // records found: AdaptDocuments reads it back from the annotation.
+      Annotation adaption = doc.OwnerDataPool.RootNode.Annotations["SnapMatchModuleName"];
+      if (adaption != null && adaption.Value == parameters.ModuleName)
       {
-        List<Source> sources = new List<Source>();
+        Annotation content = new Annotation(doc.OwnerDataPool, "SnapMatchContent");
+        content.SetAttribute("content", ReadContent(doc).GetContent());
+        doc.OwnerDataPool.RootNode.Annotations.Add(content);
+        return;
+      }
+
+      List<MatchResult> matchResults = new List<MatchResult>();
+      if (RuntimeParameters.PageByPage && RuntimeParameters.UseFullTextAsInput)
+      {
+        int pageIndex = 0;
         foreach (Source source in doc.Sources)
-          sources.Add(source);
-        matchInput = matcherImplementation.ContentProvider.ContentFromDrabeTixExtraction(sources);
+        {
+          ImageSource imageSource = source as ImageSource;
+          if (imageSource == null)
+            continue;
+          matchResults.AddRange(matcherImplementation.FindData(matcherImplementation.ContentProvider.ContentFromDrabeTixExtraction(imageSource, pageIndex)));
+          if (++pageIndex >= RuntimeParameters.UsedPages)
+            break;
+        }
+        matchResults.Sort((a, b) => b.Confidence.CompareTo(a.Confidence));
       }
       else
       {
-        IField input = doc.Fields[RuntimeParameters.InputTextField];
-        matchInput = new MatchInput(input == null ? "" : input.Value);
+        matchResults = matcherImplementation.FindData(ReadContent(doc));
       }
 
       string resultFieldName = string.IsNullOrEmpty(RuntimeParameters.ResultField) ? parameters.ModuleName : RuntimeParameters.ResultField;
@@ -63,7 +80,7 @@ namespace DrabeTix.SnapMatch.Engine.Implementation
         doc.Fields.Remove(oldResult);
 
       Field result = null;
-      foreach (MatchResult matchResult in matcherImplementation.FindData(matchInput))
+      foreach (MatchResult matchResult in matchResults)
       {
         if (!PassesFilter(matchResult))
           continue;
@@ -74,6 +91,22 @@ namespace DrabeTix.SnapMatch.Engine.Implementation
           result.Alternatives.Add(record);
       }
       doc.Fields.Add(result ?? new Field(doc.OwnerDataPool, resultFieldName, "", DataState.Empty));
+    }
+
+    /// <summary>
+    /// The full text of the document's first pages, or the value of the input field.
+    /// </summary>
+    private MatchInput ReadContent(Document doc)
+    {
+      if (RuntimeParameters.UseFullTextAsInput)
+      {
+        List<Source> sources = new List<Source>();
+        foreach (Source source in doc.Sources)
+          sources.Add(source);
+        return matcherImplementation.ContentProvider.ContentFromDrabeTixExtraction(sources);
+      }
+      IField input = doc.Fields[RuntimeParameters.InputTextField];
+      return new MatchInput(input == null ? "" : input.Value);
     }
 
     private Field CreateRecordField(DataPool pool, string name, MatchResult matchResult)

@@ -77,7 +77,9 @@ namespace DrabeTix.SnapMatch.Engine.Implementation
       run.MinimalConfidence = runtimeParameters.MinimalConfidence;
       run.AllOccurences = runtimeParameters.AllOccurences;
       run.MaximumResultCount = runtimeParameters.MaximumResultCount;
-      run.GetCellsToRecordIdCallBack = GetCellsToRecordId;
+      if (runtimeParameters.CompactParams != null)
+        run.CompactParams = runtimeParameters.CompactParams;
+      run.GetCellsToRecordIdCallBack = GetCells;
     }
 
     public List<MatchResult> FindData(MatchInput matchInput)
@@ -85,7 +87,10 @@ namespace DrabeTix.SnapMatch.Engine.Implementation
       return run.FindData(matchInput);
     }
 
-    private string[] GetCellsToRecordId(long recordId)
+    /// <summary>
+    /// The cells of the record at the given id in the index file.
+    /// </summary>
+    internal string[] GetCells(long recordId)
     {
       string record = null;
       lock (fileStream)
