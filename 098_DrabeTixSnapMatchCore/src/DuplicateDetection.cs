@@ -16,6 +16,11 @@ namespace DrabeTix.SnapMatch.Core
 
 		#region IDuplicatesDetection Members
 
+		public GetCellsToRecordId GetCellsToRecordIdCallBack
+		{
+			set { runImplementation.GetCellsToRecordIdCallBack = value; }
+		}
+
 		public void ComputeDuplicateCandidates()
 		{
 			// Reset to 0 during computing and set to -1 at the end, which

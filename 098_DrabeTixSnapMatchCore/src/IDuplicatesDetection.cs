@@ -24,6 +24,11 @@ namespace DrabeTix.SnapMatch.Core
 		/// <summary>
 		/// set the duplicate to duplicate
 		/// </summary>
+		/// <summary>
+		/// Reads the cells of a record of the index by its record id.
+		/// </summary>
+		GetCellsToRecordId GetCellsToRecordIdCallBack { set; }
+
 		void SetIsDuplicate(bool value);
 
 		/// <summary>

@@ -23,6 +23,7 @@ namespace DrabeTix.SnapMatch.Engine.Implementation
       matcher.Load();
       invertedIndex = ((SnapMatchEngine)matcher.coreFactory.GetInitializationInterface()).InvertedIndex;
       duplicatesDetection = matcher.coreFactory.GetDuplicatesDetectionInterface();
+      duplicatesDetection.GetCellsToRecordIdCallBack = matcher.GetCells;
     }
 
     public void ComputeDuplicateCandidates()
@@ -47,9 +48,7 @@ namespace DrabeTix.SnapMatch.Engine.Implementation
 
     public string[] GetCellsToRecordNumber(int recordNumber)
     {
-      if (recordNumber >= invertedIndex.RecordCount)
-        return null;
-      return matcher.GetCells(invertedIndex.GetRecord(recordNumber).RecordID);
+      return duplicatesDetection.GetCellsToRecordNumber(recordNumber);
     }
 
     /// <summary>
