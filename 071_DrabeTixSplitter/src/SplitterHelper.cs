@@ -13,7 +13,13 @@ namespace DrabeTix.Splitter
     {
         IPP_NO,
         IPP_BIN,
-        IPP_CUSTOM
+        IPP_CUSTOM,
+        // The same modes under the names of the image transformer module (095) and its editor;
+        // in ImagingServer mode the module's imaging project is its IPP file.
+        NoImaging = IPP_NO,
+        BinaryImaging = IPP_BIN,
+        CustomImaging = IPP_CUSTOM,
+        ImagingServer
     }
 
     /// <summary>

@@ -17,12 +17,12 @@ namespace DrabeTix.Modules.Transformers
     [ComponentDesigner(typeof(ImageTransformerEditor))]
     public class ImageTransformer : BaseTransformer, IDescriptorConsumer, IConfigurable2<ImageTransformerSettings>, IConfigurableBase, IDisposable
     {
-        private Splitter splitter;
+        private DrabeTix.Splitter.Splitter splitter;
         private ImageTransformerSettings settings;
 
         public ImageTransformer()
         {
-            splitter = new Splitter();
+            splitter = new DrabeTix.Splitter.Splitter();
             splitter.SendUpdate += splitter_SendUpdate;
         }
 

@@ -1,0 +1,43 @@
+using System;
+using System.IO;
+using DrabeTix.Data.Xml;
+using DrabeTix.Runtime;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	public class ImageTransformerTests
+	{
+		// The runtime creates the splitter module from the sitemap and hands it its settings, old
+		// style ones migrated by the module's editor; the module then starts the splitter, whose
+		// image processing engine checks its licence first, and the stand-in engine has none.
+		[Fact]
+		public void ImageTransformerModuleStopsAtTheImagingLicenceCheck()
+		{
+			string folder = TestFiles.NewFolder();
+			string sitemap = Path.Combine(folder, "split.sitemap");
+			File.WriteAllText(sitemap,
+				"<sitemap>" +
+				"  <components>" +
+				"    <component name='Split' src='DrabeTix.Modules.Transformers.ImageTransformer' assembly='DrabeTix.Modules.Transformers.dll'>" +
+				"      <settings><ImageTransformerSettings><IppFile>LoadBinaryImageOperator.rsp</IppFile></ImageTransformerSettings></settings>" +
+				"    </component>" +
+				"  </components>" +
+				"  <pipelines>" +
+				"    <pipeline name='Split' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
+				"      <component type='Split'><configure /></component>" +
+				"    </pipeline>" +
+				"  </pipelines>" +
+				"</sitemap>");
+			DataPool pool = new DataPool();
+			pool.RootNode.SourceInstances.Add(new ImageSourceInstance(pool, Path.Combine(folder, "scan.tif")));
+
+			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
+			Exception e = Record.Exception(() => server.Run(sitemap, pool.XmlDocument));
+			server.Shutdown();
+
+			Assert.IsType<FileLoadException>(e.InnerException);
+			Assert.Contains("License is invalid", e.InnerException.Message);
+		}
+	}
+}
