@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using DrabeTix.Data.Xml;
 using DrabeTix.Runtime;
+using DrabeTix.Modules.Transformers;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -38,6 +40,28 @@ namespace Enterprise.Tests
 
 			Assert.IsType<FileLoadException>(e.InnerException);
 			Assert.Contains("License is invalid", e.InnerException.Message);
+		}
+
+		// The designer opens the editor that the module's ComponentDesigner attribute names and
+		// configures it with the module's settings: old style settings (an IPP file of no
+		// imaging) are migrated, and the languages default to the engine's default language.
+		[Fact]
+		public void DesignerAttributeOpensTheEditorWithMigratedSettings()
+		{
+			NormDesignerTests.EnsureDisplay();
+			ComponentDesignerAttribute attribute = (ComponentDesignerAttribute)Attribute.GetCustomAttribute(typeof(ImageTransformer), typeof(ComponentDesignerAttribute));
+			ImageTransformerSettings settings = new ImageTransformerSettings();
+			settings.IppFile = "imgNoImaging.rsp";
+			using (Form form = new Form())
+			{
+				Control editor = (Control)Activator.CreateInstance(attribute.Type);
+				((IComponentDesigner)editor).Configure(settings, null);
+				form.Controls.Add(editor);
+				form.Show();
+				Application.DoEvents();
+				Assert.True(((RadioButton)editor.Controls.Find("rbNothing", true)[0]).Checked);
+				Assert.Single(settings.Countries);
+			}
 		}
 	}
 }
