@@ -231,6 +231,11 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// The ART engine (155): the states of a document and its fields after voting over several samples.
 		/// </summary>
-		Failed, Okay, Questionable, Rejected
+		Failed, Okay, Questionable, Rejected,
+
+		/// <summary>
+		/// The line item matcher (079): a table cell filled from a purchase order line, offered as a closed suggestion.
+		/// </summary>
+		ClosedSuggestion
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -177,7 +177,7 @@ internal class LineItemsMerger
                     positionRow.Fields.Remove(positionField);
 
                 // copy snapmatch field to position
-                positionField = (snapMatchField.Clone() as IField);
+                positionField = (Field)(snapMatchField.Clone() as IField);
                 positionRow.Fields.Add(positionField);
             }
 

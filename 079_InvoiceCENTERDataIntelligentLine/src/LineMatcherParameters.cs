@@ -29,6 +29,10 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
 			/// Run all match modes
 			/// </summary>
 			All,
+			/// <summary>
+			/// Assignment of SnapMatch results
+			/// </summary>
+			SnapmapAssignment,
 		}
 		/// <summary>
 		/// Source of successful matching
@@ -47,6 +51,10 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
 			/// Expenses
 			/// </summary>
 			Expenses,
+			/// <summary>
+			/// Delivery notes
+			/// </summary>
+			DeliveryNotes,
 		}
 		/// <summary>
 		/// Defaults to AssignOnly, the first enum value, until a caller sets it.

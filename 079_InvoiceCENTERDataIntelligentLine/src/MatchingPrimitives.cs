@@ -12,6 +12,15 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
     class MatchingPrimitives
     {
         /// <summary>
+        /// Column sets named in the download (POItems) table's names: DTD are the columns of the
+        /// first match priority, the values that are compared as numbers.
+        /// </summary>
+        internal static class POItemFieldNameType
+        {
+            internal const int DTD = 1;
+        }
+
+        /// <summary>
         /// Parameters unique to the line matcher
         /// </summary>
         LineMatcherParameters lineMatcherParameters;
