@@ -236,6 +236,11 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// The line item matcher (079): a table cell filled from a purchase order line, offered as a closed suggestion.
 		/// </summary>
-		ClosedSuggestion
+		ClosedSuggestion,
+
+		/// <summary>
+		/// Invoice items (InvoiceCENTER, 147): states that the item table's interpretation gives its rows and cells.
+		/// </summary>
+		Recovered, Conflict, Unknown, Unreliable, Locked
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -29,10 +29,6 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
 			/// Run all match modes
 			/// </summary>
 			All,
-			/// <summary>
-			/// Assignment of SnapMatch results
-			/// </summary>
-			SnapmapAssignment,
 		}
 		/// <summary>
 		/// Source of successful matching

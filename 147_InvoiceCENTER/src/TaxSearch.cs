@@ -6,6 +6,7 @@ using System.Globalization;
 using DrabeTix.Data.Xml;
 using InvoiceCENTER.Data.IntelligentLineItemMatcher;
 using DrabeTix.Diagnostics.Tracing;
+using Decimal = System.Decimal;
 using System.Drawing;
 
 
@@ -832,7 +833,7 @@ namespace InvoiceCENTER
 				// only.
 				if (amountField == null || amountField.State != DataState.Ok)
                 {
-                    killRows.Add(filteredItems.Rows[i]);
+                    killRows.Add((TableRow)filteredItems.Rows[i]);
                     trace.WriteFine(string.Format("deleting row {0} without correct amount", i));
                 }
                 else
@@ -841,7 +842,7 @@ namespace InvoiceCENTER
                     string rowType = getType(i);
                     if (amount == 0.0m || amount == -1)
                     {
-                        killRows.Add(filteredItems.Rows[i]);
+                        killRows.Add((TableRow)filteredItems.Rows[i]);
                         trace.WriteFine(string.Format("deleting row {0} with amount {1}, type = {2}", i, amount.ToString(CultureInfo.InvariantCulture), rowType));
                     }
                     else

@@ -1,6 +1,7 @@
 namespace InvoiceCENTER.Data
 {
     using System;
+    using Decimal = System.Decimal;
     using System.Collections;
     using System.Collections.Generic;
     using System.Drawing;
