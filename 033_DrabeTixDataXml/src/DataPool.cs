@@ -290,13 +290,14 @@ namespace DrabeTix.Data.Xml
 
 		private void OnXmlNodeInserted(object sender, XmlNodeChangedEventArgs e)
 		{
-			if (nodeChangedEvents && e.NewParent != null && dataNodes[e.NewParent] is DataNode parent)
+			// Only elements are data nodes: the nodes read an inserted or removed node as an element.
+			if (nodeChangedEvents && e.Node is XmlElement && e.NewParent != null && dataNodes[e.NewParent] is DataNode parent)
 				parent.XmlNodeInserted(e);
 		}
 
 		private void OnXmlNodeRemoved(object sender, XmlNodeChangedEventArgs e)
 		{
-			if (nodeChangedEvents && e.OldParent != null && dataNodes[e.OldParent] is DataNode parent)
+			if (nodeChangedEvents && e.Node is XmlElement && e.OldParent != null && dataNodes[e.OldParent] is DataNode parent)
 				parent.XmlNodeRemoved(e);
 		}
 

@@ -76,6 +76,7 @@ namespace Enterprise.Tests
 					service.WaitForExit(20000);
 					sld.Close();
 					Registry.LocalMachine.DeleteSubKeyTree(IccKey);
+					Directory.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "AlraVia", "Invoice Capture Center", "5.2", "SLD"), true);
 				}
 			}
 		}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Data.SqlClient;
+using System.Drawing;
+using System.IO;
+using DrabeTix.Data.Xml;
+using InvoiceCENTER;
+using InvoiceCENTER.Data;
+using InvoiceCENTER.Data.IntelligentLineItemMatcher;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	public class InvoiceCenterTests
+	{
+		static Table Items(DataPool pool, Document invoice, params string[] amounts)
+		{
+			Table items = new Table(pool, "InvoiceItems");
+			invoice.Fields.Add(items);
+			int y = 500;
+			foreach (string amount in amounts)
+			{
+				TableRow row = new TableRow(pool);
+				items.Rows.Add(row);
+				row.Fields.Add(new Field(pool, "ItemAmount", amount, new Rectangle(1500, y += 60, 200, 40)));
+			}
+			return items;
+		}
+
+		[Fact]
+		public void InvoiceItemsWhoseAmountsAddUpToTheTotalAreConfirmed()
+		{
+			DataPool pool = new DataPool();
+			Document invoice = new Document(pool, "Invoice");
+			pool.RootNode.Documents.Add(invoice);
+			Table items = Items(pool, invoice, "10.00", "20.50");
+
+			new InvoiceItems().InterpretInvoiceItems(items, new Field(pool, "InvoiceTotal", "30.50"), null, null, null, null);
+			Assert.Equal(DataState.Confirmed, items.State);
+
+			Table wrong = Items(pool, invoice, "10.00", "20.50");
+			new InvoiceItems().InterpretInvoiceItems(wrong, new Field(pool, "InvoiceTotal", "99.00"), null, null, null, null);
+			Assert.NotEqual(DataState.Confirmed, wrong.State);
+		}
+
+		[Fact]
+		public void CurrencySearchFindsThePhraseNearTheItemAmountsOnTheOcrPage()
+		{
+			// The page's full text as the extraction writes it beside the image: one line "Rs. 30.50".
+			string folder = TestFiles.NewFolder();
+			string chars = "";
+			int x = 1500;
+			foreach (char c in "Rs.")
+				chars += "<char><choices>1 " + c + " 95</choices><box>" + (x += 20) + " 700 18 30</box></char>";
+			File.WriteAllText(Path.Combine(folder, "page1.xml"),
+				"<drabetix><result><image><resolution><x>300</x><y>300</y></resolution><box>0 0 2480 3508</box><transform>" +
+				"<offset><x>0</x><y>0</y></offset><stepx><x>1</x><y>0</y></stepx><stepy><x>0</x><y>1</y></stepy></transform></image><belravel><ocr><characterdetails><line><box>1500 700 200 30</box>" +
+				"<geoword><logword>" + chars + "</logword></geoword></line></characterdetails></ocr></belravel></result></drabetix>");
+			DataPool pool = new DataPool();
+			Document invoice = new Document(pool, "Invoice");
+			pool.RootNode.Documents.Add(invoice);
+			invoice.Sources.Add(new ImageSource(pool, Path.Combine(folder, "page1.tif")));
+			Items(pool, invoice, "10.00", "20.50");
+
+			Assert.True(new CurrencySearch(new List<string> { "Rs." }).find(invoice, ".xml"));
+			Field currency = (Field)invoice.Fields["InvoiceCurrency"];
+			Assert.Equal("INR", currency.Value);
+			Assert.True(currency.Zone.IntersectsWith(new Rectangle(1500, 700, 200, 30)));
+
+			invoice.Fields.Remove(currency);
+			Assert.False(new CurrencySearch(new List<string> { "EUR" }).find(invoice, ".xml"));
+		}
+
+		[Fact]
+		public void LineMatchingReadsTheOrderLinesFromTheDatabaseAndStopsAtItsConnection()
+		{
+			// The order lines stand in the PO download tables of an SQL Server database; none runs here.
+			DataPool pool = new DataPool();
+			Document invoice = new Document(pool, "Invoice");
+			pool.RootNode.Documents.Add(invoice);
+			Table items = Items(pool, invoice, "10.00");
+			LineMatcher matcher = new LineMatcher();
+			matcher.Configure(new SqlConnection("Data Source=127.0.0.1,1;Initial Catalog=RdaDb10;User ID=sa;Password=x;Connect Timeout=2"), "POHeaders", "POItems", LineMatcherParameters.GetDefaultParameters());
+			IField[] orders = { new Field(pool, "InvoiceOrderNumbers", "4500000001") };
+			Exception error = Record.Exception(() => matcher.Match("100001", "1000", "ERP", invoice, orders, new IField[0], items));
+			Assert.IsAssignableFrom<SqlException>(error);
+		}
+	}
+}
