@@ -47,6 +47,10 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
 			/// Expenses
 			/// </summary>
 			Expenses,
+			/// <summary>
+			/// Delivery notes
+			/// </summary>
+			DeliveryNotes,
 		}
 		/// <summary>
 		/// Defaults to AssignOnly, the first enum value, until a caller sets it.
