@@ -22,7 +22,7 @@ namespace DrabeTix.Runtime.HotFolders
         static readonly DspRunner instance = new DspRunner();
         static readonly List<Guid> deleted = new List<Guid>();
 
-        /// <summary>Address of the statistic server; kept for the hot folder statistics.</summary>
+        /// <summary>Address of the statistic server that the hot folder statistics go to; none when empty.</summary>
         public static string StatisticServerUrl;
 
         private readonly object runSync = new object();
@@ -129,11 +129,18 @@ namespace DrabeTix.Runtime.HotFolders
         {
             string name = Path.GetFileName(file);
             FinishEvent finishEvent = new FinishEvent();
+            Statistics statistics = string.IsNullOrEmpty(StatisticServerUrl) ? null : new Statistics(StatisticServerUrl);
+            string connectorName = null, siteMap = null, details = null, state = null;
+            Exception error = null;
             try
             {
                 DataPool dataPool = new DataPool();
                 dataPool.Load(file);
                 Annotation sitemap = dataPool.RootNode.Annotations["Sitemap"];
+                connectorName = AnnotationValue(dataPool, "ConnectorInstanceName");
+                siteMap = sitemap == null ? null : sitemap.Value;
+                details = AnnotationValue(dataPool, "Details");
+                WriteStatistics(delegate { statistics.WriteIn(file, connectorName, siteMap); }, statistics);
                 if (sitemap == null || string.IsNullOrEmpty(sitemap.Value))
                 {
                     throw new HotFolderException("The document names no sitemap.");
@@ -143,12 +150,16 @@ namespace DrabeTix.Runtime.HotFolders
                 XmlDocument result = server.Run(sitemap.Value, dataPool.XmlDocument);
 
                 string donePath = Path.Combine(Path.Combine(instanceFolder, Engine.FOLDERNAME_DONE), name);
-                new DataPool(result).Save(donePath);
+                DataPool resultPool = new DataPool(result);
+                resultPool.Save(donePath);
                 File.Delete(file);
                 finishEvent.DocumentFileName = donePath;
+                state = resultPool.RootNode.State.ToString();
             }
             catch (Exception ex)
             {
+                error = ex;
+                state = DataState.Error.ToString();
                 tracer.WriteError(string.Format("Running document '{0}' failed: {1}", file, ex.Message), ex);
                 string errorPath = Path.Combine(Path.Combine(instanceFolder, Engine.FOLDERNAME_ERROR), name);
                 File.Move(file, errorPath);
@@ -164,6 +175,33 @@ namespace DrabeTix.Runtime.HotFolders
             using (FileStream stream = File.Create(eventFile))
             {
                 new XmlSerializer(typeof(FinishEvent)).Serialize(stream, finishEvent);
+            }
+            WriteStatistics(delegate { statistics.WriteOut(file, connectorName, siteMap, state, error, details); }, statistics);
+        }
+
+        private static string AnnotationValue(DataPool dataPool, string name)
+        {
+            Annotation annotation = dataPool.RootNode.Annotations[name];
+            return annotation == null ? null : annotation.Value;
+        }
+
+        /// <summary>
+        /// Statistics go to the statistic server when one is set; a failed write is traced and does
+        /// not fail the document.
+        /// </summary>
+        private static void WriteStatistics(ThreadStart write, Statistics statistics)
+        {
+            if (statistics == null)
+            {
+                return;
+            }
+            try
+            {
+                write();
+            }
+            catch (Exception ex)
+            {
+                tracer.WriteWarning("Writing the hot folder statistics failed: " + ex.Message);
             }
         }
     }
