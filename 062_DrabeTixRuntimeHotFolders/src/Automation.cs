@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Runtime.Remoting;
 using DrabeTix.Runtime.HotFolders.Common;
-using DrabeTix.Runtime.HotFolders.HotFolderType;
 using System.Security;
 
 namespace DrabeTix.Runtime.HotFolders

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using DrabeTix.Runtime.HotFolders.Properties;
+using DrabeTix.Runtime.HotFolders.Library;
 using Microsoft.Win32;
 using DrabeTix.Diagnostics.Tracing;
 using System.Text;

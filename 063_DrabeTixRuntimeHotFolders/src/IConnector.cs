@@ -12,6 +12,11 @@ namespace DrabeTix.Runtime.HotFolders
         string DisplayName { get; }
         Type ConfigurationControlType { get; }
         bool NeedFinishedInformations { get; }
+        /// <summary>Whether the configuration tool may create new instances of the type.</summary>
+        bool NewInstanceEnabled { get; }
+
+        /// <summary>The icon (.ico bytes) that the configuration tool shows for the type.</summary>
+        byte[] GetIcon();
 
         IConnectorConfiguration GetEmptyConfiguration();
         IConnectorConfiguration GetCurrentConfiguration();
@@ -51,6 +56,7 @@ namespace DrabeTix.Runtime.HotFolders
     {
         Idle,
         Running,
+        NotEnabled,
         NotCompletelySaved
     }
 }

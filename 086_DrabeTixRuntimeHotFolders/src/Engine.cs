@@ -321,6 +321,7 @@ namespace DrabeTix.Runtime.HotFolders
             ConnectorRunner.Instance.Start();
             DspRunner.StatisticServerUrl = Properties.Settings.Default.StatisticServerUrl;
             DspRunner.Instance.Start(this.connectorBaseFolder);
+            HotFolderConfigurationService.Publish(this, BasePort);
 
             tracer.WriteInfo("Started hotspot engine.");
         }

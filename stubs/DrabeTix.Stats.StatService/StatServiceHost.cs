@@ -2,6 +2,7 @@
 // service by .NET remoting on the port of its address and appends every row it takes to
 // <folder>/<database>/<table>.txt (tab-separated, a header line of "name:type(size)" columns).
 using System;
+using System.Collections;
 using System.Globalization;
 using System.IO;
 using System.Runtime.Remoting;
@@ -34,7 +35,10 @@ namespace DrabeTix.Stats.StatService
     /// <summary>Publishes a service that writes into the folder as "StatService" on the port.</summary>
     public static StatServiceHost Start(int port, string folder)
     {
-      ChannelServices.RegisterChannel(new TcpChannel(port), false);
+      Hashtable properties = new Hashtable();
+      properties["name"] = "StatService" + port;
+      properties["port"] = port;
+      ChannelServices.RegisterChannel(new TcpChannel(properties, null, null), false);
       StatServiceHost service = new StatServiceHost(folder);
       RemotingServices.Marshal(service, "StatService");
       return service;

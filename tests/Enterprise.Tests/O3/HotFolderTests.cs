@@ -1,6 +1,8 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using System.Windows.Forms;
 using System.Xml;
 using DrabeTix.Data.Xml;
 using DrabeTix.Runtime;
@@ -122,6 +124,42 @@ namespace Enterprise.Tests
 			finally
 			{
 				url.SetValue(null, null);
+				engine.RemoveInstance(config.InstanceGuid);
+			}
+		}
+
+		[Fact]
+		public void SettingsWindowListsTheEnginesHotFoldersThroughItsConfigurationService()
+		{
+			NormDesignerTests.EnsureDisplay();
+			FileSystemConnectorConfiguration config = NewHotFolder();
+			try
+			{
+				using (Form form = new Form())
+				{
+					ConfigurationControl control = new ConfigurationControl();
+					control.Dock = DockStyle.Fill;
+					form.Controls.Add(control);
+					control.Server = "localhost";
+					form.Show();
+					ListView list = control.Controls.OfType<ListView>().Single();
+					ListViewItem row = null;
+					for (int i = 0; i < 100 && row == null; i++)
+					{
+						Application.DoEvents();
+						Thread.Sleep(100);
+						row = list.Items.Cast<ListViewItem>().FirstOrDefault(item => ((InstanceInfo)item.Tag).InstanceGuid == config.InstanceGuid.ToString());
+					}
+					Assert.True(control.IsServerConnected, Convert.ToString(control.LastException));
+					Assert.NotNull(row);
+					Assert.Equal("Invoices", row.Text);
+					Assert.Equal("Idle", row.SubItems[3].Text);
+					ToolStripSplitButton newButton = control.Controls.OfType<ToolStrip>().First(strip => !(strip is StatusStrip)).Items.OfType<ToolStripSplitButton>().Single();
+					Assert.Contains("File System", newButton.DropDownItems.Cast<ToolStripItem>().Select(item => item.Text));
+				}
+			}
+			finally
+			{
 				engine.RemoveInstance(config.InstanceGuid);
 			}
 		}
