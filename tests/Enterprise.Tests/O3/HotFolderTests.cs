@@ -10,7 +10,6 @@ using DrabeTix.Runtime.HotFolders;
 using DrabeTix.Runtime.HotFolders.Connectors;
 using DrabeTix.Runtime.Processor;
 using DrabeTix.Runtime.Sitemap;
-using DrabeTix.Stats.StatService;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -94,15 +93,9 @@ namespace Enterprise.Tests
 		[Fact]
 		public void EngineWritesTheStatisticsOfAHotFolderDocumentToTheStatisticServer()
 		{
-			string statistics = TestFiles.NewFolder();
-			System.Net.Sockets.TcpListener free = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-			free.Start();
-			int port = ((System.Net.IPEndPoint)free.LocalEndpoint).Port;
-			free.Stop();
-			StatServiceHost.Start(port, statistics);
 			// the engine's StatisticServerUrl setting, as Engine.Start hands it to the runner
 			System.Reflection.FieldInfo url = typeof(Engine).Assembly.GetType("DrabeTix.Runtime.HotFolders.DspRunner").GetField("StatisticServerUrl");
-			url.SetValue(null, "net.tcp://localhost:" + port + "/StatService");
+			url.SetValue(null, StatisticServer.Url);
 			FileSystemConnectorConfiguration config = NewHotFolder();
 			try
 			{
@@ -110,16 +103,16 @@ namespace Enterprise.Tests
 				engine.RunNow(config.InstanceGuid);
 				Assert.Single(WaitForFiles(config, Engine.FOLDERNAME_DONE, "*_order-12_txt.data"));
 
-				string[] inRows = File.ReadAllLines(Path.Combine(statistics, "0", "TB_HotFolder_In.txt"));
-				Assert.Equal("DocumentName:String(4000)", inRows[0].Split('\t')[0]);
-				Assert.EndsWith("order-12_txt", inRows[1].Split('\t')[0]);
-				Assert.Equal("Invoices", inRows[1].Split('\t')[1]);
-				string[] header = File.ReadAllLines(Path.Combine(statistics, "0", "TB_HotFolder.txt"))[0].Split('\t');
-				string[] outRow = File.ReadAllLines(Path.Combine(statistics, "0", "TB_HotFolder.txt"))[1].Split('\t');
-				Assert.Equal("ErrorText:Text", header[Array.IndexOf(header, "ErrorText:Text")]);
-				Assert.Equal("", outRow[Array.IndexOf(header, "ErrorText:Text")]);
-				Assert.Equal(config.SiteMap, outRow[Array.IndexOf(header, "SiteMap:String(255)")]);
-				Assert.Equal("order-12", outRow[Array.IndexOf(header, "Details:String(255)")]);
+				var inRow = Assert.Single(StatisticServer.Rows(0, "TB_HotFolder_In"), row => row["SiteMap"] == config.SiteMap);
+				Assert.EndsWith("order-12_txt", inRow["DocumentName"]);
+				Assert.Equal("Invoices", inRow["ConnectorName"]);
+				// the out row follows the document into Done
+				for (int i = 0; i < 50 && !File.Exists(Path.Combine(StatisticServer.Folder, "0", "TB_HotFolder.txt")); i++)
+					Thread.Sleep(100);
+				var outRow = Assert.Single(StatisticServer.Rows(0, "TB_HotFolder"), row => row["SiteMap"] == config.SiteMap);
+				Assert.Equal("", outRow["ErrorText"]);
+				Assert.Equal("order-12", outRow["Details"]);
+				Assert.StartsWith("DocumentName:String(4000)", File.ReadAllLines(Path.Combine(StatisticServer.Folder, "0", "TB_HotFolder_In.txt"))[0]);
 			}
 			finally
 			{
