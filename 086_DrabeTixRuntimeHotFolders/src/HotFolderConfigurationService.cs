@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Channels;
@@ -33,7 +34,10 @@ namespace DrabeTix.Runtime.HotFolders
             {
                 if (channel == null)
                 {
-                    channel = new TcpChannel(port);
+                    Hashtable properties = new Hashtable();
+                    properties["name"] = typeof(HotFolderConfigurationService).Name;
+                    properties["port"] = port;
+                    channel = new TcpChannel(properties, null, null);
                     ChannelServices.RegisterChannel(channel, false);
                 }
                 RemotingServices.Marshal(new HotFolderConfigurationService(engine), typeof(IHotFolderConfigurationService).Name + ".rem");
