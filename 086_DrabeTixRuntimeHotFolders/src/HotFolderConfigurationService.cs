@@ -1,9 +1,6 @@
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Remoting;
-using System.Runtime.Remoting.Channels;
-using System.Runtime.Remoting.Channels.Tcp;
 using DrabeTix.Diagnostics.Tracing;
 
 namespace DrabeTix.Runtime.HotFolders
@@ -15,7 +12,6 @@ namespace DrabeTix.Runtime.HotFolders
     public class HotFolderConfigurationService : MarshalByRefObject, IHotFolderConfigurationService
     {
         static readonly ITrace tracer = TraceManager.GetTracer(typeof(HotFolderConfigurationService));
-        static TcpChannel channel;
 
         private readonly Engine engine;
 
@@ -25,21 +21,15 @@ namespace DrabeTix.Runtime.HotFolders
         }
 
         /// <summary>
-        /// Publishes the service of the engine on the port; a port in use is traced and leaves the
-        /// engine running without it.
+        /// Publishes the service of the engine on the process's TCP channel, which is opened on the
+        /// port when the process has none yet; a failure is traced and leaves the engine running
+        /// without it.
         /// </summary>
         internal static void Publish(Engine engine, int port)
         {
             try
             {
-                if (channel == null)
-                {
-                    Hashtable properties = new Hashtable();
-                    properties["name"] = typeof(HotFolderConfigurationService).Name;
-                    properties["port"] = port;
-                    channel = new TcpChannel(properties, null, null);
-                    ChannelServices.RegisterChannel(channel, false);
-                }
+                TrustedChannels.RegisterTcpChannel(port);
                 RemotingServices.Marshal(new HotFolderConfigurationService(engine), typeof(IHotFolderConfigurationService).Name + ".rem");
                 tracer.WriteInfo("Configuration service published on port " + port);
             }

@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
@@ -133,7 +135,11 @@ namespace Enterprise.Tests
 					ConfigurationControl control = new ConfigurationControl();
 					control.Dock = DockStyle.Fill;
 					form.Controls.Add(control);
-					control.Server = "localhost";
+					// the service stands on the process's one TCP channel: the engine's base port, unless
+					// another part of the test process opened that channel first
+					TcpChannel channel = (TcpChannel)ChannelServices.GetChannel("tcp");
+					int port = new Uri(((ChannelDataStore)channel.ChannelData).ChannelUris[0]).Port;
+					control.URL = "tcp://localhost:" + port + "/IHotFolderConfigurationService.rem";
 					form.Show();
 					ListView list = control.Controls.OfType<ListView>().Single();
 					ListViewItem row = null;

@@ -1,22 +1,28 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using DrabeTix.Data.Xml;
 using DrabeTix.Runtime;
-using DrabeTix.Stats.StatService;
 using Xunit;
 
 namespace Enterprise.Tests
 {
-	/// <summary>The statistics server of the test process, on the port that the reporting settings name.</summary>
+	/// <summary>
+	/// The statistics server program, started once for the test process on the port that the
+	/// reporting settings name; it ends when its input (this process) closes.
+	/// </summary>
 	public static class StatisticServer
 	{
 		public static readonly string Folder = TestFiles.NewFolder();
 		public static readonly string Url = "net.tcp://localhost:23050/StatService";
+		static readonly Process server;
 
 		static StatisticServer()
 		{
-			StatServiceHost.Start(23050, Folder);
+			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DrabeTix.Stats.StatService.exe");
+			server = Process.Start(new ProcessStartInfo("mono", "\"" + exe + "\" 23050 \"" + Folder + "\"") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true });
+			server.StandardOutput.ReadLine();
 		}
 
 		/// <summary>Starts the server with the first use of the class.</summary>
