@@ -1,6 +1,10 @@
 using System;
 using System.IO;
+using System.Linq;
+using System.Runtime.Remoting.Channels;
+using System.Runtime.Remoting.Channels.Tcp;
 using System.Threading;
+using System.Windows.Forms;
 using System.Xml;
 using DrabeTix.Data.Xml;
 using DrabeTix.Runtime;
@@ -81,6 +85,77 @@ namespace Enterprise.Tests
 				Assert.Single(WaitForFiles(config, Engine.FOLDERNAME_ERROR, "*.error"));
 				Assert.NotEqual(error.DateTime, Assert.Single(engine.GetErrorDocuments(config.InstanceGuid)).DateTime);
 				Assert.Throws<HotFolderException>(() => engine.Restart(config.InstanceGuid, Path.Combine("..", "Done", error.FileName)));
+			}
+			finally
+			{
+				engine.RemoveInstance(config.InstanceGuid);
+			}
+		}
+
+		[Fact]
+		public void EngineWritesTheStatisticsOfAHotFolderDocumentToTheStatisticServer()
+		{
+			// the engine's StatisticServerUrl setting, as Engine.Start hands it to the runner
+			System.Reflection.FieldInfo url = typeof(Engine).Assembly.GetType("DrabeTix.Runtime.HotFolders.DspRunner").GetField("StatisticServerUrl");
+			url.SetValue(null, StatisticServer.Url);
+			FileSystemConnectorConfiguration config = NewHotFolder();
+			try
+			{
+				File.WriteAllText(Path.Combine(config.Folder, "order-12.txt"), "ORDER 12");
+				engine.RunNow(config.InstanceGuid);
+				Assert.Single(WaitForFiles(config, Engine.FOLDERNAME_DONE, "*_order-12_txt.data"));
+
+				var inRow = Assert.Single(StatisticServer.Rows(0, "TB_HotFolder_In"), row => row["SiteMap"] == config.SiteMap);
+				Assert.EndsWith("order-12_txt", inRow["DocumentName"]);
+				Assert.Equal("Invoices", inRow["ConnectorName"]);
+				// the out row follows the document into Done
+				for (int i = 0; i < 50 && !File.Exists(Path.Combine(StatisticServer.Folder, "0", "TB_HotFolder.txt")); i++)
+					Thread.Sleep(100);
+				var outRow = Assert.Single(StatisticServer.Rows(0, "TB_HotFolder"), row => row["SiteMap"] == config.SiteMap);
+				Assert.Equal("", outRow["ErrorText"]);
+				Assert.Equal("order-12", outRow["Details"]);
+				Assert.StartsWith("DocumentName:String(4000)", File.ReadAllLines(Path.Combine(StatisticServer.Folder, "0", "TB_HotFolder_In.txt"))[0]);
+			}
+			finally
+			{
+				url.SetValue(null, null);
+				engine.RemoveInstance(config.InstanceGuid);
+			}
+		}
+
+		[Fact]
+		public void SettingsWindowListsTheEnginesHotFoldersThroughItsConfigurationService()
+		{
+			NormDesignerTests.EnsureDisplay();
+			FileSystemConnectorConfiguration config = NewHotFolder();
+			try
+			{
+				using (Form form = new Form())
+				{
+					ConfigurationControl control = new ConfigurationControl();
+					control.Dock = DockStyle.Fill;
+					form.Controls.Add(control);
+					// the service stands on the process's one TCP channel: the engine's base port, unless
+					// another part of the test process opened that channel first
+					TcpChannel channel = (TcpChannel)ChannelServices.GetChannel("tcp");
+					int port = new Uri(((ChannelDataStore)channel.ChannelData).ChannelUris[0]).Port;
+					control.URL = "tcp://localhost:" + port + "/IHotFolderConfigurationService.rem";
+					form.Show();
+					ListView list = control.Controls.OfType<ListView>().Single();
+					ListViewItem row = null;
+					for (int i = 0; i < 100 && row == null; i++)
+					{
+						Application.DoEvents();
+						Thread.Sleep(100);
+						row = list.Items.Cast<ListViewItem>().FirstOrDefault(item => ((InstanceInfo)item.Tag).InstanceGuid == config.InstanceGuid.ToString());
+					}
+					Assert.True(control.IsServerConnected, Convert.ToString(control.LastException));
+					Assert.NotNull(row);
+					Assert.Equal("Invoices", row.Text);
+					Assert.Equal("Idle", row.SubItems[3].Text);
+					ToolStripSplitButton newButton = control.Controls.OfType<ToolStrip>().First(strip => !(strip is StatusStrip)).Items.OfType<ToolStripSplitButton>().Single();
+					Assert.Contains("File System", newButton.DropDownItems.Cast<ToolStripItem>().Select(item => item.Text));
+				}
 			}
 			finally
 			{
