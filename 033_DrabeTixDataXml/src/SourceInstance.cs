@@ -22,6 +22,17 @@ namespace DrabeTix.Data.Xml
 		public const string DefaultVariantName_Pdf = "pdf";
 		public const string DefaultVariantName_DseCache = "dsecache";
 
+		/// <summary>
+		/// The file name of a variant: a variant name other than the default stands as a second
+		/// extension, so "a.pdf" with "signed" gives "a.signed.pdf".
+		/// </summary>
+		public static string ExtendFileName(string fileName, string variantName, string defaultVariantName)
+		{
+			if (string.IsNullOrEmpty(variantName) || variantName == defaultVariantName)
+				return fileName;
+			return Path.Combine(Path.GetDirectoryName(fileName), Path.GetFileNameWithoutExtension(fileName) + "." + variantName + Path.GetExtension(fileName));
+		}
+
 		public SourceInstance(DataPool dataPool, Guid guid)
 			: base(dataPool, XMLNAME, guid)
 		{

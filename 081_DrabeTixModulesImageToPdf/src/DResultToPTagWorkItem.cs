@@ -13,6 +13,7 @@ using RecoStar.Result.Parser;
 using DrabeTix.Diagnostics.Tracing;
 
 using Geometry = RecoStar.Result.IO.Geometry;
+using Document = RecoStar.Result.IO.Document;
 
 namespace DrabeTix.Modules.ImageToPdf
 {

@@ -6,6 +6,7 @@ using DrabeTix.Runtime;
 
 using RecoStar;
 using RecoStar.Parameter.Recognition;
+using RecoStar.Runtime;
 
 namespace DrabeTix.Modules.ImageToPdf
 {

@@ -26,8 +26,8 @@ namespace DrabeTix.Modules.ImageToPdf
 		{
 			// Both imaging libraries are loaded before the operator is created from XML, since it
 			// and the operators inserted later come from them.
-			RecoStar.InternalFunctions.LoadLibrary("ImageProcess2");
-			RecoStar.InternalFunctions.LoadLibrary("ImageProcess");
+			RecoStar.Runtime.InternalFunctions.LoadLibrary("ImageProcess2");
+			RecoStar.Runtime.InternalFunctions.LoadLibrary("ImageProcess");
 
 			m_ImageProcessing = POperator.FromString("<?xml version='1.0' encoding='ISO-8859-1'?><ImageSequence2Operator/>") as ImageSequence2Operator;
 		}

@@ -230,8 +230,8 @@ namespace DrabeTix.Modules.ImageToPdf
         {
           // This range test relies on the PDF/A-3 versions lying next to each other in the
           // enumeration, from b to u.
-          if (settings.PdfVersion >= Modules.ImageToPdf.PdfVersion.PDF_A_3_b &&
-              settings.PdfVersion <= Modules.ImageToPdf.PdfVersion.PDF_A_3_u)
+          if (settings.PdfVersion >= PDFVersion.PDF_A_3a &&
+              settings.PdfVersion <= PDFVersion.PDF_A_3u)
           {
             trace!.WriteFine($"Found {attachments.Count} files to add as attachments to PDF.");
           }
@@ -339,7 +339,7 @@ namespace DrabeTix.Modules.ImageToPdf
             // stop page are not counted.
             if (settings.HighFidelityPdf && !empty)
             {
-              PerformLicensing(resultTagWorkItem, imageSource.OwnerDataPool);
+              PerformLicensing(resultTagWorkItem, ((IDataNode)imageSource).OwnerDataPool);
             }
             // Write the recognized text and the picture into the PDF file.
             pdfEngine.WritePDF(resultTagWorkItem);
@@ -529,11 +529,11 @@ namespace DrabeTix.Modules.ImageToPdf
     {
       PdfParameters pdfParams = new PdfParameters();
 
-      pdfParams.pdfVersion = settings.PdfVersion;
+      pdfParams.pdfVersion = (RecoStar.Runtime.SavePdfOperator.EPDFVersion)settings.PdfVersion;
       pdfParams.jpegCompressionRate = settings.JpegCompressionRate;
       pdfParams.downSampleResolution = (int)settings.ImageResolution;
       pdfParams.displayZoom = (int)settings.DisplayZoom;
-      pdfParams.displayPageLayout = settings.DisplayPageLayout;
+      pdfParams.displayPageLayout = (RecoStar.Runtime.SavePdfOperator.EDisplayPageLayout)settings.DisplayPageLayout;
       if (settings.DisplayImageUpright)
       {
         pdfParams.imageSelection = RecoStar.Runtime.SavePdfOperator.EImageSelection.upright;

@@ -54,6 +54,11 @@ namespace DrabeTix.Extraction.Result
             Init(doc);
         }
 
+        public void LoadXml(XmlDocument doc)
+        {
+            Init(doc);
+        }
+
         public void Load(string fileName)
         {
             XmlDocument doc = new XmlDocument();

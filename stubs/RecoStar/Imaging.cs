@@ -53,18 +53,12 @@ namespace RecoStar.Parameter.Imaging
 	}
 
 	/// <summary>A list of image operators run in turn.</summary>
-	public class ImageSequence : PMember
+	public class ImageSequence : PCollection
 	{
-		readonly List<PMember> items = new List<PMember>();
-
-		public void RemoveAllItems()
-		{
-			items.Clear();
-		}
 	}
 
 	/// <summary>The image processing of a full-page project: colour filter, binarization, then the binary sequence.</summary>
-	public class ImageSequence2Operator : PMember
+	public class ImageSequence2Operator : POperator
 	{
 		readonly Dictionary<string, PMember> members = new Dictionary<string, PMember>();
 
@@ -72,6 +66,26 @@ namespace RecoStar.Parameter.Imaging
 		{
 			members["BinarizeOperator"] = new BinarizeTextOperator();
 			members["BinaryImageSequence"] = new ImageSequence();
+			members["ColorImageSequence"] = new ColorImageSequence();
+			members["GrayImageSequence"] = new GrayImageSequence();
+		}
+
+		public ColorImageSequence ColorImageSequence { get { return Member("ColorImageSequence") as ColorImageSequence; } }
+
+		public PMember LayoutOperator { get { return Member("LayoutOperator"); } }
+
+		public PMember get_Member(string name)
+		{
+			return Member(name);
+		}
+
+		/// <summary>Puts an operator of the type in the named place, replacing the one there.</summary>
+		public PMember InsertMember(string typeName, string name)
+		{
+			PMember member = POperator.Make(typeName);
+			if (member != null)
+				members[name] = member;
+			return member;
 		}
 
 		public PMember BinarizeOperator { get { return Member("BinarizeOperator"); } }

@@ -72,6 +72,9 @@ namespace RecoStar
 			this.toSource = toSource;
 		}
 
+		/// <summary>The file the image was loaded from, if any.</summary>
+		public string FileName { get; private set; }
+		public Size PixelSize { get { return new Size(PixelWidth, PixelHeight); } }
 		public int PixelWidth { get; private set; }
 		public int PixelHeight { get; private set; }
 		public double ResolutionX { get; private set; }
@@ -93,7 +96,11 @@ namespace RecoStar
 		public static PImageWorkItem LoadFromFile(string path, string format)
 		{
 			using (var stream = new MemoryStream(File.ReadAllBytes(path)))
-				return LoadFromMemoryStream(stream);
+			{
+				PImageWorkItem image = LoadFromMemoryStream(stream);
+				image.FileName = path;
+				return image;
+			}
 		}
 
 		public bool SaveToFile(string path, string format)

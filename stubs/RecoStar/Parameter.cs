@@ -61,6 +61,8 @@ namespace RecoStar.Parameter.Recognition
 
 		public FormRecoOperators Forms { get; private set; }
 		public string Country { get; set; }
+		/// <summary>The form type that a caller chooses for the next pages; empty for the default.</summary>
+		public string ExternalFormType { get; set; }
 		public EResultCoordinates ResultCoordinates { get; set; }
 
 		/// <summary>The countries whose recognition data the engine holds.</summary>
@@ -70,7 +72,7 @@ namespace RecoStar.Parameter.Recognition
 		}
 	}
 
-	public class FormRecoOperators
+	public class FormRecoOperators : IEnumerable<RecoStar.Parameter.Recognition.FormRecoOperator>
 	{
 		readonly List<KeyValuePair<string, FormRecoOperator>> forms = new List<KeyValuePair<string, FormRecoOperator>>();
 		readonly FormOperator owner;
@@ -98,6 +100,16 @@ namespace RecoStar.Parameter.Recognition
 		{
 			get { foreach (var f in forms) yield return f.Value; }
 		}
+
+		public IEnumerator<RecoStar.Parameter.Recognition.FormRecoOperator> GetEnumerator()
+		{
+			return All.GetEnumerator();
+		}
+
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
+		{
+			return GetEnumerator();
+		}
 	}
 
 	public class FormRecoOperator : PMember
@@ -105,6 +117,7 @@ namespace RecoStar.Parameter.Recognition
 		internal FormRecoOperator(FormOperator owner) { RecoOperators = new RecoOperators(owner); }
 
 		public RecoOperators RecoOperators { get; private set; }
+		public RecoStar.Parameter.Imaging.ImageSequence2Operator ImageProcessing { get; private set; } = new RecoStar.Parameter.Imaging.ImageSequence2Operator();
 		public PMember FieldRegistration { get; private set; }
 
 		/// <summary>Inserts the field registration (a box or mark search) of this form.</summary>
@@ -117,6 +130,7 @@ namespace RecoStar.Parameter.Recognition
 	public class RecoOperators
 	{
 		internal readonly List<PRecoOperator> Items = new List<PRecoOperator>();
+		readonly List<string> names = new List<string>();
 		readonly FormOperator owner;
 
 		internal RecoOperators(FormOperator owner) { this.owner = owner; }
@@ -126,6 +140,7 @@ namespace RecoStar.Parameter.Recognition
 			var member = (PRecoOperator)PMember.Create(typeName);
 			member.Form = owner;
 			Items.Add(member);
+			names.Add(name);
 			return member;
 		}
 
@@ -135,6 +150,8 @@ namespace RecoStar.Parameter.Recognition
 		public CheckBoxField InsertCheckBoxField(string name) { return (CheckBoxField)InsertMember("CheckBoxField", name); }
 
 		public PRecoOperator PRecoOperator(int index) { return Items[index]; }
+
+		public PRecoOperator get_PRecoOperator(string name) { int i = names.IndexOf(name); return i < 0 ? null : Items[i]; }
 	}
 
 	public class PFieldOperator : PMember
@@ -256,7 +273,7 @@ namespace RecoStar.Parameter.Recognition
 
 	public class FullPageField : PRecoOperator
 	{
-		public enum ERestrictOutputToCharacterSet { RC_OFF, RC_SET }
+		public enum ERestrictOutputToCharacterSet { RC_OFF, RC_SET, Off = RC_OFF }
 		public enum ENumberOfLines { eLLSHP = -2, eLLS1 = -1 }
 		public enum EFont { FO_NO, FO_M }
 		public enum ESyntaxMode { SE_STANDARD = 0, Alphanumerical = 1, Numerical = 3 }
@@ -265,7 +282,8 @@ namespace RecoStar.Parameter.Recognition
 		public enum EMachinetypeHeight { Undefined = -1 }
 		public enum EMachinetypePitch { Undefined = -1 }
 		public enum EMinConfidence { Undefined = -1 }
-		public enum EProcessingMode { eETextOnly, eOCROnly, eVote, eETextOCR }
+		public enum EProcessingMode { eETextOnly, eOCROnly, eVote, eETextOCR, ETextOnly = eETextOnly, OCROnly = eOCROnly, Vote = eVote, ETextOrOCR = eETextOCR }
+		public enum EFontFamilyRecognition { NoRecognition, FontModeOnly }
 
 		public string CharacterSet { get; set; }
 		public ERestrictOutputToCharacterSet RestrictOutputToCharacterSet { get; set; }
@@ -280,6 +298,7 @@ namespace RecoStar.Parameter.Recognition
 		public EMinConfidence MachinetypeMinConfidence { get; set; }
 		public IcrField.EReaderSelection ReaderSelection { get; set; }
 		public EProcessingMode ProcessingMode { get; set; }
+		public EFontFamilyRecognition FontFamilyRecognition { get; set; }
 		public string PassThrough { get; set; }
 	}
 

@@ -10,7 +10,18 @@ namespace RecoStar.Result.Parser
 {
 	public class DocumentParser : IDisposable
 	{
+		public enum EDocumentInfo { IS_OK, IS_REJECT, IS_ERROR }
+
 		public List<ReadAreaParser> ReadAreas = new List<ReadAreaParser>();
+		public EDocumentInfo Info;
+		/// <summary>The page image, its size in pixels, resolution (dots per inch) and orientation (degrees).</summary>
+		public string ImageName;
+		public string Name;
+		public Size PixelSize;
+		public Point Resolution;
+		public int Orientation;
+		/// <summary>The technical ids of the languages read, separated by ';'.</summary>
+		public string CountryList;
 
 		/// <summary>A fresh copy of the result the tag work item holds, or null for none.</summary>
 		public static DocumentParser LoadFromTagWorkItem(PTagWorkItem tagWorkItem)
@@ -25,15 +36,21 @@ namespace RecoStar.Result.Parser
 
 	public class ReadAreaParser
 	{
+		public Geometry Geometry;
+		public int Encoding;
 		public List<TextLineParser> TextLines = new List<TextLineParser>();
 	}
 
 	/// <summary>Position is the top left corner; Horizontal and Vertical are the width and height vectors.</summary>
-	public class Geometry
+	public class Parallelogram
 	{
 		public Point Position;
 		public Point Horizontal;
 		public Point Vertical;
+	}
+
+	public class Geometry : Parallelogram
+	{
 
 		public static Geometry FromRectangle(Rectangle r)
 		{
@@ -55,6 +72,14 @@ namespace RecoStar.Result.Parser
 		/// <summary>Text direction in degrees.</summary>
 		public int Orientation;
 		public List<WordParser> Words = new List<WordParser>();
+		/// <summary>The line's words in the segments of one font that a result written by a caller holds.</summary>
+		public List<TextLineSegmentParser> TextLineSegments = new List<TextLineSegmentParser>();
+
+		[XmlIgnore]
+		public List<WordParser> AllWords { get { return Words; } }
+
+		[XmlIgnore]
+		public string BestString { get { return string.Join(" ", Words.ConvertAll(w => w.BestWordString).ToArray()); } }
 
 		[XmlIgnore]
 		public List<CharacterParser> Characters
@@ -76,10 +101,36 @@ namespace RecoStar.Result.Parser
 		}
 	}
 
-	public class WordParser : ICloneable
+	public class TextLineSegmentParser
 	{
 		public Geometry Geometry;
+		public Geometry CapitalHeightGeometry;
+		/// <summary>Hundredths of millimetres.</summary>
+		public short CapitalHeight;
+		public List<WordParser> Words = new List<WordParser>();
+	}
+
+	public class WordParser : ICloneable
+	{
+		string bestWordString;
+
+		public Geometry Geometry;
 		public List<CharacterParser> Characters = new List<CharacterParser>();
+
+		/// <summary>The word as written, or else as its characters read.</summary>
+		public string BestWordString
+		{
+			get
+			{
+				if (bestWordString != null)
+					return bestWordString;
+				var text = new System.Text.StringBuilder();
+				foreach (CharacterParser c in Characters)
+					text.Append(c.UnicodeChar);
+				return text.ToString();
+			}
+			set { bestWordString = value; }
+		}
 
 		public object Clone()
 		{
@@ -96,5 +147,114 @@ namespace RecoStar.Result.Parser
 		public uint Confidence;
 		public bool IsReject;
 		public Geometry Geometry;
+	}
+}
+
+namespace RecoStar.Result.IO
+{
+	using System.IO;
+	using RecoStar.Result.Parser;
+
+	/// <summary>A parallelogram: position, width vector and height vector, in pixels.</summary>
+	public class Geometry
+	{
+		public Geometry(int positionX, int positionY, int horizontalX, int horizontalY, int verticalX, int verticalY)
+		{
+			Position = new Point(positionX, positionY);
+			Horizontal = new Point(horizontalX, horizontalY);
+			Vertical = new Point(verticalX, verticalY);
+		}
+
+		public Point Position { get; private set; }
+		public Point Horizontal { get; private set; }
+		public Point Vertical { get; private set; }
+
+		internal Parser.Geometry ToParser()
+		{
+			return new Parser.Geometry { Position = Position, Horizontal = Horizontal, Vertical = Vertical };
+		}
+	}
+
+	/// <summary>A recognition result that a caller builds, written to a stream as the engine's tag work items hold it.</summary>
+	public class Document
+	{
+		readonly List<ReadArea> readAreas = new List<ReadArea>();
+
+		public string CountryList { get; set; }
+		public string ImageName { get; set; }
+		public Size PixelSize { get; set; }
+		public Point Resolution { get; set; }
+		public int Orientation { get; set; }
+
+		public void Add(ReadArea readArea) { readAreas.Add(readArea); }
+
+		public void Write(Stream stream)
+		{
+			var document = new DocumentParser { ImageName = ImageName, PixelSize = PixelSize, Resolution = Resolution, Orientation = Orientation, CountryList = CountryList };
+			foreach (ReadArea area in readAreas)
+			{
+				var areaParser = new ReadAreaParser { Encoding = area.Encoding };
+				foreach (Block block in area.Blocks)
+					foreach (TextLine line in block.Lines)
+					{
+						var lineParser = new TextLineParser { Geometry = line.Geometry == null ? null : line.Geometry.ToParser() };
+						foreach (TextLineSegment segment in line.Segments)
+						{
+							var segmentParser = new TextLineSegmentParser
+							{
+								Geometry = segment.Geometry == null ? null : segment.Geometry.ToParser(),
+								CapitalHeightGeometry = segment.CapitalHeightGeometry == null ? null : segment.CapitalHeightGeometry.ToParser(),
+								CapitalHeight = segment.CapitalHeight
+							};
+							foreach (Word word in segment.Words)
+							{
+								var wordParser = new WordParser { Geometry = word.Geometry == null ? null : word.Geometry.ToParser(), BestWordString = word.BestWordString };
+								segmentParser.Words.Add(wordParser);
+								lineParser.Words.Add(wordParser);
+							}
+							lineParser.TextLineSegments.Add(segmentParser);
+						}
+						areaParser.TextLines.Add(lineParser);
+					}
+				document.ReadAreas.Add(areaParser);
+			}
+			PTagWorkItem.Serialize(document, stream);
+		}
+	}
+
+	public class ReadArea
+	{
+		internal readonly List<Block> Blocks = new List<Block>();
+		/// <summary>The code page of the text; 20 for Thai and Vietnamese.</summary>
+		public int Encoding { get; set; }
+		public void Add(Block block) { Blocks.Add(block); }
+	}
+
+	public class Block
+	{
+		internal readonly List<TextLine> Lines = new List<TextLine>();
+		public void Add(TextLine line) { Lines.Add(line); }
+	}
+
+	public class TextLine
+	{
+		internal readonly List<TextLineSegment> Segments = new List<TextLineSegment>();
+		public Geometry Geometry { get; set; }
+		public void Add(TextLineSegment segment) { Segments.Add(segment); }
+	}
+
+	public class TextLineSegment
+	{
+		internal readonly List<Word> Words = new List<Word>();
+		public Geometry Geometry { get; set; }
+		public Geometry CapitalHeightGeometry { get; set; }
+		public short CapitalHeight { get; set; }
+		public void Add(Word word) { Words.Add(word); }
+	}
+
+	public class Word
+	{
+		public Geometry Geometry { get; set; }
+		public string BestWordString { get; set; }
 	}
 }

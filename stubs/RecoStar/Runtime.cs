@@ -25,7 +25,7 @@ namespace RecoStar
 	}
 
 	/// <summary>A work item that holds a recognition result.</summary>
-	public class PTagWorkItem : PWorkItem
+	public class PTagWorkItem : PWorkItem, IDisposable
 	{
 		static readonly XmlSerializer serializer = new XmlSerializer(typeof(DocumentParser));
 
@@ -45,6 +45,12 @@ namespace RecoStar
 			}
 		}
 
+		internal static void Serialize(DocumentParser document, Stream stream)
+		{
+			byte[] bytes = Encoding.UTF8.GetBytes(new PTagWorkItem(document).result);
+			stream.Write(bytes, 0, bytes.Length);
+		}
+
 		public static PTagWorkItem LoadFromMemoryStream(MemoryStream stream)
 		{
 			return new PTagWorkItem(Encoding.UTF8.GetString(stream.ToArray()));
@@ -60,11 +66,15 @@ namespace RecoStar
 		{
 			return new PTagWorkItem(result);
 		}
+
+		public void Dispose()
+		{
+		}
 	}
 
-	public enum EMessageId { eUnknown, eClearError, eNoLicense, eWrongInput, eNoOperator, OK = eUnknown, FiniDone }
+	public enum EMessageId { eUnknown, eClearError, eNoLicense, eWrongInput, eNoOperator, WarnGraphicNoiseRemoved, OK = eUnknown, FiniDone, InfoStartRecoWorkItem = eClearError }
 
-	public enum EMessageCategory { eInformationMessage, eWarningMessage, eErrorMessage, eFatal, UNKNOWN, WARN = eWarningMessage, ERROR = eErrorMessage, FATAL = eFatal }
+	public enum EMessageCategory { eInformationMessage, eWarningMessage, eErrorMessage, eFatal, UNKNOWN, WARN = eWarningMessage, ERROR = eErrorMessage, FATAL = eFatal, Info = eInformationMessage, Warning = eWarningMessage, Error = eErrorMessage, Fatal = eFatal }
 
 	public class Message
 	{
