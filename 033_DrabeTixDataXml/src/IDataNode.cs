@@ -231,6 +231,12 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// The ART engine (155): the states of a document and its fields after voting over several samples.
 		/// </summary>
-		Failed, Okay, Questionable, Rejected
+		Failed, Okay, Questionable, Rejected,
+
+		/// <summary>
+		/// The recognition module (049): a field read well, read empty, not read for an error, not on
+		/// the page, or read with doubts; and a page that needs verification.
+		/// </summary>
+		ok, empty, malfunction, not_available, needs_verification
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -8,6 +8,7 @@ using DrabeTix.Data.Xml;
 using RecoStar;
 using RecoStar.Result.IO;
 using RecoStar.Result.Parser;
+using Geometry = RecoStar.Result.Parser.Geometry;
 using System.IO;
 
 

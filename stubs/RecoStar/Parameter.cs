@@ -151,6 +151,9 @@ namespace RecoStar.Parameter.Recognition
 
 		public PRecoOperator PRecoOperator(int index) { return Items[index]; }
 
+		/// <summary>The names the fields were inserted under.</summary>
+		public string[] Names { get { return names.ToArray(); } }
+
 		public PRecoOperator get_PRecoOperator(string name) { int i = names.IndexOf(name); return i < 0 ? null : Items[i]; }
 	}
 

@@ -10,7 +10,7 @@ namespace RecoStar.Result.Parser
 {
 	public class DocumentParser : IDisposable
 	{
-		public enum EDocumentInfo { IS_OK, IS_REJECT, IS_ERROR }
+		public enum EDocumentInfo { IS_OK, IS_REJECT, IS_ERROR, ok = IS_OK }
 
 		public List<ReadAreaParser> ReadAreas = new List<ReadAreaParser>();
 		public EDocumentInfo Info;
@@ -36,9 +36,41 @@ namespace RecoStar.Result.Parser
 
 	public class ReadAreaParser
 	{
+		public enum EReadAreaType { oneLineText, multiLineText, barCode, pixelCounter, checkBox }
+		public enum EReadAreaInfo { ok, recoFailed, empty }
+		public enum ESyntaxMode { standard, amountUnipolar, amountBipolar, amountWord, europeDateAmountEurope, europeDateAmountEnglandUsa }
+
+		/// <summary>The name of the project's field that the area was read for.</summary>
+		public string Name;
+		public EReadAreaType Type = EReadAreaType.multiLineText;
+		public EReadAreaInfo Info;
+		public ESyntaxMode SyntaxMode;
 		public Geometry Geometry;
 		public int Encoding;
 		public List<TextLineParser> TextLines = new List<TextLineParser>();
+		public List<ReadAreaParser> SubReadAreas = new List<ReadAreaParser>();
+		public List<PixelCounterParser> PixelCounters = new List<PixelCounterParser>();
+		public List<BarCodeParser> BarCodes = new List<BarCodeParser>();
+	}
+
+	public class PixelCounterParser
+	{
+		/// <summary>Is the share of black pixels in the field's range (a ticked box)?</summary>
+		public bool IsInRange;
+	}
+
+	public class BarCodeParser
+	{
+		public string Text;
+		/// <summary>0 to 255.</summary>
+		public int Quality;
+		public Geometry Geometry;
+	}
+
+	public class StringParser
+	{
+		[Flags]
+		public enum EStringInfo { none = 0, hasNoRejects = 1 }
 	}
 
 	/// <summary>Position is the top left corner; Horizontal and Vertical are the width and height vectors.</summary>
@@ -47,6 +79,11 @@ namespace RecoStar.Result.Parser
 		public Point Position;
 		public Point Horizontal;
 		public Point Vertical;
+
+		public Rectangle ToRectangle()
+		{
+			return new Rectangle(Position.X, Position.Y, Horizontal.X, Vertical.Y);
+		}
 	}
 
 	public class Geometry : Parallelogram
@@ -55,11 +92,6 @@ namespace RecoStar.Result.Parser
 		public static Geometry FromRectangle(Rectangle r)
 		{
 			return new Geometry { Position = r.Location, Horizontal = new Point(r.Width, 0), Vertical = new Point(0, r.Height) };
-		}
-
-		public Rectangle ToRectangle()
-		{
-			return new Rectangle(Position.X, Position.Y, Horizontal.X, Vertical.Y);
 		}
 	}
 
@@ -77,6 +109,13 @@ namespace RecoStar.Result.Parser
 
 		[XmlIgnore]
 		public List<WordParser> AllWords { get { return Words; } }
+
+		/// <summary>The lowest confidence of the line's characters, 0 to 255.</summary>
+		[XmlIgnore]
+		public int BestStringConfidence { get { int c = 255; foreach (CharacterParser ch in Characters) c = Math.Min(c, (int)ch.Confidence); return c; } }
+
+		[XmlIgnore]
+		public StringParser.EStringInfo BestStringInfo { get { return Characters.Exists(ch => ch.IsReject) ? StringParser.EStringInfo.none : StringParser.EStringInfo.hasNoRejects; } }
 
 		[XmlIgnore]
 		public string BestString { get { return string.Join(" ", Words.ConvertAll(w => w.BestWordString).ToArray()); } }
@@ -107,12 +146,19 @@ namespace RecoStar.Result.Parser
 		public Geometry CapitalHeightGeometry;
 		/// <summary>Hundredths of millimetres.</summary>
 		public short CapitalHeight;
+		/// <summary>The stroke width of the segment's font, in pixels.</summary>
+		public int Thickness;
 		public List<WordParser> Words = new List<WordParser>();
 	}
 
 	public class WordParser : ICloneable
 	{
+		/// <summary>A geometric word (a run of characters without a gap) or a logical one within it.</summary>
+		public enum EWordType { GEO_STRETCH, LOG_WORD }
+
 		string bestWordString;
+
+		public EWordType Type;
 
 		public Geometry Geometry;
 		public List<CharacterParser> Characters = new List<CharacterParser>();
@@ -147,6 +193,15 @@ namespace RecoStar.Result.Parser
 		public uint Confidence;
 		public bool IsReject;
 		public Geometry Geometry;
+		/// <summary>The characters the engine also took into account, best first.</summary>
+		public List<AlternativeCharacter> Alternatives = new List<AlternativeCharacter>();
+	}
+
+	public class AlternativeCharacter
+	{
+		public char UnicodeChar;
+		/// <summary>0 to 255.</summary>
+		public int Confidence;
 	}
 }
 
