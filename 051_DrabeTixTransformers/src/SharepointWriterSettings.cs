@@ -2,14 +2,12 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using DrabeTix.Data.Xml;
-using DrabeTix.Runtime.Workflow;
 using DrabeTix.SharePoint.Adapter;
 using System.Windows.Forms.Design;
 using System.Windows.Forms;
 using System.Drawing.Design;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Modules.Common;
-using DrabeTix.Modules.Common.Properties;
 
 namespace DrabeTix.Transformers
 {
