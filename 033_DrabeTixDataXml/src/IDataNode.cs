@@ -234,6 +234,16 @@ namespace DrabeTix.Data.Xml {
 		Failed, Okay, Questionable, Rejected,
 
 		/// <summary>
+		/// The line item matcher (079): a table cell filled from a purchase order line, offered as a closed suggestion.
+		/// </summary>
+		ClosedSuggestion,
+
+		/// <summary>
+		/// Invoice items (InvoiceCENTER, 147): states that the item table's interpretation gives its rows and cells.
+		/// </summary>
+		Recovered, Conflict, Unknown, Unreliable, Locked,
+
+		/// <summary>
 		/// The recognition module (049): a field read well, read empty, not read for an error, not on
 		/// the page, or read with doubts; and a page that needs verification.
 		/// </summary>
