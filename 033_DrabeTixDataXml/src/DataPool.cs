@@ -290,13 +290,14 @@ namespace DrabeTix.Data.Xml
 
 		private void OnXmlNodeInserted(object sender, XmlNodeChangedEventArgs e)
 		{
-			if (nodeChangedEvents && e.NewParent != null && dataNodes[e.NewParent] is DataNode parent)
+			// Only child nodes are inserted into a node; an attribute that is set (a field's state) is none.
+			if (nodeChangedEvents && !(e.Node is XmlAttribute) && e.NewParent != null && dataNodes[e.NewParent] is DataNode parent)
 				parent.XmlNodeInserted(e);
 		}
 
 		private void OnXmlNodeRemoved(object sender, XmlNodeChangedEventArgs e)
 		{
-			if (nodeChangedEvents && e.OldParent != null && dataNodes[e.OldParent] is DataNode parent)
+			if (nodeChangedEvents && !(e.Node is XmlAttribute) && e.OldParent != null && dataNodes[e.OldParent] is DataNode parent)
 				parent.XmlNodeRemoved(e);
 		}
 
