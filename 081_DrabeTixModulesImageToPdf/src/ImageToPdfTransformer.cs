@@ -230,7 +230,7 @@ namespace DrabeTix.Modules.ImageToPdf
         {
           // This range test relies on the PDF/A-3 versions lying next to each other in the
           // enumeration, from b to u.
-          if (settings.PdfVersion >= PDFVersion.PDF_A_3a &&
+          if (settings.PdfVersion >= PDFVersion.PDF_A_3b &&
               settings.PdfVersion <= PDFVersion.PDF_A_3u)
           {
             trace!.WriteFine($"Found {attachments.Count} files to add as attachments to PDF.");
