@@ -241,6 +241,12 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// Invoice items (InvoiceCENTER, 147): states that the item table's interpretation gives its rows and cells.
 		/// </summary>
-		Recovered, Conflict, Unknown, Unreliable, Locked
+		Recovered, Conflict, Unknown, Unreliable, Locked,
+
+		/// <summary>
+		/// The recognition module (049): a field read well, read empty, not read for an error, not on
+		/// the page, or read with doubts; and a page that needs verification.
+		/// </summary>
+		ok, empty, malfunction, not_available, needs_verification
 	}//state
 }///namespace DrabeTix.Data.Xml
