@@ -7,7 +7,7 @@ namespace Nordaza.Scan.DocumentModel
   /// <summary>
   /// Summary description for AttrBinary.
   /// </summary>
-  public class AttrBinary : IPersistableItemImpl, IAttrBinary
+  public class AttrBinary : IPersistableItemImpl, IAttrBinary, IPageAttr, IDocAttr, IStockAttr
   {
     /// <summary>
     /// Null means not loaded; InternalAlloc sets an empty array, which counts as loaded.

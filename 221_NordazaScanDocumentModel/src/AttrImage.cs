@@ -170,7 +170,7 @@ namespace Nordaza.Scan.DocumentModel
   }
   #endregion
 
-  public class AttrImage : IPersistableItemImpl, IAttrImage
+  public class AttrImage : IPersistableItemImpl, IAttrImage, IPageAttr
   {
     #region Private Data
     /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
 using XImaging;
-using Nordaza.Scan.COM_API;
 using Nordaza.Clients.CommonLibrary;
 using XImagingDiag;
 using System.Diagnostics;

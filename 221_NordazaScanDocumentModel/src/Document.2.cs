@@ -5,7 +5,6 @@ using System.Collections;
 using System.Globalization;
 using System.Diagnostics;
 
-using Nordaza.Arc.ExceptionMgmt;
 using Nordaza.Clients.CommonLibrary;
 namespace Nordaza.Scan.DocumentModel
 {

@@ -1,4 +1,3 @@
-using Nordaza.Arc.ExceptionMgmt;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

@@ -3,11 +3,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Windows.Forms;
-using ObjectLinks;
-using SystemParams;
 using Nordaza;
-using Nordaza.Storage;
-using Nordaza.ScanDocument;
 
 namespace Nordaza.Scan.DocumentModel
 {

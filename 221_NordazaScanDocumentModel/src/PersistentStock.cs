@@ -1207,7 +1207,7 @@ namespace Nordaza.Scan.DocumentModel
               case Action.Create:
                 item.Removed();
                 break;
-              case Action.Modify:
+              case Action.Update:
               case Action.Delete:
                 item.Modified();
                 break;
@@ -1247,7 +1247,7 @@ namespace Nordaza.Scan.DocumentModel
             switch (action.Value)
             {
               case Action.Create:
-              case Action.Modify:
+              case Action.Update:
                 item.Modified();
                 break;
               case Action.Delete:

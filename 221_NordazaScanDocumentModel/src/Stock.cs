@@ -4,7 +4,6 @@ using System.Collections;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 
-using Nordaza.Arc.ExceptionMgmt;
 using Nordaza.Clients.CommonLibrary;
 
 namespace Nordaza.Scan.DocumentModel
