@@ -5,7 +5,7 @@ using System.Runtime.InteropServices;
 using Nordaza.Clients.ConfigManager;
 
 using XImaging;
-using XImaging.EncodeTiff;
+using static XImaging.EncodeTiff;
 
 namespace Nordaza.Scan.Export
 {

@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.Collections;
 
 using XImaging;
-using Nordaza.SharedCode.ConfigManager;
 using Nordaza.Clients.CommonLibrary;
 
 namespace Nordaza.Scan.Export

@@ -6,11 +6,10 @@ using System.Runtime.InteropServices;
 
 using Nordaza.Scan.DocumentModel;
 
-using Nordaza.Imaging;
 
 using XImaging;
-using XImaging.EncodeJpeg;
-using XImaging.EncodeTiff;
+using static XImaging.EncodeJpeg;
+using static XImaging.EncodeTiff;
 
 
 namespace Nordaza.Scan.Export

@@ -5,7 +5,6 @@ using System.Drawing;
 using PixTools;
 using PixTools.PixCore;
 using PixTools.PixImaging;
-using PixTools.PixScan;
 using XImaging;
 
 namespace Nordaza.Scan.Export

@@ -75,10 +75,17 @@ namespace Nordaza.Clients.ConfigManager
 		}
 	}
 
-	/// <summary>Marks a field that ConfigNodeOperations copies to and from the value of this name.</summary>
-	[AttributeUsage(AttributeTargets.Field)]
+	/// <summary>
+	/// Marks a field that ConfigNodeOperations copies to and from the value of this name; on a
+	/// class, every public field under its own name.
+	/// </summary>
+	[AttributeUsage(AttributeTargets.Field | AttributeTargets.Class)]
 	public class ConfigNodeValueAttribute : Attribute
 	{
+		public ConfigNodeValueAttribute()
+		{
+		}
+
 		public ConfigNodeValueAttribute(string name)
 		{
 			Name = name;
@@ -92,6 +99,12 @@ namespace Nordaza.Clients.ConfigManager
 	{
 		private static void ForEachValue(object obj, Action<FieldInfo, string> action)
 		{
+			if (obj.GetType().IsDefined(typeof(ConfigNodeValueAttribute), false))
+			{
+				foreach (FieldInfo field in obj.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
+					action(field, field.Name);
+				return;
+			}
 			for (Type type = obj.GetType(); type != null; type = type.BaseType)
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					foreach (ConfigNodeValueAttribute attribute in field.GetCustomAttributes(typeof(ConfigNodeValueAttribute), false))
@@ -130,7 +143,7 @@ namespace Nordaza.Clients.ConfigManager
 					if (mustExist) throw;
 					return;
 				}
-				field.SetValue(obj, Convert.ChangeType(value, field.FieldType));
+				field.SetValue(obj, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, Convert.ToString(value)) : Convert.ChangeType(value, field.FieldType));
 			});
 		}
 	}

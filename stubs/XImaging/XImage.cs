@@ -39,6 +39,11 @@ namespace XImaging
 		private Bitmap m_bitmap;
 		private byte[] m_data;
 
+		internal XImage(Bitmap bitmap, bool own)
+		{
+			m_bitmap = bitmap;
+		}
+
 		public XImage(Bitmap bitmap)
 		{
 			m_bitmap = new Bitmap(bitmap);
@@ -164,39 +169,36 @@ namespace XImaging
 			{
 				if (m_data == null)
 				{
-					m_data = Encode(ImageFormat.Png, null);
+					using (MemoryStream stream = new MemoryStream())
+					{
+						m_bitmap.Save(stream, ImageFormat.Png);
+						m_data = stream.ToArray();
+					}
 				}
 				return m_data;
 			}
 		}
 
-		public byte[] Save(EncodeTiff encoder)
-		{
-			return Encode(ImageFormat.Tiff, null);
-		}
-
-		public byte[] Save(EncodeJpeg encoder)
-		{
-			EncoderParameters parameters = new EncoderParameters(1);
-			parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)encoder.Quality);
-			return Encode(ImageFormat.Jpeg, parameters);
-		}
-
-		private byte[] Encode(ImageFormat format, EncoderParameters parameters)
+		/// <summary>
+		/// The image encoded as the format says.
+		/// </summary>
+		public byte[] Save(EncodeFormat format)
 		{
 			using (MemoryStream stream = new MemoryStream())
 			{
-				if (parameters == null)
-				{
-					m_bitmap.Save(stream, format);
-				}
-				else
-				{
-					ImageCodecInfo codec = Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.FormatID == format.Guid);
-					m_bitmap.Save(stream, codec, parameters);
-				}
+				format.Write(m_bitmap, stream);
 				return stream.ToArray();
 			}
+		}
+
+		/// <summary>
+		/// Writes the image to the file as the format says; returns the file's size.
+		/// </summary>
+		public long Save(string fileName, EncodeFormat format)
+		{
+			byte[] data = Save(format);
+			File.WriteAllBytes(fileName, data);
+			return data.Length;
 		}
 
 		public string BuildMessage(string text)
@@ -215,31 +217,109 @@ namespace XImaging
 	}
 
 	/// <summary>
+	/// The base of the encoders: how an image is written to a file.
+	/// </summary>
+	public abstract class EncodeFormat : IDisposable
+	{
+		internal void Write(Bitmap bitmap, Stream stream)
+		{
+			ImageCodecInfo codec = Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.FormatID == FileFormat.Guid);
+			EncoderParameters parameters = Parameters(bitmap);
+			if (codec == null || parameters == null)
+			{
+				bitmap.Save(stream, FileFormat);
+			}
+			else
+			{
+				bitmap.Save(stream, codec, parameters);
+			}
+		}
+
+		internal abstract ImageFormat FileFormat { get; }
+
+		internal virtual EncoderParameters Parameters(Bitmap bitmap)
+		{
+			return null;
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+
+	/// <summary>
 	/// The TIFF encoder settings of the imaging library.
 	/// </summary>
-	public class EncodeTiff
+	public class EncodeTiff : EncodeFormat
 	{
 		public enum Compression
 		{
 			TIFF_COMPRESSION_NONE = 1,
 			CCITT_T4 = 3,
 			CCITT_T6 = 4,
+			G4 = 4,
 			TIFF_COMPRESSION_LZW = 5,
+			Jpeg = 7,
 		}
 
-		public EncodeTiff(Compression compression)
+		public EncodeTiff() : this(Compression.TIFF_COMPRESSION_LZW)
+		{
+		}
+
+		public EncodeTiff(Compression compression) : this(compression, 10)
+		{
+		}
+
+		public EncodeTiff(Compression compression, int colorCompression)
 		{
 			TiffCompression = compression;
+			ColorCompression = colorCompression;
 		}
 
 		public Compression TiffCompression { get; set; }
+		public int ColorCompression { get; set; }
+
+		/// <summary>
+		/// Where the compression does not fit the image (CCITT for more than one bit), LZW is used.
+		/// </summary>
+		public bool UseMoreSuitableCompression { get; set; }
+
+		internal override ImageFormat FileFormat
+		{
+			get { return ImageFormat.Tiff; }
+		}
+
+		internal override EncoderParameters Parameters(Bitmap bitmap)
+		{
+			EncoderValue value;
+			switch (TiffCompression)
+			{
+				case Compression.TIFF_COMPRESSION_NONE: value = EncoderValue.CompressionNone; break;
+				case Compression.CCITT_T4: value = EncoderValue.CompressionCCITT3; break;
+				case Compression.CCITT_T6: value = EncoderValue.CompressionCCITT4; break;
+				default: value = EncoderValue.CompressionLZW; break;
+			}
+			if ((value == EncoderValue.CompressionCCITT3 || value == EncoderValue.CompressionCCITT4)
+				&& bitmap.PixelFormat != PixelFormat.Format1bppIndexed)
+			{
+				value = EncoderValue.CompressionLZW;
+			}
+			EncoderParameters parameters = new EncoderParameters(1);
+			parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Compression, (long)value);
+			return parameters;
+		}
 	}
 
 	/// <summary>
-	/// The JPEG encoder settings of the imaging library; the level is 1 (best) to 5.
+	/// The JPEG encoder settings of the imaging library; the level is 1 (best) to 5, or a
+	/// compression step of 0 to 100.
 	/// </summary>
-	public class EncodeJpeg
+	public class EncodeJpeg : EncodeFormat
 	{
+		public EncodeJpeg() : this(2)
+		{
+		}
+
 		public EncodeJpeg(int level)
 		{
 			Level = level;
@@ -249,7 +329,254 @@ namespace XImaging
 
 		public int Quality
 		{
-			get { return Math.Max(10, 100 - (Level - 1) * 20); }
+			get { return Level > 5 ? Math.Max(10, 100 - Level) : Math.Max(10, 100 - (Level - 1) * 20); }
 		}
+
+		internal override ImageFormat FileFormat
+		{
+			get { return ImageFormat.Jpeg; }
+		}
+
+		internal override EncoderParameters Parameters(Bitmap bitmap)
+		{
+			EncoderParameters parameters = new EncoderParameters(1);
+			parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Quality, (long)Quality);
+			return parameters;
+		}
+	}
+
+	/// <summary>
+	/// The JPEG 2000 encoder of the imaging library; System.Drawing has no JPEG 2000 codec, so the
+	/// image is written as PNG (lossless) here.
+	/// </summary>
+	public class EncodeJpeg2000 : EncodeFormat
+	{
+		public int CompressionRate { get; set; }
+
+		internal override ImageFormat FileFormat
+		{
+			get { return ImageFormat.Png; }
+		}
+	}
+
+	/// <summary>
+	/// Converts images to 1 (black and white), 8 (gray) or 24 (colour) bits per sample.
+	/// </summary>
+	public class ColorDepthConvertor
+	{
+		private readonly int m_bpp;
+
+		public ColorDepthConvertor(int bpp)
+		{
+			m_bpp = bpp;
+		}
+
+		public XImage Process(XImage image)
+		{
+			Bitmap source = image.Bitmap;
+			Bitmap target;
+			if (m_bpp == 1 || m_bpp == 8)
+			{
+				PixelFormat format = m_bpp == 1 ? PixelFormat.Format1bppIndexed : PixelFormat.Format8bppIndexed;
+				target = new Bitmap(source.Width, source.Height, format);
+				if (m_bpp == 8)
+				{
+					ColorPalette palette = target.Palette;
+					for (int i = 0; i < 256; i++)
+					{
+						palette.Entries[i] = Color.FromArgb(i, i, i);
+					}
+					target.Palette = palette;
+				}
+				BitmapData data = target.LockBits(new Rectangle(0, 0, source.Width, source.Height), ImageLockMode.WriteOnly, format);
+				byte[] row = new byte[data.Stride];
+				for (int y = 0; y < source.Height; y++)
+				{
+					Array.Clear(row, 0, row.Length);
+					for (int x = 0; x < source.Width; x++)
+					{
+						Color c = source.GetPixel(x, y);
+						int gray = (c.R * 299 + c.G * 587 + c.B * 114) / 1000;
+						if (m_bpp == 8)
+						{
+							row[x] = (byte)gray;
+						}
+						else if (gray >= 128)
+						{
+							row[x >> 3] |= (byte)(0x80 >> (x & 7));
+						}
+					}
+					Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
+				}
+				target.UnlockBits(data);
+			}
+			else
+			{
+				target = new Bitmap(source.Width, source.Height, PixelFormat.Format24bppRgb);
+				using (Graphics g = Graphics.FromImage(target))
+				{
+					g.DrawImage(source, 0, 0, source.Width, source.Height);
+				}
+			}
+			target.SetResolution(source.HorizontalResolution, source.VerticalResolution);
+			return new XImage(target, true);
+		}
+	}
+
+	/// <summary>
+	/// A multi-page TIFF file made of single-page TIFF files.
+	/// </summary>
+	public class MPTiff : IDisposable
+	{
+		private readonly string m_fileName;
+		private readonly System.Collections.Generic.List<string> m_pages = new System.Collections.Generic.List<string>();
+
+		public MPTiff(string fileName, uint pageCount, int flags)
+		{
+			m_fileName = fileName;
+		}
+
+		public void Add(string pageFile)
+		{
+			m_pages.Add(pageFile);
+		}
+
+		/// <summary>
+		/// Writes the file; returns its size.
+		/// </summary>
+		public long Close()
+		{
+			ImageCodecInfo codec = Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.FormatID == ImageFormat.Tiff.Guid);
+			Bitmap first = null;
+			System.Collections.Generic.List<Bitmap> loaded = new System.Collections.Generic.List<Bitmap>();
+			try
+			{
+				foreach (string page in m_pages)
+				{
+					Bitmap bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(page)));
+					loaded.Add(bitmap);
+					EncoderParameters parameters = new EncoderParameters(1);
+					if (first == null)
+					{
+						first = bitmap;
+						parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
+						first.Save(m_fileName, codec, parameters);
+					}
+					else
+					{
+						parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
+						first.SaveAdd(bitmap, parameters);
+					}
+				}
+				if (first != null)
+				{
+					EncoderParameters flush = new EncoderParameters(1);
+					flush.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.Flush);
+					first.SaveAdd(flush);
+				}
+			}
+			finally
+			{
+				foreach (Bitmap bitmap in loaded)
+				{
+					bitmap.Dispose();
+				}
+			}
+			return File.Exists(m_fileName) ? new FileInfo(m_fileName).Length : 0;
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+
+	/// <summary>
+	/// A PDF file with one JPEG image a page.
+	/// </summary>
+	public class Pdf : IDisposable
+	{
+		private readonly string m_fileName;
+		private readonly System.Collections.Generic.List<XImage> m_pages = new System.Collections.Generic.List<XImage>();
+
+		public Pdf(string fileName, uint pageCount)
+		{
+			m_fileName = fileName;
+			JpegQuality = 75;
+		}
+
+		public int JpegQuality { get; set; }
+
+		public void Add(XImage image)
+		{
+			m_pages.Add(image);
+		}
+
+		/// <summary>
+		/// Writes the file; returns its size.
+		/// </summary>
+		public long Close()
+		{
+			System.Collections.Generic.List<long> offsets = new System.Collections.Generic.List<long>();
+			using (FileStream file = File.Create(m_fileName))
+			{
+				Action<string> write = text => { byte[] b = System.Text.Encoding.ASCII.GetBytes(text); file.Write(b, 0, b.Length); };
+				int count = m_pages.Count;
+				write("%PDF-1.4\n");
+				offsets.Add(file.Position);
+				write("1 0 obj << /Type /Catalog /Pages 2 0 R >> endobj\n");
+				offsets.Add(file.Position);
+				System.Text.StringBuilder kids = new System.Text.StringBuilder();
+				for (int i = 0; i < count; i++)
+				{
+					kids.AppendFormat("{0} 0 R ", 3 + i * 3);
+				}
+				write(string.Format("2 0 obj << /Type /Pages /Kids [{0}] /Count {1} >> endobj\n", kids, count));
+				for (int i = 0; i < count; i++)
+				{
+					XImage image = m_pages[i];
+					int page = 3 + i * 3;
+					float width = image.Width * 72f / Math.Max(1, image.HorizontalResolution);
+					float height = image.Height * 72f / Math.Max(1, image.VerticalResolution);
+					string w = width.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+					string h = height.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
+					byte[] jpeg = image.Save(new EncodeJpeg(100 - JpegQuality));
+					string content = string.Format("q {0} 0 0 {1} 0 0 cm /Im0 Do Q", w, h);
+					offsets.Add(file.Position);
+					write(string.Format("{0} 0 obj << /Type /Page /Parent 2 0 R /MediaBox [0 0 {1} {2}] /Resources << /XObject << /Im0 {3} 0 R >> >> /Contents {4} 0 R >> endobj\n", page, w, h, page + 1, page + 2));
+					offsets.Add(file.Position);
+					write(string.Format("{0} 0 obj << /Type /XObject /Subtype /Image /Width {1} /Height {2} /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /DCTDecode /Length {3} >> stream\n", page + 1, image.Width, image.Height, jpeg.Length));
+					file.Write(jpeg, 0, jpeg.Length);
+					write("\nendstream endobj\n");
+					offsets.Add(file.Position);
+					write(string.Format("{0} 0 obj << /Length {1} >> stream\n{2}\nendstream endobj\n", page + 2, content.Length, content));
+				}
+				long xref = file.Position;
+				write(string.Format("xref\n0 {0}\n0000000000 65535 f \n", offsets.Count + 1));
+				foreach (long offset in offsets)
+				{
+					write(offset.ToString("0000000000") + " 00000 n \n");
+				}
+				write(string.Format("trailer << /Size {0} /Root 1 0 R >>\nstartxref\n{1}\n%%EOF\n", offsets.Count + 1, xref));
+				return file.Length;
+			}
+		}
+
+		public void Dispose()
+		{
+		}
+	}
+}
+
+namespace XImaging
+{
+	/// <summary>
+	/// The colour models of XImage.ColorModel by their plain names.
+	/// </summary>
+	public static class ColorModel
+	{
+		public const XIMG_COLOR_MODEL Unknown = XIMG_COLOR_MODEL.XIMG_CM_UNKNOWN;
+		public const XIMG_COLOR_MODEL Bitonal = XIMG_COLOR_MODEL.XIMG_CM_BW;
+		public const XIMG_COLOR_MODEL Greyscale = XIMG_COLOR_MODEL.XIMG_CM_GRAY;
+		public const XIMG_COLOR_MODEL Rgb = XIMG_COLOR_MODEL.XIMG_CM_RGB;
 	}
 }
