@@ -14,11 +14,17 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>Throws MissingValueException when the value is not there.</summary>
 		string GetString(string name);
 		void SetString(string name, string value);
+		/// <summary>Throws MissingValueException when the value is not there.</summary>
+		bool GetBool(string name);
+		void SetBool(string name, bool value);
+		string[] GetValueNames();
+		string[] GetSubNodeNames();
 	}
 
 	public enum RegistryRoot
 	{
 		HKLM,
+		LocalMachine = HKLM,
 	}
 
 	public class MissingValueException : Exception
@@ -26,8 +32,76 @@ namespace Nordaza.Clients.ConfigManager
 		public MissingValueException(string name) : base("Missing configuration value: " + name) { }
 	}
 
+	/// <summary>The values of a node by name; the node kinds keep them in their own place.</summary>
+	public abstract class ConfigNodeBase : IConfigNode
+	{
+		public abstract IConfigNode GetSubNode(string name);
+		internal abstract object GetValue(string name);
+		internal abstract void SetValue(string name, object value);
+		public abstract string[] GetValueNames();
+		public abstract string[] GetSubNodeNames();
+
+		public string GetString(string name)
+		{
+			return Convert.ToString(GetValue(name));
+		}
+
+		public void SetString(string name, string value)
+		{
+			SetValue(name, value);
+		}
+
+		/// <summary>A bool is kept as the number 1 or 0.</summary>
+		public bool GetBool(string name)
+		{
+			return Convert.ToInt32(GetValue(name)) != 0;
+		}
+
+		public void SetBool(string name, bool value)
+		{
+			SetValue(name, value ? 1 : 0);
+		}
+	}
+
+	/// <summary>A configuration node held in memory, with its sub-nodes.</summary>
+	public class MemoryConfigNode : ConfigNodeBase
+	{
+		private readonly System.Collections.Generic.Dictionary<string, object> m_values = new System.Collections.Generic.Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+		private readonly System.Collections.Generic.Dictionary<string, MemoryConfigNode> m_nodes = new System.Collections.Generic.Dictionary<string, MemoryConfigNode>(StringComparer.OrdinalIgnoreCase);
+
+		public override IConfigNode GetSubNode(string name)
+		{
+			MemoryConfigNode node;
+			if (!m_nodes.TryGetValue(name, out node))
+				m_nodes[name] = node = new MemoryConfigNode();
+			return node;
+		}
+
+		internal override object GetValue(string name)
+		{
+			object value;
+			if (!m_values.TryGetValue(name, out value)) throw new MissingValueException(name);
+			return value;
+		}
+
+		internal override void SetValue(string name, object value)
+		{
+			m_values[name] = value;
+		}
+
+		public override string[] GetValueNames()
+		{
+			return new System.Collections.Generic.List<string>(m_values.Keys).ToArray();
+		}
+
+		public override string[] GetSubNodeNames()
+		{
+			return new System.Collections.Generic.List<string>(m_nodes.Keys).ToArray();
+		}
+	}
+
 	/// <summary>A configuration node kept as the registry key root\path.</summary>
-	public class RegistryConfigNode : IConfigNode
+	public class RegistryConfigNode : ConfigNodeBase
 	{
 		private readonly RegistryRoot m_root;
 		private readonly string m_path;
@@ -43,12 +117,12 @@ namespace Nordaza.Clients.ConfigManager
 			get { return Registry.LocalMachine; }
 		}
 
-		public IConfigNode GetSubNode(string name)
+		public override IConfigNode GetSubNode(string name)
 		{
 			return new RegistryConfigNode(m_root, m_path + "\\" + name);
 		}
 
-		internal object GetValue(string name)
+		internal override object GetValue(string name)
 		{
 			using (RegistryKey key = BaseKey.OpenSubKey(m_path))
 			{
@@ -58,20 +132,22 @@ namespace Nordaza.Clients.ConfigManager
 			}
 		}
 
-		internal void SetValue(string name, object value)
+		internal override void SetValue(string name, object value)
 		{
 			using (RegistryKey key = BaseKey.CreateSubKey(m_path))
 				key.SetValue(name, value);
 		}
 
-		public string GetString(string name)
+		public override string[] GetValueNames()
 		{
-			return Convert.ToString(GetValue(name));
+			using (RegistryKey key = BaseKey.OpenSubKey(m_path))
+				return key == null ? new string[0] : key.GetValueNames();
 		}
 
-		public void SetString(string name, string value)
+		public override string[] GetSubNodeNames()
 		{
-			SetValue(name, value);
+			using (RegistryKey key = BaseKey.OpenSubKey(m_path))
+				return key == null ? new string[0] : key.GetSubKeyNames();
 		}
 	}
 
@@ -114,7 +190,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>Writes the fields of obj into node; bools and integers as numbers, the rest as text.</summary>
 		public static void Transform(IConfigNode node, object obj)
 		{
-			RegistryConfigNode target = (RegistryConfigNode)node;
+			ConfigNodeBase target = (ConfigNodeBase)node;
 			ForEachValue(obj, (field, name) =>
 			{
 				object value = field.GetValue(obj);
@@ -130,7 +206,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// </summary>
 		public static void Transform(object obj, IConfigNode node, bool mustExist)
 		{
-			RegistryConfigNode source = (RegistryConfigNode)node;
+			ConfigNodeBase source = (ConfigNodeBase)node;
 			ForEachValue(obj, (field, name) =>
 			{
 				object value;
@@ -145,6 +221,17 @@ namespace Nordaza.Clients.ConfigManager
 				}
 				field.SetValue(obj, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, Convert.ToString(value)) : Convert.ChangeType(value, field.FieldType));
 			});
+		}
+
+		/// <summary>Copies the values and sub-nodes of source into target.</summary>
+		public static void Copy(IConfigNode target, IConfigNode source)
+		{
+			ConfigNodeBase from = (ConfigNodeBase)source;
+			ConfigNodeBase to = (ConfigNodeBase)target;
+			foreach (string name in from.GetValueNames())
+				to.SetValue(name, from.GetValue(name));
+			foreach (string name in from.GetSubNodeNames())
+				Copy(to.GetSubNode(name), from.GetSubNode(name));
 		}
 	}
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Windows.Forms;
 using Nordaza.Clients.CommonLibrary;
-using Nordaza.Clients.CommonControls;
-using Nordaza.Clients.DocumentModelLibrary;
 
 namespace Nordaza.Scan.App.Scripting
 {

@@ -1,7 +1,6 @@
 using Nordaza.Clients.ConfigManager;
 using Nordaza.Scan.ScanCore;
 using Nordaza.Scan.DocumentModel;
-using Nordaza.Scan.DocumentModel.Composite;
 
 namespace Nordaza.Scan.ScanProcessing
 {

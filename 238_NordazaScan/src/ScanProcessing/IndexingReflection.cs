@@ -63,7 +63,7 @@ namespace Nordaza.Scan.ScanProcessing
 			  // every other type needs a parameterless constructor.
 			  if(strClassName == "DocumentProxy" )
         {
-          clsInst = Activator.CreateInstance(cls, new object[]{ScriptType.Archive});
+          clsInst = Activator.CreateInstance(cls, new object[]{ScriptType.PreArchive});
         }
         else
         {

@@ -1,5 +1,6 @@
 namespace Nordaza.Scan.ScanCore.Operations
 {
+	using System;
 	using System.Runtime.InteropServices;
 	using Nordaza.Scan.DocumentModel;
 	using Nordaza.Scan.Export;

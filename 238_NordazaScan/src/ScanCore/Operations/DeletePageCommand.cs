@@ -1,8 +1,6 @@
 using System;
 using Nordaza.Scan.DocumentModel;
-using Nordaza.Scan.DocumentModel.Filter;
 using Nordaza.Scan.ScanCore;
-using Nordaza.Scan.ScanCore.DocumentModel;
 
 using System.Windows.Forms;
 

@@ -39,7 +39,7 @@ namespace Nordaza.Scan.ScanCore.Operations
 			return new InteractiveCommand(new PageProcessingCommand(selection, processor, callback), null);
 		}
 
-		public IInteractiveCommand Separate(IDocumentSelection selection, IPageProcessor processor, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand Separate(IDocumentSelection selection, IPageProcessor processor, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new SeparationProcessingCommand(selection, processor, callback), null);
 		}
@@ -48,27 +48,27 @@ namespace Nordaza.Scan.ScanCore.Operations
 		/// The method name is spelled this way as part of ICommandWithCallbackFactory; renaming it
 		/// here alone breaks the interface implementation.
 		/// </summary>
-		public IInteractiveCommand Clasify(IDocumentSelection selection, IPageProcessor processor, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand Clasify(IDocumentSelection selection, IPageProcessor processor, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new ClasifyProcessingCommand(selection, processor, callback), null);
 		}
 
-		public IInteractiveCommand Erase(IDocumentSelection selection, IPageProcessor processor, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand Erase(IDocumentSelection selection, IPageProcessor processor, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new EraseProcessingCommand(selection, processor, callback), null);
 		}
 
-		public IInteractiveCommand Delete(IDocumentSelection selection, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand Delete(IDocumentSelection selection, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new DeletePageCommand(selection, callback), null);
 		}
 
-		public IInteractiveCommand DeleteMarked(IDocumentSelection selection, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand DeleteMarked(IDocumentSelection selection, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new DeleteMarkedPagesCommand(selection, callback), null);
 		}
 
-		public IInteractiveCommand Join(IDocumentSelection selection, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand Join(IDocumentSelection selection, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new JoinDocumentsOperation(selection, callback), null);
 		}
@@ -77,7 +77,7 @@ namespace Nordaza.Scan.ScanCore.Operations
 		/// Parent is a raw window handle so COM callers can supply it; ExportCommand uses it to own
 		/// its error message boxes.
 		/// </summary>
-		public IInteractiveCommand Export(IExportCommandConfig config, IDocumentSelection selection, Nordaza.Scan.ScanCore.IManualOperationCallback callback, IntPtr parent )
+		public IInteractiveCommand Export(IExportCommandConfig config, IDocumentSelection selection, IManualOperationCallback callback, IntPtr parent )
 		{
 			return new InteractiveCommand(new ExportCommand(config, selection, callback, parent), null);
 		}
@@ -87,59 +87,59 @@ namespace Nordaza.Scan.ScanCore.Operations
 			return new InteractiveCommand( new SendCommand(config, selection, callback, parent ), null );
 		}
 
-		public IInteractiveCommand Sort(ISortCommandConfig config, IDocumentSelection selection, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand Sort(ISortCommandConfig config, IDocumentSelection selection, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new SortCommand(config, selection, callback), null);
 		}
 
-		public IInteractiveCommand Reverse(IDocumentSelection selection, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand Reverse(IDocumentSelection selection, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new ReverseCommand(selection, callback), null);
 		}
 
-		public IInteractiveCommand Merge(IDocumentSelection selection, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand Merge(IDocumentSelection selection, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new MergeCommand(selection, callback), null);
 		}
 
-		public IInteractiveCommand SeparateBefore(IDocumentSelection selection, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand SeparateBefore(IDocumentSelection selection, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new SeparateBeforeCommand(selection, callback), null);
 		}
 
-		public IInteractiveCommand Homogenize(IDocumentSelection selection, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand Homogenize(IDocumentSelection selection, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new HomogenizeCommand(selection, callback), null);
 		}
 
-		public IInteractiveCommand SortGuiness(IDocumentSelection selection, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand SortGuiness(IDocumentSelection selection, IManualOperationCallback callback)
 		{
 			// The method and the command class share the name SortGuiness; the call builds the
 			// command class, not a recursive call.
 			return new InteractiveCommand(new SortGuiness(selection, callback), null);
 		}
 
-		public IInteractiveCommand ToggleMarker(IDocumentSelection selection, string marker, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand ToggleMarker(IDocumentSelection selection, string marker, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new ToggleMarkerCommand(selection, marker, callback), null);
 		}
 
-		public IInteractiveCommand MoveToGroup(IDocumentSelection selection, string groupName, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand MoveToGroup(IDocumentSelection selection, string groupName, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new MoveToGroupCommand(selection, groupName, callback), null);
 		}
 
-		public IInteractiveCommand MoveToBatch(IDocumentSelection selection, string batchName, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand MoveToBatch(IDocumentSelection selection, string batchName, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new MoveToBatchCommand(selection, batchName, callback), null);
 		}
 
-		public IInteractiveCommand MoveToFolder(IDocumentSelection selection, string folderName, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand MoveToFolder(IDocumentSelection selection, string folderName, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new MoveToFolderCommand(selection, folderName, callback), null);
 		}
 
-		public IInteractiveCommand SetDocumentIndex(IDocumentSelection selection, string docIndex, Nordaza.Scan.ScanCore.IManualOperationCallback callback)
+		public IInteractiveCommand SetDocumentIndex(IDocumentSelection selection, string docIndex, IManualOperationCallback callback)
 		{
 			return new InteractiveCommand(new SetDocumentIndexCommand(selection, docIndex, callback), null);
 		}

@@ -4,19 +4,10 @@ using System.Windows.Forms;
 
 using Nordaza.Clients.ConfigManager;
 using Nordaza.Scan.DocumentModel;
-using Nordaza.Scan.ScanAppUtils;
 
 namespace Nordaza.Scan.ScanCore.Operations
 {
 	#region Configuration
-	public interface ISortCommandConfig : ICoreConfig
-	{
-		int TargetIndex { get; set; }
-		bool PositionBefore { get; set; }
-
-		DialogResult ConfigureWithParent(IntPtr parent, int documentCount, int firstSelected);
-	}
-
 	[ComVisible(true)]
 	[Guid("3DBE313B-684C-42ba-B488-7B1809252327")]
 	public class SortCommandConfig : ISortCommandConfig

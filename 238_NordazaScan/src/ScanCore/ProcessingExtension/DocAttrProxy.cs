@@ -1,7 +1,4 @@
 using Nordaza.Clients.CommonLibrary;
-using Nordaza.Clients.ExportLibrary;
-using Nordaza.Clients.ConfigManager.Exceptions;
-using Ivscan = Interop.TaskScheduler;
 using System.IO.Compression;
 
 namespace Nordaza.Scan.ScanCore.ProcessingExtension

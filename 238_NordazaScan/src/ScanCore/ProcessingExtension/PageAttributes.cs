@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using Nordaza.Clients.CommonLibrary;
-using Nordaza.Clients.ExportLibrary;
 
 namespace Nordaza.Scan.ScanCore.ProcessingExtension
 {
