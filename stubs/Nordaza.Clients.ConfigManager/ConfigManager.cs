@@ -175,7 +175,13 @@ namespace Nordaza.Clients.ConfigManager
 	{
 		private static void ForEachValue(object obj, Action<FieldInfo, string> action)
 		{
-			if (obj.GetType().IsDefined(typeof(ConfigNodeValueAttribute), false))
+			// A class marked as a whole, or one without any marked field (a plain settings record),
+			// is copied by its public fields under their own names.
+			bool anyMarked = false;
+			for (Type type = obj.GetType(); type != null; type = type.BaseType)
+				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					anyMarked |= field.IsDefined(typeof(ConfigNodeValueAttribute), false);
+			if (obj.GetType().IsDefined(typeof(ConfigNodeValueAttribute), false) || !anyMarked)
 			{
 				foreach (FieldInfo field in obj.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public))
 					action(field, field.Name);
@@ -194,6 +200,7 @@ namespace Nordaza.Clients.ConfigManager
 			ForEachValue(obj, (field, name) =>
 			{
 				object value = field.GetValue(obj);
+				if (IsRecord(field.FieldType)) { if (value != null) Transform(node.GetSubNode(name), value); return; }
 				if (value is bool) target.SetValue(name, (bool)value ? 1 : 0);
 				else if (value is int) target.SetValue(name, value);
 				else target.SetValue(name, Convert.ToString(value));
@@ -210,6 +217,7 @@ namespace Nordaza.Clients.ConfigManager
 			ForEachValue(obj, (field, name) =>
 			{
 				object value;
+				if (IsRecord(field.FieldType)) { value = field.GetValue(obj); if (value != null) Transform(value, node.GetSubNode(name), mustExist); return; }
 				try
 				{
 					value = source.GetValue(name);
@@ -221,6 +229,12 @@ namespace Nordaza.Clients.ConfigManager
 				}
 				field.SetValue(obj, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, Convert.ToString(value)) : Convert.ChangeType(value, field.FieldType));
 			});
+		}
+
+		/// <summary>A field of a class type other than text is a record of its own, kept in a sub-node.</summary>
+		private static bool IsRecord(Type type)
+		{
+			return type.IsClass && type != typeof(string) && !type.IsArray;
 		}
 
 		/// <summary>Copies the values and sub-nodes of source into target.</summary>

@@ -442,47 +442,58 @@ namespace XImaging
 		}
 
 		/// <summary>
-		/// Writes the file; returns its size.
+		/// Writes the file, one uncompressed RGB page (IFD) for each page file; returns its size.
 		/// </summary>
 		public long Close()
 		{
-			ImageCodecInfo codec = Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.FormatID == ImageFormat.Tiff.Guid);
-			Bitmap first = null;
-			System.Collections.Generic.List<Bitmap> loaded = new System.Collections.Generic.List<Bitmap>();
-			try
+			using (FileStream file = File.Create(m_fileName))
+			using (BinaryWriter writer = new BinaryWriter(file))
 			{
+				writer.Write(new byte[] { (byte)'I', (byte)'I', 42, 0 });
+				long nextIfdLink = file.Position;
+				writer.Write(0);
 				foreach (string page in m_pages)
 				{
-					Bitmap bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(page)));
-					loaded.Add(bitmap);
-					EncoderParameters parameters = new EncoderParameters(1);
-					if (first == null)
+					using (Bitmap bitmap = new Bitmap(new MemoryStream(File.ReadAllBytes(page))))
 					{
-						first = bitmap;
-						parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
-						first.Save(m_fileName, codec, parameters);
+						int width = bitmap.Width, height = bitmap.Height;
+						long pixels = file.Position;
+						for (int y = 0; y < height; y++)
+						{
+							for (int x = 0; x < width; x++)
+							{
+								Color c = bitmap.GetPixel(x, y);
+								writer.Write(c.R); writer.Write(c.G); writer.Write(c.B);
+							}
+						}
+						long bits = file.Position;
+						writer.Write((short)8); writer.Write((short)8); writer.Write((short)8);
+						long resolution = file.Position;
+						writer.Write((int)Math.Round(bitmap.HorizontalResolution)); writer.Write(1);
+						writer.Write((int)Math.Round(bitmap.VerticalResolution)); writer.Write(1);
+						long ifd = file.Position;
+						file.Position = nextIfdLink;
+						writer.Write((int)ifd);
+						file.Position = ifd;
+						// tag, type (3 short, 4 long, 5 rational), count, value
+						int[,] entries = {
+							{ 256, 4, 1, width }, { 257, 4, 1, height }, { 258, 3, 3, (int)bits }, { 259, 3, 1, 1 },
+							{ 262, 3, 1, 2 }, { 273, 4, 1, (int)pixels }, { 277, 3, 1, 3 }, { 278, 4, 1, height },
+							{ 279, 4, 1, width * height * 3 }, { 282, 5, 1, (int)resolution }, { 283, 5, 1, (int)resolution + 8 }, { 296, 3, 1, 2 } };
+						writer.Write((short)entries.GetLength(0));
+						for (int i = 0; i < entries.GetLength(0); i++)
+						{
+							writer.Write((short)entries[i, 0]); writer.Write((short)entries[i, 1]); writer.Write(entries[i, 2]);
+							if (entries[i, 1] == 3 && entries[i, 2] == 1) { writer.Write((short)entries[i, 3]); writer.Write((short)0); }
+							else writer.Write(entries[i, 3]);
+						}
+						nextIfdLink = file.Position;
+						writer.Write(0);
 					}
-					else
-					{
-						parameters.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
-						first.SaveAdd(bitmap, parameters);
-					}
 				}
-				if (first != null)
-				{
-					EncoderParameters flush = new EncoderParameters(1);
-					flush.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.Flush);
-					first.SaveAdd(flush);
-				}
+				writer.Flush();
+				return file.Length;
 			}
-			finally
-			{
-				foreach (Bitmap bitmap in loaded)
-				{
-					bitmap.Dispose();
-				}
-			}
-			return File.Exists(m_fileName) ? new FileInfo(m_fileName).Length : 0;
 		}
 
 		public void Dispose()
