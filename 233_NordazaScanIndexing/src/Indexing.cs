@@ -15,22 +15,11 @@ using BalloonCS;
 
 using Nordaza.Scan;
 using Nordaza.Scan.App;
-using Nordaza.Scan.App.Serialization;
-using Nordaza.Scan.Commands;
 using Nordaza.Scan.Areas;
 using Nordaza.Scan.DocumentModel;
 using Nordaza.Scan.Indexing;
 using Nordaza.Scan.Indexing.FieldTypes;
-using Nordaza.Scan.Indexing.ScriptUtils;
-using Nordaza.Scan.Imaging;
-using Nordaza.Scan.Indexing.Imaging;
-using Nordaza.Scan.Progress;
-using Nordaza.Scan.App.UI;
 using Nordaza.Scan.App.Scripting;
-using Nordaza.Scan.App.Libs.Scripting;
-using Nordaza.Scan.App.GUI;
-using Nordaza.Scan.Services;
-using Nordaza.Scan.Management;
 using Nordaza.Clients.CommonLibrary;
 using System.Text;
 

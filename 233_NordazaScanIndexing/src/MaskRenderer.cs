@@ -133,7 +133,7 @@ namespace Nordaza.Scan.Indexing
     /// Captions and lines go onto the parent at once, while the input control and buttons wait for
     /// PublishControls.
     /// </summary>
-    public void AddEditor(Nordaza.Scan.DocumentModel.Editor editor, bool bExtraSpace = false)
+    public void AddEditor(Editor editor, bool bExtraSpace = false)
     {
       m_Controls.Clear();
 
@@ -362,7 +362,7 @@ namespace Nordaza.Scan.Indexing
       m_Parent.Controls.Add(iconBox);
     }
 
-    public void PublishControls(Scan.DocumentModel.Editor editor)
+    public void PublishControls(Editor editor)
     {
       m_TopLine = m_Y;
 
@@ -478,7 +478,7 @@ namespace Nordaza.Scan.Indexing
     /// The second icon column (left 1+16+3=20) exists only when the constructor doubled the left
     /// margin. Tag links the icon back to its editor.
     /// </summary>
-    private void AddTklDependentIcon(Scan.DocumentModel.Editor editor)
+    private void AddTklDependentIcon(Editor editor)
     {
       var iconBox = new IconBox();
       iconBox.Icon = TKLDependentIcon;

@@ -171,5 +171,36 @@ namespace Enterprise.Tests
 			}
 			Assert.Single(Directory.GetFiles(Path.Combine(exportDir, "1")));
 		}
+
+		[Fact]
+		public void SetDocumentIndexCommandIndexesTheSelectedDocumentsAndTheIndexIsStored()
+		{
+			string dir = TestFiles.NewFolder();
+			using (PersistentStock stock = OpenStock(dir))
+			{
+				using (new StockWriteLock(stock))
+				{
+					AddDocument(stock, "a", 100);
+					AddDocument(stock, "b", 100);
+				}
+				IDocumentSelection selection = new SelectionFactory().CreateSelection(stock);
+				using (new StockReadLock(stock))
+				{
+					selection.AddDocument(stock.Stock.DocumentAt(1));
+				}
+				new SetDocumentIndexCommand(selection, "INV-2024-0815", new Callback()).Process();
+			}
+
+			using (PersistentStock stock = OpenStock(dir))
+			using (new StockReadLock(stock))
+			{
+				IDocumentIndex unindexed = stock.Stock.DocumentAt(0).DocumentIndex;
+				Assert.True(unindexed == null || string.IsNullOrEmpty(unindexed.Index));
+				IDocumentIndex index = stock.Stock.DocumentAt(1).DocumentIndex;
+				Assert.Equal("INV-2024-0815", index.Index);
+				Assert.True(index.IsValid);
+				Assert.False(index.IsRecognizedByRecognitor);
+			}
+		}
 	}
 }
