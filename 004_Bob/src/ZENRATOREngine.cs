@@ -11,8 +11,7 @@ using System.Data.Common;
 using System.Data.Linq;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
-using BobResult;
-using ZenratorRepository.Properties;
+using ContSelfAdapt;
 using IXRARIX.Base;
 using ProjectBaseIEE;
 
@@ -121,7 +120,7 @@ namespace Bob
         /// <summary>
         /// Ends the document.
         /// </summary>
-        public void EndDocument(String profileID, String sessionID, String requestID, String relation, bool asian, bool saveTempData, BobResult.BobResult[] results)
+        public void EndDocument(String profileID, String sessionID, String requestID, String relation, bool asian, bool saveTempData, BobResult[] results)
         {
             trace.WriteFinest("@start@ EndDocument");
             if (saveTempData)
@@ -161,7 +160,7 @@ namespace Bob
             trace.WriteFinest("@end@ EndDocument");
         }
 
-        private void SavePoolLocal(BobResult.BobResult[] results, Document doc, Repository.IRepo repo, String profileID, String sessionID, String requestID)
+        private void SavePoolLocal(BobResult[] results, Document doc, Repository.IRepo repo, String profileID, String sessionID, String requestID)
         {
             string ser = IXRARIX.Base.BaseHelper.Serialize(results, false).InnerXml;
 

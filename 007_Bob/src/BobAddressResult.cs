@@ -6,7 +6,6 @@ using System.Xml;
 
 using DrabeTix.Data.Xml;
 
-using ZENRATOR.Extension.CSharpUtil;
 
 namespace Bob
 {

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using Rectangle = System.Drawing.Rectangle;
 using System.Linq;
 using System.Xml.Serialization;
 using ZENRATOR.Table;

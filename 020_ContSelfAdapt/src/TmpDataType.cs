@@ -18,6 +18,24 @@ namespace ContSelfAdapt
 
         LogStart,
 
-        LogStop
+        LogStop,
+
+        FbMetaData,
+
+        FbFulltext,
+
+        FbAnalyseResult,
+
+        FileContent,
+
+        ExportLayout,
+
+        LayoutModel,
+
+        GEOWORDS,
+
+        TMP_IMAGE,
+
+        TMP_RESULT
     }
 }

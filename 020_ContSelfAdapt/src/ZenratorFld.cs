@@ -325,7 +325,7 @@ namespace ContSelfAdapt
         public static implicit operator double(ZenratorFld fld)
         {
             // Uses the current culture for parsing and throws on non-numeric text.
-            return Double.Parse(((Field)fld).Value);
+            return double.Parse(((Field)fld).Value);
         }
 
         // Konvertierung in den bool-Typ

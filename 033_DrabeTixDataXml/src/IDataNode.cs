@@ -217,6 +217,9 @@ namespace DrabeTix.Data.Xml {
 		/// The ART engine (155): a field added empty because the sample holds it and the extraction did not.
 		/// </summary>
 		Related,
+		Clipped,
+		Deleted,
+		Manual,
 
 		/// <summary>
 		/// The ART engine (155): a document accepted or rejected in learning.

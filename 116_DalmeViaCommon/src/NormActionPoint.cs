@@ -48,6 +48,12 @@ namespace DalmeVia.Common
         /// <summary>
         /// Action point before an OCR value of the raw data is looked up (InvoiceCENTER.Data).
         /// </summary>
-        BeforePatternCheck
+        BeforePatternCheck,
+        Reading,
+        PostDocument,
+        FinalizeCurrentDocument,
+        TABLECELL,
+        ltNoCheck,
+        ltUseAsIs
     }
 }

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Globalization;
 using System.Xml;
 using DrabeTix;
-using DrabeTix.Convert;
 using DrabeTix.USE;
 using DrabeTix.Diagnostics.Tracing;
 

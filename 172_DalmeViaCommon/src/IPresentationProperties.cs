@@ -47,7 +47,29 @@ namespace DalmeVia.Common
         ListBox,
         DataGrid,
         FieldGroup,
-        AmountTable
+        AmountTable,
+        AmountBlockVendorInvoice,
+        AmountBox,
+        CheckBox,
+        ComplexBarcode,
+        DependentPartners,
+        Detail,
+        Dropdown,
+        FulltextElement,
+        GRIDCONTROL,
+        IndiaQRCode,
+        InvoiceItemTable,
+        List,
+        ListView,
+        MultiLineText,
+        MultiValue,
+        SwissQRCode,
+        TableClassicView,
+        TagField,
+        TextBoxControl,
+        autofillable_table,
+        dropdown,
+        staticTable
     }
 
 }

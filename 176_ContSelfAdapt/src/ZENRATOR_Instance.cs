@@ -1,7 +1,7 @@
 using System;
 using DrabeTix.Diagnostics.Tracing;
 using System.Data.Linq;
-using ContSelfAdapt.ProjectSpecific;
+
 
 namespace ContSelfAdapt
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using dokutil;
+using DrabeTix.USE;
 
 namespace FENVABEX {
     public class OcrObject {
