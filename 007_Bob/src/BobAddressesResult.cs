@@ -13,6 +13,12 @@ namespace Bob
         {
         }
 
+        public BobAddressesResult(string name, BobAddressResult[] elements)
+            : base(name)
+        {
+            Elements = elements;
+        }
+
         public BobAddressesResult(string name)
             : this(name, new BobAddressResult[] { })
         {

@@ -14,6 +14,12 @@ namespace Bob
         {
         }
 
+        public BobStringSetsResult(string name, BobStringSetResult[] elements)
+            : base(name)
+        {
+            Elements = elements;
+        }
+
         public BobStringSetsResult(string name)
             : this(name, new BobStringSetResult[0])
         {

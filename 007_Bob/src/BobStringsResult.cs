@@ -20,6 +20,12 @@ namespace Bob
         {
         }
 
+        public BobStringsResult(string name, BobStringResult[] elements)
+            : base(name)
+        {
+            Elements = elements;
+        }
+
         public BobStringsResult(string name)
             : this(name, new BobStringResult[0])
         { 
@@ -53,7 +59,7 @@ namespace Bob
                     this.Elements = new BobStringResult[datapoolField.Alternatives.Count];
                     for (int i = 0; i < datapoolField.Alternatives.Count; i++)
                     {
-                        this.Elements[i] = new BobStringResult(datapoolField.Alternatives[i]);
+                        this.Elements[i] = new BobStringResult((IField)datapoolField.Alternatives[i]);
                     }
                 }
                 else

@@ -51,7 +51,7 @@ namespace Bob {
             : base(datapoolTable.Name) {
             Items = new BobTableRow[datapoolTable.Rows.Count];
             for (int i = 0; i < Items.Length; i++) {
-                Items[i] = new BobTableRow(datapoolTable.Rows[i]);
+                Items[i] = new BobTableRow((TableRow)datapoolTable.Rows[i]);
             }
         }
 
@@ -498,7 +498,7 @@ namespace Bob {
                         }
                     }
 
-                    TableParams tableParams = new TableParams();
+                    ZENRATOR.Table.TableParams tableParams = new ZENRATOR.Table.TableParams();
                     // Cells whose name matches no column description are left out of the line. Two
                     // descriptions with the same name make SingleOrDefault throw.
                     var column = columns.Where(x => x.Name == cell.Name).SingleOrDefault();
