@@ -162,7 +162,7 @@ namespace Bob
         protected DFieldTable GetPageTableResult(string operatorHandle, int pageNo)
         {
             DResult result = new DResult();
-            result.LoadXml(pageResults[pageNo]);
+            result.LoadXml(pageResults[pageNo].OuterXml);
             return (DFieldTable)BobDSEServer.GetDField(result, operatorHandle);
         }
 

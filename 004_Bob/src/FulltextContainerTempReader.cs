@@ -6,9 +6,9 @@ namespace Bob
   public class FulltextContainerTempReader : FulltextContainer
   {
     private ZENRATOR_TempReaderExt tempReader;
-    private readonly TableParams parameters;
+    private readonly ZENRATOR.Table.TableParams parameters;
 
-    public FulltextContainerTempReader(ZENRATOR_TempReaderExt tempReader, TableParams parameters)
+    public FulltextContainerTempReader(ZENRATOR_TempReaderExt tempReader, ZENRATOR.Table.TableParams parameters)
     {
       this.tempReader = tempReader;
       this.parameters = parameters;

@@ -35,7 +35,7 @@ namespace Bob
             if (!field.RawResult.Contains("\n"))
             {
                 Rectangle r = DataTranslator.ToRectangle(field.Zone);
-                TableCell cell = page.ConstructExpandedCell(r, new ColumnDescription(field.Name), new TableParams());
+                TableCell cell = page.ConstructExpandedCell(r, new ColumnDescription(field.Name), new ZENRATOR.Table.TableParams());
                 // Only a cell that strictly contains the result teaches a cut; then the uncut
                 // value and zone are also stored on the field.
                 if (cell.Value.Length > field.RawResult.Length && cell.Value.Contains(field.RawResult))

@@ -49,6 +49,8 @@ namespace DalmeVia.Common
         /// <summary>
         /// The ItemQualifier of a ProviderItem.
         /// </summary>
-        ItemQualifier
+        ItemQualifier,
+        Number,
+        IntegerOrText
     }
 }

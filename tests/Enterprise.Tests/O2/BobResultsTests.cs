@@ -31,5 +31,24 @@ namespace Enterprise.Tests
 			var readIbans = new BobStringsResult((StringsSerializationResult)read.GetResult("IbanNumbers"));
 			Assert.Equal("DE89370400440532013000", ((BobStringResult)readIbans.Elements.Single()).Value);
 		}
+
+		[Fact]
+		public void CutOperatorLearnsHowAValueIsCutOutOfItsTableCell()
+		{
+			// The table function's cut operator, run through the project's own in-memory test
+			// operator: the value 4711 stands in the word "Nr.4711", so the prefix is learned and
+			// cut from the next cell of the layout.
+			var cut = new ZENRATOR_Cut_Op_Test();
+			var chars = "Nr.4711".Select((c, i) => new ZENRATOR.Table.Character(c, 90, new ZENRATOR.Table.Rectangle(100 + 10 * i, 100, 10, 12))).ToArray();
+			var page = new ZENRATOR.Table.GeowordStore(new[] { new ZENRATOR.Table.Geoword(new ZENRATOR.Table.Rectangle(100, 100, 70, 12), 1, "Nr.4711", chars) }, 1, new ZENRATOR.Table.TableParams());
+			var field = new BobStringResult("OrderNumber", "4711", 1, new Rectangle(130, 100, 40, 12));
+
+			cut.Learn(field, page, "layout1");
+
+			Assert.Equal("Nr.4711", field.RawResultUncut);
+			cut.Deserialize("layout1").Work("Nr.0815", out int cutLeft, out int cutRight);
+			Assert.Equal(3, cutLeft);
+			Assert.Equal(0, cutRight);
+		}
 	}
 }
