@@ -50,5 +50,21 @@ namespace Enterprise.Tests
 			Assert.Equal(3, cutLeft);
 			Assert.Equal(0, cutRight);
 		}
+
+		[Fact]
+		public void TableVoterKeepsEachEnginesLineHistoryPerLayout()
+		{
+			// The table function's voter, run through the project's own in-memory test operator:
+			// one line the layout engine got right and one line the top-down engine added wrongly
+			// become that layout's history of good and bad symbols, and the global one's.
+			var voter = new ZENRATOR_TableVoting_Op_Test();
+			var line = new ZENRATOR.Table.TableLine(new ZENRATOR.Table.TableCell[0]);
+
+			voter.Learn(new[] { new ZENRATOR.Table.TableLinePair(line, line, 1, "zenrator") }, new[] { new ZENRATOR.Table.TableLinePair(line, null, 0, "top") }, null, null, "layout1");
+
+			Assert.Equal(new string('C', 35) + new string('t', 35), voter.Usage("layout1"));
+			Assert.Equal(voter.Usage("layout1"), voter.Usage(null));
+			Assert.Equal("", voter.Usage("layout2"));
+		}
 	}
 }
