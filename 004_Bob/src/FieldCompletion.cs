@@ -7,6 +7,7 @@ using System.Text;
 using System.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using ContSelfAdapt;
+using DalmeVia.Common;
 using System.Runtime.Serialization.Json;
 using DrabeTix.Data.Xml;
 using DrabeTix.Extraction.Result;
