@@ -193,7 +193,7 @@ namespace Scan.Configuration
             }
 
             // Root registry config node for current configuration
-            Nordaza.Clients.ConfigManager.RegistryConfigNode currentRoot = new Nordaza.Clients.ConfigManager.RegistryConfigNode(Nordaza.Clients.ConfigManager.RegistryRoot.LocalMachine, OCCRegistrySettings.IxosCurrentConfigKeyPath);
+            Nordaza.Clients.ConfigManager.RegistryConfigNode currentRoot = new Nordaza.Clients.ConfigManager.RegistryConfigNode(Nordaza.Clients.ConfigManager.RegistryRoot.LocalMachine, OCCRegistrySettings.NordazaCurrentConfigKeyPath);
             if (currentRoot == null)
             {
                 Trace.WriteLine("Cannot retrieve current configuration registry root.", DiagnosticLogging.DefaultLevel);
@@ -201,7 +201,7 @@ namespace Scan.Configuration
             }
 
             // Root registry config node for selected configuration
-            var selectedConfigurationKeyPath = OCCRegistrySettings.IxosGroupKeyPath +
+            var selectedConfigurationKeyPath = OCCRegistrySettings.NordazaGroupKeyPath +
                                    @"\" + groupConfigurationName + @"\" + (@"HKLM");
             Nordaza.Clients.ConfigManager.RegistryConfigNode selectedRoot = new Nordaza.Clients.ConfigManager.RegistryConfigNode(Nordaza.Clients.ConfigManager.RegistryRoot.LocalMachine, selectedConfigurationKeyPath);
             if (selectedRoot == null)
@@ -246,7 +246,7 @@ namespace Scan.Configuration
             }
 
             // Root registry config node for current configuration
-            RegistryConfigNode currentRoot = new Nordaza.Clients.ConfigManager.RegistryConfigNode(Nordaza.Clients.ConfigManager.RegistryRoot.LocalMachine, OCCRegistrySettings.IxosCurrentConfigKeyPath);
+            RegistryConfigNode currentRoot = new Nordaza.Clients.ConfigManager.RegistryConfigNode(Nordaza.Clients.ConfigManager.RegistryRoot.LocalMachine, OCCRegistrySettings.NordazaCurrentConfigKeyPath);
             // File config node to store current configuration
             FileConfigNode tmpSaveTo = new FileConfigNode();
             // Copies into memory first, so only Save touches the file and only Save is guarded by
@@ -279,13 +279,13 @@ namespace Scan.Configuration
             }
 
             // Root registry config node for current configuration
-            RegistryConfigNode currentRoot = new Nordaza.Clients.ConfigManager.RegistryConfigNode(Nordaza.Clients.ConfigManager.RegistryRoot.LocalMachine, OCCRegistrySettings.IxosCurrentConfigKeyPath);
+            RegistryConfigNode currentRoot = new Nordaza.Clients.ConfigManager.RegistryConfigNode(Nordaza.Clients.ConfigManager.RegistryRoot.LocalMachine, OCCRegistrySettings.NordazaCurrentConfigKeyPath);
             // Stays null when no group name is given. The file then goes only into the current
             // configuration and the group repository is not changed.
             RegistryConfigNode selectedRoot = null;
             if (!string.IsNullOrEmpty(groupConfigurationName))
             {
-                var selectedConfigurationKeyPath = OCCRegistrySettings.IxosGroupKeyPath +
+                var selectedConfigurationKeyPath = OCCRegistrySettings.NordazaGroupKeyPath +
                                        @"\" + groupConfigurationName + @"\" + (@"HKLM");
                 selectedRoot = new Nordaza.Clients.ConfigManager.RegistryConfigNode(Nordaza.Clients.ConfigManager.RegistryRoot.LocalMachine, selectedConfigurationKeyPath);
             }
