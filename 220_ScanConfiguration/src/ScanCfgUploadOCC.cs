@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 
 using Nordaza.Clients.CommonLibrary;
+using Nordaza.Scan.Security;
 using System.Diagnostics;
 
 namespace Scan.Configuration

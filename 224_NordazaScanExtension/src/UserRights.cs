@@ -15,5 +15,16 @@ namespace Nordaza.Scan.Security
 			WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
 			return principal.IsInRole(WindowsBuiltInRole.Administrator);
 		}
+
+		public bool IsUserAdministrator()
+		{
+			return IsUserAdministrator(false);
+		}
+
+		/// <summary>Whether the user is a member of the administrators group by its name.</summary>
+		public bool IsUserAdminGroup()
+		{
+			return new WindowsPrincipal(WindowsIdentity.GetCurrent()).IsInRole("Administrators");
+		}
 	}
 }
