@@ -47,6 +47,29 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void ConfigurationIsUploadedToTheServerAndDownloadedBack()
+		{
+			int port = 19300 + System.Diagnostics.Process.GetCurrentProcess().Id % 500;
+			CaptureServer.Program.Start(port, TestFiles.NewFolder());
+			string serverUri = LinkConfigurationHandler.GetUri("127.0.0.1", port.ToString());
+
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CurrentConfigKey + @"\Z1Upload"))
+				key.SetValue("S:Profile", "invoices");
+			Assert.True(ESProfileManagement.UpdateESProfile(serverUri, "Z1Server", "first", ""));
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CurrentConfigKey + @"\Z1Upload"))
+				key.SetValue("S:Profile", "letters");
+
+			Assert.Equal(1, ESProfileManagement.GetESProfileInfo(serverUri, "Z1Server").ProfileVersionNr);
+			Assert.True(ConfigurationManagement.DownloadConfiguration(serverUri, "Z1Server", true, true));
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(CurrentConfigKey + @"\Z1Upload"))
+				Assert.Equal("invoices", key.GetValue("S:Profile"));
+			Assert.Equal("Z1Server", OCCRegistrySettings.ProfileTempName);
+
+			// A configuration the server does not hold is not downloaded.
+			Assert.False(ConfigurationManagement.DownloadConfiguration(serverUri, "Z1Missing", false, true));
+		}
+
+		[Fact]
 		public void StatisticsWritesTheSessionsScannedAndArchivedPages()
 		{
 			string dir = TestFiles.NewFolder();
