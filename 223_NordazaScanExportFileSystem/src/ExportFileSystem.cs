@@ -20,7 +20,7 @@ namespace Nordaza.Scan.ExportFileSystem
     /// </summary>
     [ComVisible(true)]
     [Guid("d1f236bc-f457-419d-98fc-61aeb0673d7f")]
-    public class ExportFileSystem : Nordaza.Scan.Export.IExportFileSystem
+    public class ExportFileSystem : IExportFileSystem
     {
         #region IExportFileSystem Members
         /// <summary>
@@ -529,7 +529,7 @@ namespace Nordaza.Scan.ExportFileSystem
                     {
                         indexingValues.GetValueFromDocument(_id, document, out fieldValue, out nFieldValueType);
                     }
-                    if (nFieldValueType == EIndexingValueType.Eidtf_Dropdown)
+                    if (nFieldValueType == EIndexingValueType.EIVTStringTableKeyLookup)
                     {
                         // Dropdown values carry a "|ID=" suffix that is cut off here. For
                         // "Red|ID=4" the result is "Red". An index of 0 or 1 leaves the value
