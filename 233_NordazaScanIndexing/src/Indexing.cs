@@ -161,7 +161,7 @@ namespace Nordaza.Scan.Indexing {
 				return;
 			FieldScriptContext ctx = new FieldScriptContext(m_CommonScriptContext, field);
 			m_ScriptContexts[field] = ctx;
-			if(field.Owner.Owner == Config.Owner.Document) {
+			if(field.Owner.Owner == FieldOwner.Type.Document) {
 				if(ctx[ScriptType.Initialize] != null)
 					m_DocumentScriptMode |= EScriptMode.Version10_Fast;
 				if(ctx[ScriptType.Selection] != null)

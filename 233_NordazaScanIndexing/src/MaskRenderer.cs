@@ -138,7 +138,7 @@ namespace Nordaza.Scan.Indexing
       m_Controls.Clear();
 
       Field field = editor.Field;
-      bool isTKL = field.FieldType is Indexing.FieldTypes.FieldTypeStringTableKeyLookup;
+      bool isTKL = field.FieldType is FieldTypes.FieldTypeStringTableKeyLookup;
       Control control = field.FieldType.CreateIndexingControl(string.Empty);
       if (isTKL)
       {

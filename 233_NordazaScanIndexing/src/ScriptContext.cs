@@ -308,7 +308,7 @@ namespace Nordaza.Scan.Indexing
             if (!Indexing.AllowIndexFieldInitChoices
                 && fieldProxy is FieldProxyWithChoices
                 && scriptType == ScriptType.Initialization
-                && fieldProxy.Field.Owner.Owner == PreIndexing.FieldOwner.Document)
+                && fieldProxy.Field.Owner.Owner == FieldOwner.Type.Document)
             {
                 System.Diagnostics.Trace.WriteLine(string.Format("Replace FieldProxyWithChoices for document field '{0}' in initialization script with FieldProxy", fieldProxy.DisplayName), "6.LOGSEV");
                 // The new wrapper holds the same field but without the choices.

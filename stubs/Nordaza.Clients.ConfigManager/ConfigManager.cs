@@ -17,6 +17,11 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>Throws MissingValueException when the value is not there.</summary>
 		bool GetBool(string name);
 		void SetBool(string name, bool value);
+		/// <summary>Throws MissingValueException when the value is not there.</summary>
+		long GetLong(string name);
+		void SetLong(string name, long value);
+		/// <summary>Removes the sub-node with its values and sub-nodes.</summary>
+		void DeleteSubNode(string name);
 		string[] GetValueNames();
 		string[] GetSubNodeNames();
 	}
@@ -25,6 +30,8 @@ namespace Nordaza.Clients.ConfigManager
 	{
 		HKLM,
 		LocalMachine = HKLM,
+		HKCU,
+		CurrentUser = HKCU,
 	}
 
 	public class MissingValueException : Exception
@@ -40,6 +47,18 @@ namespace Nordaza.Clients.ConfigManager
 		internal abstract void SetValue(string name, object value);
 		public abstract string[] GetValueNames();
 		public abstract string[] GetSubNodeNames();
+		public abstract void DeleteSubNode(string name);
+		internal abstract void DeleteValue(string name);
+
+		public long GetLong(string name)
+		{
+			return Convert.ToInt64(GetValue(name));
+		}
+
+		public void SetLong(string name, long value)
+		{
+			SetValue(name, value);
+		}
 
 		public string GetString(string name)
 		{
@@ -98,6 +117,16 @@ namespace Nordaza.Clients.ConfigManager
 		{
 			return new System.Collections.Generic.List<string>(m_nodes.Keys).ToArray();
 		}
+
+		public override void DeleteSubNode(string name)
+		{
+			m_nodes.Remove(name);
+		}
+
+		internal override void DeleteValue(string name)
+		{
+			m_values.Remove(name);
+		}
 	}
 
 	/// <summary>A configuration node kept as the registry key root\path.</summary>
@@ -114,7 +143,7 @@ namespace Nordaza.Clients.ConfigManager
 
 		private RegistryKey BaseKey
 		{
-			get { return Registry.LocalMachine; }
+			get { return m_root == RegistryRoot.HKCU ? Registry.CurrentUser : Registry.LocalMachine; }
 		}
 
 		public override IConfigNode GetSubNode(string name)
@@ -148,6 +177,17 @@ namespace Nordaza.Clients.ConfigManager
 		{
 			using (RegistryKey key = BaseKey.OpenSubKey(m_path))
 				return key == null ? new string[0] : key.GetSubKeyNames();
+		}
+
+		public override void DeleteSubNode(string name)
+		{
+			BaseKey.DeleteSubKeyTree(m_path + "\\" + name, false);
+		}
+
+		internal override void DeleteValue(string name)
+		{
+			using (RegistryKey key = BaseKey.OpenSubKey(m_path, true))
+				if (key != null) key.DeleteValue(name, false);
 		}
 	}
 
@@ -231,10 +271,26 @@ namespace Nordaza.Clients.ConfigManager
 			});
 		}
 
+		/// <summary>Reads the fields of obj from node; a missing value throws MissingValueException.</summary>
+		public static void Transform(object obj, IConfigNode node)
+		{
+			Transform(obj, node, true);
+		}
+
 		/// <summary>A field of a class type other than text is a record of its own, kept in a sub-node.</summary>
 		private static bool IsRecord(Type type)
 		{
 			return type.IsClass && type != typeof(string) && !type.IsArray;
+		}
+
+		/// <summary>Removes every value and sub-node of node.</summary>
+		public static void Clear(IConfigNode node)
+		{
+			ConfigNodeBase target = (ConfigNodeBase)node;
+			foreach (string name in target.GetValueNames())
+				target.DeleteValue(name);
+			foreach (string name in target.GetSubNodeNames())
+				target.DeleteSubNode(name);
 		}
 
 		/// <summary>Copies the values and sub-nodes of source into target.</summary>

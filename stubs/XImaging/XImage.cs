@@ -201,6 +201,20 @@ namespace XImaging
 			return data.Length;
 		}
 
+		/// <summary>Writes the image to the stream as the format says.</summary>
+		public void Save(Stream stream, EncodeFormat format)
+		{
+			format.Write(m_bitmap, stream);
+		}
+
+		/// <summary>The part of the image inside the rectangle, in pixels, at the same resolution.</summary>
+		public XImage Clone(Rectangle area)
+		{
+			Bitmap part = m_bitmap.Clone(Rectangle.Intersect(area, new Rectangle(Point.Empty, m_bitmap.Size)), m_bitmap.PixelFormat);
+			part.SetResolution(m_bitmap.HorizontalResolution, m_bitmap.VerticalResolution);
+			return new XImage(part, true);
+		}
+
 		public string BuildMessage(string text)
 		{
 			return string.Format("{0}: {1}x{2}, {3} bits", text, Width, Height, BitsPerSample);

@@ -20,5 +20,13 @@ namespace Nordaza.Scan.App.Scripting
         Global,
         PreArchive,
         InitProfile,
+		// The field's init script (InitScript), beside the initialization script.
+		Initialize,
+		// Names the indexing (233) gives the same scripts.
+		Validate = Validation,
+		UpdateIndexValues = Update,
+		Prearchive = PreArchive,
+		GlobalInitialize = Initialize,
+		GlobalSelection = Selection,
     }
 }
