@@ -1127,7 +1127,7 @@ namespace Nordaza.Scan.View
 				// convert to the size in the current units
 				Nordaza.Clients.Measures.MeasureConverter conv = new Nordaza.Clients.Measures.MeasureConverter();
 				string fmt;
-				if (conv.Type == Nordaza.Clients.Measures.MeasureTypes.Metric)
+				if (conv.Type == Nordaza.Clients.Measures.MeasureTypes.METRIC)
 				{
 					fmt = StringTable.GetString("{0} x {1} mm");
 				}
@@ -1154,7 +1154,7 @@ namespace Nordaza.Scan.View
 				// convert to the size in the current units
 				Nordaza.Clients.Measures.MeasureConverter conv = new Nordaza.Clients.Measures.MeasureConverter();
 				string fmt;
-				if (conv.Type == Nordaza.Clients.Measures.MeasureTypes.Metric)
+				if (conv.Type == Nordaza.Clients.Measures.MeasureTypes.METRIC)
 				{
 					fmt = StringTable.GetString("{0} x {1} mm");
 				}
@@ -1383,7 +1383,7 @@ namespace Nordaza.Scan.View
 							// values nor break the common match. If every selected document is
 							// deleted, nothing is read, both Update calls return at once, and the
 							// earlier shown values stay.
-							if (document.DocState != DocumentState.Deleted)
+							if (document.DocState != Nordaza.Scan.Indexing.DocState.Deleted)
 							{
 								pd.GetProperties(document);
 								cd.GetProperties(m_documentSelection, document, ref isAnyPageTransparentPDF);

@@ -201,6 +201,17 @@ namespace XImaging
 			return data.Length;
 		}
 
+		public void SetResolution(int dpiX, int dpiY)
+		{
+			m_bitmap.SetResolution(dpiX, dpiY);
+		}
+
+		/// <summary>The size of the image's data in bytes.</summary>
+		public long Length
+		{
+			get { return InternalData.Length; }
+		}
+
 		/// <summary>Writes the image to the stream as the format says.</summary>
 		public void Save(Stream stream, EncodeFormat format)
 		{
@@ -370,6 +381,54 @@ namespace XImaging
 		internal override ImageFormat FileFormat
 		{
 			get { return ImageFormat.Png; }
+		}
+	}
+
+	public class EncodePng : EncodeFormat
+	{
+		internal override ImageFormat FileFormat
+		{
+			get { return ImageFormat.Png; }
+		}
+	}
+
+	/// <summary>
+	/// Scales an image by a factor across and a factor down; Average blends the source pixels.
+	/// </summary>
+	public class Zoom
+	{
+		public enum ZoomInterpolation
+		{
+			None,
+			Average,
+		}
+
+		private readonly double m_horz;
+		private readonly double m_vert;
+		private readonly ZoomInterpolation m_interpolation;
+
+		public Zoom(double horzRatio, double vertRatio, ZoomInterpolation interpolation)
+		{
+			m_horz = horzRatio;
+			m_vert = vertRatio;
+			m_interpolation = interpolation;
+		}
+
+		public XImage Process(XImage image)
+		{
+			Bitmap source = image.Bitmap;
+			int width = Math.Max(1, (int)Math.Round(source.Width * m_horz));
+			int height = Math.Max(1, (int)Math.Round(source.Height * m_vert));
+			Bitmap result = new Bitmap(width, height, PixelFormat.Format24bppRgb);
+			result.SetResolution(source.HorizontalResolution, source.VerticalResolution);
+			using (Graphics graphics = Graphics.FromImage(result))
+			{
+				graphics.InterpolationMode = m_interpolation == ZoomInterpolation.Average
+					? System.Drawing.Drawing2D.InterpolationMode.HighQualityBilinear
+					: System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor;
+				graphics.DrawImage(source, 0, 0, width, height);
+			}
+			return new XImage(result, true);
 		}
 	}
 

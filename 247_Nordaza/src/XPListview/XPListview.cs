@@ -1,7 +1,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Text;
-using Nordaza.Scan.Resources;
 namespace XPListview
 {
 	public enum ImagePosition

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using ViewInitParams=Nordaza.Scan.View.ViewInitParams;
 using IViewManager=Nordaza.Scan.View.IViewManager;
 using IViewWindow=Nordaza.Scan.View.IViewWindow;
-using DocScanInfo=Nordaza.Scan.View.DocScanInfo;
 using ViewInfo=Nordaza.Scan.View.ViewInfo;
 using IConfigNode=Nordaza.Clients.ConfigManager.IConfigNode;
 
@@ -122,7 +121,7 @@ namespace Nordaza.Scan.View
 			EMarkers markers = (EMarkers)(
 				(page.IsInGroup("marker:default") ? EMarkers.Default : 0) |
 				(page.IsInGroup("marker:delete") ? EMarkers.Delete : 0) |
-				(page.IsInGroup("marker:quality") ? EMarkers.Quality : 0));
+				(page.IsInGroup("marker:quality") ? EMarkers.BadQuality : 0));
 
 			int imageIndex = 0;
 

@@ -10,16 +10,10 @@ using Nordaza.Clients.ConfigManager;
 using XImaging;
 
 using IDocument             = Nordaza.Scan.DocumentModel.IDocument;
-using IFolder               = Nordaza.Scan.DocumentModel.IFolder;
-using IGroup                = Nordaza.Scan.DocumentModel.IGroup;
-using IImage                = Nordaza.Scan.DocumentModel.IImage;
 using IPage                 = Nordaza.Scan.DocumentModel.IPage;
 using Page                  = Nordaza.Scan.DocumentModel.Page;
 using IStock                = Nordaza.Scan.DocumentModel.IStock;
 using ITransaction          = Nordaza.Scan.DocumentModel.ITransaction;
-using IWorkbasket           = Nordaza.Scan.DocumentModel.IWorkbasket;
-using AttrDocumentSelection = Nordaza.Scan.DocumentModel.AttrDocumentSelection;
-using ACLManager            = Nordaza.Scan.DocumentModel.ACLManager;
 using StockReadLock         = Nordaza.Scan.DocumentModel.StockReadLock;
 using IAttrImage            = Nordaza.Scan.DocumentModel.IAttrImage;
 
