@@ -65,11 +65,48 @@ namespace XPListview
 			item.Group = group == null ? null : group.Group;
 		}
 
-		/// <summary>Places the item at the point, in client coordinates.</summary>
+		private readonly Dictionary<XPListViewItem, Point> m_positions = new Dictionary<XPListViewItem, Point>();
+		private int m_updates;
+
+		/// <summary>
+		/// Places the item at the point, in client coordinates; between BeginUpdate and EndUpdate
+		/// the item is placed when the update ends.
+		/// </summary>
 		public void SetItemPosition(XPListViewItem item, Point position)
 		{
-			if (item.ListView == this && !m_showInGroups)
+			if (item.ListView != this || m_showInGroups)
+				return;
+			if (m_updates > 0 || !IsHandleCreated)
+				m_positions[item] = position;
+			else
 				item.Position = position;
+		}
+
+		public new void BeginUpdate()
+		{
+			m_updates++;
+			base.BeginUpdate();
+		}
+
+		public new void EndUpdate()
+		{
+			base.EndUpdate();
+			if (m_updates > 0 && --m_updates == 0)
+				PlaceItems();
+		}
+
+		protected override void OnHandleCreated(EventArgs e)
+		{
+			base.OnHandleCreated(e);
+			PlaceItems();
+		}
+
+		private void PlaceItems()
+		{
+			foreach (KeyValuePair<XPListViewItem, Point> position in m_positions)
+				if (position.Key.ListView == this)
+					position.Key.Position = position.Value;
+			m_positions.Clear();
 		}
 
 		/// <summary>The items that lie, at least partly, in the client area.</summary>
