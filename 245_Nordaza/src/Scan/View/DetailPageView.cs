@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Resources;
 using Nordaza.Clients.ConfigManager;
 using Nordaza.Clients.CommonLibrary;
+using Nordaza.Clients.CommonLibrary.ImagingUtils;
 using Nordaza.Scan.DocumentModel;
 using Nordaza.Scan.Areas;
 
