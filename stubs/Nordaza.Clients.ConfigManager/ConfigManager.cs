@@ -271,6 +271,12 @@ namespace Nordaza.Clients.ConfigManager
 			});
 		}
 
+		/// <summary>Reads the fields of obj from node; a missing value throws MissingValueException.</summary>
+		public static void Transform(object obj, IConfigNode node)
+		{
+			Transform(obj, node, true);
+		}
+
 		/// <summary>A field of a class type other than text is a record of its own, kept in a sub-node.</summary>
 		private static bool IsRecord(Type type)
 		{
