@@ -1,6 +1,6 @@
 #region Using Directives
 using DrabeTix.Runtime.Processor;
-using DrabeTix.Runtime.Engines;
+//using DrabeTix.Runtime.Engines;
 using DrabeTix.Data.Xml;
 using System;
 using System.IO;
@@ -9,19 +9,20 @@ using System.Xml;
 using ContSelfAdapt;
 using DalmeVia.Common;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.Data.Xml.Core;
-using DrabeTix.Extraction.Server.Interface;
+//using DrabeTix.Data.Xml.Core;
+//using DrabeTix.Extraction.Server.Interface;
 using ProjectBaseIEE;
 using FENVABEX;
 using System.Collections.Generic;
 using DrabeTix.Splitter;
-using Normalization;
-using LUPLUse;
+//using Normalization;
+//using LUPLUse;
 using System.Xml.Linq;
 using System.Globalization;
 using System.Reflection;
 using System.Data.Common;
 using RsoApi;
+using Repository;
 
 #endregion
 
@@ -82,7 +83,7 @@ namespace Bob
                 this.BobFunctions = new BobFunction[0];
             }
             this.BobOcrClassifier = BobOcrClassifierType.international;
-            NormFieldManager = new NormFieldManager(NextNorm.Common.NormActionPoint.FinalizeCurrentDocument);
+            NormFieldManager = new NormFieldManager((int)NormActionPoint.FinalizeCurrentDocument);
             try
             {
                 // A failure while loading the image plugin is only traced. Construction continues
@@ -798,9 +799,9 @@ namespace Bob
                 {
                     bfrt.Transform(bobDoc.PoolDoc.Fields[((OutputField)resultDictEntry.Key).Name], NormActionPoint.PostDocument);
                 }
-                for (int i = 0; i < ((OutputField)resultDictEntry.Key).Fields.Count; i++)
+                for (int i = 0; i < ((OutputGroup)resultDictEntry.Key).Fields.Count; i++)
                 {
-                    OutputField item = ((OutputField)resultDictEntry.Key).Fields[i];
+                    OutputField item = ((OutputGroup)resultDictEntry.Key).Fields[i];
                     containsFunction = false;
                     if (fieldRules.ContainsKey(item.Name))
                     {
@@ -1134,7 +1135,7 @@ namespace Bob
                 "UnitedStates"
             };
 
-                List<Language> languages = new List<Language>();
+                List<RsoApi.Language> languages = new List<RsoApi.Language>();
                 foreach (string countryName in countryNames)
                 {
                     languages.Add(LanguageKnowledge.Instance.GetLanguageByName(countryName));

@@ -1,16 +1,16 @@
 using System;
 using System.Reflection;
 using System.Windows.Forms;
-using DrabeTix.Extraction.Interface.Net;
+//using DrabeTix.Extraction.Interface.Net;
 using DrabeTix.Extraction.Result;
-using DrabeTix.Extraction.ServerLoader;
+//using DrabeTix.Extraction.ServerLoader;
 using ProjectBaseIEE;
 using System.IO;
 using DrabeTix.Act.Core;
 using DrabeTix.Act.Engine;
 using DrabeTix.Data.Xml;
-using DrabeTix.Extraction.Net;
-using DrabeTix.Extraction.Server.Interface;
+//using DrabeTix.Extraction.Net;
+//using DrabeTix.Extraction.Server.Interface;
 using DalmeVia.Common;
 
 

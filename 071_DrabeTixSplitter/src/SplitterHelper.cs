@@ -19,6 +19,8 @@ namespace DrabeTix.Splitter
         NoImaging = IPP_NO,
         BinaryImaging = IPP_BIN,
         CustomImaging = IPP_CUSTOM,
+        // The image OCR reads, under the name the extraction applications use: binarized.
+        OcrImage = IPP_BIN,
         ImagingServer
     }
 

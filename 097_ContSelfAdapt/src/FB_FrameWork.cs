@@ -297,6 +297,21 @@ namespace ContSelfAdapt
         }
 
         /// <summary>
+        /// Learning keeps the layout that extraction found. Where extraction found none, the
+        /// layout is looked up again from the validated document's words, and created when missing.
+        /// </summary>
+        private static string HandleRelationSql(string profileID, string requestID, ZENRATOR_ExportData_CSV extData, string relation, bool asian, DlgGetTemplate dlg, IRepo repo)
+        {
+            if (string.IsNullOrEmpty(relation))
+            {
+                int numPages = new ZENRATOR_ExportData_CSV_Reader(extData.ExportDataCSV).GetRawWords(1, 1, int.MaxValue).Count > 0 ? 2 : 1;
+                relation = dlg(profileID, requestID, repo, numPages, asian, true);
+            }
+
+            return relation;
+        }
+
+        /// <summary>
         /// The create cfld from line or word.
         /// </summary>
         /// <param name="Page">

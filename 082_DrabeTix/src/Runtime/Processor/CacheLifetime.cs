@@ -15,6 +15,12 @@ namespace DrabeTix.Runtime.Processor
 		/// <summary>
 		/// Keep is Buffered under the name the runtime's system configuration uses.
 		/// </summary>
-		Keep = Buffered
+		Keep = Buffered,
+
+		/// <summary>
+		/// Session is NonBuffered under the name the extraction applications use: a request's own
+		/// cache folder is deleted whole.
+		/// </summary>
+		Session = NonBuffered
 	}
 }
