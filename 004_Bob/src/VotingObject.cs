@@ -1,7 +1,7 @@
 namespace Bob
 {
   using ContSelfAdapt;
-  using DrabeTix.Extraction.Result.Interface;
+  //using DrabeTix.Extraction.Result.Interface;
 
   public class VotingObject
   {

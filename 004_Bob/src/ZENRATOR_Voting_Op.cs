@@ -8,7 +8,7 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using System.Xml;
 using ContSelfAdapt;
-using zenratorFunctions;
+//using zenratorFunctions;
 using DalmeVia.Common;
 
 namespace Bob
