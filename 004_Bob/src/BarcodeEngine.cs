@@ -81,9 +81,7 @@ namespace Bob
                 ?? found.FirstOrDefault(f => type == null || type == "CodeQR" || type == "1dimensional" || f.BarcodeType == type);
             if (best != null)
             {
-                result = new BobBarcodeResult(best, best.BarcodeType);
-                result.PageNumber = best.PageNumber;
-                result.Zone = best.Zone;
+                result = new BobBarcodeResult(new BobStringResult(name, best.Value, best.PageNumber, best.Zone), best.BarcodeType);
             }
 
             result.TempResults.AddRange(found);
