@@ -117,7 +117,8 @@ namespace Bob
                     if (read.ResultPoints != null && read.ResultPoints.Length > 0)
                     {
                         int left = (int)read.ResultPoints.Min(p => p.X), top = (int)read.ResultPoints.Min(p => p.Y);
-                        zone = new Rectangle(left, top, (int)read.ResultPoints.Max(p => p.X) - left, (int)read.ResultPoints.Max(p => p.Y) - top);
+                        // A one-dimensional code is read along a line: its zone is at least one pixel high.
+                        zone = new Rectangle(left, top, Math.Max(1, (int)read.ResultPoints.Max(p => p.X) - left), Math.Max(1, (int)read.ResultPoints.Max(p => p.Y) - top));
                     }
 
                     yield return new BobBarcodeResult(new BobStringResult(name, content, page, zone), GetTypeName(read.BarcodeFormat));
