@@ -12,25 +12,33 @@ namespace Enterprise.Tests
 	public class BobApplicationTests
 	{
 		[Fact]
-		public void QrCodeFunctionReadsThePaymentCodeOfADocumentAndItsCloudResultReadsBack()
+		public void PortugueseQrCodeFunctionReadsTheInvoiceCodeAndItsCloudResultReadsBack()
 		{
-			// A one-page document with a QR code, run through the application that hosts the
-			// barcode function: the application builds the pool, the function reads the code, the
-			// application writes the cloud result, and the function reads its result back from it.
+			// An invoice page with the Portuguese tax QR code and another QR code, run through the
+			// application that hosts the function: the other code is dropped, the invoice code is
+			// split into its fields, the application writes the cloud result, and the function
+			// reads the ATCUD back from it.
 			string dir = TestFiles.NewFolder();
 			// The recognition engine's folder of an installation, beside the application's assembly.
 			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
-			byte[] page;
+			const string invoiceCode = "A:123456789*B:999999990*C:PT*D:FT*E:N*F:20261213*G:FT 2026/815*H:CSDF7T5H-815*N:23.00*O:123.00";
 			var writer = new ZXing.BarcodeWriter { Format = ZXing.BarcodeFormat.QR_CODE, Options = new ZXing.Common.EncodingOptions { Width = 400, Height = 400, Margin = 4 } };
-			using (Bitmap qr = writer.Write("SPC|INV-2026-0815|1234.56 EUR"))
+			byte[] page;
+			using (var sheet = new Bitmap(1200, 600))
+			using (Graphics g = Graphics.FromImage(sheet))
+			using (Bitmap other = writer.Write("https://example.org/order/4711"))
+			using (Bitmap invoice = writer.Write(invoiceCode))
 			using (var stream = new MemoryStream())
 			{
-				qr.Save(stream, ImageFormat.Tiff);
+				g.Clear(Color.White);
+				g.DrawImage(other, 50, 100);
+				g.DrawImage(invoice, 700, 100);
+				sheet.Save(stream, ImageFormat.Tiff);
 				page = stream.ToArray();
 			}
 
-			var function = new BarcodeFunction("PaymentCode", new BarcodeParams { Type = "CodeQR" });
-			var application = new BobApplication(new[] { "de-DE" }) { BobFunctions = new BobFunction[] { function } };
+			var function = new PortugueseQRCodeFunction("InvoiceCode");
+			var application = new BobApplication(new[] { "pt-PT" }) { BobFunctions = new BobFunction[] { function } };
 			var normalisation = new System.Xml.XmlDocument();
 			normalisation.LoadXml("<components />");
 			application.InitNormFieldManager(normalisation);
@@ -38,13 +46,13 @@ namespace Enterprise.Tests
 
 			BobRuntimeDocument document = application.Extract("Invoice", new[] { input }, new LocalRepo(), "profile", "session", "request", dir, dir, dir, null, null, false);
 
-			var result = (BobBarcodeResult)document.BobResultDict[function];
-			Assert.Equal("SPC|INV-2026-0815|1234.56 EUR", result.Value);
-			Assert.Equal("CodeQR", result.BarcodeType);
+			var result = (BobPortugueseQRCodeResult)document.BobResultDict[function];
+			Assert.Equal("CSDF7T5H-815", result.GetComponent(BobPortugueseQRCodeResult.sATCUD).Value);
 			var cloud = (BobCloudResult)Serializer.DeserializeFromXmlString(File.ReadAllText(Path.Combine(dir, "cloudResult.xml")), typeof(BobCloudResult), null, null);
-			Assert.Equal("SPC|INV-2026-0815|1234.56 EUR", ((BobStringResult)function.ReadCloudResult(cloud.GetResult("PaymentCode"))).Value);
+			var read = (BobPortugueseQRCodeResult)function.ReadCloudResult(cloud.GetResult("InvoiceCode"));
+			Assert.Equal("CSDF7T5H-815", read.GetComponent(BobPortugueseQRCodeResult.sATCUD).Value);
 		}
-	
+
 		[Fact]
 		public void BarcodeFunctionLearnsTheValidatedBarcodeTypeAndPrefersItOnTheNextDocument()
 		{
