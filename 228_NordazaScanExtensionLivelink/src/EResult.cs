@@ -16,6 +16,7 @@ namespace Nordaza.Scan.Extension.Livelink
         OK,
         USER_CANCEL,
         SKIP_DOCUMENT,
-        ARCHIVE_ERROR
+        ARCHIVE_ERROR,
+        CANCEL
     }
 }

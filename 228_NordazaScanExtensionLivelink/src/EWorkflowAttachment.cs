@@ -15,6 +15,7 @@ namespace Nordaza.Scan.Extension.Livelink
         /// </summary>
         Copy,
         Alias,
-        Only
+        Only,
+        None
     }
 }

@@ -4,13 +4,11 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using ScanExtension;
 using Nordaza.Clients.CommonLibrary;
-using Nordaza.ConfigManager.Scan.Livelink;
 using Nordaza.Scan.Export;
-using Dalmemex.Client.ClientLibrary.Authentication;
 using Dalmemex.Client.CSharp;
 using AlraVia.Imaging.LLAPI;
+using Point = System.Drawing.Point;
 using Nordaza.Scan;
 
 namespace Nordaza.Scan.Extension.Livelink

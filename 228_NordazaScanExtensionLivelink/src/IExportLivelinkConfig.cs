@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 
 using Nordaza.Clients.ConfigManager;
-using Nordaza.Clients.ConfigManager.Data;
 
 using Nordaza.Scan.Export;
 using System.Runtime.InteropServices;

@@ -11,7 +11,6 @@ using System.Net;
 using System.Security;
 
 using Nordaza.Clients.CommonLibrary;
-using Nordaza.Scan.Extension.Livelink.Livelink;
 using Nordaza.Scan.Export;
 
 namespace Nordaza.Scan.Extension.Livelink {	

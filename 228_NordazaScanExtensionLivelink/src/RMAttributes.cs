@@ -2,8 +2,6 @@ using System;
 using System.Drawing.Imaging;
 using System.Collections;
 
-using Nordaza.Scan.ArchiveInterface;
-using Nordaza.Alravia.Rest;
 
 namespace Nordaza.Scan.Extension.Livelink
 {

@@ -633,7 +633,7 @@ namespace Nordaza.Scan.Extension.Livelink
                 if (m_bOTDSSSO)
                     return Environment.UserName + "@" + System.DirectoryServices.ActiveDirectory.Domain.GetCurrentDomain().Name;
 
-                if (m_Config.ConnectionType == Nordaza.Clients.ConfigManager.ConnectionType.Ini &&
+                if (m_Config.ConnectionType == ConnectionType.Url &&
                     m_Config.UseWindowsCredentials &&
                     !m_Config.DomainUsernameFormat)
                     return Environment.UserName;

@@ -17,6 +17,9 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>Throws MissingValueException when the value is not there.</summary>
 		bool GetBool(string name);
 		void SetBool(string name, bool value);
+		/// <summary>Throws MissingValueException when the value is not there.</summary>
+		long GetLong(string name);
+		void SetLong(string name, long value);
 		string[] GetValueNames();
 		string[] GetSubNodeNames();
 	}
@@ -25,6 +28,8 @@ namespace Nordaza.Clients.ConfigManager
 	{
 		HKLM,
 		LocalMachine = HKLM,
+		HKCU,
+		CurrentUser = HKCU,
 	}
 
 	public class MissingValueException : Exception
@@ -60,6 +65,16 @@ namespace Nordaza.Clients.ConfigManager
 		public void SetBool(string name, bool value)
 		{
 			SetValue(name, value ? 1 : 0);
+		}
+
+		public long GetLong(string name)
+		{
+			return Convert.ToInt64(GetValue(name));
+		}
+
+		public void SetLong(string name, long value)
+		{
+			SetValue(name, value);
 		}
 	}
 
@@ -114,7 +129,7 @@ namespace Nordaza.Clients.ConfigManager
 
 		private RegistryKey BaseKey
 		{
-			get { return Registry.LocalMachine; }
+			get { return m_root == RegistryRoot.HKCU ? Registry.CurrentUser : Registry.LocalMachine; }
 		}
 
 		public override IConfigNode GetSubNode(string name)

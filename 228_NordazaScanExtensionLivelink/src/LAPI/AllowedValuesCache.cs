@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using AlraVia.Imaging.LLAPI;
+using AlraVia.Imaging.LLAPI.Base;
 
 namespace Nordaza.Scan.Extension.Livelink.LAPI
 {
@@ -145,7 +146,7 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
         public void AddAttrExtKeyFields(long categoryID, LLAssoc cCategory)
         {
             string attrname;
-            LLList attrListNames = LapiAttributes.AttrListNames(cCategory);
+            LLList attrListNames = LapiAttributes.AttrListNames(cCategory, null);
             LLList subattrListNames;
             LLValue temp;
             List<AttrExtKeyFields> ListOfAttrExtKeyFields = new List<AttrExtKeyFields>();
@@ -153,12 +154,12 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
             for (int k = 0; k < attrListNames.Count; k++)
             {
                 attrname = (LLString)attrListNames[k];
-                LLAssoc attrInfo = LapiAttributes.AttrGetInfo(cCategory, attrname);
+                LLAssoc attrInfo = LapiAttributes.AttrGetInfo(cCategory, attrname, null);
                 // A missing TYPE becomes -1 and the attribute is treated as a plain one.
                 int attrType = attrInfo.TryGetValue("TYPE", out temp) && temp != null ? (LLInteger)temp : -1;
                 if (attrType == AttrTypeTableSet)
                 {
-                    LLList attrValues = LapiAttributes.AttrGetValues(cCategory, attrname, 0);
+                    LLList attrValues = LapiAttributes.AttrGetValues(cCategory, attrname, 0, null);
                     LLList attrListForSubattrs = new LLList();
                     attrListForSubattrs.Add(new LLString(attrname));
                     subattrListNames = LapiAttributes.AttrListNames(cCategory, attrListForSubattrs);

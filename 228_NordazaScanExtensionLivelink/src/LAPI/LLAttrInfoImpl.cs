@@ -1,4 +1,5 @@
 using AlraVia.Imaging.LLAPI;
+using AlraVia.Imaging.LLAPI.Base;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

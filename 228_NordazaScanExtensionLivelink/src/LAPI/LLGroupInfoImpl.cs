@@ -1,4 +1,5 @@
 using AlraVia.Imaging.LLAPI;
+using AlraVia.Imaging.LLAPI.Base;
 using System.Diagnostics;
 
 namespace Nordaza.Scan.Extension.Livelink.LAPI

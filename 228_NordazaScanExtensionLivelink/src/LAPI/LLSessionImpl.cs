@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using System.Linq;
 using System.DirectoryServices;
 using AlraVia.Imaging.LLAPI;
+using AlraVia.Imaging.LLAPI.Base;
 using Nordaza.Scan.Indexing;
 using Nordaza.Scan.DocumentModel;
 using Nordaza.Scan.ScanProcessing;
@@ -766,6 +767,31 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
                 }
                 throw;
             }
+        }
+
+        // Under LAPI the attributes come from the indexing values and the loaded workflow map
+        // alone, so the document is not needed here.
+        public ILapiObjectInfo CreateObject(long volumeId, long nodeId, EObjectType subType, String name, bool isStrictMode, IIndexingValues indexingValues, out bool alreadyCreated, string filePath, IDocument document)
+        {
+            return CreateObject(volumeId, nodeId, subType, name, isStrictMode, indexingValues, out alreadyCreated, filePath);
+        }
+
+        public void StartWorkflow(String workflowName, long[] attachment, long nodeId, IIndexingValues indexingValues, IDocument document)
+        {
+            StartWorkflow(workflowName, attachment, -1);
+        }
+
+        //---------------------------------------
+        // SearchItem: the children of nodeId of the browsed types whose name holds searchText
+        //---------------------------------------
+        public Dictionary<long, string> SearchItem(long nodeId, string searchText, STypePair[] TypePairsForFolderBrowsing)
+        {
+            Dictionary<long, string> found = new Dictionary<long, string>();
+            foreach (ILapiObjectInfo info in ListObjects(0, nodeId))
+                if (info.name.IndexOf(searchText, StringComparison.InvariantCultureIgnoreCase) >= 0
+                    && (TypePairsForFolderBrowsing == null || TypePairsForFolderBrowsing.Any(pair => pair.m_type == info.type)))
+                    found[info.nodeId] = info.name;
+            return found;
         }
 
         //---------------------------------------

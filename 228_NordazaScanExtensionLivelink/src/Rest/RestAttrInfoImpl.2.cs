@@ -1,5 +1,4 @@
 using System;
-using AlraVia.RestApi.NewRest;
 using System.Diagnostics;
 
 namespace Nordaza.Scan.Extension.Livelink.Rest

@@ -1,5 +1,4 @@
 using System;
-using ScanExtension.Scan;
 
 namespace Nordaza.Scan.Extension.Livelink.Rest
 {

@@ -2,14 +2,9 @@ using System;
 using System.Diagnostics;
 using System.Windows.Forms;
 using System.Collections;
-using AlraVia.RestClient.CSharpClient;
 using Nordaza.Scan.Export;
 using Nordaza.Scan.Indexing;
-using Nordaza.Scan.Document.Model;
-using Nordaza.Scan.Processing;
 using Nordaza.Scan.Extension;
-using Nordaza.ConfigManager;
-using Nordaza.Otcs.Api.V2;
 
 
 namespace Nordaza.Scan.Extension.Livelink.Rest

@@ -3,15 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.IO;
 
-using Nordaza.Scan.LAPI;
 using Nordaza.Scan.ScanProcessing;
-using Nordaza.Framework.ExtensionHost;
-using Nordaza.Scan.CommonLibrary;
-using Nordaza.Scan.CommonTypes.Utility;
 using Nordaza.Scan.DocumentModel;
-using Nordaza.Scan.Extension.Livelink.LLApi;
 using Alravia.REST;
-using Nordaza.Scan.Extension.Livelink.Core.LCA.Helpers;
 
 
 namespace Nordaza.Scan.Extension.Livelink.Rest

@@ -1,15 +1,6 @@
 using System;
-using Nordaza.Architecture.Logging;
-using Nordaza.Scan.Extension.Utils;
-using Nordaza.Scan.Projects;
-using Nordaza.Scan.XtAPI;
 using Alravia.REST;
-using Alravia.REST.DataObjects;
-using ScanExtension;
 using System.Diagnostics;
-using Nordaza.Scan.Notification;
-using Nordaza.Scan.Extension.Livelink.Layout;
-using Nordaza.Scan.Extension.Utils.DALMEMEXAuthentication;
 
 namespace Nordaza.Scan.Extension.Livelink.Rest
 {

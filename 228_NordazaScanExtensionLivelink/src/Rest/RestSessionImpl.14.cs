@@ -1,5 +1,4 @@
 using Nordaza.Scan.DocumentModel;
-using Nordaza.Scan.ExtensionPublic;
 using Nordaza.Scan.ScanProcessing;
 using Alravia.REST;
 using System;
@@ -12,10 +11,6 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
 {
     partial class RestSessionImpl : ILapiSession, IRMSession
     {
-        private Alravia.REST.INodes m_nodes;
-        private Alravia.REST.IDraftProcesses m_draftProcesses;
-        internal int m_nProcessId;
-        private long m_nAttachmentFolder;
 
         public string TPTCookie { get; private set; }
         public string Server { get; private set; }

@@ -1,9 +1,5 @@
-using Nordaza.Scan.Attribute;
 using Nordaza.Scan.DocumentModel;
-using Nordaza.Scan.ScanAppUtils;
 using Nordaza.Scan.ScanProcessing;
-using Livelink.REST.V1.DataStructure.Adm;
-using Livelink.V1.Factory.REST.Lapi;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,14 +7,8 @@ using System.Web.Services;
 using System.Xml.Schema;
 using Nordaza.Scan.ScanProcessing;
 using Nordaza.Scan.DocumentModel;
-using Nordaza.Scan.Extension.Livelink.WebService;
 
-using Nordaza.Scan.Extension.Livelink.Rest.services;
 
-using Nordaza.Scan.BatchExport;
-using Nordaza.Scan.Globals;
-using Nordaza.Scan.Tools.ImageProcessing;
-using Nordaza.Scan.Extension.Livelink.Objects;
 
 using AlraVia.LLAPI;
 using Alravia.REST;

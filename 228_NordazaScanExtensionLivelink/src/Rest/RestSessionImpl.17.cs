@@ -1,10 +1,7 @@
 using System;
 using System.Collections.Generic;
-using Nordaza.Scan.Extension.Livelink.Helper;
-using Nordaza.Scan.Extension.Helper;
 using System.Diagnostics;
 using System.Linq;
-using Config;
 using Alravia.REST;
 
 namespace Nordaza.Scan.Extension.Livelink.Rest

@@ -1,6 +1,5 @@
 using System;
 using Nordaza.Scan.Extension;
-using Nordaza.Scan.Util;
 using Alravia.REST;
 
 namespace Nordaza.Scan.Extension.Livelink.Rest

@@ -7,10 +7,8 @@ using Nordaza.Scan.Extension.Livelink.Rest;
 using Alravia.REST;
 using Nordaza.Scan.Extension;
 using Nordaza.Scan.DocumentModel;
-using Nordaza.Scan.Processing;
 using System.Web;
 using Nordaza.Scan.Indexing;
-using Alravia.Server.RestOTCS;
 using Nordaza.Scan.Export;
 
 // Default namespace of ScanExtensionLivelink when using ScanDesigner

@@ -5,11 +5,7 @@ using System.Web.Script.Serialization;
 using System.IO;
 using System.Text;
 using System.Runtime.Serialization.Json;
-using AlraVia.ScanExtension.Models;
 
-using ScanAppUtils;
-using CommonLibrary;
-using ConfigManager;
 using Alravia.REST;
 
 namespace Nordaza.Scan.Extension.Livelink.Rest

@@ -1,12 +1,3 @@
-using Nordaza.Scan.Extension.Livelink.Rest.DTO;
-using Nordaza.Scan.Extension.Livelink.Rest.Util;
-using Nordaza.Scan.Extension.Livelink.Util;
-using Alravia.REST.DTO;
-using Alravia.REST.DTO.contentservice15_1;
-using Alravia.REST.DTO.contentservice16_0;
-using Alravia.REST.DTO.contentservice16_0.tkl;
-using Alravia.REST.DTO.contentservice16_2;
-using Alravia.REST.DTO.contentservice16_2.tkl;
 using System.Collections.Generic;
 using System.Dynamic;
 

@@ -8,8 +8,6 @@ using Nordaza.Scan.Extension;
 using Nordaza.Scan.Extension.Livelink;
 using Nordaza.Scan.Extension.Livelink.Rest;
 
-using ConfigManager;
-using ScanProcessing;
 
 using Alravia.REST;
 

@@ -10,11 +10,6 @@ using System.Text.RegularExpressions;
 
 using Alravia.REST;
 
-using Nordaza.Customizing.Common;
-using Nordaza.CommonLibrary.Thesaurus.Data;
-using Nordaza.Diagnostics.Logger;
-using Nordaza.Scan.Document.Model;
-using Nordaza.Scan.Extension.Livelink.Rest.Impl;
 
 
 namespace Nordaza.Scan.Extension.Livelink.Rest

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System;
 using System.Text;
-using ErrorLogger;
 
 namespace Nordaza.Scan.Extension.Livelink.Rest
 {

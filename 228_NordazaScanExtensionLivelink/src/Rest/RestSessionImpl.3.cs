@@ -5,7 +5,6 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
 {
 	partial class RestSessionImpl : ILapiSession, IRMSession
 	{
-		private ICategories m_categories;
 
 		/// <summary>
 		/// Returns each top-level attribute in definitions_order, and after each set definition,

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using Nordaza.Scan.Extension.Livelink.Rest.Model;
-using Nordaza.Scan.Extension.Livelink.Rest.Requests;
 using Alravia.REST;
 
 #pragma warning disable AsyncFixer01

@@ -1,14 +1,6 @@
 using System;
-using AlraVia.ObjectAttributes;
-using AlraVia.AppUtils;
-using AlraVia.DocumentModel;
-using AlraVia.Indexing;
 using Nordaza.Clients.CommonLibrary;
-using Nordaza.Logging;
-using Nordaza.Logging.LogOutput;
-using Nordaza.Logging.FormatStrategy;
 using Alravia.REST;
-using static Alravia.REST.RESTClient;
 using System.Collections;
 using System.Diagnostics;
 

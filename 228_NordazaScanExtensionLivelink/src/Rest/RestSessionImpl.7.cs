@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Nordaza.Scan.Extension.Livelink.RestDomain;
 using Alravia.REST;
 
 namespace Nordaza.Scan.Extension.Livelink.Rest

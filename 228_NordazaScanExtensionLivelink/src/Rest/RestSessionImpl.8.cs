@@ -1,5 +1,3 @@
-using Nordaza.Livelink.Rest.Data.Object;
-using Nordaza.Livelink.Rest.Services.Base;
 using Alravia.REST;
 using System;
 using System.Collections;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Web.Script.Serialization;
-using ConfigManager_Scan;
 using Alravia.REST;
 using Dalmemex.Client.CSharp;
 

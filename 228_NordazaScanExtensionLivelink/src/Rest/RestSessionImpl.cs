@@ -1,16 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Nordaza.Livelink.ServiceFramework;
 using SP = Alravia.REST;
 using System.Net;
-using Alravia.REST.BusinessObjects;
-using Nordaza.Scan.Extension.Metadata;
-using Nordaza.Scan.Document.Model;
-using LAPI;
-using Nordaza.Scan.Extension.Livelink.Lapi;
 using Nordaza.Scan.Extension;
-using Nordaza.Scan.Utils;
 
 namespace Nordaza.Scan.Extension.Livelink.Rest
 {

@@ -57,6 +57,18 @@ namespace Nordaza.Scan.ScanProcessing
 		/// <summary>
 		/// field type is a connection to a stringTable(not tested)
 		/// </summary>
-		EIVTStringTableKeyLookup
+		EIVTStringTableKeyLookup,
+
+		/// <summary>
+		/// The names the content server sessions give the types.
+		/// </summary>
+		String = EIVTString,
+		Int = EIVTInt,
+		Boolean = EIVTBool,
+		Real = EIVTDecimal,
+		Date = EIVTDate,
+		DateTime = EIVTDateTime,
+		User = EIVTUser,
+		StringTableKeyLookup = EIVTStringTableKeyLookup
 	}
 }
