@@ -140,7 +140,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
             System.Web.Script.Serialization.JavaScriptSerializer jSearializer = new System.Web.Script.Serialization.JavaScriptSerializer();
 
             // get attribute values for transport report
-            Dictionary<string, object> dictWorkflowAttributes = getWorkflowAttributeValues(nodeId, workflowName, indexingValues, document, out nWorkflowId);
+            Dictionary<string, object> dictWorkflowAttributes = getWorkflowAttributeValues(nodeId, workflowName, indexingValues, document, ref nWorkflowId);
 
             Dictionary<string, object> dictionaryDefinition = new Dictionary<string, object>();
             dictionaryDefinition.Add("workflow_id", nWorkflowId);

@@ -8,7 +8,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest {
     partial class RestSessionImpl:ILapiSession, IRMSession {
         public Dictionary<string, object> getWorkflowAttributeValues(long nodeId, string workflowName, IIndexingValues indexingValues, IDocument document, ref long workflow_id) {
             Dictionary<string, object> attrs = new Dictionary<string, object>();
-            var wf = m_draftProcesses.LoadWorkFlowMap(Convert.ToInt32(nodeId));
+            dynamic wf = m_draftProcesses.LoadWorkFlowMap(Convert.ToInt32(nodeId));
             var defs = wf.results.definition;
             // The workflow id is set before any early return, so the caller gets it even when no
             // attribute values are filled.

@@ -19,7 +19,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
             {
                 // Any exception from the member lookup or from reading its data is swallowed by
                 // the catch below.
-                var node = m_usrs.GetMemberInfo(nodeId);
+                dynamic node = m_usrs.GetMemberInfo(nodeId);
                 return node.data.name;
             }
             catch

@@ -89,7 +89,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
             _nodeid = -1;
             try
             {
-                var result = m_barcodes.GetBarcodeData(_barcodevalue);
+                dynamic result = m_barcodes.GetBarcodeData(_barcodevalue);
                 var values = result.results;
                 _nodeid = values.nodeid;
                 _docname = values.docname;

@@ -28,12 +28,12 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
       {
         RestParameters qry = new RestParameters();
         qry.Add("workflow_id", wfMapId.ToString());
-        var wfDraftProcessRes = m_draftProcesses.CreateDraftProcess(qry);
+        dynamic wfDraftProcessRes = m_draftProcesses.CreateDraftProcess(qry);
         int wfDraftId = wfDraftProcessRes.results.draftprocess_id;
 
         qry = new RestParameters();
         qry.Add("draftprocess_id", wfDraftId.ToString());
-        var wfFormRes = m_draftProcesses.GetDraftProcessInfo(qry);
+        dynamic wfFormRes = m_draftProcesses.GetDraftProcessInfo(qry);
         var wfFormResForms = wfFormRes.forms;
         // Only the first form is read; an empty forms list throws into the catch.
         var wfFormResSchema = wfFormResForms[0].schema;

@@ -179,7 +179,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
             {
                 // Only items whose type appears in TypePairsForFolderBrowsing end up in the
                 // result. A match maps the node id to its colon-separated path.
-                var searchResult = m_nodes.SearchItem(nodeId, searchText);
+                dynamic searchResult = m_nodes.SearchItem(nodeId, searchText);
 
                 foreach (var item in searchResult.results)
                 {
@@ -298,7 +298,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
             string username = string.Empty;
             try
             {
-                var auth = m_nodes.GetAuthInfo();
+                dynamic auth = m_nodes.GetAuthInfo();
                 var authdata = auth.data;
 
                 // A missing or non-string name leaves the result empty. Callers get an empty

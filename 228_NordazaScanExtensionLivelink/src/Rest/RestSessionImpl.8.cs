@@ -56,7 +56,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                 }
               }
 
-              lapiAttributeInfoList.Add(new RestAttrInfoImpl(typeof(RestAttrInfoImpl), latestVersion, field, property, this, string.Empty, value, 0, key));
+              lapiAttributeInfoList.Add(new RestAttrInfoImpl(latestVersion, field, property, this, string.Empty, value, 0, key));
             }
 
             // Members are expanded even when the group has no title, so untitled groups still
@@ -76,7 +76,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                   var subProperty = subProperties[subKey];
                   var subValue = value[subKey];
 
-                  lapiAttributeInfoList.Add(new RestAttrInfoImpl(typeof(RestAttrInfoImpl), latestVersion, subField, subProperty, this, field["label"], subValue, 0, subKey));
+                  lapiAttributeInfoList.Add(new RestAttrInfoImpl(latestVersion, subField, subProperty, this, field["label"], subValue, 0, subKey));
                 }
               }
               else if (property.ContainsKey("items") && property["items"].ContainsKey("properties") && value is ArrayList)
@@ -94,7 +94,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                     var itemField = itemFields[itemKey];
                     var itemValue = value[index][itemKey];
 
-                    lapiAttributeInfoList.Add(new RestAttrInfoImpl(typeof(RestAttrInfoImpl), latestVersion, itemField, itemProperty, this, field["label"], itemValue, index, itemKey));
+                    lapiAttributeInfoList.Add(new RestAttrInfoImpl(latestVersion, itemField, itemProperty, this, field["label"], itemValue, index, itemKey));
                   }
                 }
               }

@@ -23,7 +23,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
             // a server call.
             if (string.IsNullOrWhiteSpace(m_sGroupName))
             {
-                var groupInfo = users.GetMemberInfo(m_nGroupId);
+                dynamic groupInfo = users.GetMemberInfo(m_nGroupId);
                 m_sGroupName = groupInfo.data.name;
             }
             m_sFirstname = aUser.ContainsKey("first_name") && aUser["first_name"] != null ? aUser["first_name"] : "";

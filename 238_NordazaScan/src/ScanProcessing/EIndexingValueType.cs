@@ -69,6 +69,10 @@ namespace Nordaza.Scan.ScanProcessing
 		Date = EIVTDate,
 		DateTime = EIVTDateTime,
 		User = EIVTUser,
-		StringTableKeyLookup = EIVTStringTableKeyLookup
+		StringTableKeyLookup = EIVTStringTableKeyLookup,
+		ANSI = EIVTString,
+		Float = EIVTDecimal,
+		UGID = EIVTUser,
+		Table = EIVTStringTableKeyLookup
 	}
 }
