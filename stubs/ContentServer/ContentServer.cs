@@ -3,7 +3,8 @@
 // It listens on 127.0.0.1 at the port it is given and keeps its users and groups in memory:
 //  - low-level API: POST <any path>/livelink.exe, a form field "_fInArgs" holding the serialized
 //    argument assoc; answers GetServerInfo, GetUserInfo, ListMembers and CreateUserEx, after
-//    checking _UserName/_UserPassword (or a _Cookie it handed out), in the protocol's text form;
+//    checking _UserName/_UserPassword (or a _Cookie it handed out), in the protocol's text form,
+//    and the document calls of Documents.cs on the nodes it keeps in memory;
 //  - REST: POST api/v1/auth (username, password) gives a ticket; GET api/v1/members/{id} with the
 //    "otcsticket" header gives the member; a missing or unknown ticket gives 401.
 using System;
@@ -29,7 +30,7 @@ namespace ContentServer
 		public List<string> Members = new List<string>();
 	}
 
-	public class ContentServer : IDisposable
+	public partial class ContentServer : IDisposable
 	{
 		private readonly HttpListener m_listener = new HttpListener();
 		private readonly Dictionary<string, string> m_tickets = new Dictionary<string, string>();
@@ -106,9 +107,13 @@ namespace ContentServer
 
 		private void AnswerLapi(HttpListenerContext context)
 		{
-			string body;
-			using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
-				body = reader.ReadToEnd();
+			byte[] raw;
+			using (var buffer = new MemoryStream())
+			{
+				context.Request.InputStream.CopyTo(buffer);
+				raw = buffer.ToArray();
+			}
+			string body = Encoding.UTF8.GetString(raw);
 			int field = body.IndexOf("name=\"_fInArgs\"", StringComparison.Ordinal);
 			int start = body.IndexOf("A<", field, StringComparison.Ordinal);
 			LLAssoc args;
@@ -117,8 +122,9 @@ namespace ContentServer
 				args = (LLAssoc)LLValue.CreateLivelinkObject(reader, DeserializationParameters.RoundTrippingParameters);
 
 			LLResponseAssoc response = new LLResponseAssoc();
-			string error = Call(args, response);
-			response.Add("_STATUS", new LLInteger(error == null ? 0 : 101));
+			int status = 101;
+			string error = Call(args, response, raw, ref status);
+			response.Add("_STATUS", new LLInteger(error == null ? 0 : status));
 			response.Add("_STATUSMESSAGE", new LLString(error ?? string.Empty));
 			response.Add("_APIERROR", new LLString(string.Empty));
 			response.Add("_ERRMSG", new LLString(error ?? string.Empty));
@@ -133,7 +139,7 @@ namespace ContentServer
 			return args.ContainsKey(key) ? (string)(LLString)args[key] : null;
 		}
 
-		private string Call(LLAssoc args, LLResponseAssoc response)
+		private string Call(LLAssoc args, LLResponseAssoc response, byte[] request, ref int status)
 		{
 			Member user;
 			string cookie = Text(args, "_Cookie");
@@ -193,7 +199,7 @@ namespace ContentServer
 					return null;
 				}
 				default:
-					return "Unknown function '" + function + "'";
+					return CallDocuments(function, args, response, request, ref status);
 			}
 		}
 
