@@ -1,8 +1,11 @@
+using System;
 using System.Drawing;
 using System.IO;
 using System.Linq;
 using Nordaza.Clients.ConfigManager;
+using Microsoft.Win32;
 using Nordaza.Scan.DocumentModel;
+using Nordaza.Scan.Extension;
 using Nordaza.Scan.Extension.Livelink;
 using Xunit;
 using XImaging;
@@ -32,27 +35,43 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
-		/// The app's way to the content server: the LAPI implementation chosen, a session opened
-		/// from the login settings (the server's address is the Url setting), then each document
-		/// saved into the configured folder, under its dynamic folder, named by its placeholders.
+		/// The app's way to the content server: the extension manager loads the extension, which
+		/// reads that the installation uses the LAPI implementation and hands the session manager
+		/// its login settings (the server's address is the Url setting); the logon opens the
+		/// session, and each document is saved into the configured folder, under its dynamic
+		/// folder, named by its placeholders.
 		/// </summary>
 		[Fact]
 		public void BatchIsArchivedAsMultipageTiffIntoTheDynamicFolderOfTheContentServer()
 		{
+			// the logon shows the wait cursor
+			CafeTestApplication.EnsureDisplay();
+			string managerFolder = Path.GetDirectoryName(typeof(ExtensionManager).Assembly.Location);
+			string plugIn = Path.Combine(managerFolder, "ScanExtensionLivelink.dll");
+			if (!File.Exists(plugIn)) File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScanExtensionLivelink.dll"), plugIn);
+			string root = @"Software\Enterprise.Tests\" + Guid.NewGuid().ToString("N");
+			const string settings = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\HKLM\ConfigurationSetting";
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(settings))
+				key.SetValue("B:UseREST", "false");
 			using (ContentServer.ContentServer server = ContentServerStandIn.Start())
+			try
 			{
 				string dir = TestFiles.NewFolder();
-				IConfigNode machine = new MemoryConfigNode();
+				IConfigNode node = new RegistryConfigNode(RegistryRoot.HKLM, root);
+				IConfigNode machine = node.GetSubNode("HKLM").GetSubNode(typeof(ChangeLogin).FullName);
 				machine.SetString("Url", server.Url + "/livelink/livelink.exe");
 				machine.SetString("Server", "127.0.0.1");
 				machine.SetString("Port", server.Port.ToString());
-				IConfigNode user = new MemoryConfigNode();
-				user.SetString("User", "Admin");
-				Config login = new Config(machine, new MemoryConfigNode(), user);
-				login.Password = ContentServerStandIn.Secure("livelink");
+				node.GetSubNode("HKCU_HKCU").GetSubNode(typeof(ChangeLogin).FullName).SetString("User", "Admin");
 
-				SessionManager.UseRESTImplementation = false;
-				SessionManager.Session = SessionManager.GetApweldaVor().GetSession(new LLConnectInfo(login));
+				using (ExtensionManager extensions = new ExtensionManager(node.GetSubNode("HKLM"), node.GetSubNode("HKCU_HKLM"), node.GetSubNode("HKCU_HKCU"), null))
+				{
+					Assert.Contains("Livelink Login...", extensions.ToolsMenuCommands.Select(c => c.Name));
+					SessionManager sessions = SessionManager.Instance;
+					Config login = new Config(sessions.ConfigNodeHklmHklm, sessions.ConfigNodeHkcuHklm, sessions.ConfigNodeHkcuHkcu);
+					login.Password = ContentServerStandIn.Secure("livelink");
+					Assert.NotNull(sessions.Connect(login, null));
+				}
 
 				ExportLivelinkConfig config = new ExportLivelinkConfig();
 				config.FolderVolID = -2000;
@@ -86,6 +105,12 @@ namespace Enterprise.Tests
 				Assert.Equal("image/tiff", version.MimeType);
 				using (Image image = Image.FromStream(new MemoryStream(version.Data)))
 					Assert.Equal(3, image.GetFrameCount(System.Drawing.Imaging.FrameDimension.Page));
+			}
+			finally
+			{
+				Registry.LocalMachine.DeleteSubKeyTree(root, false);
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(settings))
+					key.DeleteValue("B:UseREST", false);
 			}
 		}
 	}
