@@ -5,11 +5,7 @@ using System.Web.Script.Serialization;
 using System.IO;
 using System.Text;
 using System.Runtime.Serialization.Json;
-using AlraVia.ScanExtension.Models;
 
-using ScanAppUtils;
-using CommonLibrary;
-using ConfigManager;
 using Alravia.REST;
 
 namespace Nordaza.Scan.Extension.Livelink.Rest
@@ -93,7 +89,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
             _nodeid = -1;
             try
             {
-                var result = m_barcodes.GetBarcodeData(_barcodevalue);
+                dynamic result = m_barcodes.GetBarcodeData(_barcodevalue);
                 var values = result.results;
                 _nodeid = values.nodeid;
                 _docname = values.docname;

@@ -1,0 +1,117 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using Nordaza.Clients.ConfigManager;
+using Microsoft.Win32;
+using Nordaza.Scan.DocumentModel;
+using Nordaza.Scan.Extension;
+using Nordaza.Scan.Extension.Livelink;
+using Xunit;
+using XImaging;
+
+namespace Enterprise.Tests
+{
+	public class LivelinkExportTests
+	{
+		static void AddDocument(PersistentStock stock, string group, int pages)
+		{
+			IComStockFactory factory = new ComStockFactory();
+			IDocument document = stock.Stock.DocumentCreateAndAppend();
+			document.Group = group;
+			for (int i = 0; i < pages; i++)
+			{
+				IPage page = document.PageCreateAndAppend();
+				IAttrImage image = factory.CreateAttrImage(stock);
+				page.Image = image;
+				using (Bitmap bitmap = new Bitmap(300, 100))
+				{
+					bitmap.SetResolution(200, 200);
+					using (Graphics g = Graphics.FromImage(bitmap))
+						g.Clear(Color.White);
+					image.Data = new XImage(bitmap);
+				}
+			}
+		}
+
+		/// <summary>
+		/// The app's way to the content server: the extension manager loads the extension, which
+		/// reads that the installation uses the LAPI implementation and hands the session manager
+		/// its login settings (the server's address is the Url setting); the logon opens the
+		/// session, and each document is saved into the configured folder, under its dynamic
+		/// folder, named by its placeholders.
+		/// </summary>
+		[Fact]
+		public void BatchIsArchivedAsMultipageTiffIntoTheDynamicFolderOfTheContentServer()
+		{
+			// the logon shows the wait cursor
+			CafeTestApplication.EnsureDisplay();
+			string managerFolder = Path.GetDirectoryName(typeof(ExtensionManager).Assembly.Location);
+			string plugIn = Path.Combine(managerFolder, "ScanExtensionLivelink.dll");
+			if (!File.Exists(plugIn)) File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScanExtensionLivelink.dll"), plugIn);
+			string root = @"Software\Enterprise.Tests\" + Guid.NewGuid().ToString("N");
+			const string settings = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\HKLM\ConfigurationSetting";
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(settings))
+				key.SetValue("B:UseREST", "false");
+			using (ContentServer.ContentServer server = ContentServerStandIn.Start())
+			try
+			{
+				string dir = TestFiles.NewFolder();
+				IConfigNode node = new RegistryConfigNode(RegistryRoot.HKLM, root);
+				IConfigNode machine = node.GetSubNode("HKLM").GetSubNode(typeof(ChangeLogin).FullName);
+				machine.SetString("Url", server.Url + "/livelink/livelink.exe");
+				machine.SetString("Server", "127.0.0.1");
+				machine.SetString("Port", server.Port.ToString());
+				node.GetSubNode("HKCU_HKCU").GetSubNode(typeof(ChangeLogin).FullName).SetString("User", "Admin");
+
+				using (ExtensionManager extensions = new ExtensionManager(node.GetSubNode("HKLM"), node.GetSubNode("HKCU_HKLM"), node.GetSubNode("HKCU_HKCU"), null))
+				{
+					Assert.Contains("Livelink Login...", extensions.ToolsMenuCommands.Select(c => c.Name));
+					SessionManager sessions = SessionManager.Instance;
+					Config login = new Config(sessions.ConfigNodeHklmHklm, sessions.ConfigNodeHkcuHklm, sessions.ConfigNodeHkcuHkcu);
+					login.Password = ContentServerStandIn.Secure("livelink");
+					Assert.NotNull(sessions.Connect(login, null));
+				}
+
+				ExportLivelinkConfig config = new ExportLivelinkConfig();
+				config.FolderVolID = -2000;
+				config.FolderID = 2000;
+				config.DynamicFolder = "Scans\\<GROUP>";
+				config.DocumentName = "<GROUP>-<BATCH>";
+				config.AlreadyExists = true;
+				using (PersistentStock stock = new PersistentStock())
+				{
+					stock.OpenDirectory(ref dir, true);
+					using (new StockWriteLock(stock))
+					{
+						AddDocument(stock, "invoices", 3);
+						stock.Stock.DocumentAt(0).ScanBatch = "B7";
+					}
+					int size;
+					string message;
+					IDocument document;
+					using (new StockReadLock(stock))
+						document = stock.Stock.DocumentAt(0);
+					Assert.Equal(EResult.OK, new LivelinkExport().Save(SessionManager.Session, config, document, stock, null, out size, out message));
+					Assert.True(size > 0, message);
+				}
+
+				ContentServer.Node scans = server.Nodes.Single(n => n.ParentId == 2000);
+				ContentServer.Node folder = server.Nodes.Single(n => n.ParentId == scans.Id);
+				ContentServer.Node stored = server.Nodes.Single(n => n.ParentId == folder.Id);
+				Assert.Equal(new[] { "Scans", "invoices", "invoices-B7" }, new[] { scans.Name, folder.Name, stored.Name });
+				Assert.Equal(144, stored.SubType);
+				ContentServer.NodeVersion version = stored.Versions.Single();
+				Assert.Equal("image/tiff", version.MimeType);
+				using (Image image = Image.FromStream(new MemoryStream(version.Data)))
+					Assert.Equal(3, image.GetFrameCount(System.Drawing.Imaging.FrameDimension.Page));
+			}
+			finally
+			{
+				Registry.LocalMachine.DeleteSubKeyTree(root, false);
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(settings))
+					key.DeleteValue("B:UseREST", false);
+			}
+		}
+	}
+}
