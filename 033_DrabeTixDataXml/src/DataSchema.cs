@@ -62,6 +62,45 @@ namespace DrabeTix.Data.Xml.Schema
 			return text == "unbounded" ? decimal.MaxValue : decimal.Parse(text, CultureInfo.InvariantCulture);
 		}
 
+		/// <summary>Writes the schema as an XML schema (xsd) that the file constructor reads back.</summary>
+		public void Save(string fileName)
+		{
+			XmlDocument xsd = new XmlDocument();
+			XmlElement schema = (XmlElement)xsd.AppendChild(xsd.CreateElement("xs", "schema", XsdNamespace));
+			if (rootElement != null)
+				schema.AppendChild(CreateElement(xsd, rootElement));
+			foreach (SchemaItem type in typeItems)
+			{
+				XmlElement complexType = (XmlElement)schema.AppendChild(xsd.CreateElement("xs", "complexType", XsdNamespace));
+				complexType.SetAttribute("name", type.Name);
+				XmlElement parent = complexType;
+				if (!string.IsNullOrEmpty(type.BaseType))
+				{
+					parent = (XmlElement)complexType.AppendChild(xsd.CreateElement("xs", "complexContent", XsdNamespace))
+						.AppendChild(xsd.CreateElement("xs", "extension", XsdNamespace));
+					parent.SetAttribute("base", type.BaseType);
+				}
+				XmlElement sequence = (XmlElement)parent.AppendChild(xsd.CreateElement("xs", "sequence", XsdNamespace));
+				foreach (SchemaItem child in type.Children)
+					sequence.AppendChild(CreateElement(xsd, child));
+			}
+			xsd.Save(fileName);
+			isDirty = false;
+		}
+
+		private static XmlElement CreateElement(XmlDocument xsd, SchemaItem item)
+		{
+			XmlElement element = xsd.CreateElement("xs", "element", XsdNamespace);
+			element.SetAttribute("name", item.Name);
+			element.SetAttribute("type", item.BaseType);
+			ElementItem elementItem = item as ElementItem;
+			if (elementItem != null && elementItem.MinOccurs != 1)
+				element.SetAttribute("minOccurs", elementItem.MinOccurs.ToString(CultureInfo.InvariantCulture));
+			if (elementItem != null && elementItem.MaxOccurs != 1)
+				element.SetAttribute("maxOccurs", elementItem.MaxOccurs == decimal.MaxValue ? "unbounded" : elementItem.MaxOccurs.ToString(CultureInfo.InvariantCulture));
+			return element;
+		}
+
 		/// <summary>The named types of the schema.</summary>
 		public SchemaItemCollection TypeItems
 		{

@@ -54,6 +54,18 @@ namespace DrabeTix.Runtime.Design
 				: new XmlSerializer(settingsType).Deserialize(new XmlNodeReader(node));
 		}
 
+		/// <summary>A new designer of the type that the component names with <see cref="ComponentDesignerAttribute"/>; null when it names none.</summary>
+		public IComponentDesigner GetComponentSettingsDesigner(IDescriptor descriptor)
+		{
+			IComponentDescriptor component = Component(descriptor);
+			Type type = AssemblyLoader.Instance.LoadAssemby(component.Assembly).GetType(component.Src, true);
+			var named = (ComponentDesignerAttribute)Attribute.GetCustomAttribute(type, typeof(ComponentDesignerAttribute));
+			if (named == null)
+				return null;
+			Type designerType = named.Type ?? AssemblyLoader.Instance.LoadAssemby(named.Assembly).GetType(named.TypeAsString, true);
+			return (IComponentDesigner)Activator.CreateInstance(designerType);
+		}
+
 		/// <summary>Writes the settings into the component's "settings" element, replacing what stood there.</summary>
 		public void SetComponentSettings(IDescriptor descriptor, object settings)
 		{

@@ -7,7 +7,6 @@ using DrabeTix.Runtime;
 using DrabeTix.Runtime.Processor;
 using DrabeTix.Runtime.Yn;
 using DrabeTix.Runtime.Sitemap;
-using DrabeTix.Runtime.Server;
 using System.Xml;
 using DrabeTix.Data.Xml;
 
@@ -55,7 +54,7 @@ namespace DrabeTix.Runtime.Design
 		private Sitemap.Sitemap sitemap;
 		private bool usePublicInterface;
         private bool copyCacheIntoProject = true;
-		private DrabeTix.Runtime.Server.Server srv;
+		private DrabeTix.Runtime.Server srv;
 		private DrabeTix.Runtime.Processor.Processor processor;
         #endregion
 
@@ -114,7 +113,7 @@ namespace DrabeTix.Runtime.Design
 			// Exactly one of srv and processor is created; the other stays null.
 			if (usePublicInterface)
 			{
-				srv = new DrabeTix.Runtime.Server.Server(StartUpMode.GUI);
+				srv = new DrabeTix.Runtime.Server(StartUpMode.Local);
 			}
 			else
 			{

@@ -1,4 +1,5 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
@@ -27,6 +28,14 @@ namespace DrabeTix.Runtime.Sitemap
 		private string filename;
 		private Normalization normalization = new Normalization();
 		private bool isDirty;
+
+		public delegate void DescriptorEventHandler(object sender, DescriptorEventArgs e);
+
+		/// <summary>Raised when a module or a pipeline step leaves the sitemap.</summary>
+		public event DescriptorEventHandler ComponentRemoved;
+
+		/// <summary>Raised whenever an edit marks the sitemap changed.</summary>
+		public event PropertyChangedEventHandler PropertyChanged;
 
 		public Sitemap(string filename)
 		{
@@ -132,7 +141,7 @@ namespace DrabeTix.Runtime.Sitemap
 			set
 			{
 				normalization = value;
-				isDirty = true;
+				OnChanged();
 			}
 		}
 
@@ -155,7 +164,7 @@ namespace DrabeTix.Runtime.Sitemap
 		private void SetRootAttribute(string name, string value)
 		{
 			Root.SetAttribute(name, value);
-			isDirty = true;
+			OnChanged();
 		}
 
 		public IComponentDescriptor getComponentDescriptor(string name)
@@ -204,7 +213,7 @@ namespace DrabeTix.Runtime.Sitemap
 			GetContainer("components").AppendChild(node);
 			ComponentDescriptor component = new ComponentDescriptor(node, this);
 			components.Add(component);
-			isDirty = true;
+			OnChanged();
 			return component;
 		}
 
@@ -218,7 +227,7 @@ namespace DrabeTix.Runtime.Sitemap
 			GetContainer("pipelines").AppendChild(node);
 			PipelineDescriptor pipeline = new PipelineDescriptor(node, this);
 			pipelines.Add(pipeline);
-			isDirty = true;
+			OnChanged();
 			return pipeline;
 		}
 
@@ -226,14 +235,15 @@ namespace DrabeTix.Runtime.Sitemap
 		{
 			component.InnerXml.ParentNode.RemoveChild(component.InnerXml);
 			components.Remove(component);
-			isDirty = true;
+			OnChanged();
+			OnComponentRemoved(component);
 		}
 
 		public void removePipeline(IPipelineDescriptor pipeline)
 		{
 			pipeline.InnerXml.ParentNode.RemoveChild(pipeline.InnerXml);
 			pipelines.Remove(pipeline);
-			isDirty = true;
+			OnChanged();
 		}
 
 		public void InsertPipelineAfter(IPipelineDescriptor newPipeline, IPipelineDescriptor refPipeline)
@@ -256,13 +266,28 @@ namespace DrabeTix.Runtime.Sitemap
 			else
 				refPipeline.InnerXml.ParentNode.InsertAfter(pipeline.InnerXml, refPipeline.InnerXml);
 			pipelines.Insert(pipelines.IndexOf(refPipeline) + offset, pipeline);
-			isDirty = true;
+			OnChanged();
 		}
 
 		/// <summary>Marks the sitemap changed when a step leaves a pipeline.</summary>
 		internal void OnPipelineComponentRemoved(IPipelineComponentDescriptor component)
 		{
-			isDirty = true;
+			OnChanged();
+			OnComponentRemoved(component);
+		}
+
+		private void OnComponentRemoved(IDescriptor descriptor)
+		{
+			if (ComponentRemoved != null)
+				ComponentRemoved(this, new DescriptorEventArgs(descriptor));
+		}
+
+		/// <summary>Marks the sitemap changed and tells the listeners.</summary>
+		internal void OnChanged()
+		{
+			OnChanged();
+			if (PropertyChanged != null)
+				PropertyChanged(this, new PropertyChangedEventArgs("IsDirty"));
 		}
 
 		private XmlNode GetContainer(string name)
