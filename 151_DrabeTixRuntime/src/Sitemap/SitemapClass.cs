@@ -285,7 +285,7 @@ namespace DrabeTix.Runtime.Sitemap
 		/// <summary>Marks the sitemap changed and tells the listeners.</summary>
 		internal void OnChanged()
 		{
-			OnChanged();
+			isDirty = true;
 			if (PropertyChanged != null)
 				PropertyChanged(this, new PropertyChangedEventArgs("IsDirty"));
 		}
