@@ -9,8 +9,7 @@ namespace DrabeTix.Runtime.Design
     using DrabeTix.Runtime;
     using Infragistics.Win.UltraWinToolbars;
     using DrabeTix.Ide;
-    using DrabeTix.Resources;
-    using DrabeTix.Runtime.ApplicationEnvironment;
+    using DrabeTix.Runtime.Configuration;
     using System.ComponentModel;
     using System.IO;
     using DrabeTix.Data.Xml;

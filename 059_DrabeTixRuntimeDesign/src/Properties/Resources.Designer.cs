@@ -57,6 +57,18 @@ namespace DrabeTix.Runtime.Design.Properties {
             }
         }
         
+        internal static string AddPipelineX {
+            get {
+                return ResourceManager.GetString("AddPipelineX", resourceCulture);
+            }
+        }
+        
+        internal static string UnsealPipeline {
+            get {
+                return ResourceManager.GetString("UnsealPipeline", resourceCulture);
+            }
+        }
+        
         internal static System.Drawing.Bitmap newfile {
             get {
                 object obj = ResourceManager.GetObject("newfile", resourceCulture);
