@@ -148,7 +148,7 @@ namespace Northwoods.Go
             return first ? base.Bounds : union;
         }
 
-        protected void RecomputeBounds()
+        protected internal void RecomputeBounds()
         {
             RectangleF old = base.Bounds;
             RectangleF now = ComputeBounds();
@@ -247,7 +247,7 @@ namespace Northwoods.Go
         public float ItemWidth
         {
             get { return itemWidth; }
-            set { itemWidth = value; listGroup.ItemWidth = value; }
+            set { itemWidth = value; listGroup.ItemWidth = value; listGroup.RecomputeBounds(); }
         }
 
         public SizeF Corner { get; set; }
