@@ -21,6 +21,9 @@ namespace DrabeTix.Runtime.Design
     public class SitemapProject : IWorkspaceProject, INotifyPropertyChanged, System.IDisposable
     {
         static readonly ITrace trace = TraceManager.GetTracer(typeof(SitemapProject));
+        // The 1.0 module upgrade listens on the event broker once per process; one listener a
+        // project would upgrade a module once for every project opened before.
+        static readonly UpgradeSitemap_10To20 upgrade10To20 = new UpgradeSitemap_10To20();
 
         private SettingsProvider sp;
         private Sitemap.Sitemap sitemap;
@@ -94,9 +97,6 @@ namespace DrabeTix.Runtime.Design
 
             #region" Check for upgrading "
             // Upgrading
-
-            UpgradeSitemap_10To20 upgrade10To20 =
-                new UpgradeSitemap_10To20();
 
             UpgradeManager upgrader = new UpgradeManager();
 

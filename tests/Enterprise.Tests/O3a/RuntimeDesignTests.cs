@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.CompilerServices;
 using DrabeTix.Runtime.Design;
 using DrabeTix.Runtime.Design.Guidance;
 using DrabeTix.Runtime.Sitemap;
@@ -26,7 +27,7 @@ namespace Enterprise.Tests
 
 			// As the sitemap project does when it opens a file: the 1.0 module upgrade listens on the
 			// event broker, the upgrade manager publishes one upgrade per module.
-			new UpgradeSitemap_10To20();
+			RuntimeHelpers.RunClassConstructor(typeof(SitemapProject).TypeHandle);
 			UpgradeManager upgrader = new UpgradeManager();
 			Assert.True(upgrader.UpgradeSitemap(file, "2.0"));
 			Assert.False(upgrader.UpgradeSitemap(file, "2.0"));
