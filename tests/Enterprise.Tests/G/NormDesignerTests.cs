@@ -34,7 +34,9 @@ namespace Enterprise.Tests
 			// The server ends when this process is gone.
 			string watch = string.Format("Xvfb :{0} -nolisten tcp & x=$!; while kill -0 {1} 2>/dev/null; do sleep 1; done; kill $x", number, Process.GetCurrentProcess().Id);
 			Process.Start(new ProcessStartInfo("sh", "-c \"" + watch + "\"") { UseShellExecute = false });
-			Thread.Sleep(1500);
+			// Wait until the server listens on its socket.
+			for (int i = 0; i < 100 && !File.Exists("/tmp/.X11-unix/X" + number); i++)
+				Thread.Sleep(100);
 			setenv("DISPLAY", ":" + number, 1);
 			Environment.SetEnvironmentVariable("DISPLAY", ":" + number);
 		}
