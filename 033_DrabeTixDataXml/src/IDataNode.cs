@@ -250,6 +250,12 @@ namespace DrabeTix.Data.Xml {
 		/// The recognition module (049): a field read well, read empty, not read for an error, not on
 		/// the page, or read with doubts; and a page that needs verification.
 		/// </summary>
-		ok, empty, malfunction, not_available, needs_verification
+		ok, empty, malfunction, not_available, needs_verification,
+
+		/// <summary>
+		/// The ZENRATOR operators (004): a validated value that ZENRATOR learns from, and a value found
+		/// on a page that its State attribute does not mark as correct.
+		/// </summary>
+		Verified, Invalid
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -33,5 +33,21 @@ namespace ContSelfAdapt
         /// Indicator that no else-rule should be Evaluated
         ///</summary>
         Break = 0x08,
+        ///<summary>
+        /// The filter had nothing to look at (a page not read, or a line call); nothing found
+        ///</summary>
+        NoData = 0x10,
+        ///<summary>
+        /// A value was found through the learned frequencies of the decision tree; holds the Found bit
+        ///</summary>
+        Freq = Found | 0x20,
+        ///<summary>
+        /// The filter does not work on this input (the partner filter on a page after the first); nothing found
+        ///</summary>
+        Error = 0x40,
+        ///<summary>
+        /// The partner filter ran; its node's State attribute says whether a partner was found. Holds the Found bit
+        ///</summary>
+        OK_PartnerFound = Found | 0x80,
     }
 }

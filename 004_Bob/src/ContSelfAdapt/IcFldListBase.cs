@@ -1,10 +1,8 @@
 using Bob;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
-using Normalization;
 using ProjectBaseIEE;
 using DalmeVia.Common;
-using BrasaTor;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -148,7 +146,7 @@ namespace ContSelfAdapt
                     pageNumber = BobResult.GetPageNumber(document, document.Sources[f.Page]);
                 }
 
-                BobStringResult BResult = new BobStringResult(defaultName, f.RawValue, pageNumber, f.Rect, f.Confidence, f.OcrQuality, f.State);
+                BobStringResult BResult = new BobStringResult(defaultName, f.RawValue, pageNumber, f.Rect, f.Confidence, f.OcrQuality, f.State == DataState.Invalid ? BobResultState.Error : BobResultState.Ok);
                 listBobStringResults.Add(BResult);
             }
             return new Bob.BobStringsResult(fieldName, listBobStringResults.ToArray());
