@@ -1,5 +1,4 @@
 using DrabeTix.Ide;
-using DrabeTix.Ide.Broker;
 using DrabeTix.Ide.Plugins;
 using DrabeTix.Ide.Plugins.Workbench;
 using System.Xml.Serialization;

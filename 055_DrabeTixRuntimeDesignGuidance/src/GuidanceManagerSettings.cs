@@ -2,7 +2,7 @@ using System.Xml.Serialization;
 
 namespace DrabeTix.Runtime.Design.Guidance
 {
-    internal class GuidanceManagerSettings
+    public class GuidanceManagerSettings
 	{
 
     }

@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Windows.Forms;
+using DrabeTix.Data.Xml;
+
+namespace DrabeTix.Runtime.Design
+{
+	/// <summary>
+	/// Creates an empty data pool file under the name the user gives, in the given folder.
+	/// </summary>
+	public class DataPoolWizard : Form
+	{
+		private readonly string folder;
+		private readonly TextBox nameBox = new TextBox { Dock = DockStyle.Top, Text = "DataPool" };
+
+		public DataPoolWizard(string folder)
+		{
+			this.folder = folder;
+			Text = "Create DataPool";
+			Width = 360;
+			Height = 110;
+			Button create = new Button { Text = "Create", Dock = DockStyle.Bottom };
+			create.Click += delegate
+			{
+				try
+				{
+					new DataPool().Save(Path.Combine(this.folder, nameBox.Text + ".xml"));
+					DialogResult = DialogResult.OK;
+				}
+				catch (Exception e)
+				{
+					MessageBox.Show(e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Hand);
+				}
+			};
+			Controls.Add(create);
+			Controls.Add(nameBox);
+		}
+	}
+}
