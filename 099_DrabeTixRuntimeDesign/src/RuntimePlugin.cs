@@ -227,7 +227,7 @@ namespace DrabeTix.Runtime.Design
 				tp.Clear();
 			} 
 			// In remote mode a dirty sitemap is written to its file before the run.
-			if (startUpMode == StartUpMode.RemoteServiceClient && sitemap.IsDirty)
+			if (startUpMode == StartUpMode.Remote && sitemap.IsDirty)
 			{
 				sitemap.Save(sitemap.Filename);
 				trace.WriteFine("Sitemap saved because of runtime invoke in remote mode.");
@@ -238,6 +238,8 @@ namespace DrabeTix.Runtime.Design
 			// The sitemap and startUpMode are passed as they are at this moment.
 			sync.BeginInvoke(new RunDelegate(RunRuntimeInThread), new object[] {rtDocuments, sitemap, startUpMode});
 		}
+
+		private delegate void RunDelegate(Hashtable rtDocuments, DrabeTix.Runtime.Sitemap.ISitemap sitemap, StartUpMode startUpMode);
 
 		private void RunRuntimeInThread (Hashtable rtDocuments, DrabeTix.Runtime.Sitemap.ISitemap sitemap, StartUpMode startUpMode)
 		{

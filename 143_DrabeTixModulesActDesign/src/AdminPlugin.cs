@@ -6,7 +6,6 @@ using DrabeTix.Ide.Plugins.Workbench;
 using DrabeTix.Modules.Act.Design;
 using DrabeTix.Runtime;
 using DrabeTix.Runtime.Design;
-using DrabeTix.Runtime.Design.Common;
 using DrabeTix.Runtime.Sitemap;
 using System;
 using System.Collections.Generic;
@@ -435,7 +434,7 @@ namespace DrabeTix.Modules.Act.Design
         /// component without settings throws and aborts the whole list, while a component that is
         /// not trainable is skipped.
         /// </summary>
-        public static List<TrainingClientBootStrapperItem> GetTrainingsBootStrapperItems(Sitemap sitemap, object sender)
+        public static List<TrainingClientBootStrapperItem> GetTrainingsBootStrapperItems(ISitemap sitemap, object sender)
         {
             if (sitemap == null)
             {

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Windows.Forms;
+using System.Xml;
 
 namespace DrabeTix.Diagnostics.Tracing.UI
 {
@@ -109,6 +110,35 @@ namespace DrabeTix.Diagnostics.Tracing.UI
 		{
 			get { return HeaderStyle != ColumnHeaderStyle.None; }
 			set { HeaderStyle = value ? ColumnHeaderStyle.Clickable : ColumnHeaderStyle.None; }
+		}
+
+		/// <summary>
+		/// The list itself, for the forms that set its header style.
+		/// </summary>
+		public ListView ListView
+		{
+			get { return this; }
+		}
+
+		/// <summary>
+		/// The view's settings (scrolling, row limit, trace level) as an element of the document;
+		/// FromXml reads them back.
+		/// </summary>
+		public XmlNode ToXml(XmlDocument doc)
+		{
+			XmlElement element = doc.CreateElement("TraceListView");
+			element.SetAttribute("autoScroll", AutoScroll.ToString());
+			element.SetAttribute("maxMessages", MaxMessages.ToString());
+			element.SetAttribute("traceLevel", Filter.TraceLevel.ToString());
+			return element;
+		}
+
+		public void FromXml(XmlNode node)
+		{
+			XmlElement element = (XmlElement)node;
+			AutoScroll = bool.Parse(element.GetAttribute("autoScroll"));
+			MaxMessages = int.Parse(element.GetAttribute("maxMessages"));
+			Filter.TraceLevel = (TraceLevel)Enum.Parse(typeof(TraceLevel), element.GetAttribute("traceLevel"));
 		}
 
 		private TraceListener traceListener;
