@@ -8,6 +8,8 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
+	// the extensions beside the manager share process-wide session managers
+	[Collection("ScanExtensionManager")]
 	public class ScanExtensionTests
 	{
 		[Fact]
@@ -23,7 +25,15 @@ namespace Enterprise.Tests
 			{
 				using (ExtensionManager manager = new ExtensionManager(node, node.GetSubNode("HKCU_HKLM"), node.GetSubNode("HKCU_HKCU"), null))
 				{
-					Assert.Equal(new[] { "SAP Login", "Report SAP Incident" }, manager.ToolsMenuCommands.Select(c => c.Name));
+					// other extensions beside the manager (Livelink) add their own groups, with a
+					// separator (no name) between two groups only
+					string[] names = manager.ToolsMenuCommands.Select(c => c.Name).ToArray();
+					int sap = Array.IndexOf(names, "SAP Login");
+					Assert.Equal(new[] { "SAP Login", "Report SAP Incident" }, names.Skip(sap).Take(2));
+					Assert.True(sap == 0 || names[sap - 1] == null);
+					Assert.True(sap + 2 == names.Length || names[sap + 2] == null);
+					Assert.NotNull(names.First());
+					Assert.NotNull(names.Last());
 					Assert.Empty(manager.MainMenuCommands);
 					Assert.NotNull(Nordaza.Scan.Extension.SAPExtension.SessionManager.Instance.Config);
 				}

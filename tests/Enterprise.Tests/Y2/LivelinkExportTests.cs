@@ -12,6 +12,7 @@ using XImaging;
 
 namespace Enterprise.Tests
 {
+	[Collection("ScanExtensionManager")]
 	public class LivelinkExportTests
 	{
 		static void AddDocument(PersistentStock stock, string group, int pages)
@@ -64,6 +65,9 @@ namespace Enterprise.Tests
 				machine.SetString("Port", server.Port.ToString());
 				node.GetSubNode("HKCU_HKCU").GetSubNode(typeof(ChangeLogin).FullName).SetString("User", "Admin");
 
+				// the session manager is one per process and picks its implementation when created:
+				// another test's extension manager may have made it before the flag was set
+				typeof(SessionManager).GetField("m_SessionManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 				using (ExtensionManager extensions = new ExtensionManager(node.GetSubNode("HKLM"), node.GetSubNode("HKCU_HKLM"), node.GetSubNode("HKCU_HKCU"), null))
 				{
 					Assert.Contains("Livelink Login...", extensions.ToolsMenuCommands.Select(c => c.Name));
