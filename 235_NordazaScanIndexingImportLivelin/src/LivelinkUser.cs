@@ -36,20 +36,20 @@ namespace Nordaza.Scan.Indexing.Import.Livelink
 				
 				// Any mode not listed below, including a later addition to ESearchMode, falls
 				// through to a first-name search instead of failing.
-				ESearchColumn searchColumn = ESearchColumn.Firstname;
+				ESearchColumn searchColumn = ESearchColumn.FirstName;
 				switch( mode )
 				{
 					case ESearchMode.Firstname: 
-						searchColumn = ESearchColumn.Firstname;
+						searchColumn = ESearchColumn.FirstName;
 						break;
 					case ESearchMode.Lastname:
-						searchColumn = ESearchColumn.Lastname;
+						searchColumn = ESearchColumn.LastName;
 						break;
 					case ESearchMode.Username:
-						searchColumn = ESearchColumn.Login;
+						searchColumn = ESearchColumn.Name;
 						break;
 					case ESearchMode.Email:
-						searchColumn = ESearchColumn.Email;
+						searchColumn = ESearchColumn.Mail;
 						break;
 				}
 
@@ -90,7 +90,7 @@ namespace Nordaza.Scan.Indexing.Import.Livelink
 					return false;
 				
 				// Groups are always searched by name, whatever mode is passed.
-				ESearchColumn searchColumn = ESearchColumn.Groupname;
+				ESearchColumn searchColumn = ESearchColumn.Group;
 				ILapiGroupInfo[] livelinkGroups = LAPI.FindGroups( searchColumn, searchPattern );
 				if( livelinkGroups != null )
 				{

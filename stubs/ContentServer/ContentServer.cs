@@ -2,7 +2,7 @@
 // low-level API client (AlraVia.Imaging.LLAPI, 201) and the REST client (Alravia.REST, 209) call.
 // It listens on 127.0.0.1 at the port it is given and keeps its users and groups in memory:
 //  - low-level API: POST <any path>/livelink.exe, a form field "_fInArgs" holding the serialized
-//    argument assoc; answers GetServerInfo, GetUserInfo, ListMembers and CreateUserEx, after
+//    argument assoc; answers GetServerInfo, GetUserInfo, ListMembers, ListUserGroupEx and CreateUserEx, after
 //    checking _UserName/_UserPassword (or a _Cookie it handed out), in the protocol's text form,
 //    and the document calls of Documents.cs on the nodes it keeps in memory;
 //  - REST: POST api/v1/auth (username, password) gives a ticket; GET api/v1/members/{id} with the
@@ -179,6 +179,28 @@ namespace ContentServer
 						row[2] = new LLInteger(member.IsGroup ? 1 : 0);
 					}
 					response.Add("TABLE", table);
+					return null;
+				}
+				case "ListUserGroupEx":
+				{
+					// the users whose name starts with the search value (the stand-in keeps names
+					// only: a search on first or last name or mail address finds no one)
+					var search = (LLAssoc)args["searchParameters"];
+					bool byName = (int)(LLInteger)search["SearchColumn"] == LapiUsers.LL_NAME;
+					string value = Text(search, "SearchValue") ?? string.Empty;
+					var table = new LLRecArray();
+					foreach (string column in new[] { "ID", "Name", "GroupID", "GroupName" })
+						table.AddColumn(column);
+					foreach (Member member in Directory.Where(m => byName && !m.IsGroup && m.Name.StartsWith(value, StringComparison.OrdinalIgnoreCase)))
+					{
+						Member group = Directory.FirstOrDefault(g => g.IsGroup && g.Members.Contains(member.Name));
+						IList<LLValue> row = table.AddRow();
+						row[0] = new LLInteger(member.Id);
+						row[1] = new LLString(member.Name);
+						row[2] = new LLInteger(group?.Id ?? -1);
+						row[3] = new LLString(group?.Name ?? string.Empty);
+					}
+					response.Add("SEARCHOUT", table);
 					return null;
 				}
 				case "CreateUserEx":
