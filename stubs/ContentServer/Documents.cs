@@ -1,6 +1,6 @@
 // The document side of the content server stand-in (see ContentServer.cs): a tree of nodes in
 // memory under the Enterprise Workspace (node 2000 of volume -2000), each with its versions, and
-// the low-level API calls that the scan export makes on it.
+// the low-level API calls that the scan export makes on it, and the documents linked to barcodes.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,6 +35,9 @@ namespace ContentServer
 		public const int NameExists = 101104;
 
 		public readonly List<Node> Nodes = new List<Node> { new Node { Id = 2000, VolumeId = -2000, ParentId = -1, Name = "Enterprise Workspace", SubType = 141 } };
+
+		/// <summary>The barcodes that are linked to a document: barcode id, node id.</summary>
+		public readonly Dictionary<int, long> Barcodes = new Dictionary<int, long>();
 
 		private string CallDocuments(string function, LLAssoc args, LLResponseAssoc response, byte[] request, ref int status)
 		{
@@ -120,6 +123,19 @@ namespace ContentServer
 						if (node == null)
 							return "Object not found";
 						Nodes.RemoveAll(n => n == node || n.ParentId == node.Id);
+						return null;
+					}
+					case "GetDataForBarcode":
+					{
+						long id;
+						Node node = Barcodes.TryGetValue((int)((LLInteger)args["barcodeid"]).SafeLongValue, out id) ? Nodes.FirstOrDefault(n => n.Id == id) : null;
+						if (node == null)
+							return "No document is linked to the barcode";
+						// the path of the folders that hold the document, from the top down
+						var folders = new List<string>();
+						for (Node parent = Nodes.FirstOrDefault(n => n.Id == node.ParentId); parent != null; parent = Nodes.FirstOrDefault(n => n.Id == parent.ParentId))
+							folders.Insert(0, parent.Name);
+						response.Add("BARCODEDATA", new LLAssoc { { "NODEID", new LLInteger(node.Id) }, { "VOLID", new LLInteger(node.VolumeId) }, { "DOCNAME", new LLString(node.Name) }, { "PATH", new LLString(string.Join("\\", folders)) } });
 						return null;
 					}
 					default:

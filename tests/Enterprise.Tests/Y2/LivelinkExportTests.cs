@@ -36,6 +36,38 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// The app's logon: the extension manager loads the extension beside it, which hands the
+		/// session manager its login settings (the stand-in's address, user Admin); the session
+		/// manager then opens the session.
+		/// </summary>
+		internal static void LogOnThroughTheExtension(ContentServer.ContentServer server, string root)
+		{
+			// the logon shows the wait cursor
+			CafeTestApplication.EnsureDisplay();
+			string managerFolder = Path.GetDirectoryName(typeof(ExtensionManager).Assembly.Location);
+			string plugIn = Path.Combine(managerFolder, "ScanExtensionLivelink.dll");
+			if (!File.Exists(plugIn)) File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScanExtensionLivelink.dll"), plugIn);
+			IConfigNode node = new RegistryConfigNode(RegistryRoot.HKLM, root);
+			IConfigNode machine = node.GetSubNode("HKLM").GetSubNode(typeof(ChangeLogin).FullName);
+			machine.SetString("Url", server.Url + "/livelink/livelink.exe");
+			machine.SetString("Server", "127.0.0.1");
+			machine.SetString("Port", server.Port.ToString());
+			node.GetSubNode("HKCU_HKCU").GetSubNode(typeof(ChangeLogin).FullName).SetString("User", "Admin");
+
+			// the session manager is one per process and picks its implementation when created:
+			// another test's extension manager may have made it before the flag was set
+			typeof(SessionManager).GetField("m_SessionManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			using (ExtensionManager extensions = new ExtensionManager(node.GetSubNode("HKLM"), node.GetSubNode("HKCU_HKLM"), node.GetSubNode("HKCU_HKCU"), null))
+			{
+				Assert.Contains("Livelink Login...", extensions.ToolsMenuCommands.Select(c => c.Name));
+				SessionManager sessions = SessionManager.Instance;
+				Config login = new Config(sessions.ConfigNodeHklmHklm, sessions.ConfigNodeHkcuHklm, sessions.ConfigNodeHkcuHkcu);
+				login.Password = ContentServerStandIn.Secure("livelink");
+				Assert.NotNull(sessions.Connect(login, null));
+			}
+		}
+
+		/// <summary>
 		/// The app's way to the content server: the extension manager loads the extension, which
 		/// reads that the installation uses the LAPI implementation and hands the session manager
 		/// its login settings (the server's address is the Url setting); the logon opens the
@@ -45,11 +77,6 @@ namespace Enterprise.Tests
 		[Fact]
 		public void BatchIsArchivedAsMultipageTiffIntoTheDynamicFolderOfTheContentServer()
 		{
-			// the logon shows the wait cursor
-			CafeTestApplication.EnsureDisplay();
-			string managerFolder = Path.GetDirectoryName(typeof(ExtensionManager).Assembly.Location);
-			string plugIn = Path.Combine(managerFolder, "ScanExtensionLivelink.dll");
-			if (!File.Exists(plugIn)) File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScanExtensionLivelink.dll"), plugIn);
 			string root = @"Software\Enterprise.Tests\" + Guid.NewGuid().ToString("N");
 			const string settings = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\HKLM\ConfigurationSetting";
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(settings))
@@ -58,24 +85,7 @@ namespace Enterprise.Tests
 			try
 			{
 				string dir = TestFiles.NewFolder();
-				IConfigNode node = new RegistryConfigNode(RegistryRoot.HKLM, root);
-				IConfigNode machine = node.GetSubNode("HKLM").GetSubNode(typeof(ChangeLogin).FullName);
-				machine.SetString("Url", server.Url + "/livelink/livelink.exe");
-				machine.SetString("Server", "127.0.0.1");
-				machine.SetString("Port", server.Port.ToString());
-				node.GetSubNode("HKCU_HKCU").GetSubNode(typeof(ChangeLogin).FullName).SetString("User", "Admin");
-
-				// the session manager is one per process and picks its implementation when created:
-				// another test's extension manager may have made it before the flag was set
-				typeof(SessionManager).GetField("m_SessionManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-				using (ExtensionManager extensions = new ExtensionManager(node.GetSubNode("HKLM"), node.GetSubNode("HKCU_HKLM"), node.GetSubNode("HKCU_HKCU"), null))
-				{
-					Assert.Contains("Livelink Login...", extensions.ToolsMenuCommands.Select(c => c.Name));
-					SessionManager sessions = SessionManager.Instance;
-					Config login = new Config(sessions.ConfigNodeHklmHklm, sessions.ConfigNodeHkcuHklm, sessions.ConfigNodeHkcuHkcu);
-					login.Password = ContentServerStandIn.Secure("livelink");
-					Assert.NotNull(sessions.Connect(login, null));
-				}
+				LogOnThroughTheExtension(server, root);
 
 				ExportLivelinkConfig config = new ExportLivelinkConfig();
 				config.FolderVolID = -2000;

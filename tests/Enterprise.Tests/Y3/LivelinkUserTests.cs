@@ -1,10 +1,6 @@
 using System;
 using System.Collections;
-using System.IO;
-using System.Linq;
 using Microsoft.Win32;
-using Nordaza.Clients.ConfigManager;
-using Nordaza.Scan.Extension;
 using Nordaza.Scan.Extension.Livelink;
 using Nordaza.Scan.Indexing;
 using Nordaza.Scan.Indexing.Import.Livelink;
@@ -23,10 +19,6 @@ namespace Enterprise.Tests
 		[Fact]
 		public void UserSearchFindsTheContentServerUsersByLoginName()
 		{
-			CafeTestApplication.EnsureDisplay();
-			string managerFolder = Path.GetDirectoryName(typeof(ExtensionManager).Assembly.Location);
-			string plugIn = Path.Combine(managerFolder, "ScanExtensionLivelink.dll");
-			if (!File.Exists(plugIn)) File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScanExtensionLivelink.dll"), plugIn);
 			string root = @"Software\Enterprise.Tests\" + Guid.NewGuid().ToString("N");
 			const string settings = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\HKLM\ConfigurationSetting";
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(settings))
@@ -34,20 +26,7 @@ namespace Enterprise.Tests
 			using (ContentServer.ContentServer server = ContentServerStandIn.Start())
 			try
 			{
-				IConfigNode node = new RegistryConfigNode(RegistryRoot.HKLM, root);
-				IConfigNode machine = node.GetSubNode("HKLM").GetSubNode(typeof(ChangeLogin).FullName);
-				machine.SetString("Url", server.Url + "/livelink/livelink.exe");
-				machine.SetString("Server", "127.0.0.1");
-				machine.SetString("Port", server.Port.ToString());
-				node.GetSubNode("HKCU_HKCU").GetSubNode(typeof(ChangeLogin).FullName).SetString("User", "Admin");
-				typeof(SessionManager).GetField("m_SessionManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-				using (new ExtensionManager(node.GetSubNode("HKLM"), node.GetSubNode("HKCU_HKLM"), node.GetSubNode("HKCU_HKCU"), null))
-				{
-					SessionManager sessions = SessionManager.Instance;
-					Config login = new Config(sessions.ConfigNodeHklmHklm, sessions.ConfigNodeHkcuHklm, sessions.ConfigNodeHkcuHkcu);
-					login.Password = ContentServerStandIn.Secure("livelink");
-					Assert.NotNull(sessions.Connect(login, null));
-				}
+				LivelinkExportTests.LogOnThroughTheExtension(server, root);
 
 				IIndexingUser system = new LivelinkUser();
 				ArrayList users = new ArrayList();
