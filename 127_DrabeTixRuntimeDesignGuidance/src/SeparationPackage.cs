@@ -1,5 +1,4 @@
 using System;
-using DrabeTix.Runtime.Isis;
 using DrabeTix.Runtime.Design;
 
 using DrabeTix.Runtime.Sitemap;

@@ -2,7 +2,6 @@ using System;
 
 using System.Windows.Forms;
 using DrabeTix.Runtime.Design;
-using DrabeTix.Runtime.Isis;
 using DrabeTix.Runtime.Sitemap;
 
 namespace DrabeTix.Runtime.Design.Guidance

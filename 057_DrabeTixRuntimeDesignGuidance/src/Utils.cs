@@ -1,0 +1,47 @@
+using System;
+using DrabeTix.Runtime.Sitemap;
+
+namespace DrabeTix.Runtime.Design.Guidance
+{
+    /// <summary>
+    /// Helpers the guidance wizards build their pipelines with.
+    /// </summary>
+    public static class Utils
+    {
+        /// <summary>
+        /// Appends the component of the given class to the pipeline. The sitemap's component of that
+        /// class is used when there is one; otherwise one is registered, named by the class's last
+        /// part, its assembly taken from the loaded assemblies that hold the class.
+        /// </summary>
+        public static IComponentDescriptor AddComponentToPipeline(ISitemap sitemap, IPipelineDescriptor pipeline, string className)
+        {
+            IComponentDescriptor component = null;
+            for (int i = 0; i < sitemap.Components.Count; i++)
+            {
+                if (sitemap.Components[i].Src == className)
+                {
+                    component = sitemap.Components[i];
+                    break;
+                }
+            }
+
+            if (component == null)
+            {
+                component = sitemap.createComponent();
+                component.Src = className;
+                component.Name = className.Substring(className.LastIndexOf('.') + 1);
+                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                {
+                    if (assembly.GetType(className, false) != null)
+                    {
+                        component.Assembly = System.IO.Path.GetFileName(assembly.Location);
+                        break;
+                    }
+                }
+            }
+
+            pipeline.createPipelineComponent(component);
+            return component;
+        }
+    }
+}
