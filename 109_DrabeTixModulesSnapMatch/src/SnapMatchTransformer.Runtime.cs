@@ -7,6 +7,7 @@ namespace DrabeTix.Modules.SnapMatch
     // its settings (the sitemap's "settings" element, read as the engine's Parameters) and its
     // end, and the engine it holds.
     [ComponentSettings(typeof(Parameters))]
+    [ComponentDesigner("DrabeTix.Modules.SnapMatch.Design.Editor", "DrabeTix.Modules.SnapMatch.Design.dll")]
     public partial class SnapMatchTransformer : IConfigurable2<Parameters>, ITerminable
     {
         private SnapMatchTransformerEngine transformerEngine;

@@ -7,6 +7,7 @@ using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Ide;
 using DrabeTix.Runtime;
 using DrabeTix.Runtime.Design;
+using DrabeTix.Runtime.Yn;
 using DrabeTix.SnapMatch.Design;
 using DrabeTix.SnapMatch.Engine;
 

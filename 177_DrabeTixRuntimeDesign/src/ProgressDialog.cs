@@ -158,7 +158,7 @@ namespace DrabeTix.Runtime.Design
 				if(image!=null)
 				{
 					this.imageControl.BackColor = Color.FromKnownColor(KnownColor.Control);
-					this.imageControl.FitStyle = FitStyle.Proportional;
+					this.imageControl.FitStyle = BELRAVEL.FitStyle.FitToWindowStyle;
 					this.imageControl.Image = image;
 				}
 				else
@@ -670,7 +670,7 @@ namespace DrabeTix.Runtime.Design
 			this.imageControl.BackColor = System.Drawing.SystemColors.ControlDark;
 			this.imageControl.Center = false;
 			this.imageControl.Dock = System.Windows.Forms.DockStyle.Fill;
-			this.imageControl.FitStyle = BELRAVEL.Imaging.FitStyle.Proportional;
+			this.imageControl.FitStyle = BELRAVEL.FitStyle.FitToWindowStyle;
 			this.imageControl.Image = null;
 			this.imageControl.Location = new System.Drawing.Point(0, 0);
 			this.imageControl.Name = "imageControl";

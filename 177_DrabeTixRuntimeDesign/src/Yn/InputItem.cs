@@ -67,6 +67,12 @@ namespace DrabeTix.Runtime.Yn
             set { dataPool = value; }
         }
 
+        /// <summary>The image node (//image) of the item's data pool that a test run reads.</summary>
+        public ImageSource GetImageSource()
+        {
+            return (ImageSource)dataPool.SelectSingleNode("//image");
+        }
+
         /// <summary>An empty data pool that holds the file as its one source; without the file, an empty pool.</summary>
         public static DataPool CreateDataPool(string source)
         {
