@@ -1,4 +1,5 @@
 using System;
+using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Stats.Api;
 
 namespace DrabeTix.Stats
@@ -60,6 +61,9 @@ namespace DrabeTix.Stats
       }
       Uri uri = new Uri(serviceUrl);
       string url = string.Format("tcp://{0}:{1}{2}", uri.Host, uri.Port, uri.AbsolutePath);
+      // The process's one TCP channel, as the engine and the module server register it; without it
+      // remoting would register a client-only channel under the name "tcp" that they look up.
+      TrustedChannels.RegisterTcpChannel(0);
       return (IStatService)Activator.GetObject(typeof(IStatService), url);
     }
   }
