@@ -5,9 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
-using System.Globalization;
 using System.IO;
-using System.Text;
 using PixTools.PixCore;
 
 namespace PixTools
@@ -210,46 +208,9 @@ namespace PixTools.PixImaging
 
 		public void CloseFile()
 		{
-			List<long> offsets = new List<long>();
-			using (FileStream file = File.Create(m_fileName))
-			{
-				Action<string> write = text => { byte[] b = Encoding.ASCII.GetBytes(text); file.Write(b, 0, b.Length); };
-				write("%PDF-1.4\n");
-				offsets.Add(file.Position);
-				ITag producer = DocTags[(TagId)5865];
-				write("1 0 obj << /Type /Catalog /Pages 2 0 R >> endobj\n");
-				offsets.Add(file.Position);
-				StringBuilder kids = new StringBuilder();
-				for (int i = 0; i < m_jpegs.Count; i++)
-				{
-					kids.AppendFormat("{0} 0 R ", 4 + i * 3);
-				}
-				write(string.Format("2 0 obj << /Type /Pages /Kids [{0}] /Count {1} >> endobj\n", kids, m_jpegs.Count));
-				offsets.Add(file.Position);
-				write(string.Format("3 0 obj << /Producer ({0}) >> endobj\n", producer == null ? "" : Convert.ToString(producer.Value).Replace("(", "").Replace(")", "")));
-				for (int i = 0; i < m_jpegs.Count; i++)
-				{
-					int page = 4 + i * 3;
-					string w = m_sizes[i].Width.ToString("0.##", CultureInfo.InvariantCulture);
-					string h = m_sizes[i].Height.ToString("0.##", CultureInfo.InvariantCulture);
-					string content = string.Format("q {0} 0 0 {1} 0 0 cm /Im0 Do Q", w, h);
-					offsets.Add(file.Position);
-					write(string.Format("{0} 0 obj << /Type /Page /Parent 2 0 R /MediaBox [0 0 {1} {2}] /Resources << /XObject << /Im0 {3} 0 R >> >> /Contents {4} 0 R >> endobj\n", page, w, h, page + 1, page + 2));
-					offsets.Add(file.Position);
-					write(string.Format("{0} 0 obj << /Type /XObject /Subtype /Image /Width {1} /Height {2} /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /DCTDecode /Length {3} >> stream\n", page + 1, m_pixels[i].Width, m_pixels[i].Height, m_jpegs[i].Length));
-					file.Write(m_jpegs[i], 0, m_jpegs[i].Length);
-					write("\nendstream endobj\n");
-					offsets.Add(file.Position);
-					write(string.Format("{0} 0 obj << /Length {1} >> stream\n{2}\nendstream endobj\n", page + 2, content.Length, content));
-				}
-				long xref = file.Position;
-				write(string.Format("xref\n0 {0}\n0000000000 65535 f \n", offsets.Count + 1));
-				foreach (long offset in offsets)
-				{
-					write(offset.ToString("0000000000") + " 00000 n \n");
-				}
-				write(string.Format("trailer << /Size {0} /Root 1 0 R /Info 3 0 R >>\nstartxref\n{1}\n%%EOF\n", offsets.Count + 1, xref));
-			}
+			ITag producer = DocTags[(TagId)5865];
+			StandIns.JpegPdfWriter.Write(m_fileName, m_jpegs, m_pixels, m_sizes,
+				producer == null ? "" : Convert.ToString(producer.Value).Replace("(", "").Replace(")", ""));
 		}
 
 		public void Dispose()

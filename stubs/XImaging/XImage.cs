@@ -600,49 +600,16 @@ namespace XImaging
 		/// </summary>
 		public long Close()
 		{
-			System.Collections.Generic.List<long> offsets = new System.Collections.Generic.List<long>();
-			using (FileStream file = File.Create(m_fileName))
+			System.Collections.Generic.List<byte[]> jpegs = new System.Collections.Generic.List<byte[]>();
+			System.Collections.Generic.List<Size> pixels = new System.Collections.Generic.List<Size>();
+			System.Collections.Generic.List<SizeF> pageSizes = new System.Collections.Generic.List<SizeF>();
+			foreach (XImage image in m_pages)
 			{
-				Action<string> write = text => { byte[] b = System.Text.Encoding.ASCII.GetBytes(text); file.Write(b, 0, b.Length); };
-				int count = m_pages.Count;
-				write("%PDF-1.4\n");
-				offsets.Add(file.Position);
-				write("1 0 obj << /Type /Catalog /Pages 2 0 R >> endobj\n");
-				offsets.Add(file.Position);
-				System.Text.StringBuilder kids = new System.Text.StringBuilder();
-				for (int i = 0; i < count; i++)
-				{
-					kids.AppendFormat("{0} 0 R ", 3 + i * 3);
-				}
-				write(string.Format("2 0 obj << /Type /Pages /Kids [{0}] /Count {1} >> endobj\n", kids, count));
-				for (int i = 0; i < count; i++)
-				{
-					XImage image = m_pages[i];
-					int page = 3 + i * 3;
-					float width = image.Width * 72f / Math.Max(1, image.HorizontalResolution);
-					float height = image.Height * 72f / Math.Max(1, image.VerticalResolution);
-					string w = width.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
-					string h = height.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture);
-					byte[] jpeg = image.Save(new EncodeJpeg(100 - JpegQuality));
-					string content = string.Format("q {0} 0 0 {1} 0 0 cm /Im0 Do Q", w, h);
-					offsets.Add(file.Position);
-					write(string.Format("{0} 0 obj << /Type /Page /Parent 2 0 R /MediaBox [0 0 {1} {2}] /Resources << /XObject << /Im0 {3} 0 R >> >> /Contents {4} 0 R >> endobj\n", page, w, h, page + 1, page + 2));
-					offsets.Add(file.Position);
-					write(string.Format("{0} 0 obj << /Type /XObject /Subtype /Image /Width {1} /Height {2} /ColorSpace /DeviceRGB /BitsPerComponent 8 /Filter /DCTDecode /Length {3} >> stream\n", page + 1, image.Width, image.Height, jpeg.Length));
-					file.Write(jpeg, 0, jpeg.Length);
-					write("\nendstream endobj\n");
-					offsets.Add(file.Position);
-					write(string.Format("{0} 0 obj << /Length {1} >> stream\n{2}\nendstream endobj\n", page + 2, content.Length, content));
-				}
-				long xref = file.Position;
-				write(string.Format("xref\n0 {0}\n0000000000 65535 f \n", offsets.Count + 1));
-				foreach (long offset in offsets)
-				{
-					write(offset.ToString("0000000000") + " 00000 n \n");
-				}
-				write(string.Format("trailer << /Size {0} /Root 1 0 R >>\nstartxref\n{1}\n%%EOF\n", offsets.Count + 1, xref));
-				return file.Length;
+				jpegs.Add(image.Save(new EncodeJpeg(100 - JpegQuality)));
+				pixels.Add(new Size(image.Width, image.Height));
+				pageSizes.Add(new SizeF(image.Width * 72f / Math.Max(1, image.HorizontalResolution), image.Height * 72f / Math.Max(1, image.VerticalResolution)));
 			}
+			return StandIns.JpegPdfWriter.Write(m_fileName, jpegs, pixels, pageSizes, null);
 		}
 
 		public void Dispose()
