@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization.Formatters.Binary;
 using DrabeTix.Diagnostics.Tracing;
+using DrabeTix.SnapMatch.Engine;
 using System.Windows.Forms;
 
 namespace DalmeVia.Common
