@@ -43,14 +43,20 @@ namespace DalmeVia.Common
 		public LinkConfiguration DownloadLinkConfiguration { get; set; }
 
 		/// <summary>
-		/// Fills the new project: its language, output channels and environment.
+		/// Fills the new project: its language, output channels and environment. The strategies
+		/// do this themselves and call the base first.
 		/// </summary>
-		public abstract void Execute(Project project);
+		public virtual void Execute(Project project)
+		{
+		}
 
 		/// <summary>
-		/// Sets up what the project needs outside its own file (folders, hot spots...).
+		/// Sets up what the project needs outside its own file (folders, hot spots...). The
+		/// strategies do this themselves and call the base first.
 		/// </summary>
-		public abstract void ConfigureEnvironment(Project project);
+		public virtual void ConfigureEnvironment(Project project)
+		{
+		}
 
 		/// <summary>
 		/// Removes the project's files; subclasses remove their own data first.

@@ -15,7 +15,7 @@ namespace DalmeVia.Common
 		/// <summary>
 		/// Display name of the document type.
 		/// </summary>
-		public abstract string Name { get; }
+		public virtual string Name { get { return GetType().Name; } }
 
 		public Country Country { get; set; }
 
@@ -38,11 +38,24 @@ namespace DalmeVia.Common
 		/// <summary>
 		/// The settings page of the document type, or null when it has none.
 		/// </summary>
-		public abstract Control GetUi();
+		public virtual Control GetUi()
+		{
+			return null;
+		}
 
 		/// <summary>
 		/// Sets up the channel's fields for this document type.
 		/// </summary>
-		public abstract void Execute(OutputChannel channel);
+		public virtual void Execute(OutputChannel channel)
+		{
+		}
+
+		/// <summary>
+		/// Opens the settings dialog of the document type; Cancel when it has none.
+		/// </summary>
+		public virtual DialogResult OpenPropertiesDialog(OutputChannel channel)
+		{
+			return DialogResult.Cancel;
+		}
 	}
 }
