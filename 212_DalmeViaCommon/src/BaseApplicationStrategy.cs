@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Xml.Serialization;
-using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime.Base;
 using DrabeTix.Runtime.Link;
 using ProjectBaseBCC;
@@ -16,8 +14,6 @@ namespace DalmeVia.Common
 	[Serializable]
 	public abstract class BaseApplicationStrategy
 	{
-		private static ITrace trace = TraceManager.GetTracer(typeof(BaseApplicationStrategy));
-
 		protected string name = string.Empty;
 		protected string id = string.Empty;
 
@@ -64,28 +60,6 @@ namespace DalmeVia.Common
 		public virtual void Delete(Project project)
 		{
 			project.Descriptor.ClearFiles();
-		}
-
-		/// <summary>
-		/// Creates the project's hot spot (input) folder beside its input sitemap.
-		/// </summary>
-		public void CreateHotSpots(ProjectDescriptor descriptor)
-		{
-			if (!descriptor.CreateHotspots)
-				return;
-			string folder = Path.GetDirectoryName(descriptor.InputSitemapFileName);
-			Directory.CreateDirectory(folder);
-			trace.WriteFine("Hot spot folder " + folder + " created");
-		}
-
-		/// <summary>
-		/// Removes the project's hot spot folder.
-		/// </summary>
-		public void DeleteHotSpots(ProjectDescriptor descriptor)
-		{
-			string folder = Path.GetDirectoryName(descriptor.InputSitemapFileName);
-			if (Directory.Exists(folder))
-				Directory.Delete(folder, true);
 		}
 
 		/// <summary>
