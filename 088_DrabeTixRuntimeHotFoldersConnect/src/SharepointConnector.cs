@@ -4,12 +4,13 @@ using System.ComponentModel;
 using System.IO;
 using DrabeTix.Runtime.HotFolders.Library;
 using DrabeTix.Runtime.HotFolders.Library.LogInfo;
+using DrabeTix.Runtime.HotFolders.Helper;
 using DrabeTix.SharePoint.Adapter;
 using DrabeTix.Runtime.HotFolders.Connectors.Properties;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Data.Xml;
 
-using Logger = DrabeTix.Diagnostics.Tracing.Logger;
+using Logger = DrabeTix.Diagnostics.Tracing.Tracer;
 
 namespace DrabeTix.Runtime.HotFolders.Connectors
 {

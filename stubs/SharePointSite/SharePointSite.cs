@@ -1,7 +1,8 @@
 // Stand-in for a SharePoint site (a server outside the suite): one document library, served on
 // 127.0.0.1 through the SOAP calls of the Lists web service (GetList, GetListItems,
-// GetListItemChanges, UpdateListItems) and the Copy web service (CopyIntoItems) that the
-// SharePoint adapter makes. Uploaded files are kept in a folder, their items and column values in
+// GetListItemChanges, UpdateListItems with New and Delete) and the Copy web service
+// (CopyIntoItems) that the SharePoint adapter makes, and its files by plain GET under the
+// library's address. Uploaded files are kept in a folder, their items and column values in
 // memory.
 using System;
 using System.Collections.Generic;
@@ -66,6 +67,11 @@ namespace SharePointSite
 				catch (ObjectDisposedException) { return; }
 				try
 				{
+					if (context.Request.HttpMethod == "GET")
+					{
+						Download(context);
+						continue;
+					}
 					var request = new XmlDocument();
 					request.Load(context.Request.InputStream);
 					var ns = new XmlNamespaceManager(request.NameTable);
@@ -81,6 +87,23 @@ namespace SharePointSite
 					Reply(context, 500, "<s:Fault><faultcode>s:Server</faultcode><faultstring>" + SecurityElement(e.Message) + "</faultstring></s:Fault>");
 				}
 			}
+		}
+
+		/// <summary>Sends the file of the library item that the address names, or 404.</summary>
+		void Download(HttpListenerContext context)
+		{
+			string path = Uri.UnescapeDataString(context.Request.Url.AbsolutePath);
+			string library = new Uri(Url).AbsolutePath.TrimEnd('/') + "/" + LibraryTitle + "/";
+			SiteItem item;
+			lock (Items)
+				item = path.StartsWith(library, StringComparison.OrdinalIgnoreCase) ? Items.Find(i => i.FilePath != null && i.FileName == path.Substring(library.Length)) : null;
+			context.Response.StatusCode = item == null ? 404 : 200;
+			if (item != null)
+			{
+				byte[] bytes = File.ReadAllBytes(item.FilePath);
+				context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+			}
+			context.Response.Close();
 		}
 
 		static void Reply(HttpListenerContext context, int status, string body)
@@ -151,7 +174,8 @@ namespace SharePointSite
 			for (int i = Items.Count - 1; i >= 0 && count < limit; i--, count++)
 			{
 				SiteItem item = Items[i];
-				rows.Append("<z:row ows_ID=\"" + item.Id + "\" ows_FileLeafRef=\"" + item.Id + ";#" + SecurityElement(item.FileName) + "\"");
+				rows.Append("<z:row ows_ID=\"" + item.Id + "\" ows_FileLeafRef=\"" + item.Id + ";#" + SecurityElement(item.FileName) + "\"" +
+					" ows_LinkFilename=\"" + SecurityElement(item.FileName) + "\"");
 				foreach (KeyValuePair<string, string> value in item.Values)
 					rows.Append(" ows_" + value.Key + "=\"" + SecurityElement(value.Value) + "\"");
 				rows.Append(" />");
@@ -171,7 +195,13 @@ namespace SharePointSite
 				values.TryGetValue("ID", out id);
 				SiteItem item = method.GetAttribute("Cmd") == "New" ? Add(null, null) : Items.Find(i => i.Id.ToString() == id);
 				string code = item == null ? "0x81020016" : "0x00000000";
-				if (item != null)
+				if (item != null && method.GetAttribute("Cmd") == "Delete")
+				{
+					Items.Remove(item);
+					if (item.FilePath != null)
+						File.Delete(item.FilePath);
+				}
+				else if (item != null)
 					foreach (KeyValuePair<string, string> value in values)
 						if (value.Key != "ID")
 							item.Values[value.Key] = value.Value;
@@ -181,7 +211,8 @@ namespace SharePointSite
 			return results + "</Results>";
 		}
 
-		SiteItem Add(string fileName, byte[] content)
+		/// <summary>Puts a file into the library as a new item.</summary>
+		public SiteItem Add(string fileName, byte[] content)
 		{
 			var item = new SiteItem { Id = Items.Count + 1, FileName = fileName ?? string.Empty };
 			if (content != null)
