@@ -40,7 +40,9 @@ namespace Scan.Configuration
             netTcp,
             netTcpSecure,
             http,
-            https
+            https,
+            // the capture export's settings form (225): the protocol the registry settings give
+            Default
         }
 
         private int m_iUsageScope = 2;

@@ -4,7 +4,7 @@ namespace Nordaza.Scan.Extension.Capture
     using DrabeTix.Link.EC.Connectors.Dispatch;
     using Nordaza.Scan.Export;
     using global::Scan.Configuration;
-    using global::Scan.Configuration.OCCRegistrySettings;
+    using static global::Scan.Configuration.OCCRegistrySettings;
     using Properties;
     using System;
     using System.Globalization;
@@ -183,7 +183,7 @@ namespace Nordaza.Scan.Extension.Capture
             get { return m_ServerProtocol.ToString(); }
             set
             {
-                OCCProtocol valueConverted = OCCProtocol.TCPConnection;
+                OCCProtocol valueConverted = OCCProtocol.netTcp;
                 bool conversionSucceded = false;
                 // Tries to convert the string. If the conversion was not successful, the extracted value will be 0.
                 if (Enum.TryParse(value, out valueConverted) && Enum.IsDefined(typeof(OCCProtocol), valueConverted))
@@ -193,7 +193,7 @@ namespace Nordaza.Scan.Extension.Capture
                 if (!conversionSucceded)
                 {
                     System.Diagnostics.Trace.WriteLine("Invalid occ server protocol value " + value, "4.LOGSEV");
-                    valueConverted = OCCProtocol.TCPConnection;
+                    valueConverted = OCCProtocol.netTcp;
                 }
                 m_ServerProtocol = valueConverted;
             }

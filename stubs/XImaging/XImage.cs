@@ -285,6 +285,8 @@ namespace XImaging
 			G4 = 4,
 			TIFF_COMPRESSION_LZW = 5,
 			Jpeg = 7,
+			/// <summary>CCITT G4 for bilevel pages, LZW for the others.</summary>
+			Flexible = 0,
 		}
 
 		public EncodeTiff() : this(Compression.TIFF_COMPRESSION_LZW)
@@ -322,6 +324,7 @@ namespace XImaging
 				case Compression.TIFF_COMPRESSION_NONE: value = EncoderValue.CompressionNone; break;
 				case Compression.CCITT_T4: value = EncoderValue.CompressionCCITT3; break;
 				case Compression.CCITT_T6: value = EncoderValue.CompressionCCITT4; break;
+				case Compression.Flexible: value = EncoderValue.CompressionCCITT4; break;
 				default: value = EncoderValue.CompressionLZW; break;
 			}
 			if ((value == EncoderValue.CompressionCCITT3 || value == EncoderValue.CompressionCCITT4)

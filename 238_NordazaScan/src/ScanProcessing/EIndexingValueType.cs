@@ -73,6 +73,22 @@ namespace Nordaza.Scan.ScanProcessing
 		ANSI = EIVTString,
 		Float = EIVTDecimal,
 		UGID = EIVTUser,
-		Table = EIVTStringTableKeyLookup
+		Table = EIVTStringTableKeyLookup,
+
+		// Names of another version that the capture export (225) uses: Long and the value sources
+		// of the indexing fields have values of their own, Bool and Decimal are the types above.
+		Long = EIVTStringTableKeyLookup + 1,
+		IVT_CallBack,
+		IVT_RFID,
+		IVT_Statistics,
+		IVT_ScanTime,
+		IVT_ScanDate,
+		IVT_ImageOperation,
+		IVT_Barcode1D,
+		IVT_Barcode2D,
+		IVT_OCR,
+		IVT_RegionOCR,
+		Bool = EIVTBool,
+		Decimal = EIVTDecimal
 	}
 }
