@@ -1,6 +1,7 @@
-// Stand-in for the capture server's profile service (not in this source):
-// CaptureServer.exe [port 19284] [folder] publishes the profile store (ProfileStore.cs) by .NET
-// remoting on 127.0.0.1 at tcp://127.0.0.1:port/ESProfiles, until Enter or the end of input.
+// Stand-in for the capture server's profile and import services (not in this source):
+// CaptureServer.exe [port 19284] [folder] publishes the profile store (ProfileStore.cs) and the
+// import store (ImportStore.cs) by .NET remoting on 127.0.0.1 at tcp://127.0.0.1:port/ESProfiles
+// and .../Import, until Enter or the end of input.
 using System;
 using System.Collections;
 using System.IO;
@@ -18,7 +19,7 @@ namespace CaptureServer
             int port = args.Length > 0 ? int.Parse(args[0]) : 19284;
             string folder = args.Length > 1 ? args[1] : Path.Combine(Path.GetTempPath(), "CaptureServerProfiles");
             Start(port, folder);
-            Console.WriteLine("profile service on tcp://127.0.0.1:{0}/{1}, folder {2}", port, ProfileStore.ObjectUri, folder);
+            Console.WriteLine("profile service on tcp://127.0.0.1:{0}/{1}, import service on .../{2}, folder {3}", port, ProfileStore.ObjectUri, ImportStore.ObjectUri, folder);
             Console.In.ReadLine();
             return 0;
         }
@@ -30,7 +31,9 @@ namespace CaptureServer
             properties["bindTo"] = "127.0.0.1";
             properties["name"] = "CaptureServer" + port;
             ChannelServices.RegisterChannel(new TcpServerChannel(properties, null), false);
-            RemotingServices.Marshal(new ProfileStore(folder), ProfileStore.ObjectUri);
+            ProfileStore profiles = new ProfileStore(folder);
+            RemotingServices.Marshal(profiles, ProfileStore.ObjectUri);
+            RemotingServices.Marshal(new ImportStore(folder, profiles), ImportStore.ObjectUri);
         }
     }
 }
