@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Xml;
 using System.Windows.Forms;
 using System.Collections;
 using DrabeTix.Diagnostics.Tracing;

@@ -272,7 +272,7 @@ namespace DrabeTix.Modules.Transformers
 			}
 			// ART wins only when its state is OK and its confidence reaches the configured
 			// threshold. Equality counts: a threshold of 80 accepts an ART confidence of 80.
-			if (artField.State == DataState.OK && artField.Confidence >= votingParameter.Confidence)
+			if (artField.State == DataState.Ok && artField.Confidence >= votingParameter.Confidence)
 			{
 				return (IField)artField.Clone();
 			}
@@ -291,12 +291,12 @@ namespace DrabeTix.Modules.Transformers
 			}
 			// Under this preference an OK extraction always wins, whatever either confidence is.
 			// ART is considered only when extraction is not OK.
-			if (extractionField.State == DataState.OK)
+			if (extractionField.State == DataState.Ok)
 			{
 				trace.WriteFine(string.Format("{0}: Extraction wins because state is ok ({1})", extractionField.Name, votingParameter));
 				return (IField)extractionField.Clone();
 			}
-			if (artField.State == DataState.OK && artField.Confidence >= votingParameter.Confidence)
+			if (artField.State == DataState.Ok && artField.Confidence >= votingParameter.Confidence)
 			{
 				trace.WriteFine(string.Format("{0}: ART wins ({1})", extractionField.Name, votingParameter));
 				return (IField)artField.Clone();
@@ -327,7 +327,7 @@ namespace DrabeTix.Modules.Transformers
 		{
 			// A pure confidence comparison happens only when both sides exist and are OK. Ties go
 			// to ART, so 75 vs 75 picks ART. Every other case falls back to preferring extraction.
-			if (extractionField != null && extractionField.State == DataState.OK && artField != null && artField.State == DataState.OK)
+			if (extractionField != null && extractionField.State == DataState.Ok && artField != null && artField.State == DataState.Ok)
 			{
 				if (artField.Confidence >= extractionField.Confidence)
 				{

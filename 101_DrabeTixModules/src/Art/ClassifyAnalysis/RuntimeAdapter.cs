@@ -9,6 +9,7 @@ namespace DrabeTix.Modules.Art.ClassifyAnalysis
     using DrabeTix.Data.Xml;
     using DrabeTix.Runtime;
     using DrabeTix.Runtime.Design;
+    using DrabeTix.Runtime.Yn;
 
     // Methoden, die gegen die Runtime imitiert werden sollen
 
