@@ -41,7 +41,7 @@ namespace DrabeTix.Modules.Art
             foreach (Document candidate in Family(doc))
             {
                 int sample;
-                string value = candidate.GetAttribute("Sample") as string;
+                string value = candidate.GetAttribute("Sample");
                 if ((candidate == doc || candidate.Producer == "DrabeTix ART") && int.TryParse(value, out sample) && sample > 0)
                     return true;
             }

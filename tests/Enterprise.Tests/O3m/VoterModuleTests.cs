@@ -1,0 +1,96 @@
+using System.IO;
+using DrabeTix.Data.Xml;
+using DrabeTix.Runtime;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	public class VoterModuleTests
+	{
+		static string Sitemap(string component, string settings)
+		{
+			string sitemap = Path.Combine(TestFiles.NewFolder(), "modules.sitemap");
+			File.WriteAllText(sitemap,
+				"<sitemap>" +
+				"  <components>" +
+				"    <component name='Module' src='DrabeTix.Modules.Transformers." + component + "' assembly='DrabeTix.Modules.dll'>" +
+				"      <settings>" + settings + "</settings>" +
+				"    </component>" +
+				"  </components>" +
+				"  <pipelines>" +
+				"    <pipeline name='Run' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
+				"      <component type='Module'><configure /></component>" +
+				"    </pipeline>" +
+				"  </pipelines>" +
+				"</sitemap>");
+			return sitemap;
+		}
+
+		static Field NewField(DataPool pool, string name, string value, DataState state, int confidence)
+		{
+			return new Field(pool, name, value, state) { Confidence = confidence };
+		}
+
+		// The runtime creates the voter from the sitemap with its settings; it votes the extraction's
+		// document against the ART sub-document field by field: by default the surer of two good
+		// values, for Total (listed, prefer extraction) ART only because the extraction rejected it.
+		[Fact]
+		public void VoterModuleVotesEachFieldBetweenExtractionAndArt()
+		{
+			string sitemap = Sitemap("VoterTransformer",
+				"<VoterTransformerSettings><VoterItems><VoterItem><BindedField><Path>Invoice/Total</Path></BindedField>" +
+				"<VotingMode>PreferExtraction</VotingMode><Confidence>80</Confidence></VoterItem></VoterItems></VoterTransformerSettings>");
+			DataPool pool = new DataPool();
+			Document invoice = new Document(pool, "Invoice") { Producer = "DrabeTix Extraction" };
+			pool.RootNode.Documents.Add(invoice);
+			invoice.Fields.Add(NewField(pool, "Number", "4711", DataState.Ok, 90));
+			invoice.Fields.Add(NewField(pool, "Total", "100.00", DataState.Reject, 40));
+			invoice.Fields.Add(NewField(pool, "Date", "2026-12-13", DataState.Ok, 70));
+			Document art = new Document(pool, "Invoice") { Producer = "DrabeTix ART" };
+			art.SetAttribute("Sample", "12");
+			invoice.Documents.Add(art);
+			art.Fields.Add(NewField(pool, "Number", "4712", DataState.Ok, 95));
+			art.Fields.Add(NewField(pool, "Total", "100.50", DataState.Ok, 85));
+
+			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
+			DataPool result = new DataPool(server.Run(sitemap, pool.XmlDocument));
+			server.Shutdown();
+
+			Document voted = result.RootNode.Documents["Invoice"];
+			Assert.Equal("DrabeTix Voter", voted.Producer);
+			Assert.Equal("12", voted.GetAttribute("Sample"));
+			Assert.Equal("4712", voted.Fields["Number"].Value);
+			Assert.Equal("100.50", voted.Fields["Total"].Value);
+			Assert.Equal("2026-12-13", voted.Fields["Date"].Value);
+			Assert.Empty(voted.Documents);
+		}
+
+		// The runtime creates the candidates collector; it saves to its collection folder a copy of
+		// each document for which ART found no sample (the default rule), here the second one.
+		[Fact]
+		public void CandidatesCollectorModuleSavesTheDocumentsWithoutASample()
+		{
+			string train = TestFiles.NewFolder();
+			string sitemap = Sitemap("CandidatesCollectorTransformer",
+				"<CandidatesCollectorTransformerSettings><CollectionFolder>" + train + "</CollectionFolder></CandidatesCollectorTransformerSettings>");
+			DataPool pool = new DataPool();
+			foreach (string sample in new[] { "12", "0" })
+			{
+				Document invoice = new Document(pool, "Invoice");
+				invoice.SetAttribute("Sample", sample);
+				invoice.Fields.Add(new Field(pool, "Number", "Sample " + sample));
+				pool.RootNode.Documents.Add(invoice);
+			}
+
+			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
+			server.Run(sitemap, pool.XmlDocument);
+			server.Shutdown();
+
+			string[] files = Directory.GetFiles(train, "*.data");
+			Assert.Single(files);
+			DataPool saved = new DataPool();
+			saved.Load(files[0]);
+			Assert.Equal("Sample 0", saved.RootNode.Documents["Invoice"].Fields["Number"].Value);
+		}
+	}
+}
