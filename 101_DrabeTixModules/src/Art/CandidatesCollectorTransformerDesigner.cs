@@ -22,7 +22,6 @@ namespace DrabeTix.Modules.Art
         private readonly CheckBox checkBoxExceptValue = new CheckBox() { Text = "Except when the value is in the value list" };
         private readonly ListView listViewFields = new ListView() { View = View.Details };
         private CandidatesCollectorTransformerSettings settings;
-        private SettingsContext context;
 
         public CandidatesCollectorTransformerDesigner()
         {
@@ -42,7 +41,7 @@ namespace DrabeTix.Modules.Art
             listViewFields.SetBounds(8, y + 4, 352, 120);
             Controls.AddRange(new Control[] { textBoxFolder, numericMax, checkBoxAlways, checkBoxNoSample, checkBoxNumber, numericNumber, checkBoxExceptSample, checkBoxExceptValue, listViewFields });
 
-            textBoxFolder.TextChanged += (sender, e) => settings.SetCollectionFolder(textBoxFolder.Text, context.Sitemap.BasePath);
+            textBoxFolder.TextChanged += (sender, e) => settings.CollectionFolder = textBoxFolder.Text;
             numericMax.ValueChanged += (sender, e) => settings.MaxCandidatesCount = (int)numericMax.Value;
             checkBoxAlways.CheckedChanged += (sender, e) => settings.Always = checkBoxAlways.Checked;
             checkBoxNoSample.CheckedChanged += (sender, e) => settings.NoSampleFound = checkBoxNoSample.Checked;
@@ -55,8 +54,8 @@ namespace DrabeTix.Modules.Art
         public void Configure(object settings, SettingsContext context)
         {
             this.settings = (CandidatesCollectorTransformerSettings)settings;
-            this.context = context;
-            textBoxFolder.Text = this.settings.GetAbsoluteCollectionFolder(context.Sitemap.BasePath);
+            // As stored: a folder starting with .\ is below the sitemap's folder.
+            textBoxFolder.Text = this.settings.CollectionFolder;
             numericMax.Value = this.settings.MaxCandidatesCount;
             checkBoxAlways.Checked = this.settings.Always;
             checkBoxNoSample.Checked = this.settings.NoSampleFound;

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-	public class VoterModuleTests
+	public class VoterAndCollectorModuleTests
 	{
 		static string Sitemap(string component, string settings)
 		{
@@ -91,6 +91,40 @@ namespace Enterprise.Tests
 			DataPool saved = new DataPool();
 			saved.Load(files[0]);
 			Assert.Equal("Sample 0", saved.RootNode.Documents["Invoice"].Fields["Number"].Value);
+		}
+
+		// The field rule: a voted document goes to training when its listed field (Total, from the
+		// voter) was not read well, unless its vendor is in the value list.
+		[Fact]
+		public void CandidatesCollectorCountsUnreadListedFieldsAndSparesValuesInTheValueList()
+		{
+			string train = TestFiles.NewFolder();
+			string sitemap = Sitemap("CandidatesCollectorTransformer",
+				"<CandidatesCollectorTransformerSettings><CollectionFolder>" + train + "</CollectionFolder>" +
+				"<NoSampleFound>false</NoSampleFound><NumberOfFields>true</NumberOfFields><Number>1</Number>" +
+				"<ExceptInValueList>true</ExceptInValueList><ValueList><string>ACME</string></ValueList>" +
+				"<BindedInValueListField><Path>Invoice/Vendor</Path></BindedInValueListField>" +
+				"<FieldList><CollectFieldItem><BindedField><Path>Invoice/Total</Path></BindedField><Source>Voter</Source></CollectFieldItem></FieldList>" +
+				"</CandidatesCollectorTransformerSettings>");
+			DataPool pool = new DataPool();
+			foreach (string[] values in new[] { new[] { "Read", "Globex", "Ok" }, new[] { "Rejected", "Globex", "Reject" }, new[] { "Listed", "ACME", "Reject" } })
+			{
+				Document invoice = new Document(pool, "Invoice") { Producer = "DrabeTix Voter" };
+				invoice.Fields.Add(new Field(pool, "Number", values[0]));
+				invoice.Fields.Add(new Field(pool, "Vendor", values[1]));
+				invoice.Fields.Add(new Field(pool, "Total", "100.00", (DataState)System.Enum.Parse(typeof(DataState), values[2])));
+				pool.RootNode.Documents.Add(invoice);
+			}
+
+			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
+			server.Run(sitemap, pool.XmlDocument);
+			server.Shutdown();
+
+			string[] files = Directory.GetFiles(train, "*.data");
+			Assert.Single(files);
+			DataPool saved = new DataPool();
+			saved.Load(files[0]);
+			Assert.Equal("Rejected", saved.RootNode.Documents["Invoice"].Fields["Number"].Value);
 		}
 	}
 }
