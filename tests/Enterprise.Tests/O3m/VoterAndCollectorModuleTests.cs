@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using DrabeTix.Data.Xml;
 using DrabeTix.Runtime;
 using Xunit;
@@ -24,6 +25,20 @@ namespace Enterprise.Tests
 				"  </pipelines>" +
 				"</sitemap>");
 			return sitemap;
+		}
+
+		/// <summary>Runs the collector's sitemap on the pool; the invoice numbers of the saved candidates.</summary>
+		static string[] CollectedNumbers(string sitemap, DataPool pool, string train)
+		{
+			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
+			server.Run(sitemap, pool.XmlDocument);
+			server.Shutdown();
+			return Directory.GetFiles(train, "*.data").Select(file =>
+			{
+				DataPool saved = new DataPool();
+				saved.Load(file);
+				return saved.RootNode.Documents["Invoice"].Fields["Number"].Value;
+			}).ToArray();
 		}
 
 		static Field NewField(DataPool pool, string name, string value, DataState state, int confidence)
@@ -82,15 +97,7 @@ namespace Enterprise.Tests
 				pool.RootNode.Documents.Add(invoice);
 			}
 
-			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
-			server.Run(sitemap, pool.XmlDocument);
-			server.Shutdown();
-
-			string[] files = Directory.GetFiles(train, "*.data");
-			Assert.Single(files);
-			DataPool saved = new DataPool();
-			saved.Load(files[0]);
-			Assert.Equal("Sample 0", saved.RootNode.Documents["Invoice"].Fields["Number"].Value);
+			Assert.Equal(new[] { "Sample 0" }, CollectedNumbers(sitemap, pool, train));
 		}
 
 		// The field rule: a voted document goes to training when its listed field (Total, from the
@@ -116,15 +123,7 @@ namespace Enterprise.Tests
 				pool.RootNode.Documents.Add(invoice);
 			}
 
-			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
-			server.Run(sitemap, pool.XmlDocument);
-			server.Shutdown();
-
-			string[] files = Directory.GetFiles(train, "*.data");
-			Assert.Single(files);
-			DataPool saved = new DataPool();
-			saved.Load(files[0]);
-			Assert.Equal("Rejected", saved.RootNode.Documents["Invoice"].Fields["Number"].Value);
+			Assert.Equal(new[] { "Rejected" }, CollectedNumbers(sitemap, pool, train));
 		}
 	}
 }
