@@ -28,6 +28,26 @@ namespace Nordaza.Clients.CommonLibrary
 			return string.Format("managed heap {0} MB, collections gen0 {1}, gen1 {2}, gen2 {3}",
 				GC.GetTotalMemory(false) >> 20, GC.CollectionCount(0), GC.CollectionCount(1), GC.CollectionCount(2));
 		}
+
+		/// <summary>The process's memory in one snapshot (megabytes).</summary>
+		public struct ESC_MEMORYSTATUS_011
+		{
+			/// <summary>The virtual memory the process uses.</summary>
+			public int dwProcVirUsage;
+			/// <summary>The process's working set.</summary>
+			public int dwProcWorkingSet;
+		}
+
+		public static ESC_MEMORYSTATUS_011 GetSummary()
+		{
+			using (Process process = Process.GetCurrentProcess())
+			{
+				ESC_MEMORYSTATUS_011 status = new ESC_MEMORYSTATUS_011();
+				status.dwProcVirUsage = (int)(process.VirtualMemorySize64 >> 20);
+				status.dwProcWorkingSet = (int)(process.WorkingSet64 >> 20);
+				return status;
+			}
+		}
 	}
 
 	/// <summary>

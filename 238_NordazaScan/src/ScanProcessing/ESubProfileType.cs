@@ -14,6 +14,11 @@ namespace Nordaza.Scan.ScanProcessing
 		/// <summary>
 		/// NONE marks a type that matches no sub-profile category.
 		/// </summary>
-		NONE
+		NONE,
+		// The names the scan app's frame uses for the same kinds (the profile itself has no sub-profile kind).
+		InputSubProfile = INPUT,
+		ProcessingSubProfile = PROCESSING,
+		ExportSubProfile = ARCHIVING,
+		Profile = NONE
 	}
 }
