@@ -24,9 +24,6 @@ using Nordaza.Scan.ScanCore;
 using Nordaza.Scan.ScanProcessing;
 using Nordaza.Scan.Export;
 using Nordaza.Scan.Storage;
-using Nordaza.Scan.License;
-using Nordaza.Scan.Import;
-using Nordaza.Scan.Import.Objects;
 using Nordaza.Scan.Extension;
 using Nordaza.Scan.ScanAppUtils;
 using XImagingDiag;
@@ -967,10 +964,10 @@ namespace Nordaza.Scan.App
 		private static bool ShallDisablePortListener()
 		{
 			string val = (string)Registry.LocalMachine.OpenSubKey(
-				@"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan").GetValue("B:DisablePortListeners");
+				@"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan")?.GetValue("B:DisablePortListeners");
 			if (string.IsNullOrEmpty(val))
 			{
-				val = (string)Registry.CurrentUser.OpenSubKey("Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan\\HKLM\\CustomSettings").GetValue("B:DisablePortListeners");
+				val = (string)Registry.CurrentUser.OpenSubKey("Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan\\HKLM\\CustomSettings")?.GetValue("B:DisablePortListeners");
 			}
 			if (!string.IsNullOrEmpty(val))
 			{

@@ -13,10 +13,7 @@ using Nordaza.Scan.ScanCore;
 using Nordaza.Scan.Export;
 using Nordaza.Scan.ScanProcessing;
 using Nordaza.Scan.Security;
-using Nordaza.Scan.CustomerHelp;
 using Nordaza.Scan.Extension;
-using Nordaza.Scan.License;
-using Nordaza.Scan.Import;
 using Nordaza.Scan.Sysinfo;
 
 namespace Nordaza.Scan.App
@@ -44,7 +41,7 @@ namespace Nordaza.Scan.App
 			m_globals = globals;
 			m_thumbView = new ThumbnailView( m_globals);
 			m_ctxView = new ThumbnailViewContextMenu( m_globals, m_thumbView);
-			m_globals.PersistentStock.ContentChanged += new ContentChangedEventHandler(stock_ContentChanged);
+			m_globals.PersistentStock.StockChange += new StockChangeEventHandler(stock_ContentChanged);
 			m_thumbView.ThumbSelectionChanged += new SelectionChangedEventHandler( thumbView_SelectionChanged);
 			m_thumbView.StatusBarUpdated += new StatusBarUpdatedEventHandler( thumbView_StatusBarUpdated);
 
@@ -54,7 +51,7 @@ namespace Nordaza.Scan.App
 			InitializeComponent();
 
             Panel.Controls.Add(m_thumbView);
-            m_commandDispatcher = new CommandsDispatcher(stateManager, globals, this);
+            m_commandDispatcher = CommandsDispatcher.Instance;
 		}
 
 		/// <summary>
@@ -97,7 +94,6 @@ namespace Nordaza.Scan.App
 			m_thumbView.Focus();
 			m_thumbView.UpdateStatusBar();
 
-            m_commandDispatcher.SetCurrentView(m_thumbView);
 		}
 
         public override void addMenuStripItems(MenuStrip menuStrip)
@@ -236,7 +232,7 @@ namespace Nordaza.Scan.App
 			}
 		}
 
-        private void stock_ContentChanged(object sender, ContentChangedEventArgs e)
+        private void stock_ContentChanged(object sender)
         {
             m_thumbView.UpdateStatusBar();
         }
@@ -248,6 +244,10 @@ namespace Nordaza.Scan.App
             m_stateManager.StatusBarScanned = ScanCount.String;
             m_stateManager.StatusBarArchived = ArchiveCount.String;
         }
+
+        internal IDocumentSelection Selection { get { return m_thumbView.Selection; } }
+
+        internal AppGlobals AppGlobals { get { return m_globals; } }
 
         public object AliasCommandControl
         {

@@ -69,7 +69,7 @@ namespace Nordaza.Scan.Extension.SC2SAP
 
         public ConfigureScannerAction ConfigureScanner(IntPtr HWND)
         {
-            return ConfigureScannerAction.Cancel;
+            return ConfigureScannerAction.ActionCancel;
         }
 
         public string InputID

@@ -60,10 +60,6 @@ namespace Nordaza.Scan.Extension.SC2SAP
 				}
 				m_DocPathName = Path.Combine(iie.FilenameGenerator.Directory, m_DocPathName);
 
-				if (iie is ISaveHint)
-				{
-					((ISaveHint)iie).SaveHint = this.config.SaveHint;
-				}
 				if (iie is IExportPageCount)
 				{
 					((IExportPageCount)iie).PageCount = pageCount;
@@ -141,7 +137,7 @@ namespace Nordaza.Scan.Extension.SC2SAP
 
 		public IManualOperationControl Execute(IntPtr HWND, IDocumentSelection documentSelection, IManualOperationCallback operationCallback)
 		{
-            m_Command = new SaveActiveDocCommand(documentSelection, operationCallback, new Nordaza.Clients.CommonLibrary.HwndAdaptor(HWND), this.remove, this.config);
+            m_Command = new SaveActiveDocCommand(documentSelection, operationCallback, new Nordaza.Scan.ScanCore.Operations.WindowWrapper(HWND), this.remove, this.config);
 			return new CommandProcessor().DoWithControl(new InteractiveCommand(m_Command, null));
 		}
 
@@ -172,7 +168,7 @@ namespace Nordaza.Scan.Extension.SC2SAP
 
         public EManualOperationType Type
         {
-			get { return EManualOperationType.ChangeDocument; }
+			get { return EManualOperationType.MANIPULATION; }
         }
 
 		public byte[] Icon

@@ -58,6 +58,12 @@ namespace Nordaza.Scan.ScanProcessing
 			{
 				Trace.WriteLine(ex, "3.LOGSEV");
 			}
+			if (theObj == null)
+			{
+				// No COM activation (Mono): the core is loaded by its name from beside the program.
+				theType = Type.GetType("ScanProcessingCOM.ProcessingCore, ScanProcessingCOM", false);
+				theObj = theType == null ? null : Activator.CreateInstance(theType);
+			}
 			m_IProcessingCore = (IProcessingCore) theObj;
 
 			try
@@ -85,6 +91,7 @@ namespace Nordaza.Scan.ScanProcessing
 
 		void IDisposable.Dispose()
 		{
+            if (Marshal.IsComObject(m_IProcessingCore))
             Marshal.ReleaseComObject(m_IProcessingCore);                // no use of "using(){}", as dtor of ProcesingCore is not deterministic (COM!)
 		}
 
