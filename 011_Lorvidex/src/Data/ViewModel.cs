@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Windows.Threading;
-using Microsoft.Practices.Composite.Logging;
+using Lorvidex.Services;
 using Microsoft.Practices.Composite.UnityExtensions;
 using Microsoft.Practices.Unity;
 
@@ -20,7 +20,7 @@ namespace Lorvidex.Data
         {
             this.Services = services;
             this.Parent = parent;
-            this.Logger = services.TryResolve<ILoggerFacade>() ?? new NullLogger();
+            this.Logger = services.TryResolve<ILoggerService>() ?? new LoggerService(services);
             // Without a registered strategy, construction runs at once on the caller's thread.
             this.ConstructionStrategy = services.TryResolve<IConstructionStrategy>() ?? new SyncConstructionStrategy();
         }
@@ -31,7 +31,7 @@ namespace Lorvidex.Data
 
         public ViewModel Parent { get; }
 
-        public ILoggerFacade Logger { get; }
+        public ILoggerService Logger { get; }
 
         public IConstructionStrategy ConstructionStrategy { get; }
 
@@ -92,13 +92,6 @@ namespace Lorvidex.Data
         protected virtual void OnTerminating()
         {
             this.State = ViewModelState.Invalid;
-        }
-
-        private class NullLogger : ILoggerFacade
-        {
-            public void Log(string message, Category category, Priority priority)
-            {
-            }
         }
     }
 }

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DrabeTix.Data.Xml;
-using DrabeTix.Data.Xml.Templates;
 #endregion
 
 

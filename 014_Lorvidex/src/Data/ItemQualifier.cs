@@ -1,4 +1,3 @@
-using DrabeTix.Data.Xml.Templates;
 
 namespace Lorvidex.Data
 {
