@@ -76,7 +76,7 @@ namespace AxRensaNor
         /// Unlike the other callbacks, this one returns a value: handled tells the viewer whether
         /// the host consumed the key.
         /// </summary>
-        public virtual void KeyDown(int keyCode, int shift, out int handled) { 
+        public virtual void KeyDown(int keyCode, int shift, ref int handled) { 
             _WelrilixImageViewEvents_KeyDownEvent e = new _WelrilixImageViewEvents_KeyDownEvent(keyCode, shift);
             parent.RaiseOnKeyDownEvent(parent, e);
             // The handler's choice is read only after the event has run and goes back to the
@@ -139,7 +139,7 @@ namespace AxRensaNor
         /// This follows the same contract as KeyDown: handled is copied from the event args after
         /// the handlers have run.
         /// </summary>
-        public virtual void KeyUp(int keyCode, int shift, out int handled) { 
+        public virtual void KeyUp(int keyCode, int shift, ref int handled) { 
             _WelrilixImageViewEvents_KeyUpEvent e = new _WelrilixImageViewEvents_KeyUpEvent(keyCode, shift);
             parent.RaiseOnKeyUpEvent(parent, e);
             handled = e.handled;

@@ -198,8 +198,8 @@ namespace LogoEditor
             }
         }
 
-        private AxRensaNor.AxCgkImageView _ViewDirectory;
-        public virtual AxRensaNor.AxCgkImageView ViewDirectory
+        private AxRensaNor.AxWelrilixImageView _ViewDirectory;
+        public virtual AxRensaNor.AxWelrilixImageView ViewDirectory
         {
             [System.Diagnostics.DebuggerNonUserCode()]
             get
@@ -211,8 +211,8 @@ namespace LogoEditor
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             set
             {
-                AxRensaNor._CgkImageViewEvents_DrawingSelectEventHandler eventHandler = ViewDirectory_DrawingSelect;
-                AxRensaNor._CgkImageViewEvents_DrawingUnselectEventHandler eventHandler1 = ViewDirectory_DrawingUnselect;
+                AxRensaNor._WelrilixImageViewEvents_DrawingSelectEventHandler eventHandler = ViewDirectory_DrawingSelect;
+                AxRensaNor._WelrilixImageViewEvents_DrawingUnselectEventHandler eventHandler1 = ViewDirectory_DrawingUnselect;
                 if (_ViewDirectory is object)
                 {
                     _ViewDirectory.DrawingSelect -= eventHandler;
@@ -270,10 +270,10 @@ namespace LogoEditor
             SplitContainer1 = new System.Windows.Forms.SplitContainer();
             FrameDir = new System.Windows.Forms.GroupBox();
             EditLogoName = new System.Windows.Forms.TextBox();
-            ViewDirectory = new AxRensaNor.AxCgkImageView();
+            ViewDirectory = new AxRensaNor.AxWelrilixImageView();
             Toolbar = new System.Windows.Forms.ToolStrip();
             FrameEditor = new System.Windows.Forms.GroupBox();
-            ViewLogo = new AxRensaNor.AxCgkImageView();
+            ViewLogo = new AxRensaNor.AxWelrilixImageView();
             LabelFileName = new System.Windows.Forms.Label();
             MenuViewLogo.SuspendLayout();
             SplitContainer1.Panel1.SuspendLayout();
@@ -797,8 +797,8 @@ namespace LogoEditor
             }
         }
 
-        private AxRensaNor.AxCgkImageView _ViewLogo;
-        public virtual AxRensaNor.AxCgkImageView ViewLogo
+        private AxRensaNor.AxWelrilixImageView _ViewLogo;
+        public virtual AxRensaNor.AxWelrilixImageView ViewLogo
         {
             [System.Diagnostics.DebuggerNonUserCode()]
             get
@@ -810,10 +810,10 @@ namespace LogoEditor
             [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
             set
             {
-                AxRensaNor._CgkImageViewEvents_LButtonDownEventHandler eventHandler = ViewLogo_LButtonDown;
-                AxRensaNor._CgkImageViewEvents_LButtonUpEventHandler eventHandler1 = ViewLogo_LButtonUp;
-                AxRensaNor._CgkImageViewEvents_MouseMoveEventHandler eventHandler2 = ViewLogo_MouseMoveEvent;
-                AxRensaNor._CgkImageViewEvents_RButtonDownEventHandler eventHandler3 = ViewLogo_RButtonDown;
+                AxRensaNor._WelrilixImageViewEvents_LButtonDownEventHandler eventHandler = ViewLogo_LButtonDown;
+                AxRensaNor._WelrilixImageViewEvents_LButtonUpEventHandler eventHandler1 = ViewLogo_LButtonUp;
+                AxRensaNor._WelrilixImageViewEvents_MouseMoveEventHandler eventHandler2 = ViewLogo_MouseMoveEvent;
+                AxRensaNor._WelrilixImageViewEvents_RButtonDownEventHandler eventHandler3 = ViewLogo_RButtonDown;
                 if (_ViewLogo is object)
                 {
                     _ViewLogo.LButtonDown -= eventHandler;
@@ -2092,7 +2092,7 @@ namespace LogoEditor
             }
         }
 
-        private void ViewDirectory_DrawingSelect(object sender, AxRensaNor._CgkImageViewEvents_DrawingSelectEvent e)
+        private void ViewDirectory_DrawingSelect(object sender, AxRensaNor._WelrilixImageViewEvents_DrawingSelectEvent e)
         {
             RensaNor.DrawingObject drawingObject = e.drawingObject;
             // Each grid cell's drawing object carries its ClassLogo in AppData. The logo is
@@ -2102,7 +2102,7 @@ namespace LogoEditor
             drawingObject.AppData = Logo;
         }
 
-        private void ViewDirectory_DrawingUnselect(object sender, AxRensaNor._CgkImageViewEvents_DrawingUnselectEvent e)
+        private void ViewDirectory_DrawingUnselect(object sender, AxRensaNor._WelrilixImageViewEvents_DrawingUnselectEvent e)
         {
             UnselectLogo();
         }
@@ -2119,13 +2119,13 @@ namespace LogoEditor
             ViewDirectory.ScrollOffsetY = OffsetY;
         }
 
-        private void ViewLogo_LButtonDown(object sender, AxRensaNor._CgkImageViewEvents_LButtonDownEvent eventArgs)
+        private void ViewLogo_LButtonDown(object sender, AxRensaNor._WelrilixImageViewEvents_LButtonDownEvent eventArgs)
         {
             if (DrawingButtonPressed())
                 DrawFirst(ref eventArgs.x, ref eventArgs.y);
         }
 
-        private void ViewLogo_LButtonUp(object sender, AxRensaNor._CgkImageViewEvents_LButtonUpEvent eventArgs)
+        private void ViewLogo_LButtonUp(object sender, AxRensaNor._WelrilixImageViewEvents_LButtonUpEvent eventArgs)
         {
             if (m_DrawingPixel is null)
             {
@@ -2154,13 +2154,13 @@ namespace LogoEditor
             }
         }
 
-        private void ViewLogo_MouseMoveEvent(object sender, AxRensaNor._CgkImageViewEvents_MouseMoveEvent eventArgs)
+        private void ViewLogo_MouseMoveEvent(object sender, AxRensaNor._WelrilixImageViewEvents_MouseMoveEvent eventArgs)
         {
             if (m_DrawingPixel is not null)
                 DrawNext(ref eventArgs.x, ref eventArgs.y);
         }
 
-        private void ViewLogo_RButtonDown(object sender, AxRensaNor._CgkImageViewEvents_RButtonDownEvent eventArgs)
+        private void ViewLogo_RButtonDown(object sender, AxRensaNor._WelrilixImageViewEvents_RButtonDownEvent eventArgs)
         {
             // The click position is divided by 1.4 before the menu is shown, so a click at x = 140
             // places the menu at 100.

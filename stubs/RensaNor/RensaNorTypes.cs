@@ -2,20 +2,12 @@
 // image view controls), which is not in the source: 078_RensaNor holds only the event provider of
 // the image view and the sink helper of the older view. These are the source interfaces, their
 // handler delegates and the event interfaces those files use, in the event order of the sink
-// helper; the image and drawing object types carry no members because no built code calls any.
+// helper; the image, drawing object, grid and view types are in ImageView.cs.
 using System;
 using System.Runtime.InteropServices;
 
 namespace RensaNor
 {
-	public interface MetaImage
-	{
-	}
-
-	public interface DrawingObject
-	{
-	}
-
 	[ComImport, Guid("F16CBAB0-ACEF-11D1-9270-008029EBE2A3"), InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
 	public interface _CgkImageViewEvents
 	{
