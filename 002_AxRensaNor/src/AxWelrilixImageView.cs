@@ -14,7 +14,7 @@ namespace AxRensaNor
 
 	[Clsid("{3B1E7C52-8D4A-4F0B-9E63-5A2C1D7F4B90}")]
 	[DesignTimeVisible(true)]
-	public class AxWelrilixImageView : AxHost
+	public class AxWelrilixImageView : AxHost, ISupportInitialize
 	{
 		private const string ControlClsid = "3B1E7C52-8D4A-4F0B-9E63-5A2C1D7F4B90";
 		private static readonly bool ComHosting = Environment.OSVersion.Platform == PlatformID.Win32NT && Type.GetType("Mono.Runtime") == null;
@@ -155,6 +155,18 @@ namespace AxRensaNor
 		/// <summary>Control.CreateHandle, called past AxHost's, which throws off Windows under Mono.</summary>
 		private static readonly Action<Control> ControlCreateHandle = BaseCall("CreateHandle");
 
+		/// <summary>The control is running once its initialisation ends, as a hosted ActiveX control is.</summary>
+		void ISupportInitialize.EndInit()
+		{
+			EndInit();
+			if (!ComHosting) HostControl();
+		}
+
+		void ISupportInitialize.BeginInit()
+		{
+			BeginInit();
+		}
+
 		protected override void CreateHandle()
 		{
 			if (ComHosting)
@@ -163,12 +175,20 @@ namespace AxRensaNor
 				return;
 			}
 			if (IsHandleCreated) return;
+			HostControl();
+			ControlCreateHandle(this);
+		}
+
+		/// <summary>Creates the control object of this class id from the interop assembly, connects the
+		/// events and places the control in this host's window.</summary>
+		private void HostControl()
+		{
+			if (ocx != null) return;
 			Guid clsid = new Guid(ControlClsid);
 			Type controlClass = typeof(RensaNor.WelrilixImageView).Assembly.GetTypes().First(t => t.IsClass && t.GUID == clsid);
 			var control = (Control)Activator.CreateInstance(controlClass);
 			ocx = (RensaNor.WelrilixImageView)control;
 			CreateSink();
-			ControlCreateHandle(this);
 			control.Dock = DockStyle.Fill;
 			Controls.Add(control);
 		}

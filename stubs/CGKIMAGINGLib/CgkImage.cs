@@ -1,7 +1,9 @@
 // Stand-in for the image and geometry objects of CGKIMAGINGLib (the COM interop of the native
 // image library): an image is a System.Drawing bitmap, read and written as TIFF; its library
 // handle is a handle to that bitmap which other stand-ins (the extraction kernel's image work
-// item) resolve through GCHandle, as the native code shares one image by its handle.
+// item) resolve through GCHandle, as the native code shares one image by its handle. A binary
+// image is written and read as an uncompressed baseline TIFF by its own code (GDI+ on this
+// platform neither writes nor reads one bit TIFFs).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -50,7 +52,6 @@ namespace CGKIMAGINGLib
 
 	public class CgkImageClass : CgkImage
 	{
-		private const int CompressionTag = 259;
 		private Bitmap bitmap;
 		private GCHandle handle;
 		private readonly Dictionary<int, int> tiffNumbers = new Dictionary<int, int>();
@@ -87,34 +88,113 @@ namespace CGKIMAGINGLib
 			}
 			set
 			{
-				var image = (Image)GCHandle.FromIntPtr(new IntPtr(value)).Target;
-				SetBitmap(new Bitmap(image));
-				if (image.PixelFormat == PixelFormat.Format1bppIndexed) SetBitmap(ToBinary(bitmap));
+				SetBitmap(FromImage((Image)GCHandle.FromIntPtr(new IntPtr(value)).Target));
 			}
 		}
 
 		public int Load(string fileName, string format)
 		{
-			using (var stream = new MemoryStream(File.ReadAllBytes(fileName)))
-			using (var image = Image.FromStream(stream))
+			byte[] bytes = File.ReadAllBytes(fileName);
+			Bitmap binary = ReadBinaryTiff(bytes);
+			if (binary != null)
 			{
-				var copy = new Bitmap(image);
-				copy.SetResolution(image.HorizontalResolution, image.VerticalResolution);
-				SetBitmap(image.PixelFormat == PixelFormat.Format1bppIndexed ? ToBinary(copy) : copy);
+				SetBitmap(binary);
+				return 1;
 			}
+			using (var stream = new MemoryStream(bytes))
+			using (var image = Image.FromStream(stream))
+				SetBitmap(FromImage(image));
 			return 1;
 		}
 
+		/// <summary>Reads an uncompressed one bit TIFF (GDI+ on this platform reads none); null for
+		/// any other file.</summary>
+		private static Bitmap ReadBinaryTiff(byte[] bytes)
+		{
+			if (bytes.Length < 8 || bytes[0] != 0x49 || bytes[1] != 0x49 || bytes[2] != 42) return null;
+			Func<int, int> u16 = at => bytes[at] | bytes[at + 1] << 8;
+			Func<int, int> u32 = at => u16(at) | u16(at + 2) << 16;
+			var tags = new Dictionary<int, int>();
+			int ifd = u32(4);
+			for (int i = 0, count = u16(ifd); i < count; i++)
+			{
+				int at = ifd + 2 + i * 12;
+				tags[u16(at)] = u16(at + 2) == 3 ? u16(at + 8) : u32(at + 8);
+			}
+			int value;
+			if (!tags.TryGetValue(258, out value) || value != 1 || (tags.TryGetValue(259, out value) && value != 1)) return null;
+			int width = tags[256], height = tags[257], rowBytes = (width + 7) / 8;
+			int pixels = tags[273], rowsPerStrip = tags.TryGetValue(278, out value) ? value : height;
+			if (tags.TryGetValue(279, out value) && height > rowsPerStrip) return null;
+			bool whiteIsZero = !tags.TryGetValue(262, out value) || value == 0;
+			var result = new Bitmap(width, height, PixelFormat.Format1bppIndexed);
+			if (tags.TryGetValue(282, out value)) result.SetResolution((float)u32(value) / u32(value + 4), (float)u32(tags[283]) / u32(tags[283] + 4));
+			bool invert = whiteIsZero == (result.Palette.Entries[1].GetBrightness() > 0.5f);
+			BitmapData data = result.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format1bppIndexed);
+			var row = new byte[rowBytes];
+			for (int y = 0; y < height; y++)
+			{
+				Array.Copy(bytes, pixels + y * rowBytes, row, 0, rowBytes);
+				if (invert) for (int x = 0; x < rowBytes; x++) row[x] = (byte)~row[x];
+				Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, rowBytes);
+			}
+			result.UnlockBits(data);
+			return result;
+		}
+
+		/// <summary>A bitmap of its own of an image, one bit a pixel where the image has one.</summary>
+		private static Bitmap FromImage(Image image)
+		{
+			var copy = new Bitmap(image);
+			copy.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+			return image.PixelFormat == PixelFormat.Format1bppIndexed ? ToBinary(copy) : copy;
+		}
+
+		/// <summary>Writes the image as TIFF. A binary image is written by its own baseline writer
+		/// (GDI+ on this platform writes no one bit images), uncompressed: the compression asked
+		/// for with set_TiffNumber is kept but not applied.</summary>
 		public int Save(string fileName, string format)
 		{
-			int compression;
-			tiffNumbers.TryGetValue(CompressionTag, out compression);
-			var parameters = new EncoderParameters(1);
-			parameters.Param[0] = new EncoderParameter(Encoder.Compression,
-				(long)(compression == 4 ? EncoderValue.CompressionCCITT4 : compression == 5 ? EncoderValue.CompressionLZW : EncoderValue.CompressionNone));
-			ImageCodecInfo tiff = Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.FormatID == ImageFormat.Tiff.Guid);
-			bitmap.Save(fileName, tiff, parameters);
+			if (bitmap.PixelFormat != PixelFormat.Format1bppIndexed)
+			{
+				bitmap.Save(fileName, ImageFormat.Tiff);
+				return 1;
+			}
+			using (var writer = new BinaryWriter(File.Create(fileName)))
+				WriteBinaryTiff(writer, bitmap);
 			return 1;
+		}
+
+		private static void WriteBinaryTiff(BinaryWriter writer, Bitmap image)
+		{
+			int rowBytes = (image.Width + 7) / 8;
+			var pixels = new byte[rowBytes * image.Height];
+			BitmapData data = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.ReadOnly, PixelFormat.Format1bppIndexed);
+			for (int y = 0; y < image.Height; y++)
+				Marshal.Copy(data.Scan0 + y * data.Stride, pixels, y * rowBytes, rowBytes);
+			image.UnlockBits(data);
+			// Palette index 1 white: black is zero.
+			int photometric = image.Palette.Entries[1].GetBrightness() > 0.5f ? 1 : 0;
+			const int entries = 11, ifdOffset = 8, resolutionOffset = ifdOffset + 2 + entries * 12 + 4, pixelOffset = resolutionOffset + 16;
+			writer.Write(new byte[] { 0x49, 0x49, 42, 0 });
+			writer.Write(ifdOffset);
+			writer.Write((short)entries);
+			Action<int, int, int> entry = (tag, type, value) => { writer.Write((short)tag); writer.Write((short)type); writer.Write(1); writer.Write(value); };
+			entry(256, 4, image.Width);
+			entry(257, 4, image.Height);
+			entry(258, 3, 1);
+			entry(259, 3, 1);
+			entry(262, 3, photometric);
+			entry(273, 4, pixelOffset);
+			entry(278, 4, image.Height);
+			entry(279, 4, pixels.Length);
+			entry(282, 5, resolutionOffset);
+			entry(283, 5, resolutionOffset + 8);
+			entry(296, 3, 2);
+			writer.Write(0);
+			writer.Write((int)Math.Round(image.HorizontalResolution)); writer.Write(1);
+			writer.Write((int)Math.Round(image.VerticalResolution)); writer.Write(1);
+			writer.Write(pixels);
 		}
 
 		public object Copy()

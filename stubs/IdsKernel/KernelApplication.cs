@@ -165,7 +165,23 @@ namespace DrabeTix.IdsKernel
 	{
 		public KernelWorkItem(IClassContext classContext) : base(classContext) {}
 
-		public IntPtr ImgLibHandle { get; set; }
+		private IntPtr imgLibHandle;
+
+		/// <summary>The image library's handle; its image (a handle to a System.Drawing image, as the
+		/// image library stand-in gives it) sets the size and resolution.</summary>
+		public IntPtr ImgLibHandle
+		{
+			get { return imgLibHandle; }
+			set
+			{
+				imgLibHandle = value;
+				if (value == IntPtr.Zero || !(System.Runtime.InteropServices.GCHandle.FromIntPtr(value).Target is Image image)) return;
+				Width = image.Width;
+				Height = image.Height;
+				XResolution = (int)Math.Round(image.HorizontalResolution);
+				YResolution = (int)Math.Round(image.VerticalResolution);
+			}
+		}
 		public string FileName { get; set; }
 		public string WafFile { get; set; }
 		public int XResolution { get; private set; }
