@@ -1,5 +1,6 @@
 // Stand-in for the image and geometry objects of CGKIMAGINGLib (the COM interop of the native
-// image library): an image is a System.Drawing bitmap, read and written as TIFF; its library
+// image library): an image is a System.Drawing bitmap (32 bit; a binary image holds only black and
+// white and is marked binary), read and written as TIFF; its library
 // handle is a handle to that bitmap which other stand-ins (the extraction kernel's image work
 // item) resolve through GCHandle, as the native code shares one image by its handle. A binary
 // image is written and read as an uncompressed baseline TIFF by its own code (GDI+ on this
@@ -53,12 +54,17 @@ namespace CGKIMAGINGLib
 	public class CgkImageClass : CgkImage
 	{
 		private Bitmap bitmap;
+		private bool binary;
 		private GCHandle handle;
 		private readonly Dictionary<int, int> tiffNumbers = new Dictionary<int, int>();
 
 		public CgkImageClass() {}
 
-		public CgkImageClass(Bitmap bitmap) { this.bitmap = bitmap; }
+		public CgkImageClass(Bitmap bitmap, bool binary)
+		{
+			this.bitmap = binary ? ToBinary(bitmap) : bitmap;
+			this.binary = binary;
+		}
 
 		/// <summary>The bitmap; null while nothing is loaded.</summary>
 		public Bitmap Bitmap { get { return bitmap; } }
@@ -68,15 +74,7 @@ namespace CGKIMAGINGLib
 		public double ResolutionX { get { return bitmap == null ? 0 : bitmap.HorizontalResolution; } }
 		public double ResolutionY { get { return bitmap == null ? 0 : bitmap.VerticalResolution; } }
 
-		public string PixelType
-		{
-			get
-			{
-				if (bitmap == null) return "";
-				if (bitmap.PixelFormat == PixelFormat.Format1bppIndexed) return "binary";
-				return bitmap.PixelFormat == PixelFormat.Format8bppIndexed ? "gray" : "color";
-			}
-		}
+		public string PixelType { get { return bitmap == null ? "" : binary ? "binary" : "color"; } }
 
 		public int ImgLibHandle
 		{
@@ -88,24 +86,88 @@ namespace CGKIMAGINGLib
 			}
 			set
 			{
-				SetBitmap(FromImage((Image)GCHandle.FromIntPtr(new IntPtr(value)).Target));
+				var image = (Image)GCHandle.FromIntPtr(new IntPtr(value)).Target;
+				SetBitmap(CopyOf(image, new Rectangle(0, 0, image.Width, image.Height)), binary);
 			}
 		}
 
 		public int Load(string fileName, string format)
 		{
 			byte[] bytes = File.ReadAllBytes(fileName);
-			Bitmap binary = ReadBinaryTiff(bytes);
-			if (binary != null)
+			Bitmap image = ReadBinaryTiff(bytes);
+			if (image != null)
 			{
-				SetBitmap(binary);
+				SetBitmap(image, true);
 				return 1;
 			}
 			using (var stream = new MemoryStream(bytes))
-			using (var image = Image.FromStream(stream))
-				SetBitmap(FromImage(image));
+			using (var read = Image.FromStream(stream))
+				SetBitmap(CopyOf(read, new Rectangle(0, 0, read.Width, read.Height)), read.PixelFormat == PixelFormat.Format1bppIndexed);
 			return 1;
 		}
+
+		/// <summary>Writes the image as TIFF; a binary image as an uncompressed one bit TIFF of its own
+		/// writer: the compression asked for with set_TiffNumber is kept but not applied.</summary>
+		public int Save(string fileName, string format)
+		{
+			if (!binary)
+			{
+				bitmap.Save(fileName, ImageFormat.Tiff);
+				return 1;
+			}
+			using (var writer = new BinaryWriter(File.Create(fileName)))
+				WriteBinaryTiff(writer, bitmap);
+			return 1;
+		}
+
+		public object Copy()
+		{
+			var copy = new CgkImageClass();
+			if (bitmap != null) copy.SetBitmap(CopyOf(bitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height)), binary);
+			foreach (var entry in tiffNumbers) copy.tiffNumbers[entry.Key] = entry.Value;
+			return copy;
+		}
+
+		/// <summary>Keeps the part of the image inside the geometry.</summary>
+		public void ApplyGeometry(CgkGeometry geometry)
+		{
+			var area = Rectangle.FromLTRB(geometry.get_CornerX(0), geometry.get_CornerY(0), geometry.get_CornerX(2), geometry.get_CornerY(2));
+			area.Intersect(new Rectangle(0, 0, bitmap.Width, bitmap.Height));
+			SetBitmap(CopyOf(bitmap, area), binary);
+		}
+
+		/// <summary>The TIFF field type of a tag; the writer picks the types itself.</summary>
+		public void set_TiffType(int tag, int type) {}
+
+		public void set_TiffNumber(int tag, int index, int value) { tiffNumbers[tag] = value; }
+
+		private void SetBitmap(Bitmap value, bool isBinary)
+		{
+			if (handle.IsAllocated) handle.Free();
+			bitmap = isBinary ? ToBinary(value) : value;
+			binary = isBinary;
+		}
+
+		/// <summary>A 32 bit copy of a part of an image, with its resolution.</summary>
+		private static Bitmap CopyOf(Image source, Rectangle area)
+		{
+			var copy = new Bitmap(area.Width, area.Height, PixelFormat.Format32bppArgb);
+			copy.SetResolution(source.HorizontalResolution, source.VerticalResolution);
+			using (Graphics graphics = Graphics.FromImage(copy))
+				graphics.DrawImage(source, new Rectangle(0, 0, area.Width, area.Height), area, GraphicsUnit.Pixel);
+			return copy;
+		}
+
+		/// <summary>Dark pixels black, the rest white.</summary>
+		private static Bitmap ToBinary(Bitmap source)
+		{
+			for (int y = 0; y < source.Height; y++)
+				for (int x = 0; x < source.Width; x++)
+					source.SetPixel(x, y, IsWhite(source.GetPixel(x, y)) ? Color.White : Color.Black);
+			return source;
+		}
+
+		private static bool IsWhite(Color color) { return color.A < 128 || color.GetBrightness() >= 0.5f; }
 
 		/// <summary>Reads an uncompressed one bit TIFF (GDI+ on this platform reads none); null for
 		/// any other file.</summary>
@@ -123,58 +185,28 @@ namespace CGKIMAGINGLib
 			}
 			int value;
 			if (!tags.TryGetValue(258, out value) || value != 1 || (tags.TryGetValue(259, out value) && value != 1)) return null;
-			int width = tags[256], height = tags[257], rowBytes = (width + 7) / 8;
-			int pixels = tags[273], rowsPerStrip = tags.TryGetValue(278, out value) ? value : height;
-			if (tags.TryGetValue(279, out value) && height > rowsPerStrip) return null;
-			bool whiteIsZero = !tags.TryGetValue(262, out value) || value == 0;
-			var result = new Bitmap(width, height, PixelFormat.Format1bppIndexed);
+			int width = tags[256], height = tags[257], rowBytes = (width + 7) / 8, pixels = tags[273];
+			if (tags.TryGetValue(278, out value) && value < height) return null;
+			bool oneIsBlack = !tags.TryGetValue(262, out value) || value == 0;
+			var result = new Bitmap(width, height, PixelFormat.Format32bppArgb);
 			if (tags.TryGetValue(282, out value)) result.SetResolution((float)u32(value) / u32(value + 4), (float)u32(tags[283]) / u32(tags[283] + 4));
-			bool invert = whiteIsZero == (result.Palette.Entries[1].GetBrightness() > 0.5f);
-			BitmapData data = result.LockBits(new Rectangle(0, 0, width, height), ImageLockMode.WriteOnly, PixelFormat.Format1bppIndexed);
-			var row = new byte[rowBytes];
 			for (int y = 0; y < height; y++)
-			{
-				Array.Copy(bytes, pixels + y * rowBytes, row, 0, rowBytes);
-				if (invert) for (int x = 0; x < rowBytes; x++) row[x] = (byte)~row[x];
-				Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, rowBytes);
-			}
-			result.UnlockBits(data);
+				for (int x = 0; x < width; x++)
+				{
+					bool one = (bytes[pixels + y * rowBytes + (x >> 3)] & (0x80 >> (x & 7))) != 0;
+					result.SetPixel(x, y, one == oneIsBlack ? Color.Black : Color.White);
+				}
 			return result;
 		}
 
-		/// <summary>A bitmap of its own of an image, one bit a pixel where the image has one.</summary>
-		private static Bitmap FromImage(Image image)
-		{
-			var copy = new Bitmap(image);
-			copy.SetResolution(image.HorizontalResolution, image.VerticalResolution);
-			return image.PixelFormat == PixelFormat.Format1bppIndexed ? ToBinary(copy) : copy;
-		}
-
-		/// <summary>Writes the image as TIFF. A binary image is written by its own baseline writer
-		/// (GDI+ on this platform writes no one bit images), uncompressed: the compression asked
-		/// for with set_TiffNumber is kept but not applied.</summary>
-		public int Save(string fileName, string format)
-		{
-			if (bitmap.PixelFormat != PixelFormat.Format1bppIndexed)
-			{
-				bitmap.Save(fileName, ImageFormat.Tiff);
-				return 1;
-			}
-			using (var writer = new BinaryWriter(File.Create(fileName)))
-				WriteBinaryTiff(writer, bitmap);
-			return 1;
-		}
-
+		/// <summary>A baseline TIFF: one uncompressed strip, one bit a pixel, zero is white.</summary>
 		private static void WriteBinaryTiff(BinaryWriter writer, Bitmap image)
 		{
 			int rowBytes = (image.Width + 7) / 8;
 			var pixels = new byte[rowBytes * image.Height];
-			BitmapData data = image.LockBits(new Rectangle(0, 0, image.Width, image.Height), ImageLockMode.ReadOnly, PixelFormat.Format1bppIndexed);
 			for (int y = 0; y < image.Height; y++)
-				Marshal.Copy(data.Scan0 + y * data.Stride, pixels, y * rowBytes, rowBytes);
-			image.UnlockBits(data);
-			// Palette index 1 white: black is zero.
-			int photometric = image.Palette.Entries[1].GetBrightness() > 0.5f ? 1 : 0;
+				for (int x = 0; x < image.Width; x++)
+					if (!IsWhite(image.GetPixel(x, y))) pixels[y * rowBytes + (x >> 3)] |= (byte)(0x80 >> (x & 7));
 			const int entries = 11, ifdOffset = 8, resolutionOffset = ifdOffset + 2 + entries * 12 + 4, pixelOffset = resolutionOffset + 16;
 			writer.Write(new byte[] { 0x49, 0x49, 42, 0 });
 			writer.Write(ifdOffset);
@@ -184,7 +216,7 @@ namespace CGKIMAGINGLib
 			entry(257, 4, image.Height);
 			entry(258, 3, 1);
 			entry(259, 3, 1);
-			entry(262, 3, photometric);
+			entry(262, 3, 0);
 			entry(273, 4, pixelOffset);
 			entry(278, 4, image.Height);
 			entry(279, 4, pixels.Length);
@@ -195,61 +227,6 @@ namespace CGKIMAGINGLib
 			writer.Write((int)Math.Round(image.HorizontalResolution)); writer.Write(1);
 			writer.Write((int)Math.Round(image.VerticalResolution)); writer.Write(1);
 			writer.Write(pixels);
-		}
-
-		public object Copy()
-		{
-			var copy = new CgkImageClass(bitmap == null ? null : CopyOf(bitmap, new Rectangle(0, 0, bitmap.Width, bitmap.Height)));
-			foreach (var entry in tiffNumbers) copy.tiffNumbers[entry.Key] = entry.Value;
-			return copy;
-		}
-
-		/// <summary>Keeps the part of the image inside the geometry.</summary>
-		public void ApplyGeometry(CgkGeometry geometry)
-		{
-			var area = Rectangle.FromLTRB(geometry.get_CornerX(0), geometry.get_CornerY(0), geometry.get_CornerX(2), geometry.get_CornerY(2));
-			area.Intersect(new Rectangle(0, 0, bitmap.Width, bitmap.Height));
-			SetBitmap(CopyOf(bitmap, area));
-		}
-
-		/// <summary>The TIFF field type of a tag; the writer picks the types itself.</summary>
-		public void set_TiffType(int tag, int type) {}
-
-		public void set_TiffNumber(int tag, int index, int value) { tiffNumbers[tag] = value; }
-
-		private void SetBitmap(Bitmap value)
-		{
-			if (handle.IsAllocated) handle.Free();
-			bitmap = value;
-		}
-
-		private static Bitmap CopyOf(Bitmap source, Rectangle area)
-		{
-			Bitmap copy = source.Clone(area, source.PixelFormat);
-			copy.SetResolution(source.HorizontalResolution, source.VerticalResolution);
-			return copy;
-		}
-
-		/// <summary>A one bit image of a picture: dark pixels black, the rest white.</summary>
-		public static Bitmap ToBinary(Bitmap source)
-		{
-			var result = new Bitmap(source.Width, source.Height, PixelFormat.Format1bppIndexed);
-			result.SetResolution(source.HorizontalResolution, source.VerticalResolution);
-			BitmapData data = result.LockBits(new Rectangle(0, 0, result.Width, result.Height), ImageLockMode.WriteOnly, PixelFormat.Format1bppIndexed);
-			var row = new byte[data.Stride];
-			bool whiteIsOne = result.Palette.Entries[1].GetBrightness() > 0.5f;
-			for (int y = 0; y < result.Height; y++)
-			{
-				Array.Clear(row, 0, row.Length);
-				for (int x = 0; x < result.Width; x++)
-				{
-					bool white = source.GetPixel(x, y).GetBrightness() >= 0.5f;
-					if (white == whiteIsOne) row[x >> 3] |= (byte)(0x80 >> (x & 7));
-				}
-				Marshal.Copy(row, 0, data.Scan0 + y * data.Stride, row.Length);
-			}
-			result.UnlockBits(data);
-			return result;
 		}
 	}
 }

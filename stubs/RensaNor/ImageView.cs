@@ -155,7 +155,7 @@ namespace RensaNor
 					graphics.Clear(Color.White);
 					Draw(graphics, ScalingFactor);
 				}
-				return new CgkImageClass(PixelType == 1 ? CgkImageClass.ToBinary(bitmap) : bitmap);
+				return new CgkImageClass(bitmap, PixelType == 1);
 			}
 		}
 
