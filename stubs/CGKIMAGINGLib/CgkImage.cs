@@ -1,8 +1,9 @@
 // Stand-in for the image and geometry objects of CGKIMAGINGLib (the COM interop of the native
 // image library): an image is a System.Drawing bitmap (32 bit; a binary image holds only black and
 // white and is marked binary), read and written as TIFF; its library
-// handle is a handle to that bitmap which other stand-ins (the extraction kernel's image work
-// item) resolve through GCHandle, as the native code shares one image by its handle. A binary
+// handle numbers the bitmap in the process's handle table (the application domain's data
+// "ImgLib.Handle.<n>"), where other stand-ins (the extraction kernel's image work item) find it, as
+// the native code shares one image by its handle. A binary
 // image is written and read as an uncompressed baseline TIFF by its own code (GDI+ on this
 // platform neither writes nor reads one bit TIFFs).
 using System;
@@ -55,7 +56,8 @@ namespace CGKIMAGINGLib
 	{
 		private Bitmap bitmap;
 		private bool binary;
-		private GCHandle handle;
+		private static int lastHandle;
+		private int handle;
 		private readonly Dictionary<int, int> tiffNumbers = new Dictionary<int, int>();
 
 		public CgkImageClass() {}
@@ -81,12 +83,17 @@ namespace CGKIMAGINGLib
 			get
 			{
 				if (bitmap == null) return 0;
-				if (!handle.IsAllocated) handle = GCHandle.Alloc(bitmap);
-				return (int)GCHandle.ToIntPtr(handle);
+				if (handle == 0)
+				{
+					handle = System.Threading.Interlocked.Increment(ref lastHandle);
+					AppDomain.CurrentDomain.SetData(HandleName(handle), bitmap);
+				}
+				return handle;
 			}
 			set
 			{
-				var image = (Image)GCHandle.FromIntPtr(new IntPtr(value)).Target;
+				var image = (Image)AppDomain.CurrentDomain.GetData(HandleName(value));
+				if (image == null) throw new ArgumentException("No image has the handle " + value + ".");
 				SetBitmap(CopyOf(image, new Rectangle(0, 0, image.Width, image.Height)), binary);
 			}
 		}
@@ -143,10 +150,13 @@ namespace CGKIMAGINGLib
 
 		private void SetBitmap(Bitmap value, bool isBinary)
 		{
-			if (handle.IsAllocated) handle.Free();
+			if (handle != 0) AppDomain.CurrentDomain.SetData(HandleName(handle), null);
+			handle = 0;
 			bitmap = isBinary ? ToBinary(value) : value;
 			binary = isBinary;
 		}
+
+		private static string HandleName(int number) { return "ImgLib.Handle." + number; }
 
 		/// <summary>A 32 bit copy of a part of an image, with its resolution.</summary>
 		private static Bitmap CopyOf(Image source, Rectangle area)

@@ -167,15 +167,15 @@ namespace DrabeTix.IdsKernel
 
 		private IntPtr imgLibHandle;
 
-		/// <summary>The image library's handle; its image (a handle to a System.Drawing image, as the
-		/// image library stand-in gives it) sets the size and resolution.</summary>
+		/// <summary>The image library's handle; its image (which the image library stand-in keeps in
+		/// the application domain's data "ImgLib.Handle.&lt;n&gt;") sets the size and resolution.</summary>
 		public IntPtr ImgLibHandle
 		{
 			get { return imgLibHandle; }
 			set
 			{
 				imgLibHandle = value;
-				if (value == IntPtr.Zero || !(System.Runtime.InteropServices.GCHandle.FromIntPtr(value).Target is Image image)) return;
+				if (!(AppDomain.CurrentDomain.GetData("ImgLib.Handle." + value) is Image image)) return;
 				Width = image.Width;
 				Height = image.Height;
 				XResolution = (int)Math.Round(image.HorizontalResolution);
