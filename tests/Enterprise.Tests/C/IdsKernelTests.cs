@@ -30,7 +30,9 @@ namespace Enterprise.Tests
 			Assert.Same(output, results.Children.At(output.Luid));
 			output.Destroy();
 			Assert.False(results.HasChildren);
-			Assert.Throws<DrabeTix.IdsKernel.Exceptions.Exception>(() => application.FactoryDatabase.Create("LogoOperator"));
+			// A class that no loaded library registers is refused (the kernel application is one per
+			// process, and the logo editor's test loads the logo library into it).
+			Assert.Throws<DrabeTix.IdsKernel.Exceptions.Exception>(() => application.FactoryDatabase.Create("NoSuchOperator"));
 		}
 	}
 }
