@@ -200,7 +200,7 @@ namespace AxRensaNor
 
 		protected override void Dispose(bool disposing)
 		{
-			if (disposing && ocx != null) DetachSink();
+			if (disposing && !ComHosting && ocx != null) DetachSink();
 			base.Dispose(disposing);
 		}
 
