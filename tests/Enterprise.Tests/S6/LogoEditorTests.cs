@@ -56,7 +56,7 @@ namespace Enterprise.Tests
 			timer.Tick += (sender, e) =>
 			{
 				Form[] forms = Application.OpenForms.Cast<Form>().ToArray();
-				Form question = forms.FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+				Form question = forms.FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Text == "Logo Editor");
 				if (question != null)
 				{
 					seen.Add("asked");
