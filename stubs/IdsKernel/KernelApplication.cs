@@ -165,7 +165,23 @@ namespace DrabeTix.IdsKernel
 	{
 		public KernelWorkItem(IClassContext classContext) : base(classContext) {}
 
-		public IntPtr ImgLibHandle { get; set; }
+		private IntPtr imgLibHandle;
+
+		/// <summary>The image library's handle; its image (which the image library stand-in keeps in
+		/// the application domain's data "ImgLib.Handle.&lt;n&gt;") sets the size and resolution.</summary>
+		public IntPtr ImgLibHandle
+		{
+			get { return imgLibHandle; }
+			set
+			{
+				imgLibHandle = value;
+				if (!(AppDomain.CurrentDomain.GetData("ImgLib.Handle." + value) is Image image)) return;
+				Width = image.Width;
+				Height = image.Height;
+				XResolution = (int)Math.Round(image.HorizontalResolution);
+				YResolution = (int)Math.Round(image.VerticalResolution);
+			}
+		}
 		public string FileName { get; set; }
 		public string WafFile { get; set; }
 		public int XResolution { get; private set; }
