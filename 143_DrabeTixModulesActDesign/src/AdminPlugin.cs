@@ -193,6 +193,8 @@ namespace DrabeTix.Modules.Act.Design
             workbench.AddMenuItem(menuPart, actClassviewCommand);
             workbench.AddToolbarItem("Act", actClassviewCommand);
 
+            workbench.AddMenuItem(menuPart, new CommandItem("&Repository Setup...", "DrabeTix ACT Repository Setup", new CommandItemEventHandler(this.actRepositorySetupHandler), CommandItemType.Action));
+
             // The command has no handler of its own. It is handled through the broker by
             // OnCloseCommand and OnCommandCloseUIHandler.
             CommandItem close = new CommandItem("&Close", "Close", null, CommandItemType.Action);
