@@ -23,6 +23,15 @@ namespace FENVABEX
             OcrQuality = sr.OcrQuality;
         }
 
+        /// <summary>
+        /// Extends this phrase in place by the following line of a multi-line value.
+        /// </summary>
+        public void Union(LUPLPhrase nextLine)
+        {
+            content = content + "\n" + nextLine.content;
+            zone = OcrObject.Add2Zone(nextLine.zone, zone);
+        }
+
         public override string ToString()
         {
             return content;
