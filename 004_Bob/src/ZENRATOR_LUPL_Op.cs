@@ -7,7 +7,6 @@ using System.Linq;
 using FENVABEX;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Data.Xml;
-using DalmeVia.Bob.QCC;
 using System.Runtime.InteropServices;
 using DalmeVia.Common;
 
@@ -584,8 +583,8 @@ namespace Bob
                 if (!string.IsNullOrEmpty(DSECandidateField))
                 {
                     ZenratorFld DSEcandidateFld = new ZenratorFld(applicationData.UserDSEEngine.WorkPage(DSECandidateField, pageInd), bobRuntimeDocument.PoolDoc.OwnerDataPool, @"./alternatives/*");
-                    FieldList DSEalternativeList;
-                    if (DSEcandidateFld.State == DataState.Data)
+                    List<Field> DSEalternativeList;
+                    if (DSEcandidateFld.State == DataState.Ok)
                     {
                         Source source = (Source)((DataNode)((Field)bobRuntimeDocument.PoolDoc).Sources[pageInd]).Clone();
                         DSEalternativeList = DSEcandidateFld.GetFieldList(source);

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ContSelfAdapt;
-using LSPL;
 using DalmeVia.Common;
 using ProjectBaseIEE;
 

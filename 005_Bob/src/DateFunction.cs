@@ -6,10 +6,8 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using ContSelfAdapt;
 using DrabeTix.Diagnostics.Tracing;
-using LSPL;
 using ProjectBaseIEE;
 using DalmeVia.Common;
-using DrabeTix.Act.Core.Interfaces;
 using System.Globalization;
 
 namespace Bob

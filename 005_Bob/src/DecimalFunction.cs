@@ -9,7 +9,6 @@ using DalmeVia.Common;
 using ZENRATOR;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
-using ProjectBaseIEE.Word;
 
 namespace Bob
 {

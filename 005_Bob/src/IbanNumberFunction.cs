@@ -1,4 +1,3 @@
-using DrabeTix.Extraction.Interface.Net;
 using ProjectBaseIEE;
 using DalmeVia.Common;
 using System;

@@ -5,8 +5,6 @@ namespace Bob
     using System.Globalization;
 
     using DrabeTix.Diagnostics.Tracing;
-    using DrabeTix.USE.Common;	
-    using DrabeTix.SnapMatch.Interface;
 
     [Serializable]
     public class KIDNumberFunction : UserPlainFieldFunction

@@ -2,13 +2,7 @@ namespace Bob
 {
     using System;
 
-    using DrabeTix.Data.Common;
     using DrabeTix.Diagnostics.Tracing;
-    using DrabeTix.Repository.Common;
-    using DrabeTix.Act.Core.Business;
-    using DrabeTix.Act.Core.Expressions;
-    using DrabeTix.Act.Core.Functions;
-    using DrabeTix.Act.Engine.BOB;
 
     [Serializable]
     public class PONumberFunction : UserPlainListFunction

@@ -3,7 +3,6 @@ using System.Linq;
 using Bob;
 using DalmeVia.Common;
 using ProjectBaseIEE;
-using DrabeTix.Extraction.Interface.Net;
 
 namespace Bob
 {

@@ -2,7 +2,6 @@ using System;
 using Bob;
 using DalmeVia.Common;
 using ProjectBaseIEE;
-using DrabeTix.Extraction.Interface.Net;
 
 namespace Bob
 {

@@ -8,7 +8,6 @@ using System.Reflection;
 using System.Text;
 using System.Xml;
 using ContSelfAdapt;
-using DalmeVia.Base;
 using System.Globalization;
 using Bob.Memory;
 
