@@ -2,7 +2,8 @@
 // project engine is not in the suite; stubs/IdsKernel stands in for the kernel and loads no
 // project). The server keeps its project file and creation time as the server manager's cache
 // needs; recognising a page writes an extraction result with the page's image and no fields,
-// because no recognition engine stands behind it.
+// because no recognition engine stands behind it. A page recognised before is taken from the
+// cache folder, where its result stands under the MD5 of the image file (hex, ".xml").
 using System;
 using System.Drawing;
 using System.IO;
@@ -28,6 +29,17 @@ namespace Bob
         /// </summary>
         public void RecognizeLocal(string imagePath, int pageNo, string resultFile, string cacheDir)
         {
+            if (!string.IsNullOrEmpty(cacheDir) && File.Exists(imagePath))
+            {
+                string cached;
+                using (var md5 = System.Security.Cryptography.MD5.Create())
+                    cached = Path.Combine(cacheDir, BitConverter.ToString(md5.ComputeHash(File.ReadAllBytes(imagePath))).Replace("-", "") + ".xml");
+                if (File.Exists(cached))
+                {
+                    File.Copy(cached, resultFile, true);
+                    return;
+                }
+            }
             XmlDocument doc = new XmlDocument();
             XmlElement root = doc.CreateElement("drabetix");
             doc.AppendChild(root);
