@@ -22,6 +22,12 @@ namespace Enterprise.Tests
 		/// </summary>
 		static byte[] Page(string dseCacheDir, params (int X, int Y, string Text)[] lines)
 		{
+			return Page(dseCacheDir, new XElement("index"), lines);
+		}
+
+		/// <param name="index">The fields the recognition kernel's operators found on the page.</param>
+		static byte[] Page(string dseCacheDir, XElement index, params (int X, int Y, string Text)[] lines)
+		{
 			// The letterhead and footer that make both pages one layout.
 			lines = lines.Concat(new[] {
 				(100, 20, "Northwind Office Furniture Limited Harbour Road Portsmouth England"),
@@ -54,7 +60,7 @@ namespace Enterprise.Tests
 				new XElement("image", new XElement("box", "0 0 1700 1200"), new XElement("resolution", new XElement("x", "1"), new XElement("y", "1")),
 					new XElement("transform", new XElement("offset", new XElement("x", "0"), new XElement("y", "0")),
 						new XElement("stepx", new XElement("x", "1"), new XElement("y", "0")), new XElement("stepy", new XElement("x", "0"), new XElement("y", "1")))),
-				new XElement("index"),
+				index,
 				new XElement("belravel", new XElement("ocr", new XElement("value", string.Join("\n", lines.Select(l => l.Text))), characterDetails))));
 			using (var md5 = MD5.Create())
 				result.Save(Path.Combine(dseCacheDir, BitConverter.ToString(md5.ComputeHash(image)).Replace("-", "") + ".xml"));
@@ -96,6 +102,50 @@ namespace Enterprise.Tests
 		static string[] Values(BobResult result)
 		{
 			return ((BobStringsResult)result).Elements.Select(e => e.ToString()).ToArray();
+		}
+
+		/// <summary>A kernel operator's field: its first value and the others as alternatives.</summary>
+		static XElement Candidates(string operatorName, params (string Value, int X, int Y)[] values)
+		{
+			XElement field = Candidate(operatorName, values[0]);
+			field.Add(new XElement("alternatives", values.Skip(1).Select(v => Candidate(operatorName, v))));
+			return field;
+		}
+
+		static XElement Candidate(string operatorName, (string Value, int X, int Y) value)
+		{
+			return new XElement("regexp", new XElement("name", operatorName), new XElement("value", value.Value), new XElement("state", "ok"), new XElement("confidence", "90"),
+				new XElement("box", value.X + " " + value.Y + " " + value.Value.Length * CharWidth + " " + LineHeight));
+		}
+
+		[Fact]
+		public void IbanUrlAndTaxNumberFunctionsListTheCandidatesOfTheirKernelOperators()
+		{
+			// The list functions take the candidates that the recognition kernel's operators found
+			// on the page; duplicates go, tax numbers are cleaned, and Spanish CIFs are kept only
+			// with a valid check digit (A58818501 is, B12345678 is not).
+			string cache = TestFiles.NewFolder();
+			var iban = new IbanNumberFunction("IBAN", new IbanNumberParams());
+			var url = new UrlFunction("Url", new UrlParams());
+			var tax = new TaxNumberFunction("VatId", new TaxNumberParams());
+			BobApplication application = Application(iban, url, tax);
+			byte[] page = Page(cache, new XElement("index",
+					Candidates("IBANCandidates", ("DE89370400440532013000", 220, 200), ("DE89370400440532013000", 220, 200), ("GB29NWBK60161331926819", 220, 250)),
+					Candidates("URLAddresses", ("www.example.org", 200, 300)),
+					Candidates("TaxNumberCandidates", ("DE123456789", 260, 400), (":de987654321", 260, 450), ("CIF_A-58818501", 260, 500), ("CIF_B-12345678", 260, 550))),
+				(100, 200, "IBAN: DE89370400440532013000"),
+				(100, 250, "IBAN: GB29NWBK60161331926819"),
+				(100, 300, "Web: www.example.org"),
+				(100, 400, "VAT-ID: DE123456789"),
+				(100, 450, "VAT-ID: :de987654321"),
+				(100, 500, "CIF: A-58818501"),
+				(100, 550, "CIF: B-12345678"));
+
+			var results = Extract(application, new LocalRepo(), "request1", page, cache).BobResultDict;
+
+			Assert.Equal(new[] { "DE89370400440532013000", "GB29NWBK60161331926819" }, Values(results[iban]));
+			Assert.Equal(new[] { "www.example.org" }, Values(results[url]));
+			Assert.Equal(new[] { "DE123456789", "DE987654321", "A58818501" }, Values(results[tax]));
 		}
 
 		[Fact]
