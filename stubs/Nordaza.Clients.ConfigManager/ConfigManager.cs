@@ -20,6 +20,9 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>Throws MissingValueException when the value is not there.</summary>
 		long GetLong(string name);
 		void SetLong(string name, long value);
+		/// <summary>Throws MissingValueException when the value is not there.</summary>
+		double GetDouble(string name);
+		void SetDouble(string name, double value);
 		/// <summary>Removes the sub-node with its values and sub-nodes.</summary>
 		void DeleteSubNode(string name);
 		string[] GetValueNames();
@@ -58,6 +61,17 @@ namespace Nordaza.Clients.ConfigManager
 		public void SetLong(string name, long value)
 		{
 			SetValue(name, value);
+		}
+
+		/// <summary>A double is kept as its invariant text, so that it reads back the same everywhere.</summary>
+		public double GetDouble(string name)
+		{
+			return Convert.ToDouble(GetValue(name), System.Globalization.CultureInfo.InvariantCulture);
+		}
+
+		public void SetDouble(string name, double value)
+		{
+			SetValue(name, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture));
 		}
 
 		public string GetString(string name)

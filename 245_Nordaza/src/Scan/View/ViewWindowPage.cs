@@ -331,8 +331,8 @@ namespace Nordaza.Scan.View
 
             // The zoom and scroll events are static on KeyboardHandler; they must be removed in
             // Dispose or a disposed view keeps receiving them.
-            KeyboardHandler.OnZoomEvent += ZoomEventHandler;
-            KeyboardHandler.OnScrollEvent += ScrollEventHandler;
+            KeyboardHandler.OnZoomEventAdd = ZoomEventHandler;
+            KeyboardHandler.OnScrollEventAdd = ScrollEventHandler;
         }
 
         /// <summary>
@@ -344,8 +344,8 @@ namespace Nordaza.Scan.View
         {
             // Removal uses the same method group, so it detaches exactly the subscription added at
             // registration.
-            KeyboardHandler.OnZoomEvent -= ZoomEventHandler;
-            KeyboardHandler.OnScrollEvent -= ScrollEventHandler;
+            KeyboardHandler.OnZoomEventRemove = ZoomEventHandler;
+            KeyboardHandler.OnScrollEventRemove = ScrollEventHandler;
         }
 
         /// <summary>
@@ -434,17 +434,17 @@ namespace Nordaza.Scan.View
                 {
                     m_imageControl.ZoomOut(new System.Drawing.Point(this.Width / 2, this.Height / 2));
                 }
-                else if (zoomType.Equals(ZoomType.FitToWindow))
+                else if (zoomType.Equals(ZoomType.ZoomToWindow))
                 {
                     m_imageControl.ScaleMode = EScale.FitToWindow;
                     m_imageControl.Invalidate();
                 }
-                else if (zoomType.Equals(ZoomType.FitToWidth))
+                else if (zoomType.Equals(ZoomType.ZoomToWidth))
                 {
                     m_imageControl.ScaleMode = EScale.FitToWidth;
                     m_imageControl.Invalidate();
                 }
-                else if (zoomType.Equals(ZoomType.FitToHeight))
+                else if (zoomType.Equals(ZoomType.ZoomToHeight))
                 {
                     m_imageControl.ScaleMode = EScale.FitToHeight;
                     m_imageControl.Invalidate();
