@@ -12,6 +12,7 @@ using System.Windows.Forms;
 using Crownwood.DotNetMagic.Controls;
 
 using Nordaza.Clients.CommonLibrary;
+using CommonLibrary = Nordaza.Clients.CommonLibrary;
 using Nordaza.Clients.ConfigManager;
 
 using Nordaza.Scan.App;
