@@ -1,0 +1,119 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using Crownwood.DotNetMagic.Controls;
+using Nordaza.Clients.ConfigManager;
+using Nordaza.Scan.Areas;
+using Nordaza.Scan.DocumentModel;
+using Nordaza.Scan.ScanProcessing;
+using Nordaza.Scan.View;
+using Xunit;
+using XImaging;
+
+namespace Enterprise.Tests
+{
+	/// <summary>
+	/// The tree, page and documents views (ScanView) as the scan application hosts them: the view
+	/// manager makes each by its id over the selection of a stock's documents.
+	/// </summary>
+	public class ScanViewTests
+	{
+		static ViewInitParams Params(IDocumentSelection selection)
+		{
+			MemoryConfigNode machine = new MemoryConfigNode();
+			return new ViewInitParams(selection, null, null, null, null, new RectangularAreaSync(),
+				new GroupSettings(machine), new ScanBatchSettings(machine), new ScanFolderSettings(machine), null, null, Archive);
+		}
+
+		static void Archive(object sender, EventArgs e)
+		{
+		}
+
+		static IEnumerable<Node> Flat(NodeCollection nodes)
+		{
+			foreach (Node node in nodes)
+			{
+				yield return node;
+				foreach (Node child in Flat(node.Nodes))
+					yield return child;
+			}
+		}
+
+		[Fact]
+		public void TreeViewListsTheDocumentsOfTheStockByBatchAndFolder()
+		{
+			using (PersistentStock stock = ScanIndexingTests.StockOfDocuments(TestFiles.NewFolder(), 2, 1))
+			{
+				using (new StockWriteLock(stock))
+				{
+					stock.Stock.DocumentAt(0).ScanBatch = "B7";
+					stock.Stock.DocumentAt(0).ScanFolder = "Invoices";
+				}
+				using (Form form = ScanIndexingTests.ShowView(typeof(ViewWindowTree).ToString(), Params(ScanIndexingTests.SelectAll(stock))))
+				{
+					TreeControl tree = ScanIndexingTests.All(form).OfType<TreeControl>().Single();
+					Assert.Equal(new[] { "B7", "B7\\Invoices", "B7\\Invoices\\Doc1", "none", "none\\none", "none\\none\\Doc2" },
+						Flat(tree.Nodes).Select(node => node.FullPath).OrderBy(path => path));
+					// the rows are laid out from the top: the first root node is the first row
+					Assert.Same(tree.Nodes[0], tree.GetNodeAt(5));
+				}
+			}
+		}
+
+		[Fact]
+		public void PageViewShowsTheFocusedPage()
+		{
+			using (PersistentStock stock = ScanIndexingTests.StockOfDocuments(TestFiles.NewFolder(), 2))
+			{
+				IDocumentSelection selection = ScanIndexingTests.SelectAll(stock);
+				IDocument document;
+				using (new StockWriteLock(stock))
+				using (Bitmap red = new Bitmap(300, 400))
+				{
+					document = stock.Stock.DocumentAt(0);
+					using (Graphics g = Graphics.FromImage(red))
+						g.Clear(Color.Red);
+					red.SetResolution(100, 100);
+					document.PageAt(1).Image.Data = new XImage(red);
+				}
+				using (new StockReadLock(stock))
+					selection.SetFocus(document, document.PageAt(1));
+				using (Form form = ScanIndexingTests.ShowView(typeof(ViewWindowPage).ToString(), Params(selection)))
+				{
+					ViewWindowPage view = ScanIndexingTests.All(form).OfType<ViewWindowPage>().Single();
+					ImageControl image = ScanIndexingTests.All(view).OfType<ImageControl>().Single();
+					Assert.Equal(new Size(300, 400), image.Image.Size);
+					Assert.Equal("Document 1 / Page 2", view.Text);
+					using (Bitmap shown = new Bitmap(image.Width, image.Height))
+					{
+						image.DrawToBitmap(shown, new Rectangle(Point.Empty, shown.Size));
+						Assert.Equal(Color.Red.ToArgb(), shown.GetPixel(20, 20).ToArgb());
+					}
+				}
+			}
+		}
+
+		[Fact]
+		public void DocumentsWindowListsDocumentsWithTheirPagesAndSelectsThePageChosen()
+		{
+			using (PersistentStock stock = ScanIndexingTests.StockOfDocuments(TestFiles.NewFolder(), 2, 1))
+			{
+				IDocumentSelection selection = ScanIndexingTests.SelectAll(stock);
+				using (Form form = ScanIndexingTests.ShowView(typeof(ViewWindowDocuments).ToString(), Params(selection)))
+				{
+					ListBox list = ScanIndexingTests.All(form).OfType<ListBox>().Single();
+					Assert.Equal(new[] { "Document 1", "Page 1", "Page 2", "Document 2", "Page 1" }, list.Items.Cast<object>().Select(item => item.ToString()));
+
+					list.ClearSelected();
+					list.SelectedIndex = 2;
+					Assert.Equal(1, selection.Count);
+					using (new StockReadLock(stock))
+						Assert.Same(stock.Stock.DocumentAt(0).PageAt(1), selection.FocusedPage);
+				}
+			}
+		}
+	}
+}
