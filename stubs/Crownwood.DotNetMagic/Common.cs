@@ -3,7 +3,7 @@
 namespace Crownwood.DotNetMagic.Common
 {
     /// <summary>Look of the controls; the stand-in draws every style the same plain way.</summary>
-    public enum VisualStyle { IDE2005, Office2003, Office2007Blue, Plain }
+    public enum VisualStyle { IDE2005, Office2003, Office2007Blue, Plain, IDE }
 }
 
 namespace Crownwood.DotNetMagic.Forms

@@ -152,14 +152,18 @@ namespace Crownwood.DotNetMagic.Controls
         }
     }
 
-    /// <summary>One group of tabbed pages inside TabbedGroups.</summary>
-    public class TabGroupLeaf
+    /// <summary>One group of tabbed pages inside TabbedGroups; the leaf a page is chosen in becomes the active one.</summary>
+    public class TabGroupLeaf : TabGroupBase
     {
         private readonly TabControl tabControl = new TabControl();
-        internal TabGroupLeaf(TabbedGroups tabbedGroups) { TabbedGroups = tabbedGroups; }
-        public TabbedGroups TabbedGroups { get; private set; }
+        internal TabGroupLeaf(TabbedGroups tabbedGroups) : base(tabbedGroups)
+        {
+            tabControl.Enter += delegate { TabbedGroups.ActiveLeaf = this; };
+            tabControl.MouseUp += delegate(object sender, MouseEventArgs e) { if (e.Button == MouseButtons.Right) TabbedGroups.ShowPageContextMenu(this, e.Location); };
+        }
         public TabControl TabControl { get { return tabControl; } }
         public TabPageCollection TabPages { get { return tabControl.TabPages; } }
+        internal override Control GroupControl { get { return tabControl; } }
     }
 
     public class TGCloseRequestEventArgs : EventArgs
@@ -170,30 +174,47 @@ namespace Crownwood.DotNetMagic.Controls
         public bool Cancel { get; set; }
     }
 
-    /// <summary>Tabbed groups that hold one leaf, shown filling the control.</summary>
+    /// <summary>Tabbed groups: leaves of tab pages laid out by the root sequence, which fills the control.</summary>
     public class TabbedGroups : UserControl, ISupportInitialize
     {
         public delegate void PageCloseRequestHandler(TabbedGroups tg, TGCloseRequestEventArgs e);
+        public delegate void PageContextMenuHandler(TabbedGroups tg, TGContextMenuEventArgs e);
         public event PageCloseRequestHandler PageCloseRequest;
-        private readonly ArrayList rootSequence = new ArrayList();
-        private readonly TabGroupLeaf leaf;
+        public event PageContextMenuHandler PageContextMenu;
+        private readonly TabGroupSequence rootSequence;
         private TabGroupLeaf activeLeaf;
         private DisplayTabModes displayTabMode;
 
         public TabbedGroups()
         {
-            leaf = new TabGroupLeaf(this);
-            activeLeaf = leaf;
-            rootSequence.Add(leaf);
-            leaf.TabControl.Dock = DockStyle.Fill;
-            Controls.Add(leaf.TabControl);
+            rootSequence = new TabGroupSequence(this, LayoutDirection.Horizontal);
+            rootSequence.GroupControl.Dock = DockStyle.Fill;
+            Controls.Add(rootSequence.GroupControl);
+            activeLeaf = rootSequence.AddNewLeaf();
+            CloseMenuText = "&Close";
         }
-        public IList RootSequence { get { return rootSequence; } }
-        public TabGroupLeaf ActiveLeaf { get { return activeLeaf; } set { activeLeaf = value; } }
+        public TabGroupSequence RootSequence { get { return rootSequence; } }
+        public LayoutDirection RootDirection { get { return rootSequence.Direction; } set { rootSequence.Direction = value; } }
+
+        /// <summary>The leaf last entered; when it has left the layout, the first leaf.</summary>
+        public TabGroupLeaf ActiveLeaf
+        {
+            get
+            {
+                foreach (TabGroupLeaf each in rootSequence.Leaves()) if (each == activeLeaf) return activeLeaf;
+                return FirstLeaf();
+            }
+            set { activeLeaf = value; }
+        }
+
+        /// <summary>The selected page of the active leaf.</summary>
+        public TabPage ActiveTabPage { get { TabGroupLeaf leaf = ActiveLeaf; return leaf == null ? null : leaf.TabControl.SelectedTab; } }
         public TabGroupLeaf ProminentLeaf { get; set; }
         public bool AtLeastOneLeaf { get; set; }
         public Color ResizeBarColor { get; set; }
         public bool LayoutLock { get; set; }
+        public bool ResizeBarLock { get; set; }
+        public string CloseMenuText { get; set; }
         public VisualStyle Style { get; set; }
 
         /// <summary>Whether the tab headers of the leaves hide (see TabControl.HideTabsMode).</summary>
@@ -203,33 +224,59 @@ namespace Crownwood.DotNetMagic.Controls
             set
             {
                 displayTabMode = value;
-                foreach (TabGroupLeaf each in rootSequence)
+                foreach (TabGroupLeaf each in rootSequence.Leaves())
                     each.TabControl.HideTabsMode = value == DisplayTabModes.HideAll ? HideTabsModes.HideAlways : HideTabsModes.ShowAlways;
             }
         }
 
         public void BeginInit() { }
 
-        /// <summary>With AtLeastOneLeaf the single leaf becomes the active one when none is set.</summary>
+        /// <summary>With AtLeastOneLeaf an empty layout gets a leaf, which becomes the active one.</summary>
         public void EndInit()
         {
-            if (activeLeaf == null && AtLeastOneLeaf) activeLeaf = leaf;
+            if (AtLeastOneLeaf && FirstLeaf() == null) activeLeaf = rootSequence.AddNewLeaf();
         }
 
-        public TabGroupLeaf FirstLeaf() { return rootSequence.Count > 0 ? (TabGroupLeaf)rootSequence[0] : null; }
+        public TabGroupLeaf FirstLeaf()
+        {
+            foreach (TabGroupLeaf each in rootSequence.Leaves()) return each;
+            return null;
+        }
 
         public TabGroupLeaf NextLeaf(TabGroupLeaf current)
         {
-            int index = rootSequence.IndexOf(current);
-            return index >= 0 && index + 1 < rootSequence.Count ? (TabGroupLeaf)rootSequence[index + 1] : null;
+            bool found = false;
+            foreach (TabGroupLeaf each in rootSequence.Leaves())
+            {
+                if (found) return each;
+                found = each == current;
+            }
+            return null;
         }
 
-        /// <summary>Asks the owner whether a page may close and removes it when nobody cancels.</summary>
+        /// <summary>Asks the owner whether a page may close and removes it from its leaf when nobody cancels.</summary>
         public void RequestClose(TabPage page)
         {
-            TGCloseRequestEventArgs e = new TGCloseRequestEventArgs(leaf, page);
-            if (PageCloseRequest != null) PageCloseRequest(this, e);
-            if (!e.Cancel) leaf.TabPages.Remove(page);
+            foreach (TabGroupLeaf each in rootSequence.Leaves())
+            {
+                if (!each.TabPages.Contains(page)) continue;
+                TGCloseRequestEventArgs e = new TGCloseRequestEventArgs(each, page);
+                if (PageCloseRequest != null) PageCloseRequest(this, e);
+                if (!e.Cancel) each.TabPages.Remove(page);
+                return;
+            }
+        }
+
+        /// <summary>The menu of a leaf's selected page: Close, and what the owner leaves in it.</summary>
+        internal void ShowPageContextMenu(TabGroupLeaf leaf, Point location)
+        {
+            TabPage page = leaf.TabControl.SelectedTab;
+            if (page == null) return;
+            ContextMenuStrip menu = new ContextMenuStrip();
+            menu.Items.Add(CloseMenuText, null, delegate { RequestClose(page); });
+            TGContextMenuEventArgs e = new TGContextMenuEventArgs(leaf, page, menu);
+            if (PageContextMenu != null) PageContextMenu(this, e);
+            if (!e.Cancel && menu.Items.Count > 0) menu.Show(leaf.TabControl, location);
         }
     }
 

@@ -29,6 +29,17 @@ namespace Crownwood.DotNetMagic.Docking
         public Point DisplayLocation { get; set; }
         public State State { get; internal set; }
         public bool Visible { get; internal set; }
+        public string UniqueName { get; set; }
+        public Size FloatingSize { get; set; }
+        public Size AutoHideSize { get; set; }
+        /// <summary>The stand-in docks contents at the edges and never slides them out, so none is auto-hidden.</summary>
+        public bool IsAutoHidden { get { return false; } }
+
+        /// <summary>Brings the content (its docked panel or window once added) in front of its siblings.</summary>
+        public void BringToFront()
+        {
+            if (Host != null) Host.BringToFront(); else Control.BringToFront();
+        }
     }
 
     public class ContentCollection : CollectionBase
@@ -40,6 +51,11 @@ namespace Crownwood.DotNetMagic.Docking
             List.Add(content);
             return content;
         }
+        public void Remove(Content content)
+        {
+            List.Remove(content);
+            if (content.Host != null && content.Host.Parent != null) content.Host.Parent.Controls.Remove(content.Host);
+        }
     }
 
     /// <summary>A window that shows several contents as tabs.</summary>
@@ -48,9 +64,17 @@ namespace Crownwood.DotNetMagic.Docking
         public Crownwood.DotNetMagic.Controls.TabControl TabControl { get; set; }
     }
 
-    public class DockingManager
+    public class DockingManager : IDisposable
     {
         public delegate void ContentHandler(Content c, EventArgs cea);
+        public delegate void ContentHidingHandler(Content c, System.ComponentModel.CancelEventArgs cea);
+        public delegate void ContextMenuHandler(ContentCollection cc, ContextMenuStrip cms, System.ComponentModel.CancelEventArgs cea);
+        /// <summary>Raised before a content hides; cancelling keeps it shown.</summary>
+        public event ContentHidingHandler ContentHiding;
+        /// <summary>Raised before the menu of a caption (one entry per content to show or hide it) opens.</summary>
+        public event ContextMenuHandler ContextMenu;
+        public bool AutoResize { get; set; }
+        public bool AllowResize { get; set; }
         public delegate void TabControlCreatedHandler(Crownwood.DotNetMagic.Controls.TabControl tabControl);
         public event ContentHandler ContentHidden;
         public event ContentHandler ContentShown;
@@ -99,6 +123,7 @@ namespace Crownwood.DotNetMagic.Docking
                     Label caption = new Label { Text = content.FullTitle, Dock = DockStyle.Top, Height = 18, BackColor = SystemColors.ActiveCaption, ForeColor = SystemColors.ActiveCaptionText };
                     if (content.CloseButton)
                         caption.DoubleClick += delegate { HideContent(content); };
+                    caption.MouseUp += delegate(object s, MouseEventArgs e) { if (e.Button == MouseButtons.Right) ShowContextMenu(caption, e.Location); };
                     panel.Controls.Add(caption);
                 }
                 host.Controls.Add(panel);
@@ -121,9 +146,57 @@ namespace Crownwood.DotNetMagic.Docking
         public void HideContent(Content content)
         {
             if (content.Host == null || !content.Visible) return;
+            System.ComponentModel.CancelEventArgs hiding = new System.ComponentModel.CancelEventArgs();
+            if (ContentHiding != null) ContentHiding(content, hiding);
+            if (hiding.Cancel) return;
             content.Host.Visible = false;
             content.Visible = false;
             if (ContentHidden != null) ContentHidden(content, EventArgs.Empty);
+        }
+
+        private void ShowContextMenu(Control caption, Point location)
+        {
+            ContextMenuStrip menu = new ContextMenuStrip();
+            foreach (Content each in contents)
+            {
+                Content content = each;
+                ToolStripMenuItem item = new ToolStripMenuItem(content.Title);
+                item.Checked = content.Visible;
+                item.Click += delegate { if (content.Visible) HideContent(content); else ShowContent(content); };
+                menu.Items.Add(item);
+            }
+            System.ComponentModel.CancelEventArgs e = new System.ComponentModel.CancelEventArgs();
+            if (ContextMenu != null) ContextMenu(contents, menu, e);
+            if (!e.Cancel && menu.Items.Count > 0) menu.Show(caption, location);
+        }
+
+        /// <summary>Takes the docked panels and floating windows of the contents away.</summary>
+        public void Dispose()
+        {
+            foreach (Content content in contents)
+            {
+                if (content.Host == null) continue;
+                if (content.Host.Parent != null) content.Host.Parent.Controls.Remove(content.Host);
+                if (content.Host is Form) content.Host.Dispose();
+                content.Host = null;
+            }
+        }
+
+        /// <summary>Writes the layout (see SaveConfigToArray) to an XML writer.</summary>
+        public void SaveConfigToXml(XmlWriter writer)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(Encoding.UTF8.GetString(SaveConfigToArray(Encoding.UTF8)));
+            doc.DocumentElement.WriteTo(writer);
+            writer.Flush();
+        }
+
+        /// <summary>Reads a layout written by SaveConfigToXml from the reader's current element.</summary>
+        public void LoadConfigFromXml(XmlReader reader)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(reader);
+            LoadConfigFromArray(Encoding.ASCII.GetBytes(doc.OuterXml));
         }
 
         /// <summary>Writes each content's title, visibility and size as XML text.</summary>

@@ -115,5 +115,48 @@ namespace Enterprise.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void DockFrameLaysOutTheSavedLeavesAndDocksThePageView()
+		{
+			using (PersistentStock stock = ScanIndexingTests.StockOfDocuments(TestFiles.NewFolder(), 1))
+			{
+				MemoryConfigNode layout = new MemoryConfigNode();
+				layout.SetString("Direction", "Horizontal");
+				string[] views = { typeof(ViewWindowTree).ToString(), typeof(ViewWindowDocuments).ToString() };
+				for (int i = 0; i < views.Length; i++)
+				{
+					IConfigNode sequence = layout.GetSubNode("Sequence" + i);
+					sequence.SetString("Type", "Leaf");
+					sequence.SetString("Space", i == 0 ? "40" : "60");
+					sequence.GetSubNode("Leaf0").SetString("ViewType", views[i]);
+				}
+				IConfigNode docking = layout.GetSubNode("DockingWindows");
+				docking.SetString("ViewType", typeof(ViewWindowPage).ToString());
+				docking.GetSubNode("WindowConfiguration").SetString("ViewWindowPage", "");
+
+				CafeTestApplication.EnsureDisplay();
+				IViewWindow frame = ((IViewManager)new ViewManager()).CreateViewWindow(typeof(ViewDockingWindows).ToString(), Params(ScanIndexingTests.SelectAll(stock)), layout);
+				using (Form form = new Form { Size = new Size(800, 600) })
+				{
+					((Control)frame).Dock = DockStyle.Fill;
+					form.Controls.Add((Control)frame);
+					form.Show();
+					ScanIndexingTests.Pump();
+
+					TabbedGroups groups = ScanIndexingTests.All(form).OfType<TabbedGroups>().Single();
+					TabGroupLeaf first = groups.FirstLeaf(), second = groups.NextLeaf(first);
+					Assert.IsType<ViewWindowTree>(first.TabPages[0].Control);
+					Assert.IsType<ViewWindowDocuments>(second.TabPages[0].Control);
+					Assert.True(second.TabControl.Left > first.TabControl.Right - 1);
+					Assert.Single(ScanIndexingTests.All(form).OfType<ViewWindowPage>());
+
+					MemoryConfigNode saved = new MemoryConfigNode();
+					frame.Save(saved);
+					Assert.Equal(views[1], saved.GetSubNode("Sequence1").GetSubNode("Leaf0").GetString("ViewType"));
+					Assert.Contains("DockingConfig", saved.GetSubNode("DockingWindows").GetSubNode("WindowConfiguration").GetString("ViewWindowPage"));
+				}
+			}
+		}
 	}
 }
