@@ -23,8 +23,13 @@ namespace Enterprise.Tests
 	{
 		static ViewInitParams Params(IDocumentSelection selection)
 		{
+			return Params(selection, new RectangularAreaSync());
+		}
+
+		static ViewInitParams Params(IDocumentSelection selection, RectangularAreaSync hiliteArea)
+		{
 			MemoryConfigNode machine = new MemoryConfigNode();
-			return new ViewInitParams(selection, null, null, null, null, new RectangularAreaSync(),
+			return new ViewInitParams(selection, null, null, null, null, hiliteArea,
 				new GroupSettings(machine), new ScanBatchSettings(machine), new ScanFolderSettings(machine), null, null, Archive);
 		}
 
@@ -91,6 +96,42 @@ namespace Enterprise.Tests
 					{
 						image.DrawToBitmap(shown, new Rectangle(Point.Empty, shown.Size));
 						Assert.Equal(Color.Red.ToArgb(), shown.GetPixel(20, 20).ToArgb());
+					}
+				}
+			}
+		}
+
+		[Fact]
+		public void DetailViewShowsTheHiliteAreaOfTheFocusedPage()
+		{
+			using (PersistentStock stock = ScanIndexingTests.StockOfDocuments(TestFiles.NewFolder(), 1))
+			{
+				IDocumentSelection selection = ScanIndexingTests.SelectAll(stock);
+				IDocument document;
+				using (new StockWriteLock(stock))
+				using (Bitmap page = new Bitmap(300, 400))
+				{
+					document = stock.Stock.DocumentAt(0);
+					using (Graphics g = Graphics.FromImage(page))
+					{
+						g.Clear(Color.Red);
+						g.FillRectangle(Brushes.Blue, 150, 0, 150, 400);
+					}
+					page.SetResolution(100, 100);
+					document.PageAt(0).Image.Data = new XImage(page);
+				}
+				using (new StockReadLock(stock))
+					selection.SetFocus(document, document.PageAt(0));
+				// the area is the right half of the page (given in pixels at the page's 100 dpi)
+				RectangularAreaSync hilite = new RectangularAreaSync();
+				hilite.Area = new RectangularArea(150, 0, 300, 400, 100, 100);
+				using (Form form = ScanIndexingTests.ShowView(typeof(DetailPageView).ToString(), Params(selection, hilite)))
+				{
+					DetailPageView view = ScanIndexingTests.All(form).OfType<DetailPageView>().Single();
+					using (Bitmap shown = new Bitmap(view.Width, view.Height))
+					{
+						view.DrawToBitmap(shown, new Rectangle(Point.Empty, shown.Size));
+						Assert.Equal(Color.Blue.ToArgb(), shown.GetPixel(10, 10).ToArgb());
 					}
 				}
 			}
