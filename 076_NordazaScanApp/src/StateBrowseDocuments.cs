@@ -51,7 +51,7 @@ namespace Nordaza.Scan.App
 			InitializeComponent();
 
             Panel.Controls.Add(m_thumbView);
-            m_commandDispatcher = CommandsDispatcher.Instance;
+            m_commandDispatcher = new CommandsDispatcher(stateManager, globals, this);
 		}
 
 		/// <summary>
@@ -94,6 +94,7 @@ namespace Nordaza.Scan.App
 			m_thumbView.Focus();
 			m_thumbView.UpdateStatusBar();
 
+            m_commandDispatcher.SetCurrentView(m_thumbView);
 		}
 
         public override void addMenuStripItems(MenuStrip menuStrip)

@@ -35,23 +35,23 @@ namespace Nordaza.Scan.App
 		private IStateManager m_stateManager;
 		private static readonly HashSet<IStateManager> s_merged = new HashSet<IStateManager>();
 
-		protected ToolStripButtonTwoImages buttonSeparator = new ToolStripButtonTwoImages(string.Empty) { Enabled = false };
-		protected ToolStripButtonTwoImages buttonSwitchView = new ToolStripButtonTwoImages("Switch view");
-		protected ToolStripButtonTwoImages buttonRefresh = new ToolStripButtonTwoImages("Refresh");
-		protected ToolStripButtonTwoImages buttonDel = new ToolStripButtonTwoImages("Delete");
-		protected ToolStripButtonTwoImages buttonCutPages = new ToolStripButtonTwoImages("Cut pages");
-		protected ToolStripButtonTwoImages buttonCopyPages = new ToolStripButtonTwoImages("Copy pages");
-		protected ToolStripButtonTwoImages buttonPastePages = new ToolStripButtonTwoImages("Paste pages");
-		protected ToolStripButtonTwoImages buttonMove = new ToolStripButtonTwoImages("Move");
-		protected ToolStripButtonTwoImages buttonRotateLeft = new ToolStripButtonTwoImages("Rotate left");
-		protected ToolStripButtonTwoImages buttonRotateRight = new ToolStripButtonTwoImages("Rotate right");
-		protected ToolStripButtonTwoImages buttonPreview = new ToolStripButtonTwoImages("Preview");
-		protected ToolStripButtonTwoImages buttonPrint = new ToolStripButtonTwoImages("Print");
-		protected ToolStripButtonTwoImages toolButtonPageColor = new ToolStripButtonTwoImages("Black and white");
-		protected ToolStripButtonTwoImages toolButtonWiden16 = new ToolStripButtonTwoImages("To black");
-		protected ToolStripButtonTwoImages toolButtonWiden24 = new ToolStripButtonTwoImages("To black (more)");
-		protected ToolStripButtonTwoImages toolButtonBlack16 = new ToolStripButtonTwoImages("To white");
-		protected ToolStripButtonTwoImages toolButtonBlack24 = new ToolStripButtonTwoImages("To white (more)");
+		protected internal ToolStripButtonTwoImages buttonSeparator = new ToolStripButtonTwoImages(string.Empty) { Enabled = false };
+		protected internal ToolStripButtonTwoImages buttonSwitchView = new ToolStripButtonTwoImages("Switch view");
+		protected internal ToolStripButtonTwoImages buttonRefresh = new ToolStripButtonTwoImages("Refresh");
+		protected internal ToolStripButtonTwoImages buttonDel = new ToolStripButtonTwoImages("Delete");
+		protected internal ToolStripButtonTwoImages buttonCutPages = new ToolStripButtonTwoImages("Cut pages");
+		protected internal ToolStripButtonTwoImages buttonCopyPages = new ToolStripButtonTwoImages("Copy pages");
+		protected internal ToolStripButtonTwoImages buttonPastePages = new ToolStripButtonTwoImages("Paste pages");
+		protected internal ToolStripButtonTwoImages buttonMove = new ToolStripButtonTwoImages("Move");
+		protected internal ToolStripButtonTwoImages buttonRotateLeft = new ToolStripButtonTwoImages("Rotate left");
+		protected internal ToolStripButtonTwoImages buttonRotateRight = new ToolStripButtonTwoImages("Rotate right");
+		protected internal ToolStripButtonTwoImages buttonPreview = new ToolStripButtonTwoImages("Preview");
+		protected internal ToolStripButtonTwoImages buttonPrint = new ToolStripButtonTwoImages("Print");
+		protected internal ToolStripButtonTwoImages toolButtonPageColor = new ToolStripButtonTwoImages("Black and white");
+		protected internal ToolStripButtonTwoImages toolButtonWiden16 = new ToolStripButtonTwoImages("To black");
+		protected internal ToolStripButtonTwoImages toolButtonWiden24 = new ToolStripButtonTwoImages("To black (more)");
+		protected internal ToolStripButtonTwoImages toolButtonBlack16 = new ToolStripButtonTwoImages("To white");
+		protected internal ToolStripButtonTwoImages toolButtonBlack24 = new ToolStripButtonTwoImages("To white (more)");
 
 		public StateGUI()
 		{
