@@ -23,7 +23,7 @@ namespace Enterprise.Tests
 		const string CustomSettings = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\HKLM\CustomSettings";
 		const string Sc2SapSettings = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\HKLM\Extensions\Nordaza.Scan.Extension.SC2SAP.Extension";
 
-		static int FreePort()
+		internal static int FreePort()
 		{
 			TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
 			listener.Start();
@@ -33,10 +33,11 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
-		/// Starts the program on the storage folder; once its frame shows the page count, returns
-		/// the window tree, runs whileRunning and ends the program.
+		/// Starts the program on the storage folder; once its frame shows the page count, runs the
+		/// shell commands userInput on its display, returns the window tree, runs whileRunning and
+		/// ends the program.
 		/// </summary>
-		static string RunApp(string storage, int port, System.Action whileRunning)
+		internal static string RunApp(string storage, int port, System.Action whileRunning, string userInput = ":")
 		{
 			string exe = Path.Combine(Path.GetDirectoryName(typeof(SC2SAP).Assembly.Location), "Nordaza.Scan.App.exe");
 			string done = Path.Combine(TestFiles.NewFolder(), "done");
@@ -46,7 +47,7 @@ namespace Enterprise.Tests
 				key.SetValue("Port", port);
 			try
 			{
-				string script = "mono '" + exe + "' & p=$!; for i in $(seq 120); do xwininfo -root -tree | grep -q 'Pages: ' && break; sleep 0.5; done; " +
+				string script = "mono '" + exe + "' & p=$!; for i in $(seq 120); do xwininfo -root -tree | grep -q 'Pages: ' && break; sleep 0.5; done; " + userInput + "; " +
 					"xwininfo -root -tree; echo READY; while [ ! -f '" + done + "' ]; do sleep 0.2; done; kill $p";
 				ProcessStartInfo info = new ProcessStartInfo("xvfb-run", "-a sh -c \"" + script + "\"");
 				info.UseShellExecute = false;
