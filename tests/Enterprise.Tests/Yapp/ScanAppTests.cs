@@ -18,6 +18,7 @@ namespace Enterprise.Tests
 	/// The scan application (Nordaza.Scan.App.exe) as it is started: under xvfb-run, with the
 	/// storage folder and the leading application's port in the user's scan configuration.
 	/// </summary>
+	[Collection("ScanExtensionManager")]
 	public class ScanAppTests
 	{
 		const string CustomSettings = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\HKLM\CustomSettings";
@@ -49,7 +50,7 @@ namespace Enterprise.Tests
 			{
 				string script = "mono '" + exe + "' & p=$!; for i in $(seq 120); do xwininfo -root -tree | grep -q 'Pages: ' && break; sleep 0.5; done; " + userInput + "; " +
 					"xwininfo -root -tree; echo READY; while [ ! -f '" + done + "' ]; do sleep 0.2; done; kill $p";
-				ProcessStartInfo info = new ProcessStartInfo("xvfb-run", "-a sh -c \"" + script + "\"");
+				ProcessStartInfo info = new ProcessStartInfo("xvfb-run", "-a -s \"-screen 0 1280x1024x24\" sh -c \"" + script + "\"");
 				info.UseShellExecute = false;
 				info.RedirectStandardOutput = true;
 				info.EnvironmentVariables["MONO_IOMAP"] = "all";

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using Microsoft.Win32;
 using Nordaza.Scan.DocumentModel;
 using XImaging;
 using Xunit;
@@ -10,6 +11,7 @@ namespace Enterprise.Tests
 	/// The scan application's operations as a user runs them from its frame (xdotool on its display),
 	/// checked on the batch stored in its storage folder afterwards.
 	/// </summary>
+	[Collection("ScanExtensionManager")]
 	public class ScanAppCommandTests
 	{
 		/// <summary>Clicks at x,y within the frame, then waits a second.</summary>
@@ -63,6 +65,46 @@ namespace Enterprise.Tests
 
 			Assert.Contains("\"Documents: 1\"", windows);
 			Assert.Equal(new[] { "210 230 220" }, PageWidths(storage));
+		}
+
+		[Fact]
+		public void TheLivelinkLogOnOfTheToolsMenuLogsOnAndKeepsTheUser()
+		{
+			// The Livelink extension, loaded by the frame's extension manager, adds "Livelink Login..."
+			// to the Tools menu; its dialog shows the configured server, the user types name and
+			// password, and OK logs on (LAPI, the content server stand-in) and keeps the settings.
+			const string scan = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\";
+			const string extension = @"Extensions\Nordaza.Scan.Extension.Livelink.ChangeLogin";
+			string storage = TestFiles.NewFolder();
+			ScanIndexingTests.StockOfDocuments(storage, 1).Dispose();
+			using (ContentServer.ContentServer server = ContentServerStandIn.Start())
+			try
+			{
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(scan + @"HKLM\ConfigurationSetting"))
+					key.SetValue("B:UseREST", "false");
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(scan + @"HKLM\" + extension))
+				{
+					key.SetValue("Url", server.Url + "/livelink/livelink.exe");
+					key.SetValue("Server", "127.0.0.1");
+					key.SetValue("Port", server.Port.ToString());
+				}
+
+				string windows = ScanAppTests.RunApp(storage, ScanAppTests.FreePort(), delegate { },
+					"w=$(xdotool search --name 'Enterprise Scan' | head -1); sleep 1; " +
+					Click(151, 20) + Click(220, 261) + "sleep 1; " +
+					Click(623, 381) + "xdotool type Admin; " + Click(623, 411) + "xdotool type livelink; xdotool key Return; sleep 2");
+
+				Assert.DoesNotContain("\"Logon\"", windows);
+				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(scan + @"HKCU\" + extension))
+					Assert.Equal("Admin", key.GetValue("User"));
+			}
+			finally
+			{
+				Registry.CurrentUser.DeleteSubKeyTree(scan + @"HKLM\" + extension, false);
+				Registry.CurrentUser.DeleteSubKeyTree(scan + @"HKCU\" + extension, false);
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(scan + @"HKLM\ConfigurationSetting"))
+					key.DeleteValue("B:UseREST", false);
+			}
 		}
 	}
 }
