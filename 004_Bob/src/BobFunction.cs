@@ -328,7 +328,7 @@ namespace Bob
                 strResult.RawResult = strResult.Value;
                 var rawField = new Field(dummyDataPool, result.Name, strResult.RawResult);
                 var paramDict = FillRuntimeNormalizationParams();                
-                usedCultureInfo = fieldNormalizer.Transform(rawField, parentname, NormActionPoint.Reading, paramDict);
+                usedCultureInfo = fieldNormalizer.Transform(rawField, parentname, NormActionPoint.Validation, paramDict);
                 // Value takes whatever the normalizer left in the field even when normalization
                 // failed. Only State tells the two cases apart.
                 if (rawField.State == DataState.Normalized)

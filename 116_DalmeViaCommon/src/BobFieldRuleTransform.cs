@@ -465,7 +465,7 @@ namespace DalmeVia.Common
 										string stateNoMatch = ((FieldSequenceRegex)paramSubSec).stateNoMatch;
 										if (pattern != null && replacement != null)
 										{
-											returnvalue = m_Norm.normalizeReg(inField.Value, ref sNormedString, pattern, replacement);
+											returnvalue = stateDS2DM(m_Norm.normalizeReg(inField.Value, ref sNormedString, pattern, replacement));
 											if (returnvalue == DataState.Empty)
 											{
 												inField.Value = sNormedString;
@@ -495,7 +495,7 @@ namespace DalmeVia.Common
 												m_Norm.DateUpperLimit = ParseDateLimit(fldArg, ((FieldSequenceNormFormat)paramSubSec).upperlimit, "upper", inField);
 												m_Norm.DateLowerLimit = ParseDateLimit(fldArg, ((FieldSequenceNormFormat)paramSubSec).lowerlimit, "lower", inField);
 											}
-											returnvalue = m_Norm.normalize2(normTypes[type], inField.Value, ref sNormedString, parseculturelist, out culture);
+											returnvalue = stateDS2DM(m_Norm.normalize2(normTypes[type], inField.Value, ref sNormedString, parseculturelist, out culture));
 											if (type == "Date" && sNormedString != "")
 											{
 												// Turns an ISO date into day.month.year, e.g.
@@ -551,7 +551,7 @@ namespace DalmeVia.Common
 												m_Norm.DateLowerLimit = ParseDateLimit(fldArg, ((FieldSequenceNormFormat)paramSubSec).lowerlimit, "lower", inField);
 											}
 
-											returnvalue = m_Norm.normalizeFormat(normTypes[type], inField.Value, ref sNormedString, format, parseculturelist, formatculture, out culture);
+											returnvalue = stateDS2DM(m_Norm.normalizeFormat(normTypes[type], inField.Value, ref sNormedString, format, parseculturelist, formatculture, out culture));
 											inField.State = returnvalue;
 											if (inField.State == DataState.Empty)
 											{
@@ -589,13 +589,13 @@ namespace DalmeVia.Common
                                                 // table named in "PositionsTable".
                                                 if (fldArg[dbRef].GetType() == typeof(string))
                                                 {
-                                                    returnvalue = m_Norm.dbContains((string)fldArg[dbRef], inField.Value);
+                                                    returnvalue = stateDS2DM(m_Norm.dbContains((string)fldArg[dbRef], inField.Value));
                                                 }
                                                 if (fldArg[dbRef].GetType() == typeof(CymeVio.NormOps))
                                                 {
-                                                    returnvalue =
+                                                    returnvalue = stateDS2DM(
                                                         ((CymeVio.NormOps) fldArg[dbRef])
-                                                            .lookupDbExtract(inField.Value, out sNormedString);
+                                                            .lookupDbExtract(inField.Value, out sNormedString));
                                                 }
                                                 if (fldArg[dbRef].GetType() == typeof(SqlConnection))
                                                 {
@@ -683,13 +683,13 @@ namespace DalmeVia.Common
 													{
 														if (fldArg[dbRef].GetType() == typeof(string))
 														{
-															returnvalue = m_Norm.dbContains((string)fldArg[dbRef], inField.Value);
+															returnvalue = stateDS2DM(m_Norm.dbContains((string)fldArg[dbRef], inField.Value));
 														}
 														if (fldArg[dbRef].GetType() == typeof(CymeVio.NormOps))
 														{
-															returnvalue =
+															returnvalue = stateDS2DM(
 																((CymeVio.NormOps)fldArg[dbRef])
-																	.lookupDbExtract(inField.Value, out sNormedString);
+																	.lookupDbExtract(inField.Value, out sNormedString));
 														}
 
 														if (fldArg[dbRef].GetType() == typeof(XmlDocument))
@@ -927,6 +927,11 @@ namespace DalmeVia.Common
 			else
 				dgt = ((csum % 10).ToString());
 			return dgt;
+		}
+		// NormOps reports dsDone and dsDirty; the rule steps read a passed step as Empty and a failed one as Changed.
+		private static DataState stateDS2DM(DataState ds)
+		{
+			return ds == DataState.dsDone ? DataState.Empty : ds == DataState.dsDirty ? DataState.Changed : ds;
 		}
 		public static DataState stateDS2DM_legacy(string DSstate)
 		{

@@ -181,10 +181,11 @@ namespace Enterprise.Tests
 				(100, 300, "Net 84,03 VAT 15,97 Total: 100,00 EUR"));
 			results = Extract(application, repo, "request2", second, cache).BobResultDict;
 			Assert.Equal(new[] { "PO-4712" }, Values(results[order]));
-			// The date's candidates are found as well, but the date rules of the template reject
-			// "02.12.2026" (NoMatch), so its value stays open and is not checked here.
-			// The amount is found beside the learned "Total:" among the three amounts of its line.
+			// The date beside the learned "Date:" passes the date rules, and the amount is found
+			// beside the learned "Total:" among the three amounts of its line and normalised.
+			Assert.Equal(new DateTime(2026, 12, 2), ((BobDateResult)results[date]).DateTime);
 			Assert.Equal("100,00", results[amount].RawResult);
+			Assert.Equal(100.00m, ((BobDecimalResult)results[amount]).DecimalValue);
 			Assert.Equal(Zone(640, 300, 6), results[amount].Zone);
 		}
 	}
