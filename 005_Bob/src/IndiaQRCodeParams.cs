@@ -1,6 +1,4 @@
 using System;
-using IES.Model.MLBaseProxy;
-using DrabeTix.Extraction.Interface;
 
 namespace Bob
 {

@@ -7,13 +7,9 @@ using System.Xml.Serialization;
 using System.Linq;
 using ProjectBaseIEE;
 using DalmeVia;
-using DalmeVia.Extensions;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data;
 using ZENRATOR.Table;
-using LUPLUse;
-using CaptureEngines.MLText;
-using CaptureEngines.MLBase.IO;
 
 namespace Bob
 {

@@ -1,6 +1,5 @@
 using System;
 using DrabeTix.Data.Xml;
-using DalmeVia.Extensions;
 using DalmeVia.Common;
 
 namespace Bob
