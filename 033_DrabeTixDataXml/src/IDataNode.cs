@@ -214,6 +214,11 @@ namespace DrabeTix.Data.Xml {
 		newSource, undefined, changelikeNewSource,
 
 		/// <summary>
+		/// The data viewer (099): a node without a state of its own (annotations).
+		/// </summary>
+		Orphan,
+
+		/// <summary>
 		/// The ART engine (155): a field added empty because the sample holds it and the extraction did not.
 		/// </summary>
 		Related,

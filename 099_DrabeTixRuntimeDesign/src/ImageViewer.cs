@@ -187,7 +187,7 @@ namespace DrabeTix.Runtime.Design {
       }
       public void Fit() {
 
-        belravelControl.ImageControl.FitStyle = BELRAVEL.Imaging.FitStyle.FitCompletely;
+        belravelControl.ImageControl.FitStyle = BELRAVEL.FitStyle.FitToWindowStyle;
       }
       public void Right() {
         BELRAVEL.Imaging.Image img = belravelControl.ImageControl.Image;
@@ -476,9 +476,9 @@ namespace DrabeTix.Runtime.Design {
 				this.belravelControl.DataTypeColor = System.Drawing.Color.FromArgb(((System.Byte)(60)), ((System.Byte)(0)), ((System.Byte)(255)), ((System.Byte)(0)));
 				this.belravelControl.Dock = System.Windows.Forms.DockStyle.Fill;
 				this.belravelControl.EnableTextSelection = true;
-				this.belravelControl.FitStyle = BELRAVEL.FitStyle.FitCompletely;
+				this.belravelControl.FitStyle = BELRAVEL.FitStyle.FitToWindowStyle;
 				this.belravelControl.Location = new System.Drawing.Point(0, 0);
-				this.belravelControl.MouseGestures = BELRAVEL.MouseGestures.Zoom;
+				this.belravelControl.MouseGestures = BELRAVEL.MouseGestures.Standard;
 				this.belravelControl.Name = "belravelControl1";
 				this.belravelControl.Opacity = 23.52941F;
 				this.belravelControl.ScaleToGrey = true;
@@ -489,7 +489,7 @@ namespace DrabeTix.Runtime.Design {
 				this.belravelControl.SelectedColor = System.Drawing.Color.FromArgb(((System.Byte)(60)), ((System.Byte)(49)), ((System.Byte)(106)), ((System.Byte)(197)));
 				this.belravelControl.Size = new System.Drawing.Size(424, 444);
 				this.belravelControl.TabIndex = 0;
-				this.belravelControl.TextOrder = BELRAVEL.TextOrderStyle.Logic;
+				this.belravelControl.TextOrder = BELRAVEL.TextOrderStyle.WritingOrder;
 				// 
 				// BelravelImageViewer
 				// 

@@ -921,7 +921,7 @@
         Infragistics.Win.UltraWinToolbars.LabelTool moduleLblPopup = new Infragistics.Win.UltraWinToolbars.LabelTool("Module:");
         this.timer = new System.Windows.Forms.Timer(this.components);
         this.popupContainer = new Infragistics.Win.Misc.UltraPopupControlContainer(this.components);
-        this.splitContainer1 = new System.Windows.Forms.SplitContainer();
+        this.splitContainer1 = new SplitContainer();
         this.ultraTree = new Infragistics.Win.UltraWinTree.UltraTree();
         this.imageViewer = new ImageViewer();
         this._XmlDataViewer_Toolbars_Dock_Area_Left = new Infragistics.Win.UltraWinToolbars.UltraToolbarsDockArea();

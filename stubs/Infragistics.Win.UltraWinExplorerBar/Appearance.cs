@@ -15,8 +15,12 @@ namespace Infragistics.Win
 		public System.Drawing.Color ForeColor { get; set; }
 		public System.Drawing.Color BackColor { get; set; }
 		public System.Drawing.Color BackColor2 { get; set; }
+		public System.Drawing.Color BorderColor { get; set; }
+		public string TextHAlignAsString { get; set; }
 		public FontData FontData { get; } = new FontData();
 	}
+
+	public enum HeaderStyle { Default, Standard, XPThemed, WindowsXPCommand, WindowsVista }
 }
 
 namespace Infragistics
@@ -61,5 +65,7 @@ namespace Infragistics.Win
 	public class FontData
 	{
 		public string BoldAsString { get; set; }
+		public string Name { get; set; }
+		public float SizeInPoints { get; set; }
 	}
 }

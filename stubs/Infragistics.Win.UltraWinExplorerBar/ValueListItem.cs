@@ -4,5 +4,11 @@ namespace Infragistics.Win
 	public class ValueListItem
 	{
 		public object DataValue { get; set; }
+		public string DisplayText { get; set; }
+
+		public override string ToString()
+		{
+			return DisplayText ?? (DataValue == null ? string.Empty : DataValue.ToString());
+		}
 	}
 }

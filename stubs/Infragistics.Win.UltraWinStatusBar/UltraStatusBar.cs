@@ -1,6 +1,7 @@
 // Stand-in for the Infragistics status bar: a bar docked at the bottom of its form that shows
 // its panels from left to right; a text panel shows its text, a control container panel shows its
-// control; a fixed panel keeps its width and a spring panel takes the room that is left.
+// control; a fixed panel keeps its width and a spring panel takes the room that is left; a bar
+// without panels shows its text.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -19,7 +20,7 @@ namespace Infragistics.Win.UltraWinStatusBar
 
 	public enum ResizeStyle { Default, None, Deferred, Immediate }
 
-	public enum ViewStyle { Default, Standard, Office2003, VisualStudio2005 }
+	public enum ViewStyle { Default, Standard, Office2003, VisualStudio2005, Office2007 }
 
 	public class UltraStatusPanel
 	{
@@ -97,6 +98,19 @@ namespace Infragistics.Win.UltraWinStatusBar
 		public UIElementBorderStyle BorderStylePanel { get; set; }
 		public ResizeStyle ResizeStyle { get; set; }
 		public ViewStyle ViewStyle { get; set; }
+
+		protected override void OnTextChanged(EventArgs e)
+		{
+			base.OnTextChanged(e);
+			Invalidate();
+		}
+
+		protected override void OnPaint(PaintEventArgs e)
+		{
+			base.OnPaint(e);
+			if (panels.Count == 0)
+				TextRenderer.DrawText(e.Graphics, Text, Font, ClientRectangle, ForeColor, TextFormatFlags.VerticalCenter | TextFormatFlags.Left);
+		}
 
 		/// <summary>Places the panels' views from left to right; spring panels share the width that fixed ones leave.</summary>
 		protected override void OnLayout(LayoutEventArgs e)

@@ -10,7 +10,9 @@ using System.Windows.Forms;
 
 namespace Infragistics.Win.UltraWinToolbars
 {
-	public enum ToolbarStyle { Default, Office2000, OfficeXP, Office2003 }
+	public enum ToolbarStyle { Default, Office2000, OfficeXP, Office2003, Office2007 }
+
+	public enum RuntimeCustomizationOptions { Default, None, All }
 
 	public enum DockedPosition { Left, Right, Top, Bottom, Floating }
 
@@ -21,6 +23,7 @@ namespace Infragistics.Win.UltraWinToolbars
 	public class AppearancesSmall
 	{
 		public Appearance Appearance { get; set; }
+		public Appearance AppearanceOnToolbar { get; set; }
 	}
 
 	public class SharedProps
@@ -44,6 +47,8 @@ namespace Infragistics.Win.UltraWinToolbars
 		public bool Visible { get; set; }
 		public bool Enabled { get; set; }
 		public ToolDisplayStyle DisplayStyle { get; set; }
+		public int MaxWidth { get; set; }
+		public int MinWidth { get; set; }
 		public AppearancesSmall AppearancesSmall { get { return appearancesSmall; } }
 		public AppearancesSmall AppearancesLarge { get { return appearancesLarge; } }
 	}
@@ -51,6 +56,7 @@ namespace Infragistics.Win.UltraWinToolbars
 	public class InstanceProps
 	{
 		public bool IsFirstInGroup { get; set; }
+		public int Width { get; set; }
 	}
 
 	public abstract class ToolBase
@@ -66,6 +72,7 @@ namespace Infragistics.Win.UltraWinToolbars
 
 		public string Key { get { return key; } }
 		public SharedProps SharedProps { get { return sharedProps; } }
+		public SharedProps SharedPropsInternal { get { return sharedProps; } }
 		public InstanceProps InstanceProps { get { return instanceProps; } }
 		public object Tag { get; set; }
 		public bool IsFirstInGroupResolved { get { return instanceProps.IsFirstInGroup; } }
@@ -99,6 +106,7 @@ namespace Infragistics.Win.UltraWinToolbars
 	public class StateButtonTool : ToolBase
 	{
 		public StateButtonTool(string key) : base(key) { }
+		public StateButtonTool(string key, string optionSetKey) : base(key) { }
 
 		public bool Checked { get; set; }
 		public StateButtonMenuDisplayStyle MenuDisplayStyle { get; set; }
@@ -118,6 +126,12 @@ namespace Infragistics.Win.UltraWinToolbars
 
 		public ToolsCollection Tools { get { return tools; } }
 		public DropDownArrowStyle DropDownArrowStyle { get; set; }
+	}
+
+	/// <summary>A tool that shows a control in a popup.</summary>
+	public class PopupControlContainerTool : ToolBase
+	{
+		public PopupControlContainerTool(string key) : base(key) { }
 	}
 
 	public class ButtonTool : ToolBase
@@ -205,6 +219,8 @@ namespace Infragistics.Win.UltraWinToolbars
 		public DefaultableBoolean AllowDockTop { get; set; }
 		public DefaultableBoolean AllowFloating { get; set; }
 		public DefaultableBoolean AllowHiding { get; set; }
+		public DefaultableBoolean FillEntireRow { get; set; }
+		public ToolDisplayStyle ToolDisplayStyle { get; set; }
 	}
 
 	public class ToolbarsCollection : List<UltraToolbar>
@@ -299,6 +315,32 @@ namespace Infragistics.Win.UltraWinToolbars
 		public bool ShowShortcutsInToolTips { get; set; }
 		public bool UseLargeImagesOnToolbar { get; set; }
 		public bool UseLargeImagesOnMenu { get; set; }
+		public bool LockToolbars { get; set; }
+		public string SettingsKey { get; set; }
+		public RuntimeCustomizationOptions RuntimeCustomizationOptions { get; set; }
+
+		/// <summary>Shows or hides the dock areas that show the toolbars.</summary>
+		public bool Visible
+		{
+			get { return visible; }
+			set
+			{
+				visible = value;
+				foreach (UltraToolbarsDockArea area in dockAreas)
+					area.Visible = value;
+			}
+		}
+
+		private bool visible = true;
+
+		/// <summary>Shows the popup menu tool of the key as a context menu at the screen position.</summary>
+		public void ShowPopup(string key, Point location)
+		{
+			PopupMenuTool popup = tools[key] as PopupMenuTool;
+			if (popup == null || dockAreas.Count == 0)
+				return;
+			dockAreas[0].ShowMenu(popup, location);
+		}
 
 		public void BeginUpdate()
 		{
@@ -391,6 +433,11 @@ namespace Infragistics.Win.UltraWinToolbars
 					if (tool.InstanceProps.IsFirstInGroup)
 						button.Margin = new Padding(12, button.Margin.Top, button.Margin.Right, button.Margin.Bottom);
 					ToolBase clicked = tool;
+					if (tool is LabelTool || tool is ComboBoxTool)
+					{
+						Controls.Add(ToolControl(tool, shared));
+						continue;
+					}
 					if (shared is PopupMenuTool)
 						button.Click += delegate { Menu((PopupMenuTool)shared).Show(button, 0, button.Height); };
 					else
@@ -399,6 +446,37 @@ namespace Infragistics.Win.UltraWinToolbars
 				}
 			}
 			Height = 30;
+		}
+
+		internal void ShowMenu(PopupMenuTool popup, Point screenLocation)
+		{
+			Menu(popup).Show(screenLocation);
+		}
+
+		/// <summary>A label tool shows its caption; a combo box tool its list, the choice going to the tool.</summary>
+		private Control ToolControl(ToolBase tool, ToolBase shared)
+		{
+			if (tool is LabelTool)
+			{
+				Label label = new Label();
+				label.AutoSize = true;
+				label.Text = tool.SharedProps.Caption ?? shared.SharedProps.Caption ?? tool.Key;
+				label.TextAlign = ContentAlignment.MiddleLeft;
+				return label;
+			}
+			ComboBoxTool comboTool = (ComboBoxTool)tool;
+			ComboBox combo = new ComboBox();
+			combo.DropDownStyle = ComboBoxStyle.DropDownList;
+			if (tool.InstanceProps.Width > 0)
+				combo.Width = tool.InstanceProps.Width;
+			combo.DropDown += delegate
+			{
+				combo.Items.Clear();
+				combo.Items.AddRange(comboTool.ValueList.ValueListItems.ToArray());
+				combo.SelectedIndex = comboTool.SelectedItem == null ? -1 : comboTool.SelectedIndex;
+			};
+			combo.SelectionChangeCommitted += delegate { comboTool.SelectedIndex = combo.SelectedIndex; };
+			return combo;
 		}
 
 		/// <summary>A popup menu tool's tools as a drop-down menu, nested popups as submenus.</summary>
@@ -444,7 +522,29 @@ namespace Infragistics.Win.UltraWinToolbars
 		{
 		}
 
-		public object SelectedItem { get; set; }
+		private int selectedIndex = -1;
+
+		/// <summary>The chosen item's index in the value list; a change raises ToolValueChanged.</summary>
+		public int SelectedIndex
+		{
+			get { return selectedIndex; }
+			set
+			{
+				if (value < -1 || value >= ValueList.ValueListItems.Count)
+					throw new ArgumentOutOfRangeException("value");
+				if (value == selectedIndex)
+					return;
+				selectedIndex = value;
+				OnToolValueChanged(new ToolEventArgs(this));
+			}
+		}
+
+		public ValueListItem SelectedItem
+		{
+			get { return selectedIndex < 0 || selectedIndex >= ValueList.ValueListItems.Count ? null : ValueList.ValueListItems[selectedIndex]; }
+			set { SelectedIndex = ValueList.ValueListItems.IndexOf(value); }
+		}
+
 		public ValueList ValueList { get; set; } = new ValueList(0);
 		public object Value { get; set; }
 	}
