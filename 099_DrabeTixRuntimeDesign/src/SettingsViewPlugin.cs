@@ -4,7 +4,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using DrabeTix.Ide.Plugins.Workbench;
-using DrabeTix.Ide.Plugins.ExplorerBar;
 using DrabeTix.Runtime.Sitemap;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema.Design;

@@ -34,6 +34,7 @@ namespace DrabeTix.Runtime.Design.Properties
 		internal static string CommandLastCandidate { get { return ResourceManager.GetString("CommandLastCandidate", resourceCulture); } }
 		internal static string ToolTipLastCandidate { get { return ResourceManager.GetString("ToolTipLastCandidate", resourceCulture); } }
 
+		internal static Bitmap properties { get { return PlainImage("properties"); } }
 		internal static Bitmap printer { get { return PlainImage("printer"); } }
 		internal static Bitmap save_as { get { return PlainImage("save_as"); } }
 		internal static Bitmap delete21 { get { return PlainImage("delete21"); } }
