@@ -13,6 +13,9 @@ namespace DrabeTix.Runtime.Design
 		private readonly string folder;
 		private readonly TextBox nameBox = new TextBox { Dock = DockStyle.Top, Text = "DataPool" };
 
+		/// <summary>The data pool file created.</summary>
+		public string DataPoolFile { get; private set; }
+
 		public DataPoolWizard(string folder)
 		{
 			this.folder = folder;
@@ -24,7 +27,8 @@ namespace DrabeTix.Runtime.Design
 			{
 				try
 				{
-					new DataPool().Save(Path.Combine(this.folder, nameBox.Text + ".xml"));
+					DataPoolFile = Path.Combine(this.folder, nameBox.Text + ".xml");
+					new DataPool().Save(DataPoolFile);
 					DialogResult = DialogResult.OK;
 				}
 				catch (Exception e)

@@ -8,7 +8,8 @@ using DrabeTix.Ide.Plugins.Workbench;
 
 using DrabeTix.Data.Xml;
 using DrabeTix.Runtime;
-using DrabeTix.Runtime.Server;
+using DrabeTix.Runtime.Yn;
+using DrabeTix.Runtime.Design.Common;
 using DrabeTix.Collections;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Ide.Plugins;
@@ -730,12 +731,12 @@ namespace DrabeTix.Runtime.Design
       /// </summary>
       private void customColumnDefinitions_Changed(object sender, ListChangedEventArgs<NavigationColumnDefinition> e)
       {
-         if(e.Action == ListChangedAction.Insert)
+         if(e.Action == ListChangedAction.Inserted)
          {
             // The new column is always appended after the existing ones.
             this.listView1.Columns.Add(new NavigationColumnHeader(e.Item));
          }
-         else if(e.Action == ListChangedAction.Remove)
+         else if(e.Action == ListChangedAction.Removed)
          {
             foreach (ColumnHeader header in this.listView1.Columns)
             {

@@ -35,6 +35,8 @@ namespace DrabeTix.Runtime.Design.Properties
 		internal static string ToolTipLastCandidate { get { return ResourceManager.GetString("ToolTipLastCandidate", resourceCulture); } }
 
 		internal static Bitmap properties { get { return PlainImage("properties"); } }
+		internal static Bitmap testdocuments { get { return PlainImage("testdocuments"); } }
+		internal static Bitmap text_view { get { return PlainImage("text_view"); } }
 		internal static Bitmap printer { get { return PlainImage("printer"); } }
 		internal static Bitmap save_as { get { return PlainImage("save_as"); } }
 		internal static Bitmap delete21 { get { return PlainImage("delete21"); } }

@@ -150,6 +150,44 @@ namespace DrabeTix.Ide
 			tool.ToolClick += delegate { RunCommand(command); };
 		}
 
+		/// <summary>
+		/// A click on an item of the menu runs the command its tag names; before the menu opens, each such
+		/// item is enabled as the command's UI handlers decide.
+		/// </summary>
+		public void RegisterContextMenuStrip(System.Windows.Forms.ContextMenuStrip strip)
+		{
+			strip.ItemClicked += delegate(object sender, System.Windows.Forms.ToolStripItemClickedEventArgs e)
+			{
+				string command = e.ClickedItem.Tag as string;
+				if (command != null)
+					RunCommand(command);
+			};
+			strip.Opening += delegate
+			{
+				foreach (System.Windows.Forms.ToolStripItem item in strip.Items)
+				{
+					string command = item.Tag as string;
+					if (command != null)
+						item.Enabled = IsEnabled(command);
+				}
+			};
+		}
+
+		/// <summary>Whether a UI handler of the command enables it.</summary>
+		public bool IsEnabled(string command)
+		{
+			CommandUIEventArgs args = new CommandUIEventArgs(command);
+			foreach (var h in handlers.ToArray())
+				foreach (CommandHandlerAttribute a in h.Value.GetCustomAttributes(typeof(CommandUIHandlerAttribute), false))
+					if (Takes(a.Command, command))
+					{
+						h.Value.Invoke(h.Key, new object[] { this, args });
+						if (args.Handled)
+							return args.Enabled;
+					}
+			return args.Enabled;
+		}
+
 		/// <summary>Drops every handler, so no command reaches a plug-in that is shutting down.</summary>
 		public void Shutdown()
 		{

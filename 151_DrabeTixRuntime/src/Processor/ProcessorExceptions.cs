@@ -38,3 +38,21 @@ namespace DrabeTix.Runtime.Processor
 		public string ModuleName { get; private set; }
 	}
 }
+
+namespace DrabeTix.Runtime
+{
+	/// <summary>Raised when a pipeline's module cannot be initialised; names the pipeline and the module.</summary>
+	public class ProcessorInitializeException : Exception
+	{
+		public ProcessorInitializeException(string pipelineName, string moduleName, Exception innerException)
+			: base(innerException.Message, innerException)
+		{
+			PipelineName = pipelineName;
+			ModuleName = moduleName;
+		}
+
+		public string PipelineName { get; private set; }
+
+		public string ModuleName { get; private set; }
+	}
+}

@@ -139,6 +139,12 @@ namespace DrabeTix.Runtime.Yn
             exception = null;
         }
 
+        /// <summary>Whether the run left a result data pool.</summary>
+        public bool HasResultData()
+        {
+            return result != null;
+        }
+
         public bool HasAnyResult()
         {
             return result != null || exception != null || Directory.Exists(cacheLocation);

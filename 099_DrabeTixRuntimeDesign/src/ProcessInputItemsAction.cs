@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using DrabeTix.Runtime;
+
+namespace DrabeTix.Runtime.Design
+{
+	/// <summary>
+	/// The test run of the test documents view: runs each document through the project's sitemap (with
+	/// the designers' unsaved settings) and shows its outcome in its row.
+	/// </summary>
+	public class ProcessInputItemsAction : ProgressAction
+	{
+		private readonly List<InputListViewItem> items;
+		private readonly SitemapProject project;
+		private readonly SystemConfiguration configuration;
+
+		public ProcessInputItemsAction(List<InputListViewItem> items, IProgressDialog progressDialog,
+			SitemapProject project, SystemConfiguration configuration)
+			: base(progressDialog)
+		{
+			if (this.ProgressDialog != null)
+				this.ProgressDialog.Caption = "Sitemap in progress";
+			this.items = items;
+			this.project = project;
+			this.configuration = configuration;
+		}
+
+		/// <summary>Stopping takes effect between documents.</summary>
+		public override void Start()
+		{
+			SitemapProvider provider = this.project.GetSitemapProvider(this.configuration);
+			int i = 1;
+			foreach (InputListViewItem item in this.items)
+			{
+				if (Stopped)
+					return;
+				SetImageSource(item.InputItem.GetImageSource(), i++, this.items.Count);
+				provider.Provide(item.InputItem);
+				item.RefreshItem();
+			}
+		}
+	}
+}
