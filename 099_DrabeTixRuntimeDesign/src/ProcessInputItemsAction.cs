@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using DrabeTix.Data.Xml;
 using DrabeTix.Runtime;
 
 namespace DrabeTix.Runtime.Design
@@ -33,7 +34,11 @@ namespace DrabeTix.Runtime.Design
 			{
 				if (Stopped)
 					return;
-				SetImageSource(item.InputItem.GetImageSource(), i++, this.items.Count);
+				// A data pool made in the data pool wizard has no image to show.
+				ImageSource image = item.InputItem.GetImageSource();
+				if (image != null)
+					SetImageSource(image, i, this.items.Count);
+				i++;
 				provider.Provide(item.InputItem);
 				item.RefreshItem();
 			}

@@ -50,11 +50,16 @@ namespace Infragistics.Win
 
 	public class ValueListItemsCollection : System.Collections.Generic.List<ValueListItem>
 	{
+		/// <summary>Adds an item, or a new item for a value.</summary>
 		public ValueListItem Add(object dataValue)
 		{
-			ValueListItem item = new ValueListItem();
-			item.DataValue = dataValue;
-			Add(item);
+			ValueListItem item = dataValue as ValueListItem;
+			if (item == null)
+			{
+				item = new ValueListItem();
+				item.DataValue = dataValue;
+			}
+			base.Add(item);
 			return item;
 		}
 

@@ -84,6 +84,10 @@ namespace DrabeTix.Runtime.Processor
 					throw new PipelineBrokenException(Name, componentDescriptor.Id, transformer.Name, ex);
 				}
 				processor.OnStateChanged(new ProcessorStateChangedEventArgs(componentDescriptor.Id, "", "END_PIPELINECOMPONENT", stopwatch.Elapsed.Ticks, transformer.Name, Name));
+				// Each module's result goes into the run's cache, where the data viewer lists it, named by
+				// the module's place in the pipeline (its descriptor id is an XPath, no file name).
+				if (processor.Cache != null && data != null)
+					processor.Cache.add(Name, i.ToString(), transformer.Name, data, false);
 			}
 			return data;
 		}

@@ -73,12 +73,12 @@ namespace DrabeTix.Runtime.Yn
             return (ImageSource)dataPool.SelectSingleNode("//image");
         }
 
-        /// <summary>An empty data pool that holds the file as its one source; without the file, an empty pool.</summary>
+        /// <summary>An empty data pool that holds the file (a scanned page) as its one image; without the file, an empty pool.</summary>
         public static DataPool CreateDataPool(string source)
         {
             DataPool pool = new DataPool();
             if (!string.IsNullOrEmpty(source) && File.Exists(source))
-                pool.RootNode.Sources.Add(new Source(pool, source));
+                pool.RootNode.Sources.Add(new ImageSource(pool, source));
             return pool;
         }
     }
