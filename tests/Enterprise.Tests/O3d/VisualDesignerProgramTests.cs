@@ -1,5 +1,6 @@
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using DrabeTix.Ide.Plugins.Workbench;
 using Xunit;
 
@@ -13,10 +14,23 @@ namespace Enterprise.Tests
 			// The workbench program loads the visual designer (and the plug-ins it requires) from
 			// their manifests; the designer opens the sitemap named on the command line in a sitemap
 			// editor, titles the workbench with the project and adds its Project menu.
+			string output = RunWorkbench();
+			Assert.Contains("\"DrabeTix IDE - Orders\"", output);
+			Assert.Contains("\"Orders\"", output);
+			Assert.Contains("\"&Project\"", output);
+			Assert.DoesNotContain("Error while loading", output);
+		}
+
+		/// <summary>
+		/// Runs the workbench program under Xvfb with the visual designer's manifests and the given ones,
+		/// on a sitemap "Orders", and returns its windows after 20 seconds.
+		/// </summary>
+		internal static string RunWorkbench(params string[] manifests)
+		{
 			string exeDir = Path.GetDirectoryName(typeof(FormWorkbench).Assembly.Location);
 			string plugins = TestFiles.NewFolder();
 			foreach (string name in new[] { "DrabeTix.Ide.plugin", "DrabeTix.Ide.Plugins.Info.InfoPlugin.plugin",
-				"DrabeTix.Runtime.Design.VisualDesignerPlugin.plugin", "DrabeTix.Runtime.Design.Guidance.GuidanceManager.plugin" })
+				"DrabeTix.Runtime.Design.VisualDesignerPlugin.plugin", "DrabeTix.Runtime.Design.Guidance.GuidanceManager.plugin" }.Concat(manifests))
 				File.Copy(Path.Combine(exeDir, "plugins", name), Path.Combine(plugins, name));
 			string sitemap = Path.Combine(TestFiles.NewFolder(), "Orders.sitemap");
 			File.WriteAllText(sitemap,
@@ -32,10 +46,7 @@ namespace Enterprise.Tests
 			{
 				string output = process.StandardOutput.ReadToEnd();
 				process.WaitForExit(60000);
-				Assert.Contains("\"DrabeTix IDE - Orders\"", output);
-				Assert.Contains("\"Orders\"", output);
-				Assert.Contains("\"&Project\"", output);
-				Assert.DoesNotContain("Error while loading", output);
+				return output;
 			}
 		}
 	}
