@@ -100,6 +100,8 @@ namespace DrabeTix.Runtime.Configuration
 				TypeConverter converter = TypeDescriptor.GetConverter(property.PropertyType);
 				if (IsValue(property.PropertyType, converter))
 					group.Elements.Add(new SerializeElement(property.Name, converter.ConvertToInvariantString(value), false));
+				else if (value is System.Collections.IList && !property.PropertyType.IsArray)
+					group.Elements.Add(SerializeList((System.Collections.IList)value, property.Name));
 				else if (property.PropertyType.IsClass && !property.PropertyType.IsArray)
 					group.Elements.Add(Serialize(value, property.Name));
 			}
@@ -128,9 +130,39 @@ namespace DrabeTix.Runtime.Configuration
 					object value = property.CanRead ? property.GetValue(obj, null) : null;
 					if (value == null || value.GetType() != type)
 						value = Activator.CreateInstance(type);
-					Configure(value, itemGroup);
+					if (value is System.Collections.IList)
+						ConfigureList((System.Collections.IList)value, itemGroup);
+					else
+						Configure(value, itemGroup);
 					property.SetValue(obj, value, null);
 				}
+			}
+		}
+
+		/// <summary>A list as a group of its objects, each an "Item" group named by its type.</summary>
+		private ISerializeElement SerializeList(System.Collections.IList list, string name)
+		{
+			SerializeElementGroup group = new SerializeElementGroup(name, list.GetType().AssemblyQualifiedName);
+			foreach (object item in list)
+			{
+				if (item != null)
+					group.Elements.Add(Serialize(item, "Item"));
+			}
+			return group;
+		}
+
+		/// <summary>Fills a list with one object for each "Item" group, of the group's type.</summary>
+		private void ConfigureList(System.Collections.IList list, SerializeElementGroup group)
+		{
+			list.Clear();
+			foreach (ISerializeElement element in group.Elements)
+			{
+				SerializeElementGroup itemGroup = element as SerializeElementGroup;
+				if (itemGroup == null)
+					continue;
+				object item = Activator.CreateInstance(Type.GetType(itemGroup.TypeName, true));
+				Configure(item, itemGroup);
+				list.Add(item);
 			}
 		}
 

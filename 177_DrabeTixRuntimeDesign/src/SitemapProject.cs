@@ -397,16 +397,16 @@ namespace DrabeTix.Runtime.Design
                 if (!Path.IsPathRooted(item.Source))
                     item.Source =
                         item.Source.Replace(
-                        ".\\",
-                        sitemap.BasePath + "\\");
+                        "." + Path.DirectorySeparatorChar,
+                        sitemap.BasePath + Path.DirectorySeparatorChar);
 
                 // Empty cache locations are left as they are; only relative ones are expanded.
                 if ((!string.IsNullOrEmpty(item.OutputItem.CacheLocation)) &&
                     !Path.IsPathRooted(item.OutputItem.CacheLocation))
                     item.OutputItem.CacheLocation =
                         item.OutputItem.CacheLocation.Replace(
-                        ".\\",
-                        sitemap.BasePath + "\\");
+                        "." + Path.DirectorySeparatorChar,
+                        sitemap.BasePath + Path.DirectorySeparatorChar);
 
                  // Each data pool is built from the expanded source path.
                  item.DataPool = InputItem.CreateDataPool(item.Source);
@@ -447,8 +447,8 @@ namespace DrabeTix.Runtime.Design
                 if (!Path.IsPathRooted(item.Source))
                     item.Source =
                         item.Source.Replace(
-                        ".\\",
-                        sitemap.BasePath + "\\");
+                        "." + Path.DirectorySeparatorChar,
+                        sitemap.BasePath + Path.DirectorySeparatorChar);
             }
 
             // Make the filename unc
@@ -459,15 +459,15 @@ namespace DrabeTix.Runtime.Design
                 if (!Path.IsPathRooted(item.Source))
                     item.Source =
                         item.Source.Replace(
-                        ".\\",
-                        sitemap.BasePath + "\\");
+                        "." + Path.DirectorySeparatorChar,
+                        sitemap.BasePath + Path.DirectorySeparatorChar);
 
                 if ((!string.IsNullOrEmpty(item.OutputItem.CacheLocation)) &&
                     !Path.IsPathRooted(item.OutputItem.CacheLocation))
                     item.OutputItem.CacheLocation =
                         item.OutputItem.CacheLocation.Replace(
-                        ".\\",
-                        sitemap.BasePath + "\\");
+                        "." + Path.DirectorySeparatorChar,
+                        sitemap.BasePath + Path.DirectorySeparatorChar);
 
                 item.DataPool = InputItem.CreateDataPool(item.Source);
             }

@@ -54,6 +54,11 @@ namespace Enterprise.Tests
 				Assert.Equal("", missing.SubItems[2].Text);
 			}
 
+			// The project keeps its test documents in "Orders.inputs" for the next session.
+			project.InputItems.Add(item);
+			project.SaveInputList();
+			Assert.Equal("order1.png", new SitemapProject(file).InputItems.Single().Name);
+
 			using (Form form = new Form())
 			{
 				XmlDataViewer viewer = new XmlDataViewer();
