@@ -15,8 +15,12 @@ namespace Infragistics.Win
 		public System.Drawing.Color ForeColor { get; set; }
 		public System.Drawing.Color BackColor { get; set; }
 		public System.Drawing.Color BackColor2 { get; set; }
+		public System.Drawing.Color BorderColor { get; set; }
+		public string TextHAlignAsString { get; set; }
 		public FontData FontData { get; } = new FontData();
 	}
+
+	public enum HeaderStyle { Default, Standard, XPThemed, WindowsXPCommand, WindowsVista }
 }
 
 namespace Infragistics
@@ -46,11 +50,16 @@ namespace Infragistics.Win
 
 	public class ValueListItemsCollection : System.Collections.Generic.List<ValueListItem>
 	{
+		/// <summary>Adds an item, or a new item for a value.</summary>
 		public ValueListItem Add(object dataValue)
 		{
-			ValueListItem item = new ValueListItem();
-			item.DataValue = dataValue;
-			Add(item);
+			ValueListItem item = dataValue as ValueListItem;
+			if (item == null)
+			{
+				item = new ValueListItem();
+				item.DataValue = dataValue;
+			}
+			base.Add(item);
 			return item;
 		}
 
@@ -61,5 +70,7 @@ namespace Infragistics.Win
 	public class FontData
 	{
 		public string BoldAsString { get; set; }
+		public string Name { get; set; }
+		public float SizeInPoints { get; set; }
 	}
 }
