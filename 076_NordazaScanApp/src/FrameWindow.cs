@@ -964,10 +964,10 @@ namespace Nordaza.Scan.App
 		private static bool ShallDisablePortListener()
 		{
 			string val = (string)Registry.LocalMachine.OpenSubKey(
-				@"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan")?.GetValue("B:DisablePortListeners");
+				@"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan").GetValue("B:DisablePortListeners");
 			if (string.IsNullOrEmpty(val))
 			{
-				val = (string)Registry.CurrentUser.OpenSubKey("Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan\\HKLM\\CustomSettings")?.GetValue("B:DisablePortListeners");
+				val = (string)Registry.CurrentUser.OpenSubKey("Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan\\HKLM\\CustomSettings").GetValue("B:DisablePortListeners");
 			}
 			if (!string.IsNullOrEmpty(val))
 			{

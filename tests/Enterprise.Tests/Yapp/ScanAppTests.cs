@@ -42,6 +42,8 @@ namespace Enterprise.Tests
 		{
 			string exe = Path.Combine(Path.GetDirectoryName(typeof(SC2SAP).Assembly.Location), "Nordaza.Scan.App.exe");
 			string done = Path.Combine(TestFiles.NewFolder(), "done");
+			// the installation's keys, which the program reads at its start
+			Registry.LocalMachine.CreateSubKey(@"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan").Dispose();
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(CustomSettings))
 				key.SetValue("StoragePath", storage);
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Sc2SapSettings))
