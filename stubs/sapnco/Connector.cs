@@ -26,6 +26,10 @@ namespace SAP.Middleware.Connector
         public const string Language = "LANG";
         public const string AppServerHost = "ASHOST";
         public const string SystemNumber = "SYSNR";
+        public const string MessageServerHost = "MSHOST";
+        public const string MessageServerService = "MSSERV";
+        public const string SystemID = "SYSID";
+        public const string LogonGroup = "GROUP";
         public const string SNCMode = "SNC_MODE";
         public const string SNCSSO = "SNC_SSO";
 
@@ -78,6 +82,15 @@ namespace SAP.Middleware.Connector
             if (parameters == null)
                 throw new RfcInvalidParameterException("Destination " + name + " does not exist.");
             return new RfcDestination(name, parameters);
+        }
+
+        /// <summary>
+        /// A destination of its own parameters, without the registered configuration.
+        /// </summary>
+        public static RfcDestination GetDestination(RfcConfigParameters parameters)
+        {
+            string name;
+            return new RfcDestination(parameters.TryGetValue(RfcConfigParameters.Name, out name) ? name : "", parameters);
         }
     }
 

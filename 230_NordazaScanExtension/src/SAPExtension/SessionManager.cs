@@ -31,6 +31,32 @@ namespace Nordaza.Scan.Extension.SAPExtension
 
 		public IWin32Window Parent { get; set; }
 
+		/// <summary>
+		/// The connection of the session's login settings; its destination is null while they are
+		/// not filled.
+		/// </summary>
+		public SapConnection ActiveConnection
+		{
+			get { return Config == null ? null : new SapConnection(Config); }
+		}
+
+		/// <summary>
+		/// Whether the SAP .NET connector (sapnco) can be loaded; says so when it cannot.
+		/// </summary>
+		public bool IsSAPDotNetConnectorInstalled()
+		{
+			try
+			{
+				return SapConnection.ConnectorAssembly() != null;
+			}
+			catch (Exception e)
+			{
+				System.Diagnostics.Trace.WriteLine("SessionManager.IsSAPDotNetConnectorInstalled(): " + e.Message, "2.LOGSEV");
+				MessageBox.Show(Parent, Stringtable.SAPNetConnectorRequired, Stringtable.MsgBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				return false;
+			}
+		}
+
 		private bool ConnectorAvailable(IWin32Window parent)
 		{
 			if (SapNcoValidator.IsSAPConnectorInGAC()) return true;
