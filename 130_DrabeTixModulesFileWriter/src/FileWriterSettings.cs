@@ -18,11 +18,33 @@ namespace DrabeTix.Modules.FileWriter
 		public SettingsFileTypePdf PdfSettings { get; set; } = new SettingsFileTypePdf();
 		public SettingsFileTypeWiring WiringSettings { get; set; } = new SettingsFileTypeWiring();
 
+		private string errorHeader = string.Empty;
+
+		/// <summary>
+		/// Sets the text that leads each fault the checks throw.
+		/// </summary>
+		public void SetErrorHeader(string header)
+		{
+			errorHeader = header;
+		}
+
 		/// <summary>
 		/// Checks that an output path is given and each file type's own settings.
 		/// </summary>
 		/// <param name="exception">Throws on a fault instead of showing it.</param>
 		public void DoChecks(bool exception)
+		{
+			try
+			{
+				DoPartChecks(exception);
+			}
+			catch (InvalidDataException ex) when (errorHeader.Length > 0)
+			{
+				throw new InvalidDataException(errorHeader + ex.Message, ex);
+			}
+		}
+
+		private void DoPartChecks(bool exception)
 		{
 			if (string.IsNullOrEmpty(CommonSettings.OutputPath))
 			{
@@ -44,9 +66,20 @@ namespace DrabeTix.Modules.FileWriter
 		[field: NonSerialized]
 		public event PropertyChangedEventHandler PropertyChanged;
 
+		[NonSerialized]
+		private bool notify;
+
+		/// <summary>
+		/// Changes are told to PropertyChanged only from here on, once a designer has filled its controls.
+		/// </summary>
+		public void EnableNotify()
+		{
+			notify = true;
+		}
+
 		protected void RaiseNotify(string propertyName)
 		{
-			if (PropertyChanged != null)
+			if (notify && PropertyChanged != null)
 				PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
 		}
 	}
