@@ -13,10 +13,24 @@ namespace Enterprise.Tests
 		public void FileWriterModuleWritesEachDocumentOfTheBatchToItsFile()
 		{
 			string folder = TestFiles.NewFolder();
+			RunInvoiceBatch(ExportSitemap(folder));
+
+			// The module ends its output path with a backslash, a folder name of its own on Mono without MONO_IOMAP.
+			string[] files = Directory.GetFiles(folder, "invoice_0000.xml", SearchOption.AllDirectories);
+			Assert.Single(files);
+			XmlDocument written = new XmlDocument();
+			using (FileStream file = File.OpenRead(files[0]))
+				written.Load(file);
+			Assert.Equal("12.50", new DataPool(written).RootNode.Documents["Invoice"].Fields["Total"].Value);
+		}
+
+		// A sitemap in the folder whose pipeline hands a batch to a file writer writing its data, one file a document, to folder/out.
+		internal static string ExportSitemap(string folder)
+		{
 			string output = Path.Combine(folder, "out");
 			string sitemap = Path.Combine(folder, "export.sitemap");
 			File.WriteAllText(sitemap,
-				"<sitemap>" +
+				"<sitemap version='3.0'>" +
 				"  <components>" +
 				"    <component name='Export' src='DrabeTix.Modules.FileWriter.FileWriterTransformer' assembly='DrabeTix.Modules.FileWriter.dll'>" +
 				"      <settings><FileWriterSettings>" +
@@ -31,6 +45,12 @@ namespace Enterprise.Tests
 				"    </pipeline>" +
 				"  </pipelines>" +
 				"</sitemap>");
+			return sitemap;
+		}
+
+		// Runs a batch with one invoice document through the sitemap's pipeline.
+		internal static void RunInvoiceBatch(string sitemap)
+		{
 			DataPool pool = new DataPool();
 			Document invoice = new Document(pool, "Invoice");
 			invoice.Fields.Add(new Field(pool, "Total", "12.50"));
@@ -39,14 +59,6 @@ namespace Enterprise.Tests
 			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
 			server.Run(sitemap, pool.XmlDocument);
 			server.Shutdown();
-
-			// The module ends its output path with a backslash, a folder name of its own on Mono without MONO_IOMAP.
-			string[] files = Directory.GetFiles(folder, "invoice_0000.xml", SearchOption.AllDirectories);
-			Assert.Single(files);
-			XmlDocument written = new XmlDocument();
-			using (FileStream file = File.OpenRead(files[0]))
-				written.Load(file);
-			Assert.Equal("12.50", new DataPool(written).RootNode.Documents["Invoice"].Fields["Total"].Value);
 		}
 	}
 }
