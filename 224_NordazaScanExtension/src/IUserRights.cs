@@ -6,5 +6,7 @@ namespace Nordaza.Scan.Security
 	/// </summary>
 	public interface IUserRights
 	{
+		/// <summary>Whether the user is an administrator of this machine; bPrompt may ask for elevation.</summary>
+		bool IsUserAdministrator(bool bPrompt);
 	}
 }

@@ -19,7 +19,9 @@ namespace Nordaza.Scan.Indexing
 			///<summary>decimal con basic flags</summary>
 			Decimal			= 0,
 			///<summary>integer con basic flags</summary>
-			Integer			= 1
+			Integer			= 1,
+			///<summary>integer without a sign</summary>
+			PositiveInteger	= 2
 		}
 
 		#endregion
@@ -114,7 +116,8 @@ namespace Nordaza.Scan.Indexing
 
 				// negatives Vorzeichen darf noch nicht in der Box eingegeben worden sein und muß ganz vorne
 				// in der Zelle stehen.
-				if ((this.Text.IndexOf(NumberFormatInfo.CurrentInfo.NegativeSign) == -1) &&
+				if (m_numericType != Numeric.PositiveInteger &&
+					(this.Text.IndexOf(NumberFormatInfo.CurrentInfo.NegativeSign) == -1) &&
 					this.SelectionStart == 0 && 
 					NumberFormatInfo.CurrentInfo.NegativeSign.IndexOf(ch) != -1)
 				{

@@ -35,6 +35,8 @@ namespace Nordaza.Clients.ConfigManager
 		LocalMachine = HKLM,
 		HKCU,
 		CurrentUser = HKCU,
+		LocalMachineNode = HKLM,
+		CurrentUserNode = HKCU,
 	}
 
 	public class MissingValueException : Exception

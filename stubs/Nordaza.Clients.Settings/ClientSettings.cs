@@ -61,3 +61,72 @@ namespace Nordaza.Clients.Settings
 		}
 	}
 }
+
+namespace Nordaza.Clients.Settings
+{
+	/// <summary>
+	/// Where the scan client reaches the document pipeline: a local one (host, directory) or a
+	/// remote one (host, protocol, port). Each value is kept for the machine (HKLM) and as the
+	/// user's preference (HKCU) under ServerConnectionSettings.KeyPath; a value not set reads null.
+	/// </summary>
+	public interface IServerConnectionSettings
+	{
+		string DPHOST_Machine { get; set; }
+		string DPHOST_User { get; set; }
+		string DPDIR_Machine { get; set; }
+		string DPDIR_User { get; set; }
+		string RemoteDPLESPort_Machine { get; set; }
+		string RemoteDPLESPort_User { get; set; }
+		string RemoteDPLESProtocol_Machine { get; set; }
+		string RemoteDPLESProtocol_User { get; set; }
+		string RemoteInterfaceMode_Machine { get; set; }
+		string RemoteInterfaceMode_User { get; set; }
+		/// <summary>"True" when the user's pipeline preferences apply, else "False".</summary>
+		string DpUserOverride { get; set; }
+		/// <summary>The mode in force: the user's when DpUserOverride is "True" and it is set, else the machine's.</summary>
+		string RemoteInterfaceMode { get; }
+	}
+
+	public class ServerConnectionSettings : IServerConnectionSettings
+	{
+		public const string KeyPath = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\DocumentPipeline";
+
+		private static string Read(RegistryKey hive, string name)
+		{
+			using (RegistryKey key = hive.OpenSubKey(KeyPath))
+				return key == null ? null : key.GetValue(name) as string;
+		}
+
+		private static void Write(RegistryKey hive, string name, string value)
+		{
+			using (RegistryKey key = hive.CreateSubKey(KeyPath))
+				key.SetValue(name, value ?? string.Empty);
+		}
+
+		public string DPHOST_Machine { get { return Read(Registry.LocalMachine, "DPHOST"); } set { Write(Registry.LocalMachine, "DPHOST", value); } }
+		public string DPHOST_User { get { return Read(Registry.CurrentUser, "DPHOST"); } set { Write(Registry.CurrentUser, "DPHOST", value); } }
+		public string DPDIR_Machine { get { return Read(Registry.LocalMachine, "DPDIR"); } set { Write(Registry.LocalMachine, "DPDIR", value); } }
+		public string DPDIR_User { get { return Read(Registry.CurrentUser, "DPDIR"); } set { Write(Registry.CurrentUser, "DPDIR", value); } }
+		public string RemoteDPLESPort_Machine { get { return Read(Registry.LocalMachine, "RemoteDPLESPort"); } set { Write(Registry.LocalMachine, "RemoteDPLESPort", value); } }
+		public string RemoteDPLESPort_User { get { return Read(Registry.CurrentUser, "RemoteDPLESPort"); } set { Write(Registry.CurrentUser, "RemoteDPLESPort", value); } }
+		public string RemoteDPLESProtocol_Machine { get { return Read(Registry.LocalMachine, "RemoteDPLESProtocol"); } set { Write(Registry.LocalMachine, "RemoteDPLESProtocol", value); } }
+		public string RemoteDPLESProtocol_User { get { return Read(Registry.CurrentUser, "RemoteDPLESProtocol"); } set { Write(Registry.CurrentUser, "RemoteDPLESProtocol", value); } }
+		public string RemoteInterfaceMode_Machine { get { return Read(Registry.LocalMachine, "RemoteInterfaceMode"); } set { Write(Registry.LocalMachine, "RemoteInterfaceMode", value); } }
+		public string RemoteInterfaceMode_User { get { return Read(Registry.CurrentUser, "RemoteInterfaceMode"); } set { Write(Registry.CurrentUser, "RemoteInterfaceMode", value); } }
+
+		public string DpUserOverride
+		{
+			get { return Read(Registry.CurrentUser, "DpUserOverride") ?? "False"; }
+			set { Write(Registry.CurrentUser, "DpUserOverride", value); }
+		}
+
+		public string RemoteInterfaceMode
+		{
+			get
+			{
+				string user = RemoteInterfaceMode_User;
+				return DpUserOverride.ToUpper() == "TRUE" && user != null ? user : RemoteInterfaceMode_Machine;
+			}
+		}
+	}
+}

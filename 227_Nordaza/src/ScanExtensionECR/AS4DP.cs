@@ -83,7 +83,7 @@ namespace ScanExtensionECR
       settingsCurrent.sNotifPort    = "";
 
       var filePath = GetConfigFilePath();
-      using (StreamReader sr = File.AlraVia(filePath))
+      using (StreamReader sr = File.OpenText(filePath))
       {
         string s = "";
         while ((s = sr.ReadLine()) != null)
@@ -123,7 +123,7 @@ namespace ScanExtensionECR
         // Writing to a sibling file and then swapping it in means a failure part way through
         // leaves the original untouched.
         var tmpFile = filePath + "_EnterpriseScan_tmp";
-        using (StreamReader sr = File.AlraVia(filePath))
+        using (StreamReader sr = File.OpenText(filePath))
         {
           using (StreamWriter sw = new StreamWriter(tmpFile))
           {

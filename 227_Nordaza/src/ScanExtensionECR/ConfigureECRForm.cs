@@ -84,9 +84,9 @@ namespace ScanExtensionECR
 		/// <summary>flag if a local DP is installed</summary>
 		private bool m_bLocalDpInstalled;
 		private Button btPingDocumentPipeline;
-        private Scan.Configuration.OCCRegistrySettings m_OCC_machine = new Scan.Configuration.OCCRegistrySettings(Scan.Configuration.OCCRegistrySettings.IniScope.Machine);
-        private Scan.Configuration.OCCRegistrySettings m_OCC_user = new Scan.Configuration.OCCRegistrySettings(Scan.Configuration.OCCRegistrySettings.IniScope.User);
-        private Scan.Configuration.OCCRegistrySettings m_OCC_reading = new Scan.Configuration.OCCRegistrySettings(Scan.Configuration.OCCRegistrySettings.IniScope.ReadContext);
+        private Scan.Configuration.OCCRegistrySettings m_OCC_machine = new Scan.Configuration.OCCRegistrySettings(0);
+        private Scan.Configuration.OCCRegistrySettings m_OCC_user = new Scan.Configuration.OCCRegistrySettings(1);
+        private Scan.Configuration.OCCRegistrySettings m_OCC_reading = new Scan.Configuration.OCCRegistrySettings(2);
         /// <summary>
         /// The order of this array sets the machine combo's indices, which the default index 1 in
         /// InitComboBoxOCCProtocol depends on. The same display strings are matched in
@@ -465,7 +465,7 @@ namespace ScanExtensionECR
                     case Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcp:
                         iIndex = this.comboBoxOCCProtocol.Items.IndexOf(netTcpDisplay);
                         break;
-                    case Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcpSsl:
+                    case Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcpSecure:
                         iIndex = this.comboBoxOCCProtocol.Items.IndexOf(netTcpSecureDisplay);
                         break;
                     case Scan.Configuration.OCCRegistrySettings.OCCProtocol.http:
@@ -483,7 +483,7 @@ namespace ScanExtensionECR
             else
             {
                 // The empty first item stands for "no user preference" and maps to
-                // OCCProtocol.none. Every other user index is one higher than its machine
+                // OCCProtocol.undefined. Every other user index is one higher than its machine
                 // counterpart.
                 this.comboBoxOCCProtocol_User.Items.Add("");
                 this.comboBoxOCCProtocol_User.Items.AddRange(occProtocols);  
@@ -491,13 +491,13 @@ namespace ScanExtensionECR
                 iIndex = 1; // default value
                 switch (m_OCC_user.OCCServerProtocol)
                 {
-                    case Scan.Configuration.OCCRegistrySettings.OCCProtocol.none:
+                    case Scan.Configuration.OCCRegistrySettings.OCCProtocol.undefined:
                         iIndex = this.comboBoxOCCProtocol_User.Items.IndexOf("");
                         break;
                     case Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcp:
                         iIndex = this.comboBoxOCCProtocol_User.Items.IndexOf(netTcpDisplay);
                         break;
-                    case Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcpSsl:
+                    case Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcpSecure:
                         iIndex = this.comboBoxOCCProtocol_User.Items.IndexOf(netTcpSecureDisplay);
                         break;
                     case Scan.Configuration.OCCRegistrySettings.OCCProtocol.http:
@@ -1362,22 +1362,22 @@ namespace ScanExtensionECR
             }
 		}
         /// <summary>
-        /// Inverse of InitComboBoxOCCProtocol. Unknown text falls back to netTcpSsl for the machine
-        /// and to none for the user, and is logged.
+        /// Inverse of InitComboBoxOCCProtocol. Unknown text falls back to netTcpSecure for the machine
+        /// and to undefined for the user, and is logged.
         /// </summary>
         private void SetOccProtocolProperty(bool bMachineScope)
         {
             Scan.Configuration.OCCRegistrySettings.OCCProtocol enumProtocol;
             if (bMachineScope)
             {
-                enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcpSsl;
+                enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcpSecure;
                 switch (this.comboBoxOCCProtocol.Text)
                 {
                     case netTcpDisplay:
                         enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcp;
                         break;
                     case netTcpSecureDisplay:
-                        enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcpSsl;
+                        enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcpSecure;
                         break;
                     case httpDisplay:
                         enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.http;
@@ -1393,17 +1393,17 @@ namespace ScanExtensionECR
             }
             else
             {
-                enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.none;
+                enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.undefined;
                 switch (this.comboBoxOCCProtocol_User.Text)
                 {
                     case "":
-                        enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.none;
+                        enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.undefined;
                         break;
                     case netTcpDisplay:
                         enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcp;
                         break;
                     case netTcpSecureDisplay:
-                        enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcpSsl;
+                        enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.netTcpSecure;
                         break;
                     case httpDisplay:
                         enumProtocol = Scan.Configuration.OCCRegistrySettings.OCCProtocol.http;
