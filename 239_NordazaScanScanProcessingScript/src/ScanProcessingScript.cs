@@ -462,7 +462,7 @@ namespace Nordaza.Scan.ScanProcessingScript
       }
 
       ConfigurationManipulator cMani = new ConfigurationManipulator(a_NodeHklmHklm,
-        a_NodeHkcuHklm, true, null, configMode);
+        a_NodeHkcuHklm, true, null, TARGET_PLATFORM.LOCAL_MACHINE);
       cMani.ShowGUI = false;
       cMani.OutputPath = strOutputPath;
       cMani.OverWrite = bOverWriteFile;
@@ -531,7 +531,7 @@ namespace Nordaza.Scan.ScanProcessingScript
       }
 
       ConfigurationManipulator cMani = new ConfigurationManipulator(a_NodeHklmHklm,
-                                                                    a_NodeHkcuHklm, true, null, configMode);
+                                                                    a_NodeHkcuHklm, true, null, TARGET_PLATFORM.LOCAL_MACHINE);
       cMani.ShowGUI = false;
       cMani.InputPath = strInputPath;
       cMani.Replace = bReplace;
