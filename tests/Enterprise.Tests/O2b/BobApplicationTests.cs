@@ -18,38 +18,13 @@ namespace Enterprise.Tests
 			// application that hosts the function: the other code is dropped, the invoice code is
 			// split into its fields, the application writes the cloud result, and the function
 			// reads the ATCUD back from it.
-			string dir = TestFiles.NewFolder();
-			// The recognition engine's folder of an installation, beside the application's assembly.
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			const string invoiceCode = "A:123456789*B:999999990*C:PT*D:FT*E:N*F:20261213*G:FT 2026/815*H:CSDF7T5H-815*N:23.00*O:123.00";
-			var writer = new ZXing.BarcodeWriter { Format = ZXing.BarcodeFormat.QR_CODE, Options = new ZXing.Common.EncodingOptions { Width = 400, Height = 400, Margin = 4 } };
-			byte[] page;
-			using (var sheet = new Bitmap(1200, 600))
-			using (Graphics g = Graphics.FromImage(sheet))
-			using (Bitmap other = writer.Write("https://example.org/order/4711"))
-			using (Bitmap invoice = writer.Write(invoiceCode))
-			using (var stream = new MemoryStream())
-			{
-				g.Clear(Color.White);
-				g.DrawImage(other, 50, 100);
-				g.DrawImage(invoice, 700, 100);
-				sheet.Save(stream, ImageFormat.Tiff);
-				page = stream.ToArray();
-			}
-
 			var function = new PortugueseQRCodeFunction("InvoiceCode");
-			var application = new BobApplication(new[] { "pt-PT" }) { BobFunctions = new BobFunction[] { function } };
-			var normalisation = new System.Xml.XmlDocument();
-			normalisation.LoadXml("<components />");
-			application.InitNormFieldManager(normalisation);
-			var input = new IXRARIX.Base.Content { Name = "invoice", FileName = "invoice.tif", MimeType = "image/tiff", BinaryData = page };
+			var (extracted, readBack) = QRCodeFunctionTests.Extract(function, invoiceCode, "pt-PT");
 
-			BobRuntimeDocument document = application.Extract("Invoice", new[] { input }, new LocalRepo(), "profile", "session", "request", dir, dir, dir, null, null, false);
-
-			var result = (BobPortugueseQRCodeResult)document.BobResultDict[function];
+			var result = (BobPortugueseQRCodeResult)extracted;
 			Assert.Equal("CSDF7T5H-815", result.GetComponent(BobPortugueseQRCodeResult.sATCUD).Value);
-			var cloud = (BobCloudResult)Serializer.DeserializeFromXmlString(File.ReadAllText(Path.Combine(dir, "cloudResult.xml")), typeof(BobCloudResult), null, null);
-			var read = (BobPortugueseQRCodeResult)function.ReadCloudResult(cloud.GetResult("InvoiceCode"));
+			var read = (BobPortugueseQRCodeResult)readBack;
 			Assert.Equal("CSDF7T5H-815", read.GetComponent(BobPortugueseQRCodeResult.sATCUD).Value);
 		}
 

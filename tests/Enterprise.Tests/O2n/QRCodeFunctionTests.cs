@@ -16,7 +16,7 @@ namespace Enterprise.Tests
 		/// Runs the function through the application on a page with an unrelated QR code and the
 		/// given one; gives its result and the result read back from the written cloud result.
 		/// </summary>
-		static (BobStringSetResult Result, BobStringSetResult Read) Extract(BarcodeFunction function, string code)
+		internal static (BobStringSetResult Result, BobStringSetResult Read) Extract(BarcodeFunction function, string code, string culture = "en-US")
 		{
 			string dir = TestFiles.NewFolder();
 			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
@@ -34,7 +34,7 @@ namespace Enterprise.Tests
 				sheet.Save(stream, ImageFormat.Tiff);
 				page = stream.ToArray();
 			}
-			var application = new BobApplication(new[] { "en-US" }) { BobFunctions = new BobFunction[] { function } };
+			var application = new BobApplication(new[] { culture }) { BobFunctions = new BobFunction[] { function } };
 			var normalisation = new System.Xml.XmlDocument();
 			normalisation.LoadXml("<components />");
 			application.InitNormFieldManager(normalisation);
