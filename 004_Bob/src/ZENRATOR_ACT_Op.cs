@@ -11,7 +11,6 @@ using DrabeTix.Act.Core;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Act.Engine;
 using ProjectBaseIEE;
-using ProjectBase;
 
 namespace Bob
 {
@@ -222,7 +221,7 @@ namespace Bob
             else
             {
                 List<XmlDocument> docList = new List<XmlDocument>();
-                int[] usedPageNumbers = bobRuntimeDocument.GetUsedPageNumbers(usedPages);
+                var usedPageNumbers = bobRuntimeDocument.GetUsedPageNumbers(usedPages);
                 foreach (var page in usedPageNumbers)
                 {
                     Page currentPage = fullE.WorkPage(page);

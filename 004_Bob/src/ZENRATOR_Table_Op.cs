@@ -16,14 +16,14 @@ namespace Bob
     /// Initializes a new instance of the ZENRATOR_Table_Op class.
     /// </summary>
     /// <param name="tableName">Table name which is part of the CS-Adapt model.</param>
-    public ZENRATOR_Table_Op(string tableName, string firstColName, TableParams engineParams)
+    public ZENRATOR_Table_Op(string tableName, string firstColName, ZENRATOR.Table.TableParams engineParams)
       : base(tableName, tableName)
     {
       this.FirstColName = firstColName;
       this.EngineParams = engineParams;
 
       if (this.EngineParams == null)
-        this.EngineParams = new TableParams();
+        this.EngineParams = new ZENRATOR.Table.TableParams();
     }
 
     /// <summary>
@@ -35,7 +35,7 @@ namespace Bob
     /// Gets or sets configuration that is needed for extraction and learning.
     /// Contains things like the algorithm to use for every column.
     /// </summary>
-    public TableParams EngineParams { get; private set; }
+    public ZENRATOR.Table.TableParams EngineParams { get; private set; }
 
     private string FirstColName { get; set; }
 
@@ -115,7 +115,7 @@ namespace Bob
       return new string[] { this.GetZenratorModelName() };
     }
 
-    public static TableLinePair[] PrepareLearn(BobTableResult recData, BobTableResult valData, ColumnDescription[] configuredColumns, TableParams engineParams)
+    public static TableLinePair[] PrepareLearn(BobTableResult recData, BobTableResult valData, ColumnDescription[] configuredColumns, ZENRATOR.Table.TableParams engineParams)
     {
       var linesRecData = recData.ToTableLines(configuredColumns);
       var linesValData = valData.ToTableLines(configuredColumns);
@@ -125,19 +125,19 @@ namespace Bob
 
     public void Learn(TableLinePair[] associatedLinesZenrator, TableLinePair[] associatedLinesTop, TableLinePair[] associatedLinesGlobal, FulltextContainer pages, string layout)
     {
-      TableParams params0 = null;
+      ZENRATOR.Table.TableParams params0 = null;
       string model = null;
 
       if (layout != null && layout.Length > 0)
       {
         // The layout model serves both the zenrator and layout engines, so learning keeps only those
         // flags.
-        params0 = this.EngineParams.Clone(this.EngineParams.Algorithm & (TableParams.AlgorithmEnum.zenrator | TableParams.AlgorithmEnum.layout));
-        if (params0.Algorithm != TableParams.AlgorithmEnum.nothing)
+        params0 = this.EngineParams.Clone(this.EngineParams.Algorithm & (ZENRATOR.Table.TableParams.AlgorithmEnum.zenrator | ZENRATOR.Table.TableParams.AlgorithmEnum.layout));
+        if (params0.Algorithm != ZENRATOR.Table.TableParams.AlgorithmEnum.nothing)
         {
           // When zenrator is enabled, its line pairs train the layout model; otherwise the topdown
           // pairs do.
-          TableLinePair[] associatedLinesLayout = (this.EngineParams.Algorithm & TableParams.AlgorithmEnum.zenrator) != 0 ? associatedLinesZenrator : associatedLinesTop;
+          TableLinePair[] associatedLinesLayout = (this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.zenrator) != 0 ? associatedLinesZenrator : associatedLinesTop;
 
           model = GetModel(layout);
           model = TableWrapper.Learn(associatedLinesLayout, pages, model, params0);
@@ -147,8 +147,8 @@ namespace Bob
         }
       }
 
-      params0 = this.EngineParams.Clone(this.EngineParams.Algorithm & TableParams.AlgorithmEnum.global);
-      if (params0.Algorithm != TableParams.AlgorithmEnum.nothing)
+      params0 = this.EngineParams.Clone(this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.global);
+      if (params0.Algorithm != ZENRATOR.Table.TableParams.AlgorithmEnum.nothing)
       {
         model = GetModel(global);
 
@@ -160,7 +160,7 @@ namespace Bob
     /// <summary>
     /// Drops cells for columns that are not configured.
     /// </summary>
-    private static BobTableResult Extract(FulltextContainer pages, string model, ColumnDescription[] configuredColumns, string name, TableParams parameters)
+    private static BobTableResult Extract(FulltextContainer pages, string model, ColumnDescription[] configuredColumns, string name, ZENRATOR.Table.TableParams parameters)
     {
       BobTableResult result = new BobTableResult(TableWrapper.Extract(pages, model, configuredColumns, parameters), name);
       result.RemoveUnknownCells(configuredColumns.Select(x => x.Name).ToArray());
@@ -194,7 +194,7 @@ namespace Bob
         // The template model feeds both the zenrator and topdown engines.
         zenratorModel = GetCharModel(template);
 
-        if ((this.EngineParams.Algorithm & TableParams.AlgorithmEnum.global) != 0)
+        if ((this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.global) != 0)
           globalModel = GetCharModel(global);
       }
 
@@ -204,11 +204,11 @@ namespace Bob
 
       if (!string.IsNullOrEmpty(zenratorModel))
       {
-        if ((this.EngineParams.Algorithm & TableParams.AlgorithmEnum.zenrator) != 0)
-          resZENRATOR = Extract(pages, zenratorModel, configuredColumns, this.TableName, this.EngineParams.Clone(TableParams.AlgorithmEnum.zenrator));
+        if ((this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.zenrator) != 0)
+          resZENRATOR = Extract(pages, zenratorModel, configuredColumns, this.TableName, this.EngineParams.Clone(ZENRATOR.Table.TableParams.AlgorithmEnum.zenrator));
 
-        if ((this.EngineParams.Algorithm & TableParams.AlgorithmEnum.layout) != 0)
-          resTopdown = Extract(pages, zenratorModel, configuredColumns, this.TableName, this.EngineParams.Clone(TableParams.AlgorithmEnum.layout));
+        if ((this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.layout) != 0)
+          resTopdown = Extract(pages, zenratorModel, configuredColumns, this.TableName, this.EngineParams.Clone(ZENRATOR.Table.TableParams.AlgorithmEnum.layout));
       }
 
       // The global model is used only when neither the zenrator nor the topdown engine found anything.
@@ -218,7 +218,7 @@ namespace Bob
         {
           if (resTopdown == null || resTopdown.IsEmpty)
           {
-            resGlobal = Extract(pages, globalModel, configuredColumns, this.TableName, this.EngineParams.Clone(TableParams.AlgorithmEnum.global));
+            resGlobal = Extract(pages, globalModel, configuredColumns, this.TableName, this.EngineParams.Clone(ZENRATOR.Table.TableParams.AlgorithmEnum.global));
           }
         }
       }
@@ -231,7 +231,7 @@ namespace Bob
     /// rows. The engine results are attached to the chosen table as TempResults, for
     /// SortOutEngineResults.
     /// </summary>
-    public static BobTableResult Vote(string history, BobTableResult resultZENRATOR, BobTableResult resultTOP, BobTableResult resultGlobal, BobTableResult resultDSE, ColumnDescription[] columns, string tableName, TableParams engineParams)
+    public static BobTableResult Vote(string history, BobTableResult resultZENRATOR, BobTableResult resultTOP, BobTableResult resultGlobal, BobTableResult resultDSE, ColumnDescription[] columns, string tableName, ZENRATOR.Table.TableParams engineParams)
     {
       resultZENRATOR = EnhanceZENRATORResult(resultZENRATOR, resultDSE, columns, engineParams);
       resultTOP = EnhanceZENRATORResult(resultTOP, resultDSE, columns, engineParams);
@@ -357,7 +357,7 @@ namespace Bob
     /// state MULTIPLEMATCH are used.
     /// </summary>
     public static BobTableResult EnhanceZENRATORResult(BobTableResult resultZENRATOR, BobTableResult resultDSE,
-     ColumnDescription[] columns, TableParams engineParams)
+     ColumnDescription[] columns, ZENRATOR.Table.TableParams engineParams)
     {
       if (resultZENRATOR != null && resultDSE != null && resultZENRATOR.State == BobResultState.OK)
       {
@@ -405,21 +405,21 @@ namespace Bob
       return resultZENRATOR;
     }
 
-    public static void AssociateLines(ColumnDescription[] columns, BobTableResult valRes, BobTableResult zenratorRes, BobTableResult topRes, BobTableResult globalRes, TableParams engineParams,
+    public static void AssociateLines(ColumnDescription[] columns, BobTableResult valRes, BobTableResult zenratorRes, BobTableResult topRes, BobTableResult globalRes, ZENRATOR.Table.TableParams engineParams,
     out TableLinePair[] zenratorPairs, out TableLinePair[] topPairs, out TableLinePair[] globalPairs)
     {
-      zenratorPairs = AssociateLines(columns, valRes, zenratorRes, TableParams.AlgorithmEnum.zenrator, BobTableResult.NameZENRATOR, engineParams);
-      topPairs = AssociateLines(columns, valRes, topRes, TableParams.AlgorithmEnum.layout, BobTableResult.NameTopdown, engineParams);
-      globalPairs = AssociateLines(columns, valRes, globalRes, TableParams.AlgorithmEnum.global, BobTableResult.NameGlobal, engineParams);
+      zenratorPairs = AssociateLines(columns, valRes, zenratorRes, ZENRATOR.Table.TableParams.AlgorithmEnum.zenrator, BobTableResult.NameZENRATOR, engineParams);
+      topPairs = AssociateLines(columns, valRes, topRes, ZENRATOR.Table.TableParams.AlgorithmEnum.layout, BobTableResult.NameTopdown, engineParams);
+      globalPairs = AssociateLines(columns, valRes, globalRes, ZENRATOR.Table.TableParams.AlgorithmEnum.global, BobTableResult.NameGlobal, engineParams);
     }
 
     /// <summary>
     /// Returns no pairs when the engine is disabled. A missing result is compared as an empty
     /// table, so every valid line counts as deleted.
     /// </summary>
-    private static TableLinePair[] AssociateLines(ColumnDescription[] columns, BobTableResult valRes, BobTableResult res, TableParams.AlgorithmEnum algo, string resName, TableParams engineParams)
+    private static TableLinePair[] AssociateLines(ColumnDescription[] columns, BobTableResult valRes, BobTableResult res, ZENRATOR.Table.TableParams.AlgorithmEnum algo, string resName, ZENRATOR.Table.TableParams engineParams)
     {
-      if ((engineParams.Algorithm & algo) == TableParams.AlgorithmEnum.nothing)
+      if ((engineParams.Algorithm & algo) == ZENRATOR.Table.TableParams.AlgorithmEnum.nothing)
         return new TableLinePair[0];
 
       if (res == null)

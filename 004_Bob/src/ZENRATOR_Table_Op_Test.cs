@@ -7,7 +7,7 @@ namespace Bob
   {
     private Dictionary<string, string> models = new Dictionary<string, string>();
 
-    public ZENRATOR_Table_Op_Test(TableParams parameters)
+    public ZENRATOR_Table_Op_Test(ZENRATOR.Table.TableParams parameters)
       : base("Table", "", parameters)
     { }
 

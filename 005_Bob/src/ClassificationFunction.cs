@@ -8,7 +8,7 @@ namespace Bob
     using System.Reflection;
     using System.Xml;
     using System.Xml.Serialization;
-    using CaptureEngines.MLBase.IO;
+    using Rectangle = System.Drawing.Rectangle;
     using ContSelfAdapt;
     using ZENRATOR.Table;
     using DrabeTix.Act.Engine;

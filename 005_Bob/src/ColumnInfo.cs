@@ -1,6 +1,5 @@
 using ZENRATOR;
 using ZENRATOR.Table;
-using ZenratorFunctions;
 
 namespace Bob
 {

@@ -6,39 +6,20 @@ using System.Linq;
 using System.Reflection;
 using System.Xml;
 using System.Xml.Serialization;
-using Bob.ZENRATOR_Functions;
-using CaptureEngines.AddressRecognition;
-using CaptureEngines.MLBase.IO.MLBaseGroup;
-using CaptureEngines.MLBase.ML;
 using ContSelfAdapt;
-using ZENRATOR.IntelligentNormalization.NameReplacement;
-using ZENRATOR.Recognition.Classification;
-using ZENRATOR.Recognition.Classification.Operator;
-using ZENRATOR.Recognition.Classification.Operator.Spec;
-using ZENRATOR.Recognition.MLBase;
 using ZENRATOR.Table;
-using DrabeTix.ACT.UseActualAct;
-using DrabeTix.ACT.UseLUPLActAdapter;
 using DrabeTix.Act.Core;
 using DrabeTix.Act.Engine;
-using DrabeTix.Act.File;
-using DrabeTix.CBR;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.DSE;
-using DrabeTix.DSE.UseSnapMatchAlign;
-using DrabeTix.Extraction.Interface;
-using DrabeTix.Extraction.Interface.DSE.Alignment;
-using DrabeTix.Extraction.Interface.Net;
 using DrabeTix.Extraction.Result;
 using DrabeTix.SnapMatch.Core;
 using DrabeTix.SnapMatch.Engine;
 using DrabeTix.USE;
 using IXRARIX.Base;
-using KnowledgeService.Runtime;
-using KnowledgeService.Runtime.Interface;
-using KnowledgeService.Runtime.Interface.Net;
 using DalmeVia.Common;
+using Rectangle = System.Drawing.Rectangle;
+using Source = DrabeTix.Data.Xml.Source;
 
 namespace Bob
 {
@@ -83,7 +64,7 @@ namespace Bob
 
             if (bccInit)
             {
-                InitSubfields(ColumnParams.Where(x => x.Type == ZENRATOR.Table.TableItemType.CLASS).Select(x => x.ColumnName).ToArray());
+                InitSubfields(ColumnParams.Where(x => x.Type == ZENRATOR.Table.TableItemType.ItemQualifier).Select(x => x.ColumnName).ToArray());
             }
         }
 
@@ -210,7 +191,7 @@ namespace Bob
             {
                 // The date endianness operator is created only when some column is a date. Learn
                 // and normalization receive it as null otherwise.
-                if (ColumnParams.Any(x => x.Type == ZENRATOR.Table.TableItemType.DATE))
+                if (ColumnParams.Any(x => x.Type == ZENRATOR.Table.TableItemType.Date))
                 {
                     this.dateEndianOp = new ZENRATOR_DateEndian_Op("dateendian");
                     this.RegisterZENRATORInstance(this.dateEndianOp);
@@ -266,36 +247,36 @@ namespace Bob
         {
             if (str == "string")
             {
-                return ZENRATOR.Table.TableItemType.STRING;
+                return ZENRATOR.Table.TableItemType.Generic;
             }
             else if (str == "decimal")
             {
-                return ZENRATOR.Table.TableItemType.DECIMAL;
+                return ZENRATOR.Table.TableItemType.Decimal;
             }
             else if (str == "amount")
             {
-                return ZENRATOR.Table.TableItemType.AMOUNT;
+                return ZENRATOR.Table.TableItemType.Amount;
             }
             else if (str == "date")
             {
-                return ZENRATOR.Table.TableItemType.DATE;
+                return ZENRATOR.Table.TableItemType.Date;
             }
             else if (str == "class")
             {
-                return ZENRATOR.Table.TableItemType.CLASS;
+                return ZENRATOR.Table.TableItemType.ItemQualifier;
             }
             else if (str == "unit")
             {
-                return ZENRATOR.Table.TableItemType.UNIT;
+                return ZENRATOR.Table.TableItemType.Unit;
             }
             else if (str == "description")
             {
-                return ZENRATOR.Table.TableItemType.DESCRIPTION;
+                return ZENRATOR.Table.TableItemType.Description;
             }
             else if (str == "itemqualifier")
             {
                 // "itemqualifier" is handled as a class column.
-                return ZENRATOR.Table.TableItemType.CLASS;
+                return ZENRATOR.Table.TableItemType.ItemQualifier;
             }
             else
             {
@@ -329,15 +310,15 @@ namespace Bob
 
             switch (newCol.Type)
             {
-                case ZENRATOR.Table.TableItemType.AMOUNT:
+                case ZENRATOR.Table.TableItemType.Amount:
                     field.DataType = DataType.Number;
                     break;
 
-                case ZENRATOR.Table.TableItemType.DATE:
+                case ZENRATOR.Table.TableItemType.Date:
                     field.DataType = DataType.Date;
                     break;
 
-                case ZENRATOR.Table.TableItemType.DECIMAL:
+                case ZENRATOR.Table.TableItemType.Decimal:
                     field.DataType = DataType.Decimal;
                     break;
             }
@@ -448,7 +429,7 @@ namespace Bob
         /// </summary>
         private static ZENRATOR.Table.ColumnDescription[] GetLearnableColumns(IEnumerable<ZENRATOR.Table.ColumnDescription> columns, TableParams parameters)
         {
-            columns = columns.Where(x => x.Type != ZENRATOR.Table.TableItemType.CLASS).ToArray();
+            columns = columns.Where(x => x.Type != ZENRATOR.Table.TableItemType.ItemQualifier).ToArray();
 
             if (parameters != null && parameters.CreateItemText)
             {
@@ -460,7 +441,7 @@ namespace Bob
 
         private ColumnInfo[] GetClassificationColumns(ColumnInfo[] columns)
         {
-            var results = columns.Where(x => x.Type == ZENRATOR.Table.TableItemType.CLASS).ToArray();
+            var results = columns.Where(x => x.Type == ZENRATOR.Table.TableItemType.ItemQualifier).ToArray();
             return results;
         }
 
@@ -592,7 +573,7 @@ namespace Bob
                 nameReplacer.Learn(recCellsCategoric, valCellsCategoric);
             }
 
-            var dateColumns = columns.Where(x => x.Type == ZENRATOR.Table.TableItemType.DATE).ToArray();
+            var dateColumns = columns.Where(x => x.Type == ZENRATOR.Table.TableItemType.Date).ToArray();
 
             // The date endianness is learned from all three sources, each using its own learn
             // pairs. A source or pair set that is null is skipped inside LearnDateEndian.
@@ -860,19 +841,19 @@ namespace Bob
             foreach (TableItemParams param in ColumnParams)
             {
                 string tableColumnName = Name + param.ColumnName;
-                if (param.Type == ZENRATOR.Table.TableItemType.AMOUNT)
+                if (param.Type == ZENRATOR.Table.TableItemType.Amount)
                 {
                     InstallRuleComponents(nfm, AmountFunction.CreateAmountNormfields(), tableColumnName);
                 }
-                else if (param.Type == ZENRATOR.Table.TableItemType.UNITPRICE)
+                else if (param.Type == ZENRATOR.Table.TableItemType.UnitAmount)
                 {
                     InstallRuleComponents(nfm, AmountFunction.CreateUnitAmountNormfields(), tableColumnName);
                 }
-                else if (param.Type == ZENRATOR.Table.TableItemType.DATE)
+                else if (param.Type == ZENRATOR.Table.TableItemType.Date)
                 {
                     InstallRuleComponents(nfm, DateFunction.CreateDateNormfields(nfm, new DateParams()), tableColumnName);
                 }
-                else if (param.Type == ZENRATOR.Table.TableItemType.DECIMAL)
+                else if (param.Type == ZENRATOR.Table.TableItemType.Decimal)
                 {
                     InstallRuleComponents(nfm, DecimalFunction.CreateDecimalNormfields(nfm), tableColumnName);
                 }
@@ -929,7 +910,7 @@ namespace Bob
 
             if(ColumnParams != null)
             {
-                if(ColumnParams.Any(x => x.Type == ZENRATOR.Table.TableItemType.DATE))
+                if(ColumnParams.Any(x => x.Type == ZENRATOR.Table.TableItemType.Date))
                 {
                     applicationData.CreateZENRATOREngine();
                 }
@@ -1314,7 +1295,7 @@ namespace Bob
                 Source source = null;
                 TableRow tableRow = new TableRow(poolDoc.OwnerDataPool);
                 table.Rows.Add(tableRow);
-                table.State = DataState.Asserted;
+                table.State = DataState.Ok;
 
                 foreach (DataColumn column in dataTable.Columns)
                 {
@@ -1371,7 +1352,7 @@ namespace Bob
             {
                 if (!result.Where(x => x.Name == BobInvoiceCloudResult.Itemname_Text).Any())
                 {
-                    result.Add(new ColumnInfo(BobInvoiceCloudResult.Itemname_Text, ZENRATOR.Table.TableItemType.STRING, engineParams));
+                    result.Add(new ColumnInfo(BobInvoiceCloudResult.Itemname_Text, ZENRATOR.Table.TableItemType.Generic, engineParams));
                 }
             }
             return result.ToArray();
@@ -1491,7 +1472,7 @@ namespace Bob
                     Practice prac = outputField.AutomationProperties.Practice;
                     if (tip == null && prac != null)
                     {
-                        tip = new TableItemParams(prac.Name, ZENRATOR.Table.TableItemType.STRING);
+                        tip = new TableItemParams(prac.Name, ZENRATOR.Table.TableItemType.Generic);
                         outputField.AutomationProperties.Practice = tip;
                     }
                 }
@@ -1499,12 +1480,12 @@ namespace Bob
         }
 
         /// <summary>
-        /// Takes the field's value only when the field was left Asserted after normalization; any
+        /// Takes the field's value only when the field was left Empty (passed) by the field rules; any
         /// other state passes null, which marks the cell FAILED.
         /// </summary>
         public static BobResult AddNormValue(BobResult cell, ColumnInfo columnDescription, string layout, ZENRATOR_DateEndian_Op dateEndianOp, System.Globalization.CultureInfo usedCultureInfo, Field field)
         {
-            return AddNormValue(cell, columnDescription, layout, dateEndianOp, usedCultureInfo, field.State == DataState.Asserted ? field.Value : null);
+            return AddNormValue(cell, columnDescription, layout, dateEndianOp, usedCultureInfo, field.State == DataState.Empty ? field.Value : null);
         }
 
         /// <summary>
@@ -1528,7 +1509,7 @@ namespace Bob
 
                 if (columnDescription != null)
                 {
-                    if (columnDescription.Type == ZENRATOR.Table.TableItemType.DATE)
+                    if (columnDescription.Type == ZENRATOR.Table.TableItemType.Date)
                     {
                         return DateFunction.CreateDateResult(stringResult, null, dateEndianOp, layout, usedCultureInfo);
                     }

@@ -17,10 +17,27 @@ namespace ZENRATOR.Table
 		{
 			Traditional = 1,
 			TopDown = 2,
-			Global = 4
+			Global = 4,
+
+			// The names the Bob table operator and function use for the same algorithms.
+			nothing = 0,
+			zenrator = Traditional,
+			layout = TopDown,
+			global = Global,
+			LayoutIndependent = Global
 		}
 
 		public AlgorithmEnum Algorithm { get; set; } = AlgorithmEnum.Traditional;
+
+		/// <summary>
+		/// A copy of these settings that runs the given algorithms.
+		/// </summary>
+		public TableParams Clone(AlgorithmEnum algorithm)
+		{
+			var clone = (TableParams)MemberwiseClone();
+			clone.Algorithm = algorithm;
+			return clone;
+		}
 
 		// Feature weights of a column model's cell probability.
 		public double BoxHeightWeight { get; set; } = 1.0;

@@ -78,7 +78,7 @@ namespace DalmeVia.Common
         /// description matching several nodes yields each of them, and one matching none yields
         /// nothing.
         /// </summary>
-        public static IEnumerable<NormField> GetNormfieldsFromConfigurationXml(string[] normdescriptions)
+        public static IEnumerable<NormField> GetNormfieldsFromConfigurationXml(params string[] normdescriptions)
         {
             string path = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), "pluginsBob", "BobTemplates", "configurationBobTemplate.xml");
             XmlDocument config = new XmlDocument();
