@@ -359,7 +359,7 @@ namespace Bob
     public static BobTableResult EnhanceZENRATORResult(BobTableResult resultZENRATOR, BobTableResult resultDSE,
      ColumnDescription[] columns, ZENRATOR.Table.TableParams engineParams)
     {
-      if (resultZENRATOR != null && resultDSE != null && resultZENRATOR.State == BobResultState.OK)
+      if (resultZENRATOR != null && resultDSE != null && resultZENRATOR.State == BobResultState.Ok)
       {
         // Copies the rows so that index i in linesZENRATOR still matches the row index in Items while
         // rows are replaced.
@@ -375,7 +375,7 @@ namespace Bob
 
         for (int i = 0; i < resultZENRATOR.Items.Length; i++)
         {
-          if (resultZENRATOR.Items[i].State == BobResultState.OK)
+          if (resultZENRATOR.Items[i].State == BobResultState.Ok)
           {
             var pair = compareResult.
               Where(x => x.LineVal.Equals(linesZENRATOR[i])).FirstOrDefault();

@@ -679,7 +679,7 @@ namespace Bob
                 }
                 // Recognized values that failed or carry zero confidence are learned as an empty
                 // recognition.
-                if (cellRec != null && cellRec.State != BobResultState.FAILED && cellRec.Confidence > 0)
+                if (cellRec != null && cellRec.State != BobResultState.Error && cellRec.Confidence > 0)
                 {
                     rec = ItemQualifierTranslationExternalToInternal(cellRec.Value);
                 }
@@ -1001,7 +1001,7 @@ namespace Bob
                                 }
 
                                 var res = new BobStringsResult(cell.Name, l_BobStringResults.ToArray());
-                                res.State = BobResultState.CORRECT;
+                                res.State = BobResultState.Ok;
                                 
                                 dataRow.SetField(cell.Name, res);
                             }
@@ -1052,7 +1052,7 @@ namespace Bob
                                 newRes.PageNumber = pageNo;
                                 newRes.Zone = BobDSEServer.DZone2Zone(cell.Zone);
                                 newRes.Value = cell.Value;
-                                newRes.State = BobResultState.CORRECT;
+                                newRes.State = BobResultState.Ok;
 
                                 dataRow.SetField(cell.Name, newRes);
                             }
@@ -1260,7 +1260,7 @@ namespace Bob
                                 classificationRes.PageNumber = startPage;
                                 classificationRes.Zone = zones[0];
                             }
-                            // An empty class is stored as FAILED with no position and zero
+                            // An empty class is stored as Error with no position and zero
                             // confidence. The value falls back to the first configured qualifier
                             // name when there is one.
                             if (classificationRes.Value == string.Empty)
@@ -1270,7 +1270,7 @@ namespace Bob
                                     classificationRes.Value = tip.ItemQualifierNames[0];
                                 }
                                 classificationRes.Confidence = 0;
-                                classificationRes.State = BobResultState.FAILED;
+                                classificationRes.State = BobResultState.Error;
                                 classificationRes.Zone = default(Rectangle);
                                 classificationRes.PageNumber = -1;
                             }
@@ -1412,9 +1412,9 @@ namespace Bob
 
                 for (int j = 0; j < row.Cells.Length; ++j)
                 {
-                    // Each cell is reset to CORRECT first; AddNormValue sets it back to FAILED
+                    // Each cell is reset to Ok first; AddNormValue sets it back to Error
                     // when normalization yields no asserted value.
-                    row.Cells[j].State = BobResultState.CORRECT;
+                    row.Cells[j].State = BobResultState.Ok;
                     string content = row.Cells[j].RawResult;
                     // When there is no raw text, the cell's display string is normalized instead.
                     if (string.IsNullOrEmpty(content))
@@ -1480,12 +1480,12 @@ namespace Bob
         }
 
         /// <summary>
-        /// Takes the field's value only when the field was left Empty (passed) by the field rules; any
-        /// other state passes null, which marks the cell FAILED.
+        /// Takes the field's value only when the field was left Empty (passed) or untouched (None) by the field rules; any
+        /// other state passes null, which marks the cell Error.
         /// </summary>
         public static BobResult AddNormValue(BobResult cell, ColumnInfo columnDescription, string layout, ZENRATOR_DateEndian_Op dateEndianOp, System.Globalization.CultureInfo usedCultureInfo, Field field)
         {
-            return AddNormValue(cell, columnDescription, layout, dateEndianOp, usedCultureInfo, field.State == DataState.Empty ? field.Value : null);
+            return AddNormValue(cell, columnDescription, layout, dateEndianOp, usedCultureInfo, field.State == DataState.Empty || field.State == DataState.None ? field.Value : null);
         }
 
         /// <summary>
@@ -1498,7 +1498,7 @@ namespace Bob
             {
                 if (normedValue == null)
                 {
-                    cell.State = BobResultState.FAILED;
+                    cell.State = BobResultState.Error;
                     return cell;
                 }
 

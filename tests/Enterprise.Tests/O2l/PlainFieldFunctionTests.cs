@@ -19,7 +19,7 @@ namespace Enterprise.Tests
 		/// A page image and, in the recognition server's cache, its full text: the given lines of
 		/// words at their positions (x, y of the line; characters 20 pixels wide).
 		/// </summary>
-		static byte[] Page(string dseCacheDir, params (int X, int Y, string Text)[] lines)
+		internal static byte[] Page(string dseCacheDir, params (int X, int Y, string Text)[] lines)
 		{
 			return Page(dseCacheDir, new XElement("index"), lines);
 		}
@@ -71,7 +71,7 @@ namespace Enterprise.Tests
 			return new XElement("box", x + " " + y + " " + width + " " + LineHeight);
 		}
 
-		static Rectangle Zone(int x, int y, int chars)
+		internal static Rectangle Zone(int x, int y, int chars)
 		{
 			return new Rectangle(x, y, chars * CharWidth, LineHeight);
 		}
@@ -83,7 +83,7 @@ namespace Enterprise.Tests
 			return application.Extract("Invoice", new[] { input }, repo, "profile", "session", request, dir, dir, dseCacheDir, null, null, false);
 		}
 
-		static BobApplication Application(params BobFunction[] functions)
+		internal static BobApplication Application(params BobFunction[] functions)
 		{
 			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var application = new BobApplication(new[] { "de-DE" }) { BobFunctions = functions };
