@@ -330,16 +330,17 @@ namespace Bob
                 var paramDict = FillRuntimeNormalizationParams();                
                 usedCultureInfo = fieldNormalizer.Transform(rawField, parentname, NormActionPoint.Validation, paramDict);
                 // Value takes whatever the normalizer left in the field even when normalization
-                // failed. Only State tells the two cases apart.
-                if (rawField.State == DataState.Normalized)
+                // failed. Only State tells the two cases apart: the field rules leave a value that
+                // passed Empty, and one that no rule touched None.
+                if (rawField.State == DataState.Empty || rawField.State == DataState.None)
                 {
                     strResult.Value = rawField.Value;
-                    strResult.State = BobResultState.Success;
+                    strResult.State = BobResultState.Ok;
                 }
                 else
                 {
                     strResult.Value = rawField.Value;
-                    strResult.State = BobResultState.NoMatch;
+                    strResult.State = BobResultState.Error;
                 }
             }
             return result;

@@ -351,6 +351,19 @@ namespace Bob
                 result = nlpResult;
             }
 
+            // Per-classifier predictions are kept as temporary results so Learn can read them back
+            // by name. They are taken before the default class below, which is written into the
+            // same result, so a default is never learned as a classifier's prediction.
+            if (actResult is object)
+            {
+                result.TempResults.Add(new BobStringResult(actName, actResult.Value));
+            }
+
+            if (nlpResult is object)
+            {
+                result.TempResults.Add(new BobStringResult(nlpName, nlpResult.Value));
+            }
+
             if (result.Value == string.Empty)
             {
                 result.Confidence = 0;
@@ -363,18 +376,6 @@ namespace Bob
             else
             {
                 this.trace.WriteFine($"ClassifyFunction found class '{result.Value}'");
-            }
-
-            // Per-classifier predictions are kept as temporary results so Learn can read them back
-            // by name.
-            if (actResult is object)
-            {
-                result.TempResults.Add(new BobStringResult(actName, actResult.Value));
-            }
-
-            if (nlpResult is object)
-            {
-                result.TempResults.Add(new BobStringResult(nlpName, nlpResult.Value));
             }
 
             return this.NormalizeResult(result, applicationData.FieldNormalizer, parentname, out _);

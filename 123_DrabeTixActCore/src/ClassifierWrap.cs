@@ -80,7 +80,7 @@ namespace DrabeTix.Act.Core {
 
 		internal ClassifierWrap( string assemblyName, string typeName ) {
 			if(Path.GetDirectoryName(assemblyName).Length == 0){
-				string thisDirPath = Path.GetDirectoryName(this.GetType().Assembly.CodeBase);
+				string thisDirPath = Path.GetDirectoryName(new Uri(this.GetType().Assembly.CodeBase).LocalPath);
 				if(thisDirPath.StartsWith(@"file:\")){
 					thisDirPath = thisDirPath.Replace(@"file:\", "");
 				}

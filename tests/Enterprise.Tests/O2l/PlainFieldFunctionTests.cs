@@ -17,7 +17,8 @@ namespace Enterprise.Tests
 
 		/// <summary>
 		/// A page image and, in the recognition server's cache, its full text: the given lines of
-		/// words at their positions (x, y of the line; characters 20 pixels wide).
+		/// words at their positions (x, y of the line; characters 20 pixels wide), as text lines
+		/// and as words.
 		/// </summary>
 		internal static byte[] Page(string dseCacheDir, params (int X, int Y, string Text)[] lines)
 		{
@@ -60,7 +61,8 @@ namespace Enterprise.Tests
 					new XElement("transform", new XElement("offset", new XElement("x", "0"), new XElement("y", "0")),
 						new XElement("stepx", new XElement("x", "1"), new XElement("y", "0")), new XElement("stepy", new XElement("x", "0"), new XElement("y", "1")))),
 				index,
-				new XElement("belravel", new XElement("ocr", new XElement("value", string.Join("\n", lines.Select(l => l.Text))), characterDetails))));
+				new XElement("belravel", new XElement("ocr", new XElement("value", string.Join("\n", lines.Select(l => l.Text))),
+					lines.Select(l => new XElement("line", new XElement("value", l.Text), Box(l.X, l.Y, l.Text.Length * CharWidth), new XElement("ocrquality", "100"))), characterDetails))));
 			using (var md5 = MD5.Create())
 				result.Save(Path.Combine(dseCacheDir, BitConverter.ToString(md5.ComputeHash(image)).Replace("-", "") + ".xml"));
 			return image;
