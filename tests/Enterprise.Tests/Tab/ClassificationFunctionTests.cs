@@ -24,8 +24,8 @@ namespace Enterprise.Tests
 		public void HRClassificationLearnsTheValidatedClassesAndClassifiesTheNextDocument()
 		{
 			// The HR application's classification function: with nothing learned it gives its
-			// first class, "Unclassified". A resume and an employment contract are learned with
-			// their validated classes; the next resume is classified as one, also when read back
+			// first class, "Unclassified". A letter validated as unclassified (that default class)
+			// and a resume are learned; the next resume is classified as one, also when read back
 			// from the written cloud result.
 			string cache = TestFiles.NewFolder();
 			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
@@ -36,12 +36,12 @@ namespace Enterprise.Tests
 			var repo = new LocalRepo();
 
 			BobStringResult first = Classify(application, repo, "request1", cache, TestFiles.NewFolder(),
-				"Curriculum vitae Jane Miller", "Work experience: accountant since 2019", "Education skills languages references");
+				"Canteen menu for the week", "Monday soup Tuesday pasta Wednesday fish", "Opening hours of the canteen");
 			Assert.Equal("/OTBC/5CL2", first.Value);
-			Learn(application, repo, "request1", "/OTBC/5RE2");
+			Learn(application, repo, "request1", "/OTBC/5CL2");
 			Classify(application, repo, "request2", cache, TestFiles.NewFolder(),
-				"Employment contract between employer and employee", "Salary working hours notice period", "Signed by both parties on the start date");
-			Learn(application, repo, "request2", "/OTBC/5EC2");
+				"Curriculum vitae Jane Miller", "Work experience: accountant since 2019", "Education skills languages references");
+			Learn(application, repo, "request2", "/OTBC/5RE2");
 
 			string dir = TestFiles.NewFolder();
 			BobStringResult next = Classify(application, repo, "request3", cache, dir,
