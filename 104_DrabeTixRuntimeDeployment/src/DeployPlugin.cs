@@ -145,12 +145,12 @@ namespace DrabeTix.Runtime.Deployment
     {
       // Menu Items
       // Export
-      CommandItem expMenuItem = new CommandItem("E&xport...", "Export");
+      CommandItem expMenuItem = new CommandItem("E&xport...", "Export", null);
       expMenuItem.Tooltip = "Export project";
       expMenuItem.Image = new Bitmap(typeof(DeployPlugin), "export16.png");
 
       // Import
-      CommandItem impMenuItem = new CommandItem("&Import...", "Import");
+      CommandItem impMenuItem = new CommandItem("&Import...", "Import", null);
       impMenuItem.Image = new Bitmap(typeof(DeployPlugin), "import16.png");
       impMenuItem.Tooltip = "Import project";
 

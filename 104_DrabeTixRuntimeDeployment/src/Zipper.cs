@@ -30,7 +30,7 @@ namespace DrabeTix.Runtime.Deployment
       {
         Directory.CreateDirectory(path);
       }
-      ZipFile.CreateFromDirectory(sourceDirectory, destinationFile, true);
+      ZipFile.CreateFromDirectory(sourceDirectory, destinationFile, false);
     }
 
     /// <summary>
