@@ -294,12 +294,12 @@ namespace Bob
             // The search rectangle is meant to cover the whole page.
             Rectangle r = new Rectangle(0, 0, 10000, 10000);
             RegExpSearch poSearch = new RegExpSearch("poSearch", r, regExpString)
-                { Occurrences = SearchField.OCC.MULTIPLEPERPAGE };
+                { Occurrences = SearchField.OCC.All };
             List<BobStringResult> POcandidates = new List<BobStringResult>();
             foreach (int pageNumber in runtimeDocument.GetUsedPageNumbers(usedPages))
             {
                 OcrPage page = new DrabeTixOcrPage(fulltextEngine.WorkPage(pageNumber).DseFulltext, Rectangle.Empty, true, true);
-                SearchResult[] results = poSearch.search(page);
+                SearchResult[] results = poSearch.search(page).ToArray();
                 foreach (SearchResult sr in results)
                 {
                     if (sr.Value == "")

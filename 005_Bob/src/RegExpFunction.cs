@@ -97,7 +97,7 @@ namespace Bob {
         DateTime t0 = DateTime.Now;
 
         Page page = applicationData.GetFulltextEngine().WorkPage(pageNr);
-        DrabeTixOcrPage ocrPage = new DrabeTixOcrPage(page.DseFulltext, page.FileName);
+        DrabeTixOcrPage ocrPage = new DrabeTixOcrPage(page.DseFulltext, page.FileName, Rectangle.Empty, true);
         // Rectangle.Empty is passed as the zone.
         RegExpSearch searchField = new RegExpSearch("RegExpFunctionSearch", Rectangle.Empty, regExpParameters.Pattern);
         IEnumerable<SearchResult> srs = searchField.search(ocrPage);
@@ -149,7 +149,7 @@ namespace Bob {
 
     private BobStringResult SearchResult2bobResult(SearchResult sr, int pageNo)
     {
-      return new BobStringResult(Name, sr.Value, pageNo, sr.Zone, sr.Confidence, sr.OcrQuality);
+      return new BobStringResult(Name, sr.Value, pageNo, sr.Zone, sr.Confidence, sr.OcrQuality, BobResultState.Ok);
     }
     #endregion
 
