@@ -26,7 +26,7 @@ namespace Enterprise.Tests
 		}
 
 		/// <param name="index">The fields the recognition kernel's operators found on the page.</param>
-		static byte[] Page(string dseCacheDir, XElement index, params (int X, int Y, string Text)[] lines)
+		internal static byte[] Page(string dseCacheDir, XElement index, params (int X, int Y, string Text)[] lines)
 		{
 			// The letterhead and footer that make both pages one layout.
 			lines = lines.Concat(new[] {
