@@ -3,21 +3,15 @@ using System.Linq;
 using System.Xml;
 using System.Collections.Generic;
 using System.Xml.Serialization;
-using CaptureEngines.AddressRecognitionEngine.Common;
 using CaptureEngines.MLBase.IO;
 using CaptureEngines.MLText;
-using ZENRATOR.Base;
 using ZENRATOR.Table;
 using DrabeTix.Data.Xml;
-using DrabeTix.Extraction.Interface.Net;
 using DrabeTix.SnapMatch.Core;
 using DrabeTix.SnapMatch.Engine.Implementation;
 using DrabeTix.USE;
-using LUPLUse;
 using ProjectBaseIEE;
 using DalmeVia.Common;
-using DalmeVia.Extensions;
-using ZENRATOR_BaseEnums = ZENRATOR.Base.Enums;
 
 namespace Bob
 {
@@ -120,6 +114,8 @@ namespace Bob
             // index can be stamped onto the cells.
             foreach (int pageInd in runtimeDocument.GetUsedPageNumbers(usedPages))
             {
+                // The matcher reads the page's full text from the file that the fulltext engine writes.
+                applicationData.GetFulltextEngine().WorkPage(pageInd);
                 var matcher = new MatcherImplementation(new DrabeTix.SnapMatch.Engine.Parameters(), new TranformerIndexManager());
                 matcher.ContentProvider.UseBelravelData = true;
                 // The provider gets a single page, so int.MaxValue just lifts any page limit.
