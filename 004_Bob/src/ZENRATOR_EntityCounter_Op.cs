@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ContSelfAdapt;
-using Normalization;
 using System.Runtime.Serialization;
 using System.Xml;
 using System.IO;

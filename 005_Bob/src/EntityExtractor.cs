@@ -3,8 +3,6 @@ using ProjectBaseIEE;
 using System.Xml.Serialization;
 using FENVABEX;
 using ContSelfAdapt;
-using DrabeTix.Extraction.Interface;
-using IntelligentFiling.KnowledgeService;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.SnapMatch.Core;
 using DrabeTix.SnapMatch.Engine;

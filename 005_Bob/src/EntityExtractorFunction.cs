@@ -4,17 +4,12 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Linq;
 using System.Xml;
-using BobResult;
 using ContSelfAdapt;
-using ContSelfAdaptLibrary;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using FENVABEX;
-using ProjectBaseIEE.Properties;
-using DalmeVia.Base;
+using Melvazo;
 using DalmeVia.Common;
-using Page = DalmeVia.Base.Page;
-using ValueRange = LUPL.ValueRange;
 
 namespace Bob
 {
@@ -78,7 +73,7 @@ namespace Bob
         private const string SnapMatchExtractor = "SnapMatchExtractor";
         private readonly int MaxEntityIdsPerTemplate = 100;
 
-        public override void RegisterEngines(DalmeVia.Base.ApplicationData applicationData)
+        public override void RegisterEngines(ApplicationData applicationData)
         {
             base.RegisterEngines(applicationData);
             applicationData.CreateZENRATOREngine();
@@ -95,7 +90,7 @@ namespace Bob
                 ProfileCategory = category.InnerText;
         }
 
-        public override BobResult.BobResult WorkDocument(ApplicationData applicationData, ProjectBaseIEE.UsedPages usedPages, 
+        public override BobResult WorkDocument(ApplicationData applicationData, ProjectBaseIEE.UsedPages usedPages, 
             string[] cultures, string parentname)
         {
             // needed for learning:
@@ -539,9 +534,9 @@ namespace Bob
                 Page page = applicationData.GetFulltextEngine().GetPageResult(pageInd);
                 if (page == null) 
                     return null;
-                return new DrabeTixOcrPage(page.DseFulltext, page.FileName);
+                return new DrabeTixOcrPage(page.DseFulltext, page.FileName, Rectangle.Empty, true);
             }
-            return new DrabeTixOcrPage(TempReader.GetPageDataXml(pageInd));
+            return new DrabeTixOcrPage(TempReader.GetPageDataXml(pageInd), null, Rectangle.Empty, true);
         }
         
         BobStringResult getNamedCol(BobStringSetResult res, string[] colNames)
@@ -636,7 +631,7 @@ namespace Bob
             if (phraseList.Count == 0) 
                 return false;
             List<int> minIndices = new List<int>();
-            double minKeywordDist = Double.MaxValue;
+            double minKeywordDist = double.MaxValue;
 
             for (int altInd = 0; altInd < smResult.Elements.Length; altInd++)
             {
@@ -655,7 +650,7 @@ namespace Bob
                 // only one of these duplicates is kept
                 
                 // calculate nearest node (for Name1/Name2 only) to keyword nodes
-                double altMin = Double.MaxValue;
+                double altMin = double.MaxValue;
                         
                 bool near = false;
                 foreach (SearchResult key in sr)
@@ -680,7 +675,7 @@ namespace Bob
                 }
                 // Alternatives tied at the smallest distance are all kept in minIndices. A
                 // strictly smaller distance restarts the list.
-                if (near && altMin <= minKeywordDist && altMin < Double.MaxValue)
+                if (near && altMin <= minKeywordDist && altMin < double.MaxValue)
                 {
                     if (altMin < minKeywordDist)
                     {
@@ -726,7 +721,7 @@ namespace Bob
             if (phraseList.Count == 0) 
                 return smResult;
             int minIndex = -1;
-            double minKeywordDist = Double.MaxValue;
+            double minKeywordDist = double.MaxValue;
             for (int altInd = 0; altInd < smResult.Elements.Length; altInd++)
             {
                 BobStringSetResult res = (BobStringSetResult) smResult.Elements[altInd];
@@ -1562,7 +1557,7 @@ namespace Bob
             return valResult;
         }
 
-        public override BobResult.BobResult ConvertToBobResult(IField datapoolField)
+        public override BobResult ConvertToBobResult(IField datapoolField)
         {
             return new BobStringSetsResult(datapoolField);
         }

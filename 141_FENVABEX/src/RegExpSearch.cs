@@ -12,7 +12,14 @@ namespace FENVABEX
     /// </summary>
     public abstract class SearchField
     {
+        /// <summary>Case sensitivity: On compares letters as they are, Off ignores their case.</summary>
+        public enum CS { On, Off }
+        /// <summary>Blank suppression: None keeps the blanks, IgnoreAll lets any blank be missing or extra.</summary>
+        public enum BS { None, IgnoreAll }
+
         public string Name { get; set; }
+        public CS CaseSensivity { get; set; }
+        public BS BlankSuppress { get; set; }
         public Rectangle SearchZone { get; set; } = Rectangle.Empty;
 
         protected abstract List<SearchResult> internalSearch(OcrPage ocrPage);

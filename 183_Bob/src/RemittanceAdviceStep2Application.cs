@@ -6,9 +6,7 @@ using DrabeTix.Data.Xml;
 using DalmeVia.Common;
 
 using IXRARIX.Base;
-using Repository.LayoutAccess;
 using Repository;
-using Atom;
 using ProjectBaseIEE;
 
 namespace Bob

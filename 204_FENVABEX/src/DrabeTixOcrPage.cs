@@ -21,7 +21,7 @@ namespace FENVABEX
 		private static TimeSpan        totalOcrModelSpan;
 		private static TimeSpan        totalSumSpan;
 
-		private XmlDocument                           XDoc;
+		internal XmlDocument                          XDoc;
 		private string                                ImageSourceFileName;
 		protected  List<OcrPage>                      restrictedPages;
 		public    bool                                LineFeeds { get; set; }

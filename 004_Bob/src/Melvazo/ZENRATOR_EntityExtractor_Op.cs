@@ -1,3 +1,4 @@
+using Bob;
 using ContSelfAdapt;
 using System.Reflection;
 using System.Text;
