@@ -58,6 +58,23 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void SnapmatchFunctionFindsTheMasterDataRecordsStandingOnThePage()
+		{
+			// The document's parameters hand the function its partners' master data; each record
+			// whose cells stand on the page is found, with the zones of its cells.
+			var function = new SnapmatchFunction("Custom_Partner", new SnapmatchParams());
+			var results = Extract(PlainFieldFunctionTests.Application(function), new LocalRepo(), "request",
+				"<custom_operator_set><custom_operator><operator_name>Partner</operator_name><operator_parameter_set>" + MasterData() + "</operator_parameter_set></custom_operator></custom_operator_set>",
+				"Remittance advice", "Payment details", "Custom_Partner");
+
+			Assert.Equal(new[] { "1:99", "2:99" }, results[0].Found);
+			Assert.Equal(new[] { "1:99", "2:99" }, results[0].Read);
+			var contoso = (BobStringSetResult)((BobStringSetsResult)results[0].Result).Elements[0];
+			Assert.Equal(new[] { "ID=1", "NAME1=Contoso Retail AG", "STRAS=Marktplatz 5", "PSTLZ=80331", "ORT01=Muenchen" }, contoso.Components.Select(c => c.Name + "=" + c.Value));
+			Assert.Equal(PlainFieldFunctionTests.Zone(900, 330, 12), contoso.Components[2].Zone);
+		}
+
+		[Fact]
 		public void PartnersApplicationsAttributeFunctionsPreferThePartnerUnderTheirCategorysHeading()
 		{
 			// Both partners of the master data stand on the page; the supplier's function halves
