@@ -36,9 +36,9 @@ namespace Bob
                     new TableParams() { CreateItemText = true },
                     new TableItemParams[]
                     {
-                        new TableItemParams("Position", ZENRATOR.Table.TableItemType.Text),
-                        new TableItemParams("MaterialNumber", ZENRATOR.Table.TableItemType.Text),
-                        new TableItemParams("Quantity", ZENRATOR.Table.TableItemType.Quantity),
+                        new TableItemParams("Position", ZENRATOR.Table.TableItemType.Generic),
+                        new TableItemParams("MaterialNumber", ZENRATOR.Table.TableItemType.Generic),
+                        new TableItemParams("Quantity", ZENRATOR.Table.TableItemType.Decimal),
                         new TableItemParams("Unit", ZENRATOR.Table.TableItemType.Unit)
                     })
             };

@@ -20,7 +20,7 @@ namespace Bob
                 new UserPlainFieldFunction("DocumentNumber"),
                 new DateFunction(NormFieldManager, "DocumentDate"),
                 new DateFunction(NormFieldManager, "ValidityEndDate"),
-                new CurrencyFunction(NormFieldManager, "DocumentCurrency", lenient: false),
+                new CurrencyFunction(NormFieldManager, "DocumentCurrency"),
                 new AmountFunction(NormFieldManager, "NetAmount"),
                 new UserPlainFieldFunction("Salesperson"),
                 new UserPlainFieldFunction("Telephone"),
@@ -28,12 +28,12 @@ namespace Bob
                     new TableParams() { CreateItemText = true },
                     new TableItemParams[]
                     {
-                        new TableItemParams("Number", ZENRATOR.Table.TableItemType.Text),
-                        new TableItemParams("MaterialNumber", ZENRATOR.Table.TableItemType.Text),
+                        new TableItemParams("Number", ZENRATOR.Table.TableItemType.Generic),
+                        new TableItemParams("MaterialNumber", ZENRATOR.Table.TableItemType.Generic),
                         new TableItemParams("DeliveryDate", ZENRATOR.Table.TableItemType.Date),
-                        new TableItemParams("Quantity", ZENRATOR.Table.TableItemType.Quantity),
+                        new TableItemParams("Quantity", ZENRATOR.Table.TableItemType.Decimal),
                         new TableItemParams("Unit", ZENRATOR.Table.TableItemType.Unit),
-                        new TableItemParams("UnitPrice", ZENRATOR.Table.TableItemType.Price),
+                        new TableItemParams("UnitPrice", ZENRATOR.Table.TableItemType.UnitAmount),
                         new TableItemParams("Amount", ZENRATOR.Table.TableItemType.Amount)
                     }
                 )

@@ -25,7 +25,7 @@ namespace Bob
                 new UserPlainFieldFunction("ContactEmail"),
                 new DateFunction(NormFieldManager, "RequestedDate"),
                 new AmountFunction(NormFieldManager, "NetAmount"),
-                new CurrencyFunction(NormFieldManager, "DocumentCurrency", lenient: false),
+                new CurrencyFunction(NormFieldManager, "DocumentCurrency"),
                 new UserPlainFieldFunction("PaymentTerms"),
                 new UserPlainFieldFunction("Incoterms"),
                 new PartnerFunction("ShipTo", new PartnerParams(), "KUNNR", "CUSTOMER"),
@@ -34,12 +34,12 @@ namespace Bob
                     new TableParams() { CreateItemText = true },
                     new TableItemParams[]
                     {
-                        new TableItemParams("Position", TableItemType.Text),
-                        new TableItemParams("MaterialNumber", TableItemType.Text),
-                        new TableItemParams("Quantity", TableItemType.Quantity),
+                        new TableItemParams("Position", TableItemType.Generic),
+                        new TableItemParams("MaterialNumber", TableItemType.Generic),
+                        new TableItemParams("Quantity", TableItemType.Decimal),
                         new TableItemParams("RequestedDate", TableItemType.Date),
                         new TableItemParams("Unit", TableItemType.Unit),
-                        new TableItemParams("UnitPrice", TableItemType.Price),
+                        new TableItemParams("UnitPrice", TableItemType.UnitAmount),
                         new TableItemParams("Amount", TableItemType.Amount)
                     }
                 )

@@ -7,7 +7,6 @@ using DrabeTix.Data.Xml;
 using DalmeVia.Common;
 
 using Repository;
-using Atom;
 
 using IXRARIX.Base;
 
@@ -62,15 +61,15 @@ namespace Bob
 				shiptoAtt,
 
 				new TableFunction(NormFieldManager, "Items",
-					new TableParams { CreateItemText = true },
-					new TableItemParams("Position", TableItemType.Number),
+					new TableParams { CreateItemText = true }, new TableItemParams[] {
+					new TableItemParams("Position", TableItemType.Generic),
 					new TableItemParams("DeliveryDate", TableItemType.Date),
-					new TableItemParams("PONumber", TableItemType.Number),
-					new TableItemParams("MaterialNumber", TableItemType.Number),
-					new TableItemParams("Quantity", TableItemType.Quantity),
-					new TableItemParams("Unit", TableItemType.Units),
-					new TableItemParams("UnitPrice", TableItemType.Price),
-					new TableItemParams("Amount", TableItemType.Amount)),
+					new TableItemParams("PONumber", TableItemType.Generic),
+					new TableItemParams("MaterialNumber", TableItemType.Generic),
+					new TableItemParams("Quantity", TableItemType.Decimal),
+					new TableItemParams("Unit", TableItemType.Unit),
+					new TableItemParams("UnitPrice", TableItemType.UnitAmount),
+					new TableItemParams("Amount", TableItemType.Amount) }),
 				};
 
 			}
