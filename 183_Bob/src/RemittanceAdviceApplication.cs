@@ -10,10 +10,9 @@ using DrabeTix.Data.Xml;
 using DalmeVia.Common;
 
 using IXRARIX.Base;
-using Repository.LayoutAccess;
 using Repository;
-using Atom;
 using ProjectBaseIEE;
+using ZENRATOR.Table;
 
 namespace Bob
 	{
@@ -44,16 +43,16 @@ namespace Bob
 				new PartnerFunction("Receiver", new PartnerParams(), "BUKRS", "COMPANY"),
 
 				new TableFunction(NormFieldManager, "Items",
-					new TableParams { CreateItemText = true},
-					new TableItemParams("TransactionType", TableItemType.Number),
+					new TableParams { CreateItemText = true}, new TableItemParams[] {
+					new TableItemParams("TransactionType", TableItemType.Generic),
 					new TableItemParams("TransactionDate", TableItemType.Date),
-					new TableItemParams("PayerRefNumber", TableItemType.Number),
-					new TableItemParams("ReceiverRefNumber", TableItemType.Number),
+					new TableItemParams("PayerRefNumber", TableItemType.Generic),
+					new TableItemParams("ReceiverRefNumber", TableItemType.Generic),
 					new TableItemParams("AmountDeduction", TableItemType.Amount),
-					new TableItemParams("DeductionReason", TableItemType.Number),
+					new TableItemParams("DeductionReason", TableItemType.Generic),
 					new TableItemParams("AmountNet", TableItemType.Amount),
 					new TableItemParams("AmountDiscount", TableItemType.Amount),
-					new TableItemParams("AmountGross", TableItemType.Amount)),
+					new TableItemParams("AmountGross", TableItemType.Amount) }),
 				};
 
 			// Payment functions go after the inherited ones, so the inherited functions run in

@@ -11,13 +11,13 @@ namespace Enterprise.Tests
 	{
 		/// <summary>
 		/// Extracts a document of the one layout, its number in the header line and its item
-		/// table's rows under the columns' headings, through the application; gives the results
-		/// found and as read back from the written cloud result.
+		/// table's rows under the columns' headings (and a footer line, if any), through the
+		/// application; gives the results found and as read back from the written cloud result.
 		/// </summary>
-		static (BobRuntimeDocument Document, BobCloudResult Cloud) Extract(BobApplication application, LocalRepo repo, string request, string header, (int X, string Heading)[] columns, params string[][] rows)
+		static (BobRuntimeDocument Document, BobCloudResult Cloud) Extract(BobApplication application, LocalRepo repo, string request, string header, string footer, (int X, string Heading)[] columns, params string[][] rows)
 		{
 			string dir = TestFiles.NewFolder();
-			var lines = new[] { (100, 100, header) }.Concat(columns.Select(c => (c.X, 300, c.Heading)))
+			var lines = new[] { (100, 100, header) }.Concat(footer == null ? new (int, int, string)[0] : new[] { (100, 1100, footer) }).Concat(columns.Select(c => (c.X, 300, c.Heading)))
 				.Concat(rows.SelectMany((r, i) => r.Select((cell, c) => (columns[c].X, 350 + 50 * i, cell)))).ToArray();
 			var input = new IXRARIX.Base.Content { Name = "page", FileName = "page.tif", MimeType = "image/tiff", BinaryData = PlainFieldFunctionTests.Page(dir, lines) };
 			BobRuntimeDocument document = application.Extract("Delivery", new[] { input }, repo, "profile", "session", request, dir, dir, dir, null, null, false);
@@ -38,9 +38,10 @@ namespace Enterprise.Tests
 		/// <summary>
 		/// Learns the validated number, date and items of a first document (of 20.11.2026) and
 		/// extracts the next one (of 02.12.2026); checks its number, date and items (as
-		/// normalised) read back from the cloud result, the items also as found.
+		/// normalised) read back from the cloud result, the items also as found; gives the next
+		/// document.
 		/// </summary>
-		static void LearnAndReadNext(BobApplication application, string numberField, string dateField, string firstNumber, string nextNumber, string header, (int X, string Heading)[] columns, string[] names, string[][] first, string[][] next, string[][] expected)
+		internal static BobRuntimeDocument LearnAndReadNext(BobApplication application, string numberField, string dateField, string firstNumber, string nextNumber, string header, (int X, string Heading)[] columns, string[] names, string[][] first, string[][] next, string[][] expected, string footer = null)
 		{
 			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var normalisation = new System.Xml.XmlDocument();
@@ -51,19 +52,20 @@ namespace Enterprise.Tests
 			application.InitNormFieldManager(normalisation);
 			application.NormFieldManager.Init(rules);
 			var repo = new LocalRepo();
-			Extract(application, repo, "request1", header + firstNumber + " Date: 20.11.2026", columns, first);
+			Extract(application, repo, "request1", header + firstNumber + " Date: 20.11.2026", footer, columns, first);
 			application.Learn(repo, "profile", "session", "request1", new BobCloudResult(new BobResult[] {
 				new BobStringResult(numberField, firstNumber, 0, PlainFieldFunctionTests.Zone(100 + header.Length * 20, 100, firstNumber.Length)),
 				new BobDateResult(new BobStringResult(dateField, "20.11.2026", 0, PlainFieldFunctionTests.Zone(100 + (header.Length + firstNumber.Length + 7) * 20, 100, 10)), new System.DateTime(2026, 11, 20), "DMY"),
 				Items(columns, names, first) }, "ValidationResult"));
 
-			var result = Extract(application, repo, "request2", header + nextNumber + " Date: 02.12.2026", columns, next);
+			var result = Extract(application, repo, "request2", header + nextNumber + " Date: 02.12.2026", footer, columns, next);
 
 			BobFunction items = application.BobFunctions.Single(f => f.Name == "Items"), number = application.BobFunctions.Single(f => f.Name == numberField), date = application.BobFunctions.Single(f => f.Name == dateField);
 			Assert.Equal(expected, Rows(result.Document.BobResultDict[items], names));
 			Assert.Equal(expected, Rows(items.ReadCloudResult(result.Cloud.GetResult("Items")), names));
 			Assert.Equal(nextNumber, number.ReadCloudResult(result.Cloud.GetResult(numberField)).ToString());
 			Assert.Equal(new System.DateTime(2026, 12, 2), ((BobDateResult)date.ReadCloudResult(result.Cloud.GetResult(dateField))).DateTime);
+			return result.Document;
 		}
 
 		[Fact]
