@@ -17,7 +17,9 @@ namespace Bob {
         zh,
         th,
         cy,
-        vi
+        vi,
+        ChinaForms,
+        Inspector
     };
 
     /// <summary>

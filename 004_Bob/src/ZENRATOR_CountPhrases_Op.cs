@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using ContSelfAdapt;
-using Normalization;
 using FENVABEX;
 using System.Reflection;
 using DrabeTix.Diagnostics.Tracing;

@@ -3,21 +3,15 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
-using CaptureEngines.MagellanEngine.Connection;
 using ContSelfAdapt;
 using ZENRATOR;
 using ZENRATOR.Table;
-using ZENRATOR.IntelligentNormalization.Utilities;
 using DrabeTix.Act;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.USE;
 using ProjectBaseIEE;
 using DalmeVia.Common;
-using DalmeVia.Common.Util;
-using KnowledgeService.Runtime;
-using DalmeVia.CaptureWorkflow.CaptureRuntime.Runtime;
-using DalmeVia.CaptureWorkflow.CaptureRuntime;
 
 namespace Bob
 {
@@ -124,13 +118,13 @@ namespace Bob
 
     private TableFunction CreateTableSubFunction(NormFieldManager nfm, string name)
     {
-      TableParams tableParams = new TableParams();
+      var tableParams = new ZENRATOR.Table.TableParams();
       ColumnInfo[] columns = new ColumnInfo[]
         {
-          new ColumnInfo(BobAmountBlockResult.VatRateName, TableItemType.field, tableParams),
-          new ColumnInfo("Net", TableItemType.amount, tableParams),
-          new ColumnInfo("Vat", TableItemType.amount, tableParams),
-          new ColumnInfo("Total", TableItemType.amount, tableParams)
+          new ColumnInfo(BobAmountBlockResult.VatRateName, TableItemType.Generic, tableParams),
+          new ColumnInfo("Net", TableItemType.Amount, tableParams),
+          new ColumnInfo("Vat", TableItemType.Amount, tableParams),
+          new ColumnInfo("Total", TableItemType.Amount, tableParams)
         };
       return new TableFunction(nfm, GetTaxBlocksTableName(),
         delegate { return columns; },
@@ -332,7 +326,7 @@ namespace Bob
         // The partner classifier learns only when the phrase step and the negative-amount step did
         // not decide the recognition result.
         if (recBlock.CreditMemoDetection != BobAmountBlockResult.CreditMemoReason.Phrase &&
-            recBlock.CreditMemoDetection != BobAmountBlockResult.CreditMemoReason.NegativeAmount)
+            recBlock.CreditMemoDetection != BobAmountBlockResult.CreditMemoReason.Sign)
         {
           string partner = "";
           // A missing or empty partner result is learned as an empty string.
@@ -677,7 +671,7 @@ namespace Bob
         if (res.TotalAmount.DecimalValue < 0.0M)
         {
           negateAmounts(res);
-          res.CreditMemoDetection = BobAmountBlockResult.CreditMemoReason.NegativeAmount;
+          res.CreditMemoDetection = BobAmountBlockResult.CreditMemoReason.Sign;
           trace.WriteInfo("CreditMemo detected by negative Amounts");
         }
 
@@ -711,7 +705,7 @@ namespace Bob
           }
           else
           {
-            res.CreditMemoDetection = BobAmountBlockResult.CreditMemoReason.NotDetected;
+            res.CreditMemoDetection = BobAmountBlockResult.CreditMemoReason.None;
 
             trace.WriteFiner("CreditMemo not detected");
           }

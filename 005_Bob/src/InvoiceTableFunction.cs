@@ -1,9 +1,6 @@
 using DrabeTix.Data.Xml;
-using DrabeTix.Data.Xml.Element;
-using ExpressXmlHelperStuff.Polymorphism;
 using ProjectBaseIEE;
 using DalmeVia.Common;
-using DalmeVia.Util;
 using System;
 using System.Data;
 using System.Diagnostics.CodeAnalysis;

@@ -1,6 +1,5 @@
 namespace Bob
 {
-    using DrabeTix.Data.Common;
     using DrabeTix.Diagnostics.Tracing;
 
     // ===========================================================================

@@ -1,6 +1,5 @@
 using System;
 using CaptureEngines.MLBase.IO;
-using Normalization;
 using ProjectBaseIEE;
 using DalmeVia.Common;
 using System.Windows.Forms;

@@ -1,6 +1,4 @@
 using System;
-using IES.Interfaces;
-using IES.Model.MLBaseProxy;
 using ProjectBaseIEE;
 using System.Xml.Serialization;
 

@@ -3,13 +3,11 @@ using System;
 
 using System.Xml.Serialization;
 
-using LUPLUse;
 
 using System.Xml;
 using ProjectBaseIEE;
 using DalmeVia;
 using DalmeVia.Common;
-using DalmeVia.Extensions;
 
 namespace Bob
 {

@@ -20,5 +20,6 @@ namespace Bob
         MULTIPLEMATCH = 12,
         OK = 13,
         btFound = 14,
+        corrected_manually = 15,
     }
 }

@@ -144,44 +144,44 @@ namespace Bob
 				        CreateItemText = true,
 				        ApplyDSEEngine = true,
 				        UserFieldName = "Items" 
-			        },
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_MaterialNumber, TableItemType.text),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_PONumber, TableItemType.text),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_Quantity, TableItemType.number),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_Unit, TableItemType.unit),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_UnitPrice, TableItemType.unit_price),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_VatRate, TableItemType.number),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_VatAmount, TableItemType.amount),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_Qualifier, TableItemType.multi_index) { ItemQualifierNames = new []{ "Standard", "AdditionalCosts", "Discount" }},
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_Description, TableItemType.description),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_CA_GST_Rate, TableItemType.number),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_CA_GST, TableItemType.amount),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_CA_PST_Rate, TableItemType.number),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_CA_PST, TableItemType.amount),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_CA_HST_Rate, TableItemType.number),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_CA_HST, TableItemType.amount),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_CGST_Rate, TableItemType.number),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_CGST, TableItemType.amount),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_IGST_Rate, TableItemType.number),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_IGST, TableItemType.amount),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_SGST_Rate, TableItemType.number),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_SGST, TableItemType.amount),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_TCS_Rate, TableItemType.number),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_TCS, TableItemType.amount),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_Amount, TableItemType.amount),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_CarPlate, TableItemType.text), 
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_DriverName, TableItemType.text),
-			        new TableItemParams(BobInvoiceCloudResult.Itemname_LeasingContractNumber, TableItemType.text),
-			        new TableItemParams("FreightOrder", TableItemType.text),
-			        new TableItemParams("FreightSettlement", TableItemType.text),
-			        new TableItemParams("FreightSettlementItem", TableItemType.text),
-			        new TableItemParams("WayBill", TableItemType.text),
-			        new TableItemParams("AirWayBill", TableItemType.text),
-			        new TableItemParams("SESNumber", TableItemType.text),
-			        new TableItemParams("CountryOfOrigin", TableItemType.text),
-			        new TableItemParams("CountryOfOriginDigitalCode", TableItemType.text),
-			        new TableItemParams("CustomsDeclarationNumber", TableItemType.text),
-			        new TableItemParams("SerialNumber", TableItemType.text)
+			        }, new TableItemParams[] {
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_MaterialNumber, TableItemType.Generic),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_PONumber, TableItemType.Generic),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_Quantity, TableItemType.Generic),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_Unit, TableItemType.Unit),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_UnitPrice, TableItemType.UnitAmount),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_VatRate, TableItemType.Generic),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_VatAmount, TableItemType.Amount),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_Qualifier, TableItemType.ItemQualifier) { ItemQualifierNames = new []{ "Standard", "AdditionalCosts", "Discount" }},
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_Description, TableItemType.Description),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_CA_GST_Rate, TableItemType.Generic),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_CA_GST, TableItemType.Amount),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_CA_PST_Rate, TableItemType.Generic),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_CA_PST, TableItemType.Amount),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_CA_HST_Rate, TableItemType.Generic),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_CA_HST, TableItemType.Amount),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_CGST_Rate, TableItemType.Generic),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_CGST, TableItemType.Amount),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_IGST_Rate, TableItemType.Generic),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_IGST, TableItemType.Amount),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_SGST_Rate, TableItemType.Generic),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_SGST, TableItemType.Amount),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_TCS_Rate, TableItemType.Generic),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_IN_TCS, TableItemType.Amount),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_Amount, TableItemType.Amount),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_CarPlate, TableItemType.Generic), 
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_DriverName, TableItemType.Generic),
+			        new TableItemParams(BobInvoiceCloudResult.Itemname_LeasingContractNumber, TableItemType.Generic),
+			        new TableItemParams("FreightOrder", TableItemType.Generic),
+			        new TableItemParams("FreightSettlement", TableItemType.Generic),
+			        new TableItemParams("FreightSettlementItem", TableItemType.Generic),
+			        new TableItemParams("WayBill", TableItemType.Generic),
+			        new TableItemParams("AirWayBill", TableItemType.Generic),
+			        new TableItemParams("SESNumber", TableItemType.Generic),
+			        new TableItemParams("CountryOfOrigin", TableItemType.Generic),
+			        new TableItemParams("CountryOfOriginDigitalCode", TableItemType.Generic),
+			        new TableItemParams("CustomsDeclarationNumber", TableItemType.Generic),
+			        new TableItemParams("SerialNumber", TableItemType.Generic) }
 				),
 				recipientMatcher,
 				supplierMatcher				
@@ -363,6 +363,18 @@ namespace Bob
 		}
 
 		/// <summary>
+		/// Loads the China-Forms CDE project once; later calls give the same project.
+		/// </summary>
+		private SafeItem<IProject> InitCDE(string projFilename)
+		{
+			if (ChinaFormsProject == null)
+			{
+				ChinaFormsProject = new SafeItem<IProject>(ApplicationManager.Application.LoadProject(projFilename));
+			}
+			return ChinaFormsProject;
+		}
+
+		/// <summary>
 		/// Überschreiben der Ergebnisse mit China-Forms-Implementierungen
 		/// </summary>
 		/// <returns></returns>
@@ -388,7 +400,7 @@ namespace Bob
 						if (firstPage)
 						{
 							// Plausibilisierung anhand erster Seite
-							var recoResult = (IRecoResult)drabetixResult.Index.get_Descendant("!InvoiceCode");
+							var recoResult = (IRecoResult)drabetixResult.Index["!InvoiceCode"];
 							string invCode = "";
 							if (recoResult != null && (recoResult.ResultValue != ""))
 							{
@@ -485,7 +497,7 @@ namespace Bob
 		/// <returns></returns>
 		private bool ChinaFormsLinkToOtherFields22(IDrabeTixResult drabetixResult, IRecoResult recoResultInvCode)
 		{
-			var recoResult = (IRecoResult)drabetixResult.Index.get_Descendant("!InvoiceNumber");
+			var recoResult = (IRecoResult)drabetixResult.Index["!InvoiceNumber"];
 			if (recoResult != null && (recoResult.ResultValue != ""))
 			{
 				// For category 22 the InvoiceNumber must not lie above the code and must not start
@@ -496,7 +508,7 @@ namespace Bob
 				}
 			}
 
-			recoResult = (IRecoResult)drabetixResult.Index.get_Descendant("!InvoiceDate");
+			recoResult = (IRecoResult)drabetixResult.Index["!InvoiceDate"];
 			if (recoResult != null && (recoResult.ResultValue != ""))
 			{
 				// The InvoiceDate must not start to the right of the InvoiceCode.
@@ -517,7 +529,7 @@ namespace Bob
 		/// <returns></returns>
 		private bool ChinaFormsLinkToOtherFields(IDrabeTixResult drabetixResult, IRecoResult recoResultInvCode)
 		{
-			var recoResult = (IRecoResult)drabetixResult.Index.get_Descendant("!InvoiceNumber");
+			var recoResult = (IRecoResult)drabetixResult.Index["!InvoiceNumber"];
 			if (recoResult != null && (recoResult.ResultValue != ""))
 			{
 				// Invoice Code links von  Invoice Number
@@ -527,8 +539,8 @@ namespace Bob
 				}
 			}
 
-			var recoResultVendorTaxNo = (IRecoResult)drabetixResult.Index.get_Descendant("!SecureVendorTaxNumber");
-			var recoResultRecipientTaxNo = (IRecoResult)drabetixResult.Index.get_Descendant("!SecureRecipientTaxNumber");
+			var recoResultVendorTaxNo = (IRecoResult)drabetixResult.Index["!SecureVendorTaxNumber"];
+			var recoResultRecipientTaxNo = (IRecoResult)drabetixResult.Index["!SecureRecipientTaxNumber"];
 			// At least one of the two tax numbers has to be found; with neither the form is
 			// rejected.
 			if ((recoResultVendorTaxNo == null || recoResultVendorTaxNo.ResultValue == "") && (recoResultRecipientTaxNo == null || recoResultRecipientTaxNo.ResultValue == ""))
@@ -597,7 +609,7 @@ namespace Bob
 		/// <returns>Anzahl Zeilen im CDE-Table-Ergebnis</returns>
 		private uint ChinaFormsDetermineCDERowCnt(IDrabeTixResult drabetixResult)
 		{
-			var recoResult = (IRecoResult)drabetixResult.Index.get_Descendant("!Items");
+			var recoResult = (IRecoResult)drabetixResult.Index["!Items"];
 			if (recoResult != null)
 			{
 				recoResult = this.ChinaFormsGettingRealCDEField(recoResult);
@@ -675,7 +687,7 @@ namespace Bob
 			{
 				if (fieldsToChange.Contains(function.Name))
 				{
-					var recoResult = (IRecoResult)drabetixResult.Index.get_Descendant("!" + function.Name);
+					var recoResult = (IRecoResult)drabetixResult.Index["!" + function.Name];
 
 					if (function.Name == "InvoiceDate")
 					{
@@ -712,7 +724,7 @@ namespace Bob
 
 						BobStringResult bobResult = new BobStringResult(function.Name);
 
-						recoResult = (IRecoResult)drabetixResult.Index.get_Descendant("!InvoiceSecretCode");
+						recoResult = (IRecoResult)drabetixResult.Index["!InvoiceSecretCode"];
 						if (recoResult != null && (recoResult.ResultValue != ""))
 						{
 							int size;
@@ -862,7 +874,7 @@ namespace Bob
 						BobStringResult bobResult = new BobStringResult(function.Name);
 						// TaxInvoice takes the ChinaQRCode content, which post-processing splits
 						// and then removes from the results.
-						recoResult = (IRecoResult)drabetixResult.Index.get_Descendant("!ChinaQRCode");
+						recoResult = (IRecoResult)drabetixResult.Index["!ChinaQRCode"];
 						if (recoResult != null && (recoResult.ResultValue != ""))
 						{
 							bobResult = new BobStringResult(function.Name, recoResult.ResultValue, pageNumber, recoResult.ResultZoneOnRecoImage) { OcrQuality = recoResult.ResultConfidence };
@@ -957,7 +969,7 @@ namespace Bob
 				if (function.Name == "Items" && results.ContainsKey(function) && this.ChinaFormsDetermineCDERowCnt(drabetixResult) >= 1)
 				{
 					results.Remove(function);
-					IRecoResult recoResult = (IRecoResult)drabetixResult.Index.get_Descendant("!" + function.Name);
+					IRecoResult recoResult = (IRecoResult)drabetixResult.Index["!" + function.Name];
 					results.Add(function, this.ChinaFormsFillTable(recoResult, function.Name, pageNumber));
 				}
 			}
@@ -1547,7 +1559,7 @@ namespace Bob
 				InvoiceTableFunction invoiceTableFunction = (InvoiceTableFunction)this.BobFunctions.Single(x => x.Name == "Items");
 
 				// First search the amount columns for all values which must not be negative
-				var amountColumns = invoiceTableFunction.ColumnParams.Where(x => x.Type == TableItemType.amount | x.Type == TableItemType.unit_price).Select(y => y.ColumnName).ToArray();
+				var amountColumns = invoiceTableFunction.ColumnParams.Where(x => x.Type == TableItemType.Amount | x.Type == TableItemType.UnitAmount).Select(y => y.ColumnName).ToArray();
 
 				foreach (var tableRow in ((BobTableResult)bobDoc.BobResultDict.Values.Single(x => x.Name == "Items")).Items)
 				{

@@ -2,7 +2,7 @@ using DalmeVia;
 using DalmeVia.Common;
 using System;
 
-namespace Melvazo
+namespace Bob
 {
     /// <summary>
     /// Gets value 'X' if Tax Invoice 
@@ -25,16 +25,16 @@ namespace Melvazo
         {
             // Missing parameters, or parameters of another type, are replaced with defaults so
             // later TaxInvoiceParams use holds.
-            if (MelvazoFunctionParams as TaxInvoiceParams == null)
+            if (BobFunctionParams as TaxInvoiceParams == null)
             {
-                MelvazoFunctionParams = new TaxInvoiceParams();
+                BobFunctionParams = new TaxInvoiceParams();
             }
         }
 
         protected override void DefineTypes()
         {
             Parameters = typeof(TaxInvoiceParams);
-            ResultType = typeof(MelvazoStringResult);
+            ResultType = typeof(BobStringResult);
         }
 
         protected override void DefineUI()
@@ -43,11 +43,11 @@ namespace Melvazo
             DisplayName = "TaxInvoice";
         }
 
-        public override MelvazoResult WorkDocument(ApplicationData applicationData, ProjectBaseIEE.UsedPages usedPages, string[] cultures, string parentname)
+        public override BobResult WorkDocument(ApplicationData applicationData, ProjectBaseIEE.UsedPages usedPages, string[] cultures, string parentname)
         {
             // This cast throws if the base returns any other result type, so ResultType must stay
             // MelvazoStringResult.
-            MelvazoStringResult result = (MelvazoStringResult)base.WorkDocument(applicationData, usedPages, cultures, parentname);
+            BobStringResult result = (BobStringResult)base.WorkDocument(applicationData, usedPages, cultures, parentname);
             // A null result is returned as is. Any non-empty value, whatever its text, becomes
             // "X", while an empty or null value stays unchanged.
             if (result != null)
