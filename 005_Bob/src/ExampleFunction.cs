@@ -3,8 +3,6 @@ using System.Xml.Serialization;
 using System.Xml;
 
 
-using CaptureEngines.FulltextEngine;
-using CaptureEngines.MLBase;
 using DalmeVia.Common;
 using ProjectBaseIEE;
 using DrabeTix.Diagnostics.Tracing;

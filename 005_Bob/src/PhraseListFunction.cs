@@ -2,11 +2,8 @@ using System;
 using DrabeTix.Diagnostics.Tracing;
 using ProjectBaseIEE;
 using DalmeVia.Common;
-using DalmeVia.Common.Interfaces;
 using System.Xml;
 using ContSelfAdapt;
-using ContSelfAdapt.ZENRATORProcessing;
-using ContSelfAdapt.ZENRATORBase.Static;
 using System.Linq;
 
 
