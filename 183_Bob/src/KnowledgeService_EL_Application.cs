@@ -71,7 +71,7 @@ namespace Bob
 
       // The entity linker always works on all pages, whatever page settings the base application
       // has.
-      BobResult entityLinkerResult = entityLinkerFunc.WorkDocument(applicationData, ProjectBaseIEE.UsedPages.All(), this.Cultures);
+      BobResult entityLinkerResult = entityLinkerFunc.WorkDocument(applicationData, ProjectBaseIEE.UsedPages.All(), this.Cultures, null);
       results.Add(entityLinkerFunc, entityLinkerResult);
 
       swallWork.Stop();
