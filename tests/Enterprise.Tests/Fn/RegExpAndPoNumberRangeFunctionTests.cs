@@ -1,11 +1,8 @@
 using System;
 using System.Drawing;
-using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Security.Cryptography;
 using System.Xml;
-using System.Xml.Linq;
 using Bob;
 using DalmeVia.Common;
 using Repository;
@@ -16,51 +13,6 @@ namespace Enterprise.Tests
 	public class RegExpAndPoNumberRangeFunctionTests
 	{
 		const int CharWidth = 20, LineHeight = 30;
-
-		/// <summary>
-		/// A page image and, in the recognition server's cache, its words: one line of text at each
-		/// given height (x 100, characters 20 pixels wide).
-		/// </summary>
-		static byte[] Page(string dseCacheDir, params string[] lines)
-		{
-			byte[] image;
-			using (var sheet = new Bitmap(1700, 1200))
-			using (Graphics g = Graphics.FromImage(sheet))
-			using (var stream = new MemoryStream())
-			{
-				g.Clear(Color.White);
-				g.DrawString(string.Join("\n", lines), new Font(FontFamily.GenericMonospace, 10), Brushes.Black, 10, 10);
-				sheet.Save(stream, ImageFormat.Tiff);
-				image = stream.ToArray();
-			}
-			var characterDetails = new XElement("characterdetails");
-			for (int l = 0; l < lines.Length; l++)
-			{
-				int x = 100, y = 100 + 50 * l;
-				var line = new XElement("line", Box(x, y, lines[l].Length));
-				foreach (string word in lines[l].Split(' '))
-				{
-					line.Add(new XElement("geoword", Box(x, y, word.Length),
-						new XElement("logword", word.Select((c, i) => new XElement("char", Box(x + i * CharWidth, y, 1), new XElement("choices", "1 " + c + " 100"))))));
-					x += (word.Length + 1) * CharWidth;
-				}
-				characterDetails.Add(line);
-			}
-			var result = new XElement("drabetix", new XElement("result",
-				new XElement("image", new XElement("box", "0 0 1700 1200"), new XElement("resolution", new XElement("x", "1"), new XElement("y", "1")),
-					new XElement("transform", new XElement("offset", new XElement("x", "0"), new XElement("y", "0")),
-						new XElement("stepx", new XElement("x", "1"), new XElement("y", "0")), new XElement("stepy", new XElement("x", "0"), new XElement("y", "1")))),
-				new XElement("index"),
-				new XElement("belravel", new XElement("ocr", new XElement("value", string.Join("\n", lines)), characterDetails))));
-			using (var md5 = MD5.Create())
-				result.Save(Path.Combine(dseCacheDir, BitConverter.ToString(md5.ComputeHash(image)).Replace("-", "") + ".xml"));
-			return image;
-		}
-
-		static XElement Box(int x, int y, int chars)
-		{
-			return new XElement("box", x + " " + y + " " + chars * CharWidth + " " + LineHeight);
-		}
 
 		/// <summary>
 		/// Runs the function through the application as the extraction service sets it up: its
@@ -80,7 +32,7 @@ namespace Enterprise.Tests
 			application.Configure(profile);
 			var document = new XmlDocument();
 			document.LoadXml("<extract><custom_operator_set>" + documentParameters + "</custom_operator_set></extract>");
-			var input = new IXRARIX.Base.Content { Name = "page", FileName = "page.tif", MimeType = "image/tiff", BinaryData = Page(dir, lines) };
+			var input = new IXRARIX.Base.Content { Name = "page", FileName = "page.tif", MimeType = "image/tiff", BinaryData = PlainFieldFunctionTests.Page(dir, lines.Select((text, l) => (100, 100 + 50 * l, text)).ToArray()) };
 
 			BobRuntimeDocument extracted = application.Extract("Invoice", new[] { input }, new LocalRepo(), "profile", "session", "request", dir, dir, dir, null, document, false);
 
