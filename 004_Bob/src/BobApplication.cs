@@ -23,6 +23,7 @@ using System.Reflection;
 using System.Data.Common;
 using RsoApi;
 using Repository;
+using Table = DrabeTix.Data.Xml.Table;
 
 #endregion
 

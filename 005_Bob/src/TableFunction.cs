@@ -20,6 +20,7 @@ using IXRARIX.Base;
 using DalmeVia.Common;
 using Rectangle = System.Drawing.Rectangle;
 using Source = DrabeTix.Data.Xml.Source;
+using Table = DrabeTix.Data.Xml.Table;
 
 namespace Bob
 {

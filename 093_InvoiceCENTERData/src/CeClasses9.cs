@@ -11,6 +11,7 @@ using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema;
 using DrabeTix.Diagnostics.Tracing;
 using DalmeVia.Common;
+using Table = DrabeTix.Data.Xml.Table;
 
 // versions für CE
 

@@ -259,10 +259,10 @@ namespace DalmeVia.Common
 		}
 		private void Transform(IField inField, NormActionPoint actionpoint, ListDictionary fldArg, bool setStateEmpty)
 		{
-			if (inField is Table) // iterate over all table fields
+			if (inField is DrabeTix.Data.Xml.Table) // iterate over all table fields
 			{
 				string tableName = inField.Name;
-				foreach (TableRow tr in ((Table)inField).Rows)
+				foreach (TableRow tr in ((DrabeTix.Data.Xml.Table)inField).Rows)
 				{
 					foreach (IField fld in tr.Fields) Transform(fld, tableName, actionpoint, fldArg, setStateEmpty);
 				}
@@ -430,7 +430,7 @@ namespace DalmeVia.Common
 											}
 											if(doc != null)
 											{
-												Table table = doc.Fields[((FieldSequenceCheckColumnSum)paramSubSec).TableName] as Table;
+												DrabeTix.Data.Xml.Table table = doc.Fields[((FieldSequenceCheckColumnSum)paramSubSec).TableName] as DrabeTix.Data.Xml.Table;
 												if (table != null) sumStatus = checksumcolumn(inField, table, clmnName, orgValue, ((FieldSequenceCheckColumnSum)paramSubSec).Tolerance);
 											}
 											inField.State = sumStatus ? DataState.Empty : DataState.Changed;
@@ -740,9 +740,9 @@ namespace DalmeVia.Common
 											// A row index limits table references in the formula
 											// to that one row; -1 sums the column over all rows.
 											if (fldArg.Contains("rowindex")) rowindex = (int)fldArg["rowindex"];
-											else if (inField.ParentNode != null && inField.ParentNode.ParentNode != null && inField.ParentNode.ParentNode is Table)
+											else if (inField.ParentNode != null && inField.ParentNode.ParentNode != null && inField.ParentNode.ParentNode is DrabeTix.Data.Xml.Table)
 											{
-												Table table = inField.ParentNode.ParentNode as Table;
+												DrabeTix.Data.Xml.Table table = inField.ParentNode.ParentNode as DrabeTix.Data.Xml.Table;
 												TableRow row = inField.ParentNode as TableRow;
 												rowindex = table.Rows.IndexOf(row);
 											}
@@ -789,7 +789,7 @@ namespace DalmeVia.Common
 			ListDictionary fieldArguments = new ListDictionary();
 			Transform(inField, "", actionpoint, fieldArguments);
 		}
-		public static bool checksumcolumn(IField field, Table table, string column, string formatCulture, decimal tol)
+		public static bool checksumcolumn(IField field, DrabeTix.Data.Xml.Table table, string column, string formatCulture, decimal tol)
 		{
 			bool state = false;
 			decimal columnsum = default(decimal);
@@ -1314,7 +1314,7 @@ namespace DalmeVia.Common
 						condition = decimal.TryParse(f.Value, NumberStyles.Any, culture, out result);
 						break;
 					case 2:
-						Table table = (Table)f;
+						DrabeTix.Data.Xml.Table table = (DrabeTix.Data.Xml.Table)f;
 						int it = 0;
 						if (rowindex >= 0) it = rowindex;
 						for (int i = it; i < table.Rows.Count; i++)

@@ -18,7 +18,9 @@ namespace DalmeVia.Common
         Email,
         Sap,
         None,
-        Profile
+        Profile,
+        Database,
+        SapModernPrint
     }
 
     /// <summary>

@@ -18,6 +18,10 @@ namespace DalmeVia.Common
 		/// <summary>
 		/// Neither Read nor Write applies.
 		/// </summary>
-		None
+		None,
+		/// <summary>
+		/// A data source whose fields the project defines (SapDataSource).
+		/// </summary>
+		Fields
 	}
 }

@@ -13,6 +13,7 @@ using System.Xml;
 using System.IO;
 using System.Data;
 using DalmeVia.Common;
+using Table = DrabeTix.Data.Xml.Table;
 using System.Data.SqlClient;
 namespace InvoiceCENTER.Data
 {

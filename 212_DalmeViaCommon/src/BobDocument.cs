@@ -4,9 +4,6 @@ using Bob;
 using System.Linq;
 using System.Xml.Serialization;
 using System.Reflection;
-using DalmeVia.Functions.Banking;
-using DalmeVia.Functions;
-using DrabeTix.Ide.Project;
 
 namespace DalmeVia.Common
 {

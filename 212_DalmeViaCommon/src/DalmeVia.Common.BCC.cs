@@ -4,24 +4,15 @@ using System.Data.SqlClient;
 using System.IO;
 using System.Xml.Serialization;
 using DrabeTix.Act;
-using DrabeTix.Act.Activity;
 using DrabeTix.Art;
-using DrabeTix.Art.ArtWarnings;
-using DrabeTix.Data.XML.Schema;
-using DrabeTix.Data.XML.SAP.Schema;
-using DrabeTix.Data.XML.Schema.Design;
 using DrabeTix.Data.Xml.Norm;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.Modules.Art;
 using DrabeTix.Runtime;
 using DrabeTix.Runtime.Base;
 using DrabeTix.Runtime.Configuration;
 using DrabeTix.Runtime.Link;
-using DrabeTix.Runtime.Project;
-using DrabeTix.Runtime.Resources;
-using DrabeTix.Runtime.Scripting;
 using DrabeTix.SnapMatch.Engine;
-using DalmeVia.Common.BCC.Properties;
+using ProjectBaseBCC;
 
 
 namespace DalmeVia.Common

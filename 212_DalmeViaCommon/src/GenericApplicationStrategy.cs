@@ -1,7 +1,6 @@
-using DrabeTix.Kernel;
+using ProjectBaseBCC;
 using DrabeTix.Runtime;
 using DrabeTix.Data.Xml;
-using DrabeTix.Data.FileServices;
 using DalmeVia.Common.Properties;
 using Microsoft.Win32;
 using System.Xml.XPath;
@@ -69,7 +68,10 @@ namespace DalmeVia.Common
         {
             // Repositories go first, then the project's database sources, and the base cleanup
             // runs last.
+            // PROJECT_IMPORT_EXPORT is not defined: the project's ART/ACT repositories stay out of the build (see the csproj).
+#if PROJECT_IMPORT_EXPORT
             project.DeleteArtAndActRepositories();
+#endif
             DeleteDatabases(project.Descriptor, SourceType.Database);
 
             base.Delete(project);

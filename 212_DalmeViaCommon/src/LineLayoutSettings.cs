@@ -1,7 +1,4 @@
 using DrabeTix.Runtime.Base;
-using DrabeTix.Runtime.Design.Attributes;
-using DrabeTix.Runtime.Design.Common;
-using DrabeTix.Runtime.Interfaces;
 using System;
 using System.Xml.Serialization;
 

@@ -1,7 +1,6 @@
 namespace DalmeVia.Common
 {
     using DrabeTix.Diagnostics.Tracing;
-    using DrabeTix.IO;
     using DrabeTix.Runtime.Base;
     using DrabeTix.Runtime.Link;
     using System;

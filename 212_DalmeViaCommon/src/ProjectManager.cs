@@ -19,6 +19,7 @@ using Bob;
 using System.Threading;
 using DrabeTix.Runtime.Link;
 using DrabeTix.Runtime.Link.Connectors.SAP;
+using ProjectBaseBCC;
 
 namespace DalmeVia.Common
 {
@@ -231,10 +232,13 @@ namespace DalmeVia.Common
         strategy.Execute(descriptor.Project);
         onProgress(10);
         descriptor.Project.ApplicationStrategy = strategy;
+        // INVOICE_STRATEGIES is not defined: InvoiceApplicationStrategy and InvoiceDocumentTypeStrategy stay out of the build (see the csproj).
+#if INVOICE_STRATEGIES
         if (strategy is InvoiceApplicationStrategy)
         {
           string country = ((InvoiceDocumentTypeStrategy)descriptor.Project.OutputChannels[0].Strategy).Country.CountryCulture;
         }
+#endif
 
         onProgress(10);
         descriptor.Project.Save();
@@ -342,7 +346,9 @@ namespace DalmeVia.Common
     {
       get; set;
     }
+#if INVOICE_STRATEGIES
     public InvoiceApplicationStrategy TempInvoiceApplicationStrategy { get; set; }
+#endif
 
     public static bool InitUserRole { get => initUserRole ; set => initUserRole = value; }
     #endregion
@@ -601,7 +607,7 @@ namespace DalmeVia.Common
 
           bab.outputChannel.Strategy.DisplayCulture = profiledata.DisplayCulture.Name;
           proj.ApplicationStrategy = bab;
-          bab.ApplicationType = DrabeTix.Runtime.Base.ApplicationType.Cloud;
+          bab.ApplicationType = DrabeTix.Runtime.Base.ApplicationType.cloud;
           proj.CloudProfiledata = profiledata;
           if (proj.OutputChannels.Count == 0)
           {
@@ -912,7 +918,10 @@ namespace DalmeVia.Common
       tempDir = null;
       if (this.Role != Role.Unattended)
       {
+        // PROJECT_IMPORT_EXPORT is not defined: ImportExport, DBImExport, IXRARIX.Runtime (185) and the ART/ACT repository transfer of the project stay out of the build (see the csproj).
+#if PROJECT_IMPORT_EXPORT
         tempDir = ImportExport.UnpackProfile(file);
+#endif
       }
     }
 
@@ -941,7 +950,9 @@ namespace DalmeVia.Common
         _application_name = Path.GetFileNameWithoutExtension(file);
       }
 
+#if INVOICE_STRATEGIES
       this.TempInvoiceApplicationStrategy = null;
+#endif
 
       ProjectDescriptor _free_project = project;
       // If project is null find free project or existing project slot
@@ -967,16 +978,20 @@ namespace DalmeVia.Common
           }
           else
           {
+#if INVOICE_STRATEGIES
             var strategy = _free_project.Project.ApplicationStrategy as InvoiceApplicationStrategy;
+#endif
             // The keep flags must be set before Clear, because Clear reads them to decide which
             // data survives. Hotspots are always kept here, and the flag is reset on the
             // application strategy afterwards.
             _free_project.Project.ApplicationStrategy.KeepHotspots = true;
+#if INVOICE_STRATEGIES
             if (strategy != null)
             {
               strategy.KeepTrainingData = componentsToKeep.TrainingData;
               strategy.KeepDownloadData = componentsToKeep.DownloadedDBs;
             }
+#endif
             var bobStrategy = _free_project.Project.ApplicationStrategy as BobApplicationBase;
             if (bobStrategy != null)
             {
@@ -1004,7 +1019,11 @@ namespace DalmeVia.Common
         progressDelegate(20);
       }
 
+#if PROJECT_IMPORT_EXPORT
       ProjectInfo info = ImportExport.ReadProjectInfo(projectFiles);
+#else
+      ProjectInfo info = null;
+#endif
 
       // Copy files if not User mode
       if (this.Role != Role.Unattended)
@@ -1155,6 +1174,7 @@ namespace DalmeVia.Common
           trace.WriteFinest("Import: Configure environment");
           try
           {
+#if INVOICE_STRATEGIES
               InvoiceApplicationStrategy invapp = _free_prj.ApplicationStrategy as InvoiceApplicationStrategy;
               if (invapp != null)
               {
@@ -1177,6 +1197,7 @@ namespace DalmeVia.Common
                   invapp.KeepTrainingData = componentsToKeep.TrainingData;
                   invapp.KeepDownloadData = componentsToKeep.DownloadedDBs;
               }
+#endif
               
               _free_prj.ApplicationStrategy.ConfigureEnvironment(_free_prj);
           }
@@ -1222,7 +1243,9 @@ namespace DalmeVia.Common
         try
         {
           // Save project and generate it (as file)
+#if PROJECT_IMPORT_EXPORT
           _free_project.Project.Save(false, false);
+#endif
         }
         catch (Exception ex)
         {
@@ -1278,8 +1301,10 @@ namespace DalmeVia.Common
           //Get application
           BobApplicationBase app = Activator.CreateInstance(plugin, new object[] { _language, false }) as BobApplicationBase;
           BobApplication ba = app.documentType.BobApplication;
+#if PROJECT_IMPORT_EXPORT
           IXRARIX.Runtime.IESConfiguration c = new IXRARIX.Runtime.IESConfiguration();
           c.CustomizeApplication(doc, null, ba);
+#endif
           return app;
         }
       }
@@ -1381,6 +1406,7 @@ namespace DalmeVia.Common
               progressDelegate(50);
           }
 
+#if PROJECT_IMPORT_EXPORT
           // Import training data
           if (components.TrainingData == true)
           {
@@ -1389,6 +1415,7 @@ namespace DalmeVia.Common
               descriptor.Project.ImportActRepositories(backupFolder);
               trace.WriteFinest("Import: all ACT repositories imported.");
           }
+#endif
 
           // Import feedback data
           if (components.FeedbackData == true)
@@ -1448,7 +1475,9 @@ namespace DalmeVia.Common
         {
 
           string filePath = Path.Combine(backupFolder, table.Name.Replace(project.Id + "_", "") + ".csv");
+#if PROJECT_IMPORT_EXPORT
           DBImExport.exportToCSVfile(Instance.DatabaseConnection.SqlConnection, table.Name, filePath);
+#endif
           trace.WriteFinest("exportRdaDbTables: " + Path.GetFileName(filePath) + " exported!");
         }
         else
@@ -1476,7 +1505,9 @@ namespace DalmeVia.Common
           string[] fileList = Directory.GetFiles(backupFolder, searchPattern);
           if (fileList.Length > 0)
           {
+#if PROJECT_IMPORT_EXPORT
             DBImExport.importFromCSV(Instance.DatabaseConnection, table.Name, fileList[0]);
+#endif
             trace.WriteFinest("importRdaDbTables: file " + Path.GetFileName(fileList[0]) + " imported!");
           }
           else if (table.Export == true)
@@ -1519,7 +1550,11 @@ namespace DalmeVia.Common
     }
     public bool LearningDataExist(ProjectDescriptor projectDescriptor)
     {
+#if PROJECT_IMPORT_EXPORT
       return projectDescriptor.Project.LearningDataExist();
+#else
+      throw new NotSupportedException("The project's learning data stays out of the build.");
+#endif
     }
 
     public bool FeedbackDataExist(ProjectDescriptor projectDescriptor)
@@ -1551,11 +1586,13 @@ namespace DalmeVia.Common
 
       Project prj = projectDescriptor.Project;
 
+#if INVOICE_STRATEGIES
       InvoiceApplicationStrategy invStrategy = prj.ApplicationStrategy as InvoiceApplicationStrategy;
       if (invStrategy != null)
       {
         invStrategy.UpdateDescriptorFromHotSpots(projectDescriptor);
       }	  
+#endif
 
       // Write project info file
       trace.WriteFinest("Write ProjectInfo file");
@@ -1589,6 +1626,7 @@ namespace DalmeVia.Common
       trace.WriteFinest("Export: Download tables exported.");
 
 
+#if PROJECT_IMPORT_EXPORT
       if (components.TrainingData == true)
       {
         if (prj.CheckIfARTDatabaseHasData() == true)
@@ -1602,6 +1640,7 @@ namespace DalmeVia.Common
           trace.WriteFinest("Export: all ACT repositories exported.");
         }
       }
+#endif
       if (components.FeedbackData == true)
       {
         if (prj.FeedbackDataExist() == true)

@@ -37,7 +37,7 @@ namespace DalmeVia.Common
             this.settings.TextSettings.FileSpecification = text;
             this.settings.TextSettings.WriteFieldNames =
                 DrabeTix.Modules.FileWriter.TextWriterFieldNames
-                    .FieldNamesInFirstRow;
+                    .ColumnHeaders;
 
             this.settings.PdfSettings.Enabled = true;
             this.settings.PdfSettings.FileSpecification = pdf;

@@ -5,6 +5,6 @@ namespace DalmeVia.Common
     /// </summary>
     public enum SourceType
     {
-        Database, CSV
+        Database, CSV, ISAM
     }
 }

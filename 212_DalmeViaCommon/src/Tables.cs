@@ -4,38 +4,13 @@ using System.Windows.Forms;
 using System.Net.Mime;
 using System.IO;
 using System.Xml.Serialization;
-using ActAddressing;
 using ProjectBaseIEE;
-using DalmeVia.UI;
-using DrabeTix.Act.Design;
 using DrabeTix.Act.Engine;
-using DrabeTix.ActAddressing;
 using DrabeTix.Data.Xml;
-using DrabeTix.Design.Xml;
-using DrabeTix.Base;
-using DrabeTix.Design;
-using DrabeTix.Design.Resources;
-using DrabeTix.Design.Xml.ExtentMappings;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.Modules.Art;
-using DrabeTix.Modules.Art.Design.Conditions;
-using DrabeTix.Modules.Art.Design.Queries;
-using DrabeTix.Modules.Designs.Common;
 using DrabeTix.Runtime;
 using DrabeTix.Runtime.Configuration;
-using DrabeTix.Runtime.DocManipulation;
-using DrabeTix.Runtime.DocManipulation.Search;
-using DrabeTix.Stream;
-using FileCollection = DrabeTix.Design.FileCollection;
-using IStream = DrabeTix.Stream.IStream;
-using Task = DrabeTix.Ide.WizardControl.Task;
 using Thread = System.Threading.Thread;
-using DrabeTix.Cluster.Gui;
-using IES5.Library.XML;
-using DalmeVia.UI.Indexing;
-using DalmeVia.Act.IntelligentRouting;
-using ACTWorkFlow = DrabeTix.Act.Design.Workflows;
-using DalmeVia.Act.StampControl;
 
 namespace DalmeVia.Common
 {

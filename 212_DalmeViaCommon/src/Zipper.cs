@@ -3,6 +3,7 @@ using System.IO;
 using System.Collections.Generic;
 using Ionic.Zip;
 using Ionic.Zlib;
+using DrabeTix.Runtime.Link;
 
 // BOB: CATEGORIE OTHR
 

@@ -1,0 +1,79 @@
+using System;
+using System.Xml.Serialization;
+using DrabeTix.Runtime.Base;
+using DrabeTix.Runtime.Link;
+using ProjectBaseBCC;
+
+namespace DalmeVia.Common
+{
+	/// <summary>
+	/// What a project is made for (invoices of a country, generic documents, an extraction
+	/// application): it sets up the project's output channels and environment when the project is
+	/// created or imported, and removes what it set up when the project is deleted.
+	/// </summary>
+	[Serializable]
+	public abstract class BaseApplicationStrategy
+	{
+		protected string name = string.Empty;
+		protected string id = string.Empty;
+
+		public string Name { get { return name; } set { name = value; } }
+		public string Id { get { return id; } set { id = value; } }
+
+		public ApplicationType ApplicationType { get; set; } = ApplicationType.bob;
+
+		/// <summary>
+		/// ICC applications keep their norm fields in Recognition\Invoice\extraction\configuration.xml
+		/// instead of the first output channel.
+		/// </summary>
+		public bool ICCApplication { get; set; }
+
+		public virtual ClassificationProperties ClassificationProperties { get; set; } = new ClassificationProperties();
+
+		public SeparationProperties SeparationProperties { get; set; } = new SeparationProperties();
+
+		[XmlIgnore]
+		public bool KeepHotspots { get; set; }
+
+		public LinkConfiguration ExtractionLinkConfiguration { get; set; }
+		public LinkConfiguration DownloadLinkConfiguration { get; set; }
+
+		/// <summary>
+		/// Fills the new project: its language, output channels and environment. The strategies
+		/// do this themselves and call the base first.
+		/// </summary>
+		public virtual void Execute(Project project)
+		{
+		}
+
+		/// <summary>
+		/// Sets up what the project needs outside its own file (folders, hot spots...). The
+		/// strategies do this themselves and call the base first.
+		/// </summary>
+		public virtual void ConfigureEnvironment(Project project)
+		{
+		}
+
+		/// <summary>
+		/// Removes the project's files; subclasses remove their own data first.
+		/// </summary>
+		public virtual void Delete(Project project)
+		{
+			project.Descriptor.ClearFiles();
+		}
+
+		/// <summary>
+		/// Drops the project's tables of the given source from the project database.
+		/// </summary>
+		public void DeleteDatabases(ProjectDescriptor descriptor, SourceType source)
+		{
+			foreach (Table table in descriptor.Project.Tables)
+			{
+				if (table.Source == source)
+				{
+					ProjectManager.Instance.DatabaseManager.DeleteTable(table.Name);
+				}
+			}
+		}
+	}
+}

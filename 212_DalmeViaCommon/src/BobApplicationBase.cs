@@ -1,0 +1,66 @@
+using System;
+using System.Data;
+using System.Xml.Serialization;
+using Bob;
+using DrabeTix.Data.Xml.Norm;
+using ProjectBaseBCC;
+
+namespace DalmeVia.Common
+{
+	/// <summary>
+	/// An extraction application as a project strategy: its document type, the output channel
+	/// its functions fill, and what an imported cloud profile customises. The application plug-ins
+	/// (BCC, ad hoc, generic...) derive from it; the plug-in manager finds them by this name.
+	/// </summary>
+	[Serializable]
+	public abstract class BobApplicationBase : BaseApplicationStrategy
+	{
+		protected BobApplicationBase(bool cloud)
+		{
+			if (cloud)
+			{
+				ApplicationType = DrabeTix.Runtime.Base.ApplicationType.cloud;
+			}
+		}
+
+		[XmlIgnore]
+		public OutputChannel outputChannel;
+
+		[XmlIgnore]
+		public BobDocument documentType;
+
+		public string OutputChannelName { get; set; }
+
+		public string ApplicationName { get { return GetType().Name; } }
+
+		public virtual string ApplicationLabel { get { return ApplicationName; } }
+
+		public bool isImageZipped { get; set; }
+		public bool isFulltextZipped { get; set; }
+		public bool isResultZipped { get; set; }
+
+		/// <summary>
+		/// Keeps the learned (ZENRATOR) data when the project is cleared or deleted.
+		/// </summary>
+		[XmlIgnore]
+		public bool KeepZENRATORData { get; set; }
+
+		public abstract void Configure();
+
+		public abstract OutputGroup[] GetBobFunctions();
+
+		public abstract NormFieldManager GetNormFieldManager();
+
+		public abstract object GetIEEApplication();
+
+		public abstract void SetDocumentProperties();
+
+		public abstract void CopyAdhocFunctions(BobApplicationBase source);
+
+		public abstract void CustomizeApplicationValidation(DataTable settings, DataTable fields, DataTable custom, int stepnum, int lastnum);
+
+		public abstract void SetValidationProperties(OutputField outputgroup, bool notnull, int taborder, bool visibility, ControlType controltype);
+
+		public abstract void Compatibility(int oldProjectVersion, int newProjectVersion, OutputChannel channel);
+	}
+}
