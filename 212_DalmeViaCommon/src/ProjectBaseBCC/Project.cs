@@ -7,6 +7,7 @@ using System.Text;
 using DalmeVia.Common;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime.Base;
+using DrabeTix.Runtime.ScriptingHost;
 
 namespace ProjectBaseBCC
 {
@@ -20,6 +21,8 @@ namespace ProjectBaseBCC
 		private static ITrace trace = TraceManager.GetTracer(typeof(Project));
 
 		private ProjectData data;
+
+		private ScriptingManager scriptingManager;
 
 		/// <summary>
 		/// Reads the project file of the descriptor, from its imported files when it has them,
@@ -46,6 +49,15 @@ namespace ProjectBaseBCC
 				data.Tables = new Tables();
 			}
 			data.Name = descriptor.Name;
+		}
+
+		/// <summary>
+		/// Reads the project as the one-argument constructor does; the flag of the callers that
+		/// load it without the project database's connection changes nothing here, since reading
+		/// the project file never opens the database.
+		/// </summary>
+		public Project(ProjectDescriptor descriptor, bool withoutDatabaseConnection) : this(descriptor)
+		{
 		}
 
 		public ProjectDescriptor Descriptor { get; }
@@ -158,6 +170,55 @@ namespace ProjectBaseBCC
 		}
 
 		/// <summary>
+		/// The project's scripts (import, classification, validation events...), kept in the
+		/// project data; a project without scripts gets the starter scripts.
+		/// </summary>
+		public ScriptingManager ScriptingManager
+		{
+			get
+			{
+				if (scriptingManager == null)
+				{
+					scriptingManager = new ScriptingManager();
+					scriptingManager.Scripts = data.Scripts;
+					data.Scripts = scriptingManager.Scripts;
+				}
+				return scriptingManager;
+			}
+		}
+
+		/// <summary>
+		/// The CSV file of a table: the file it was imported from, else its file in the project's
+		/// CsvTables folder, named after the table without the project id ("JobClass3_Vendors" gives
+		/// Vendors.csv).
+		/// </summary>
+		public string CsvFileName(string tableName)
+		{
+			Table table = Tables.GetTable(tableName);
+			if (table != null && !string.IsNullOrEmpty(table.ImportSettings.FileName))
+			{
+				return table.ImportSettings.FileName;
+			}
+			return Path.Combine(Descriptor.CsvTableDir, tableName.Replace(Id, "").TrimStart('_') + ".csv");
+		}
+
+		/// <summary>
+		/// The output fields of the channel of a document type (the channel named after it); none
+		/// when the project has no such channel.
+		/// </summary>
+		public List<OutputField> GetOutputFields(string documentTypeName)
+		{
+			foreach (OutputChannel channel in OutputChannels)
+			{
+				if (channel.Name == documentTypeName)
+				{
+					return channel.OutputFields;
+				}
+			}
+			return new List<OutputField>();
+		}
+
+		/// <summary>
 		/// Whether the project database holds learned (feedback) data of this project.
 		/// </summary>
 		public bool FeedbackDataExist()
@@ -202,6 +263,7 @@ namespace ProjectBaseBCC
 			}
 			data.Dispose();
 			data = new ProjectData { Tables = new Tables() };
+			scriptingManager = null;
 		}
 	}
 }
