@@ -1,14 +1,12 @@
 using ContSelfAdapt;
-using DrabeTix.Data.DBLayer;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime.Design;
 using DrabeTix.Runtime.Processor;
 using IXRARIX.Base;
-using Normalization;
 using ProjectBaseBCC;
-using DalmeVia.Common.Template;
-using DalmeVia.Repository;
+using Project = ProjectBaseBCC.Project;
+using Repository;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -23,9 +21,7 @@ namespace DalmeVia.Common {
 
     using Bob;
 
-    using DataSourceType = DrabeTix.Runtime.Base.DataSourceType;
 
-    using SourceType = ZENRATOR_Base.SourceType;
 
     public class BCCApplication : BobApplicationBase {
 
@@ -662,7 +658,10 @@ namespace DalmeVia.Common {
         public override void Delete(Project project) {
             
             try {
+                // ART_ACT_REPOSITORIES is not defined: the project's ART/ACT repositories stay out of the build (see the csproj).
+#if ART_ACT_REPOSITORIES
                 project.DeleteArtAndActRepositories();
+#endif
             }
             catch (Exception e) {
             }
@@ -675,13 +674,16 @@ namespace DalmeVia.Common {
                 }
             }
             try {
-                base.DeleteDatabases(project.Descriptor, SourceType.DrabeTixServer);
+                base.DeleteDatabases(project.Descriptor, SourceType.Database);
             }
             catch (Exception e) {
             }
             if (!this.KeepHotspots) {
                 try {
+                    // BOB_HOTSPOTS is not defined: the hot-spot connectors of the extraction applications stand in no folder (see the csproj).
+#if BOB_HOTSPOTS
                     base.DeleteHotSpots(project.Descriptor);
+#endif
                 }
                 catch (Exception e) {
                 }
@@ -824,9 +826,9 @@ namespace DalmeVia.Common {
 
         private BobOcrClassifierType DeriveClassifier(string country) {
             BobOcrClassifierType cc;
-            // A language name that is not a member of the enum falls back to DEFAULT.
+            // A language name that is not a member of the enum falls back to the international classifier.
             if (!Enum.TryParse<BobOcrClassifierType>(country, out cc)) {
-                cc = BobOcrClassifierType.DEFAULT;
+                cc = BobOcrClassifierType.international;
             }
             return cc;
         }
@@ -849,7 +851,7 @@ namespace DalmeVia.Common {
         private void ImportLookupListTable(Project project, string tableName, DrabeTix.SnapMatch.Engine.Parameters parameters) {
             Table newTable = new Table(tableName);
             newTable.Modified = true;
-            newTable.Source = DrabeTix.Runtime.Base.SourceType.LOCAL;
+            newTable.Source = SourceType.CSV;
             newTable.ImportSettings.DatabaseTableName = tableName;
             newTable.ImportSettings.FileName = ((FileImportParameters)parameters.ImportParameters).ImportFileName;
             newTable.ImportSettings.Separator = SnapmatchEngine.Separator;
@@ -862,7 +864,9 @@ namespace DalmeVia.Common {
             RemoveLookupListOldTables(project, tableName);
 
             project.Tables.Add(newTable);
+#if LOOKUP_LIST
             project.AddCsv(newTable);
+#endif
         }
 
         private void RemoveLookupListOldTables(Project project, string tableName) {
@@ -880,7 +884,9 @@ namespace DalmeVia.Common {
         private void DeleteLookupListTable(Project project, Table table) {
             project.Tables.Remove(table);
 
+#if LOOKUP_LIST
             project.RemoveCsv(table, true);
+#endif
         }
 
         private bool TableContainsColumn(BobFunction bf, string col) {
@@ -925,6 +931,8 @@ namespace DalmeVia.Common {
         }
 
         public virtual void Prepare(Project project, SitemapProject sitemapProject) {
+            // LOOKUP_LIST is not defined: LookupListFunction and LookupListParams (005) and the project's CSV tables of a lookup list stay out of the build (see the csproj).
+#if LOOKUP_LIST
             var lookupFunctions = BobApplication.BobFunctions.Where(x => x is LookupListFunction).Cast<LookupListFunction>().ToArray();
             foreach (var lookupList in lookupFunctions) {
                 LookupListParams bobParams = ((LookupListParams)lookupList.BobFunctionParams);
@@ -934,6 +942,7 @@ namespace DalmeVia.Common {
                     this.ImportLookupListTable(project, lookupList.Name, snapmatchParams);
                 }
             }
+#endif
             // The SecString is disposed when the using block ends, so the plain connection string
             // is used only inside this block.
             using (SecString scs = new SecString(ProjectManager.Instance.DatabaseConnection.ConnectionString)) {

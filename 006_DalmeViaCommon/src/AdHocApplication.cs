@@ -1,5 +1,4 @@
 using Bob;
-using DalmeVia.Common.Settings;
 
 namespace DalmeVia.Common
 {

@@ -1,8 +1,4 @@
 using Bob;
-using DalmeVia.Common.FunctionDefinitions;
-using DalmeVia.Common.HotspotDefinitions;
-using DalmeVia.Common.Validation;
-using DalmeVia.Common.Settings;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;

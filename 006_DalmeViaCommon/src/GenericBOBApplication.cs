@@ -35,7 +35,10 @@ namespace DalmeVia.Common
             // Base configuration runs first so hot spots are created against a configured project
             // descriptor.
             base.ConfigureEnvironment(project);
+            // BOB_HOTSPOTS is not defined: the hot-spot connectors of the extraction applications stand in no folder (see the csproj).
+#if BOB_HOTSPOTS
             base.CreateHotSpots(project.Descriptor);
+#endif
         }
 
         public override void Delete(ProjectBaseBCC.Project project)
@@ -56,8 +59,8 @@ namespace DalmeVia.Common
             if (ClassificationProperties.EnableFromSeparationSheet)
             { 
                 // Both conditions are required: automatic separation in a mode other than
-                // PatchCodeSheet fails just as manual separation does.
-                if (!SeparationProperties.Automatic || SeparationProperties.SeparationMode != SeparationModes.PatchCodeSheet)
+                // Patchcode fails just as manual separation does.
+                if (!SeparationProperties.Automatic || SeparationProperties.SeparationMode != SeparationModes.Patchcode)
                 {
                   return false;
                 }

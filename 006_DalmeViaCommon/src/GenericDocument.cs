@@ -1,9 +1,4 @@
 using Bob;
-using Bob.Hotspot;
-using DalmeVia.Common.FunctionDefinitions;
-using DalmeVia.Common.HotspotDefinitions;
-using DalmeVia.Common.Validation;
-using Validation;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -30,7 +25,10 @@ namespace DalmeVia.Common
                 typeof(UserPlainListFunction),
                 typeof(PartnerFunction),
                 typeof(TableFunction),
+                // LOOKUP_LIST is not defined: LookupListFunction (005) stays out of the build (see the csproj).
+#if LOOKUP_LIST
                 typeof(LookupListFunction),
+#endif
                 typeof(ClassificationFunction),
                 typeof(AmountFunction),
                 typeof(DateFunction),
@@ -43,7 +41,13 @@ namespace DalmeVia.Common
         {
             // Ignores the channel argument and opens the settings dialog for the current project,
             // so a project must be loaded.
+            // SETTINGS_DIALOG is not defined: SettingsDialog (180) stays out of the build (see the csproj); without it no
+            // dialog opens and nothing changes, as for the ad hoc document.
+#if SETTINGS_DIALOG
             return SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project);
+#else
+            return DialogResult.Cancel;
+#endif
         }
 
     }

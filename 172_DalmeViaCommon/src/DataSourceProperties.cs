@@ -20,7 +20,8 @@ namespace DalmeVia.Common
         None,
         Profile,
         Database,
-        SapModernPrint
+        SapModernPrint,
+        BOB
     }
 
     /// <summary>

@@ -76,7 +76,9 @@ namespace DalmeVia.Common
             {
                 Path.Combine(AssLoc, "BobFunctions.dll"),
                 Path.Combine(AssLoc, "BobSettingsGUI.dll"),
-                Path.Combine(AssLoc, "BobInvoiceBase.dll")
+                Path.Combine(AssLoc, "BobInvoiceBase.dll"),
+                // the Bob functions and the applications are built into this assembly
+                Assembly.GetExecutingAssembly().Location
             };
 
             // add pugins

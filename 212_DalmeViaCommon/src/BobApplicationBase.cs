@@ -45,6 +45,20 @@ namespace DalmeVia.Common
 		[XmlIgnore]
 		public bool KeepZENRATORData { get; set; }
 
+		/// <summary>
+		/// Whether the profile's validation checks the document against SAP (the profile setting
+		/// ExecuteCheckSAP).
+		/// </summary>
+		public bool CheckAvailable { get; set; }
+
+		/// <summary>
+		/// Sets the validation properties (order, required, control) of one field of the
+		/// application's functions; an application without fixed fields sets none.
+		/// </summary>
+		protected virtual void SetFieldProperties(OutputField bf)
+		{
+		}
+
 		public abstract void Configure();
 
 		public abstract OutputGroup[] GetBobFunctions();

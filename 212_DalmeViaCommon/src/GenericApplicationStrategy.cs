@@ -68,8 +68,8 @@ namespace DalmeVia.Common
         {
             // Repositories go first, then the project's database sources, and the base cleanup
             // runs last.
-            // PROJECT_IMPORT_EXPORT is not defined: the project's ART/ACT repositories stay out of the build (see the csproj).
-#if PROJECT_IMPORT_EXPORT
+            // ART_ACT_REPOSITORIES is not defined: the project's ART/ACT repositories stay out of the build (see the csproj).
+#if ART_ACT_REPOSITORIES
             project.DeleteArtAndActRepositories();
 #endif
             DeleteDatabases(project.Descriptor, SourceType.Database);

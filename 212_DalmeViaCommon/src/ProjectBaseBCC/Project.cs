@@ -236,6 +236,15 @@ namespace ProjectBaseBCC
 			ContSelfAdapt.Project.ImportData(Id, ProjectManager.Instance.DatabaseConnection.SqlConnection, folder);
 		}
 
+		/// <summary>
+		/// Removes the learned (feedback) data of the project with the given id from the project
+		/// database.
+		/// </summary>
+		public void DeleteZenratorRepositories(string id)
+		{
+			ContSelfAdapt.Project.DeleteData(id, ProjectManager.Instance.DatabaseConnection.SqlConnection);
+		}
+
 		public string GetSerializedProjectFile()
 		{
 			return Serializer.SerializeToXmlString(data, Encoding.UTF8, GetSerializationTypes());
