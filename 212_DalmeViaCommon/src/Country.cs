@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
@@ -7,14 +6,16 @@ using System.Xml.Serialization;
 namespace DalmeVia.Common
 {
     /// <summary>
-    /// The country a document type reads documents of: its culture, its name and id, and the
+    /// The country a document type reads documents of: its name and id, its culture, and the
     /// language (name and DSE classifier code, see ProjectManager.DSEClassifiers) the recognition
-    /// uses. The countries stand in Countries.xml (embedded), one Country node each.
+    /// uses. The countries stand in Country.xml (embedded), one Country node each, as this class
+    /// serialises.
     /// </summary>
     [Serializable]
     public class Country
     {
         private static XmlDocument countries;
+        private string multiCountryParseCultures;
 
         public string Name { get; set; }
         public string Id { get; set; }
@@ -33,20 +34,26 @@ namespace DalmeVia.Common
         public string Drabetix { get; set; }
 
         /// <summary>
-        /// Space separated cultures values are parsed in for a country that stands for several.
+        /// Space separated cultures values are parsed in; a country of one culture parses in its
+        /// own.
         /// </summary>
-        public string MultiCountryParseCultures { get; set; }
-
-        /// <summary>
-        /// The country node of the culture, or null when Countries.xml has no country of it.
-        /// </summary>
-        public static XmlNode GetCountryNode(string culture)
+        public string MultiCountryParseCultures
         {
-            return LoadCountryXML().SelectSingleNode("/Countries/Country[@culture='" + culture + "']");
+            get { return string.IsNullOrEmpty(multiCountryParseCultures) ? Windows : multiCountryParseCultures; }
+            set { multiCountryParseCultures = value; }
         }
 
         /// <summary>
-        /// A multi-country item has no node of its own: one is made from the cultures it stands for.
+        /// The country node of the culture, or null when Country.xml has no country of it.
+        /// </summary>
+        public static XmlNode GetCountryNode(string culture)
+        {
+            return LoadCountryXML().SelectSingleNode("/CountryData/Country[Windows='" + culture + "']");
+        }
+
+        /// <summary>
+        /// A multi-country item has no node of its own: one is made from the cultures it stands for,
+        /// in the language of the first of them.
         /// </summary>
         public static XmlNode GetCountryNode(CountryDisplayItem item)
         {
@@ -54,34 +61,32 @@ namespace DalmeVia.Common
             {
                 return GetCountryNode(item.CountryCulture);
             }
-            XmlElement node = LoadCountryXML().CreateElement("Country");
-            string first = item.MultiCulture.Split(' ')[0];
-            XmlNode firstNode = GetCountryNode(first);
-            node.SetAttribute("culture", first);
-            node.SetAttribute("name", item.CountryDisplayName);
-            node.SetAttribute("id", item.GroupID ?? item.CountryDisplayName);
-            node.SetAttribute("language", item.MultiFieldLang ?? firstNode?.Attributes["language"].Value);
-            node.SetAttribute("drabetix", firstNode?.Attributes["drabetix"].Value);
-            node.SetAttribute("cultures", item.MultiCulture);
-            return node;
+            Country first = GetCountry(item.MultiCulture.Split(' ')[0]);
+            Country country = new Country
+            {
+                Name = item.CountryDisplayName,
+                Id = item.GroupID ?? item.CountryDisplayName,
+                Windows = first.Windows,
+                CountryCulture = first.CountryCulture,
+                LanguageName = item.MultiFieldLang ?? first.LanguageName,
+                Drabetix = first.Drabetix,
+                MultiCountryParseCultures = item.MultiCulture
+            };
+            XmlDocument doc = new XmlDocument();
+            using (XmlWriter writer = doc.CreateNavigator().AppendChild())
+            {
+                new XmlSerializer(typeof(Country)).Serialize(writer, country);
+            }
+            return doc.DocumentElement;
         }
 
         public static Country CreateCountry(XmlNode node)
         {
-            Country country = new Country();
-            country.Windows = node.Attributes["culture"].Value;
-            country.CountryCulture = country.Windows;
-            country.Name = node.Attributes["name"].Value;
-            country.Id = node.Attributes["id"].Value;
-            country.LanguageName = node.Attributes["language"].Value;
-            country.Drabetix = node.Attributes["drabetix"].Value;
-            XmlAttribute cultures = node.Attributes["cultures"];
-            country.MultiCountryParseCultures = cultures == null ? country.Windows : cultures.Value;
-            return country;
+            return (Country)new XmlSerializer(typeof(Country)).Deserialize(new XmlNodeReader(node));
         }
 
         /// <summary>
-        /// The country of the culture; throws when Countries.xml has none.
+        /// The country of the culture; throws when Country.xml has none.
         /// </summary>
         public static Country GetCountry(string culture)
         {
@@ -93,14 +98,30 @@ namespace DalmeVia.Common
             return CreateCountry(node);
         }
 
-        public static XmlDocument LoadCountryXML()
+        /// <summary>
+        /// The country data; when it cannot be read, an error, or with throwOnError false an
+        /// empty list of countries.
+        /// </summary>
+        public static XmlDocument LoadCountryXML(bool throwOnError = true)
         {
             if (countries == null)
             {
                 XmlDocument doc = new XmlDocument();
-                using (Stream s = typeof(Country).Assembly.GetManifestResourceStream("DalmeVia.Common.Countries.xml"))
+                try
                 {
-                    doc.Load(s);
+                    using (Stream s = typeof(Country).Assembly.GetManifestResourceStream("DalmeVia.Common.Country.xml"))
+                    {
+                        doc.Load(s);
+                    }
+                }
+                catch (Exception)
+                {
+                    if (throwOnError)
+                    {
+                        throw;
+                    }
+                    doc.LoadXml("<CountryData />");
+                    return doc;
                 }
                 countries = doc;
             }
