@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Serialization;
 using DrabeTix.Runtime.Base;
-using DrabeTix.Runtime.Link;
 using ProjectBaseBCC;
 
 namespace DalmeVia.Common
@@ -34,9 +33,6 @@ namespace DalmeVia.Common
 
 		[XmlIgnore]
 		public bool KeepHotspots { get; set; }
-
-		public LinkConfiguration ExtractionLinkConfiguration { get; set; }
-		public LinkConfiguration DownloadLinkConfiguration { get; set; }
 
 		/// <summary>
 		/// Fills the new project: its language, output channels and environment. The strategies

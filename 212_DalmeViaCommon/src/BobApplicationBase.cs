@@ -3,7 +3,6 @@ using System.Data;
 using System.Xml.Serialization;
 using Bob;
 using DrabeTix.Data.Xml.Norm;
-using ProjectBaseBCC;
 
 namespace DalmeVia.Common
 {
@@ -30,10 +29,6 @@ namespace DalmeVia.Common
 		public BobDocument documentType;
 
 		public string OutputChannelName { get; set; }
-
-		public string ApplicationName { get { return GetType().Name; } }
-
-		public virtual string ApplicationLabel { get { return ApplicationName; } }
 
 		public bool isImageZipped { get; set; }
 		public bool isFulltextZipped { get; set; }
