@@ -14,7 +14,7 @@ namespace ProjectBaseBCC
 	/// <summary>
 	/// A project as its descriptor's slot holds it: the project data (application strategy,
 	/// output channels, language, tables, colours) read from and written to the descriptor's
-	/// RdaProject.rpj.
+	/// RdaProject.rpj (UTF-16, as the import reads it).
 	/// </summary>
 	public class Project
 	{
@@ -38,7 +38,7 @@ namespace ProjectBaseBCC
 			}
 			else if (File.Exists(descriptor.RdaProjectFile))
 			{
-				data = (ProjectData)Serializer.DeserializeFromXmlFile(descriptor.RdaProjectFile, typeof(ProjectData), Encoding.UTF8, GetSerializationTypes());
+				data = (ProjectData)Serializer.DeserializeFromXmlFile(descriptor.RdaProjectFile, typeof(ProjectData), Encoding.Unicode, GetSerializationTypes());
 			}
 			else
 			{
@@ -257,7 +257,7 @@ namespace ProjectBaseBCC
 		{
 			data.ModificationCount++;
 			Directory.CreateDirectory(Path.GetDirectoryName(RdaProjectFile));
-			Serializer.SerializeToXmlFile(data, RdaProjectFile, Encoding.UTF8, GetSerializationTypes());
+			Serializer.SerializeToXmlFile(data, RdaProjectFile, Encoding.Unicode, GetSerializationTypes());
 			trace.WriteFine("Project " + Name + " saved to " + RdaProjectFile);
 		}
 
