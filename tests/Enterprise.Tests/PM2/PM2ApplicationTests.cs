@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
+	[Collection("ProjectManager")]
 	public class PM2ApplicationTests
 	{
 		/// <summary>

@@ -6,6 +6,8 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
+	// The project manager is one per process: the tests that point it at their own home run one after the other.
+	[Collection("ProjectManager")]
 	public class PM2ProjectManagerTests
 	{
 		/// <summary>
