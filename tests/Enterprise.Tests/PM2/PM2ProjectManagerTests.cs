@@ -103,5 +103,32 @@ namespace Enterprise.Tests
 			Assert.False(read.IsInUse);
 			Assert.False(File.Exists(Path.Combine(projects, id + "_Steps", "RdaProject.rpj")));
 		}
+
+		[Fact]
+		public void CancelledDeletionKeepsTheProfileAndAnOpenProfileMustBeClosedFirst()
+		{
+			NormDesignerTests.EnsureDisplay();
+			NewHome();
+			try
+			{
+				ProjectManager manager = ProjectManager.Instance;
+				var country = new CountryDisplayItem("United Kingdom", "en-GB");
+				ProjectDescriptor first = manager.CreateProject(new GenericApplicationStrategy(country), "First");
+				ProjectDescriptor second = manager.CreateProject(new GenericApplicationStrategy(country), "Second");
+
+				manager.SetCurrentProject(first);
+				Assert.Throws<System.Exception>(() => manager.SetCurrentProject(second));
+				Assert.Same(first, manager.CurrentProject);
+
+				manager.ProjectDeleting += (s, e) => { e.Cancel = true; e.Text = "in use"; };
+				Assert.Equal("in use", Assert.Throws<System.Exception>(() => manager.Delete(second)).Message);
+				Assert.True(second.IsInUse);
+				Assert.True(File.Exists(second.RdaProjectFile));
+			}
+			finally
+			{
+				ForgetHome();
+			}
+		}
 	}
 }
