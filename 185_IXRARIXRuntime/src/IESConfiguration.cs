@@ -8,11 +8,8 @@ using System.Linq;
 using System.Reflection;
 using System.Web;
 using System.Xml;
-using Bob.Search;
 using System.IO;
-using DalmeVia.IEPClasses;
 using IXRARIX.Base;
-using DalmeVia.External;
 
 namespace IXRARIX.Runtime
 {
@@ -86,7 +83,7 @@ namespace IXRARIX.Runtime
             var doc = new XmlDocument();
             // This throws if profileData is not well-formed XML; requestID is not used.
             doc.LoadXml(profileData);
-            var profile = new Profile();
+            var profile = new GarviRio.Profile();
             profile.FromXml(doc);
 
             return profile.GetFieldInfos();
@@ -212,14 +209,14 @@ namespace IXRARIX.Runtime
             {
                 // With no cultures the classifier falls back to LATIN, the same as any unlisted
                 // language.
-                return BobOcrClassifierType.LATIN;
+                return BobOcrClassifierType.international;
             }
 
             // This check comes before the language-prefix switch, so "sr-Cyrl" maps to RUSSIAN
             // while "sr-Latn" falls through to LATIN.
             if (cultures[0].Contains("Cyrl")) // e.g. 'sr-Cyrl', 'uz-Cyrl-UZ', 'az-Cyrl-AZ', 'mn-Cyrl-MN'
             {
-                return BobOcrClassifierType.RUSSIAN;
+                return BobOcrClassifierType.cy;
             }
 
             // Only the primary language subtag is used, e.g. "zh-Hant-TW" becomes "zh".
@@ -227,17 +224,17 @@ namespace IXRARIX.Runtime
             switch (culture)
             {
                 case "el":
-                    return BobOcrClassifierType.GREEK;
+                    return BobOcrClassifierType.el;
                 case "he":
-                    return BobOcrClassifierType.HEBREW;
+                    return BobOcrClassifierType.he;
                 case "ja":
-                    return BobOcrClassifierType.JAPANESE;
+                    return BobOcrClassifierType.ja;
                 case "ko":
-                    return BobOcrClassifierType.KOREAN;
+                    return BobOcrClassifierType.ko;
                 case "th":
-                    return BobOcrClassifierType.THAI;
+                    return BobOcrClassifierType.th;
                 case "zh":
-                    return BobOcrClassifierType.CHINESE;
+                    return BobOcrClassifierType.zh;
 
                 // classify resemblance and make an exception for languages which are known to need the classifier:
                 case "be": // Belarusian
@@ -246,11 +243,11 @@ namespace IXRARIX.Runtime
                 case "mk": // Macedonian
                 case "ru": // Russian
                 case "uk": // Ukranian
-                    return BobOcrClassifierType.RUSSIAN;
+                    return BobOcrClassifierType.cy;
                 case "vi": // Vietnamese
-                    return BobOcrClassifierType.VIETNAMESE;
+                    return BobOcrClassifierType.vi;
                 default:
-                    return BobOcrClassifierType.LATIN;
+                    return BobOcrClassifierType.international;
             }
         }
 
@@ -357,8 +354,11 @@ namespace IXRARIX.Runtime
                     return new DateFunction(nfm, name);
                 case "decimal":
                     return new DecimalFunction(nfm, name);
+                // Under BOB_UNBUILT_FUNCTIONS: functions and an application that Bob (DalmeVia.Common) does not build (see build/IXRARIX.Runtime); such an operator type or scenario takes the default branch.
+#if BOB_UNBUILT_FUNCTIONS
                 case "document_separation":
                     return new DocumentSeparationFunction(name, new DocumentSeparationParams());
+#endif
                 case "email":
                     return new EMailAddressFunction(name, new UserPlainListParams());
                 case "entity_matcher":
@@ -371,28 +371,34 @@ namespace IXRARIX.Runtime
                     return new IbanNumberFunction(name, new UserPlainListParams());
                 case "kid_number":
                     return new KIDNumberFunction(name, new KIDNumberParams());
+#if BOB_UNBUILT_FUNCTIONS
                 case "micr":
                     return new UsChecksMICRFunction(name, new UsChecksMICRParams());
                 case "page_number":
                     return new PageNumberFunction(name, new PageNumberParams());
+#endif
                 case "phrase_list":
                     return new PhraseListFunction(name, new PhraseListParams());
                 case "range":
                     return new PoNumberRangeFunction(name, new UserPlainListParams());
                 case "regex":
                     return new RegExpFunction(name, new RegExpParams());
+#if BOB_UNBUILT_FUNCTIONS
                 case "sentiment":
                     return new SentimentFunction(name, new SentimentParams());
                 case "namedentityrecognition":
                     return new NERFunction(name, new NERParams());
                 case "contentsummery":
                     return new SummaryFunction(name, new SummaryParams());
+#endif
                 case "string":
                     return new UserPlainFieldFunction(name);
                 case "string_list":
                     return new UserPlainListFunction(name);
+#if BOB_UNBUILT_FUNCTIONS
                 case "strong_indicator_extractor":
                     return new StrongIndicatorExtractorFunction(name);
+#endif
                 case "swiss_qr_code":
                     return new SwissQRCodeFunction(name);
                 case "india_qr_code":
@@ -405,8 +411,10 @@ namespace IXRARIX.Runtime
                     return new TaxNumberFunction(name, new TaxNumberParams());
                 case "url":
                     return new UrlFunction(name, new UserPlainListParams());
+#if BOB_UNBUILT_FUNCTIONS
                 case "subjectivity":
                     return new SubjectivityFunction(name, new SubjectivityParams());
+#endif
                 default:
                     trace.WriteError("Trying to create unknown BobFunction '" + function + "' with given name '" + name + "'");
                     // An unknown operator type throws, which stops AddCustomFields and the whole
@@ -460,8 +468,10 @@ namespace IXRARIX.Runtime
                 case "KS_ENTITYLINKER":
                     return new KnowledgeService_EL_Application();
 
+#if BOB_UNBUILT_FUNCTIONS
                 case "KS_STRONGINDICATOR_EXTRACTOR":
                     return new KnowledgeService_SE_Application();
+#endif
 
 
 
