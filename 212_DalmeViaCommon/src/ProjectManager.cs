@@ -1301,10 +1301,8 @@ namespace DalmeVia.Common
           //Get application
           BobApplicationBase app = Activator.CreateInstance(plugin, new object[] { _language, false }) as BobApplicationBase;
           BobApplication ba = app.documentType.BobApplication;
-#if PROJECT_IMPORT_EXPORT
           IXRARIX.Runtime.IESConfiguration c = new IXRARIX.Runtime.IESConfiguration();
           c.CustomizeApplication(doc, null, ba);
-#endif
           return app;
         }
       }
