@@ -165,7 +165,7 @@ namespace Lorvidex
 		{
 			get
 			{
-				if (this.RoleService.CurrentRole == Role.icc_admin)
+				if (this.RoleService.CurrentRole == Role.Admin)
 					return true;
 				else return false;
 
@@ -175,7 +175,7 @@ namespace Lorvidex
 		{
 			get
 			{
-				if (this.RoleService.CurrentRole == Role.icc_no_admin)
+				if (this.RoleService.CurrentRole == Role.User)
 					return true;
 				else return false;
 
@@ -189,7 +189,7 @@ namespace Lorvidex
 		{
 			get
 			{
-				if (ProjectManager.Instance.Role != Role.icc_no_admin)
+				if (ProjectManager.Instance.Role != Role.User)
 					return true;
 				else return false;
 			}
@@ -198,7 +198,7 @@ namespace Lorvidex
 		{
 			get
 			{
-				if (ProjectManager.Instance.Role == Role.icc_no_admin)
+				if (ProjectManager.Instance.Role == Role.User)
 					return true;
 				else return false;
 			}
@@ -207,14 +207,14 @@ namespace Lorvidex
 		{
 			get
 			{
-				return this.RoleService.CurrentRole == Role.icc_admin;
+				return this.RoleService.CurrentRole == Role.Admin;
 			}
 		}
 		public bool IsUser
 		{
 			get
 			{
-				return this.RoleService.CurrentRole == Role.icc_no_admin;
+				return this.RoleService.CurrentRole == Role.User;
 			}
 		}
 		#endregion
@@ -323,7 +323,7 @@ namespace Lorvidex
 				// The SAP value option is only taken from the dialog for roles other than
 				// icc_no_admin. For that role the dialog's choice is dropped and the stored value
 				// stays.
-				if (this.RoleService.CurrentRole != Role.icc_no_admin)
+				if (this.RoleService.CurrentRole != Role.User)
 				{
 					this.RoleService.SAPValiInCust = dlg.SAPValiInCust;
 					Settings.Default.SAPValInCust = dlg.SAPValiInCust;
@@ -351,7 +351,7 @@ namespace Lorvidex
 		/// </summary>
 		private void OnCurrentRoleChanged(object sender, EventArgs e)
 		{
-			if (this.RoleService.CurrentRole != Role.icc_no_admin)
+			if (this.RoleService.CurrentRole != Role.User)
 				this.RoleService.DeactivatePolling = false;
 			var regionManager = this.Services.Resolve<IRegionManager>();
 			SendPropertyChanged("IsAdministrator");

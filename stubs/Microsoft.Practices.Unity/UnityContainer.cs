@@ -188,6 +188,11 @@ namespace Microsoft.Practices.Unity
             return container.RegisterType(typeof(TFrom), typeof(TTo), name, lifetimeManager);
         }
 
+        public static IUnityContainer RegisterInstance(this IUnityContainer container, Type type, object instance)
+        {
+            return container.RegisterInstance(type, null, instance, null);
+        }
+
         public static IUnityContainer RegisterInstance<T>(this IUnityContainer container, T instance)
         {
             return container.RegisterInstance(typeof(T), null, instance, null);

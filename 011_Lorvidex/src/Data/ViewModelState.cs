@@ -8,6 +8,10 @@ namespace Lorvidex.Data
         Invalid=0,
         Working=1,
         Ready=2,
-        WorkingError=3
+        WorkingError=3,
+        Constructed,
+        Loaded,
+        Connected,
+        None
     }
 }
