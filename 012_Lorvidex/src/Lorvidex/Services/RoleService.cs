@@ -25,8 +25,8 @@ namespace Lorvidex.Services
 
         #region private fields
         private string errorMessage;
-        private DalmeVia.Common.Role currentRole = null;
-        private DalmeVia.Common.Role currentUser = null;
+        private DalmeVia.Common.Role currentRole;
+        private DalmeVia.Common.Role currentUser;
         private bool hasCurrentRole = false;
         #endregion
 
