@@ -18,7 +18,10 @@ namespace DalmeVia.Common
         Email,
         Sap,
         None,
-        Profile
+        Profile,
+        Database,
+        SapModernPrint,
+        BOB
     }
 
     /// <summary>
