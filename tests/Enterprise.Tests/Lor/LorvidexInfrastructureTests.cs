@@ -1,5 +1,7 @@
 using System.Collections.Generic;
+using System.Reflection;
 using DalmeVia.Common;
+using DrabeTix.Localization;
 using Lorvidex;
 using Lorvidex.Data;
 using Lorvidex.Services;
@@ -10,7 +12,7 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-	public class LorRoleServiceTests
+	public class LorvidexInfrastructureTests
 	{
 		private class ListLogger : ILoggerFacade
 		{
@@ -54,6 +56,46 @@ namespace Enterprise.Tests
 				Assert.Equal(Role.User, roles.CurrentRole);
 				roles.CurrentRole = Role.Monitor;
 				Assert.Equal(Role.Monitor, roles.CurrentRole);
+			}
+			finally
+			{
+				PM2ProjectManagerTests.ForgetHome();
+			}
+		}
+
+		/// <summary>Records the dictionaries a module asks the application to merge (WPF does not run here).</summary>
+		private class ListResourceLoader : IResourceLoaderService
+		{
+			public readonly List<string> Paths = new List<string>();
+
+			public void LoadApplicationResourceDictionary(string localPath, Assembly assembly)
+			{
+				this.Paths.Add(assembly.GetName().Name + ";" + localPath);
+			}
+		}
+
+		/// <summary>
+		/// The infrastructure module makes the project manager and the culture manager the
+		/// container's singletons and merges the client's two control styles.
+		/// </summary>
+		[Fact]
+		public void TheInfrastructureModuleRegistersTheManagersAndLoadsTheControlStyles()
+		{
+			NormDesignerTests.EnsureDisplay();
+			PM2ProjectManagerTests.NewHome();
+			try
+			{
+				IUnityContainer services = new UnityContainer();
+				services.RegisterInstance<ILoggerFacade>(new ListLogger());
+				ListResourceLoader resources = new ListResourceLoader();
+				services.RegisterInstance<IResourceLoaderService>(resources);
+
+				InfrastructureModule module = new InfrastructureModule(services, new RegionManager());
+				module.Initialize();
+
+				Assert.Same(ProjectManager.Instance, services.Resolve<ProjectManager>());
+				Assert.Same(CultureManager.Instance, services.Resolve<CultureManager>());
+				Assert.Equal(new[] { "Lorvidex;Controls/Styles/WorkingContentControl.xaml", "Lorvidex;Controls/Styles/LegacyContentControl.xaml" }, resources.Paths);
 			}
 			finally
 			{
