@@ -1,37 +1,7 @@
 namespace Lorvidex.Data.Properties {
-    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "16.0.0.0")]
-    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
-    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    internal class Resources {
-        
-        private static global::System.Resources.ResourceManager resourceMan;
-        
-        private static global::System.Globalization.CultureInfo resourceCulture;
-        
-        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
-        internal Resources() {
-        }
-        
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Resources.ResourceManager ResourceManager {
-            get {
-                if ((resourceMan == null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("Lorvidex.Data.Properties.Resources", typeof(Resources).Assembly);
-                    resourceMan = temp;
-                }
-                return resourceMan;
-            }
-        }
-        
-        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
-        internal static global::System.Globalization.CultureInfo Culture {
-            get {
-                return resourceCulture;
-            }
-            set {
-                resourceCulture = value;
-            }
-        }
+    // The rest of this class (the shared resource manager and the other strings) stands in
+    // 014's Data/Properties/Resources.Designer.cs.
+    internal partial class Resources {
         
         internal static string CancelError {
             get {
@@ -234,12 +204,6 @@ namespace Lorvidex.Data.Properties {
         internal static string WaitingForData {
             get {
                 return ResourceManager.GetString("WaitingForData", resourceCulture);
-            }
-        }
-        
-        internal static string WaitingForJobs {
-            get {
-                return ResourceManager.GetString("WaitingForJobs", resourceCulture);
             }
         }
     }
