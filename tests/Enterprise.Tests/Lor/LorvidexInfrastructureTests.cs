@@ -12,6 +12,7 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
+	[Collection("ProjectManager")]
 	public class LorvidexInfrastructureTests
 	{
 		private class ListLogger : ILoggerFacade
