@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using DrabeTix.Data.Xml;
 using DrabeTix.ArtClient;
+using DrabeTix.Runtime.Design;
 
 namespace DrabeTix.Art.Design
 {
@@ -76,8 +77,16 @@ namespace DrabeTix.Art.Design
 		/// </summary>
 		public CandidateProxy CreateCandidateProxy(Candidate candidate)
 		{			
-			// The proxy owns a temporary folder, so the caller must dispose it.
-			return this.provider.Provide(candidate);
+			// The proxy owns a temporary folder, so the caller must dispose it. The candidate runs
+			// through the sitemap's processor; a failing run gives an invalid proxy on its own data.
+			try
+			{
+				return new CandidateProxy(candidate, new DataPool(this.provider.Processor.run(candidate.Data.XmlDocument)), true, string.Empty);
+			}
+			catch (Exception ex)
+			{
+				return new CandidateProxy(candidate, candidate.Data, false, ex.Message);
+			}
 		}
 	}
 }

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 
 using DrabeTix.ArtClient;
-using DrabeTix.ArtClient.Utility;
+using Guard = DrabeTix.ArtClient.Utility.Guard;
 using DrabeTix.Data.Xml.Design;
 using DrabeTix.Ide.Plugins.Workbench;
 using DrabeTix.Art.Design.Properties;

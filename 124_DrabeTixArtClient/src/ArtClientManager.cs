@@ -6,7 +6,7 @@ namespace DrabeTix.ArtClient
 	/// Holds the shared candidate source and the dispatchers that hand document and candidate
 	/// sources to consumers.
 	/// </summary>
-	public class ArtClientManager : DrabeTix.Runtime.ISupportSession
+	public class ArtClientManager : ISupportSession
 	{
 		private DrabeTix.Data.Xml.Design.DocumentDataSourceDispatcher activeDocumentConsumer = new DrabeTix.Data.Xml.Design.DocumentDataSourceDispatcher();
 		private CandidateDataSource candidates = new CandidateDataSource();
@@ -61,7 +61,7 @@ namespace DrabeTix.ArtClient
 
 		#region ISupportSession Members
 
-		public DrabeTix.Runtime.ISession Session
+		public ISession Session
 		{
 			get
 			{

@@ -13,7 +13,8 @@ using DrabeTix.Art.Repository;
 using DrabeTix.Art.Engine;
 using DrabeTix.ArtClient.Properties;
 using System.Windows.Forms;
-using DrabeTix.ArtClient.Utility;
+using Guard = DrabeTix.ArtClient.Utility.Guard;
+using Table = DrabeTix.Data.Xml.Table;
 
 
 namespace DrabeTix.ArtClient

@@ -1,5 +1,5 @@
 using DrabeTix.Data.Xml.Design;
-using DrabeTix.ArtClient.Utility;
+using Guard = DrabeTix.ArtClient.Utility.Guard;
 using BELRAVEL.Data.Xml.Document;
 
 namespace DrabeTix.ArtClient

@@ -1,6 +1,6 @@
 using DrabeTix.Data.Xml.Schema;
 using DrabeTix.Data.Xml.Design;
-using DrabeTix.ArtClient.Utility;
+using Guard = DrabeTix.ArtClient.Utility.Guard;
 using BELRAVEL.Data.Xml.Document;
 using BELRAVEL.Imaging;
 using DrabeTix.Data.Xml;

@@ -7,16 +7,13 @@ using BELRAVEL.Data.Xml.Document;
 using DrabeTix.Data.Xml.Design;
 using DrabeTix.Data.Xml.Schema;
 using DrabeTix.ArtClient.Utility;
-using DrabeTix.Runtime.Design.Utils;
 using DrabeTix.ArtClient.Properties;
 using System.ComponentModel;
-using DrabeTix.Data.Utility;
-using DrabeTix.Data.Converter;
-using DrabeTix.Reco;
 using DrabeTix.Art.Engine;
 using BELRAVEL.Imaging;
-using BELRAVEL.Imaging.Clipboard;
 using BELRAVEL.Data.Provider;
+using Services = DrabeTix.Data.Xml.Design.Services;
+using Page = BELRAVEL.Data.Xml.Document.Page;
 
 namespace DrabeTix.ArtClient
 {

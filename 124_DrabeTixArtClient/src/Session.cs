@@ -1,8 +1,7 @@
 using System;
 using DrabeTix.Art.Repository;
 using DrabeTix.Modules.Art;
-using DrabeTix.Reco;
-using DrabeTix.Runtime.Design.Utils;
+using DrabeTix.Art.Engine;
 using DrabeTix.Runtime.Sitemap;
 using DrabeTix.Data.Xml.Design;
 using DrabeTix.ArtClient.Properties;
@@ -194,8 +193,8 @@ namespace DrabeTix.ArtClient
 			// ENDE Werte-Validierung.
 			
 			// Artrepository Settings.
-			dbEngine.Settings.ComputerName = Database.GetComputerName( repositoryInfo.Machine );
-			dbEngine.Settings.InstanceName = Database.GetInstanceName( repositoryInfo.Machine );
+			dbEngine.Settings.ComputerName = InvertedIndexHelper.GetComputerName( repositoryInfo.Machine );
+			dbEngine.Settings.InstanceName = InvertedIndexHelper.GetInstanceName( repositoryInfo.Machine );
 			dbEngine.Settings.RepositoryName = repositoryInfo.Database;
 			dbEngine.Settings.LoginUser = repositoryInfo.User;
 			dbEngine.Settings.LoginPassword = repositoryInfo.Password;

@@ -5,11 +5,9 @@ using DrabeTix.Data.Xml.Design;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime;
 using DrabeTix.Runtime.Configuration;
-using DrabeTix.Runtime.Server;
 using DrabeTix.Runtime.Sitemap;
 using Exception = System.Exception;
 using BELRAVEL;
-using BELRAVEL.Xml;
 using DrabeTix.Data.Xml;
 using BELRAVEL.Imaging;
 

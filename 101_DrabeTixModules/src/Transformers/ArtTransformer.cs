@@ -14,7 +14,7 @@ namespace DrabeTix.Modules.Transformers
     /// </summary>
     [ComponentDescription("ART", "Transformer", "DrabeTix Adaptive Read Technology", "Northwind Capture Labs")]
     [ComponentSettings(typeof (ArtTransformerSettings))]
-    [ComponentDesigner(typeof (ArtTransformerDesigner))]
+    [ComponentDesigner("DrabeTix.Modules.Art.ArtTransformerDesigner", "DrabeTix.Modules")]
     public class ArtTransformer : BaseTransformer, IConfigurable2<ArtTransformerSettings>, IConfigurableBase, IDisposable
     {
         /// <summary>

@@ -62,6 +62,7 @@ namespace DrabeTix.Ide
 	{
 		public CommandRoutedEventArgs(object command) { Command = command; }
 		public object Command { get; private set; }
+		public bool Handled { get; set; }
 	}
 
 	/// <summary>Asks the handlers of a command whether it is enabled.</summary>
@@ -69,7 +70,6 @@ namespace DrabeTix.Ide
 	{
 		public CommandUIEventArgs(object command) : base(command) { }
 		public bool Enabled { get; set; }
-		public bool Handled { get; set; }
 	}
 
 	/// <summary>Joins the published events of the registered plug-ins to their subscribing methods by topic.</summary>
@@ -107,6 +107,14 @@ namespace DrabeTix.Ide
 			}
 		}
 
+		/// <summary>Calls every subscriber of the topic with the event data (a RoutedEvent's Fire).</summary>
+		public void Fire(string topic, object sender, EventArgs args)
+		{
+			foreach (var subscription in subscriptions.ToArray())
+				if (Topic(subscription.Value) == topic)
+					subscription.Value.Invoke(subscription.Key, new object[] { sender, args });
+		}
+
 		static string Topic(MemberInfo member)
 		{
 			var pub = (EventPublicationAttribute)Attribute.GetCustomAttribute(member, typeof(EventPublicationAttribute));
@@ -124,6 +132,24 @@ namespace DrabeTix.Ide
 			if (handler != null)
 				publication.Value.GetAddMethod(true).Invoke(publication.Key, new object[] { handler });
 		}
+	}
+
+	/// <summary>A topic raised by a call rather than by a marked event: Fire hands it to the subscribers of the topic.</summary>
+	public class RoutedEvent<T> where T : EventArgs
+	{
+		public RoutedEvent(string topic) { Topic = topic; }
+		public string Topic { get; private set; }
+
+		public void Fire(T args)
+		{
+			EventBroker.Instance.Fire(Topic, this, args);
+		}
+	}
+
+	/// <summary>A control that names the objects its commands are meant for (its editor, its plug-in).</summary>
+	public interface ICommandForwarder
+	{
+		List<object> CommandBindingObjects { get; }
 	}
 
 	/// <summary>Routes a command name to the handler methods of the registered objects.</summary>

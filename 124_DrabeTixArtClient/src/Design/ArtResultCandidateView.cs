@@ -2,18 +2,10 @@ using System;
 using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
-using DrabeTix.ArtClient.Adapters.ImageAdapter;
 using DrabeTix.ArtClient.Adapters.InfoLineAdapter;   
-using DrabeTix.ArtClient.Repository;
 using DrabeTix.Art.Repository;
-using DrabeTix.ArtClient.Adapters.TreeViewAdapter;
-using DrabeTix.ArtClient.Adapters.XmlTreeAdapter;
-using DrabeTix.ArtClient.Service;
-using BELRAVEL.Xml.Communication;
-using BELRAVEL.Xml.Communication.Messages;
-using BELRAVEL.Provider.Commands;
 using DrabeTix.Data.Xml;
-using DrabeTix.Ide.Broker;
+using DrabeTix.Ide;
 
 namespace DrabeTix.ArtClient.Design
 {

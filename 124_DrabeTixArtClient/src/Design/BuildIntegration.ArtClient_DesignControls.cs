@@ -5,19 +5,13 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using BELRAVEL.Xml.Communication;
-using BELRAVEL.Xml.Communication.Messages;
 using DrabeTix.Ide;
-using DrabeTix.ArtClient.Service;
 using BELRAVEL.Imaging;
 using DrabeTix.ArtClient.Controls.InfoControl;
-using BELRAVEL.Provider.Commands;
-using DrabeTix.Runtime.Commands;
-using DrabeTix.Art.Repository.Xml;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using Infragistics.Win.UltraWinListView;
-using DrabeTix.Ide.Broker;
+using DrabeTix.Ide;
 using DrabeTix.Data.Xml.Design;
             
 namespace DrabeTix.ArtClient.Design

@@ -6,19 +6,13 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Xml;
 
-using BELRAVEL.Xml.Communication;
-using BELRAVEL.Xml.Communication.Messages;
 using DrabeTix.Ide;
-using DrabeTix.ArtClient.Service;
 using BELRAVEL.Imaging;
 using DrabeTix.ArtClient.Controls.InfoControl;
-using BELRAVEL.Provider.Commands;
-using DrabeTix.Runtime.Commands;
-using DrabeTix.Art.Repository.Xml;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using Infragistics.Win.UltraWinListView;
-using DrabeTix.Ide.Broker;
+using DrabeTix.Ide;
 using DrabeTix.Data.Xml.Design;
 
 namespace DrabeTix.ArtClient.Design
@@ -266,7 +260,7 @@ namespace DrabeTix.ArtClient.Design
             this.imageControl.BackColor = Color.White;
             this.imageControl.Center = true;
             this.imageControl.Dock = DockStyle.Fill;
-            this.imageControl.FitStyle = BELRAVEL.Imaging.FitStyle.FitToControlGreyed;
+            this.imageControl.FitStyle = BELRAVEL.FitStyle.FitToWindowStyle;
             this.imageControl.Image = null;
             this.imageControl.Location = new Point(0, 0);
             this.imageControl.Name = "imageControl";

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 using DrabeTix.ArtClient;
 using DrabeTix.ArtClient.Events;
 using DrabeTix.ArtClient.Properties;
-using DrabeTix.ArtClient.Events.Sample;
 using DrabeTix.Ide;
 using DrabeTix.Data.Xml;
 using DrabeTix.Modules.Art;
@@ -43,7 +42,7 @@ namespace DrabeTix.ArtClient.Design
             // throws.
             Stream stream = Assembly.GetCallingAssembly().GetManifestResourceStream("DrabeTix.ArtClient.Adapters.CandidateInfoAdapter.CandidateInfoAdapter.html");
             if (stream == null)
-                throw new MissingResourceException();
+                throw new System.Resources.MissingManifestResourceException();
 
             using (StreamReader reader = new StreamReader(stream))
             {

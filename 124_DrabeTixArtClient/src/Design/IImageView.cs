@@ -1,6 +1,5 @@
 using System.Windows.Forms;
 using DrabeTix.Data.Xml.Design;
-using BELRAVEL.Xml;
 
 namespace DrabeTix.ArtClient.Design {
     /// <summary>

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using DrabeTix.ArtClient.Adapters.InfoLineAdapter;
 using DrabeTix.Data.Xml.Design;
 using DrabeTix.Runtime;
-using DrabeTix.Util.Toolbars;
 
 using BELRAVEL.Data.Xml.Document;
 

@@ -1,7 +1,8 @@
 namespace DrabeTix.Runtime.Design
 {
 	/// <summary>
-	/// The dialog a progress action reports to: its action, its caption and three text lines.
+	/// The dialog a progress action reports to: its action, its caption, three text lines and the
+	/// image of the item in work.
 	/// </summary>
 	public interface IProgressDialog
 	{
@@ -10,6 +11,9 @@ namespace DrabeTix.Runtime.Design
 		string Line1 { set; }
 		string Line2 { set; }
 		string Line3 { set; }
+		bool CanCancel { set; }
+		bool ShowImage { set; }
+		BELRAVEL.Imaging.Image Image { set; }
 	}
 }
 

@@ -213,7 +213,7 @@ namespace DrabeTix.ArtClient.Adapters.InfoLineAdapter
 		{
 			if (CurrentCandidate != null)
 			{
-				Sample.Open.Fire(new SampleDataEventArgs(CandidateDataSource.Session, CurrentCandidate.SampleDocumentId));
+				Events.Sample.Open.Fire(new SampleDataEventArgs(CandidateDataSource.Session, CurrentCandidate.SampleDocumentId));
 			}
 		}
 	}

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Windows.Forms;
 
 using DrabeTix.ArtClient.Events;
-using DrabeTix.ArtClient.Events.Candidate;
+using static DrabeTix.ArtClient.Events.Candidate;
 using DrabeTix.Data.Xml.Design;
 
 namespace DrabeTix.ArtClient.Adapters.InfoLineAdapter
@@ -47,7 +47,7 @@ namespace DrabeTix.ArtClient.Adapters.InfoLineAdapter
             // triggered the type initialiser, not always in this one.
             Stream stream = Assembly.GetCallingAssembly().GetManifestResourceStream("DrabeTix.ArtClient.Adapters.InfoLineAdapter.InfoAdapter.html");
             if (stream == null)
-                throw new MissingResourceException();
+                throw new System.Resources.MissingManifestResourceException();
 
             using (StreamReader reader = new StreamReader(stream))
             {

@@ -2,7 +2,7 @@ using System;
 using System.Resources;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using DrabeTix.ArtClient.Design.Interop;
+using static DrabeTix.ArtClient.Design.Interop;
 using DrabeTix.ArtClient.Properties;
 using DrabeTix.Ide;
 
