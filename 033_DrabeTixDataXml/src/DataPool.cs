@@ -161,10 +161,21 @@ namespace DrabeTix.Data.Xml
 			return clone;
 		}
 
-		/// <summary>Imports a data node of another pool, with all it holds, as a node of this pool.</summary>
+		/// <summary>
+		/// Imports a data node of another pool, with all it holds, as a node of this pool; the source
+		/// instances (file, type) that its sources name by guid come along where this pool lacks them.
+		/// </summary>
 		public IDataNode ImportNode(IDataNode node)
 		{
-			return XmlToDataNode(XmlDocument.ImportNode(node.InnerXmlNode, true));
+			IDataNode imported = XmlToDataNode(XmlDocument.ImportNode(node.InnerXmlNode, true));
+			foreach (XmlElement source in imported.InnerXmlNode.SelectNodes("descendant-or-self::*[@guid]"))
+			{
+				Guid guid = new Guid(source.GetAttribute("guid"));
+				SourceInstance instance = node.OwnerDataPool == null ? null : SourceInstance.GetInstance(node.OwnerDataPool, guid) as SourceInstance;
+				if (instance != null && SourceInstance.GetInstance(this, guid) == null)
+					RootNode.SourceInstances.Add((SourceInstance)XmlToDataNode(XmlDocument.ImportNode(instance.InnerXmlNode, true)));
+			}
+			return imported;
 		}
 
 		public override DataNodeCollection SelectNodes(string xpath)
