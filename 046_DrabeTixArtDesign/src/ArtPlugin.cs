@@ -58,11 +58,6 @@ namespace DrabeTix.Art
 			get { return currentSitemapProject; }
 		}
 
-		public ArtClientManager ArtClientManager
-		{
-			get { return artClientManager; }
-		}
-
 		public ReadOnlyCollection<ServerConnection> ArtServerConnections
 		{
 			get { return artServerConnections; }
@@ -121,7 +116,7 @@ namespace DrabeTix.Art
 		protected void OnTrainableModuleOpened(object sender, DataEventArgs<TrainingClientBootStrapperItem> e)
 		{
 			ArtTransformerSettings settings = e.Data.Tag as ArtTransformerSettings;
-			if (settings == null || e.Data.Sender != this)
+			if (settings == null)
 				return;
 
 			Sitemap sitemap = (Sitemap)currentSitemapProject.Sitemap;
