@@ -96,7 +96,7 @@ namespace DalmeVia.Common {
             };
         }
 
-        public override void SetValidationProperties(OutputField outputgroup, bool notnull, int taborder, bool visibility, ControlType controltype) {
+        public override void SetValidationProperties(OutputField outputgroup, bool notnull, int taborder, bool visibility, ControlType controltype = ControlType.TextBox) {
             if (outputgroup.PresentationProperties == null) {
                 outputgroup.PresentationProperties = this.outputChannel.GetPresentationProperties(outputgroup.DataSourceField);
             }

@@ -1,15 +1,12 @@
 using System;
 using System.Xml.Serialization;
-using BCCApplication;
 using RsoApi;
-using RsoApi.Documents;
-using RsoApi.Hosting;
 
 namespace DalmeVia.Common
 {
     [Serializable]
     [XmlInclude(typeof(InvoiceApplication))]
-    public class InvoiceApplication : BCCApplication.BCCApplication
+    public class InvoiceApplication : BCCApplication
     {
         public static string SolutionDisplayName
         {

@@ -1,4 +1,3 @@
-using BCCApplication;
 using System;
 using System.Xml.Serialization;
 

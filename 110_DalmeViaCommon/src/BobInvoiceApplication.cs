@@ -4,8 +4,6 @@ using System.Data;
 using RsoApi;
 
 using Bob;
-using DalmeVia.BackOfficeSdk;
-using Bob.Parsing;
 using IXRARIX.Base;
 
 namespace DalmeVia.Common
@@ -39,7 +37,7 @@ namespace DalmeVia.Common
         /// This constructor builds the Bob application with the shared format interpretation list
         /// and passes the language and cloud flag on to the base class.
         /// </summary>
-        public BobInvoiceApplication(Language lang, bool cloud)
+        public BobInvoiceApplication(RsoApi.Language lang, bool cloud)
             : base(new Bob.BobInvoiceApplication(MemberParams.formatInterpretationList), new BobInvoiceDocument(), outputChannelName, lang, cloud)
         {
 
@@ -50,7 +48,7 @@ namespace DalmeVia.Common
         /// class's output channel name.
         /// </summary>
         protected BobInvoiceApplication(Bob.BobInvoiceApplication bobApplication,
-            BobDocument documentType, Language lang, bool cloud)
+            BobDocument documentType, RsoApi.Language lang, bool cloud)
             : base(bobApplication, documentType, outputChannelName, lang, cloud)
         {
 
@@ -129,10 +127,12 @@ namespace DalmeVia.Common
         /// The base environment must be configured first, and the hot spots are then created on the
         /// project's descriptor.
         /// </summary>
-        public override void ConfigureEnvironment(Project project)
+        public override void ConfigureEnvironment(ProjectBaseBCC.Project project)
         {
             base.ConfigureEnvironment(project);
+#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
+#endif
         }
 
         protected override void SetFieldProperties(OutputField bf)
@@ -157,55 +157,55 @@ namespace DalmeVia.Common
                 case "InvoicePartners":
                     // This call passes its arguments by position rather than by name. 10 is the
                     // order index, and the group is required.
-                    SetValidationProperties(bf, true, 10, true, ControlType.Group);
+                    SetValidationProperties(bf, true, 10, true, ControlType.FieldGroup);
                     break;
 
                 case "InvoicePartnersCompanyCode":
                     // The lookup is configured after its validation properties are set. The two
                     // codes name the lookup source and are passed through unchanged.
-                    SetValidationProperties(bf, index: 20, required: true, type: ControlType.Lookup);
+                    SetValidationProperties(bf, index: 20, required: true, type: ControlType.LookupList);
                     ConfigureLookup(bf, "BUKRS", "COMPANY");
                     break;
 
                 case "InvoicePartnersSupplier":
-                    SetValidationProperties(bf, index: 30, required: true, type: ControlType.Lookup);
+                    SetValidationProperties(bf, index: 30, required: true, type: ControlType.LookupList);
                     ConfigureLookup(bf, "LIFNR", "VENDOR");
                     break;
 
                 case "TaxNumberCandidates":
-                    SetValidationProperties(bf, type: ControlType.SimpleTable);
+                    SetValidationProperties(bf, type: ControlType.Table);
                     break;
 
                 case "IBANCandidates":
-                    SetValidationProperties(bf, type: ControlType.SimpleTable);
+                    SetValidationProperties(bf, type: ControlType.Table);
                     break;
 
                 case "MailAddresses":
-                    SetValidationProperties(bf, type: ControlType.SimpleTable);
+                    SetValidationProperties(bf, type: ControlType.Table);
                     break;
 
                 case "POCandidates":
-                    SetValidationProperties(bf, type: ControlType.SimpleTable);
+                    SetValidationProperties(bf, type: ControlType.Table);
                     break;
 
                 case "URLAddresses":
-                    SetValidationProperties(bf, type: ControlType.SimpleTable);
+                    SetValidationProperties(bf, type: ControlType.Table);
                     break;
 
                 case "RecipientAddresses":
-                    SetValidationProperties(bf, type: ControlType.Group);
+                    SetValidationProperties(bf, type: ControlType.FieldGroup);
                     break;
 
                 case "SupplierAddresses":
-                    SetValidationProperties(bf, type: ControlType.Group);
+                    SetValidationProperties(bf, type: ControlType.FieldGroup);
                     break;
 
                 case "RecipientAttributes":
-                    SetValidationProperties(bf, type: ControlType.Group);
+                    SetValidationProperties(bf, type: ControlType.FieldGroup);
                     break;
 
                 case "SupplierAttributes":
-                    SetValidationProperties(bf, type: ControlType.Group);
+                    SetValidationProperties(bf, type: ControlType.FieldGroup);
                     break;
 
                 case "TaxInvoice":
@@ -217,7 +217,7 @@ namespace DalmeVia.Common
                     break;
 
                 case "InvoiceNumber":
-                    SetValidationProperties(bf, index: 50, required: true, type: ControlType.Text);
+                    SetValidationProperties(bf, index: 50, required: true, type: ControlType.TextBox);
                     break;
 
                 case "InvoiceDate":
@@ -229,7 +229,7 @@ namespace DalmeVia.Common
                     break;
 
                 case "InvoiceDeliveryNote":
-                    SetValidationProperties(bf, index: 80, required: true, type: ControlType.SimpleTable);
+                    SetValidationProperties(bf, index: 80, required: true, type: ControlType.Table);
                     break;
 
                 // The delivery-note column is matched on purpose but gets no properties, so it
@@ -250,7 +250,7 @@ namespace DalmeVia.Common
                     break;
 
                 case "PONumber":
-                    SetValidationProperties(bf, index: 120, required: true, type: ControlType.SimpleTable);
+                    SetValidationProperties(bf, index: 120, required: true, type: ControlType.Table);
                     break;
 
                 // The PO-number column is matched but left unconfigured, in the same way as the
@@ -282,7 +282,7 @@ namespace DalmeVia.Common
                     break;
 
                 case "InvoiceAmountBlock":
-                    SetValidationProperties(bf, index: 150, required: true, type: ControlType.Block);
+                    SetValidationProperties(bf, index: 150, required: true, type: ControlType.AmountBlockVendorInvoice);
                     break;
 
                 case "InvoiceAmountBlockTotal":
@@ -321,7 +321,7 @@ namespace DalmeVia.Common
                     // name used for that tax in the result.
                     bf.PresentationProperties.ComboBoxSettings.List = new List<ComboBoxItem>()
                     {
-                        new ComboBoxItem(BobTaxBlock.VatCategoryName.BobTaxTypeCode.ToString(), "Vat"),
+                        new ComboBoxItem(BobTaxBlock.VatCategoryName.VAT.ToString(), "Vat"),
                         new ComboBoxItem(BobInvoiceCloudResult.Itemname_CA_GST, "Canada GST"),
                         new ComboBoxItem(BobInvoiceCloudResult.Itemname_CA_PST, "Canada PST/QST"),
                         new ComboBoxItem(BobInvoiceCloudResult.Itemname_CA_HST, "Canada HST"),
@@ -362,33 +362,33 @@ namespace DalmeVia.Common
                 case "RecipientMatcher":
                     // Indexes 32 and 34 place the matcher groups between the supplier lookup (30)
                     // and the SES number (35).
-                    SetValidationProperties(bf, index: 32, required: false, type: ControlType.Group);
+                    SetValidationProperties(bf, index: 32, required: false, type: ControlType.FieldGroup);
                     break;
 
                 case "SupplierMatcher":
-                    SetValidationProperties(bf, index: 34, required: false, type: ControlType.Group);
+                    SetValidationProperties(bf, index: 34, required: false, type: ControlType.FieldGroup);
                     break;
 
                 case "SESNumber":
-                    SetValidationProperties(bf, index: 35, required: false, type: ControlType.SimpleTable);
+                    SetValidationProperties(bf, index: 35, required: false, type: ControlType.Table);
                     break;
 
                 // The freight and waybill tables take indexes 180 to 186, each two apart, so they
                 // keep this order among themselves.
                 case "FreightOrder":
-                    SetValidationProperties(bf, index: 180, required: false, type: ControlType.SimpleTable);
+                    SetValidationProperties(bf, index: 180, required: false, type: ControlType.Table);
                     break;
 
                 case "FreightSettlement":
-                    SetValidationProperties(bf, index: 182, required: false, type: ControlType.SimpleTable);
+                    SetValidationProperties(bf, index: 182, required: false, type: ControlType.Table);
                     break;
 
                 case "WayBill":
-                    SetValidationProperties(bf, index: 184, required: false, type: ControlType.SimpleTable);
+                    SetValidationProperties(bf, index: 184, required: false, type: ControlType.Table);
                     break;
 
                 case "AirWayBill":
-                    SetValidationProperties(bf, index: 186, required: false, type: ControlType.SimpleTable);
+                    SetValidationProperties(bf, index: 186, required: false, type: ControlType.Table);
                     break;
 
                 // This is the default category list. CustomizeApplicationValidation clears it and
@@ -464,7 +464,7 @@ namespace DalmeVia.Common
                 // it before the position column.
                 case "ItemsItemQualifier":
                 case "ItemsItemType":
-                    SetValidationProperties(bf, index: 5, type: ControlType.DropDown);
+                    SetValidationProperties(bf, index: 5, type: ControlType.Dropdown);
                     bf.PresentationProperties.ComboBoxSettings.List = new List<ComboBoxItem>()
                     {
                         new ComboBoxItem("Standard", "Standard"),
@@ -634,7 +634,7 @@ namespace DalmeVia.Common
                 // The QR-code groups follow each other at 420, 430 and 440. The indexes of their
                 // child fields (10, 20 and so on) count only within the group.
                 case "PortugueseQRCode":
-                    SetValidationProperties(bf, index: 420, type: ControlType.Group);
+                    SetValidationProperties(bf, index: 420, type: ControlType.FieldGroup);
                     break;
 
                 // Values read from QR codes are read-only, so they always show exactly what the
@@ -645,7 +645,7 @@ namespace DalmeVia.Common
                     break;
 
                 case "SwissQRCode":
-                    SetValidationProperties(bf, index: 430, type: ControlType.Group);
+                    SetValidationProperties(bf, index: 430, type: ControlType.FieldGroup);
                     break;
 
                 case "SwissQRCodeBillInformation":
@@ -669,7 +669,7 @@ namespace DalmeVia.Common
                     break;
 
                 case "IndiaQRCode":
-                    SetValidationProperties(bf, index: 440, type: ControlType.Group);
+                    SetValidationProperties(bf, index: 440, type: ControlType.FieldGroup);
                     break;
 
                 case "IndiaQRIrnNumber":

@@ -1,6 +1,5 @@
 using Bob;
 using IXRARIX.Base;
-using IESGenericClient.Template;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -43,10 +42,12 @@ namespace DalmeVia.Common
         /// <summary>
         /// Hot spots are created only after the base environment setup has run on the same project.
         /// </summary>
-        public override void ConfigureEnvironment(Project project)
+        public override void ConfigureEnvironment(ProjectBaseBCC.Project project)
         {
             base.ConfigureEnvironment(project);
+#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
+#endif
         }
 
         protected override void SetFieldProperties(OutputField bf)
@@ -148,7 +149,7 @@ namespace DalmeVia.Common
                 // SgmItem
                 case "Items":
                     // At 110 the item grid comes after every header and party field.
-                    SetValidationProperties(bf, false, 110, true, ControlType.Grid);
+                    SetValidationProperties(bf, false, 110, true, ControlType.DataGrid);
                     break;
 
                 // Item columns restart their order at 10 because they are ranked inside the
@@ -253,7 +254,10 @@ namespace DalmeVia.Common
                     typeof(UserPlainFieldFunction), typeof(DSEFunction), typeof(UserPlainListFunction),
                     typeof(AmountFunction), typeof(DateFunction), typeof(DecimalFunction),
                     typeof(CurrencyFunction), typeof(PartnerFunction), typeof(TableFunction),
-                    typeof(RegExpFunction), typeof(LookupListFunction)
+                    typeof(RegExpFunction),
+#if LOOKUP_LIST
+                    typeof(LookupListFunction)
+#endif
                 };
         }
 
@@ -261,9 +265,11 @@ namespace DalmeVia.Common
         /// The dialog is opened for the current project held by ProjectManager; the channel
         /// argument is not used.
         /// </summary>
+#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog(OutputChannel channel)
         {
             return SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project);
         }
+#endif
     }
 }

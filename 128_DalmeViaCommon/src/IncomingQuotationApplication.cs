@@ -31,17 +31,19 @@ namespace DalmeVia.Common
         /// Builds the inner application with the format interpretation list and passes language and
         /// cloud on to the base.
         /// </summary>
-        public IncomingQuotationApplication( Language lang, bool cloud ) :
+        public IncomingQuotationApplication( RsoApi.Language lang, bool cloud ) :
             base( new Bob.IncomingQuotationApplication( MemberParams.formatInterpretationList ), new IncomingQuotationDocument(), outputChannelName, lang, cloud )
         {
         }
 
-        public override void ConfigureEnvironment( Project project )
+        public override void ConfigureEnvironment( ProjectBaseBCC.Project project )
         {
             base.ConfigureEnvironment( project );
             // Runs after the base setup, so hot spots are built on the descriptor that setup has
             // already configured.
+#if BOB_HOTSPOTS
             CreateHotSpots( project.Descriptor );
+#endif
         }
 
         protected override void SetFieldProperties( OutputField bf )
@@ -62,59 +64,59 @@ namespace DalmeVia.Common
                 // Header check order runs 10 to 90 in steps of 10, so a new field can fit between
                 // two others without renumbering.
                 case "RfqNumber":
-                    SetValidationProperties( bf, requiredState: true, measurePoints: 10, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, true, 10, true, ControlType.TextBox );
                     break;
                 case "DocumentNumber":
-                    SetValidationProperties( bf, requiredState: true, measurePoints: 20, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, true, 20, true, ControlType.TextBox );
                     break;
                 case "DocumentDate":
-                    SetValidationProperties( bf, requiredState: true, measurePoints: 30, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, true, 30, true, ControlType.TextBox );
                     break;
                 case "ValidityEndDate":
-                    SetValidationProperties( bf, requiredState: false, measurePoints: 40, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, false, 40, true, ControlType.TextBox );
                     break;
                 case "DocumentCurrency":
-                    SetValidationProperties( bf, requiredState: true, measurePoints: 50, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, true, 50, true, ControlType.TextBox );
                     break;
                 case "NetAmount":
-                    SetValidationProperties( bf, requiredState: false, measurePoints: 60, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, false, 60, true, ControlType.TextBox );
                     break;
                 case "Salesperson":
-                    SetValidationProperties( bf, requiredState: false, measurePoints: 70, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, false, 70, true, ControlType.TextBox );
                     break;
                 case "Telephone":
-                    SetValidationProperties( bf, requiredState: false, measurePoints: 80, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, false, 80, true, ControlType.TextBox );
                     break;
                 case "Items":
                     // The whole item table is required, while each of its columns is optional.
-                    SetValidationProperties( bf, requiredState: true, measurePoints: 90, pleaseCheck: true, type: ControlType.Table );
+                    SetValidationProperties( bf, true, 90, true, ControlType.Table );
                     break;
                 // Column check order starts again at 10, as it counts within the table.
                 case "ItemsNumber":
-                    SetValidationProperties( bf, requiredState: false, measurePoints: 10, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, false, 10, true, ControlType.TextBox );
                     break;
                 case "ItemsMaterialNumber":
-                    SetValidationProperties( bf, requiredState: false, measurePoints: 20, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, false, 20, true, ControlType.TextBox );
                     break;
                 case "ItemsDeliveryDate":
-                    SetValidationProperties( bf, requiredState: false, measurePoints: 30, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, false, 30, true, ControlType.TextBox );
                     break;
                 case "ItemsQuantity":
-                    SetValidationProperties( bf, requiredState: false, measurePoints: 40, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, false, 40, true, ControlType.TextBox );
                     break;
                 case "ItemsUnit":
-                    SetValidationProperties( bf, requiredState: false, measurePoints: 50, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, false, 50, true, ControlType.TextBox );
                     break;
                 case "ItemsUnitPrice":
-                    SetValidationProperties( bf, requiredState: false, measurePoints: 60, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, false, 60, true, ControlType.TextBox );
                     break;
                 case "ItemsAmount":
-                    SetValidationProperties( bf, requiredState: false, measurePoints: 70, pleaseCheck: true, type: ControlType.PlainText );
+                    SetValidationProperties( bf, false, 70, true, ControlType.TextBox );
                     break;
                 case "ItemsText":
                     // Free item text comes last, at 100, is not flagged for checking, and is shown
                     // read-only.
-                    SetValidationProperties( bf, requiredState: false, measurePoints: 100 , pleaseCheck: false ,type: ControlType.PlainText );
+                    SetValidationProperties( bf, false, 100, false, ControlType.TextBox );
                     bf.PresentationProperties.ReadOnly = true;
                     break;
             }

@@ -47,15 +47,19 @@ namespace DalmeVia.Common
               typeof(PartnerFunction),
               typeof(TableFunction),
               typeof(RegExpFunction), 
+#if LOOKUP_LIST
               typeof(LookupListFunction)
+#endif
              };
         }
 
+#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog( OutputChannel channel )
         {
             // Needs a current project to be open, as it reads
             // ProjectManager.Instance.CurrentProject.
             return Bob.SettingsDialog.CreateAndOpen( ProjectManager.Instance.CurrentProject.Project );
         }
+#endif
     }
 }

@@ -198,7 +198,9 @@ namespace DalmeVia.Common
 				, typeof(DecimalFunction)
 				, typeof(PartnerFunction)
 				, typeof(InvoiceTableFunction)
+#if LOOKUP_LIST
 				, typeof(LookupListFunction)
+#endif
 				, typeof(ClassificationFunction)
 				, typeof(KIDNumberFunction)
 
@@ -219,10 +221,12 @@ namespace DalmeVia.Common
 		/// <summary>
 		/// Opens the settings of the current project, whatever channel is passed.
 		/// </summary>
+#if SETTINGS_DIALOG
 		public override System.Windows.Forms.DialogResult OpenPropertiesDialog(OutputChannel channel)
 		{
 			return Bob.SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project);
 		}
+#endif
 	}
 
 

@@ -47,11 +47,13 @@ namespace DalmeVia.Common
 		{
 		}
 
-		public override void ConfigureEnvironment(Project project)
+		public override void ConfigureEnvironment(ProjectBaseBCC.Project project)
 		{
 			// Sets up the base environment before hot spots are created on the project descriptor.
 			base.ConfigureEnvironment(project);
+#if BOB_HOTSPOTS
 			CreateHotSpots(project.Descriptor);
+#endif
 		}
 
 		protected override void SetFieldProperties(OutputField bf)
@@ -92,19 +94,19 @@ namespace DalmeVia.Common
 					ConfigureLookup(bf, "LIFNR", "VENDOR");
 					break;
 				case "TaxNumberCandidates":
-					SetValidationProperties(bf, false, 0, false, ControlType.SimpleTable);
+					SetValidationProperties(bf, false, 0, false, ControlType.Table);
 					break;
 				case "IBANCandidates":
-					SetValidationProperties(bf, false, 0, false, ControlType.SimpleTable);
+					SetValidationProperties(bf, false, 0, false, ControlType.Table);
 					break;
 				case "MailAddresses":
-					SetValidationProperties(bf, false, 0, false, ControlType.SimpleTable);
+					SetValidationProperties(bf, false, 0, false, ControlType.Table);
 					break;
 				case "POCandidates":
-					SetValidationProperties(bf, false, 0, false, ControlType.SimpleTable);
+					SetValidationProperties(bf, false, 0, false, ControlType.Table);
 					break;
 				case "URLAddresses":
-					SetValidationProperties(bf, false, 0, false, ControlType.SimpleTable);
+					SetValidationProperties(bf, false, 0, false, ControlType.Table);
 					break;
 				case "RecipientAddresses":
 					SetValidationProperties(bf, false, 0, false, ControlType.SystemLabel);

@@ -2,10 +2,7 @@ using System;
 using System.Xml.Serialization;
 using System.ComponentModel;
 using System.Windows.Forms;
-using DalmeVia.Base;
-using BobFunctions;
 using IXRARIX.Base;
-using IES.Bob;
 using RsoApi;
 
 namespace DalmeVia.Common
@@ -31,12 +28,12 @@ namespace DalmeVia.Common
 		/// </summary>
 		public DeliveryApplication()
 			:
-			base(new IES.Bob.DeliveryApplication(), new DeliveryDocument(), outputChannelName, false)
+			base(new Bob.DeliveryApplication(), new DeliveryDocument(), outputChannelName, false)
 		{
 		}
 
-		public DeliveryApplication(Language lang, bool cloud) :
-			base(new IES.Bob.DeliveryApplication(MemberParams.formatInterpretationList), new DeliveryDocument(), outputChannelName, lang, cloud)
+		public DeliveryApplication(RsoApi.Language lang, bool cloud) :
+			base(new Bob.DeliveryApplication(MemberParams.formatInterpretationList), new DeliveryDocument(), outputChannelName, lang, cloud)
 		{
 		}
 
@@ -45,10 +42,12 @@ namespace DalmeVia.Common
 		/// The base environment is set up first, and hot spots are then created on the same project
 		/// descriptor.
 		/// </summary>
-		public override void ConfigureEnvironment(Project project)
+		public override void ConfigureEnvironment(ProjectBaseBCC.Project project)
 		{
 			base.ConfigureEnvironment(project);
+#if BOB_HOTSPOTS
 			CreateHotSpots(project.Descriptor);
+#endif
 		}
 
 		protected override void SetFieldProperties(OutputField bf)
@@ -64,15 +63,15 @@ namespace DalmeVia.Common
 			switch (nam)
 			{
 				case @"DeliveryNumber":
-					SetValidationProperties(bf, true, 10, true, ControlType.text);
+					SetValidationProperties(bf, true, 10, true, ControlType.TextBox);
 
 					break;
 				case @"DeliveryDate":
-					SetValidationProperties(bf, true, 20, true, ControlType.text);
+					SetValidationProperties(bf, true, 20, true, ControlType.TextBox);
 
 					break;
 				case @"OrderNumber":
-					SetValidationProperties(bf, true, 30, true, ControlType.text);
+					SetValidationProperties(bf, true, 30, true, ControlType.TextBox);
 
 					break;
 				// Vendor_ID and Vendor are configured identically, both looked up by LIFNR against
@@ -95,75 +94,75 @@ namespace DalmeVia.Common
 
 					break;
 				case @"Barcode":
-					SetValidationProperties(bf, false, 50, false, ControlType.text);
+					SetValidationProperties(bf, false, 50, false, ControlType.TextBox);
 					break;
 
 				case @"Items":
-					SetValidationProperties(bf, true, 50, true, ControlType.multiline);
+					SetValidationProperties(bf, true, 50, true, ControlType.MultiLineText);
 
 					break;
 				case @"ItemsPosition":
-					SetValidationProperties(bf, false, 10, false, ControlType.text);
+					SetValidationProperties(bf, false, 10, false, ControlType.TextBox);
 					break;
 
 				case @"ItemsMaterialNumber":
-					SetValidationProperties(bf, true, 20, true, ControlType.text);
+					SetValidationProperties(bf, true, 20, true, ControlType.TextBox);
 
 					break;
 				case @"ItemsQuantity":
-					SetValidationProperties(bf, true, 30, true, ControlType.text);
+					SetValidationProperties(bf, true, 30, true, ControlType.TextBox);
 					break;
 
 				case @"ItemsUnit":
-					SetValidationProperties(bf, true, 40, true, ControlType.text);
+					SetValidationProperties(bf, true, 40, true, ControlType.TextBox);
 					break;
 
 				case @"ItemsText":
-					SetValidationProperties(bf, false, 100, false, ControlType.text);
+					SetValidationProperties(bf, false, 100, false, ControlType.TextBox);
 					// Item text can be shown but not edited.
 					bf.PresentationProperties.ReadOnly = true;
 					break;
 
 				case @"TaxNumberCandidatesSimpleCol1":
-					SetValidationProperties(bf, false, 30, false, ControlType.text);
+					SetValidationProperties(bf, false, 30, false, ControlType.TextBox);
 
 					break;
 				case @"MailAddressesSimpleCol1":
-					SetValidationProperties(bf, false, 30, false, ControlType.text);
+					SetValidationProperties(bf, false, 30, false, ControlType.TextBox);
 
 					break;
 				case @"POCandidatesSimpleCol1":
-					SetValidationProperties(bf, false, 30, false, ControlType.text);
+					SetValidationProperties(bf, false, 30, false, ControlType.TextBox);
 
 					break;
 				case @"IBANCandidatesSimpleCol1":
-					SetValidationProperties(bf, false, 30, false, ControlType.text);
+					SetValidationProperties(bf, false, 30, false, ControlType.TextBox);
 
 					break;
 				case @"URLAddressesSimpleCol1":
-					SetValidationProperties(bf, false, 30, false, ControlType.text);
+					SetValidationProperties(bf, false, 30, false, ControlType.TextBox);
 
 					break;
 				// The candidate list containers use 0 here while their "SimpleCol1" columns use
 				// 30.
 				case @"TaxNumberCandidates":
-					SetValidationProperties(bf, false, 0, false, ControlType.text);
+					SetValidationProperties(bf, false, 0, false, ControlType.TextBox);
 
 					break;
 				case @"IBANCandidates":
-					SetValidationProperties(bf, false, 0, false, ControlType.text);
+					SetValidationProperties(bf, false, 0, false, ControlType.TextBox);
 
 					break;
 				case @"MailAddresses":
-					SetValidationProperties(bf, false, 0, false, ControlType.text);
+					SetValidationProperties(bf, false, 0, false, ControlType.TextBox);
 
 					break;
 				case @"POCandidates":
-					SetValidationProperties(bf, false, 0, false, ControlType.text);
+					SetValidationProperties(bf, false, 0, false, ControlType.TextBox);
 
 					break;
 				case @"URLAddresses":
-					SetValidationProperties(bf, false, 0, false, ControlType.text);
+					SetValidationProperties(bf, false, 0, false, ControlType.TextBox);
 
 					break;
 				// The plant matcher entries are shown as picture controls with 0 and never

@@ -1,7 +1,4 @@
 using System.Xml.Serialization;
-using DalmeVia.Base;
-using BobFunctions;
-using IES.Bob;
 using IXRARIX.Base;
 using RsoApi;
 
@@ -25,13 +22,13 @@ namespace DalmeVia.Common
 		/// </summary>
 		public DeliveryApplicationStep2()
 			:
-			base(new IES.Bob.DeliveryStep2Application(), new DeliveryDocument(), outputChannelName, false)
+			base(new Bob.DeliveryStep2Application(), new DeliveryDocument(), outputChannelName, false)
 		{
 		}
 
-		public DeliveryApplicationStep2(Language lang, bool cloud) :
+		public DeliveryApplicationStep2(RsoApi.Language lang, bool cloud) :
 			base(
-			new IES.Bob.DeliveryStep2Application(MemberParams.formatInterpretationList),
+			new Bob.DeliveryStep2Application(MemberParams.formatInterpretationList),
 				new DeliveryDocument(), outputChannelName, lang, cloud)
 		{
 		}

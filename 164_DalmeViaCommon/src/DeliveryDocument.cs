@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using BobFunctions;
 using IXRARIX.Base;
 
 using Form = System.Windows.Forms.Form;
@@ -34,16 +33,18 @@ namespace DalmeVia.Common
         /// </summary>
         public override List<Type> GetLegalFunctions()
         {
-            return new List<Type> { typeof(IES.Bob.UserPlainFieldFunction),
-            typeof(IES.Bob.DSEFunction),
-            typeof(IES.Bob.UserPlainListFunction),
-            typeof(IES.Bob.AmountFunction),
-            typeof(IES.Bob.DateFunction),
-            typeof(IES.Bob.DecimalFunction),
-            typeof(IES.Bob.PartnerFunction),
-            typeof(IES.Bob.TableFunction),
-            typeof(IES.Bob.RegExpFunction),
-            typeof(IES.Bob.LookupListFunction)
+            return new List<Type> { typeof(Bob.UserPlainFieldFunction),
+            typeof(Bob.DSEFunction),
+            typeof(Bob.UserPlainListFunction),
+            typeof(Bob.AmountFunction),
+            typeof(Bob.DateFunction),
+            typeof(Bob.DecimalFunction),
+            typeof(Bob.PartnerFunction),
+            typeof(Bob.TableFunction),
+            typeof(Bob.RegExpFunction),
+#if LOOKUP_LIST
+            typeof(Bob.LookupListFunction)
+#endif
             };
         }
 
@@ -51,9 +52,11 @@ namespace DalmeVia.Common
         /// The dialog opens for the project currently open in the project manager; the channel
         /// argument is not used.
         /// </summary>
+#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog(OutputChannel channel)
         {
-            return IES.Bob.SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project); 
+            return Bob.SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project); 
         }
+#endif
     }
 }

@@ -69,7 +69,13 @@ namespace DalmeVia.Common
         TextBoxControl,
         autofillable_table,
         dropdown,
-        staticTable
+        staticTable,
+        picture,
+        RegExp,
+        SystemLabel,
+        DownloadTextBox,
+        LookupMatrix,
+        Generic
     }
 
 }

@@ -2,16 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using System.Windows.Forms;
-using DalmeVia.ProjectBase;
-using IXRARIX.Adapter.Bob;
 using Bob;
-using Bob.DNN;
-using Bob.CBT;
-using Bob.CBT.AddOns;
-using IXRARIX.Base.BOB;
 using RsoApi;
-using DalmeVia.Server.Interfaces.Archiving;
-using DalmeVia.Server.Interfaces.Archiving.Entities;
 using IXRARIX.Base;
 
 
@@ -45,7 +37,7 @@ namespace DalmeVia.Common
         /// <param name="language"></param>
         /// <param name="cloud"></param>
         public OrderConfirmationApplication(
-            Language language,
+            RsoApi.Language language,
             bool cloud
             )
             :
@@ -82,12 +74,14 @@ namespace DalmeVia.Common
 
         #region ConfigureEnvironment
         // Create field properties, dynamic dsets etc.
-        public override void ConfigureEnvironment(Project project)
+        public override void ConfigureEnvironment(ProjectBaseBCC.Project project)
         {
             // The base call runs first so the hot spots are created on a descriptor the base has
             // already configured.
             base.ConfigureEnvironment(project);
+#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
+#endif
         }
 
         /// <summary>
@@ -288,7 +282,7 @@ namespace DalmeVia.Common
         /// <param name="language"></param>
         /// <param name="cloud"></param>
         public OrderConfirmationApplicationStep2(
-            Language language,
+            RsoApi.Language language,
             bool cloud
             )
             :
@@ -371,13 +365,16 @@ namespace DalmeVia.Common
                     typeof(PartnerFunction),
                     typeof(TableFunction),
                     typeof(RegExpFunction),
+#if LOOKUP_LIST
                     typeof(LookupListFunction),
+#endif
                 }
             );
         }
         #endregion
         #region OpenPropertiesDialog
 
+#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog(OutputChannel channel)
         {
             // The channel argument is not used; the dialog always opens for the project currently
@@ -385,6 +382,7 @@ namespace DalmeVia.Common
             return Bob.SettingsDialog.CreateAndOpen(
                 ProjectManager.Instance.CurrentProject.Project);
         }
+#endif
         #endregion
     }
 }

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Bob;
-using BobSettingsGUI;
 
 namespace DalmeVia.Common
 {
@@ -43,12 +42,14 @@ namespace DalmeVia.Common
             }
         }
 
-        public override void ConfigureEnvironment(Project project)
+        public override void ConfigureEnvironment(ProjectBaseBCC.Project project)
         {
             // The base setup runs first, and the hot spots are then built from the project's
             // descriptor.
             base.ConfigureEnvironment(project);
+#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
+#endif
         }
 
         /// <summary>
@@ -70,7 +71,7 @@ namespace DalmeVia.Common
                 // Only the Classification field gets settings here, shown as a combo box; any
                 // other name is left unchanged.
                 case "Classification":
-                    SetValidationProperties(bf, false, 10, true, ControlType.Combobox);
+                    SetValidationProperties(bf, false, 10, true, ControlType.ComboBox);
                     break;
             }
         }

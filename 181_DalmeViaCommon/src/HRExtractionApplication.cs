@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using Bob;
-using BobSettingsGUI;
 using IXRARIX.Base;
 using RsoApi;
 using System;
@@ -46,11 +45,13 @@ namespace DalmeVia.Common
             }
         }
 
-        public override void ConfigureEnvironment(Project project)
+        public override void ConfigureEnvironment(ProjectBaseBCC.Project project)
         {
             base.ConfigureEnvironment(project);
             // The hot spots are built only after the base environment has been set up.
+#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
+#endif
         }
 
         /// <summary>
@@ -72,19 +73,19 @@ namespace DalmeVia.Common
                 // All five extracted fields get the same settings as plain text boxes. Their names
                 // must match those used in HRExtractionDocument.CreateFields.
                 case "FirstName":                   
-                    SetValidationProperties(bf, true, 10,true, ControlType.Textbox);
+                    SetValidationProperties(bf, true, 10,true, ControlType.TextBox);
                     break;
                 case "LastName":
-                    SetValidationProperties(bf, true, 10, true, ControlType.Textbox);
+                    SetValidationProperties(bf, true, 10, true, ControlType.TextBox);
                     break;
                 case "EmployeeID":
-                    SetValidationProperties(bf, true, 10, true, ControlType.Textbox);
+                    SetValidationProperties(bf, true, 10, true, ControlType.TextBox);
                     break;
                 case "DocumentDate":
-                    SetValidationProperties(bf, true, 10, true, ControlType.Textbox);
+                    SetValidationProperties(bf, true, 10, true, ControlType.TextBox);
                     break;
                 case "DateOfBirth":
-                    SetValidationProperties(bf, true, 10, true, ControlType.Textbox);
+                    SetValidationProperties(bf, true, 10, true, ControlType.TextBox);
                     break;
             }
         }

@@ -435,35 +435,35 @@ namespace IXRARIX.Runtime
                 case "PF11_CUSTOM_STEP2":
                     return new BobApplication();
                 case "PS02_ORDER":
-                    return new OrderApplication();
+                    return new Bob.OrderApplication();
                 case "PS02_ORDER_STEP2":
                     return new OrderStep2Application();
                 case "PS01_DELIVERY":
-                    return new DeliveryApplication();
+                    return new Bob.DeliveryApplication();
                 case "PS01_DELIVERY_STEP2":
                     return new DeliveryStep2Application();
                 case "PS09_ORDERCONF":
-                    return new OrderConfirmationApplication();
+                    return new Bob.OrderConfirmationApplication();
                 case "PS09_ORDERCONF_STEP2":
                     return new OrderConfirmationStep2Application();
                 case "PS07_REMITTANCE":
-                    return new RemittanceAdviceApplication();
+                    return new Bob.RemittanceAdviceApplication();
                 case "PS07_REMITTANCE_STEP2":
                     return new RemittanceAdviceStep2Application();
                 case "PS10_QUOTATION":
-                    return new IncomingQuotationApplication();
+                    return new Bob.IncomingQuotationApplication();
                 case "PS08_INVOICE_PARTNER":
-                    return new BobInvoicePartnersApplication();
+                    return new Bob.BobInvoicePartnersApplication();
 
                 case "PS08_INVOICE_FIELDS":
-                    return new BobInvoiceApplication();
+                    return new Bob.BobInvoiceApplication();
 
                 // PS08_INVOICE and OCC_INVOICE share the one-step invoice application.
                 case "PS08_INVOICE":
-                    return new OneStepBobInvoiceApplication();
+                    return new Bob.OneStepBobInvoiceApplication();
 
                 case "OCC_INVOICE":
-                    return new OneStepBobInvoiceApplication();
+                    return new Bob.OneStepBobInvoiceApplication();
 
                 case "KS_ENTITYLINKER":
                     return new KnowledgeService_EL_Application();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Xml.Serialization;
 using DrabeTix.Runtime.Base;
 using ProjectBaseBCC;
@@ -30,6 +31,11 @@ namespace DalmeVia.Common
 		public virtual ClassificationProperties ClassificationProperties { get; set; } = new ClassificationProperties();
 
 		public SeparationProperties SeparationProperties { get; set; } = new SeparationProperties();
+
+		/// <summary>
+		/// The archive document types the project's documents are filed under.
+		/// </summary>
+		public List<ArchiveDocumentType> ArchiveDocumentTypes { get; set; } = new List<ArchiveDocumentType>();
 
 		[XmlIgnore]
 		public bool KeepHotspots { get; set; }

@@ -70,6 +70,24 @@ namespace DalmeVia.Common
 
 		public abstract void SetValidationProperties(OutputField outputgroup, bool notnull, int taborder, bool visibility, ControlType controltype);
 
+		/// <summary>
+		/// Sets only the validation properties that are named (order, required, control); the
+		/// field keeps its other values.
+		/// </summary>
+		public void SetValidationProperties(OutputField outputgroup, int? index = null, bool? required = null, ControlType? type = null)
+		{
+			if (outputgroup.PresentationProperties == null)
+			{
+				outputgroup.PresentationProperties = outputChannel.GetPresentationProperties(outputgroup.DataSourceField);
+			}
+			if (outputgroup.CommonProperties == null)
+			{
+				outputgroup.CommonProperties = outputChannel.GetCommonProperties(outputgroup.DataSourceField);
+			}
+			SetValidationProperties(outputgroup, required ?? outputgroup.CommonProperties.NotNull, index ?? outputgroup.PresentationProperties.TabOrder,
+				outputgroup.PresentationProperties.Visible, type ?? outputgroup.PresentationProperties.ControlType);
+		}
+
 		public abstract void Compatibility(int oldProjectVersion, int newProjectVersion, OutputChannel channel);
 	}
 }

@@ -43,7 +43,7 @@ namespace DalmeVia.Common
         /// <summary>
         /// Constructor used from BCC GUI
         /// </summary>
-        public RemittanceAdviceApplication(Language lang, Boolean cloud) :
+        public RemittanceAdviceApplication(RsoApi.Language lang, Boolean cloud) :
             base(new Bob.RemittanceAdviceApplication(IXRARIX.Base.MemberParams.formatInterpretationList), new RemittanceAdviceDocument(), outputChannelName, lang, cloud)
         {
         }
@@ -52,12 +52,14 @@ namespace DalmeVia.Common
         /// Make hotspots available
         /// </summary>
         /// <param name="project"></param>
-        public override void ConfigureEnvironment(Project project)
+        public override void ConfigureEnvironment(ProjectBaseBCC.Project project)
         {
             // The base configuration runs first, so the hotspots are created on an environment
             // that is already set up.
             base.ConfigureEnvironment(project);
+#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
+#endif
         }
         
         protected override void SetFieldProperties(OutputField bf)
@@ -101,12 +103,12 @@ namespace DalmeVia.Common
                 case "Payer":
                     // Payer and Receiver are the only lookup controls, and each one is bound to
                     // its own column and lookup list.
-                    SetValidationProperties(bf, true, 60, true, ControlType.LookUp);
+                    SetValidationProperties(bf, true, 60, true, ControlType.LookupList);
                     ConfigureLookup(bf, "KUNNR", "CUSTOMER");
                     break;
 
                 case "Receiver":
-                    SetValidationProperties(bf, true, 70, true, ControlType.LookUp);
+                    SetValidationProperties(bf, true, 70, true, ControlType.LookupList);
                     ConfigureLookup(bf, "BUKRS", "COMPANY");
                     break;
 

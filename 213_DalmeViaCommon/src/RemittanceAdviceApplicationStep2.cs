@@ -43,7 +43,7 @@ namespace DalmeVia.Common
         /// <summary>
         /// Constructor used from BCC GUI
         /// </summary>
-        public RemittanceAdviceApplicationStep2(Language lang, Boolean cloud) :
+        public RemittanceAdviceApplicationStep2(RsoApi.Language lang, Boolean cloud) :
             base(new Bob.RemittanceAdviceStep2Application(IXRARIX.Base.MemberParams.formatInterpretationList), new RemittanceAdviceDocument(), outputChannelName, lang, cloud)
         {
         }

@@ -3,7 +3,6 @@ namespace DalmeVia.Common
     using System;
     using System.Collections.Generic;
     using System.Windows.Forms;
-    using Base;
     using Bob;
 
     /// <summary>
@@ -58,7 +57,9 @@ namespace DalmeVia.Common
                 typeof(UserPlainListFunction),
                 typeof(PartnerFunction),
                 typeof(TableFunction),
+#if LOOKUP_LIST
                 typeof(LookupListFunction),
+#endif
                 typeof(DateFunction),
                 typeof(AmountFunction),
                 typeof(RegExpFunction),
@@ -72,12 +73,14 @@ namespace DalmeVia.Common
         /// </summary>
         /// <param name="channel"> The function results accumulated here </param>
         /// <returns> Ok / Cancel </returns>
+#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog(OutputChannel channel)
         {
             // The settings open for the current project of the project manager, not for the
             // channel argument.
             return SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project);
         }
+#endif
 
         private static void ConfigurePartner(OutputGroup og, string column, string lookupId)
         {

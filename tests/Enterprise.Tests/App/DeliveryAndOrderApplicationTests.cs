@@ -2,6 +2,8 @@ using System.IO;
 using System.Linq;
 using Bob;
 using DalmeVia.Common;
+using DeliveryApplication = Bob.DeliveryApplication;
+using OrderApplication = Bob.OrderApplication;
 using Repository;
 using Xunit;
 

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Xml;
 using Bob;
 using DalmeVia.Common;
+using BobInvoicePartnersApplication = Bob.BobInvoicePartnersApplication;
 using Repository;
 using Xunit;
 

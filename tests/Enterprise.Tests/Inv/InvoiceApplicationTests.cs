@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml.Linq;
 using Bob;
 using DalmeVia.Common;
+using BobInvoiceApplication = Bob.BobInvoiceApplication;
 using Repository;
 using Xunit;
 

@@ -1,6 +1,7 @@
 using System.IO;
 using Bob;
 using DalmeVia.Common;
+using HRClassificationApplication = Bob.HRClassificationApplication;
 using Repository;
 using Xunit;
 
