@@ -58,7 +58,7 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>A field the recognition kernel found, as its result index holds it.</summary>
-		static XElement Found(string name, string value, int x, int y)
+		internal static XElement Found(string name, string value, int x, int y)
 		{
 			return new XElement("regexp", new XElement("name", name), new XElement("value", value), new XElement("state", "ok"), new XElement("confidence", "90"), new XElement("box", x + " " + y + " " + value.Length * 20 + " 30"));
 		}
