@@ -1871,7 +1871,7 @@ namespace DalmeVia.Common
     /// Matches on file name only, ignoring folder and case, against the recognition, export and
     /// input sitemaps in that order. Returns null when nothing matches.
     /// </summary>
-    public ProjectDescriptor GetProjectDescriptor(Sitemap sm)
+    public ProjectDescriptor GetProjectDescriptor(ISitemap sm)
     {
       if (sm == null)
         throw new ArgumentNullException("sm");
