@@ -43,5 +43,46 @@ namespace DrabeTix.Runtime.Design.Guidance
             pipeline.createPipelineComponent(component);
             return component;
         }
+
+        /// <summary>
+        /// Appends the component of the given class to the pipeline; the sitemap's component of that
+        /// class is used when there is one, otherwise one is registered under the given assembly and name.
+        /// </summary>
+        public static IComponentDescriptor AddComponentToPipeline(ISitemap sitemap, IPipelineDescriptor pipeline, string className, string assembly, string name)
+        {
+            for (int i = 0; i < sitemap.Components.Count; i++)
+            {
+                if (sitemap.Components[i].Src == className)
+                {
+                    pipeline.createPipelineComponent(sitemap.Components[i]);
+                    return sitemap.Components[i];
+                }
+            }
+
+            IComponentDescriptor component = sitemap.createComponent();
+            component.Src = className;
+            component.Assembly = assembly;
+            component.Name = name;
+            pipeline.createPipelineComponent(component);
+            return component;
+        }
+
+        /// <summary>Appends the component to the project's pipeline and returns its settings designer.</summary>
+        public static object AddComponentToPipeline(SitemapProject sitemapProject, IPipelineDescriptor pipeline, string className)
+        {
+            return sitemapProject.GetSettingEditor(AddComponentToPipeline(sitemapProject.Sitemap, pipeline, className));
+        }
+
+        /// <summary>Appends the component to the project's pipeline and returns its settings.</summary>
+        public static T AddComponentToPipeline<T>(SitemapProject sitemapProject, IPipelineDescriptor pipeline, string className)
+        {
+            return (T)sitemapProject.GetSetting(AddComponentToPipeline(sitemapProject.Sitemap, pipeline, className));
+        }
+
+        /// <summary>Appends the component (registered under the given assembly and name) and returns its settings.</summary>
+        public static T AddComponentToPipeline<T>(SitemapProject sitemapProject, IPipelineDescriptor pipeline, string className, string assembly, string name)
+        {
+            return (T)sitemapProject.GetSetting(AddComponentToPipeline(sitemapProject.Sitemap, pipeline, className, assembly, name));
+        }
     }
 }

@@ -12,17 +12,11 @@ using DrabeTix.Transformers;
 using ProjectBaseIEE;
 using ProjectBaseBCC;
 using DrabeTix.Modules.Transformers;
-using DrabeTix.Art.SelfLearner;
-using DrabeTix.Act.SelfLearner;
 using DrabeTix.SharePoint.Adapter;
 using DrabeTix.Data.Xml.Norm;
-using DrabeTix.Data.Xml.Schema.Design.Common;
-using DrabeTix.Modules.Transformers.Importer;
 using DrabeTix.Modules.Matchers.Design;
 using DalmeVia.Common;
-using DrabeTix.Modules.Scripting.Shared;
 using System.Data.SqlClient;
-using DrabeTix.Data.Xml.Val.Settings;
 
 
 namespace DrabeTix.Runtime.Design.Guidance
@@ -42,7 +36,7 @@ namespace DrabeTix.Runtime.Design.Guidance
         /// <summary>
         /// reference to the project
         /// </summary>
-        private DalmeVia.Common.Project mProject;
+        private ProjectBaseBCC.Project mProject;
 
         /// <summary>
         /// The sitemap the package uses.
@@ -103,7 +97,7 @@ namespace DrabeTix.Runtime.Design.Guidance
             // Leads the main export pipeline; script and preparation steps follow in this order.
             XPathMatcherDesigner xp = (XPathMatcherDesigner)Utils.AddComponentToPipeline(sitemapProject, pipe, "DrabeTix.Modules.Matchers.XPathMatcher");
 
-            DrabeTix.Modules.ScriptingTransformerSettings compsettings = Utils.AddComponentToPipeline<DrabeTix.Modules.ScriptingTransformerSettings>(sitemapProject, pipe, "DrabeTix.Modules.ScriptingTransformer", "DrabeTix.Modules.Scripting.dll", "Scripting");
+            DrabeTix.Modules.ScriptingTransformerSettings compsettings = Utils.AddComponentToPipeline<DrabeTix.Modules.ScriptingTransformerSettings>(sitemapProject, pipe, "DrabeTix.Modules.ScriptingTransformer", "DrabeTix.Modules.dll", "Scripting");
             // The "Export" name tells this script step apart from the import package's "Import"
             // script.
             compsettings.ScriptName = "Export";
@@ -139,7 +133,7 @@ namespace DrabeTix.Runtime.Design.Guidance
 
             // Only the FileShare and SharePoint types get writer components; any other type yields
             // a pipeline with only the matcher.
-            if (docClass.DataSource.Type == DataSourceType.FileShare)
+            if (docClass.DataSource.Type == DataSourceType.FileSystem)
             {
                 // In the file share branch the PDF/A step runs before the writer, so the writer
                 // receives the converted output.
@@ -180,9 +174,9 @@ namespace DrabeTix.Runtime.Design.Guidance
         public bool Execute(object[] parameter)
         {
             // Check parameters
-            if ((parameter[0] != null) && (parameter[0] is DalmeVia.Common.Project))
+            if ((parameter[0] != null) && (parameter[0] is ProjectBaseBCC.Project))
             {
-                mProject = (DalmeVia.Common.Project)parameter[0];
+                mProject = (ProjectBaseBCC.Project)parameter[0];
             }
             else
             {

@@ -14,19 +14,11 @@ using ProjectBaseBCC;
 using DrabeTix.Data.Xml.Norm;
 using DrabeTix.SharePoint.Adapter;
 using DrabeTix.Transformers;
-using DrabeTix.Act.SelfLearner;
-using DrabeTix.Art.SelfLearner;
 using DrabeTix.Modules.Matchers.Design;
-using DrabeTix.Modules.Transformers.Importer;
 using System.Xml.Serialization;
-using DrabeTix.Data.Xml.Schema.Design.Common;
 using System.Runtime.CompilerServices;
-using DrabeTix.Licensing.ValueObjects;
 using DalmeVia.Common;
-using DrabeTix.Modules.Scripting.Shared;
 using System.Data.SqlClient;
-using DrabeTix.Data.Xml.Val.Settings;
-using DrabeTix.Data.Xml.Val;
 
 namespace DrabeTix.Runtime.Design.Guidance
 {
@@ -45,7 +37,7 @@ namespace DrabeTix.Runtime.Design.Guidance
         /// <summary>
         /// reference to the project
         /// </summary>
-        private DalmeVia.Common.Project mProject;
+        private ProjectBaseBCC.Project mProject;
 
         /// <summary>
         /// The sitemap package uses.
@@ -95,9 +87,9 @@ namespace DrabeTix.Runtime.Design.Guidance
         {
             // The project must be the first element; an empty array throws
             // IndexOutOfRangeException rather than GenerationFailedException.
-            if ((parameter[0] != null) && (parameter[0] is DalmeVia.Common.Project))
+            if ((parameter[0] != null) && (parameter[0] is ProjectBaseBCC.Project))
             {
-                mProject = (DalmeVia.Common.Project)parameter[0];
+                mProject = (ProjectBaseBCC.Project)parameter[0];
             }
             else
             {
@@ -144,7 +136,7 @@ namespace DrabeTix.Runtime.Design.Guidance
             XPathMatcherDesigner xp = (XPathMatcherDesigner)Utils.AddComponentToPipeline(sitemapProject, pipe, "DrabeTix.Modules.Matchers.XPathMatcher");
 
 
-            IComponentDescriptor comp = Utils.AddComponentToPipeline(sitemapProject.Sitemap, pipe, "DrabeTix.Modules.ScriptingTransformer", "DrabeTix.Modules.Scripting.dll", "Scripting");
+            IComponentDescriptor comp = Utils.AddComponentToPipeline(sitemapProject.Sitemap, pipe, "DrabeTix.Modules.ScriptingTransformer", "DrabeTix.Modules.dll", "Scripting");
             // The settings object is fetched from the sitemap project after the component is
             // added, because the name can only be set on the settings that belong to it.
             DrabeTix.Modules.ScriptingTransformerSettings compsettings = (DrabeTix.Modules.ScriptingTransformerSettings)sitemapProject.GetSetting(comp);

@@ -16,7 +16,21 @@ namespace DalmeVia.Common
     }
 
     /// <summary>
-    /// Shows an error the project model could not handle to the user, and traces it.
+    /// Thrown when a profile's sitemap parts (repositories, pipelines) cannot be generated.
+    /// </summary>
+    public class GenerationFailedException : Exception
+    {
+        public GenerationFailedException(string message) : base(message)
+        {
+        }
+
+        public GenerationFailedException(string message, Exception innerException) : base(message, innerException)
+        {
+        }
+    }
+
+    /// <summary>
+    /// Shows an error the project model could not handle to the user, and traces it; names the custom extensions.
     /// </summary>
     public static class Helper
     {
@@ -26,6 +40,15 @@ namespace DalmeVia.Common
         {
             trace.WriteError(ex);
             MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
+
+        /// <summary>
+        /// The custom extensions (class name to assembly file) that the script host calls after a
+        /// script, read from the same configuration files.
+        /// </summary>
+        public static System.Collections.Generic.Dictionary<string, string> GetCustomExtensions()
+        {
+            return DrabeTix.Runtime.ScriptingHost.ScriptHost.GetCustomExtensions();
         }
     }
 }

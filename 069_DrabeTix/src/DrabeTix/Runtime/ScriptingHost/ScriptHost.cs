@@ -874,7 +874,7 @@ namespace DrabeTix.Runtime.ScriptingHost
         /// This takes all scripting information and uses/gets the correct dlls to call after one script execution
         /// </summary>
         /// <returns></returns>
-        private static Dictionary<string, string> GetCustomExtensions()
+        public static Dictionary<string, string> GetCustomExtensions()
         {
             Dictionary<string, string> customExtensions = new Dictionary<string, string>();
 
