@@ -4,10 +4,10 @@ using DrabeTix.Runtime;
 namespace DrabeTix.Modules.Matchers
 {
 	/// <summary>
-	/// The matcher module that the guidance packages put at the head of their pipelines (and that
-	/// the sitemap upgrade puts in place of the default matcher, with an "XPath" entry): it takes a
-	/// document when each configured XPath statement selects a node of it; with no statement it
-	/// takes every document. Written from its callers; no folder holds it.
+	/// The matcher module that the guidance packages put at the head of their pipelines (the sitemap
+	/// upgrade puts it in place of the default matcher): it takes a document when each "XPath" entry
+	/// of the pipeline's configure element selects a node of it; with none it takes every document.
+	/// Written from its callers; no folder holds it.
 	/// </summary>
 	public class XPathMatcher : IMatcher
 	{

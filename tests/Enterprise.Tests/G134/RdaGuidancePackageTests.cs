@@ -2,7 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Xml;
 using DalmeVia.Common;
+using DrabeTix.Data.Xml;
+using DrabeTix.Runtime.Processor;
 using DrabeTix.Runtime;
 using DrabeTix.Runtime.Design;
 using DrabeTix.Runtime.Design.Guidance;
@@ -58,6 +61,42 @@ namespace Enterprise.Tests
 			finally
 			{
 				PM2ProjectManagerTests.ForgetHome();
+			}
+		}
+
+		[Fact]
+		public void TheXPathMatcherOfTheGuidancePipelinesTakesOnlyTheDocumentsItsStatementSelects()
+		{
+			string sitemap = Path.Combine(TestFiles.NewFolder(), "export.sitemap");
+			File.WriteAllText(sitemap,
+				"<sitemap><components>" +
+				"  <component name='XPathMatcher' src='DrabeTix.Modules.Matchers.XPathMatcher' assembly='DrabeTix.Modules.dll' />" +
+				"  <component name='Export' src='Enterprise.Tests.StampTransformer' assembly='Enterprise.Tests.dll' />" +
+				"  <component name='Any' src='Enterprise.Tests.StampTransformer' assembly='Enterprise.Tests.dll' />" +
+				"</components><pipelines>" +
+				"  <pipeline name='Orders' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
+				"    <component type='XPathMatcher'><configure><XPath>//Order[@baseType]</XPath></configure></component>" +
+				"    <component type='Export'><configure /></component>" +
+				"  </pipeline>" +
+				"  <pipeline name='Rest' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
+				"    <component type='XPathMatcher'><configure /></component>" +
+				"    <component type='Any'><configure /></component>" +
+				"  </pipeline>" +
+				"</pipelines></sitemap>");
+			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
+			try
+			{
+				foreach (string name in new[] { "Order", "Invoice" })
+				{
+					DataPool pool = new DataPool();
+					pool.RootNode.Documents.Add(new Document(pool, name));
+					Document result = new DataPool(server.Run(sitemap, pool.XmlDocument)).RootNode.Documents[name];
+					Assert.Equal(name == "Order" ? "Export" : "Any", result.Fields[0].Name);
+				}
+			}
+			finally
+			{
+				server.Shutdown();
 			}
 		}
 	}
