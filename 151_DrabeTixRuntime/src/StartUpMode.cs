@@ -11,5 +11,6 @@ namespace DrabeTix.Runtime
 		/// </summary>
 		Remote = 0,
 		Local = 1,
+		Silent = 2,
 	}
 }

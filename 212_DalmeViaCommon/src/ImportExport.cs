@@ -13,8 +13,7 @@ using DrabeTix.Runtime;
 using DrabeTix.Runtime.Base;
 using DrabeTix.Runtime.Link;
 using DrabeTix.Runtime.Link.Connectors.SAP;
-using DrabeTix.Runtime.Link.Connectors.SAP.Login;
-using DrabeTix.Runtime.Project.UI;
+using ProjectBaseBCC;
 using ProjectBaseIEE;
 using Ionic.Zip;
 

@@ -42,6 +42,12 @@ namespace DalmeVia.Common
             MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
+        public static void ShowWarning(string message)
+        {
+            trace.WriteWarning(message);
+            MessageBox.Show(message, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
+
         /// <summary>
         /// The custom extensions (class name to assembly file) that the script host calls after a
         /// script, read from the same configuration files.

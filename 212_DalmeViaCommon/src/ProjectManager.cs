@@ -918,10 +918,7 @@ namespace DalmeVia.Common
       tempDir = null;
       if (this.Role != Role.Unattended)
       {
-        // PROJECT_IMPORT_EXPORT is not defined: ImportExport, DBImExport, IXRARIX.Runtime (185) and the ART/ACT repository transfer of the project stay out of the build (see the csproj).
-#if PROJECT_IMPORT_EXPORT
         tempDir = ImportExport.UnpackProfile(file);
-#endif
       }
     }
 
@@ -1019,11 +1016,7 @@ namespace DalmeVia.Common
         progressDelegate(20);
       }
 
-#if PROJECT_IMPORT_EXPORT
       ProjectInfo info = ImportExport.ReadProjectInfo(projectFiles);
-#else
-      ProjectInfo info = null;
-#endif
 
       // Copy files if not User mode
       if (this.Role != Role.Unattended)
@@ -1243,9 +1236,7 @@ namespace DalmeVia.Common
         try
         {
           // Save project and generate it (as file)
-#if PROJECT_IMPORT_EXPORT
           _free_project.Project.Save(false, false);
-#endif
         }
         catch (Exception ex)
         {
@@ -1404,7 +1395,6 @@ namespace DalmeVia.Common
               progressDelegate(50);
           }
 
-#if PROJECT_IMPORT_EXPORT
           // Import training data
           if (components.TrainingData == true)
           {
@@ -1413,7 +1403,6 @@ namespace DalmeVia.Common
               descriptor.Project.ImportActRepositories(backupFolder);
               trace.WriteFinest("Import: all ACT repositories imported.");
           }
-#endif
 
           // Import feedback data
           if (components.FeedbackData == true)
@@ -1473,9 +1462,7 @@ namespace DalmeVia.Common
         {
 
           string filePath = Path.Combine(backupFolder, table.Name.Replace(project.Id + "_", "") + ".csv");
-#if PROJECT_IMPORT_EXPORT
           DBImExport.exportToCSVfile(Instance.DatabaseConnection.SqlConnection, table.Name, filePath);
-#endif
           trace.WriteFinest("exportRdaDbTables: " + Path.GetFileName(filePath) + " exported!");
         }
         else
@@ -1503,9 +1490,7 @@ namespace DalmeVia.Common
           string[] fileList = Directory.GetFiles(backupFolder, searchPattern);
           if (fileList.Length > 0)
           {
-#if PROJECT_IMPORT_EXPORT
             DBImExport.importFromCSV(Instance.DatabaseConnection, table.Name, fileList[0]);
-#endif
             trace.WriteFinest("importRdaDbTables: file " + Path.GetFileName(fileList[0]) + " imported!");
           }
           else if (table.Export == true)
@@ -1548,11 +1533,7 @@ namespace DalmeVia.Common
     }
     public bool LearningDataExist(ProjectDescriptor projectDescriptor)
     {
-#if PROJECT_IMPORT_EXPORT
       return projectDescriptor.Project.LearningDataExist();
-#else
-      throw new NotSupportedException("The project's learning data stays out of the build.");
-#endif
     }
 
     public bool FeedbackDataExist(ProjectDescriptor projectDescriptor)
@@ -1624,7 +1605,6 @@ namespace DalmeVia.Common
       trace.WriteFinest("Export: Download tables exported.");
 
 
-#if PROJECT_IMPORT_EXPORT
       if (components.TrainingData == true)
       {
         if (prj.CheckIfARTDatabaseHasData() == true)
@@ -1638,7 +1618,6 @@ namespace DalmeVia.Common
           trace.WriteFinest("Export: all ACT repositories exported.");
         }
       }
-#endif
       if (components.FeedbackData == true)
       {
         if (prj.FeedbackDataExist() == true)

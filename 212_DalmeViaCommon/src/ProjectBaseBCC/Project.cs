@@ -5,6 +5,10 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using DalmeVia.Common;
+using EngineV3 = DrabeTix.Art.Repository.EngineV3;
+using IRepositoryAdministration = DrabeTix.Art.Repository.IRepositoryAdministration;
+using RepositoryMode = DrabeTix.Art.Repository.RepositoryMode;
+using RepositorySettings = DrabeTix.Art.Repository.Settings;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime.Base;
 using DrabeTix.Runtime.ScriptingHost;
@@ -34,7 +38,7 @@ namespace ProjectBaseBCC
 			string xml;
 			if (descriptor.ProjectFiles.TryGetValue("rdaproject.rpj", out xml))
 			{
-				data = (ProjectData)Serializer.DeserializeFromXmlString(xml, typeof(ProjectData), Encoding.UTF8, GetSerializationTypes());
+				data = (ProjectData)Serializer.DeserializeFromXmlString(xml, typeof(ProjectData), null, GetSerializationTypes());
 			}
 			else if (File.Exists(descriptor.RdaProjectFile))
 			{
@@ -245,6 +249,124 @@ namespace ProjectBaseBCC
 			ContSelfAdapt.Project.DeleteData(id, ProjectManager.Instance.DatabaseConnection.SqlConnection);
 		}
 
+		/// <summary>
+		/// Whether the ART repository or an ACT repository of the project holds learning data.
+		/// </summary>
+		public bool LearningDataExist()
+		{
+			return CheckIfARTDatabaseHasData() || CheckIfACTDatabaseHasData();
+		}
+
+		public void GetArtAndActFields(ref List<ActModuleName> actFields, ref List<ArtModuleName> artDestinations)
+		{
+			data.GetArtAndActFields(Id, ref actFields, ref artDestinations);
+		}
+
+		/// <summary>
+		/// Whether the project's ART repository (one per project, in SQL Server) exists.
+		/// </summary>
+		public bool CheckIfARTDatabaseHasData()
+		{
+			return GetRepository(RepositoryMode.ART, ArtModuleName.RepositoryName(Id)).RepositoryExists();
+		}
+
+		/// <summary>
+		/// Whether the ACT repository of one of the project's ACT fields exists.
+		/// </summary>
+		public bool CheckIfACTDatabaseHasData()
+		{
+			return GetActFields().Exists(field => GetRepository(RepositoryMode.ACT, field.RepositoryName).RepositoryExists());
+		}
+
+		/// <summary>
+		/// Writes the ART repository to &lt;repository name&gt;.bak in the folder.
+		/// </summary>
+		public void ExportArtRepository(string folder)
+		{
+			string name = ArtModuleName.RepositoryName(Id);
+			GetRepository(RepositoryMode.ART, name).ExportEntireRepository(Path.Combine(folder, name + ".bak"));
+		}
+
+		/// <summary>
+		/// Writes each existing ACT repository of the project to &lt;repository name&gt;.bak in the folder.
+		/// </summary>
+		public void ExportActRepositories(string folder)
+		{
+			foreach (ActModuleName field in GetActFields())
+			{
+				IRepositoryAdministration repository = GetRepository(RepositoryMode.ACT, field.RepositoryName);
+				if (repository.RepositoryExists())
+				{
+					repository.ExportEntireRepository(Path.Combine(folder, field.RepositoryName + ".bak"));
+				}
+			}
+		}
+
+		/// <summary>
+		/// Restores the ART repository from its backup in the folder, if the archive held one.
+		/// </summary>
+		public void ImportArtRepository(string folder)
+		{
+			string name = ArtModuleName.RepositoryName(Id);
+			ImportRepository(RepositoryMode.ART, name, folder);
+		}
+
+		/// <summary>
+		/// Restores the ACT repository of each ACT field of the project from its backup in the folder.
+		/// </summary>
+		public void ImportActRepositories(string folder)
+		{
+			foreach (ActModuleName field in GetActFields())
+			{
+				ImportRepository(RepositoryMode.ACT, field.RepositoryName, folder);
+			}
+		}
+
+		private void ImportRepository(RepositoryMode mode, string name, string folder)
+		{
+			string file = Path.Combine(folder, name + ".bak");
+			if (File.Exists(file))
+			{
+				GetRepository(mode, name).ImportEntireRepository(file);
+			}
+			else
+			{
+				trace.WriteWarning("No backup of repository " + name + " in " + folder);
+			}
+		}
+
+		private List<ActModuleName> GetActFields()
+		{
+			List<ActModuleName> actFields = new List<ActModuleName>();
+			List<ArtModuleName> artDestinations = new List<ArtModuleName>();
+			GetArtAndActFields(ref actFields, ref artDestinations);
+			return actFields;
+		}
+
+		/// <summary>
+		/// The learning repository of the given name on the project manager's SQL Server; profiles
+		/// of repository version 1 and later keep it in the project database.
+		/// </summary>
+		private IRepositoryAdministration GetRepository(RepositoryMode mode, string repositoryName)
+		{
+			DatabaseConnection connection = ProjectManager.Instance.DatabaseConnection;
+			RepositorySettings settings = new RepositorySettings();
+			settings.RepositoryMode = mode;
+			settings.ComputerName = connection.Server;
+			settings.InstanceName = connection.Instance;
+			if (RepositoryVersion > 0)
+			{
+				settings.DatabaseName = connection.Database;
+			}
+			if (!connection.IntegratedSecurity)
+			{
+				settings.LoginUser = connection.User;
+				settings.LoginPassword = new System.Net.NetworkCredential(string.Empty, connection.Password).Password;
+			}
+			settings.RepositoryName = repositoryName;
+			return new EngineV3 { Settings = settings }.GetRepositoryAdministration();
+		}
+
 		public string GetSerializedProjectFile()
 		{
 			return Serializer.SerializeToXmlString(data, Encoding.UTF8, GetSerializationTypes());
@@ -253,6 +375,15 @@ namespace ProjectBaseBCC
 		/// <summary>
 		/// Writes the project data to the descriptor's RdaProject.rpj, one modification later.
 		/// </summary>
+		/// <summary>
+		/// Saves the project file as Save() does; what the import's call passes changes nothing
+		/// here, since the project has nothing to generate beside its file.
+		/// </summary>
+		public void Save(bool generate, bool checkDatabase)
+		{
+			Save();
+		}
+
 		public void Save()
 		{
 			data.ModificationCount++;
