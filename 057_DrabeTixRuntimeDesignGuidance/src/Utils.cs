@@ -15,16 +15,7 @@ namespace DrabeTix.Runtime.Design.Guidance
         /// </summary>
         public static IComponentDescriptor AddComponentToPipeline(ISitemap sitemap, IPipelineDescriptor pipeline, string className)
         {
-            IComponentDescriptor component = null;
-            for (int i = 0; i < sitemap.Components.Count; i++)
-            {
-                if (sitemap.Components[i].Src == className)
-                {
-                    component = sitemap.Components[i];
-                    break;
-                }
-            }
-
+            IComponentDescriptor component = FindComponent(sitemap, className);
             if (component == null)
             {
                 component = sitemap.createComponent();
@@ -50,21 +41,30 @@ namespace DrabeTix.Runtime.Design.Guidance
         /// </summary>
         public static IComponentDescriptor AddComponentToPipeline(ISitemap sitemap, IPipelineDescriptor pipeline, string className, string assembly, string name)
         {
+            IComponentDescriptor component = FindComponent(sitemap, className);
+            if (component == null)
+            {
+                component = sitemap.createComponent();
+                component.Src = className;
+                component.Assembly = assembly;
+                component.Name = name;
+            }
+
+            pipeline.createPipelineComponent(component);
+            return component;
+        }
+
+        /// <summary>The sitemap's component of the given class, or null.</summary>
+        private static IComponentDescriptor FindComponent(ISitemap sitemap, string className)
+        {
             for (int i = 0; i < sitemap.Components.Count; i++)
             {
                 if (sitemap.Components[i].Src == className)
                 {
-                    pipeline.createPipelineComponent(sitemap.Components[i]);
                     return sitemap.Components[i];
                 }
             }
-
-            IComponentDescriptor component = sitemap.createComponent();
-            component.Src = className;
-            component.Assembly = assembly;
-            component.Name = name;
-            pipeline.createPipelineComponent(component);
-            return component;
+            return null;
         }
 
         /// <summary>Appends the component to the project's pipeline and returns its settings designer.</summary>

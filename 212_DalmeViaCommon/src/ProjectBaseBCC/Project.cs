@@ -163,15 +163,23 @@ namespace ProjectBaseBCC
 		private static Type[] GetSerializationTypes()
 		{
 			List<Type> types = new List<Type>(ProjectManager.Instance.Plugins);
-			foreach (Type t in typeof(Project).Assembly.GetTypes())
+			foreach (Type t in strategyTypes.Value)
 			{
-				if (!t.IsAbstract && !t.IsGenericTypeDefinition && (t.IsSubclassOf(typeof(BaseApplicationStrategy)) || t.IsSubclassOf(typeof(BaseDocumentTypeStrategy))) && !types.Contains(t))
+				if (!types.Contains(t))
 				{
 					types.Add(t);
 				}
 			}
 			return types.ToArray();
 		}
+
+		/// <summary>
+		/// The strategies of this assembly, looked up once: the project file is read and written
+		/// often, and the assembly's types do not change.
+		/// </summary>
+		private static readonly Lazy<Type[]> strategyTypes = new Lazy<Type[]>(() => typeof(Project).Assembly.GetTypes()
+			.Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition && (t.IsSubclassOf(typeof(BaseApplicationStrategy)) || t.IsSubclassOf(typeof(BaseDocumentTypeStrategy))))
+			.ToArray());
 
 		/// <summary>
 		/// The project's scripts (import, classification, validation events...), kept in the
@@ -373,9 +381,6 @@ namespace ProjectBaseBCC
 		}
 
 		/// <summary>
-		/// Writes the project data to the descriptor's RdaProject.rpj, one modification later.
-		/// </summary>
-		/// <summary>
 		/// Saves the project file as Save() does; what the import's call passes changes nothing
 		/// here, since the project has nothing to generate beside its file.
 		/// </summary>
@@ -384,6 +389,9 @@ namespace ProjectBaseBCC
 			Save();
 		}
 
+		/// <summary>
+		/// Writes the project data to the descriptor's RdaProject.rpj, one modification later.
+		/// </summary>
 		public void Save()
 		{
 			data.ModificationCount++;
