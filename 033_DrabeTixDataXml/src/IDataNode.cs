@@ -261,6 +261,11 @@ namespace DrabeTix.Data.Xml {
 		/// The ZENRATOR operators (004): a validated value that ZENRATOR learns from, and a value found
 		/// on a page that its State attribute does not mark as correct.
 		/// </summary>
-		Verified, Invalid
+		Verified, Invalid,
+
+		/// <summary>
+		/// The invoice parameters transformer (192): a value as the recognition read it.
+		/// </summary>
+		Ocr
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -20,6 +20,8 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP
       Cancel,
       Reject,
       Check,
-      Check_Submit
+      Check_Submit,
+      // the state of an export the invoice export (190) has not yet sent
+      Waiting
    }
 }

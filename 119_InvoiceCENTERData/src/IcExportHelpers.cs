@@ -112,7 +112,7 @@ namespace InvoiceCENTER.Data
 
             // Global field: Status
             ResultField resultField = new ResultField();
-            resultField.DocumentPart = DocumentPart.GlobalFields;
+            resultField.DocumentPart = DocumentPart.Global;
             resultField.FieldState = DataState.Known;
             resultField.FieldName = "Status";
             resultField.FieldValue = sapStatus.status.ToString();
@@ -132,7 +132,7 @@ namespace InvoiceCENTER.Data
             {
                 // Global field: Status
                 ResultField resultField = new ResultField();
-                resultField.DocumentPart = DocumentPart.GlobalFields;
+                resultField.DocumentPart = DocumentPart.Global;
                 resultField.FieldState = DataState.Known;
                 resultField.FieldName = "Status";
                 resultField.FieldValue = sapStatus.status.ToString();
@@ -141,7 +141,7 @@ namespace InvoiceCENTER.Data
                 {
                     // Global field: Training
                     resultField = new ResultField();
-                    resultField.DocumentPart = DocumentPart.Annotations;
+                    resultField.DocumentPart = DocumentPart.Annotation;
                     resultField.FieldState = DataState.Known;
                     resultField.FieldName = "Training";
                     resultField.FieldValue = "true";
@@ -155,7 +155,7 @@ namespace InvoiceCENTER.Data
                 {
                     // Global field: ErrorCode
                     resultField = new ResultField();
-                    resultField.DocumentPart = DocumentPart.GlobalFields;
+                    resultField.DocumentPart = DocumentPart.Global;
                     resultField.FieldState = DataState.Known;
                     resultField.FieldName = "ErrorCode";
                     resultField.FieldValue = sapStatus.errorCode;
@@ -169,7 +169,7 @@ namespace InvoiceCENTER.Data
 
                     // Global field: ErrorDetails
                     resultField = new ResultField();
-                    resultField.DocumentPart = DocumentPart.GlobalFields;
+                    resultField.DocumentPart = DocumentPart.Global;
                     resultField.FieldState = DataState.Known;
                     resultField.FieldName = "ErrorDetails";
                     // ErrorDetails holds at most 255 characters; because the struct is passed by
@@ -188,7 +188,7 @@ namespace InvoiceCENTER.Data
                 if (fldClassification != null)
                 {
                     resultField = new ResultField();
-                    resultField.DocumentPart = DocumentPart.GlobalFields;
+                    resultField.DocumentPart = DocumentPart.Global;
                     resultField.FieldState = DataState.Known;
                     resultField.FieldName = "Classification";
                     resultField.FieldZone = new Zone(PageNumber(fldClassification), fldClassification.Zone);
@@ -202,7 +202,7 @@ namespace InvoiceCENTER.Data
                 if (sigAnnotation != null)
                 {
                     resultField = new ResultField();
-                    resultField.DocumentPart = DocumentPart.GlobalFields;
+                    resultField.DocumentPart = DocumentPart.Global;
                     resultField.FieldState = DataState.Known;
                     resultField.FieldName = "Signed";
                     resultField.FieldValue = sigAnnotation.Value;
@@ -219,7 +219,7 @@ namespace InvoiceCENTER.Data
                     // PortugueseQRCode[1].PortugueseQRCode = "PT".
                     if (fld.Name == "PortugueseQRCode" && fld.Value != "") //Portugal: Must be split with * to get all values
                     {
-                        DocumentPart partP = DocumentPart.ListFields;
+                        DocumentPart partP = DocumentPart.List;
                         string rnameP = "PortugueseQRCode";
                         //Portugal: String example: A:123456780*B:111111121*C:PT*D:FT*E:N*F:220907*G:FT 2022/403*H:ATCUD:T9NZ46WA-403*N:19.00*O:3.52*Q:XxzC*R:9999
                         string[] fieldValuesP = Regex.Split(fld.Value, @"\*");
@@ -247,7 +247,7 @@ namespace InvoiceCENTER.Data
 
                     if (fld.Name == "IndiaQRCode" && fld.Value != "")
                     {
-                        DocumentPart partP = DocumentPart.ListFields;
+                        DocumentPart partP = DocumentPart.List;
                         string rnameP = "IndiaQRCode";
                         // Only the text between the two markers is split on commas; if either
                         // marker is absent getBetween returns "", which yields a single empty
@@ -274,7 +274,7 @@ namespace InvoiceCENTER.Data
 
                     if (fld.Name == "SwissQRCode" && fld.Value != "")
                     {
-                        DocumentPart partP = DocumentPart.ListFields;
+                        DocumentPart partP = DocumentPart.List;
                         string rnameP = "SwissQRCode";
                         // One entry per CRLF-separated line, empty lines included, so entry
                         // indexes match line positions.
@@ -322,7 +322,7 @@ namespace InvoiceCENTER.Data
                                     if (rawValP != null) rP.FieldRawValue = rawValP.Value;
                                     if (sapStatus.bobApplication)
                                     {
-                                        AddAlternatives(alResult, fieldP, rP.FieldName, DocumentPart.Alternatives);
+                                        AddAlternatives(alResult, fieldP, rP.FieldName, DocumentPart.Alternative);
                                         AddAnnotations(alResult, fieldP, rP.FieldName);
                                     }
                                     alResult.Add(rP);
@@ -343,7 +343,7 @@ namespace InvoiceCENTER.Data
                             {
 
                                 ResultField tr = new ResultField();
-                                tr.DocumentPart = DocumentPart.Table;
+                                tr.DocumentPart = DocumentPart.Item;
                                 tr.FieldState = DataState.Known;
                                 tr.FieldZone = new Zone(PageNumber(row), row.Zone);
                                 // A marker entry with an empty value precedes each row's cells;
@@ -355,7 +355,7 @@ namespace InvoiceCENTER.Data
                                 alResult.Add(tr);
                                 if (sapStatus.bobApplication)
                                 {
-                                    AddAlternatives(alResult, row, tr.FieldName, DocumentPart.Alternatives);
+                                    AddAlternatives(alResult, row, tr.FieldName, DocumentPart.Alternative);
                                     AddAnnotations(alResult, row, tr.FieldName);
                                 }
                                 trace.WriteFine(string.Format("TableRow {0}", tr.FieldZone.ToString()));
@@ -363,7 +363,7 @@ namespace InvoiceCENTER.Data
                                 foreach (Field fieldP in row.Fields)
                                 {
                                     ResultField rP = new ResultField();
-                                    rP.DocumentPart = DocumentPart.Table;
+                                    rP.DocumentPart = DocumentPart.Item;
                                     rP.FieldState = fieldP.State;
                                     rP.FieldZone = new Zone(PageNumber(fieldP), fieldP.Zone);
                                     rP.FieldName = fld.Name + "[" + rcount.ToString() + "]." + fieldP.Name;
@@ -375,7 +375,7 @@ namespace InvoiceCENTER.Data
                                     alResult.Add(rP);
                                     if (sapStatus.bobApplication)
                                     {
-                                        AddAlternatives(alResult, fieldP, rP.FieldName, DocumentPart.Alternatives);
+                                        AddAlternatives(alResult, fieldP, rP.FieldName, DocumentPart.Alternative);
                                         AddAnnotations(alResult, fieldP, rP.FieldName);
                                     }
                                     trace.WriteFine(string.Format("TableField {0}: {1}", rP.FieldName, rP.FieldValue));
@@ -386,7 +386,7 @@ namespace InvoiceCENTER.Data
                     }
                     else if (fieldPart != null && bool.Parse(fieldPart.Value) == true)
                     {
-                        AddAlternatives(alResult, fld, fld.Name, DocumentPart.Table);
+                        AddAlternatives(alResult, fld, fld.Name, DocumentPart.Item);
                         AddAnnotations(alResult, fld, fld.Name);
                     }
                     else
@@ -404,7 +404,7 @@ namespace InvoiceCENTER.Data
                         alResult.Add(resultField);
                         if (sapStatus.bobApplication)
                         {
-                            AddAlternatives(alResult, fld, resultField.FieldName, DocumentPart.Alternatives);
+                            AddAlternatives(alResult, fld, resultField.FieldName, DocumentPart.Alternative);
                             AddAnnotations(alResult, fld, resultField.FieldName);
                         }
 
@@ -419,7 +419,7 @@ namespace InvoiceCENTER.Data
                             {
                                 trace.WriteFine(String.Format("{0}: {1}", fld.Name, fld.Value));
 
-                                DocumentPart part = DocumentPart.ListFields;
+                                DocumentPart part = DocumentPart.List;
                                 string rname = "TablePONumber";
                                 if(fld.Name == "ListDN") { rname = "TableDNNumber"; } 
                                 
@@ -467,7 +467,7 @@ namespace InvoiceCENTER.Data
                     }
 
                     resultField = new ResultField();
-                    resultField.DocumentPart = DocumentPart.GlobalFields;
+                    resultField.DocumentPart = DocumentPart.Global;
                     resultField.FieldName = "ImageTransformationData[" + i.ToString() + "]";
                     resultField.FieldState = DataState.Known;
                     resultField.FieldValue = "";
@@ -495,7 +495,7 @@ namespace InvoiceCENTER.Data
                     if (tmp.Key != "__RawValue")
                     {
                         ResultField tmpAnno = new ResultField();
-                        tmpAnno.DocumentPart = DocumentPart.Annotations;
+                        tmpAnno.DocumentPart = DocumentPart.Annotation;
                         tmpAnno.FieldName = fieldname + "@" + tmp.Key;
                         tmpAnno.FieldState = DataState.Predefined;
                         tmpAnno.FieldValue = tmp.Value;

@@ -183,7 +183,7 @@ namespace InvoiceCENTER.Modules.Transformers
                 // The document is passed by reference because an XSLT step returns a new document;
                 // the next step must work on that result, so steps run strictly in configured
                 // order.
-                normingStep(ref transformedData, ParamStep, ParamSelection, ref ParamFile, invoiceParameter.CheckOrderNumberAgainstDownload, ((CacheBase)processor.Cache).CacheDirectory, Descriptor.Name);
+                normingStep(ref transformedData, ParamStep, ParamSelection, ref ParamFile, invoiceParameter.CheckOrderNumberAgainstDownload, ((CacheBase)processor.Cache).CacheDirectory, Name);
             }
             trace.WriteFine("@mes@ out IcNorm");
             return transformedData;

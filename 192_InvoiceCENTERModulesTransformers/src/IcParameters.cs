@@ -142,7 +142,7 @@ namespace InvoiceCENTER.Modules.Transformers
             config.Load(configuration);
 
             InvoiceDocumentTypeStrategy invoicePar = invoiceParameter;
-            RegionalVatRateStrategies regionalVatRates = invoicePar.VatRatesRegional;
+            var regionalVatRates = invoicePar.VatRatesRegional;
 
             // Both slots must exist before isInit is set, because the lookup lists read them from
             // the workbench.
