@@ -30,6 +30,12 @@ namespace DrabeTix.Runtime.Link
             this.customActivity = customActivity;
         }
 
+        /// <summary>An activity whose data pool is the one it was carried in.</summary>
+        internal Activity(ICustomActivity customActivity, DataPool dataPool) : this(customActivity)
+        {
+            this.dataPool = dataPool;
+        }
+
         public ICustomActivity CustomActivity
         {
             get { return customActivity; }

@@ -90,7 +90,7 @@ namespace DrabeTix.Runtime.Link
                     configuration = (LinkConfiguration)new XmlSerializer(typeof(LinkConfiguration)).Deserialize(reader);
                 configuration.CustomLinkConfiguration.SecurityProtocolType = securityProtocolType;
                 ICustomLink link = LinkFactory.CreateNewLink(configuration.CustomLinkConfiguration);
-                return new Activity(link.DeserializeActivity(activityAnnotation.Value));
+                return new Activity(link.DeserializeActivity(activityAnnotation.Value), dataPool);
             }
             catch (Exception ex)
             {

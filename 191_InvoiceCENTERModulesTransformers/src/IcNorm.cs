@@ -15,6 +15,7 @@ using System.Xml.Schema;
 using System.Text.RegularExpressions;
 using System.IO;
 using DalmeVia.Common;
+using ProjectBaseBCC;
 
 namespace InvoiceCENTER.Modules.Transformers
 {

@@ -15,6 +15,7 @@ using DrabeTix.Runtime;
 using DrabeTix.Runtime.Processor;
 using DrabeTix.Runtime.Sitemap;
 using DalmeVia.Common;
+using ProjectBaseBCC;
 
 namespace InvoiceCENTER.Modules.Transformers
 {
@@ -55,7 +56,7 @@ namespace InvoiceCENTER.Modules.Transformers
             // gives job class "Invoice", while a shorter name makes Substring throw.
             jobClass = c.Substring(0, c.Length - "Output".Length);
 
-            RDA_project = new DalmeVia.Common.Project(new ProjectDescriptor(jobClass, b));
+            RDA_project = new Project(new ProjectDescriptor(jobClass, b));
 
             DalmeVia.Common.InvoiceDocumentTypeStrategy invoiceParameter2 = (DalmeVia.Common.InvoiceDocumentTypeStrategy)RDA_project.OutputChannels[0].Strategy;
 
@@ -97,7 +98,7 @@ namespace InvoiceCENTER.Modules.Transformers
             string c = System.IO.Path.GetFileName(b);
             jobClass = c.Substring(0, c.Length - "Output".Length);
 
-            RDA_project = new DalmeVia.Common.Project(new ProjectDescriptor(jobClass, b));
+            RDA_project = new Project(new ProjectDescriptor(jobClass, b));
 
             // Parameter problems are only traced as errors, so initialisation goes on with
             // whatever values are set.

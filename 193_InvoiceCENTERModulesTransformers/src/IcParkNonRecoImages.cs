@@ -5,6 +5,7 @@ using System.Xml;
 using DrabeTix.Runtime;
 using System.IO;
 using DalmeVia.Common;
+using ProjectBaseBCC;
 using System.Reflection;
 
 namespace InvoiceCENTER.Modules.Transformers
