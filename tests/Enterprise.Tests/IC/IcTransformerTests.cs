@@ -24,7 +24,7 @@ namespace Enterprise.Tests
 		/// transformer, as the runtime runs a project's recognition sitemap
 		/// (&lt;project&gt;Output/Recognition/recognition.sitemap).
 		/// </summary>
-		internal static XmlDocument Run(string transformer, XmlDocument data, string settings = "", string configuration = null)
+		internal static XmlDocument Run(string transformer, XmlDocument data, string configuration = null)
 		{
 			string folder = Path.Combine(TestFiles.NewFolder(), "InvoiceOutput", "Recognition");
 			Directory.CreateDirectory(Path.Combine(folder, "Invoice", "extraction"));
@@ -33,7 +33,7 @@ namespace Enterprise.Tests
 			string sitemap = Path.Combine(folder, "recognition.sitemap");
 			File.WriteAllText(sitemap,
 				"<sitemap><components>" +
-				"<component name='" + transformer + "' src='InvoiceCENTER.Modules.Transformers." + transformer + "' assembly='InvoiceCENTER.Modules.Transformers.dll'>" + settings + "</component>" +
+				"<component name='" + transformer + "' src='InvoiceCENTER.Modules.Transformers." + transformer + "' assembly='InvoiceCENTER.Modules.Transformers.dll' />" +
 				"</components><pipelines>" +
 				"<pipeline name='Invoice' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
 				"<component type='" + transformer + "'><configure /></component>" +
@@ -91,7 +91,7 @@ namespace Enterprise.Tests
 			pool.RootNode.Annotations.Add(new Annotation(pool, ExtractionLink.ActivityAnnotation,
 				new SAPLinkActivityUnit(ActivityName.Extraction, "D7", 0, 0, null, null).SerializeToString()));
 
-			XmlDocument data = Run("IcExportSAP", pool.XmlDocument, "", ExportConfiguration);
+			XmlDocument data = Run("IcExportSAP", pool.XmlDocument, ExportConfiguration);
 
 			// the exported document goes on as an empty pool
 			Assert.Empty(new DataPool(data).RootNode.Documents);
@@ -112,7 +112,7 @@ namespace Enterprise.Tests
 			string result = Path.Combine(Path.GetTempPath(), "result_SAP.xml");
 			File.Delete(result);
 
-			XmlDocument data = Run("IcExportSAP", pool.XmlDocument, "", ExportConfiguration);
+			XmlDocument data = Run("IcExportSAP", pool.XmlDocument, ExportConfiguration);
 
 			// the pool goes on as it came; the export data, normed, is written for the check
 			Assert.Equal("47-11", new DataPool(data).RootNode.Documents[0].Fields["InvoiceNumber"].Value);
