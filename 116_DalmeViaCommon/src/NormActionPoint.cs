@@ -54,6 +54,8 @@ namespace DalmeVia.Common
         FinalizeCurrentDocument,
         TABLECELL,
         ltNoCheck,
-        ltUseAsIs
+        ltUseAsIs,
+        TransformOutput,
+        VoteData
     }
 }

@@ -69,7 +69,10 @@ namespace DalmeVia.Common
         TextBoxControl,
         autofillable_table,
         dropdown,
-        staticTable
+        staticTable,
+        Picklist,
+        SignRadioButton,
+        Combobox
     }
 
 }

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml;
 using System.Xml.Serialization;
@@ -42,6 +43,23 @@ namespace DalmeVia.Common
             get { return string.IsNullOrEmpty(multiCountryParseCultures) ? Windows : multiCountryParseCultures; }
             set { multiCountryParseCultures = value; }
         }
+
+        /// <summary>
+        /// The culture the country's own texts are in (its Windows culture).
+        /// </summary>
+        [XmlIgnore]
+        public string BaseCulture { get { return Windows; } }
+
+        /// <summary>
+        /// The space separated cultures documents are received in (MultiCountryParseCultures).
+        /// </summary>
+        [XmlIgnore]
+        public string ReceivingCultures { get { return MultiCountryParseCultures; } }
+
+        /// <summary>
+        /// The currencies documents of the country are written in, as the currency translation saves them.
+        /// </summary>
+        public List<Currency> Currencies { get; set; } = new List<Currency>();
 
         /// <summary>
         /// The country node of the culture, or null when Country.xml has no country of it.

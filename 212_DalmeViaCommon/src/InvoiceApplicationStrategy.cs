@@ -7,24 +7,17 @@ using System.Xml.Serialization;
 using DrabeTix.Runtime.HotFolders;
 
 using DrabeTix.Data;
-using DrabeTix.IO;
 using DrabeTix.Data.Xml;
-using DrabeTix.Art.Repository.Core;
 using DrabeTix.Art;
 
 using DrabeTix.Runtime;
 using DrabeTix.Runtime.Link;
 using System.Windows.Forms;
-using DrabeTix.Modules.Art.Data;
 using System.Data.SqlClient;
-using DrabeTix.IO.Fields;
-using DrabeTix.Modules.Data.Connection;
 
 using ProjectBaseBCC;
-using DispatchHelper;
 using DrabeTix.Runtime.Link.Connectors.SAP;
 using ProjectBaseIEE;
-using IpxReader.Objects;
 using Microsoft.Win32;
 
 namespace DalmeVia.Common {

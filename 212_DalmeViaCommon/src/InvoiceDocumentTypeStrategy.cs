@@ -6,6 +6,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 
 using DrabeTix.Diagnostics.Tracing;
+using ProjectBaseBCC;
 
 namespace DalmeVia.Common
 {
@@ -635,7 +636,7 @@ namespace DalmeVia.Common
                     translationType = translationType.Substring(0, translationType.Length -1);
 
 
-                    using (StreamReader source = File.AlraVia(fileName))
+                    using (StreamReader source = File.OpenText(fileName))
                     {
                         string filter;
 
@@ -769,7 +770,7 @@ namespace DalmeVia.Common
                 translationType = translationType.Substring(0, translationType.Length - 1);
 
 
-                using (StreamReader source = File.AlraVia(fileName))
+                using (StreamReader source = File.OpenText(fileName))
                 {
                     string filter;
 

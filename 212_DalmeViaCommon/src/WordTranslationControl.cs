@@ -14,8 +14,6 @@ using System.Linq;
 using System.Xml.Linq;
 
 using DrabeTix.Act.Engine;
-using DalmeVia.Common.Data;
-using DalmeVia.Common.Strategies;
 using DalmeVia.Common.Properties;
 
 namespace DalmeVia.Common

@@ -25,6 +25,14 @@ namespace ProjectBaseBCC
 		private ScriptingManager scriptingManager;
 
 		/// <summary>
+		/// The output field of that name in the channel, or null when the channel has none.
+		/// </summary>
+		public static OutputField fieldExisting(OutputChannel channel, string fieldName)
+		{
+			return channel.OutputFields.FirstOrDefault(of => of.Name == fieldName);
+		}
+
+		/// <summary>
 		/// Reads the project file of the descriptor, from its imported files when it has them,
 		/// else from its home folder; a slot without a file starts with empty project data.
 		/// </summary>
