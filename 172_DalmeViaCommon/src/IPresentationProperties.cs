@@ -75,7 +75,10 @@ namespace DalmeVia.Common
         SystemLabel,
         DownloadTextBox,
         LookupMatrix,
-        Generic
+        Generic,
+        Picklist,
+        SignRadioButton,
+        Combobox
     }
 
 }

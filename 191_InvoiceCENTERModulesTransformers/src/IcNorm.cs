@@ -15,6 +15,7 @@ using System.Xml.Schema;
 using System.Text.RegularExpressions;
 using System.IO;
 using DalmeVia.Common;
+using ProjectBaseBCC;
 
 namespace InvoiceCENTER.Modules.Transformers
 {
@@ -183,7 +184,7 @@ namespace InvoiceCENTER.Modules.Transformers
                 // The document is passed by reference because an XSLT step returns a new document;
                 // the next step must work on that result, so steps run strictly in configured
                 // order.
-                normingStep(ref transformedData, ParamStep, ParamSelection, ref ParamFile, invoiceParameter.CheckOrderNumberAgainstDownload, ((CacheBase)processor.Cache).CacheDirectory, Descriptor.Name);
+                normingStep(ref transformedData, ParamStep, ParamSelection, ref ParamFile, invoiceParameter.CheckOrderNumberAgainstDownload, ((CacheBase)processor.Cache).CacheDirectory, Name);
             }
             trace.WriteFine("@mes@ out IcNorm");
             return transformedData;

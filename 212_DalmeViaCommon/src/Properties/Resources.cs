@@ -36,5 +36,21 @@ namespace DalmeVia.Common.Properties
         internal static string OverwriteQuestion { get { return "An application with this name exists. Do you want to overwrite it?"; } }
 
         internal static string OldProfileWarning { get { return "The learning data of this application are of an old version and cannot be imported."; } }
+
+        internal static string NoQualifier { get { return "Enter a qualifier in this row first."; } }
+
+        internal static string NoQualifierTitle { get { return "No qualifier"; } }
+
+        internal static string QualifierExist { get { return "This qualifier exists already."; } }
+
+        internal static string QualifierExistTitle { get { return "Qualifier exists"; } }
+
+        internal static string ExpensesExist { get { return "The phrase stands already at qualifier {0}, column {1}."; } }
+
+        internal static string ExpensesExistTitle { get { return "Phrase exists"; } }
+
+        internal static string CurrencyExist { get { return "This currency stands already in row {0}."; } }
+
+        internal static string CurrencyExistTitle { get { return "Currency exists"; } }
     }
 }
