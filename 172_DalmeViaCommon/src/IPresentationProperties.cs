@@ -76,9 +76,7 @@ namespace DalmeVia.Common
         DownloadTextBox,
         LookupMatrix,
         Generic,
-        Picklist,
-        SignRadioButton,
-        Combobox
+        Picklist
     }
 
 }

@@ -567,6 +567,8 @@ namespace DalmeVia.Common
         }
 
 
+        // the invoice properties dialog is left out of the build (see the csproj): the base's OpenPropertiesDialog applies
+#if INVOICE_PROPERTIES_DIALOG
         /// <summary>
         /// Any exception while opening the dialog is traced with its inner message and reported as
         /// Cancel.
@@ -587,6 +589,7 @@ namespace DalmeVia.Common
                 return DialogResult.Cancel;
             }
         }
+#endif
 
         /// <summary>
         /// Rebuilds AmountPhrases and AmountFilter from the *.txt files in the AmountPhrases
@@ -1444,7 +1447,7 @@ namespace DalmeVia.Common
             }
 
             AddSubField(channel, ds, "ItemAmount", "Amount", "InvoiceItems_ItemAmount", "InvoiceItems", false, 90);
-            AddSubField(channel, ds, "ItemSignFlag", "Debit/Credit", "InvoiceItems_ItemSignFlag", "InvoiceItems", false, 100).PresentationProperties.ControlType = ControlType.SignRadioButton;
+            AddSubField(channel, ds, "ItemSignFlag", "Debit/Credit", "InvoiceItems_ItemSignFlag", "InvoiceItems", false, 100).PresentationProperties.ControlType = ControlType.ItemSignFlag;
             AddSubField(channel, ds, "ItemDescription", "Item Descr.", "InvoiceItems_ItemDescription", "InvoiceItems", true, 110);
 
             AddSubField(channel, ds, "ItemConditionType", "ConditionType", "InvoiceItems_ConditionType", "InvoiceItems", false, 120).PresentationProperties.Visible = false;
@@ -1467,7 +1470,7 @@ namespace DalmeVia.Common
             if (!useSpecialInvoiceCategory)
             {
                 OutputField of6 = AddField(channel, ds, "InvoiceCategory", "InvoiceCategory", "InvoiceCategory", false, false, 400);
-                of6.PresentationProperties.ControlType = ControlType.Combobox;
+                of6.PresentationProperties.ControlType = ControlType.ComboBox;
                 of6.PresentationProperties.ComboBoxSettings.List.Add(new ComboBoxItem(translateInvoiceCategory("Down payment", Country.BaseCulture)));
                 of6.PresentationProperties.ComboBoxSettings.List.Add(new ComboBoxItem(translateInvoiceCategory("Other", Country.BaseCulture)));
             }
