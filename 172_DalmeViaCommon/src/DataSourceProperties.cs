@@ -21,7 +21,8 @@ namespace DalmeVia.Common
         Profile,
         Database,
         SapModernPrint,
-        BOB
+        BOB,
+        ExternalOutput
     }
 
     /// <summary>

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml.Serialization;
 using DrabeTix.Runtime.Base;
+using DrabeTix.Runtime.HotFolders;
+using DrabeTix.Runtime.Link;
 using ProjectBaseBCC;
 
 namespace DalmeVia.Common
@@ -39,6 +41,23 @@ namespace DalmeVia.Common
 
 		[XmlIgnore]
 		public bool KeepHotspots { get; set; }
+
+		protected LinkConfiguration extractionLinkConfiguration = new LinkConfiguration();
+		protected LinkConfiguration downloadLinkConfiguration = new LinkConfiguration();
+		protected ConnectorSchedule extractionLinkSchedule;
+		protected ConnectorSchedule downloadLinkSchedule;
+
+		/// <summary>
+		/// The link (an SAP system) the project's recognition connector exports to, and when it runs.
+		/// </summary>
+		public LinkConfiguration ExtractionLinkConfiguration { get { return extractionLinkConfiguration; } set { extractionLinkConfiguration = value; } }
+		public ConnectorSchedule ExtractionLinkSchedule { get { return extractionLinkSchedule; } set { extractionLinkSchedule = value; } }
+
+		/// <summary>
+		/// The link the project's download connectors read vendors and orders from, and when they run.
+		/// </summary>
+		public LinkConfiguration DownloadLinkConfiguration { get { return downloadLinkConfiguration; } set { downloadLinkConfiguration = value; } }
+		public ConnectorSchedule DownloadLinkSchedule { get { return downloadLinkSchedule; } set { downloadLinkSchedule = value; } }
 
 		/// <summary>
 		/// Fills the new project: its language, output channels and environment. The strategies

@@ -17,6 +17,7 @@ using System.Data.SqlClient;
 
 using ProjectBaseBCC;
 using DrabeTix.Runtime.Link.Connectors.SAP;
+using DrabeTix.SnapMatch.Engine;
 using ProjectBaseIEE;
 using Microsoft.Win32;
 
@@ -126,7 +127,10 @@ namespace DalmeVia.Common {
         {
             base.ConfigureEnvironment(project);
             ProjectManager.Instance.onProgress(10);
+            // BOB_HOTSPOTS is not defined: the hot-spot connectors (the SAP and download connector types) stand in no folder (see the csproj).
+#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
+#endif
             ProjectManager.Instance.onProgress(10);
             // An empty server name means no database is configured. In that case no lookup tables
             // are created at all.
@@ -157,14 +161,20 @@ namespace DalmeVia.Common {
 
             if (useDatabase && !KeepTrainingData)
             {
+                // ART_ACT_REPOSITORIES is not defined: the project's ART/ACT repositories stay out of the build (see the csproj).
+#if ART_ACT_REPOSITORIES
                 project.DeleteArtAndActRepositories();               
+#endif
             }
 
             base.Delete(project);
             
             if (!KeepHotspots)
             {
+                // BOB_HOTSPOTS is not defined: the hot-spot connectors (the SAP and download connector types) stand in no folder (see the csproj).
+#if BOB_HOTSPOTS
                 DeleteHotSpots(project.Descriptor);
+#endif
             }
 
             if (useDatabase)
@@ -218,6 +228,8 @@ namespace DalmeVia.Common {
             return string.Format("{0}_{1}", descriptor.Id, "Sap");
         }
 
+        // BOB_HOTSPOTS is not defined: the hot-spot connectors (the SAP and download connector types) stand in no folder (see the csproj).
+#if BOB_HOTSPOTS
         /// <summary>
         /// Each connector is created only if no instance with its tag exists yet, so running this
         /// again does not add duplicates. Nothing happens when the descriptor does not ask for
@@ -647,6 +659,7 @@ namespace DalmeVia.Common {
             }
             return connectorInstances;
         }
+#endif
         #endregion
 
         #region table management methods 

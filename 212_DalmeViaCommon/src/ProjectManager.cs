@@ -232,13 +232,10 @@ namespace DalmeVia.Common
         strategy.Execute(descriptor.Project);
         onProgress(10);
         descriptor.Project.ApplicationStrategy = strategy;
-        // INVOICE_STRATEGIES is not defined: InvoiceApplicationStrategy and InvoiceDocumentTypeStrategy stay out of the build (see the csproj).
-#if INVOICE_STRATEGIES
         if (strategy is InvoiceApplicationStrategy)
         {
           string country = ((InvoiceDocumentTypeStrategy)descriptor.Project.OutputChannels[0].Strategy).Country.CountryCulture;
         }
-#endif
 
         onProgress(10);
         descriptor.Project.Save();
@@ -346,9 +343,7 @@ namespace DalmeVia.Common
     {
       get; set;
     }
-#if INVOICE_STRATEGIES
     public InvoiceApplicationStrategy TempInvoiceApplicationStrategy { get; set; }
-#endif
 
     public static bool InitUserRole { get => initUserRole ; set => initUserRole = value; }
     #endregion
@@ -947,9 +942,7 @@ namespace DalmeVia.Common
         _application_name = Path.GetFileNameWithoutExtension(file);
       }
 
-#if INVOICE_STRATEGIES
       this.TempInvoiceApplicationStrategy = null;
-#endif
 
       ProjectDescriptor _free_project = project;
       // If project is null find free project or existing project slot
@@ -975,20 +968,16 @@ namespace DalmeVia.Common
           }
           else
           {
-#if INVOICE_STRATEGIES
             var strategy = _free_project.Project.ApplicationStrategy as InvoiceApplicationStrategy;
-#endif
             // The keep flags must be set before Clear, because Clear reads them to decide which
             // data survives. Hotspots are always kept here, and the flag is reset on the
             // application strategy afterwards.
             _free_project.Project.ApplicationStrategy.KeepHotspots = true;
-#if INVOICE_STRATEGIES
             if (strategy != null)
             {
               strategy.KeepTrainingData = componentsToKeep.TrainingData;
               strategy.KeepDownloadData = componentsToKeep.DownloadedDBs;
             }
-#endif
             var bobStrategy = _free_project.Project.ApplicationStrategy as BobApplicationBase;
             if (bobStrategy != null)
             {
@@ -1167,7 +1156,6 @@ namespace DalmeVia.Common
           trace.WriteFinest("Import: Configure environment");
           try
           {
-#if INVOICE_STRATEGIES
               InvoiceApplicationStrategy invapp = _free_prj.ApplicationStrategy as InvoiceApplicationStrategy;
               if (invapp != null)
               {
@@ -1190,7 +1178,6 @@ namespace DalmeVia.Common
                   invapp.KeepTrainingData = componentsToKeep.TrainingData;
                   invapp.KeepDownloadData = componentsToKeep.DownloadedDBs;
               }
-#endif
               
               _free_prj.ApplicationStrategy.ConfigureEnvironment(_free_prj);
           }
@@ -1565,7 +1552,8 @@ namespace DalmeVia.Common
 
       Project prj = projectDescriptor.Project;
 
-#if INVOICE_STRATEGIES
+      // BOB_HOTSPOTS is not defined: the hot-spot connectors stand in no folder (see the csproj).
+#if BOB_HOTSPOTS
       InvoiceApplicationStrategy invStrategy = prj.ApplicationStrategy as InvoiceApplicationStrategy;
       if (invStrategy != null)
       {

@@ -152,6 +152,14 @@ namespace ProjectBaseBCC
 		}
 
 		/// <summary>
+		/// A new channel named after its kind (the invoice application's ExternalOutput).
+		/// </summary>
+		public OutputChannel CreateNewOutputChannel(DataSourceType type, BaseDocumentTypeStrategy strategy)
+		{
+			return CreateNewOutputChannel(type, strategy, type.ToString());
+		}
+
+		/// <summary>
 		/// A new channel of the given document type on a data source of the given kind.
 		/// </summary>
 		public OutputChannel CreateNewOutputChannel(DataSourceType type, BaseDocumentTypeStrategy strategy, string name)

@@ -1,0 +1,49 @@
+using System.Data;
+using System.Data.SqlClient;
+using System.Linq;
+
+namespace DalmeVia.Common
+{
+	/// <summary>
+	/// Creates the project database's table of an import (in no folder; written from the invoice
+	/// application strategy's calls): one text column per mapped field beside an id column, which
+	/// the lookups leave out (Table.GetColumnsFromRealDatabaseTable). The rows come later, from the
+	/// download or a CSV import into the table.
+	/// </summary>
+	public class CsvImporter
+	{
+		private DatabaseConnection databaseConnection;
+
+		public void InitDatabaseConnection(DatabaseConnection databaseConnection)
+		{
+			this.databaseConnection = databaseConnection;
+		}
+
+		/// <summary>
+		/// Creates the table that the settings name and returns the project's table for it, a CSV
+		/// table with these settings.
+		/// </summary>
+		public Table CreateTable(ImportSettings settings)
+		{
+			string columns = string.Join(", ", settings.Mapping.Select(mapping => QuoteName(mapping.RdaField) + " nvarchar(max)"));
+			SqlConnection connection = databaseConnection.SqlConnection;
+			if (connection.State != ConnectionState.Open)
+			{
+				connection.Open();
+			}
+			using (SqlCommand command = new SqlCommand("CREATE TABLE " + QuoteName(settings.DatabaseTableName) + " ([ID] int IDENTITY(1,1) PRIMARY KEY, " + columns + ")", connection))
+			{
+				command.ExecuteNonQuery();
+			}
+			Table table = new Table(settings.DatabaseTableName);
+			table.Source = SourceType.CSV;
+			table.ImportSettings = settings;
+			return table;
+		}
+
+		private static string QuoteName(string name)
+		{
+			return "[" + name.Replace("]", "]]") + "]";
+		}
+	}
+}
