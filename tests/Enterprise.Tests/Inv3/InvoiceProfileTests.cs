@@ -1,0 +1,47 @@
+using System.IO;
+using System.Linq;
+using DalmeVia.Common;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	/// <summary>
+	/// The invoice profile as the project manager creates it: the invoice application strategy
+	/// with its document type strategy, which build the profile's output channel.
+	/// </summary>
+	[Collection("ProjectManager")]
+	public class InvoiceProfileTests
+	{
+		[Fact]
+		public void ProjectManagerCreatesAnInvoiceProfileAndReadsItBack()
+		{
+			NormDesignerTests.EnsureDisplay();
+			PM2ProjectManagerTests.NewHome();
+			try
+			{
+				ProjectManager manager = ProjectManager.Instance;
+				// no project database: the strategy creates no lookup tables
+				manager.DatabaseConnectionNoCheck.Server = string.Empty;
+				ProjectDescriptor created = manager.CreateProject(new InvoiceApplicationStrategy(), "Invoices");
+				string id = created.Id;
+
+				manager.Close();
+				ProjectDescriptor read = ProjectManager.Instance.GetProjectDescriptor(id);
+
+				Assert.NotSame(created, read);
+				InvoiceApplicationStrategy application = Assert.IsType<InvoiceApplicationStrategy>(read.Project.ApplicationStrategy);
+				OutputChannel channel = read.Project.OutputChannels.Single();
+				InvoiceDocumentTypeStrategy invoice = Assert.IsType<InvoiceDocumentTypeStrategy>(channel.Strategy);
+				// the table names come from the profile's id, the credit-note phrases from the application
+				Assert.Equal(id + "_Vendors", invoice.VendorsTableName);
+				Assert.Contains("Credit Note", invoice.PhraseList);
+				Assert.Contains("Credit Suisse", invoice.ExclusionList);
+				Assert.Contains(channel.OutputFields, f => f.Name == "InvoiceNumber");
+			}
+			finally
+			{
+				PM2ProjectManagerTests.ForgetHome();
+			}
+		}
+	}
+}
