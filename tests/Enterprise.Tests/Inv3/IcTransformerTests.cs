@@ -1,0 +1,175 @@
+using System;
+using System.IO;
+using System.Xml;
+using System.Xml.Serialization;
+using DalmeVia.Common;
+using DrabeTix.Data.Xml;
+using DrabeTix.Runtime;
+using DrabeTix.Runtime.Link;
+using DrabeTix.Runtime.Link.Connectors.SAP;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	/// <summary>
+	/// The invoice transformers as the runtime runs them: in the recognition sitemap of an invoice
+	/// profile that the project manager created, whose folder (&lt;id&gt;_Steps) they read the
+	/// profile from.
+	/// </summary>
+	[Collection("ProjectManager")]
+	public class IcTransformerTests
+	{
+		/// <summary>
+		/// Creates an invoice profile with the project manager (no project database) and runs the
+		/// document through its recognition sitemap: one pipeline that holds the given invoice
+		/// transformer, with the project's configuration.xml beside it.
+		/// </summary>
+		internal static XmlDocument Run(string transformer, XmlDocument data, string settings = "")
+		{
+			NormDesignerTests.EnsureDisplay();
+			PM2ProjectManagerTests.NewHome();
+			try
+			{
+				ProjectManager.Instance.DatabaseConnectionNoCheck.Server = string.Empty;
+				ProjectDescriptor profile = ProjectManager.Instance.CreateProject(new InvoiceApplicationStrategy(), "Invoices");
+				string sitemap = profile.RecognitionSitemapFileName;
+				string extraction = Path.Combine(Path.GetDirectoryName(sitemap), "Invoice", "extraction");
+				Directory.CreateDirectory(extraction);
+				File.WriteAllText(Path.Combine(extraction, "configuration.xml"), Configuration);
+				File.WriteAllText(sitemap,
+					"<sitemap><components>" +
+					"<component name='" + transformer + "' src='InvoiceCENTER.Modules.Transformers." + transformer + "' assembly='InvoiceCENTER.Modules.Transformers.dll'>" + settings + "</component>" +
+					"</components><pipelines>" +
+					"<pipeline name='Invoice' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
+					"<component type='" + transformer + "'><configure /></component>" +
+					"</pipeline></pipelines></sitemap>");
+				ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
+				try
+				{
+					return server.Run(sitemap, data);
+				}
+				finally
+				{
+					server.Shutdown();
+				}
+			}
+			finally
+			{
+				PM2ProjectManagerTests.ForgetHome();
+			}
+		}
+
+		/// <summary>
+		/// The project's configuration.xml: the invoice number drops its dashes for the export
+		/// (ExpSAP) and drops its spaces when the norm transformer norms the output (TransformOutput).
+		/// The export helper reads it once per process, so every test hands the same one.
+		/// </summary>
+		const string Configuration =
+			"<components>" +
+			"<component name='Application'><setting><ParseCultureList>en-US</ParseCultureList></setting></component>" +
+			"<component name='FormatExport'><setting name='SAP' step='ExpSAP' selection='/*/*[@baseType=\"documentType\"]' file='Invoice\\extraction\\configuration.xml' /></component>" +
+			"<component name='InvoiceNumber'><setting><NormField name='ExpSAP' description='Export number'><DelCChar delcchar='45' /></NormField>" +
+			"<NormField name='TransformOutput' description='Output number'><DelCChar delcchar='32' /></NormField></setting></component>" +
+			"</components>";
+
+		internal static DataPool Invoice()
+		{
+			DataPool pool = new DataPool();
+			Document invoice = new Document(pool, "Invoice");
+			invoice.Fields.Add(new Field(pool, "InvoiceNumber", "4711"));
+			pool.RootNode.Documents.Add(invoice);
+			return pool;
+		}
+
+		[Fact]
+		public void ExportSAPReturnsTheNormedInvoiceToTheSAPActivityItsPoolCameFrom()
+		{
+			SAPLinkConfiguration config = SAPLinkTests.Configuration("secret");
+			string system = Path.Combine(Environment.GetEnvironmentVariable("SAPNCO_SYSTEMS"), "ICX.xml");
+			File.WriteAllText(system,
+				"<system user='CAPTURE' password='secret' client='100'>" +
+				"<function name='RFC_FUNCTION_SEARCH'><parameter name='FUNCNAME'/></function>" +
+				"<function name='/OTX/PF01_IF_GET_ALL_WITH_CNT'><parameter name='PI_IDF'/><result field='PE_RC' value='0'/></function>" +
+				"<function name='/OTX/PF01_IF_OCR_DATA_UPDATE_N'><parameter name='CALL_POINT'/><result field='PE_RC' value='0'/>" +
+				"<table name='T_RESULTITEM' type='/OTX/PF01_S_RESULTDATA_ROW_N'/></function>" +
+				"<structure name='/OTX/PF01_S_RESULTDATA_ROW_N' fields='DOCID,DOCPART,EXTFIELD,EXTINDEX,EXTVALUE'/>" +
+				"</system>");
+			config.ConnectionString = "ASHOST=ICX SYSNR=00 CLIENT=100 USER=CAPTURE PASSWD=secret";
+			DataPool pool = Invoice();
+			((Field)pool.RootNode.Documents[0].Fields["InvoiceNumber"]).Value = "47-11";
+			StringWriter link = new StringWriter();
+			new XmlSerializer(typeof(LinkConfiguration)).Serialize(link, new LinkConfiguration(config));
+			pool.RootNode.Annotations.Add(new Annotation(pool, ExtractionLink.LinkConfigurationAnnotation, link.ToString()));
+			pool.RootNode.Annotations.Add(new Annotation(pool, ExtractionLink.ActivityAnnotation,
+				new SAPLinkActivityUnit(ActivityName.Extraction, "D7", 0, 0, null, null).SerializeToString()));
+
+			XmlDocument data = Run("IcExportSAP", pool.XmlDocument);
+
+			// the exported document goes on as an empty pool
+			Assert.Empty(new DataPool(data).RootNode.Documents);
+			XmlDocument sap = new XmlDocument();
+			sap.Load(system);
+			XmlElement row = (XmlElement)sap.SelectSingleNode("//function[@name='/OTX/PF01_IF_OCR_DATA_UPDATE_N']/call/table[@name='T_RESULTITEM']/row[@EXTFIELD='InvoiceNumber']");
+			Assert.Equal("D7", row.GetAttribute("DOCID"));
+			Assert.Equal("Header", row.GetAttribute("DOCPART"));
+			Assert.Equal("4711", row.GetAttribute("EXTVALUE"));
+		}
+
+		[Fact]
+		public void ExportSAPInDesignChecksTheExportDataNormedByTheProjectsRules()
+		{
+			DataPool pool = Invoice();
+			((Field)pool.RootNode.Documents[0].Fields["InvoiceNumber"]).Value = "47-11";
+			pool.RootNode.Annotations.Add(new Annotation(pool, "Design", "true"));
+			string result = Path.Combine(Path.GetTempPath(), "result_SAP.xml");
+			File.Delete(result);
+
+			XmlDocument data = Run("IcExportSAP", pool.XmlDocument);
+
+			// the pool goes on as it came; the export data, normed, is written for the check
+			Assert.Equal("47-11", new DataPool(data).RootNode.Documents[0].Fields["InvoiceNumber"].Value);
+			XmlDocument fields = new XmlDocument();
+			fields.Load(result);
+			Assert.Equal("Waiting", fields.SelectSingleNode("//ResultField[@Name='Status']/@Value").Value);
+			XmlElement number = (XmlElement)fields.SelectSingleNode("//ResultField[@Name='InvoiceNumber']");
+			Assert.Equal("Header", number.GetAttribute("DocumentPart"));
+			Assert.Equal("4711", number.GetAttribute("Value"));
+		}
+
+		[Fact]
+		public void NormNormsTheSelectedDocumentsAtEachConfiguredStepByTheProfilesRules()
+		{
+			DataPool pool = Invoice();
+			((Field)pool.RootNode.Documents[0].Fields["InvoiceNumber"]).Value = "47 11";
+
+			XmlDocument result = Run("IcNorm", pool.XmlDocument,
+				"<settings><IcNormSettings><Norming_Steps><IcNormSetting>" +
+				"<Step>TransformOutput</Step><Selection>//Invoice</Selection><File></File>" +
+				"</IcNormSetting></Norming_Steps></IcNormSettings></settings>");
+
+			Assert.Equal("4711", new DataPool(result).RootNode.Documents[0].Fields["InvoiceNumber"].Value);
+		}
+
+		[Fact]
+		public void ParkNonRecoImagesHandsTheDocumentOnUnchanged()
+		{
+			DataPool pool = Invoice();
+			string before = pool.XmlDocument.OuterXml;
+
+			XmlDocument result = Run("IcParkNonRecoImages", pool.XmlDocument);
+
+			Assert.Equal(before, result.OuterXml);
+		}
+
+		[Fact]
+		public void ParametersHandsTheDocumentOnUnchanged()
+		{
+			DataPool pool = Invoice();
+			string before = pool.XmlDocument.OuterXml;
+
+			XmlDocument result = Run("IcParameters", pool.XmlDocument);
+
+			Assert.Equal(before, result.OuterXml);
+		}
+	}
+}
