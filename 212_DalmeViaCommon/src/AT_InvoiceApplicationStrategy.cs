@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.AT.Invoice;
 
 namespace DalmeVia.Common
 {

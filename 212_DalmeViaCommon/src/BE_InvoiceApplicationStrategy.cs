@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.BE.Invoice;
 
 namespace DalmeVia.Common
 {

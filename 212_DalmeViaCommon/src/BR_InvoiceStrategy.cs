@@ -23,7 +23,7 @@ namespace DalmeVia.Common
             IEditableDataSource ds = (IEditableDataSource)channel.DataSource;
             // Order value 4 places the category near the top of the field list.
             OutputField field = this.AddField(channel, ds, "InvoiceCategory", "Categoria de faturas", "InvoiceCategory", true, false, 4);
-            field.PresentationProperties.ControlType = ControlType.Combobox;
+            field.PresentationProperties.ControlType = ControlType.ComboBox;
 
             // The English keys only name each choice; only the Portuguese values become dropdown
             // items, so the stored value is the translated text.

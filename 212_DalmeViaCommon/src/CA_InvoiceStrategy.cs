@@ -2,7 +2,6 @@ using System;
 using DrabeTix.Diagnostics;
 using DrabeTix.Runtime;
 using DrabeTix.Runtime.Configuration;
-using ies;
 
 namespace DalmeVia.Common
 {

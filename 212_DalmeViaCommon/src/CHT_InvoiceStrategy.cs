@@ -31,7 +31,7 @@ namespace DalmeVia.Common
             // Only the Chinese values become dropdown items; the English keys just name the
             // choices.
             OutputField invoiceCategoryField = AddField(channel, ds, "InvoiceCategory", "InvoiceCategory", "ART", false, false, 4);
-            invoiceCategoryField.PresentationProperties.ControlType = ControlType.Combobox;
+            invoiceCategoryField.PresentationProperties.ControlType = ControlType.ComboBox;
             Dictionary<string, string> dict = new Dictionary<string, string>();
             dict.Add("Down payment", "預付定金");
             dict.Add("Other", "其他");
@@ -41,7 +41,7 @@ namespace DalmeVia.Common
             }
 
             OutputField vendorNumberField = AddField(channel, ds, "InvoiceVendorNumber", "Vendor Number", "InvoiceVendorNumber", true, true, 10);
-            vendorNumberField.PresentationProperties.ControlType = ControlType.Text;
+            vendorNumberField.PresentationProperties.ControlType = ControlType.TextBox;
             // The lookup reads the vendors table by the VENDORID column and shows company, street
             // and ZIP with city on separate lines.
             vendorNumberField.PresentationProperties.LookupListSettings.Table = VendorsTableName;
@@ -60,7 +60,7 @@ namespace DalmeVia.Common
             AddField(channel, ds, "RemitZIP", "Remit to Postal Code", "ART", false, false, 90);
 
             OutputField companyCodeField = AddField(channel, ds, "CompanyCode", "Company Code", "CompanyCode", true, true, 100);
-            companyCodeField.PresentationProperties.ControlType = ControlType.Text;
+            companyCodeField.PresentationProperties.ControlType = ControlType.TextBox;
             // Company code looks up the recipients table by the COMPANYCODE column, in the same
             // display format as the vendor lookup.
             companyCodeField.PresentationProperties.LookupListSettings.Table = RecipientsTableName;
@@ -118,7 +118,7 @@ namespace DalmeVia.Common
             AddSubField(channel, ds, "ItemVatRate", "Tax Rate", "ART", "InvoiceItems", false, 80);
             AddSubField(channel, ds, "ItemAmount", "Amount", "ART", "InvoiceItems", false, 90);
             // The sign flag uses its own list source and a dropdown instead of free text.
-            AddSubField(channel, ds, "ItemSignFlag", "Debit/Credit", "InvoiceItems_ItemSignFlag", "InvoiceItems", false, 100).PresentationProperties.ControlType = ControlType.Combobox;
+            AddSubField(channel, ds, "ItemSignFlag", "Debit/Credit", "InvoiceItems_ItemSignFlag", "InvoiceItems", false, 100).PresentationProperties.ControlType = ControlType.ComboBox;
             AddSubField(channel, ds, "ItemDescription", "Item Description", "ART", "InvoiceItems", true, 110);
             // Hidden subfields still get added so that data is kept for them, but they are not
             // shown.

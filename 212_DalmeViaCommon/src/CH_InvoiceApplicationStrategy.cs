@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.CH.Invoice;
 
 namespace DalmeVia.Common
 {

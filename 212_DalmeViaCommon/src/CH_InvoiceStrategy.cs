@@ -1,6 +1,5 @@
 using DrabeTix.Runtime;
 using DrabeTix.Runtime.Configuration;
-using ies;
 using System;
 
 namespace DalmeVia.Common

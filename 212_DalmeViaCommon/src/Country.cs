@@ -62,6 +62,12 @@ namespace DalmeVia.Common
         public List<Currency> Currencies { get; set; } = new List<Currency>();
 
         /// <summary>
+        /// The country's VAT rates, which its invoice application strategy hands its document type; none
+        /// where Country.xml lists none.
+        /// </summary>
+        public List<decimal> VatRates { get; set; } = new List<decimal>();
+
+        /// <summary>
         /// The country node of the culture, or null when Country.xml has no country of it.
         /// </summary>
         public static XmlNode GetCountryNode(string culture)

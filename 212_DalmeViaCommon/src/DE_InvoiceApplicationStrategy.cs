@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.DE.Invoice;
 
 namespace DalmeVia.Common
 {

@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.DK.Invoice;
 
 namespace DalmeVia.Common
 {

@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.ES.Invoice;
 
 namespace DalmeVia.Common
 {

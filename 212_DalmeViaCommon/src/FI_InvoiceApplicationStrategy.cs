@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.FI.Invoice;
 
 namespace DalmeVia.Common
 {

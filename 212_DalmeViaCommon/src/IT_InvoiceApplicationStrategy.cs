@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.IT.Invoice;
 
 namespace DalmeVia.Common
 {

@@ -1,8 +1,6 @@
 using System;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Data.Xml.Schema;
-using DrabeTix.Art.Plugin;
-using DrabeTix.Ide.WizardControl.Editor;
 
 /* ------------------------------------------------------------------------- */
 namespace DalmeVia.Common

@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.NL.Invoice;
 
 namespace DalmeVia.Common
 {

@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.NO.Invoice;
 
 namespace DalmeVia.Common
 {

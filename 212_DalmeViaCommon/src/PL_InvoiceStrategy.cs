@@ -1,6 +1,5 @@
 using System;
 using DalmeVia.Common;
-using DalmeVia.Ide;
 
 
 namespace DalmeVia.Common
@@ -24,7 +23,7 @@ namespace DalmeVia.Common
         /// Runs per channel; each label call names the field, and for items the subfield, whose
         /// text it replaces.
         /// </summary>
-        public override void setCountrySpecifics(DalmeVia.Runtime.Organization.OutputChannel channel)
+        public override void setCountrySpecifics(OutputChannel channel)
         {
             // Installs the delivery date practice with false, then the next line makes the
             // delivery date field visible.

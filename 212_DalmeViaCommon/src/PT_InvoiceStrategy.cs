@@ -1,6 +1,5 @@
 using System;
 using DalmeVia.Common;
-using DalmeVia.Ide;
 
 
 namespace DalmeVia.Common
@@ -24,7 +23,7 @@ namespace DalmeVia.Common
         /// Visibility and labels are set on fields already on the channel; a name must match the
         /// field name exactly to be found.
         /// </summary>
-        public override void setCountrySpecifics(DalmeVia.Runtime.Organization.OutputChannel channel)
+        public override void setCountrySpecifics(OutputChannel channel)
         {
             // Both QR code fields are hidden yet still given labels below, so the labels apply if
             // they are shown later.

@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.SE.Invoice;
 
 namespace DalmeVia.Common
 {

@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.US.Invoice;
 
 namespace DalmeVia.Common
 {

@@ -52,5 +52,30 @@ namespace DalmeVia.Common.Properties
         internal static string CurrencyExist { get { return "This currency stands already in row {0}."; } }
 
         internal static string CurrencyExistTitle { get { return "Currency exists"; } }
+
+        // the country names of the invoice application strategies
+        internal static string Austria { get { return "Austria"; } }
+        internal static string Australia { get { return "Australia"; } }
+        internal static string Belgium { get { return "Belgium"; } }
+        internal static string Brazil { get { return "Brazil"; } }
+        internal static string Canada { get { return "Canada"; } }
+        internal static string China { get { return "China"; } }
+        internal static string Czechia { get { return "Czechia"; } }
+        internal static string Denmark { get { return "Denmark"; } }
+        internal static string Finland { get { return "Finland"; } }
+        internal static string Germany { get { return "Germany"; } }
+        internal static string Italy { get { return "Italy"; } }
+        internal static string Netherlands { get { return "Netherlands"; } }
+        internal static string Norway { get { return "Norway"; } }
+        internal static string Poland { get { return "Poland"; } }
+        internal static string Portugal { get { return "Portugal"; } }
+        internal static string Russia { get { return "Russia"; } }
+        internal static string Singapore { get { return "Singapore"; } }
+        internal static string Slovakia { get { return "Slovakia"; } }
+        internal static string Spain { get { return "Spain"; } }
+        internal static string Sweden { get { return "Sweden"; } }
+        internal static string Switzerland { get { return "Switzerland"; } }
+        internal static string Turkey { get { return "Turkey"; } }
+        internal static string USA { get { return "USA"; } }
     }
 }
