@@ -22,9 +22,9 @@ namespace Enterprise.Tests
 		/// <summary>
 		/// Creates an invoice profile with the project manager (no project database) and runs the
 		/// document through its recognition sitemap: one pipeline that holds the given invoice
-		/// transformer, with the project's configuration.xml beside it.
+		/// transformer, with the project's configuration.xml (and a given stylesheet, norm.xsl) beside it.
 		/// </summary>
-		internal static XmlDocument Run(string transformer, XmlDocument data, string settings = "")
+		internal static XmlDocument Run(string transformer, XmlDocument data, string settings = "", string stylesheet = null)
 		{
 			NormDesignerTests.EnsureDisplay();
 			PM2ProjectManagerTests.NewHome();
@@ -36,6 +36,8 @@ namespace Enterprise.Tests
 				string extraction = Path.Combine(Path.GetDirectoryName(sitemap), "Invoice", "extraction");
 				Directory.CreateDirectory(extraction);
 				File.WriteAllText(Path.Combine(extraction, "configuration.xml"), Configuration);
+				if (stylesheet != null)
+					File.WriteAllText(Path.Combine(Path.GetDirectoryName(sitemap), "norm.xsl"), stylesheet);
 				File.WriteAllText(sitemap,
 					"<sitemap><components>" +
 					"<component name='" + transformer + "' src='InvoiceCENTER.Modules.Transformers." + transformer + "' assembly='InvoiceCENTER.Modules.Transformers.dll'>" + settings + "</component>" +
@@ -148,6 +150,38 @@ namespace Enterprise.Tests
 				"</IcNormSetting></Norming_Steps></IcNormSettings></settings>");
 
 			Assert.Equal("4711", new DataPool(result).RootNode.Documents[0].Fields["InvoiceNumber"].Value);
+		}
+
+		[Fact]
+		public void NormRunsAStylesheetStepWithItsStepAsActionPoint()
+		{
+			XmlDocument result = Run("IcNorm", Invoice().XmlDocument,
+				"<settings><IcNormSettings><Norming_Steps><IcNormSetting>" +
+				"<Step>PreVote</Step><Selection>//Invoice</Selection><File>norm.xsl</File>" +
+				"</IcNormSetting></Norming_Steps></IcNormSettings></settings>",
+				"<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'><xsl:param name='ActionPoint'/>" +
+				"<xsl:template match='@*|node()'><xsl:copy><xsl:apply-templates select='@*|node()'/></xsl:copy></xsl:template>" +
+				"<xsl:template match='InvoiceNumber/value'><value><xsl:value-of select='$ActionPoint'/></value></xsl:template>" +
+				"</xsl:stylesheet>");
+
+			Assert.Equal("PreVote", new DataPool(result).RootNode.Documents[0].Fields["InvoiceNumber"].Value);
+		}
+
+		[Fact]
+		public void ExportSAPChecksAndExportsNothingAfterAnError()
+		{
+			DataPool pool = Invoice();
+			pool.RootNode.Annotations.Add(new Annotation(pool, "IcError", "vendor unknown"));
+			pool.RootNode.Annotations.Add(new Annotation(pool, "Design", "true"));
+			string before = pool.XmlDocument.OuterXml;
+			string result = Path.Combine(Path.GetTempPath(), "result_SAP.xml");
+			File.Delete(result);
+
+			XmlDocument data = Run("IcExportSAP", pool.XmlDocument);
+
+			// the document goes on as it came, and not even the design check of its export data is written
+			Assert.Equal(before, data.OuterXml);
+			Assert.False(File.Exists(result));
 		}
 
 		[Fact]
