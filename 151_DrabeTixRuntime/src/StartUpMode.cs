@@ -12,5 +12,6 @@ namespace DrabeTix.Runtime
 		Remote = 0,
 		Local = 1,
 		Silent = 2,
+		Complete = 3,
 	}
 }

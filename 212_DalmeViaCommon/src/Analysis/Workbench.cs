@@ -22,6 +22,8 @@ namespace DalmeVia.Common.Analysis
 			// A tab that already exists is reused and its old client is cleared away, so adding
 			// again under the same name replaces the content.
 			TabPage tp = GetTabPage(editorName);
+			// The page keeps the names its closing reports (ActManager finds the sitemap's editors by them).
+			tp.Tag = new EditorEventArgs { EditorName = editorName, SitemapName = sitemapName, ModuleName = moduleName };
 			tp.Controls.Clear();
 			tp.Controls.Add(client);
 			client.Dock = DockStyle.Fill;
@@ -68,7 +70,7 @@ namespace DalmeVia.Common.Analysis
         {
 			if (EditorClosed != null)
 			{
-				this.EditorClosed(tp, new EditorEventArgs());
+				this.EditorClosed(tp, (EditorEventArgs)tp.Tag);
 			}
         }
     }

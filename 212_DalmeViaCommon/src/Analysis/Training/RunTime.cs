@@ -10,8 +10,6 @@ using DataNodeCollection = DrabeTix.Data.Xml.DataNodeCollection;
 using DataPool = DrabeTix.Data.Xml.DataPool;
 using DrabeTix.Act.Design.StartTraining;
 using DrabeTix.Data.Xml;
-using DrabeTix.Data.Xml.Design.VirtualDataModel;
-using DrabeTix.Data.Xml.Design.Layout;
 using DrabeTix.Runtime;
 using DrabeTix.Diagnostics.Tracing;
 using Annotation = DrabeTix.Data.Xml.Annotation;

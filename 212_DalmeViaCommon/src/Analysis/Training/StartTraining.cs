@@ -7,7 +7,6 @@ using DataNodeCollection = DrabeTix.Data.Xml.DataNodeCollection;
 using DrabeTix.Act.Design;
 using DrabeTix.Act.Design.StartTraining;
 using DrabeTix.Data.Xml;
-using DrabeTix.Data.Xml.Design.VirtualDataModel;
 using Annotation = DrabeTix.Data.Xml.Annotation;
 using DrabeTix.Runtime;
 

@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using DalmeVia.Common.Analysis;
+using DrabeTix.Act.Design;
+using DrabeTix.Act.Engine;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	public class AnalysisTrainingTests
+	{
+		/// <summary>
+		/// The ACT manager of the design screens on DalmeVia's training host: the analysis'
+		/// StartTraining (its creator, the adaptive manager's form, is in no folder) and the
+		/// Workbench over a tab control.
+		/// </summary>
+		private static ActManager NewActManager(string basePath, TabControl tabs, out ParameterSerializer module)
+		{
+			Type startTraining = typeof(Workbench).Assembly.GetType("DalmeVia.Common.Analysis.Training.StartTraining");
+			var actManager = new ActManager((IStartTraining)Activator.CreateInstance(startTraining, Path.Combine(basePath, "Recognition.sitemap"), basePath, tabs));
+			actManager.Workbench = new Workbench(tabs);
+			module = new ParameterSerializer();
+			module.Initialize("Classify", basePath);
+			return actManager;
+		}
+
+		/// <summary>
+		/// Starting the training opens the training dialog on the project's documents to train
+		/// (the "File" import of the directory tree under the base path), with the training runtime.
+		/// </summary>
+		[Fact]
+		public void TrainingStartOffersTheFileImportOfTheDocumentsToTrain()
+		{
+			NormDesignerTests.EnsureDisplay();
+			string basePath = TestFiles.NewFolder();
+			Directory.CreateDirectory(Path.Combine(basePath, "MyDocumentsToTrain", "Invoice"));
+			using (var tabs = new TabControl())
+			{
+				ActManager actManager = NewActManager(basePath, tabs, out ParameterSerializer module);
+				var seen = new List<string>();
+				var timer = new Timer { Interval = 200 };
+				timer.Tick += delegate
+				{
+					foreach (Form form in Application.OpenForms)
+						if (form.Name == "TrainingDialog" && form.Visible)
+						{
+							timer.Stop();
+							seen.Add(form.Text);
+							seen.Add(form.Controls.Find("comboBoxSources", true)[0].Text);
+							seen.Add(form.Controls.Find("textBoxDirectoryTreePath", true)[0].Text);
+							form.Close();
+							return;
+						}
+				};
+				timer.Start();
+
+				actManager.StartTraining("Recognition", module);
+
+				Assert.Equal(new[] { "Start Training for Module 'Classify'", "File", Path.Combine(basePath, "MyDocumentsToTrain") }, seen);
+			}
+		}
+
+		/// <summary>
+		/// The module's editor opens as a tab named after it, a second open reuses that tab, and
+		/// closing the sitemap removes it, telling the manager which sitemap's editor closed (the
+		/// removed tab is the sender).
+		/// </summary>
+		[Fact]
+		public void WorkbenchReusesTheEditorsTabAndReportsItsClosing()
+		{
+			NormDesignerTests.EnsureDisplay();
+			string basePath = TestFiles.NewFolder();
+			using (var tabs = new TabControl())
+			{
+				ActManager actManager = NewActManager(basePath, tabs, out ParameterSerializer module);
+				var closed = new List<object>();
+				actManager.Workbench.EditorClosed += delegate(object sender, EditorEventArgs e) { closed.Add(sender); closed.Add(e.SitemapName); closed.Add(e.ModuleName); };
+
+				actManager.ViewClasses("Recognition", module);
+				Control first = tabs.TabPages[0].Controls[0];
+				actManager.ViewClasses("Recognition", module);
+
+				TabPage page = Assert.Single(tabs.TabPages.Cast<TabPage>());
+				Assert.Equal("ClassesACT Module 'Classify'", page.Text);
+				Control second = Assert.Single(page.Controls.Cast<Control>());
+				Assert.NotSame(first, second);
+
+				actManager.SitemapClose("Recognition");
+
+				Assert.Empty(tabs.TabPages);
+				Assert.Equal(new object[] { page, "Recognition", "Classify" }, closed);
+			}
+		}
+	}
+}
