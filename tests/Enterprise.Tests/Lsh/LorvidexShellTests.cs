@@ -113,6 +113,13 @@ namespace Enterprise.Tests
 					Assert.Equal(Color.SteelBlue.ToArgb(), page.ColorControl.SelectedTableRowColor.ToArgb());
 					Assert.Equal(Color.Red.ToArgb(), page.ColorControl.SelectedFieldErrorColor.ToArgb());
 					Assert.False(page.ColorControl.ColorChanged);
+
+					// its default button brings the default colours back and marks them as chosen
+					page.Show();
+					((Button)page.Controls.Find("button3", true)[0]).PerformClick();
+					Assert.Equal(Color.Maroon.ToArgb(), page.ColorControl.VendorGroupColor.ToArgb());
+					Assert.True(page.ColorControl.DefaultColor);
+					Assert.True(page.ColorControl.ColorChanged);
 				}
 			}
 			finally
