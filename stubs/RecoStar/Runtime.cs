@@ -74,7 +74,7 @@ namespace RecoStar
 
 	public enum EMessageId { eUnknown, eClearError, eNoLicense, eWrongInput, eNoOperator, WarnGraphicNoiseRemoved, OK = eUnknown, FiniDone, InfoStartRecoWorkItem = eClearError }
 
-	public enum EMessageCategory { eInformationMessage, eWarningMessage, eErrorMessage, eFatal, UNKNOWN, WARN = eWarningMessage, ERROR = eErrorMessage, FATAL = eFatal, Info = eInformationMessage, Warning = eWarningMessage, Error = eErrorMessage, Fatal = eFatal }
+	public enum EMessageCategory { eInformationMessage, eWarningMessage, eErrorMessage, eFatal, UNKNOWN, WARN = eWarningMessage, ERROR = eErrorMessage, FATAL = eFatal, Info = eInformationMessage, Warning = eWarningMessage, Error = eErrorMessage, Fatal = eFatal, Mc_None = UNKNOWN }
 
 	public class Message
 	{

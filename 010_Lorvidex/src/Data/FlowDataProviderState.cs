@@ -1,18 +1,14 @@
 using System.Xml.XPath;
 using DrabeTix.Runtime.Link.Connectors.SAP;
-using Lorvidex.Diagnostics;
 using Microsoft.Practices.Unity;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema;
-using DrabeTix.Data.Xml.Identifying;
 using DrabeTix.Runtime.Link;
 using DrabeTix.Runtime.Link.Connectors;
-using DrabeTix.Runtime.Link.Bob;
 using DrabeTix.Runtime.Base;
 using Lorvidex.Data;
 using DalmeVia.Common;
-using Lorvidex.Infrastructure.Flow.UserManagement;
 
 namespace Lorvidex.Data
 {

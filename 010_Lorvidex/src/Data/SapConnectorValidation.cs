@@ -1,13 +1,8 @@
-using BCCApplication;
-using ZENRATORBase;
-using ZenratorRepository;
-using ZenratorRepositoryInterfaces;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime.Base;
 using DrabeTix.Runtime.Link;
 using DrabeTix.Runtime.Link.Connectors.SAP;
-using DrabeTix.Runtime.Link.Connectors.SAP.Login;
 using IXRARIX.Base;
 using InvoiceCENTER.Data;
 using DalmeVia.Common;

@@ -2,16 +2,13 @@ using System;
 using System.Reflection;
 using System.Xml;
 using System.Xml.XPath;
-using Lorvidex.Diagnostics;
 
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema;
-using DrabeTix.Data.Xml.Identifying;
 using DrabeTix.Runtime.Link;
 using DrabeTix.Runtime.Link.Connectors;
 using DrabeTix.Runtime.Link.Connectors.SAP;
-using DrabeTix.Runtime.Link.Bob;
 using DrabeTix.Runtime.Base;
 using System.IO;
 using System.Windows.Forms;

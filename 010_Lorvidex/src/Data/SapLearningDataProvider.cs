@@ -1,13 +1,9 @@
 using Lorvidex.Services;
-using DrabeTix.Config;
 using DrabeTix.Diagnostics;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.IO;
 using DrabeTix.Runtime.Link;
 using DrabeTix.Runtime.Link.Connectors;
 using DrabeTix.Runtime.Link.Connectors.SAP;
-using DrabeTix.Runtime.Server;
-using DrabeTix.Security.Principal;
 using Microsoft.Practices.Unity;
 using DalmeVia.Common;
 using System;

@@ -1,7 +1,5 @@
-using DrabeTix.IO;
 using DrabeTix.Runtime.Link;
 using DrabeTix.Runtime.Link.Connectors.SAP;
-using DrabeTix.Runtime.Server.Annotator;
 using Microsoft.Win32;
 using DalmeVia.Common;
 using System;
