@@ -33,8 +33,26 @@ namespace DrabeTix.Data.Xml.Schema
 		public DataSchema(string fileName)
 			: this()
 		{
+			Load(fileName);
+		}
+
+		/// <summary>Reads the types and the root element of an XML schema (xsd) file.</summary>
+		public void Load(string fileName)
+		{
 			XmlDocument xsd = new XmlDocument();
 			xsd.Load(fileName);
+			Load(xsd);
+		}
+
+		public void Load(System.IO.Stream stream)
+		{
+			XmlDocument xsd = new XmlDocument();
+			xsd.Load(stream);
+			Load(xsd);
+		}
+
+		private void Load(XmlDocument xsd)
+		{
 			XmlNamespaceManager ns = new XmlNamespaceManager(xsd.NameTable);
 			ns.AddNamespace("xs", XsdNamespace);
 			foreach (XmlElement complexType in xsd.SelectNodes("/xs:schema/xs:complexType[@name]", ns))

@@ -13,6 +13,10 @@ namespace DrabeTix.Runtime.Base
 		// (free variables), scenarios, and the cloud profiles of the remote scenarios.
 		Freevariable = vim,
 		Scenario = bob,
-		RemoteScenario = cloud
+		RemoteScenario = cloud,
+		// The names of the validation client: the adhoc applications, and the invoice (VIM) configurations.
+		Adhoc = adhoc,
+		Invoice = vim,
+		ISH_CLOUD = cloud
 	}
 } //namespace 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.IO.Compression;
 using System.Xml;
 using DrabeTix.Data.Xml;
 
@@ -88,6 +89,7 @@ namespace DrabeTix.Runtime.Link
                 }
                 return dataPool;
             }
+            set { dataPool = value; }
         }
 
         /// <summary>
@@ -165,6 +167,28 @@ namespace DrabeTix.Runtime.Link
                         page.LoadXml(Convert.ToString(row[1]));
                         pages[Convert.ToInt32(row[0])] = page;
                     }
+                return pages;
+            }
+        }
+
+        /// <summary>
+        /// The full text of each page as the link sends it when the application zips it: the page's
+        /// XML gzip-compressed.
+        /// </summary>
+        public Dictionary<int, XmlDocument> FullTextZipped
+        {
+            get
+            {
+                Dictionary<int, XmlDocument> pages = new Dictionary<int, XmlDocument>();
+                DataTable table = Cloud == null ? null : Cloud.FullText;
+                if (table != null)
+                    foreach (DataRow row in table.Rows)
+                        using (StreamReader reader = new StreamReader(new GZipStream(new MemoryStream((byte[])row[1]), CompressionMode.Decompress)))
+                        {
+                            XmlDocument page = new XmlDocument();
+                            page.LoadXml(reader.ReadToEnd());
+                            pages[Convert.ToInt32(row[0])] = page;
+                        }
                 return pages;
             }
         }

@@ -13,7 +13,7 @@ namespace DrabeTix.Runtime.Link
     /// custom configuration's type (attribute "type", assembly qualified) holding that configuration.
     /// </summary>
     [Serializable]
-    public class LinkConfiguration : IXmlSerializable
+    public class LinkConfiguration : XmlSerializableBase, IXmlSerializable
     {
         private ICustomLinkConfiguration customLinkConfiguration;
 
@@ -38,6 +38,22 @@ namespace DrabeTix.Runtime.Link
         public string Label
         {
             get { return customLinkConfiguration == null ? null : customLinkConfiguration.Label; }
+        }
+
+        public static LinkConfiguration DeserializeFromString(string s)
+        {
+            return DeserializeFromString<LinkConfiguration>(s);
+        }
+
+        /// <summary>
+        /// A copy read back from this configuration's XML, its custom configuration without user data.
+        /// </summary>
+        public LinkConfiguration CloneAndStripUserData()
+        {
+            LinkConfiguration copy = DeserializeFromString(SerializeToString());
+            if (copy.CustomLinkConfiguration != null)
+                copy.CustomLinkConfiguration.StripUserData();
+            return copy;
         }
 
         public XmlSchema GetSchema()

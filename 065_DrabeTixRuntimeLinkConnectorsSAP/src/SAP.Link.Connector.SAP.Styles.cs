@@ -22,6 +22,11 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP
       Check,
       Check_Submit,
       // the state of an export the invoice export (190) has not yet sent
-      Waiting
+      Waiting,
+      // sent by name: the test export of the validation client, and the training states it returns
+      SUCCESS,
+      saving,
+      cancelled,
+      deleted
    }
 }

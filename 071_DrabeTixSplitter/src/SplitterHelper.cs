@@ -21,6 +21,8 @@ namespace DrabeTix.Splitter
         CustomImaging = IPP_CUSTOM,
         // The image OCR reads, under the name the extraction applications use: binarized.
         OcrImage = IPP_BIN,
+        // The validation client's name for the settings' default mode.
+        Auto = IPP_BIN,
         ImagingServer
     }
 

@@ -19,6 +19,7 @@ namespace DalmeVia.Common
         /// Action point of the normalization result reported back to pulser.
         /// </summary>
         Display,
+        View = Display,
 
         /// <summary>
         /// Action point before the invoice document reaches the pre-vote screen.

@@ -13,5 +13,6 @@ namespace DrabeTix.Runtime
 		Local = 1,
 		Silent = 2,
 		Complete = 3,
+		Publisher = 4,
 	}
 }

@@ -30,6 +30,16 @@ namespace DalmeVia.Common
 		/// </summary>
 		public bool ICCApplication { get; set; }
 
+		/// <summary>
+		/// The security protocol of the project's SAP link (image archive).
+		/// </summary>
+		public System.Net.SecurityProtocolType SecurityProtocolType { get; set; }
+
+		/// <summary>
+		/// Whether the validation client trains the project's documents locally (DSP).
+		/// </summary>
+		public bool UseLocalTraining { get; set; }
+
 		public virtual ClassificationProperties ClassificationProperties { get; set; } = new ClassificationProperties();
 
 		public SeparationProperties SeparationProperties { get; set; } = new SeparationProperties();

@@ -30,6 +30,19 @@ namespace DalmeVia.Common
 
 		public string OutputChannelName { get; set; }
 
+		/// <summary>
+		/// The /extract/struct of the cloud result this application was filled from; the validation
+		/// client strips the returned result to it.
+		/// </summary>
+		[XmlIgnore]
+		public System.Xml.XmlDocument cloudResult;
+
+		/// <summary>
+		/// The cultures of the output channel's strategy, space-separated.
+		/// </summary>
+		[XmlIgnore]
+		public string cultures { get { return outputChannel.Strategy.Cultures; } }
+
 		public bool isImageZipped { get; set; }
 		public bool isFulltextZipped { get; set; }
 		public bool isResultZipped { get; set; }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace DalmeVia.Common
@@ -67,6 +68,35 @@ namespace DalmeVia.Common
 					}
 					command.ExecuteNonQuery();
 				}
+			}
+		}
+
+		/// <summary>
+		/// Searches the current project's vendor table (its table named ..._Vendors) in the project
+		/// database: a vendor matches when each filter row's column (EXTFIELD) is like its value
+		/// (EXTVALUE, * for any text); at most maxHits vendors.
+		/// </summary>
+		public static DataTable SearchVendor(int maxHits, bool caseSensitive, ref DataTable filter)
+		{
+			string tableName = ProjectManager.Instance.CurrentProject.Project.Tables.First(t => t.Name.EndsWith(RDA_Names.vendorTableNameSuffix)).Name;
+			List<string> conditions = new List<string>();
+			using (SqlCommand command = new SqlCommand())
+			{
+				for (int i = 0; i < filter.Rows.Count; i++)
+				{
+					conditions.Add(QuoteName(filter.Rows[i]["EXTFIELD"].ToString()) + " LIKE @p" + i + (caseSensitive ? " COLLATE Latin1_General_CS_AS" : " COLLATE Latin1_General_CI_AS"));
+					command.Parameters.AddWithValue("@p" + i, filter.Rows[i]["EXTVALUE"].ToString().Replace('*', '%'));
+				}
+				command.CommandText = "SELECT TOP (@maxHits) * FROM " + QuoteName(tableName) + (conditions.Count > 0 ? " WHERE " + string.Join(" AND ", conditions) : "");
+				command.Parameters.AddWithValue("@maxHits", maxHits);
+				command.Connection = ProjectManager.Instance.DatabaseConnection.SqlConnection;
+				OpenConnection(command.Connection);
+				DataTable vendors = new DataTable();
+				using (SqlDataAdapter adapter = new SqlDataAdapter(command))
+				{
+					adapter.Fill(vendors);
+				}
+				return vendors;
 			}
 		}
 

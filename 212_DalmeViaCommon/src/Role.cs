@@ -8,6 +8,10 @@ namespace DalmeVia.Common
         User,
         Admin,
         Unattended,
-        Monitor
+        Monitor,
+        // the validation client's roles: the SAP document worker and the publisher of trained projects
+        DocWorker,
+        Publisher,
+        Administrator = Admin
     }
 }

@@ -261,8 +261,8 @@ namespace DalmeVia.Common
             if(pDescriptor != null) 
             { 
                 SetOldAppName(pDescriptor, info);
-                if(ProjectManager.Instance.Role != DrabeTix.Runtime.Base.RuntimeRole.Server) {
-                    pDescriptor.Project.SaveProjectFile();
+                if(ProjectManager.Instance.Role != Role.Unattended) {
+                    pDescriptor.Project.Save();
                 }
             }
             trace.WriteFinest("Import from SAP finished");

@@ -182,7 +182,7 @@ namespace Lorvidex.Data
                 return false;
             }
 
-            DalmeVia.Common.Project project = DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project;
+            ProjectBaseBCC.Project project = DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project;
             if (project == null)
             {
                 return false;
@@ -337,7 +337,7 @@ namespace Lorvidex.Data
                 {
                     return supervisedDocuments;
                 }
-                DalmeVia.Common.Project project = DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project;
+                ProjectBaseBCC.Project project = DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project;
                 if(project == null)
                 {
                     return supervisedDocuments;

@@ -383,12 +383,12 @@ namespace Lorvidex.Data
             // Files ending in ".datapool" are passed as the exception list to the unzipper, which
             // returns the names it unpacked.
             List<string> noExceptions = new List<string>{ ".datapool" };
-            List<string> locUnzipedFilesNamesExceptions = zipper.UnzipStreamToDest(zipStream, destination, noExceptions, searchInInternalFolders: true);
+            List<string> locUnzipedFilesNamesExceptions = zipper.UnzipStreamToDest(zipStream, destination, noExceptions, flat: true);
 
             // Reads only the first document of the pool, so a pool without documents throws here.
             for (int iOpt = 0; iOpt < data.RootNode.Documents[0].Sources.Count; iOpt++)
             {
-                foreach (var variantSourceInstance in data.RootNode.Documents[0].Sources[iOpt].PageInstance.Variants)
+                foreach (VariantSourceInstance variantSourceInstance in data.RootNode.Documents[0].Sources[iOpt].PageInstance.Variants)
                 {
                     // Only non-embedded variants are redirected. A URL is changed only when a file
                     // with the same name was unpacked, and the other URLs keep their original
@@ -808,7 +808,7 @@ namespace Lorvidex.Data
                                     // result is processed.
                                     if (ca.Adhoc)
                                     {
-                                        (app as DalmeVia.Common.BCCApplication).CustomizeApplicationValidation(ca.CloudProfileData.Settings, ca.CloudProfileData.Fields, ca.CloudProfileData.CustomFelder);
+                                        (app as DalmeVia.Common.BCCApplication).CustomizeApplicationValidation(ca.CloudProfileData.Settings, ca.CloudProfileData.Fields, ca.CloudProfileData.CustomFelder, 0, 0);
                                     }
                                 }
                             }

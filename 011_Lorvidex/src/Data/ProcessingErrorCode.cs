@@ -12,5 +12,13 @@ namespace Lorvidex.Data
         UserRejectDelete=4,
         UserRejectRescan=5,
         UserReject=6,
+        // the failures the SAP connector reports with their own SAP codes
+        DocTypeNotFoundOrCancelled=7,
+        ProcessingError=8,
+        TechnicalError=9,
+        MissingValidationTempalte=10,
+        RecognitionError=11,
+        ImageNotFound=12,
+        NoMasterRecord=13,
     }
 }

@@ -13,6 +13,9 @@ namespace Lorvidex.Data
     /// </summary>
     public abstract class ViewModel : DispatcherObject, INotifyPropertyChanged
     {
+        /// <summary>The annotation that marks a table row the user added.</summary>
+        public const string TableRowManualAdded = "TableRowManualAdded";
+
         private ViewModelState state;
         private bool terminated;
 
