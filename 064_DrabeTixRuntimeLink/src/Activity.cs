@@ -156,19 +156,7 @@ namespace DrabeTix.Runtime.Link
         /// </summary>
         public Dictionary<int, XmlDocument> FullText
         {
-            get
-            {
-                Dictionary<int, XmlDocument> pages = new Dictionary<int, XmlDocument>();
-                DataTable table = Cloud == null ? null : Cloud.FullText;
-                if (table != null)
-                    foreach (DataRow row in table.Rows)
-                    {
-                        XmlDocument page = new XmlDocument();
-                        page.LoadXml(Convert.ToString(row[1]));
-                        pages[Convert.ToInt32(row[0])] = page;
-                    }
-                return pages;
-            }
+            get { return FullTextPages(Convert.ToString); }
         }
 
         /// <summary>
@@ -179,18 +167,30 @@ namespace DrabeTix.Runtime.Link
         {
             get
             {
-                Dictionary<int, XmlDocument> pages = new Dictionary<int, XmlDocument>();
-                DataTable table = Cloud == null ? null : Cloud.FullText;
-                if (table != null)
-                    foreach (DataRow row in table.Rows)
-                        using (StreamReader reader = new StreamReader(new GZipStream(new MemoryStream((byte[])row[1]), CompressionMode.Decompress)))
-                        {
-                            XmlDocument page = new XmlDocument();
-                            page.LoadXml(reader.ReadToEnd());
-                            pages[Convert.ToInt32(row[0])] = page;
-                        }
-                return pages;
+                return FullTextPages(value =>
+                {
+                    using (StreamReader reader = new StreamReader(new GZipStream(new MemoryStream((byte[])value), CompressionMode.Decompress)))
+                        return reader.ReadToEnd();
+                });
             }
+        }
+
+        /// <summary>
+        /// The pages of the link's full-text table by page number, each page's XML read from its
+        /// second column by pageXml.
+        /// </summary>
+        private Dictionary<int, XmlDocument> FullTextPages(Func<object, string> pageXml)
+        {
+            Dictionary<int, XmlDocument> pages = new Dictionary<int, XmlDocument>();
+            DataTable table = Cloud == null ? null : Cloud.FullText;
+            if (table != null)
+                foreach (DataRow row in table.Rows)
+                {
+                    XmlDocument page = new XmlDocument();
+                    page.LoadXml(pageXml(row[1]));
+                    pages[Convert.ToInt32(row[0])] = page;
+                }
+            return pages;
         }
 
         public DataTable Result

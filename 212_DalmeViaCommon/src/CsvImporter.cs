@@ -1,4 +1,3 @@
-using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
 
@@ -25,13 +24,10 @@ namespace DalmeVia.Common
 		/// </summary>
 		public Table CreateTable(ImportSettings settings)
 		{
-			string columns = string.Join(", ", settings.Mapping.Select(mapping => QuoteName(mapping.RdaField) + " nvarchar(max)"));
+			string columns = string.Join(", ", settings.Mapping.Select(mapping => DBImExport.QuoteName(mapping.RdaField) + " nvarchar(max)"));
 			SqlConnection connection = databaseConnection.SqlConnection;
-			if (connection.State != ConnectionState.Open)
-			{
-				connection.Open();
-			}
-			using (SqlCommand command = new SqlCommand("CREATE TABLE " + QuoteName(settings.DatabaseTableName) + " ([ID] int IDENTITY(1,1) PRIMARY KEY, " + columns + ")", connection))
+			DBImExport.OpenConnection(connection);
+			using (SqlCommand command = new SqlCommand("CREATE TABLE " + DBImExport.QuoteName(settings.DatabaseTableName) + " ([ID] int IDENTITY(1,1) PRIMARY KEY, " + columns + ")", connection))
 			{
 				command.ExecuteNonQuery();
 			}
@@ -39,11 +35,6 @@ namespace DalmeVia.Common
 			table.Source = SourceType.CSV;
 			table.ImportSettings = settings;
 			return table;
-		}
-
-		private static string QuoteName(string name)
-		{
-			return "[" + name.Replace("]", "]]") + "]";
 		}
 	}
 }

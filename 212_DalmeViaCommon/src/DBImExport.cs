@@ -103,7 +103,7 @@ namespace DalmeVia.Common
 		/// <summary>
 		/// The project database's connection is shared: it is opened when closed and left open.
 		/// </summary>
-		private static void OpenConnection(SqlConnection connection)
+		internal static void OpenConnection(SqlConnection connection)
 		{
 			if (connection.State != ConnectionState.Open)
 			{
@@ -111,7 +111,7 @@ namespace DalmeVia.Common
 			}
 		}
 
-		private static string QuoteName(string name)
+		internal static string QuoteName(string name)
 		{
 			return "[" + name.Replace("]", "]]") + "]";
 		}
