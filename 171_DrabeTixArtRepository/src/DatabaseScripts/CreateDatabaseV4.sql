@@ -39,7 +39,7 @@ CREATE TABLE [Documents] (
 	[MandantID] [int] NOT NULL,
 	[Compiled] [image] NOT NULL,
 	[LastUsage] [datetime] NULL,
-	[UsageCount] [int] NULL DEFAULT 0
+	[UsageCount] [int] NULL
 )
 GO
 CREATE TABLE [Fields] (
