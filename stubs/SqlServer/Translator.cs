@@ -1,0 +1,483 @@
+// Stand-in for Microsoft SQL Server: T-SQL statement tokens to SQLite text. Bracketed and [db].dbo. names,
+// TOP, CONVERT, the T-SQL functions, @@IDENTITY, N'' literals, string +, COLLATE, lock hints, catalog names.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text;
+
+namespace SqlServer
+{
+	public class Translation
+	{
+		public string Sql;
+		public List<string> Variables = new List<string>();
+		public List<SqlColumn> ColumnTypes;
+		/// <summary>Per select item: null keeps the column's name, "" for an expression without an alias (SQL Server names none).</summary>
+		public List<string> ColumnNames;
+		public List<string> Assigned = new List<string>();
+	}
+
+	public partial class Engine
+	{
+		private static readonly HashSet<string> LockHints = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+			{ "NOLOCK", "ROWLOCK", "UPDLOCK", "HOLDLOCK", "READPAST", "TABLOCK", "TABLOCKX", "XLOCK", "PAGLOCK", "READUNCOMMITTED", "READCOMMITTED", "SERIALIZABLE", "REPEATABLEREAD", "NOWAIT", "INDEX" };
+		private static readonly HashSet<string> OldCatalogs = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+			{ "sysobjects", "sysdatabases", "sysfiles", "syscolumns", "sysusers", "sysindexes" };
+		private static readonly Dictionary<string, string> FunctionNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
+		{
+			{ "ISNULL", "ifnull" }, { "SUBSTRING", "substr" }, { "LEFT", "TSQL_LEFT" }, { "RIGHT", "TSQL_RIGHT" },
+			{ "SCOPE_IDENTITY", "last_insert_rowid" }, { "COUNT_BIG", "count" }, { "CEILING", "TSQL_CEILING" },
+			{ "FLOOR", "TSQL_FLOOR" }, { "POWER", "TSQL_POWER" }, { "SYSDATETIME", "GETDATE" }, { "CURRENT_TIMESTAMP", "GETDATE" },
+		};
+
+		public Translation Translate(List<Token> input, Scope scope)
+		{
+			var tokens = new List<Token>(input);
+			var translation = new Translation();
+			Rewrite(tokens, scope, translation);
+			if (tokens.Count > 0 && tokens[0].Is("SELECT"))
+				translation.ColumnTypes = SelectTypes(tokens, scope, translation);
+			var sql = new StringBuilder();
+			for (int i = 0; i < tokens.Count; i++)
+			{
+				Token token = tokens[i];
+				string text;
+				switch (token.Kind)
+				{
+					case TokenKind.String:
+						text = TSql.Literal(token.Value);
+						break;
+					case TokenKind.Binary:
+						text = "X'" + (token.Value.Length % 2 == 1 ? "0" : "") + token.Value + "'";
+						break;
+					case TokenKind.Number:
+						text = token.Value;
+						break;
+					case TokenKind.Variable:
+						text = Variable(token.Value, translation);
+						break;
+					case TokenKind.Symbol:
+						text = token.Value == "!<" ? ">=" : token.Value == "!>" ? "<=" : token.Value;
+						if (token.Value == "+" && (Stringish(tokens, i - 1, scope) || Stringish(tokens, i + 1, scope)))
+							text = "||";
+						break;
+					default:
+						text = Name(tokens, ref i, scope);
+						break;
+				}
+				if (sql.Length > 0)
+					sql.Append(' ');
+				sql.Append(text);
+			}
+			translation.Sql = sql.ToString();
+			return translation;
+		}
+
+		private static bool Stringish(List<Token> tokens, int i, Scope scope)
+		{
+			if (i < 0 || i >= tokens.Count)
+				return false;
+			Token token = tokens[i];
+			if (token.Kind == TokenKind.String)
+				return true;
+			if (token.Kind == TokenKind.Variable && scope.Types.TryGetValue(token.Value, out SqlColumn type))
+				return type.Type == "nvarchar";
+			if (token.Kind == TokenKind.Variable && scope.Values.TryGetValue(token.Value, out object value))
+				return value is string;
+			return false;
+		}
+
+		private string Variable(string name, Translation translation)
+		{
+			if (!name.StartsWith("@@"))
+			{
+				if (!translation.Variables.Contains(name, StringComparer.OrdinalIgnoreCase))
+					translation.Variables.Add(name);
+				return name;
+			}
+			switch (name.Substring(2).ToUpperInvariant())
+			{
+				case "IDENTITY": return "last_insert_rowid()";
+				case "ROWCOUNT": return rowCount.ToString(CultureInfo.InvariantCulture);
+				case "ERROR": return "0";
+				case "TRANCOUNT": return TransactionCount.ToString(CultureInfo.InvariantCulture);
+				case "SPID": return Spid.ToString(CultureInfo.InvariantCulture);
+				case "SERVERNAME": return TSql.Literal(Environment.MachineName);
+				case "VERSION": return TSql.Literal("Microsoft SQL Server 2012 - 11.0.2100.60 (stand-in over SQLite)");
+				case "FETCH_STATUS": return "-1";
+				case "LANGUAGE": return "'us_english'";
+				default: return "NULL";
+			}
+		}
+
+		/// <summary>Rewrites that change the token list: CONVERT, date parts, lock hints, TOP, SELECT @v = ..., (max).</summary>
+		private void Rewrite(List<Token> tokens, Scope scope, Translation translation)
+		{
+			for (int i = 0; i < tokens.Count; i++)
+			{
+				Token token = tokens[i];
+				bool call = i + 1 < tokens.Count && tokens[i + 1].IsSymbol("(");
+				if (token.Is("CONVERT") && call)
+				{
+					int close = TSql.Closing(tokens, i + 1);
+					List<List<Token>> arguments = TSql.SplitCommas(tokens, i + 2, close);
+					var cast = new List<Token> { new Token(TokenKind.Word, "CAST"), new Token(TokenKind.Symbol, "(") };
+					cast.AddRange(arguments[1]);
+					cast.Add(new Token(TokenKind.Word, "AS"));
+					cast.AddRange(arguments[0]);
+					cast.Add(new Token(TokenKind.Symbol, ")"));
+					tokens.RemoveRange(i, close - i + 1);
+					tokens.InsertRange(i, cast);
+				}
+				else if ((token.Is("DATEADD") || token.Is("DATEDIFF") || token.Is("DATEPART") || token.Is("DATENAME")) && call && i + 2 < tokens.Count && tokens[i + 2].Kind == TokenKind.Word)
+					tokens[i + 2] = new Token(TokenKind.String, tokens[i + 2].Value);
+				else if (token.Is("WITH") && call && i + 2 < tokens.Count && LockHints.Contains(tokens[i + 2].Value))
+				{
+					tokens.RemoveRange(i, TSql.Closing(tokens, i + 1) - i + 1);
+					i--;
+				}
+				else if (token.IsSymbol("(") && i + 2 < tokens.Count && tokens[i + 1].Is("MAX") && tokens[i + 2].IsSymbol(")"))
+					tokens[i + 1] = new Token(TokenKind.Number, "-1");
+				else if (token.Is("SELECT"))
+				{
+					int at = i + 1;
+					while (at < tokens.Count && (tokens[at].Is("DISTINCT") || tokens[at].Is("ALL")))
+						at++;
+					if (at < tokens.Count && tokens[at].Is("TOP"))
+					{
+						int end = at + 2;
+						List<Token> limit;
+						if (tokens[at + 1].IsSymbol("("))
+						{
+							end = TSql.Closing(tokens, at + 1) + 1;
+							limit = tokens.GetRange(at + 1, end - at - 1);
+						}
+						else
+							limit = new List<Token> { tokens[at + 1] };
+						if (end < tokens.Count && tokens[end].Is("PERCENT")) end++;
+						if (end + 1 < tokens.Count && tokens[end].Is("WITH") && tokens[end + 1].Is("TIES")) end += 2;
+						tokens.RemoveRange(at, end - at);
+						int depth = 0, stop = tokens.Count;
+						for (int j = at; j < tokens.Count; j++)
+						{
+							if (tokens[j].IsSymbol("(")) depth++;
+							if (tokens[j].IsSymbol(")") && --depth < 0) { stop = j; break; }
+							if (depth == 0 && (tokens[j].Is("UNION") || tokens[j].IsSymbol(";"))) { stop = j; break; }
+						}
+						tokens.Insert(stop, new Token(TokenKind.Word, "LIMIT"));
+						tokens.InsertRange(stop + 1, limit);
+					}
+					if (i == 0)
+					{
+						// SELECT @a = x, @b = y: the values go to the variables
+						int depth = 0;
+						for (int j = at; j < tokens.Count; j++)
+						{
+							if (tokens[j].IsSymbol("(")) depth++;
+							if (tokens[j].IsSymbol(")")) depth--;
+							if (depth != 0) continue;
+							if (tokens[j].Is("FROM") || tokens[j].Is("WHERE") || tokens[j].Is("ORDER") || tokens[j].Is("GROUP")) break;
+							bool itemStart = j == at || tokens[j - 1].IsSymbol(",");
+							if (itemStart && tokens[j].Kind == TokenKind.Variable && !tokens[j].Value.StartsWith("@@") && j + 1 < tokens.Count && tokens[j + 1].IsSymbol("="))
+							{
+								translation.Assigned.Add(tokens[j].Value);
+								if (!scope.Values.ContainsKey(tokens[j].Value))
+									throw new TSqlException(137, "Must declare the scalar variable \"" + tokens[j].Value + "\".", 15);
+								tokens.RemoveRange(j, 2);
+							}
+						}
+					}
+				}
+			}
+		}
+
+		/// <summary>A name (one to three parts, or a function call, or a keyword) at tokens[i]; i moves past it.</summary>
+		private string Name(List<Token> tokens, ref int i, Scope scope)
+		{
+			Token token = tokens[i];
+			bool call = i + 1 < tokens.Count && tokens[i + 1].IsSymbol("(");
+			if (token.Kind == TokenKind.Word && call)
+				return Function(tokens, ref i, scope);
+			if (token.Is("CURRENT_TIMESTAMP"))
+				return "GETDATE()";
+			if (token.Is("COLLATE") && i + 1 < tokens.Count)
+			{
+				i++;
+				return "COLLATE " + (tokens[i].Value.IndexOf("_CS", StringComparison.OrdinalIgnoreCase) >= 0 || tokens[i].Value.IndexOf("_BIN", StringComparison.OrdinalIgnoreCase) >= 0 ? "BINARY" : "NOCASE");
+			}
+			Token previous = i > 0 ? tokens[i - 1] : null;
+			bool fromContext = previous != null && (previous.Is("FROM") || previous.Is("JOIN") || previous.Is("INTO") || previous.Is("UPDATE") || previous.Is("TABLE"));
+			var parts = new List<string> { token.Value };
+			bool quoted = token.Kind == TokenKind.Quoted;
+			while (i + 1 < tokens.Count && tokens[i + 1].IsSymbol("."))
+			{
+				if (i + 2 < tokens.Count && tokens[i + 2].IsName)
+				{
+					parts.Add(tokens[i + 2].Value);
+					i += 2;
+				}
+				else if (i + 2 < tokens.Count && tokens[i + 2].IsSymbol("."))
+				{
+					parts.Add("");
+					i += 1;
+				}
+				else
+					break;
+			}
+			if (parts.Count == 1)
+			{
+				if (OldCatalogs.Contains(parts[0]) && fromContext)
+					return Catalog(null, parts[0].ToLowerInvariant());
+				if (parts[0].StartsWith("#"))
+					return "temp." + TSql.Quote(parts[0]);
+				return quoted ? TSql.Quote(parts[0]) : parts[0];
+			}
+			return Resolve(parts, fromContext);
+		}
+
+		private string Resolve(List<string> parts, bool fromContext)
+		{
+			int n = parts.Count;
+			string name = parts[n - 1];
+			string schema = parts[n - 2];
+			string database = n >= 3 ? parts[n - 3] : null;
+			if (n >= 3 && string.Equals(parts[0], "dbo", StringComparison.OrdinalIgnoreCase))
+				return TSql.Quote(parts[1]) + "." + TSql.Quote(parts[2]);
+			if (string.Equals(schema, "INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase) || string.Equals(schema, "sys", StringComparison.OrdinalIgnoreCase))
+				return Catalog(database, schema.ToLowerInvariant() + "." + name.ToLowerInvariant());
+			bool dbo = schema.Length == 0 || string.Equals(schema, "dbo", StringComparison.OrdinalIgnoreCase);
+			if (OldCatalogs.Contains(name) && dbo)
+				return Catalog(database, name.ToLowerInvariant());
+			if (n == 2 && !dbo)
+				return TSql.Quote(schema) + "." + TSql.Quote(name);
+			if (name.StartsWith("#"))
+				return "temp." + TSql.Quote(name);
+			string attachedAs = SchemaOf(database);
+			return attachedAs == null ? TSql.Quote(name) : TSql.Quote(attachedAs) + "." + TSql.Quote(name);
+		}
+
+		private string Function(List<Token> tokens, ref int i, Scope scope)
+		{
+			string name = tokens[i].Value;
+			int open = i + 1;
+			int close = TSql.Closing(tokens, open);
+			List<List<Token>> arguments = TSql.SplitCommas(tokens, open + 1, close);
+			switch (name.ToUpperInvariant())
+			{
+				case "USER_NAME":
+				case "CURRENT_USER":
+					i = close;
+					return "'dbo'";
+				case "SUSER_SNAME":
+				case "SUSER_NAME":
+					i = close;
+					return TSql.Literal(User);
+				case "DB_NAME":
+					i = close;
+					return arguments.Count == 0 ? TSql.Literal(Database) : "(SELECT name FROM " + Catalog(null, "sysdatabases") + " WHERE dbid = " + Translate(arguments[0], scope).Sql + ")";
+				case "DB_ID":
+				{
+					i = close;
+					string database = arguments.Count == 0 ? Database : Convert.ToString(Evaluate(arguments[0], scope));
+					return databases.Exists(database) ? databases.Id(database).ToString(CultureInfo.InvariantCulture) : "NULL";
+				}
+				case "OBJECT_ID":
+				{
+					i = close;
+					int? id = ObjectId(Convert.ToString(Evaluate(arguments[0], scope)));
+					return id.HasValue ? id.Value.ToString(CultureInfo.InvariantCulture) : "NULL";
+				}
+				case "IDENT_CURRENT":
+				{
+					i = close;
+					string table = Convert.ToString(Evaluate(arguments[0], scope));
+					List<string> parts = SplitName(table);
+					string schema = SchemaOf(parts.Count >= 3 ? parts[parts.Count - 3] : null);
+					return "(SELECT seq FROM " + (schema == null ? "" : TSql.Quote(schema) + ".") + "sqlite_sequence WHERE name = " + TSql.Literal(parts[parts.Count - 1]) + " COLLATE NOCASE)";
+				}
+				case "ERROR_MESSAGE":
+					i = close;
+					return scope.CaughtError == null ? "NULL" : TSql.Literal(scope.CaughtError.Message);
+				case "ERROR_NUMBER":
+					i = close;
+					return scope.CaughtError == null ? "NULL" : scope.CaughtError.Number.ToString(CultureInfo.InvariantCulture);
+				case "ERROR_SEVERITY":
+					i = close;
+					return scope.CaughtError == null ? "NULL" : scope.CaughtError.Severity.ToString(CultureInfo.InvariantCulture);
+				case "HOST_NAME":
+					i = close;
+					return TSql.Literal(Environment.MachineName);
+				case "APP_NAME":
+					i = close;
+					return "''";
+				case "SERVERPROPERTY":
+				{
+					i = close;
+					string property = Convert.ToString(Evaluate(arguments[0], scope));
+					switch (property.ToLowerInvariant())
+					{
+						case "productversion": return "'11.0.2100.60'";
+						case "productlevel": return "'RTM'";
+						case "edition": return "'Express Edition'";
+						case "engineedition": return "4";
+						case "machinename":
+						case "servername": return TSql.Literal(Environment.MachineName);
+						case "collation": return "'SQL_Latin1_General_CP1_CI_AS'";
+						case "isintegratedsecurityonly": return "0";
+						default: return "NULL";
+					}
+				}
+			}
+			FunctionNames.TryGetValue(name, out string mapped);
+			return mapped ?? name;
+		}
+
+		/// <summary>The parts of a name such as "[db].[dbo].[T]", "dbo.T", "T".</summary>
+		internal static List<string> SplitName(string name)
+		{
+			var parts = new List<string>();
+			List<Token> tokens = TSql.Tokenize(name);
+			bool expectName = true;
+			foreach (Token token in tokens)
+			{
+				if (token.IsSymbol("."))
+				{
+					if (expectName) parts.Add("");
+					expectName = true;
+				}
+				else
+				{
+					parts.Add(token.Value);
+					expectName = false;
+				}
+			}
+			return parts;
+		}
+
+		/// <summary>The types of the select list's expressions, where they can be told from the expression (COUNT, @@IDENTITY, CAST, ...).</summary>
+		private List<SqlColumn> SelectTypes(List<Token> tokens, Scope scope, Translation translation)
+		{
+			int at = 1;
+			while (at < tokens.Count && (tokens[at].Is("DISTINCT") || tokens[at].Is("ALL")))
+				at++;
+			int end = at, depth = 0;
+			for (; end < tokens.Count; end++)
+			{
+				if (tokens[end].IsSymbol("(")) depth++;
+				if (tokens[end].IsSymbol(")")) depth--;
+				if (depth == 0 && (tokens[end].Is("FROM") || tokens[end].Is("INTO") || tokens[end].Is("WHERE") || tokens[end].Is("ORDER") || tokens[end].Is("GROUP") || tokens[end].Is("UNION") || tokens[end].Is("LIMIT") || tokens[end].Is("HAVING")))
+					break;
+			}
+			var types = new List<SqlColumn>();
+			translation.ColumnNames = new List<string>();
+			foreach (List<Token> item in TSql.SplitCommas(tokens, at, end))
+			{
+				bool plain = item.Select((t, k) => k % 2 == 0 ? t.IsName : t.IsSymbol(".")).All(b => b);
+				bool named = plain || TopLevel(item, "AS") > 0 || (item.Count > 2 && item[0].IsName && item[1].IsSymbol("="))
+					|| (item.Count > 1 && item[item.Count - 1].IsName && !item[item.Count - 2].IsSymbol(".") && !item[item.Count - 1].Is("END"));
+				translation.ColumnNames.Add(named ? null : "");
+				if (item.Any(t => t.IsSymbol("*")) && (item.Count == 1 || item[item.Count - 1].IsSymbol("*")))
+				{
+					translation.ColumnNames = null;
+					return null;
+				}
+				List<Token> expression = item;
+				int alias = TopLevel(expression, "AS");
+				if (alias > 0)
+					expression = expression.Take(alias).ToList();
+				else if (expression.Count > 1 && expression[expression.Count - 1].IsName && !expression[expression.Count - 2].IsSymbol(".") && !expression[expression.Count - 1].Is("END"))
+					expression = expression.Take(expression.Count - 1).ToList();
+				if (expression.Count > 2 && expression[0].IsName && expression[1].IsSymbol("="))
+					expression = expression.Skip(2).ToList();
+				types.Add(ExpressionType(expression, scope));
+			}
+			return types;
+		}
+
+		private static int TopLevel(List<Token> tokens, string word)
+		{
+			int depth = 0;
+			for (int i = 0; i < tokens.Count; i++)
+			{
+				if (tokens[i].IsSymbol("(")) depth++;
+				if (tokens[i].IsSymbol(")")) depth--;
+				if (depth == 0 && tokens[i].Is(word)) return i;
+			}
+			return -1;
+		}
+
+		private static SqlColumn ExpressionType(List<Token> expression, Scope scope)
+		{
+			if (expression.Count == 0)
+				return null;
+			Token first = expression[0];
+			if (expression.Count == 1)
+			{
+				if (first.Kind == TokenKind.Variable)
+				{
+					if (first.Value.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase))
+						return new SqlColumn(null, "numeric") { Precision = 38 };
+					if (first.Value.StartsWith("@@"))
+						return new SqlColumn(null, "int");
+					return scope.Types.TryGetValue(first.Value, out SqlColumn declared) ? declared : null;
+				}
+				if (first.Kind == TokenKind.String)
+					return new SqlColumn(null, "nvarchar", Math.Max(1, first.Value.Length));
+				if (first.Kind == TokenKind.Number)
+					return first.Value.Contains(".") ? null : new SqlColumn(null, long.Parse(first.Value) > int.MaxValue ? "numeric" : "int") { Precision = 10 };
+				if (first.Is("NULL"))
+					return new SqlColumn(null, "int");
+				if (first.Is("CURRENT_TIMESTAMP"))
+					return new SqlColumn(null, "datetime");
+				return null;
+			}
+			if (first.Kind != TokenKind.Word || !expression[1].IsSymbol("(") || TSql.Closing(expression, 1) != expression.Count - 1)
+				return null;
+			switch (first.Upper)
+			{
+				case "COUNT":
+				case "LEN":
+				case "CHARINDEX":
+				case "DATALENGTH":
+				case "DATEDIFF":
+				case "DATEPART":
+				case "YEAR":
+				case "MONTH":
+				case "DAY":
+				case "OBJECT_ID":
+				case "DB_ID":
+				case "ISNUMERIC":
+				case "ERROR_NUMBER":
+					return new SqlColumn(null, "int");
+				case "COUNT_BIG":
+					return new SqlColumn(null, "bigint");
+				case "SCOPE_IDENTITY":
+				case "IDENT_CURRENT":
+					return new SqlColumn(null, "numeric") { Precision = 38 };
+				case "GETDATE":
+				case "GETUTCDATE":
+				case "SYSDATETIME":
+				case "DATEADD":
+					return new SqlColumn(null, "datetime");
+				case "NEWID":
+					return new SqlColumn(null, "uniqueidentifier");
+				case "USER_NAME":
+				case "SUSER_SNAME":
+				case "DB_NAME":
+				case "FILEGROUP_NAME":
+				case "HOST_NAME":
+				case "APP_NAME":
+					return new SqlColumn(null, "nvarchar", 128);
+				case "ERROR_MESSAGE":
+					return new SqlColumn(null, "nvarchar", 4000);
+				case "CAST":
+				{
+					int alias = expression.FindLastIndex(t => t.Is("AS"));
+					return alias > 0 ? ColumnTypes.FromTokens(expression.Take(expression.Count - 1).ToList(), alias + 1, null) : null;
+				}
+			}
+			return null;
+		}
+	}
+}
