@@ -1,4 +1,4 @@
-// Stand-in for Microsoft SQL Server: the server's databases, one SQLite file "<name>.db" each in the data folder.
+// Stand-in for Microsoft SQL Server: the server's databases, one SQLite file "<name>.mdf" each in the data folder.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -20,7 +20,7 @@ namespace SqlServer
 		/// <summary>The user databases, by the names they were created with.</summary>
 		public List<string> UserDatabases()
 		{
-			return Directory.GetFiles(Folder, "*.db").Select(Path.GetFileNameWithoutExtension)
+			return Directory.GetFiles(Folder, "*.mdf").Select(Path.GetFileNameWithoutExtension)
 				.Where(name => !SystemDatabases.Contains(name, StringComparer.OrdinalIgnoreCase))
 				.OrderBy(name => name, StringComparer.OrdinalIgnoreCase).ToList();
 		}
@@ -46,11 +46,11 @@ namespace SqlServer
 			return index < 0 ? 0 : index + 1;
 		}
 
-		public string FileOf(string name) => Path.Combine(Folder, (CanonicalName(name) ?? name) + ".db");
+		public string FileOf(string name) => Path.Combine(Folder, (CanonicalName(name) ?? name) + ".mdf");
 
 		public void Create(string name)
 		{
-			File.WriteAllBytes(Path.Combine(Folder, name + ".db"), new byte[0]);
+			File.WriteAllBytes(Path.Combine(Folder, name + ".mdf"), new byte[0]);
 		}
 
 		public void Drop(string name)

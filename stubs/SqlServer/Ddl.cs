@@ -96,6 +96,15 @@ namespace SqlServer
 						throw new TSqlException(1801, "Database '" + name + "' already exists. Choose a different database name.");
 					if (inTransaction)
 						throw new TSqlException(226, "CREATE DATABASE statement not allowed within multi-statement transaction.");
+					// ... ON (FILENAME = '<file>.mdf'), (...) FOR ATTACH takes a data file this server wrote
+					int file = tokens.FindIndex(t => t.Is("FILENAME"));
+					if (tokens.Any(t => t.Is("ATTACH")) && file > 0 && tokens[file + 2].Kind == TokenKind.String)
+					{
+						if (!File.Exists(tokens[file + 2].Value))
+							throw new TSqlException(5120, "Unable to open the physical file \"" + tokens[file + 2].Value + "\". Operating system error 2: \"2(The system cannot find the file specified.)\".");
+						File.Copy(tokens[file + 2].Value, Path.Combine(databases.Folder, name + ".mdf"));
+						return;
+					}
 					databases.Create(name);
 					return;
 				}
@@ -304,7 +313,7 @@ namespace SqlServer
 					string newName = tokens[at + 3].Value;
 					Detach(name[0]);
 					SqliteConnection.ClearAllPools();
-					File.Move(databases.FileOf(name[0]), Path.Combine(databases.Folder, newName + ".db"));
+					File.Move(databases.FileOf(name[0]), Path.Combine(databases.Folder, newName + ".mdf"));
 				}
 				return; // SET SINGLE_USER / MULTI_USER / recovery options: nothing to keep
 			}
@@ -506,10 +515,11 @@ namespace SqlServer
 			int pages = File.Exists(file) ? (int)((new FileInfo(file).Length + 8191) / 8192) : 0;
 			string journal = file + "-journal";
 			int logPages = File.Exists(journal) ? (int)((new FileInfo(journal).Length + 8191) / 8192) : 0;
+			string log = Path.Combine(databases.Folder, database + "_log.ldf");
 			return new List<object[]>
 			{
 				new object[] { (short)1, (short)1, pages, -1, 128, 2, 0, database, file },
-				new object[] { (short)2, (short)0, logPages, -1, 10, 0x100042, 0, database + "_log", journal },
+				new object[] { (short)2, (short)0, logPages, -1, 10, 0x100042, 0, database + "_log", log },
 			};
 		}
 

@@ -615,6 +615,7 @@ namespace SqlServer
 			if (definition == null)
 				throw new TSqlException(2812, "Could not find stored procedure '" + name + "'.");
 			string old = Database;
+			bool oldNoCount = noCount;
 			if (database != null && !string.Equals(database, Database, StringComparison.OrdinalIgnoreCase))
 				Open(database);
 			try
@@ -625,6 +626,7 @@ namespace SqlServer
 			}
 			finally
 			{
+				noCount = oldNoCount;
 				if (!string.Equals(old, Database, StringComparison.OrdinalIgnoreCase))
 					Open(old);
 			}

@@ -78,6 +78,30 @@ namespace SqlServer
 			}
 		}
 
+		[SqliteFunction(Name = "TSQL_SUBSTRING", Arguments = 3, FuncType = FunctionType.Scalar)]
+		public class Substring : SqliteFunction
+		{
+			public override object Invoke(object[] args)
+			{
+				if (args[0] is DBNull || args[1] is DBNull || args[2] is DBNull)
+					return DBNull.Value;
+				int length = Convert.ToInt32(args[2]);
+				if (length < 0)
+					throw new TSqlException(537, "Invalid length parameter passed to the LEFT or SUBSTRING function.");
+				if (args[0] is byte[] bytes)
+				{
+					int from = Math.Max(0, Convert.ToInt32(args[1]) - 1), to = Math.Min(bytes.Length, Convert.ToInt32(args[1]) - 1 + length);
+					byte[] part = new byte[Math.Max(0, to - from)];
+					if (part.Length > 0) Array.Copy(bytes, from, part, 0, part.Length);
+					return part;
+				}
+				string text = Text(args[0]);
+				int start = Convert.ToInt32(args[1]) - 1, end = Math.Min(text.Length, start + length);
+				start = Math.Max(0, start);
+				return end <= start ? "" : text.Substring(start, end - start);
+			}
+		}
+
 		[SqliteFunction(Name = "TSQL_LEFT", Arguments = 2, FuncType = FunctionType.Scalar)]
 		public class Left : SqliteFunction
 		{

@@ -26,7 +26,7 @@ namespace SqlServer
 			{ "sysobjects", "sysdatabases", "sysfiles", "syscolumns", "sysusers", "sysindexes" };
 		private static readonly Dictionary<string, string> FunctionNames = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
 		{
-			{ "ISNULL", "ifnull" }, { "SUBSTRING", "substr" }, { "LEFT", "TSQL_LEFT" }, { "RIGHT", "TSQL_RIGHT" },
+			{ "ISNULL", "ifnull" }, { "SUBSTRING", "TSQL_SUBSTRING" }, { "LEFT", "TSQL_LEFT" }, { "RIGHT", "TSQL_RIGHT" },
 			{ "SCOPE_IDENTITY", "last_insert_rowid" }, { "COUNT_BIG", "count" }, { "CEILING", "TSQL_CEILING" },
 			{ "FLOOR", "TSQL_FLOOR" }, { "POWER", "TSQL_POWER" }, { "SYSDATETIME", "GETDATE" }, { "CURRENT_TIMESTAMP", "GETDATE" },
 		};
