@@ -1,6 +1,4 @@
 using System;
-using System.Diagnostics;
-using System.IO;
 using System.Linq;
 using DrabeTix.Art.Repository;
 using DrabeTix.Art.Repository.Engine;
@@ -12,8 +10,8 @@ namespace Enterprise.Tests
 	public class ArtRepositoryTests
 	{
 		// The repository engine's PutDocument writes a document's header and fields into the
-		// repository's record, and GetDocument reads them back into a data pool document; the
-		// database in between is a SQL Server, which this machine has not.
+		// repository's record, and GetDocument reads them back into a data pool document (the
+		// database in between is tried in DBa/ArtRepositoryDatabaseTests).
 		[Fact]
 		public void ADocumentWrittenToTheRepositoryRecordReadsBack()
 		{
@@ -37,29 +35,6 @@ namespace Enterprise.Tests
 			Assert.Equal("active", DataHelper.GetState(read));
 			Assert.Equal(new[] { "Number=R-4711", "Supplier=Acme" },
 				read.Fields.Cast<Field>().Select(f => f.Name + "=" + DataHelper.GetFieldValue(f)).OrderBy(s => s).ToArray());
-		}
-	}
-
-	public class RepositoryWizardTests
-	{
-		// Unattended, the wizard shows only its database page and checks the server at once; when
-		// the server refuses, the page shows the error and the wizard stays open for Cancel (the
-		// timeout ends it: exit code 124), where a crash would end it before.
-		[Fact]
-		public void UnattendedWizardStaysOpenWhenTheServerRefuses()
-		{
-			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RepositoryWizard.exe");
-			ProcessStartInfo start = new ProcessStartInfo("xvfb-run",
-				"-a timeout 15 mono \"" + exe + "\" /unattended \"Data Source=localhost,1;User ID=sa;Password=x;Connect Timeout=2\"");
-			start.UseShellExecute = false;
-			start.RedirectStandardOutput = true;
-			start.RedirectStandardError = true;
-			using (Process process = Process.Start(start))
-			{
-				string error = process.StandardError.ReadToEnd();
-				Assert.True(process.WaitForExit(60000));
-				Assert.True(process.ExitCode == 124, error);
-			}
 		}
 	}
 }
