@@ -122,6 +122,10 @@ namespace Enterprise.Tests
 			Assert.Equal(page, image.Data);
 			Assert.Equal(text, access.GetFulltext(id, 0).Data);
 			Assert.Equal(new[] { id }, access.GetAllIDsOfActiveDocuments());
+			// the change goes through the schema's sp_IncrementRepositoryModificationCount
+			Assert.Equal(1, access.ChangeFieldValue(new[] { id }, "Number", "R-4712"));
+			Assert.Equal(1, access.GetModificationCount());
+			Assert.Equal("R-4712", access.GetDocument(id, true).Fields.Single(f => f.Name == "Number").RawValue);
 		}
 
 		static int RunUpdateSnapMatchIndex(out string output, params string[] args)
