@@ -294,6 +294,7 @@ namespace SqlServer
 			switch (statement.Kind)
 			{
 				case "SELECT":
+				case "WITH":
 					Select(tokens, scope);
 					return;
 				case "INSERT":
@@ -392,6 +393,14 @@ namespace SqlServer
 					scope.Continued = true;
 					return;
 				default:
+					if (tokens[0].IsName)
+					{
+						// a batch may call a procedure by its name alone
+						var call = new List<Token> { new Token(TokenKind.Word, "EXEC") };
+						call.AddRange(tokens);
+						Exec(call, scope);
+						return;
+					}
 					throw new TSqlException(102, "Incorrect syntax near '" + tokens[0].Value + "'.", 15);
 			}
 		}
@@ -514,6 +523,12 @@ namespace SqlServer
 			using (SqliteDataReader reader = command.ExecuteReader())
 			{
 				int count = reader.FieldCount;
+				if (count == 0)
+				{
+					// WITH ... INSERT/UPDATE/DELETE
+					Done(scope, 0, reader.RecordsAffected, true);
+					return;
+				}
 				var rows = new List<object[]>();
 				while (reader.Read())
 				{

@@ -1,0 +1,59 @@
+using System.Data.SqlClient;
+using System.Net;
+using DalmeVia.Common;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	/// <summary>
+	/// The project manager's database (212) on the SQL Server stand-in: the lookup tables' columns, row counts,
+	/// renaming, dropping and the database's size, through the manager the project manager makes.
+	/// </summary>
+	public class ProjectDatabaseTests
+	{
+		[Fact]
+		public void TheProjectDatabaseListsCountsRenamesDropsAndSizesALookupTable()
+		{
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				using (var connection = new SqlConnection(server.ConnectionString()))
+				{
+					connection.Open();
+					new SqlCommand("CREATE DATABASE [RdaDb10]", connection).ExecuteNonQuery();
+					connection.ChangeDatabase("RdaDb10");
+					new SqlCommand("CREATE TABLE [P1_Vendors] ([VENDORID] nvarchar(20) NOT NULL, [NAME] nvarchar(100) NULL); INSERT INTO [P1_Vendors] VALUES (N'4711', N'Acme'), (N'4712', N'Bolt')", connection).ExecuteNonQuery();
+				}
+				PM2ProjectManagerTests.NewHome();
+				try
+				{
+					ProjectManager manager = ProjectManager.Instance;
+					manager.Role = Role.Admin;
+					DatabaseConnection settings = manager.DatabaseConnectionNoCheck;
+					settings.Server = server.DataSource;
+					settings.Instance = null;
+					settings.Database = "RdaDb10";
+					settings.IntegratedSecurity = false;
+					settings.User = "sa";
+					settings.Password = new NetworkCredential("", "StandIn-1").SecurePassword;
+					DatabaseManager database = manager.DatabaseManager;
+
+					Assert.Equal(new[] { "VENDORID", "NAME" }, database.GetTableColumns("P1_Vendors"));
+					Assert.Equal(2, database.GetNumRows("P1_Vendors"));
+					database.RenameTable("P1_Vendors", "P2_Vendors");
+					// the old name is gone (error 208, counted as no rows)
+					Assert.Equal(0, database.GetNumRows("P1_Vendors"));
+					Assert.Equal(2, database.GetNumRows("P2_Vendors"));
+					database.DeleteTable("P2_Vendors");
+					// a second drop answers 3701, which the manager ignores
+					database.DeleteTable("P2_Vendors");
+					Assert.Empty(database.GetTableColumns("P2_Vendors"));
+					Assert.True(database.GetDatabaseSize().size > 0);
+				}
+				finally
+				{
+					PM2ProjectManagerTests.ForgetHome();
+				}
+			}
+		}
+	}
+}
