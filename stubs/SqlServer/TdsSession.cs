@@ -249,8 +249,17 @@ namespace SqlServer
 				string procedure = reader.ProcedureName();
 				reader.Skip(2); // option flags
 				var parameters = new List<RpcParameter>();
-				while (!reader.AtEnd && reader.Peek() != 0x80 && reader.Peek() != 0xFF)
-					parameters.Add(reader.Parameter());
+				try
+				{
+					while (!reader.AtEnd && reader.Peek() != 0x80 && reader.Peek() != 0xFF)
+						parameters.Add(reader.Parameter());
+				}
+				catch (NotSupportedException e)
+				{
+					writer.Error(8016, 16, 1, "The incoming tabular data stream (TDS) remote procedure call (RPC) protocol stream is incorrect. " + e.Message);
+					writer.Done(0x02, 0, 0, TdsWriter.DoneProcToken);
+					return;
+				}
 				engine.ExecuteRpc(procedure, parameters, writer);
 			}
 		}

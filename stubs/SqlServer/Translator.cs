@@ -228,12 +228,28 @@ namespace SqlServer
 			if (parts.Count == 1)
 			{
 				if (OldCatalogs.Contains(parts[0]) && fromContext)
-					return Catalog(null, parts[0].ToLowerInvariant());
+					return Catalog(null, parts[0].ToLowerInvariant()) + Alias(tokens, i, parts[0]);
 				if (parts[0].StartsWith("#"))
 					return "temp." + TSql.Quote(parts[0]);
 				return quoted ? TSql.Quote(parts[0]) : parts[0];
 			}
-			return Resolve(parts, fromContext);
+			string resolved = Resolve(parts, fromContext);
+			return resolved.StartsWith("temp.\"$") && fromContext ? resolved + Alias(tokens, i, parts[parts.Count - 1]) : resolved;
+		}
+
+		private static readonly HashSet<string> ClauseWords = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+		{
+			"WHERE", "JOIN", "INNER", "LEFT", "RIGHT", "FULL", "CROSS", "OUTER", "ON", "ORDER", "GROUP", "HAVING", "UNION",
+			"EXCEPT", "INTERSECT", "LIMIT", "WITH", "SET", "VALUES", "SELECT", "OPTION", "FOR", "AS",
+		};
+
+		/// <summary>A catalog view read under its table name keeps that name for the columns it qualifies, unless the query names an alias.</summary>
+		private static string Alias(List<Token> tokens, int last, string name)
+		{
+			Token next = last + 1 < tokens.Count ? tokens[last + 1] : null;
+			if (next != null && (next.Is("AS") || (next.IsName && !ClauseWords.Contains(next.Value))))
+				return "";
+			return " AS " + TSql.Quote(name);
 		}
 
 		private string Resolve(List<string> parts, bool fromContext)
@@ -242,8 +258,8 @@ namespace SqlServer
 			string name = parts[n - 1];
 			string schema = parts[n - 2];
 			string database = n >= 3 ? parts[n - 3] : null;
-			if (n >= 3 && string.Equals(parts[0], "dbo", StringComparison.OrdinalIgnoreCase))
-				return TSql.Quote(parts[1]) + "." + TSql.Quote(parts[2]);
+			if (n >= 3 && (string.Equals(parts[n - 3], "dbo", StringComparison.OrdinalIgnoreCase) || string.Equals(parts[n - 3], "INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase) || string.Equals(parts[n - 3], "sys", StringComparison.OrdinalIgnoreCase)))
+				return TSql.Quote(parts[n - 2]) + "." + TSql.Quote(parts[n - 1]);
 			if (string.Equals(schema, "INFORMATION_SCHEMA", StringComparison.OrdinalIgnoreCase) || string.Equals(schema, "sys", StringComparison.OrdinalIgnoreCase))
 				return Catalog(database, schema.ToLowerInvariant() + "." + name.ToLowerInvariant());
 			bool dbo = schema.Length == 0 || string.Equals(schema, "dbo", StringComparison.OrdinalIgnoreCase);
