@@ -15,6 +15,8 @@ namespace Bob
     using InvoiceCENTER.Data;
     using Repository;
     using DalmeVia.Common;
+    using ProjectBaseBCC;
+    using DbConnection = DalmeVia.Common.DatabaseConnection;
     using System;
     using System.Collections.Generic;
     using System.IO;
@@ -115,7 +117,7 @@ namespace Bob
             }
 
             // The project is reloaded after the script hosts are created from it.
-            RDA_project.ReloadProject();
+            RDA_project.Descriptor.ReloadProject();
 
             BCCApplication bobApp = RDA_project.ApplicationStrategy as BCCApplication;
             if (bobApp != null)
@@ -155,11 +157,11 @@ namespace Bob
                 bDoc.PoolDoc.OwnerDataPool.RootNode.Annotations["Design"];
 
             IcExportHelpers.IcExportHelpersSAPObject sapExportInfo =
-                new IcExportHelpers.IcExportHelpersSAPObject(SAPExportStatus.Nothing_to_export, "", "", true);
-            // Normalization runs on a cloned pool, so the BeforeNormalize rules do not change the
+                new IcExportHelpers.IcExportHelpersSAPObject(SAPExportStatus.Waiting, "", "", true);
+            // Normalization runs on a cloned pool, so the ExpSAP rules do not change the
             // runtime document's own pool.
             DataPool pool = new DataPool((XmlDocument)bDoc.PoolDoc.OwnerDataPool.XmlDocument.Clone());
-            norm.Transform(pool.RootNode.Documents[0], NormActionPoint.BeforeNormalize);
+            norm.Transform(pool.RootNode.Documents[0], NormActionPoint.ExpSAP);
 
             // if we are in DesignMode, we create no export
             if (DesignMode || designAnno != null)
@@ -498,7 +500,7 @@ namespace Bob
             if (bobApp != null)
             {
                 // Only bobApp is disposed. The other fields are just released.
-                bobApp.Dispose();
+                bobApp.BobApplication.Dispose();
                 bobApp = null;
             }
 

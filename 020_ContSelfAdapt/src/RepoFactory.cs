@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using System.Data.SqlClient;
+
+namespace Repository
+{
+    /// <summary>
+    /// Hands out the repository a profile's extraction and learning work on. A local repository is
+    /// the one of this process for its project database: the runtime's Bob transformer extracts
+    /// with it, and the learning from the validated results of those documents writes to the same
+    /// one, so the next document is extracted with what was learnt.
+    /// </summary>
+    public static class RepoFactory
+    {
+        private static readonly Dictionary<string, LocalRepo> localRepos = new Dictionary<string, LocalRepo>();
+
+        public static IRepo CreateLocalRepo(SqlConnection connection)
+        {
+            lock (localRepos)
+            {
+                if (!localRepos.TryGetValue(connection.ConnectionString, out LocalRepo repo))
+                {
+                    localRepos[connection.ConnectionString] = repo = new LocalRepo();
+                }
+                return repo;
+            }
+        }
+    }
+}
