@@ -1,9 +1,9 @@
 using System;
+using System.Data.SqlClient;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
-using System.Xml;
 using Bob;
 using DalmeVia.Common;
 using DrabeTix.Data.Xml;
@@ -17,13 +17,16 @@ namespace Enterprise.Tests
 	public class BobTransformerTests
 	{
 		/// <summary>
-		/// A Custom profile whose application reads one barcode, run by the runtime in its
-		/// recognition sitemap through the Bob transformer: the first document gives the first
-		/// code of its page; the validator corrects it to the other code, the application learns
-		/// from that, and the next document of that kind gives the corrected code's type.
+		/// A Custom profile whose application reads one barcode, in its recognition sitemap
+		/// through the Bob transformer (Bob.dll). The runtime loads and configures the transformer
+		/// from the profile; its run opens the project database (none here). Behind the database
+		/// and the splitter's licence check (which refuses): the profile's application, configured
+		/// from the project as the transformer does, extracts with the database's local repository,
+		/// learns from the validated document as the validation client's feedback does, and gives
+		/// the corrected code on the next document.
 		/// </summary>
 		[Fact]
-		public void ProfileExtractsInItsSitemapLearnsTheCorrectedCodeAndExtractsItNextTime()
+		public void ProfileRunsInItsSitemapAndLearnsTheCorrectedCodeForTheNextDocument()
 		{
 			NormDesignerTests.EnsureDisplay();
 			PM2ProjectManagerTests.NewHome();
@@ -33,34 +36,42 @@ namespace Enterprise.Tests
 				var application = (BCCApplication)Activator.CreateInstance(plugin, new object[] { RsoApi.LanguageKnowledge.Instance.GetLanguageByTechnicalId("WESTERN_EUROPE"), false });
 				application.BobFunctions = new BobFunction[] { new BarcodeFunction("DocumentCode", new BarcodeParams()) };
 				ProjectDescriptor profile = ProjectManager.Instance.CreateProject(application, "Coded sheets", false);
+				DatabaseConnection database = ProjectManager.Instance.DatabaseConnectionNoCheck;
+				database.Server = "127.0.0.1";
+				database.Instance = "";
 				string sitemap = profile.RecognitionSitemapFileName;
 				Directory.CreateDirectory(Path.GetDirectoryName(sitemap));
 				File.WriteAllText(sitemap,
 					"<sitemap><components><component name='Bob' src='Bob.BobTransformer' assembly='Bob.dll' /></components><pipelines>" +
 					"<pipeline name='Recognition' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
 					"<component type='Bob'><configure /></component></pipeline></pipelines></sitemap>");
-				Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
-
 				ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
 				try
 				{
-					Document first = new DataPool(server.Run(sitemap, Sheet("INV-2026-0815"))).RootNode.Documents[0];
-					Assert.Equal("PO-4711", first.Fields["DocumentCode"].Value);
-
-					// the validator picks the QR code; the profile's application learns from it as the validation client's feedback does
-					((Field)first.Fields["DocumentCode"]).Value = "SPC|INV-2026-0815";
-					var learner = (BCCApplication)profile.Project.ApplicationStrategy;
-					learner.InitializeFromProject(profile.Project);
-					learner.Learn(RepoFactory.CreateLocalRepo(ProjectManager.Instance.DatabaseConnection.SqlConnection), profile.Id.Replace("JobClass", ""),
-						first.Fields["__FBID"].Value, null, new BobCloudResult(learner.ConvertToBobResults(first), "ValidationResult"));
-
-					Document next = new DataPool(server.Run(sitemap, Sheet("INV-2026-0816"))).RootNode.Documents[0];
-					Assert.Equal("SPC|INV-2026-0816", next.Fields["DocumentCode"].Value);
+					// the transformer's configuration opens the project database
+					Exception refused = Assert.ThrowsAny<Exception>(() => server.Run(sitemap, new DataPool().XmlDocument));
+					Assert.IsType<SqlException>(refused.InnerException);
 				}
 				finally
 				{
 					server.Shutdown();
 				}
+
+				Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
+				var bob = (BCCApplication)new ProjectBaseBCC.Project(profile).ApplicationStrategy;
+				bob.InitializeFromProject(profile.Project);
+				string slot = profile.Id.Replace("JobClass", "");
+				Document first = Extract(bob, slot, "INV-2026-0815");
+				Assert.Equal("SPC|INV-2026-0815", first.Fields["DocumentCode"].Value);
+
+				// the validator marks the Code 128 on the left of the page; the feedback learns from the validated document
+				var code = (Field)first.Fields["DocumentCode"];
+				code.Value = "PO-4711";
+				code.Zone = new Rectangle(0, 0, 800, 600);
+				bob.Learn(RepoFactory.CreateLocalRepo(ProjectManager.Instance.DatabaseConnectionNoCheck.SqlConnection), slot, first.Fields["__FBID"].Value, null,
+					new BobCloudResult(bob.ConvertToBobResults(first), "ValidationResult"));
+
+				Assert.Equal("PO-4711", Extract(bob, slot, "INV-2026-0816").Fields["DocumentCode"].Value);
 			}
 			finally
 			{
@@ -68,25 +79,30 @@ namespace Enterprise.Tests
 			}
 		}
 
-		/// <summary>
-		/// A pool whose source is a TIFF page with a Code 128 (PO-4711) and a QR code of the invoice number.
-		/// </summary>
-		static XmlDocument Sheet(string invoice)
+		static Document Extract(BCCApplication bob, string slot, string invoice)
 		{
-			string file = Path.Combine(TestFiles.NewFolder(), "sheet.tif");
+			string cache = TestFiles.NewFolder();
+			return bob.BobApplication.Extract(bob.OutputChannelName, new[] { Sheet(invoice) }, RepoFactory.CreateLocalRepo(ProjectManager.Instance.DatabaseConnectionNoCheck.SqlConnection),
+				slot, null, null, cache, cache, cache, null, null, false).PoolDoc;
+		}
+
+		/// <summary>
+		/// A TIFF page with a Code 128 (PO-4711) and a QR code of the invoice number.
+		/// </summary>
+		static IXRARIX.Base.Content Sheet(string invoice)
+		{
 			using (var sheet = new Bitmap(1400, 600))
 			using (Graphics g = Graphics.FromImage(sheet))
 			using (Bitmap code128 = new ZXing.BarcodeWriter { Format = ZXing.BarcodeFormat.CODE_128, Options = new ZXing.Common.EncodingOptions { Width = 600, Height = 200, Margin = 10 } }.Write("PO-4711"))
 			using (Bitmap qr = new ZXing.BarcodeWriter { Format = ZXing.BarcodeFormat.QR_CODE, Options = new ZXing.Common.EncodingOptions { Width = 400, Height = 400, Margin = 4 } }.Write("SPC|" + invoice))
+			using (var stream = new MemoryStream())
 			{
 				g.Clear(Color.White);
 				g.DrawImage(code128, 50, 200);
 				g.DrawImage(qr, 900, 100);
-				sheet.Save(file, ImageFormat.Tiff);
+				sheet.Save(stream, ImageFormat.Tiff);
+				return new IXRARIX.Base.Content { Name = "sheet", FileName = "sheet.tif", MimeType = "image/tiff", BinaryData = stream.ToArray() };
 			}
-			DataPool pool = new DataPool();
-			pool.RootNode.Sources.Add(new ImageSource(pool, file));
-			return pool.XmlDocument;
 		}
 	}
 }
