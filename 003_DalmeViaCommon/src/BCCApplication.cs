@@ -864,9 +864,7 @@ namespace DalmeVia.Common {
             RemoveLookupListOldTables(project, tableName);
 
             project.Tables.Add(newTable);
-#if LOOKUP_LIST
             project.AddCsv(newTable);
-#endif
         }
 
         private void RemoveLookupListOldTables(Project project, string tableName) {
@@ -884,9 +882,7 @@ namespace DalmeVia.Common {
         private void DeleteLookupListTable(Project project, Table table) {
             project.Tables.Remove(table);
 
-#if LOOKUP_LIST
             project.RemoveCsv(table, true);
-#endif
         }
 
         private bool TableContainsColumn(BobFunction bf, string col) {
@@ -931,8 +927,6 @@ namespace DalmeVia.Common {
         }
 
         public virtual void Prepare(Project project, SitemapProject sitemapProject) {
-            // LOOKUP_LIST is not defined: LookupListFunction and LookupListParams (005) and the project's CSV tables of a lookup list stay out of the build (see the csproj).
-#if LOOKUP_LIST
             var lookupFunctions = BobApplication.BobFunctions.Where(x => x is LookupListFunction).Cast<LookupListFunction>().ToArray();
             foreach (var lookupList in lookupFunctions) {
                 LookupListParams bobParams = ((LookupListParams)lookupList.BobFunctionParams);
@@ -942,7 +936,6 @@ namespace DalmeVia.Common {
                     this.ImportLookupListTable(project, lookupList.Name, snapmatchParams);
                 }
             }
-#endif
             // The SecString is disposed when the using block ends, so the plain connection string
             // is used only inside this block.
             using (SecString scs = new SecString(ProjectManager.Instance.DatabaseConnection.ConnectionString)) {

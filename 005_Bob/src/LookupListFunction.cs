@@ -112,7 +112,7 @@ namespace Bob
                 }
 
                 var subfields = new List<string>();
-                foreach (var field in dataSourceField.Fields)
+                foreach (var field in ((DataSourceGroup)dataSourceField).Fields)
                 {
                     subfields.Add(field.Name);
                 }

@@ -25,10 +25,7 @@ namespace DalmeVia.Common
                 typeof(UserPlainListFunction),
                 typeof(PartnerFunction),
                 typeof(TableFunction),
-                // LOOKUP_LIST is not defined: LookupListFunction (005) stays out of the build (see the csproj).
-#if LOOKUP_LIST
                 typeof(LookupListFunction),
-#endif
                 typeof(ClassificationFunction),
                 typeof(AmountFunction),
                 typeof(DateFunction),

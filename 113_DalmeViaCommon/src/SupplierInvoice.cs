@@ -255,9 +255,7 @@ namespace DalmeVia.Common
                     typeof(AmountFunction), typeof(DateFunction), typeof(DecimalFunction),
                     typeof(CurrencyFunction), typeof(PartnerFunction), typeof(TableFunction),
                     typeof(RegExpFunction),
-#if LOOKUP_LIST
                     typeof(LookupListFunction)
-#endif
                 };
         }
 

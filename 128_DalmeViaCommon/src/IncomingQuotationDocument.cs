@@ -47,9 +47,7 @@ namespace DalmeVia.Common
               typeof(PartnerFunction),
               typeof(TableFunction),
               typeof(RegExpFunction), 
-#if LOOKUP_LIST
               typeof(LookupListFunction)
-#endif
              };
         }
 

@@ -198,9 +198,7 @@ namespace DalmeVia.Common
 				, typeof(DecimalFunction)
 				, typeof(PartnerFunction)
 				, typeof(InvoiceTableFunction)
-#if LOOKUP_LIST
 				, typeof(LookupListFunction)
-#endif
 				, typeof(ClassificationFunction)
 				, typeof(KIDNumberFunction)
 

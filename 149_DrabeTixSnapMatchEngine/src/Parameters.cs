@@ -56,6 +56,11 @@ namespace DrabeTix.SnapMatch.Engine
     }
 
     /// <summary>
+    /// The confidence conditions of single columns (see ColumnConfidenceConditions).
+    /// </summary>
+    public ColumnConfidenceConditionsList ColumnConfidenceConditionsList { get; set; } = new ColumnConfidenceConditionsList();
+
+    /// <summary>
     /// Runs the lookup in the module server process rather than in the runtime's.
     /// </summary>
     public bool RunAsAnyCPU

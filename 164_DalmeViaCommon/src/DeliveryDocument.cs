@@ -42,9 +42,7 @@ namespace DalmeVia.Common
             typeof(Bob.PartnerFunction),
             typeof(Bob.TableFunction),
             typeof(Bob.RegExpFunction),
-#if LOOKUP_LIST
             typeof(Bob.LookupListFunction)
-#endif
             };
         }
 

@@ -365,9 +365,7 @@ namespace DalmeVia.Common
                     typeof(PartnerFunction),
                     typeof(TableFunction),
                     typeof(RegExpFunction),
-#if LOOKUP_LIST
                     typeof(LookupListFunction),
-#endif
                 }
             );
         }

@@ -57,9 +57,7 @@ namespace DalmeVia.Common
                 typeof(UserPlainListFunction),
                 typeof(PartnerFunction),
                 typeof(TableFunction),
-#if LOOKUP_LIST
                 typeof(LookupListFunction),
-#endif
                 typeof(DateFunction),
                 typeof(AmountFunction),
                 typeof(RegExpFunction),

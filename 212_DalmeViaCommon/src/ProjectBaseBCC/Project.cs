@@ -231,6 +231,32 @@ namespace ProjectBaseBCC
 		}
 
 		/// <summary>
+		/// Copies the file a table is imported from into the project's CsvTables folder, named
+		/// after the table, where the lookup of a lookup-list function reads it.
+		/// </summary>
+		public void AddCsv(Table table)
+		{
+			string file = Path.Combine(Descriptor.CsvTableDir, table.Name + ".csv");
+			Directory.CreateDirectory(Descriptor.CsvTableDir);
+			if (!string.Equals(Path.GetFullPath(table.ImportSettings.FileName), Path.GetFullPath(file), StringComparison.OrdinalIgnoreCase))
+			{
+				File.Copy(table.ImportSettings.FileName, file, true);
+			}
+		}
+
+		/// <summary>
+		/// Takes a table's file out of the project's CsvTables folder (deletes it when asked).
+		/// </summary>
+		public void RemoveCsv(Table table, bool delete)
+		{
+			string file = Path.Combine(Descriptor.CsvTableDir, table.Name + ".csv");
+			if (delete && File.Exists(file))
+			{
+				File.Delete(file);
+			}
+		}
+
+		/// <summary>
 		/// The output fields of the channel of a document type (the channel named after it); none
 		/// when the project has no such channel.
 		/// </summary>
