@@ -15,11 +15,14 @@ namespace Repository
 
         public static IRepo CreateLocalRepo(SqlConnection connection)
         {
+            // The database is named by its server and catalogue: the connection string itself
+            // loses its password once the connection is open.
+            string database = connection.DataSource + "/" + connection.Database;
             lock (localRepos)
             {
-                if (!localRepos.TryGetValue(connection.ConnectionString, out LocalRepo repo))
+                if (!localRepos.TryGetValue(database, out LocalRepo repo))
                 {
-                    localRepos[connection.ConnectionString] = repo = new LocalRepo();
+                    localRepos[database] = repo = new LocalRepo();
                 }
                 return repo;
             }
