@@ -32,32 +32,40 @@ namespace Enterprise.Tests
 			{
 				ProjectManager.Instance.DatabaseConnectionNoCheck.Server = string.Empty;
 				ProjectDescriptor profile = ProjectManager.Instance.CreateProject(new InvoiceApplicationStrategy(), "Invoices");
-				string sitemap = profile.RecognitionSitemapFileName;
-				string extraction = Path.Combine(Path.GetDirectoryName(sitemap), "Invoice", "extraction");
-				Directory.CreateDirectory(extraction);
-				File.WriteAllText(Path.Combine(extraction, "configuration.xml"), Configuration);
-				if (stylesheet != null)
-					File.WriteAllText(Path.Combine(Path.GetDirectoryName(sitemap), "norm.xsl"), stylesheet);
-				File.WriteAllText(sitemap,
-					"<sitemap><components>" +
-					"<component name='" + transformer + "' src='InvoiceCENTER.Modules.Transformers." + transformer + "' assembly='InvoiceCENTER.Modules.Transformers.dll'>" + settings + "</component>" +
-					"</components><pipelines>" +
-					"<pipeline name='Invoice' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
-					"<component type='" + transformer + "'><configure /></component>" +
-					"</pipeline></pipelines></sitemap>");
-				ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
-				try
-				{
-					return server.Run(sitemap, data);
-				}
-				finally
-				{
-					server.Shutdown();
-				}
+				return RunIn(profile, transformer, data, settings, Configuration, stylesheet);
 			}
 			finally
 			{
 				PM2ProjectManagerTests.ForgetHome();
+			}
+		}
+
+		/// <summary>
+		/// Runs the document through the recognition sitemap of the given profile, as Run does.
+		/// </summary>
+		internal static XmlDocument RunIn(ProjectDescriptor profile, string transformer, XmlDocument data, string settings, string configuration, string stylesheet = null)
+		{
+			string sitemap = profile.RecognitionSitemapFileName;
+			string extraction = Path.Combine(Path.GetDirectoryName(sitemap), "Invoice", "extraction");
+			Directory.CreateDirectory(extraction);
+			File.WriteAllText(Path.Combine(extraction, "configuration.xml"), configuration);
+			if (stylesheet != null)
+				File.WriteAllText(Path.Combine(Path.GetDirectoryName(sitemap), "norm.xsl"), stylesheet);
+			File.WriteAllText(sitemap,
+				"<sitemap><components>" +
+				"<component name='" + transformer + "' src='InvoiceCENTER.Modules.Transformers." + transformer + "' assembly='InvoiceCENTER.Modules.Transformers.dll'>" + settings + "</component>" +
+				"</components><pipelines>" +
+				"<pipeline name='Invoice' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
+				"<component type='" + transformer + "'><configure /></component>" +
+				"</pipeline></pipelines></sitemap>");
+			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
+			try
+			{
+				return server.Run(sitemap, data);
+			}
+			finally
+			{
+				server.Shutdown();
 			}
 		}
 

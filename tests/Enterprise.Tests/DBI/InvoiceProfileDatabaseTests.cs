@@ -1,0 +1,95 @@
+using System.Data;
+using System.Data.SqlClient;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Xml;
+using DalmeVia.Common;
+using DrabeTix.Data.Xml;
+using Lorvidex.Data;
+using Microsoft.Practices.Unity;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	/// <summary>
+	/// An invoice profile whose project database is on the SQL Server stand-in: its strategy creates
+	/// the lookup tables, the profile import fills them from CSV files, and the runtime and the
+	/// validation client look documents' data up in them.
+	/// </summary>
+	[Collection("ProjectManager")]
+	public class InvoiceProfileDatabaseTests
+	{
+		/// <summary>
+		/// Points a new project manager at the stand-in's database RdaDb10 and creates an invoice
+		/// profile there; its lookup tables are filled from the CSV files of a profile import.
+		/// </summary>
+		static ProjectDescriptor Profile(SqlServerStandIn server)
+		{
+			using (var connection = new SqlConnection(server.ConnectionString()))
+			{
+				connection.Open();
+				new SqlCommand("CREATE DATABASE [RdaDb10]", connection).ExecuteNonQuery();
+			}
+			NormDesignerTests.EnsureDisplay();
+			PM2ProjectManagerTests.NewHome();
+			ProjectManager manager = ProjectManager.Instance;
+			DatabaseConnection settings = manager.DatabaseConnectionNoCheck;
+			settings.Server = server.DataSource;
+			settings.Instance = null;
+			settings.Database = "RdaDb10";
+			settings.IntegratedSecurity = false;
+			settings.User = "sa";
+			settings.Password = new NetworkCredential("", "StandIn-1").SecurePassword;
+			ProjectDescriptor profile = manager.CreateProject(new InvoiceApplicationStrategy(), "Invoices");
+
+			string csv = TestFiles.NewFolder();
+			File.WriteAllText(Path.Combine(csv, "Vendors.csv"), "\"VENDORID\",\"COMPANY\",\"CITYNAME\",\"COMPANYCODE\",\"SYSTEM\"\n\"100001\",\"Acme GmbH\",\"Hamburg\",\"1000\",\"ERP\"\n\"100002\",\"Bolt AG\",\"Bern\",\"2000\",\"ERP\"\n");
+			File.WriteAllText(Path.Combine(csv, "Recipients.csv"), "\"COMPANY\",\"COMPANYCODE\",\"SYSTEM\"\n\"Capture Corp\",\"1000\",\"ERP\"\n");
+			File.WriteAllText(Path.Combine(csv, "Positions.csv"), "\"ORDERID\",\"VENDORID\",\"CURRENCY\",\"COMPANYCODE\",\"SYSTEM\"\n\"4500000001\",\"100001\",\"EUR\",\"1000\",\"ERP\"\n");
+			manager.ImportDatabases(profile, new ProjectImportExportComponents { DownloadedDBs = true, RecipientDB = true }, csv, null, null);
+			return profile;
+		}
+
+		[Fact]
+		public void TheProfilesOwnLookupTablesAreFilledAndTheNormTransformerChecksOrderNumbersInThem()
+		{
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				try
+				{
+					ProjectDescriptor profile = Profile(server);
+					string id = profile.Id;
+					DatabaseManager database = ProjectManager.Instance.DatabaseManager;
+					Assert.Equal(2, database.GetNumRows(id + "_Vendors"));
+					Assert.Equal(1, database.GetNumRows(id + "_Positions"));
+					Assert.Contains("BANKNAME", database.GetTableColumns(id + "_Recipients"));
+					((InvoiceDocumentTypeStrategy)profile.Project.OutputChannels[0].Strategy).CheckOrderNumberAgainstDownload = true;
+					profile.Project.Save();
+
+					DataPool pool = IcTransformerTests.Invoice();
+					Document invoice = pool.RootNode.Documents[0];
+					invoice.Fields.Add(new Field(pool, "InvoiceOrderNumber", "4500000001"));
+					invoice.Fields.Add(new Field(pool, "InvoiceDeliveryNote", "4500000002"));
+					XmlDocument result = IcTransformerTests.RunIn(profile, "IcNorm", pool.XmlDocument,
+						"<settings><IcNormSettings><Norming_Steps><IcNormSetting>" +
+						"<Step>PreVote</Step><Selection>//Invoice</Selection><File></File>" +
+						"</IcNormSetting></Norming_Steps></IcNormSettings></settings>",
+						"<components><component name='Application'><setting><ParseCultureList>en-US</ParseCultureList></setting></component>" +
+						"<component name='InvoiceOrderNumber'><setting><NormField name='PreVote' description='Order in download'><dbContains ref='InvoiceOrderNumberDB' /></NormField></setting></component>" +
+						"<component name='InvoiceDeliveryNote'><setting><NormField name='PreVote' description='Order in download'><dbContains ref='InvoiceOrderNumberDB' /></NormField></setting></component>" +
+						"</components>");
+
+					Document normed = new DataPool(result).RootNode.Documents[0];
+					// the order number stands in the profile's positions table, the other number not
+					Assert.Equal(DataState.Empty, normed.Fields["InvoiceOrderNumber"].State);
+					Assert.Equal(DataState.Changed, normed.Fields["InvoiceDeliveryNote"].State);
+				}
+				finally
+				{
+					PM2ProjectManagerTests.ForgetHome();
+				}
+			}
+		}
+	}
+}
