@@ -7,6 +7,7 @@ using System.Xml;
 using DalmeVia.Common;
 using DrabeTix.Data.Xml;
 using Lorvidex.Data;
+using Lorvidex.Services;
 using Microsoft.Practices.Unity;
 using Xunit;
 
@@ -84,6 +85,65 @@ namespace Enterprise.Tests
 					// the order number stands in the profile's positions table, the other number not
 					Assert.Equal(DataState.Empty, normed.Fields["InvoiceOrderNumber"].State);
 					Assert.Equal(DataState.Changed, normed.Fields["InvoiceDeliveryNote"].State);
+				}
+				finally
+				{
+					PM2ProjectManagerTests.ForgetHome();
+				}
+			}
+		}
+
+		[Fact]
+		public void TheValidationClientsVendorSearchFindsTheVendorsOfTheCurrentProfile()
+		{
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				try
+				{
+					ProjectDescriptor profile = Profile(server);
+					ProjectManager.Instance.CurrentProject = profile;
+					DataTable filter = new DataTable();
+					filter.Columns.Add("EXTFIELD");
+					filter.Columns.Add("EXTVALUE");
+					filter.Rows.Add("CITYNAME", "ham*");
+
+					DataTable vendors = new SapConnectorValidation(new ApplicationConfiguration(new UnityContainer())).SearchVendor(10, false, filter);
+
+					DataRow vendor = Assert.Single(vendors.Rows.Cast<DataRow>());
+					Assert.Equal("100001", vendor["VENDORID"]);
+					Assert.Equal("Acme GmbH", vendor["COMPANY"]);
+				}
+				finally
+				{
+					PM2ProjectManagerTests.ForgetHome();
+				}
+			}
+		}
+
+		[Fact]
+		public void AnExportedProfileCarriesItsTablesIntoTheImportAndDeletingAProfileDropsThem()
+		{
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				try
+				{
+					ProjectDescriptor profile = Profile(server);
+					ProjectManager manager = ProjectManager.Instance;
+					string zip = Path.Combine(TestFiles.NewFolder(), "Invoices.zip");
+					var all = new ProjectImportExportComponents { Application = true, DownloadedDBs = true, RecipientDB = true };
+					manager.Export(profile, zip, all, false, null);
+
+					manager.Delete(profile);
+					DatabaseManager database = manager.DatabaseManager;
+					Assert.Empty(database.GetTableColumns(profile.Id + "_Vendors"));
+					Assert.Empty(database.GetTableColumns(profile.Id + "_Recipients"));
+
+					manager.Import(zip, "", all, null, true, false);
+					ProjectDescriptor imported = manager.GetProjectDescriptorByName("Invoices", true);
+					Assert.Equal(2, database.GetNumRows(imported.Id + "_Vendors"));
+					// the recipients table is a CSV table: it travels as its CSV file, of which this profile has none
+					Assert.Equal(0, database.GetNumRows(imported.Id + "_Recipients"));
+					Assert.Equal(1, database.GetNumRows(imported.Id + "_Positions"));
 				}
 				finally
 				{
