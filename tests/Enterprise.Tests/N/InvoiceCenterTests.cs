@@ -72,18 +72,40 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
-		public void LineMatchingReadsTheOrderLinesFromTheDatabaseAndStopsAtItsConnection()
+		public void LineMatchingAssignsTheOrderLineOfTheDatabaseWhoseAmountTheItemHas()
 		{
-			// The order lines stand in the PO download tables of an SQL Server database; none runs here.
-			DataPool pool = new DataPool();
-			Document invoice = new Document(pool, "Invoice");
-			pool.RootNode.Documents.Add(invoice);
-			Table items = Items(pool, invoice, "10.00");
-			LineMatcher matcher = new LineMatcher();
-			matcher.Configure(new SqlConnection("Data Source=127.0.0.1,1;Initial Catalog=RdaDb10;User ID=sa;Password=x;Connect Timeout=2"), "POHeaders", "POItems", LineMatcherParameters.GetDefaultParameters());
-			IField[] orders = { new Field(pool, "InvoiceOrderNumbers", "4500000001") };
-			Exception error = Record.Exception(() => matcher.Match("100001", "1000", "ERP", invoice, orders, new IField[0], items));
-			Assert.IsAssignableFrom<SqlException>(error);
+			// The order lines stand in the PO download tables of an SQL Server database, here the stand-in's.
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				using (var connection = new SqlConnection(server.ConnectionString()))
+				{
+					connection.Open();
+					new SqlCommand("CREATE DATABASE [RdaDb10]", connection).ExecuteNonQuery();
+					connection.ChangeDatabase("RdaDb10");
+					string text = " nvarchar(255) NOT NULL DEFAULT ''";
+					new SqlCommand("CREATE TABLE [POHeaders] ([Id] int IDENTITY(1,1) PRIMARY KEY, [ORDERID]" + text + ", [VENDORID]" + text + ", [DELIVERY]" + text + ", [DELIVERYDATE]" + text +
+						", [CURRENCY]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text + ", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ", [COMPANYCODE]" + text + ");" +
+						"CREATE TABLE [POItems] ([Id] int IDENTITY(1,1) PRIMARY KEY, [AMOUNT]" + text + ", [QUANTITY]" + text + ", [UNITPRICE]" + text + ", [ORDERID]" + text + ", [POSITION]" + text +
+						", [ITEMTYPE]" + text + ", [DELIVERY]" + text + ", [CONDITION]" + text + ", [DESCRIPTION]" + text + ", [UNIT]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text +
+						", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ");" +
+						"INSERT INTO [POHeaders] ([ORDERID], [VENDORID], [CURRENCY], [SYSTEM], [COMPANYCODE]) VALUES (N'4500000001', N'100001', N'EUR', N'ERP', N'1000');" +
+						"INSERT INTO [POItems] ([AMOUNT], [QUANTITY], [UNITPRICE], [ORDERID], [POSITION], [ITEMTYPE], [DESCRIPTION], [SYSTEM]) VALUES " +
+						"(N'20.50', N'1', N'20.50', N'4500000001', N'00010', N'PURCHASE_ORDER_ITEM', N'Bolts', N'ERP'), (N'10.00', N'2', N'5.00', N'4500000001', N'00020', N'PURCHASE_ORDER_ITEM', N'Nuts', N'ERP')", connection).ExecuteNonQuery();
+				}
+				DataPool pool = new DataPool();
+				Document invoice = new Document(pool, "Invoice");
+				pool.RootNode.Documents.Add(invoice);
+				Table items = Items(pool, invoice, "10.00");
+				LineMatcher matcher = new LineMatcher();
+				matcher.Configure(new SqlConnection(server.ConnectionString("RdaDb10")), "POHeaders", "POItems", LineMatcherParameters.GetDefaultParameters());
+				IField[] orders = { new Field(pool, "InvoiceOrderNumbers", "4500000001") };
+
+				matcher.Match("100001", "1000", "ERP", invoice, orders, new IField[0], items);
+
+				TableRow item = (TableRow)items.Rows[0];
+				Assert.Equal("4500000001", item.Fields["ItemOrderNumber"].Value);
+				Assert.Equal("00020", item.Fields["ItemPOLineNumber"].Value);
+			}
 		}
 	}
 }
