@@ -42,11 +42,17 @@ namespace DalmeVia.Common
 
 		/// <summary>
 		/// Inserts every row of the file into the table, the values as parameters of the columns
-		/// the header names.
+		/// the header names; the id column, which the table numbers itself (an exported table
+		/// carries it), is left out.
 		/// </summary>
 		public static void importFromCSV(DatabaseConnection databaseConnection, string tableName, string filePath)
 		{
 			List<List<string>> rows = ReadRows(File.ReadAllText(filePath, Encoding.UTF8));
+			int id = rows[0].FindIndex(column => string.Equals(column, "ID", StringComparison.OrdinalIgnoreCase));
+			if (id >= 0)
+			{
+				rows.ForEach(row => row.RemoveAt(id));
+			}
 			List<string> columns = rows[0];
 			string[] names = new string[columns.Count];
 			string[] parameters = new string[columns.Count];
