@@ -52,6 +52,13 @@ namespace Enterprise.Tests
 			return profile;
 		}
 
+		static int Feedback(SqlConnection connection, string sql, string appName)
+		{
+			var command = new SqlCommand(sql, connection);
+			command.Parameters.AddWithValue("@app", appName);
+			return System.Convert.ToInt32(command.ExecuteScalar());
+		}
+
 		[Fact]
 		public void TheProfilesOwnLookupTablesAreFilledAndTheNormTransformerChecksOrderNumbersInThem()
 		{
@@ -121,7 +128,7 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
-		public void AnExportedProfileCarriesItsTablesIntoTheImportAndDeletingAProfileDropsThem()
+		public void AnExportedProfileCarriesItsTablesAndFeedbackDataIntoTheImportAndDeletingAProfileDropsTheTables()
 		{
 			using (SqlServerStandIn server = SqlServerStandIn.Start())
 			{
@@ -130,8 +137,17 @@ namespace Enterprise.Tests
 					ProjectDescriptor profile = Profile(server);
 					ProjectManager manager = ProjectManager.Instance;
 					string zip = Path.Combine(TestFiles.NewFolder(), "Invoices.zip");
-					var all = new ProjectImportExportComponents { Application = true, DownloadedDBs = true, RecipientDB = true };
+					// what learning left in the feedback tables of the project database: a layout with its counter and a model that names it
+					string appName = profile.Id.Replace("JobClass", "");
+					var feedback = new SqlConnection(server.ConnectionString("RdaDb10"));
+					feedback.Open();
+					ContSelfAdapt.Project.FB_DBsExist(feedback);
+					Feedback(feedback, "INSERT INTO [FB_RelTri] ([AppName], [Relation], [Trigram], [Version]) VALUES (@app, '6f9619ff-8b86-d011-b42d-00c04fc964ff', 4711, 0);" +
+						"INSERT INTO [FB_UsageCounter] ([CounterType], [Instance], [CounterValue]) VALUES (0, '6f9619ff-8b86-d011-b42d-00c04fc964ff', 3);" +
+						"INSERT INTO [FB_Param] ([AppName], [M_Id], [U_Id], [Key1], [IsCharParam], [ParamChar], [Conf], [Version], [ChangeCount]) VALUES (@app, 1, 0, '6f9619ff-8b86-d011-b42d-00c04fc964ff', 1, N'model', 0, 0, 0)", appName);
+					var all = new ProjectImportExportComponents { Application = true, DownloadedDBs = true, RecipientDB = true, FeedbackData = true };
 					manager.Export(profile, zip, all, false, null);
+					Feedback(feedback, "DELETE FROM [FB_RelTri]; DELETE FROM [FB_Param]; DELETE FROM [FB_UsageCounter]", appName);
 
 					manager.Delete(profile);
 					DatabaseManager database = manager.DatabaseManager;
@@ -144,6 +160,11 @@ namespace Enterprise.Tests
 					// the recipients table is a CSV table: it travels as its CSV file, of which this profile has none
 					Assert.Equal(0, database.GetNumRows(imported.Id + "_Recipients"));
 					Assert.Equal(1, database.GetNumRows(imported.Id + "_Positions"));
+					// the feedback data comes back under the imported profile's id
+					string importedApp = imported.Id.Replace("JobClass", "");
+					Assert.Equal(1, Feedback(feedback, "SELECT COUNT(*) FROM [FB_RelTri] WHERE [AppName] = @app AND [Trigram] = 4711", importedApp));
+					Assert.Equal(1, Feedback(feedback, "SELECT COUNT(*) FROM [FB_Param] WHERE [AppName] = @app AND [ParamChar] = N'model'", importedApp));
+					feedback.Dispose();
 				}
 				finally
 				{
