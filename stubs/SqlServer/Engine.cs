@@ -455,6 +455,7 @@ namespace SqlServer
 
 		private SqliteCommand Command(Translation translation, Scope scope)
 		{
+			CaseSensitiveLike(translation.Sql);
 			var command = new SqliteCommand(translation.Sql, connection);
 			foreach (string name in translation.Variables)
 			{

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using Mono.Data.Sqlite;
 
 namespace SqlServer
 {
@@ -190,6 +191,17 @@ namespace SqlServer
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// SQLite's LIKE ignores collations: a statement whose LIKE pattern has a case-sensitive
+		/// collation (translated to BINARY) runs with case-sensitive LIKE, every other one without.
+		/// </summary>
+		private void CaseSensitiveLike(string sql)
+		{
+			bool on = sql.IndexOf(" LIKE ", StringComparison.OrdinalIgnoreCase) >= 0 && sql.IndexOf("COLLATE BINARY", StringComparison.OrdinalIgnoreCase) >= 0;
+			using (var pragma = new SqliteCommand("PRAGMA case_sensitive_like = " + (on ? "ON" : "OFF"), connection))
+				pragma.ExecuteNonQuery();
 		}
 
 		/// <summary>A name (one to three parts, or a function call, or a keyword) at tokens[i]; i moves past it.</summary>
