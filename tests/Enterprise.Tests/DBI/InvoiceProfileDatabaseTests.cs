@@ -119,6 +119,8 @@ namespace Enterprise.Tests
 					DataRow vendor = Assert.Single(vendors.Rows.Cast<DataRow>());
 					Assert.Equal("100001", vendor["VENDORID"]);
 					Assert.Equal("Acme GmbH", vendor["COMPANY"]);
+					// case-sensitive, the lower-case pattern finds no city
+					Assert.Empty(new SapConnectorValidation(new ApplicationConfiguration(new UnityContainer())).SearchVendor(10, true, filter).Rows);
 				}
 				finally
 				{
