@@ -11,6 +11,20 @@ namespace Enterprise.Tests
 	/// </summary>
 	public class ProjectDatabaseTests
 	{
+		/// <summary>
+		/// Points the project manager's database at the stand-in's database RdaDb10, with its SQL login.
+		/// </summary>
+		internal static void UseDatabase(ProjectManager manager, SqlServerStandIn server)
+		{
+			DatabaseConnection settings = manager.DatabaseConnectionNoCheck;
+			settings.Server = server.DataSource;
+			settings.Instance = null;
+			settings.Database = "RdaDb10";
+			settings.IntegratedSecurity = false;
+			settings.User = "sa";
+			settings.Password = new NetworkCredential("", "StandIn-1").SecurePassword;
+		}
+
 		[Fact]
 		public void TheProjectDatabaseListsCountsRenamesDropsAndSizesALookupTable()
 		{
@@ -28,13 +42,7 @@ namespace Enterprise.Tests
 				{
 					ProjectManager manager = ProjectManager.Instance;
 					manager.Role = Role.Admin;
-					DatabaseConnection settings = manager.DatabaseConnectionNoCheck;
-					settings.Server = server.DataSource;
-					settings.Instance = null;
-					settings.Database = "RdaDb10";
-					settings.IntegratedSecurity = false;
-					settings.User = "sa";
-					settings.Password = new NetworkCredential("", "StandIn-1").SecurePassword;
+					UseDatabase(manager, server);
 					DatabaseManager database = manager.DatabaseManager;
 
 					Assert.Equal(new[] { "VENDORID", "NAME" }, database.GetTableColumns("P1_Vendors"));

@@ -2,7 +2,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Xml;
 using DalmeVia.Common;
 using DrabeTix.Data.Xml;
@@ -35,13 +34,7 @@ namespace Enterprise.Tests
 			NormDesignerTests.EnsureDisplay();
 			PM2ProjectManagerTests.NewHome();
 			ProjectManager manager = ProjectManager.Instance;
-			DatabaseConnection settings = manager.DatabaseConnectionNoCheck;
-			settings.Server = server.DataSource;
-			settings.Instance = null;
-			settings.Database = "RdaDb10";
-			settings.IntegratedSecurity = false;
-			settings.User = "sa";
-			settings.Password = new NetworkCredential("", "StandIn-1").SecurePassword;
+			ProjectDatabaseTests.UseDatabase(manager, server);
 			ProjectDescriptor profile = manager.CreateProject(new InvoiceApplicationStrategy(), "Invoices");
 
 			string csv = TestFiles.NewFolder();
