@@ -9,8 +9,23 @@ namespace Enterprise.Tests
 	/// The project manager's database (212) on the SQL Server stand-in: the lookup tables' columns, row counts,
 	/// renaming, dropping and the database's size, through the manager the project manager makes.
 	/// </summary>
+	[Collection("ProjectManager")]
 	public class ProjectDatabaseTests
 	{
+		/// <summary>
+		/// Points the project manager's database at the stand-in's database RdaDb10, with its SQL login.
+		/// </summary>
+		internal static void UseDatabase(ProjectManager manager, SqlServerStandIn server)
+		{
+			DatabaseConnection settings = manager.DatabaseConnectionNoCheck;
+			settings.Server = server.DataSource;
+			settings.Instance = null;
+			settings.Database = "RdaDb10";
+			settings.IntegratedSecurity = false;
+			settings.User = "sa";
+			settings.Password = new NetworkCredential("", "StandIn-1").SecurePassword;
+		}
+
 		[Fact]
 		public void TheProjectDatabaseListsCountsRenamesDropsAndSizesALookupTable()
 		{
@@ -28,13 +43,7 @@ namespace Enterprise.Tests
 				{
 					ProjectManager manager = ProjectManager.Instance;
 					manager.Role = Role.Admin;
-					DatabaseConnection settings = manager.DatabaseConnectionNoCheck;
-					settings.Server = server.DataSource;
-					settings.Instance = null;
-					settings.Database = "RdaDb10";
-					settings.IntegratedSecurity = false;
-					settings.User = "sa";
-					settings.Password = new NetworkCredential("", "StandIn-1").SecurePassword;
+					UseDatabase(manager, server);
 					DatabaseManager database = manager.DatabaseManager;
 
 					Assert.Equal(new[] { "VENDORID", "NAME" }, database.GetTableColumns("P1_Vendors"));
