@@ -103,10 +103,11 @@ namespace SqlServer
 			return text;
 		}
 
+		/// <summary>Compared as SQL Server compares it: without regard to case (text, and GUIDs kept as text).</summary>
 		public static bool IsText(string declared)
 		{
 			SqlColumn type = Parse(declared, null);
-			return type != null && type.Type == "nvarchar";
+			return type != null && (type.Type == "nvarchar" || type.Type == "uniqueidentifier");
 		}
 
 		/// <summary>

@@ -137,6 +137,16 @@ namespace SqlServer
 					tokens.RemoveRange(i, TSql.Closing(tokens, i + 1) - i + 1);
 					i--;
 				}
+				else if (token.Is("OFFSET") && i + 2 < tokens.Count && (tokens[i + 2].Is("ROWS") || tokens[i + 2].Is("ROW")))
+				{
+					// OFFSET n ROWS [FETCH NEXT m ROWS ONLY] -> LIMIT m OFFSET n
+					Token offset = tokens[i + 1];
+					Token fetch = i + 6 < tokens.Count && tokens[i + 3].Is("FETCH") ? tokens[i + 5] : new Token(TokenKind.Number, "-1");
+					int end = fetch.Value == "-1" ? i + 3 : i + 8;
+					tokens.RemoveRange(i, Math.Min(end, tokens.Count) - i);
+					tokens.InsertRange(i, new[] { new Token(TokenKind.Word, "LIMIT"), fetch, new Token(TokenKind.Word, "OFFSET"), offset });
+					i += 3;
+				}
 				else if (token.IsSymbol("(") && i + 2 < tokens.Count && tokens[i + 1].Is("MAX") && tokens[i + 2].IsSymbol(")"))
 					tokens[i + 1] = new Token(TokenKind.Number, "-1");
 				else if (token.Is("SELECT"))
@@ -447,6 +457,23 @@ namespace SqlServer
 				if (first.Is("CURRENT_TIMESTAMP"))
 					return new SqlColumn(null, "datetime");
 				return null;
+			}
+			if (first.Is("CASE") && expression[expression.Count - 1].Is("END"))
+			{
+				// the type of the first THEN branch
+				int then = TopLevel(expression.Skip(1).ToList(), "THEN") + 1;
+				if (then <= 0)
+					return null;
+				var branch = new List<Token>();
+				int depth = 0;
+				for (int k = then + 1; k < expression.Count - 1; k++)
+				{
+					if (expression[k].IsSymbol("(")) depth++;
+					if (expression[k].IsSymbol(")")) depth--;
+					if (depth == 0 && (expression[k].Is("WHEN") || expression[k].Is("ELSE") || expression[k].Is("CASE"))) break;
+					branch.Add(expression[k]);
+				}
+				return ExpressionType(branch, scope);
 			}
 			if (first.Kind != TokenKind.Word || !expression[1].IsSymbol("(") || TSql.Closing(expression, 1) != expression.Count - 1)
 				return null;
