@@ -50,9 +50,10 @@ namespace SqlServer
 
 		private static SqliteConnection OpenFile(string file)
 		{
-			var sqlite = new SqliteConnection("Data Source=" + file + ";Version=3;BinaryGUID=False");
+			// a statement waits up to 5 s for another session's lock; the one that waited longest in a deadlock gives up (1205)
+			var sqlite = new SqliteConnection("Data Source=" + file + ";Version=3;BinaryGUID=False;Default Timeout=5");
 			sqlite.Open();
-			using (var pragma = new SqliteCommand("PRAGMA busy_timeout = 10000; PRAGMA foreign_keys = ON;", sqlite))
+			using (var pragma = new SqliteCommand("PRAGMA foreign_keys = ON;", sqlite))
 				pragma.ExecuteNonQuery();
 			return sqlite;
 		}
