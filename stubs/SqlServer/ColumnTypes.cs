@@ -114,8 +114,20 @@ namespace SqlServer
 		/// A result column: the hint told from the expression first (COUNT, @@IDENTITY, CAST), then the column's
 		/// declared type, then the values.
 		/// </summary>
+		/// <summary>A hint that the values tell the type, dates in the form this server keeps them included.</summary>
+		public const string SameAsValues = "?";
+
+		private static readonly System.Text.RegularExpressions.Regex StoredDate = new System.Text.RegularExpressions.Regex(@"^\d{4}-\d{2}-\d{2} \d{2}:\d{2}:\d{2}\.\d{3}$");
+
 		public static SqlColumn ForResult(string name, string declared, SqlColumn hint, IEnumerable<object> values)
 		{
+			if (hint != null && hint.Type == SameAsValues)
+			{
+				List<object> given = values.Where(v => v != null && !(v is DBNull)).ToList();
+				if (given.Count > 0 && given.All(v => v is string text && StoredDate.IsMatch(text)))
+					return new SqlColumn(name, "datetime");
+				hint = null;
+			}
 			if (hint != null)
 				return Named(hint, name);
 			bool generic = declared == null || new[] { "", "TEXT", "REAL", "BLOB", "NUMERIC", "NULL", "INTEGER", "OBJECT" }.Contains(declared.ToUpperInvariant());

@@ -493,6 +493,10 @@ namespace SqlServer
 				case "ISNUMERIC":
 				case "ERROR_NUMBER":
 					return new SqlColumn(null, "int");
+				case "MIN":
+				case "MAX":
+					// the column's type is not told for an aggregate: a date kept by this server is known by its form
+					return new SqlColumn(null, ColumnTypes.SameAsValues);
 				case "COUNT_BIG":
 					return new SqlColumn(null, "bigint");
 				case "SCOPE_IDENTITY":
