@@ -39,6 +39,7 @@ namespace SqlServer
 			if (tokens.Count > 0 && tokens[0].Is("SELECT"))
 				translation.ColumnTypes = SelectTypes(tokens, scope, translation);
 			var sql = new StringBuilder();
+			HashSet<string> textColumns = null;
 			for (int i = 0; i < tokens.Count; i++)
 			{
 				Token token = tokens[i];
@@ -59,7 +60,7 @@ namespace SqlServer
 						break;
 					case TokenKind.Symbol:
 						text = token.Value == "!<" ? ">=" : token.Value == "!>" ? "<=" : token.Value;
-						if (token.Value == "+" && (Stringish(tokens, i - 1, scope) || Stringish(tokens, i + 1, scope)))
+						if (token.Value == "+" && (Stringish(tokens, i - 1, scope, ref textColumns) || Stringish(tokens, i + 1, scope, ref textColumns)))
 							text = "||";
 						break;
 					default:
@@ -74,7 +75,11 @@ namespace SqlServer
 			return translation;
 		}
 
-		private static bool Stringish(List<Token> tokens, int i, Scope scope)
+		private static readonly HashSet<string> StringFunctions = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+			{ "LEFT", "RIGHT", "SUBSTRING", "UPPER", "LOWER", "LTRIM", "RTRIM", "REPLACE", "REPLICATE", "SPACE", "CHAR", "NCHAR", "STR", "DB_NAME", "USER_NAME", "NEWID" };
+
+		/// <summary>Whether the operand next to a + is a string, so that + joins text as in T-SQL: a literal, a text variable, a text column of the statement's tables, a string function or a CAST to text.</summary>
+		private bool Stringish(List<Token> tokens, int i, Scope scope, ref HashSet<string> textColumns)
 		{
 			if (i < 0 || i >= tokens.Count)
 				return false;
@@ -85,7 +90,58 @@ namespace SqlServer
 				return type.Type == "nvarchar";
 			if (token.Kind == TokenKind.Variable && scope.Values.TryGetValue(token.Value, out object value))
 				return value is string;
+			if (token.Kind == TokenKind.Word && i + 1 < tokens.Count && tokens[i + 1].IsSymbol("("))
+				return StringFunctions.Contains(token.Value);
+			if (token.IsSymbol(")"))
+			{
+				int depth = 0, open = i;
+				for (; open >= 0; open--)
+				{
+					if (tokens[open].IsSymbol(")")) depth++;
+					if (tokens[open].IsSymbol("(") && --depth == 0) break;
+				}
+				if (open < 1)
+					return false;
+				if (tokens[open - 1].Is("CAST"))
+				{
+					int alias = tokens.FindLastIndex(i, i - open, t => t.Is("AS"));
+					return alias > 0 && ColumnTypes.IsText(tokens[alias + 1].Value) && tokens[alias + 1].Value.IndexOf("unique", StringComparison.OrdinalIgnoreCase) < 0;
+				}
+				return tokens[open - 1].Kind == TokenKind.Word && StringFunctions.Contains(tokens[open - 1].Value);
+			}
+			if (token.IsName && !(i + 1 < tokens.Count && tokens[i + 1].IsSymbol(".")))
+			{
+				if (textColumns == null)
+					textColumns = TextColumns(tokens);
+				return textColumns.Contains(token.Value);
+			}
 			return false;
+		}
+
+		/// <summary>The text columns of the tables the statement reads or writes (after FROM, JOIN, UPDATE, INTO).</summary>
+		private HashSet<string> TextColumns(List<Token> tokens)
+		{
+			var columns = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+			for (int i = 0; i + 1 < tokens.Count; i++)
+			{
+				if (!(tokens[i].Is("FROM") || tokens[i].Is("JOIN") || tokens[i].Is("UPDATE") || tokens[i].Is("INTO")) || !tokens[i + 1].IsName)
+					continue;
+				int at = i + 1;
+				List<string> parts = NameAt(tokens, ref at);
+				string database = DatabaseOf(parts);
+				if (database != null && !databases.Exists(database))
+					continue;
+				try
+				{
+					foreach (object[] column in Query(database, "PRAGMA table_info(" + TSql.Quote(parts[parts.Count - 1]) + ")"))
+						if (ColumnTypes.IsText(column[2] as string) && ((string)column[2]).IndexOf("unique", StringComparison.OrdinalIgnoreCase) < 0)
+							columns.Add((string)column[1]);
+				}
+				catch (Mono.Data.Sqlite.SqliteException)
+				{
+				}
+			}
+			return columns;
 		}
 
 		private string Variable(string name, Translation translation)
