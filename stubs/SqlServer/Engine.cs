@@ -32,6 +32,8 @@ namespace SqlServer
 		private bool inTransaction;
 		private long transactionId;
 		private bool noCount;
+		/// <summary>SET FMTONLY ON: queries answer their columns only, nothing is changed.</summary>
+		private bool formatOnly;
 		private long rowCount;
 		private TdsWriter writer;
 
@@ -73,6 +75,7 @@ namespace SqlServer
 				Run("ROLLBACK");
 			inTransaction = false;
 			noCount = false;
+			formatOnly = false;
 			if (!string.Equals(database, Database, StringComparison.OrdinalIgnoreCase))
 				Open(database);
 		}
@@ -91,12 +94,10 @@ namespace SqlServer
 
 		// ---- entry points ----
 
-		public void ExecuteBatch(string text, Dictionary<string, object> parameters, TdsWriter writer, bool inProcedure)
+		public void ExecuteBatch(string text, TdsWriter writer)
 		{
 			this.writer = writer;
-			var scope = new Scope { InProcedure = inProcedure };
-			foreach (var pair in parameters)
-				scope.Values[pair.Key] = pair.Value;
+			var scope = new Scope();
 			try
 			{
 				Guarded(() => RunAll(TSql.Parse(TSql.Tokenize(text)), scope));
@@ -153,29 +154,29 @@ namespace SqlServer
 
 		private void Rpc(string procedure, List<RpcParameter> parameters, Scope scope)
 		{
-				if (string.Equals(procedure, "sp_executesql", StringComparison.OrdinalIgnoreCase))
+			if (string.Equals(procedure, "sp_executesql", StringComparison.OrdinalIgnoreCase))
+			{
+				string text = Convert.ToString(parameters[0].Value);
+				if (parameters.Count > 1)
+					DeclareParameters(Convert.ToString(parameters[1].Value), scope);
+				foreach (RpcParameter parameter in parameters.Skip(2))
 				{
-					string text = Convert.ToString(parameters[0].Value);
-					if (parameters.Count > 1)
-						DeclareParameters(Convert.ToString(parameters[1].Value), scope);
-					foreach (RpcParameter parameter in parameters.Skip(2))
-					{
-						scope.Values[parameter.Name] = parameter.Value;
-						if (!scope.Types.ContainsKey(parameter.Name))
-							scope.Types[parameter.Name] = parameter.Type;
-					}
-					RunAll(TSql.Parse(TSql.Tokenize(text)), scope);
-					foreach (RpcParameter parameter in parameters.Skip(2).Where(p => p.Output))
-						writer.ReturnValue(0, parameter.Name, parameter.Type, scope.Values[parameter.Name]);
+					scope.Values[parameter.Name] = parameter.Value;
+					if (!scope.Types.ContainsKey(parameter.Name))
+						scope.Types[parameter.Name] = parameter.Type;
 				}
-				else
-				{
-					var arguments = parameters.Select(p => new KeyValuePair<string, object>(p.Name, p.Value)).ToList();
-					Scope inner = CallProcedure(TSql.Tokenize(procedure), arguments, scope);
-					foreach (RpcParameter parameter in parameters.Where(p => p.Output && inner.Values.ContainsKey(p.Name)))
-						writer.ReturnValue(0, parameter.Name, parameter.Type, inner.Values[parameter.Name]);
-					scope.ReturnValue = inner.ReturnValue;
-				}
+				RunAll(TSql.Parse(TSql.Tokenize(text)), scope);
+				foreach (RpcParameter parameter in parameters.Skip(2).Where(p => p.Output))
+					writer.ReturnValue(0, parameter.Name, parameter.Type, scope.Values[parameter.Name]);
+			}
+			else
+			{
+				var arguments = parameters.Select(p => new KeyValuePair<string, object>(p.Name, p.Value)).ToList();
+				Scope inner = CallProcedure(TSql.Tokenize(procedure), arguments, scope);
+				foreach (RpcParameter parameter in parameters.Where(p => p.Output && inner.Values.ContainsKey(p.Name)))
+					writer.ReturnValue(0, parameter.Name, parameter.Type, inner.Values[parameter.Name]);
+				scope.ReturnValue = inner.ReturnValue;
+			}
 		}
 
 		/// <summary>"@a int, @b nvarchar(50) OUTPUT": declares each with its type, keeping a value given.</summary>
@@ -308,7 +309,7 @@ namespace SqlServer
 						modify.Insert(1, new Token(TokenKind.Word, "INTO"));
 					if (statement.Kind == "DELETE" && !modify[1].Is("FROM"))
 						modify.Insert(1, new Token(TokenKind.Word, "FROM"));
-					long count = NonQuery(modify, scope);
+					long count = formatOnly ? 0 : NonQuery(modify, scope);
 					Done(scope, statement.Kind == "INSERT" ? 0xC3 : statement.Kind == "DELETE" ? 0xC4 : 0xC5, count, true);
 					return;
 				}
@@ -449,6 +450,8 @@ namespace SqlServer
 			}
 			if (tokens.Count > 2 && tokens[1].Is("NOCOUNT"))
 				noCount = tokens[2].Is("ON");
+			if (tokens.Count > 2 && tokens[1].Is("FMTONLY"))
+				formatOnly = tokens[2].Is("ON");
 			// other SET options (ANSI_NULLS, QUOTED_IDENTIFIER, XACT_ABORT, ...) keep this server's behaviour
 		}
 
@@ -531,7 +534,7 @@ namespace SqlServer
 					return;
 				}
 				var rows = new List<object[]>();
-				while (reader.Read())
+				while (!formatOnly && reader.Read())
 				{
 					var row = new object[count];
 					for (int i = 0; i < count; i++)

@@ -228,7 +228,7 @@ namespace SqlServer
 				return;
 			int start = SkipHeaders(message);
 			string text = Encoding.Unicode.GetString(message, start, message.Length - start);
-			engine.ExecuteBatch(text, new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase), writer, false);
+			engine.ExecuteBatch(text, writer);
 		}
 
 		private void Rpc(byte[] message, TdsWriter writer)
