@@ -143,11 +143,11 @@ namespace SqlServer
 				return new SqlColumn(name, declared == "TEXT" ? "nvarchar" : "int", declared == "TEXT" ? 1 : 0);
 			object sample = present[0];
 			if (present.All(v => v is long || v is int || v is short || v is byte))
-				return new SqlColumn(name, present.All(v => Convert.ToInt64(v) >= int.MinValue && Convert.ToInt64(v) <= int.MaxValue) ? "int" : "bigint");
+				return new SqlColumn(name, present.All(v => System.Convert.ToInt64(v) >= int.MinValue && System.Convert.ToInt64(v) <= int.MaxValue) ? "int" : "bigint");
 			if (present.All(v => v is double || v is float || v is long || v is int))
 				return new SqlColumn(name, "float");
 			if (sample is decimal)
-				return new SqlColumn(name, "numeric") { Precision = 38, Scale = (byte)present.Max(v => (decimal.GetBits(Convert.ToDecimal(v))[3] >> 16) & 0xFF) };
+				return new SqlColumn(name, "numeric") { Precision = 38, Scale = (byte)present.Max(v => (decimal.GetBits(System.Convert.ToDecimal(v))[3] >> 16) & 0xFF) };
 			if (sample is DateTime)
 				return new SqlColumn(name, "datetime");
 			if (sample is bool)
@@ -158,6 +158,45 @@ namespace SqlServer
 				return new SqlColumn(name, "varbinary", -1);
 			int longest = present.Max(v => TdsWriter.Text(v).Length);
 			return new SqlColumn(name, "nvarchar", longest > 4000 ? -1 : Math.Max(1, longest));
+		}
+
+		/// <summary>A value in the .NET type that its column's TDS type is written from; SQL Server's conversion error when it does not fit.</summary>
+		public static object Convert(SqlColumn column, object value)
+		{
+			if (value == null || value is DBNull)
+				return null;
+			CultureInfo invariant = CultureInfo.InvariantCulture;
+			try
+			{
+				switch (column.Type)
+				{
+					case "int":
+					case "bigint":
+					case "smallint":
+					case "tinyint":
+						return value is string text ? (long)decimal.Parse(text, NumberStyles.Float, invariant) : value is bool flag ? (flag ? 1L : 0L) : System.Convert.ToInt64(value, invariant);
+					case "bit":
+						return value is string bit ? bit == "1" || bit.Equals("true", StringComparison.OrdinalIgnoreCase) : System.Convert.ToBoolean(value, invariant);
+					case "float":
+					case "real":
+						return System.Convert.ToDouble(value, invariant);
+					case "money":
+					case "numeric":
+						return value is string number ? decimal.Parse(number, NumberStyles.Float, invariant) : System.Convert.ToDecimal(value, invariant);
+					case "datetime":
+						return value is DateTime ? value : DateTime.Parse(System.Convert.ToString(value, invariant), invariant);
+					case "uniqueidentifier":
+						return value is Guid ? value : value is byte[] raw ? new Guid(raw) : new Guid(System.Convert.ToString(value, invariant));
+					case "varbinary":
+						return value as byte[] ?? (value is Guid guid ? guid.ToByteArray() : System.Text.Encoding.UTF8.GetBytes(TdsWriter.Text(value)));
+					default:
+						return TdsWriter.Text(value);
+				}
+			}
+			catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+			{
+				throw new TSqlException(245, "Conversion failed when converting the value '" + TdsWriter.Text(value) + "' to data type " + column.Type + ".");
+			}
 		}
 
 		private static SqlColumn Named(SqlColumn type, string name)

@@ -559,6 +559,9 @@ namespace SqlServer
 					string name = translation.ColumnNames != null && translation.ColumnNames.Count == count && translation.ColumnNames[i] != null ? translation.ColumnNames[i] : reader.GetName(i);
 					columns.Add(ColumnTypes.ForResult(name, declared, hint, rows.Select(r => r[i])));
 				}
+				foreach (object[] row in rows)
+					for (int i = 0; i < count; i++)
+						row[i] = ColumnTypes.Convert(columns[i], row[i]);
 				writer.Columns(columns);
 				foreach (object[] row in rows)
 					writer.Row(row);
