@@ -22,9 +22,26 @@ namespace SqlServer
 			listener.Start();
 			port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			StartBrowser(port);
+			try
+			{
+				// "localhost" may be tried as ::1 first
+				var listener6 = new TcpListener(IPAddress.IPv6Loopback, port);
+				listener6.Start();
+				new Thread(() => Accept(listener6, databases)) { IsBackground = true }.Start();
+			}
+			catch (SocketException)
+			{
+			}
 			Console.WriteLine("SQL Server stand-in listening on 127.0.0.1," + port + ", databases in " + folder);
 			Console.Out.Flush();
-			int spid = 51;
+			Accept(listener, databases);
+			return 0;
+		}
+
+		private static int spid = 51;
+
+		private static void Accept(TcpListener listener, Databases databases)
+		{
 			while (true)
 			{
 				TcpClient client = listener.AcceptTcpClient();

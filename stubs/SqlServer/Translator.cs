@@ -163,6 +163,7 @@ namespace SqlServer
 				case "VERSION": return TSql.Literal("Microsoft SQL Server 2012 - 11.0.2100.60 (stand-in over SQLite)");
 				case "FETCH_STATUS": return "-1";
 				case "LANGUAGE": return "'us_english'";
+				case "SERVICENAME": return "'MSSQLSERVER'";
 				default: return "NULL";
 			}
 		}
@@ -501,7 +502,11 @@ namespace SqlServer
 					if (first.Value.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase))
 						return new SqlColumn(null, "numeric") { Precision = 38 };
 					if (first.Value.StartsWith("@@"))
-						return new SqlColumn(null, "int");
+					{
+						string name = first.Value.Substring(2).ToUpperInvariant();
+						return name == "SERVERNAME" || name == "SERVICENAME" || name == "LANGUAGE" ? new SqlColumn(null, "nvarchar", 128)
+							: name == "VERSION" ? new SqlColumn(null, "nvarchar", 300) : new SqlColumn(null, "int");
+					}
 					return scope.Types.TryGetValue(first.Value, out SqlColumn declared) ? declared : null;
 				}
 				if (first.Kind == TokenKind.String)
