@@ -707,7 +707,10 @@ namespace SqlServer
 					{
 						var row = new object[reader.FieldCount];
 						for (int i = 0; i < row.Length; i++)
-							row[i] = Value(reader, i);
+						{
+							object value = Value(reader, i);
+							row[i] = value is DBNull ? null : value;
+						}
 						rows.Add(row);
 					}
 				return rows;

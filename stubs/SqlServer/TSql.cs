@@ -284,6 +284,8 @@ namespace SqlServer
 							|| (kind == "INSERT" && !seenSelect && !seenValues);
 					else if (token.Is("SET"))
 						goesOn = (kind == "UPDATE" && !seenSet) || kind == "ALTER" || (previous != null && (previous.Is("DELETE") || previous.Is("UPDATE")));
+					else if (token.Is("ALTER") || token.Is("DROP"))
+						goesOn = kind == "ALTER" && at + 1 < tokens.Count && (tokens[at + 1].Is("COLUMN") || tokens[at + 1].Is("CONSTRAINT"));
 					else if (token.Is("DELETE") || token.Is("UPDATE"))
 						goesOn = previous != null && previous.Is("ON");
 					else if (token.Is("IF"))
