@@ -225,34 +225,48 @@ namespace SqlServer
 						if (end < tokens.Count && tokens[end].Is("PERCENT")) end++;
 						if (end + 1 < tokens.Count && tokens[end].Is("WITH") && tokens[end + 1].Is("TIES")) end += 2;
 						tokens.RemoveRange(at, end - at);
-						int depth = 0, stop = tokens.Count;
+						int nesting = 0, stop = tokens.Count;
 						for (int j = at; j < tokens.Count; j++)
 						{
-							if (tokens[j].IsSymbol("(")) depth++;
-							if (tokens[j].IsSymbol(")") && --depth < 0) { stop = j; break; }
-							if (depth == 0 && (tokens[j].Is("UNION") || tokens[j].IsSymbol(";"))) { stop = j; break; }
+							if (tokens[j].IsSymbol("(")) nesting++;
+							if (tokens[j].IsSymbol(")") && --nesting < 0) { stop = j; break; }
+							if (nesting == 0 && (tokens[j].Is("UNION") || tokens[j].IsSymbol(";"))) { stop = j; break; }
 						}
 						tokens.Insert(stop, new Token(TokenKind.Word, "LIMIT"));
 						tokens.InsertRange(stop + 1, limit);
 					}
-					if (i == 0)
+					// SELECT @a = x (the outer SELECT: the value goes to the variable), SELECT Name = x (x AS Name)
+					int depth = 0;
+					for (int j = at; j < tokens.Count; j++)
 					{
-						// SELECT @a = x, @b = y: the values go to the variables
-						int depth = 0;
-						for (int j = at; j < tokens.Count; j++)
+						if (tokens[j].IsSymbol("(")) depth++;
+						if (tokens[j].IsSymbol(")")) depth--;
+						if (depth < 0) break;
+						if (depth != 0) continue;
+						if (tokens[j].Is("FROM") || tokens[j].Is("WHERE") || tokens[j].Is("ORDER") || tokens[j].Is("GROUP") || tokens[j].Is("UNION") || tokens[j].Is("INTO")) break;
+						bool itemStart = j == at || tokens[j - 1].IsSymbol(",");
+						if (!itemStart || j + 1 >= tokens.Count || !tokens[j + 1].IsSymbol("="))
+							continue;
+						if (i == 0 && tokens[j].Kind == TokenKind.Variable && !tokens[j].Value.StartsWith("@@"))
 						{
-							if (tokens[j].IsSymbol("(")) depth++;
-							if (tokens[j].IsSymbol(")")) depth--;
-							if (depth != 0) continue;
-							if (tokens[j].Is("FROM") || tokens[j].Is("WHERE") || tokens[j].Is("ORDER") || tokens[j].Is("GROUP")) break;
-							bool itemStart = j == at || tokens[j - 1].IsSymbol(",");
-							if (itemStart && tokens[j].Kind == TokenKind.Variable && !tokens[j].Value.StartsWith("@@") && j + 1 < tokens.Count && tokens[j + 1].IsSymbol("="))
+							translation.Assigned.Add(tokens[j].Value);
+							if (!scope.Values.ContainsKey(tokens[j].Value))
+								throw new TSqlException(137, "Must declare the scalar variable \"" + tokens[j].Value + "\".", 15);
+							tokens.RemoveRange(j, 2);
+						}
+						else if (tokens[j].IsName && !tokens[j].Is("CASE"))
+						{
+							Token alias = tokens[j];
+							tokens.RemoveRange(j, 2);
+							int end = j, level = 0;
+							for (; end < tokens.Count; end++)
 							{
-								translation.Assigned.Add(tokens[j].Value);
-								if (!scope.Values.ContainsKey(tokens[j].Value))
-									throw new TSqlException(137, "Must declare the scalar variable \"" + tokens[j].Value + "\".", 15);
-								tokens.RemoveRange(j, 2);
+								if (tokens[end].IsSymbol("(")) level++;
+								if (tokens[end].IsSymbol(")") && --level < 0) break;
+								if (level == 0 && (tokens[end].IsSymbol(",") || tokens[end].Is("FROM") || tokens[end].Is("WHERE") || tokens[end].Is("ORDER") || tokens[end].Is("GROUP") || tokens[end].Is("UNION") || tokens[end].Is("INTO"))) break;
 							}
+							tokens.Insert(end, new Token(TokenKind.Word, "AS"));
+							tokens.Insert(end + 1, new Token(TokenKind.Quoted, alias.Value));
 						}
 					}
 				}
