@@ -15,6 +15,8 @@ namespace SqlServer
 	{
 		public Dictionary<string, object> Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 		public Dictionary<string, SqlColumn> Types = new Dictionary<string, SqlColumn>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>Table variables, kept as temporary tables named "#@t".</summary>
+		public HashSet<string> Tables = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		public bool InProcedure;
 		public bool Returned, Broken, Continued;
 		public int ReturnValue;
@@ -421,6 +423,17 @@ namespace SqlServer
 
 		private void Declare(List<Token> tokens, Scope scope)
 		{
+			if (tokens.Count > 3 && tokens[1].Kind == TokenKind.Variable && tokens[tokens[2].Is("AS") ? 3 : 2].Is("TABLE"))
+			{
+				// DECLARE @t TABLE (...): a temporary table of this session under the variable's name
+				int open = tokens.FindIndex(t => t.IsSymbol("("));
+				var create = new List<Token> { new Token(TokenKind.Word, "CREATE"), new Token(TokenKind.Word, "TABLE"), new Token(TokenKind.Word, "#" + tokens[1].Value) };
+				create.AddRange(tokens.Skip(open));
+				Run("DROP TABLE IF EXISTS temp." + TSql.Quote("#" + tokens[1].Value));
+				CreateTable(create, 2, scope);
+				scope.Tables.Add(tokens[1].Value);
+				return;
+			}
 			foreach (List<Token> part in TSql.SplitCommas(tokens, 1, tokens.Count))
 			{
 				if (part.Count == 0 || part[0].Kind != TokenKind.Variable)

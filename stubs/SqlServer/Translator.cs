@@ -56,7 +56,7 @@ namespace SqlServer
 						text = token.Value;
 						break;
 					case TokenKind.Variable:
-						text = Variable(token.Value, translation);
+						text = scope.Tables.Contains(token.Value) ? "temp." + TSql.Quote("#" + token.Value) : Variable(token.Value, translation);
 						break;
 					case TokenKind.Symbol:
 						text = token.Value == "!<" ? ">=" : token.Value == "!>" ? "<=" : token.Value;
