@@ -43,6 +43,8 @@ namespace Enterprise.Tests
 				throw new InvalidOperationException("The SQL Server stand-in did not start: " + line);
 			}
 			string port = line.Substring(at + 10).Split(',')[0];
+			// what the server prints later (errors of its own) is read away, so that it never waits on a full pipe
+			new System.Threading.Thread(() => { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
 			return new SqlServerStandIn(process, int.Parse(port), folder);
 		}
 
