@@ -33,8 +33,8 @@ namespace Enterprise.Tests
 					settings.Instance = null;
 					settings.Database = "RdaDb10";
 					settings.IntegratedSecurity = false;
-					settings.User = "sa";
-					settings.Password = new NetworkCredential("", "StandIn-1").SecurePassword;
+					settings.User = SqlServerStandIn.User;
+					settings.Password = new NetworkCredential("", SqlServerStandIn.Password).SecurePassword;
 					DatabaseManager database = manager.DatabaseManager;
 
 					Assert.Equal(new[] { "VENDORID", "NAME" }, database.GetTableColumns("P1_Vendors"));

@@ -12,6 +12,10 @@ namespace Enterprise.Tests
 	{
 		private readonly Process process;
 
+		/// <summary>The SQL login that connection strings and settings name (the stand-in takes any).</summary>
+		public const string User = "sa";
+		public const string Password = "StandIn-1";
+
 		public int Port { get; }
 		public string Folder { get; }
 
@@ -53,7 +57,7 @@ namespace Enterprise.Tests
 
 		public string ConnectionString(string database = "master")
 		{
-			return "Data Source=" + DataSource + ";Initial Catalog=" + database + ";User ID=sa;Password=StandIn-1;Pooling=false";
+			return "Data Source=" + DataSource + ";Initial Catalog=" + database + ";User ID=" + User + ";Password=" + Password + ";Pooling=false";
 		}
 
 		public void Dispose()
