@@ -226,6 +226,17 @@ namespace SqlServer
 					i = TSql.Closing(tokens, i + 1);
 					continue;
 				}
+				if (token.Is("DEFAULT") && i + 2 < tokens.Count && tokens[i + 1].Kind == TokenKind.Word && tokens[i + 2].IsSymbol("("))
+				{
+					// DEFAULT getdate(): SQLite takes a call only in parentheses
+					int close = TSql.Closing(tokens, i + 2);
+					result.Add(token);
+					result.Add(new Token(TokenKind.Symbol, "("));
+					result.AddRange(tokens.GetRange(i + 1, close - i));
+					result.Add(new Token(TokenKind.Symbol, ")"));
+					i = close;
+					continue;
+				}
 				if (token.Is("WITH") && i + 1 < tokens.Count && tokens[i + 1].Is("FILLFACTOR"))
 				{
 					i += 3;

@@ -311,7 +311,8 @@ namespace SqlServer
 						modify.Insert(1, new Token(TokenKind.Word, "INTO"));
 					if (statement.Kind == "DELETE" && !modify[1].Is("FROM"))
 						modify.Insert(1, new Token(TokenKind.Word, "FROM"));
-					long count = formatOnly ? 0 : NonQuery(modify, scope);
+					int output = TopLevelIndex(modify, "OUTPUT");
+					long count = formatOnly ? 0 : output > 0 ? Output(modify, output, scope) : NonQuery(modify, scope);
 					Done(scope, statement.Kind == "INSERT" ? 0xC3 : statement.Kind == "DELETE" ? 0xC4 : 0xC5, count, true);
 					return;
 				}
@@ -487,6 +488,92 @@ namespace SqlServer
 			Translation translation = Translate(tokens, scope);
 			using (SqliteCommand command = Command(translation, scope))
 				return command.ExecuteNonQuery();
+		}
+
+		private static int TopLevelIndex(List<Token> tokens, string word)
+		{
+			int depth = 0;
+			for (int i = 0; i < tokens.Count; i++)
+			{
+				if (tokens[i].IsSymbol("(")) depth++;
+				if (tokens[i].IsSymbol(")")) depth--;
+				if (depth == 0 && tokens[i].Is(word)) return i;
+			}
+			return -1;
+		}
+
+		/// <summary>
+		/// INSERT/UPDATE/DELETE ... OUTPUT inserted.x, deleted.y [INTO target [(columns)]]: the rows the statement
+		/// changed (SQLite's RETURNING), sent as a result or inserted into the target.
+		/// </summary>
+		private long Output(List<Token> tokens, int output, Scope scope)
+		{
+			int end = output + 1, depth = 0, into = -1;
+			for (; end < tokens.Count; end++)
+			{
+				if (tokens[end].IsSymbol("(")) depth++;
+				if (tokens[end].IsSymbol(")")) depth--;
+				if (depth != 0) continue;
+				if (tokens[end].Is("INTO") && into < 0) into = end;
+				else if (tokens[end].Is("VALUES") || tokens[end].Is("SELECT") || tokens[end].Is("DEFAULT") || tokens[end].Is("WHERE") || tokens[end].Is("FROM")) break;
+			}
+			var expressions = tokens.GetRange(output + 1, (into > 0 ? into : end) - output - 1);
+			for (int k = expressions.Count - 2; k >= 0; k--)
+				if ((expressions[k].Is("inserted") || expressions[k].Is("deleted")) && expressions[k + 1].IsSymbol("."))
+					expressions.RemoveRange(k, 2);
+			var statement = tokens.Take(output).Concat(tokens.Skip(end)).ToList();
+			statement.Add(new Token(TokenKind.Word, "RETURNING"));
+			statement.AddRange(expressions);
+			var rows = new List<object[]>();
+			var columns = new List<SqlColumn>();
+			Translation translation = Translate(statement, scope);
+			using (SqliteCommand command = Command(translation, scope))
+			using (SqliteDataReader reader = command.ExecuteReader())
+			{
+				while (reader.Read())
+				{
+					var row = new object[reader.FieldCount];
+					for (int i = 0; i < row.Length; i++)
+						row[i] = Value(reader, i);
+					rows.Add(row);
+				}
+				for (int i = 0; i < reader.FieldCount; i++)
+				{
+					string declared = null;
+					try { declared = reader.GetDataTypeName(i); } catch (Exception) { }
+					columns.Add(ColumnTypes.ForResult(reader.GetName(i), declared, null, rows.Select(r => r[i])));
+				}
+			}
+			if (into > 0)
+			{
+				var target = tokens.GetRange(into + 1, end - into - 1);
+				foreach (object[] row in rows)
+				{
+					var insert = new List<Token> { new Token(TokenKind.Word, "INSERT"), new Token(TokenKind.Word, "INTO") };
+					insert.AddRange(target);
+					insert.Add(new Token(TokenKind.Word, "VALUES"));
+					insert.Add(new Token(TokenKind.Symbol, "("));
+					var inner = new Scope { Tables = scope.Tables };
+					for (int i = 0; i < row.Length; i++)
+					{
+						if (i > 0) insert.Add(new Token(TokenKind.Symbol, ","));
+						insert.Add(new Token(TokenKind.Variable, "@output" + i));
+						inner.Values["@output" + i] = row[i] is DBNull ? null : row[i];
+					}
+					insert.Add(new Token(TokenKind.Symbol, ")"));
+					NonQuery(insert, inner);
+				}
+			}
+			else
+			{
+				foreach (object[] row in rows)
+					for (int i = 0; i < row.Length; i++)
+						row[i] = ColumnTypes.Convert(columns[i], row[i]);
+				writer.Columns(columns);
+				foreach (object[] row in rows)
+					writer.Row(row);
+			}
+			return rows.Count;
 		}
 
 		/// <summary>The value of an expression (the first column of its first row).</summary>

@@ -51,6 +51,12 @@ namespace SqlServer
 			public override object Invoke(object[] args) => ToSqlite(Guid.NewGuid());
 		}
 
+		[SqliteFunction(Name = "NEWSEQUENTIALID", Arguments = 0, FuncType = FunctionType.Scalar)]
+		public class NewSequentialId : SqliteFunction
+		{
+			public override object Invoke(object[] args) => ToSqlite(Guid.NewGuid());
+		}
+
 		[SqliteFunction(Name = "LEN", Arguments = 1, FuncType = FunctionType.Scalar)]
 		public class Len : SqliteFunction
 		{
