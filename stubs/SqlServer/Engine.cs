@@ -21,6 +21,7 @@ namespace SqlServer
 		public bool Returned, Broken, Continued;
 		public int ReturnValue;
 		public TSqlException CaughtError;
+		public int TryDepth;
 	}
 
 	public partial class Engine : IDisposable
@@ -36,6 +37,8 @@ namespace SqlServer
 		private bool noCount;
 		/// <summary>SET FMTONLY ON: queries answer their columns only, nothing is changed.</summary>
 		private bool formatOnly;
+		/// <summary>SET XACT_ABORT ON: every error ends the batch.</summary>
+		private bool abortOnError;
 		private long rowCount;
 		private TdsWriter writer;
 
@@ -78,6 +81,7 @@ namespace SqlServer
 			inTransaction = false;
 			noCount = false;
 			formatOnly = false;
+			abortOnError = false;
 			if (!string.Equals(database, Database, StringComparison.OrdinalIgnoreCase))
 				Open(database);
 		}
@@ -234,7 +238,15 @@ namespace SqlServer
 			{
 				if (scope.Returned || scope.Broken || scope.Continued)
 					return;
-				RunStatement(statement, scope);
+				try
+				{
+					RunStatement(statement, scope);
+				}
+				catch (TSqlException e) when (e.StatementOnly && scope.TryDepth == 0 && !abortOnError)
+				{
+					WriteError(e);
+					writer.Done(0x03, 0, 0, scope.InProcedure ? TdsWriter.DoneInProcToken : TdsWriter.DoneToken);
+				}
 			}
 		}
 
@@ -264,14 +276,18 @@ namespace SqlServer
 				case "TRY":
 					try
 					{
+						scope.TryDepth++;
 						RunAll(statement.Body, scope);
 					}
 					catch (TSqlException e)
 					{
+						scope.TryDepth--;
 						scope.CaughtError = e;
 						if (statement.Else != null)
 							RunStatement(statement.Else, scope);
+						return;
 					}
+					scope.TryDepth--;
 					return;
 			}
 			try
@@ -382,7 +398,7 @@ namespace SqlServer
 					string message = TdsWriter.Text(Evaluate(arguments[0], scope));
 					byte severity = arguments.Count > 1 ? Convert.ToByte(Evaluate(arguments[1], scope)) : (byte)16;
 					if (severity > 10)
-						throw new TSqlException(50000, message, severity);
+						throw new TSqlException(50000, message, severity) { StatementOnly = true };
 					writer.Info(50000, severity, 1, message);
 					return;
 				}
@@ -466,6 +482,8 @@ namespace SqlServer
 				noCount = tokens[2].Is("ON");
 			if (tokens.Count > 2 && tokens[1].Is("FMTONLY"))
 				formatOnly = tokens[2].Is("ON");
+			if (tokens.Count > 2 && tokens[1].Is("XACT_ABORT"))
+				abortOnError = tokens[2].Is("ON");
 			// other SET options (ANSI_NULLS, QUOTED_IDENTIFIER, XACT_ABORT, ...) keep this server's behaviour
 		}
 

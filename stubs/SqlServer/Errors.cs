@@ -21,16 +21,16 @@ namespace SqlServer
 			if (detail != null)
 			{
 				string table = detail.Split('.')[0];
-				return new TSqlException(2627, "Violation of PRIMARY KEY constraint 'PK_" + table + "'. Cannot insert duplicate key in object 'dbo." + table + "'.", 14);
+				return new TSqlException(2627, "Violation of PRIMARY KEY constraint 'PK_" + table + "'. Cannot insert duplicate key in object 'dbo." + table + "'.", 14) { StatementOnly = true };
 			}
 			detail = After(message, "NOT NULL constraint failed:");
 			if (detail != null)
 			{
 				string[] parts = detail.Split('.');
-				return new TSqlException(515, "Cannot insert the value NULL into column '" + parts.Last() + "', table '" + engine.Database + ".dbo." + parts[0] + "'; column does not allow nulls. " + (statement.Count > 0 ? statement[0].Upper : "INSERT") + " fails.");
+				return new TSqlException(515, "Cannot insert the value NULL into column '" + parts.Last() + "', table '" + engine.Database + ".dbo." + parts[0] + "'; column does not allow nulls. " + (statement.Count > 0 ? statement[0].Upper : "INSERT") + " fails.") { StatementOnly = true };
 			}
 			if (message.Contains("FOREIGN KEY constraint failed") || message.Contains("CHECK constraint failed"))
-				return new TSqlException(547, "The " + (statement.Count > 0 ? statement[0].Upper : "INSERT") + " statement conflicted with a constraint. The statement has been terminated.");
+				return new TSqlException(547, "The " + (statement.Count > 0 ? statement[0].Upper : "INSERT") + " statement conflicted with a constraint. The statement has been terminated.") { StatementOnly = true };
 			detail = After(message, "table");
 			if (detail != null && message.Contains("already exists"))
 				return new TSqlException(2714, "There is already an object named '" + detail.Replace("already exists", "").Trim().Trim('"') + "' in the database.");

@@ -41,6 +41,8 @@ namespace SqlServer
 	{
 		public readonly int Number;
 		public readonly byte Severity;
+		/// <summary>Ends only its statement (constraint violations, RAISERROR): the batch goes on, as in SQL Server.</summary>
+		public bool StatementOnly;
 
 		public TSqlException(int number, string message, byte severity = 16) : base(message)
 		{
