@@ -72,6 +72,13 @@ namespace Enterprise.Tests
 			{
 			}
 			process.Dispose();
+			try
+			{
+				Directory.Delete(Folder, true);
+			}
+			catch (IOException)
+			{
+			}
 		}
 	}
 }
