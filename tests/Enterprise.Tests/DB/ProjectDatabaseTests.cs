@@ -9,6 +9,7 @@ namespace Enterprise.Tests
 	/// The project manager's database (212) on the SQL Server stand-in: the lookup tables' columns, row counts,
 	/// renaming, dropping and the database's size, through the manager the project manager makes.
 	/// </summary>
+	[Collection("ProjectManager")]
 	public class ProjectDatabaseTests
 	{
 		[Fact]
