@@ -337,6 +337,12 @@ namespace SqlServer
 					var delete = new List<Token> { new Token(TokenKind.Word, "DELETE"), new Token(TokenKind.Word, "FROM") };
 					delete.AddRange(tokens.Skip(2));
 					NonQuery(delete, scope);
+					// TRUNCATE starts the table's IDENTITY again at its seed
+					int at = 2;
+					List<string> table = NameAt(tokens, ref at);
+					string schema = SchemaOf(DatabaseOf(table));
+					if (Query(DatabaseOf(table), "SELECT COUNT(*) FROM sqlite_master WHERE name = 'sqlite_sequence'")[0][0] is long n && n > 0)
+						Execute("DELETE FROM " + (schema == null ? "" : TSql.Quote(schema) + ".") + "sqlite_sequence WHERE name = @p0 COLLATE NOCASE", table[table.Count - 1]);
 					Done(scope, 0, 0, false);
 					return;
 				}
