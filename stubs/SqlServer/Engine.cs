@@ -15,10 +15,13 @@ namespace SqlServer
 	{
 		public Dictionary<string, object> Values = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
 		public Dictionary<string, SqlColumn> Types = new Dictionary<string, SqlColumn>(StringComparer.OrdinalIgnoreCase);
+		/// <summary>Table variables, kept as temporary tables named "#@t".</summary>
+		public HashSet<string> Tables = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		public bool InProcedure;
 		public bool Returned, Broken, Continued;
 		public int ReturnValue;
 		public TSqlException CaughtError;
+		public int TryDepth;
 	}
 
 	public partial class Engine : IDisposable
@@ -32,6 +35,10 @@ namespace SqlServer
 		private bool inTransaction;
 		private long transactionId;
 		private bool noCount;
+		/// <summary>SET FMTONLY ON: queries answer their columns only, nothing is changed.</summary>
+		private bool formatOnly;
+		/// <summary>SET XACT_ABORT ON: every error ends the batch.</summary>
+		private bool abortOnError;
 		private long rowCount;
 		private TdsWriter writer;
 
@@ -50,9 +57,10 @@ namespace SqlServer
 
 		private static SqliteConnection OpenFile(string file)
 		{
-			var sqlite = new SqliteConnection("Data Source=" + file + ";Version=3;BinaryGUID=False");
+			// a statement waits up to 5 s for another session's lock; the one that waited longest in a deadlock gives up (1205)
+			var sqlite = new SqliteConnection("Data Source=" + file + ";Version=3;BinaryGUID=False;Default Timeout=5");
 			sqlite.Open();
-			using (var pragma = new SqliteCommand("PRAGMA busy_timeout = 10000; PRAGMA foreign_keys = ON;", sqlite))
+			using (var pragma = new SqliteCommand("PRAGMA foreign_keys = ON;", sqlite))
 				pragma.ExecuteNonQuery();
 			return sqlite;
 		}
@@ -72,6 +80,8 @@ namespace SqlServer
 				Run("ROLLBACK");
 			inTransaction = false;
 			noCount = false;
+			formatOnly = false;
+			abortOnError = false;
 			if (!string.Equals(database, Database, StringComparison.OrdinalIgnoreCase))
 				Open(database);
 		}
@@ -90,12 +100,10 @@ namespace SqlServer
 
 		// ---- entry points ----
 
-		public void ExecuteBatch(string text, Dictionary<string, object> parameters, TdsWriter writer, bool inProcedure)
+		public void ExecuteBatch(string text, TdsWriter writer)
 		{
 			this.writer = writer;
-			var scope = new Scope { InProcedure = inProcedure };
-			foreach (var pair in parameters)
-				scope.Values[pair.Key] = pair.Value;
+			var scope = new Scope();
 			try
 			{
 				Guarded(() => RunAll(TSql.Parse(TSql.Tokenize(text)), scope));
@@ -152,29 +160,29 @@ namespace SqlServer
 
 		private void Rpc(string procedure, List<RpcParameter> parameters, Scope scope)
 		{
-				if (string.Equals(procedure, "sp_executesql", StringComparison.OrdinalIgnoreCase))
+			if (string.Equals(procedure, "sp_executesql", StringComparison.OrdinalIgnoreCase))
+			{
+				string text = Convert.ToString(parameters[0].Value);
+				if (parameters.Count > 1)
+					DeclareParameters(Convert.ToString(parameters[1].Value), scope);
+				foreach (RpcParameter parameter in parameters.Skip(2))
 				{
-					string text = Convert.ToString(parameters[0].Value);
-					if (parameters.Count > 1)
-						DeclareParameters(Convert.ToString(parameters[1].Value), scope);
-					foreach (RpcParameter parameter in parameters.Skip(2))
-					{
-						scope.Values[parameter.Name] = parameter.Value;
-						if (!scope.Types.ContainsKey(parameter.Name))
-							scope.Types[parameter.Name] = parameter.Type;
-					}
-					RunAll(TSql.Parse(TSql.Tokenize(text)), scope);
-					foreach (RpcParameter parameter in parameters.Skip(2).Where(p => p.Output))
-						writer.ReturnValue(0, parameter.Name, parameter.Type, scope.Values[parameter.Name]);
+					scope.Values[parameter.Name] = parameter.Value;
+					if (!scope.Types.ContainsKey(parameter.Name))
+						scope.Types[parameter.Name] = parameter.Type;
 				}
-				else
-				{
-					var arguments = parameters.Select(p => new KeyValuePair<string, object>(p.Name, p.Value)).ToList();
-					Scope inner = CallProcedure(TSql.Tokenize(procedure), arguments, scope);
-					foreach (RpcParameter parameter in parameters.Where(p => p.Output && inner.Values.ContainsKey(p.Name)))
-						writer.ReturnValue(0, parameter.Name, parameter.Type, inner.Values[parameter.Name]);
-					scope.ReturnValue = inner.ReturnValue;
-				}
+				RunAll(TSql.Parse(TSql.Tokenize(text)), scope);
+				foreach (RpcParameter parameter in parameters.Skip(2).Where(p => p.Output))
+					writer.ReturnValue(0, parameter.Name, parameter.Type, scope.Values[parameter.Name]);
+			}
+			else
+			{
+				var arguments = parameters.Select(p => new KeyValuePair<string, object>(p.Name, p.Value)).ToList();
+				Scope inner = CallProcedure(TSql.Tokenize(procedure), arguments, scope);
+				foreach (RpcParameter parameter in parameters.Where(p => p.Output && inner.Values.ContainsKey(p.Name)))
+					writer.ReturnValue(0, parameter.Name, parameter.Type, inner.Values[parameter.Name]);
+				scope.ReturnValue = inner.ReturnValue;
+			}
 		}
 
 		/// <summary>"@a int, @b nvarchar(50) OUTPUT": declares each with its type, keeping a value given.</summary>
@@ -230,7 +238,15 @@ namespace SqlServer
 			{
 				if (scope.Returned || scope.Broken || scope.Continued)
 					return;
-				RunStatement(statement, scope);
+				try
+				{
+					RunStatement(statement, scope);
+				}
+				catch (TSqlException e) when (e.StatementOnly && scope.TryDepth == 0 && !abortOnError)
+				{
+					WriteError(e);
+					writer.Done(0x03, 0, 0, scope.InProcedure ? TdsWriter.DoneInProcToken : TdsWriter.DoneToken);
+				}
 			}
 		}
 
@@ -260,14 +276,18 @@ namespace SqlServer
 				case "TRY":
 					try
 					{
+						scope.TryDepth++;
 						RunAll(statement.Body, scope);
 					}
 					catch (TSqlException e)
 					{
+						scope.TryDepth--;
 						scope.CaughtError = e;
 						if (statement.Else != null)
 							RunStatement(statement.Else, scope);
+						return;
 					}
+					scope.TryDepth--;
 					return;
 			}
 			try
@@ -307,7 +327,8 @@ namespace SqlServer
 						modify.Insert(1, new Token(TokenKind.Word, "INTO"));
 					if (statement.Kind == "DELETE" && !modify[1].Is("FROM"))
 						modify.Insert(1, new Token(TokenKind.Word, "FROM"));
-					long count = NonQuery(modify, scope);
+					int output = TopLevelIndex(modify, "OUTPUT");
+					long count = formatOnly ? 0 : output > 0 ? Output(modify, output, scope) : NonQuery(modify, scope);
 					Done(scope, statement.Kind == "INSERT" ? 0xC3 : statement.Kind == "DELETE" ? 0xC4 : 0xC5, count, true);
 					return;
 				}
@@ -316,6 +337,12 @@ namespace SqlServer
 					var delete = new List<Token> { new Token(TokenKind.Word, "DELETE"), new Token(TokenKind.Word, "FROM") };
 					delete.AddRange(tokens.Skip(2));
 					NonQuery(delete, scope);
+					// TRUNCATE starts the table's IDENTITY again at its seed
+					int at = 2;
+					List<string> table = NameAt(tokens, ref at);
+					string schema = SchemaOf(DatabaseOf(table));
+					if (Query(DatabaseOf(table), "SELECT COUNT(*) FROM sqlite_master WHERE name = 'sqlite_sequence'")[0][0] is long n && n > 0)
+						Execute("DELETE FROM " + (schema == null ? "" : TSql.Quote(schema) + ".") + "sqlite_sequence WHERE name = @p0 COLLATE NOCASE", table[table.Count - 1]);
 					Done(scope, 0, 0, false);
 					return;
 				}
@@ -377,7 +404,7 @@ namespace SqlServer
 					string message = TdsWriter.Text(Evaluate(arguments[0], scope));
 					byte severity = arguments.Count > 1 ? Convert.ToByte(Evaluate(arguments[1], scope)) : (byte)16;
 					if (severity > 10)
-						throw new TSqlException(50000, message, severity);
+						throw new TSqlException(50000, message, severity) { StatementOnly = true };
 					writer.Info(50000, severity, 1, message);
 					return;
 				}
@@ -419,6 +446,17 @@ namespace SqlServer
 
 		private void Declare(List<Token> tokens, Scope scope)
 		{
+			if (tokens.Count > 3 && tokens[1].Kind == TokenKind.Variable && tokens[tokens[2].Is("AS") ? 3 : 2].Is("TABLE"))
+			{
+				// DECLARE @t TABLE (...): a temporary table of this session under the variable's name
+				int open = tokens.FindIndex(t => t.IsSymbol("("));
+				var create = new List<Token> { new Token(TokenKind.Word, "CREATE"), new Token(TokenKind.Word, "TABLE"), new Token(TokenKind.Word, "#" + tokens[1].Value) };
+				create.AddRange(tokens.Skip(open));
+				Run("DROP TABLE IF EXISTS temp." + TSql.Quote("#" + tokens[1].Value));
+				CreateTable(create, 2, scope);
+				scope.Tables.Add(tokens[1].Value);
+				return;
+			}
 			foreach (List<Token> part in TSql.SplitCommas(tokens, 1, tokens.Count))
 			{
 				if (part.Count == 0 || part[0].Kind != TokenKind.Variable)
@@ -448,6 +486,10 @@ namespace SqlServer
 			}
 			if (tokens.Count > 2 && tokens[1].Is("NOCOUNT"))
 				noCount = tokens[2].Is("ON");
+			if (tokens.Count > 2 && tokens[1].Is("FMTONLY"))
+				formatOnly = tokens[2].Is("ON");
+			if (tokens.Count > 2 && tokens[1].Is("XACT_ABORT"))
+				abortOnError = tokens[2].Is("ON");
 			// other SET options (ANSI_NULLS, QUOTED_IDENTIFIER, XACT_ABORT, ...) keep this server's behaviour
 		}
 
@@ -471,6 +513,92 @@ namespace SqlServer
 			Translation translation = Translate(tokens, scope);
 			using (SqliteCommand command = Command(translation, scope))
 				return command.ExecuteNonQuery();
+		}
+
+		private static int TopLevelIndex(List<Token> tokens, string word)
+		{
+			int depth = 0;
+			for (int i = 0; i < tokens.Count; i++)
+			{
+				if (tokens[i].IsSymbol("(")) depth++;
+				if (tokens[i].IsSymbol(")")) depth--;
+				if (depth == 0 && tokens[i].Is(word)) return i;
+			}
+			return -1;
+		}
+
+		/// <summary>
+		/// INSERT/UPDATE/DELETE ... OUTPUT inserted.x, deleted.y [INTO target [(columns)]]: the rows the statement
+		/// changed (SQLite's RETURNING), sent as a result or inserted into the target.
+		/// </summary>
+		private long Output(List<Token> tokens, int output, Scope scope)
+		{
+			int end = output + 1, depth = 0, into = -1;
+			for (; end < tokens.Count; end++)
+			{
+				if (tokens[end].IsSymbol("(")) depth++;
+				if (tokens[end].IsSymbol(")")) depth--;
+				if (depth != 0) continue;
+				if (tokens[end].Is("INTO") && into < 0) into = end;
+				else if (tokens[end].Is("VALUES") || tokens[end].Is("SELECT") || tokens[end].Is("DEFAULT") || tokens[end].Is("WHERE") || tokens[end].Is("FROM")) break;
+			}
+			var expressions = tokens.GetRange(output + 1, (into > 0 ? into : end) - output - 1);
+			for (int k = expressions.Count - 2; k >= 0; k--)
+				if ((expressions[k].Is("inserted") || expressions[k].Is("deleted")) && expressions[k + 1].IsSymbol("."))
+					expressions.RemoveRange(k, 2);
+			var statement = tokens.Take(output).Concat(tokens.Skip(end)).ToList();
+			statement.Add(new Token(TokenKind.Word, "RETURNING"));
+			statement.AddRange(expressions);
+			var rows = new List<object[]>();
+			var columns = new List<SqlColumn>();
+			Translation translation = Translate(statement, scope);
+			using (SqliteCommand command = Command(translation, scope))
+			using (SqliteDataReader reader = command.ExecuteReader())
+			{
+				while (reader.Read())
+				{
+					var row = new object[reader.FieldCount];
+					for (int i = 0; i < row.Length; i++)
+						row[i] = Value(reader, i);
+					rows.Add(row);
+				}
+				for (int i = 0; i < reader.FieldCount; i++)
+				{
+					string declared = null;
+					try { declared = reader.GetDataTypeName(i); } catch (Exception) { }
+					columns.Add(ColumnTypes.ForResult(reader.GetName(i), declared, null, rows.Select(r => r[i])));
+				}
+			}
+			if (into > 0)
+			{
+				var target = tokens.GetRange(into + 1, end - into - 1);
+				foreach (object[] row in rows)
+				{
+					var insert = new List<Token> { new Token(TokenKind.Word, "INSERT"), new Token(TokenKind.Word, "INTO") };
+					insert.AddRange(target);
+					insert.Add(new Token(TokenKind.Word, "VALUES"));
+					insert.Add(new Token(TokenKind.Symbol, "("));
+					var inner = new Scope { Tables = scope.Tables };
+					for (int i = 0; i < row.Length; i++)
+					{
+						if (i > 0) insert.Add(new Token(TokenKind.Symbol, ","));
+						insert.Add(new Token(TokenKind.Variable, "@output" + i));
+						inner.Values["@output" + i] = row[i] is DBNull ? null : row[i];
+					}
+					insert.Add(new Token(TokenKind.Symbol, ")"));
+					NonQuery(insert, inner);
+				}
+			}
+			else
+			{
+				foreach (object[] row in rows)
+					for (int i = 0; i < row.Length; i++)
+						row[i] = ColumnTypes.Convert(columns[i], row[i]);
+				writer.Columns(columns);
+				foreach (object[] row in rows)
+					writer.Row(row);
+			}
+			return rows.Count;
 		}
 
 		/// <summary>The value of an expression (the first column of its first row).</summary>
@@ -531,7 +659,7 @@ namespace SqlServer
 					return;
 				}
 				var rows = new List<object[]>();
-				while (reader.Read())
+				while (!formatOnly && reader.Read())
 				{
 					var row = new object[count];
 					for (int i = 0; i < count; i++)
@@ -556,6 +684,9 @@ namespace SqlServer
 					string name = translation.ColumnNames != null && translation.ColumnNames.Count == count && translation.ColumnNames[i] != null ? translation.ColumnNames[i] : reader.GetName(i);
 					columns.Add(ColumnTypes.ForResult(name, declared, hint, rows.Select(r => r[i])));
 				}
+				foreach (object[] row in rows)
+					for (int i = 0; i < count; i++)
+						row[i] = ColumnTypes.Convert(columns[i], row[i]);
 				writer.Columns(columns);
 				foreach (object[] row in rows)
 					writer.Row(row);
@@ -701,7 +832,10 @@ namespace SqlServer
 					{
 						var row = new object[reader.FieldCount];
 						for (int i = 0; i < row.Length; i++)
-							row[i] = Value(reader, i);
+						{
+							object value = Value(reader, i);
+							row[i] = value is DBNull ? null : value;
+						}
 						rows.Add(row);
 					}
 				return rows;

@@ -40,6 +40,7 @@ namespace SqlServer
 			if (tokens.Count > 0 && tokens[0].Is("SELECT"))
 				translation.ColumnTypes = SelectTypes(tokens, scope, translation);
 			var sql = new StringBuilder();
+			HashSet<string> textColumns = null;
 			for (int i = 0; i < tokens.Count; i++)
 			{
 				Token token = tokens[i];
@@ -56,11 +57,11 @@ namespace SqlServer
 						text = token.Value;
 						break;
 					case TokenKind.Variable:
-						text = Variable(token.Value, translation);
+						text = scope.Tables.Contains(token.Value) ? "temp." + TSql.Quote("#" + token.Value) : Variable(token.Value, translation);
 						break;
 					case TokenKind.Symbol:
 						text = token.Value == "!<" ? ">=" : token.Value == "!>" ? "<=" : token.Value;
-						if (token.Value == "+" && (Stringish(tokens, i - 1, scope) || Stringish(tokens, i + 1, scope)))
+						if (token.Value == "+" && (Stringish(tokens, i - 1, scope, ref textColumns) || Stringish(tokens, i + 1, scope, ref textColumns)))
 							text = "||";
 						break;
 					default:
@@ -75,7 +76,11 @@ namespace SqlServer
 			return translation;
 		}
 
-		private static bool Stringish(List<Token> tokens, int i, Scope scope)
+		private static readonly HashSet<string> StringFunctions = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+			{ "LEFT", "RIGHT", "SUBSTRING", "UPPER", "LOWER", "LTRIM", "RTRIM", "REPLACE", "REPLICATE", "SPACE", "CHAR", "NCHAR", "STR", "DB_NAME", "USER_NAME", "NEWID" };
+
+		/// <summary>Whether the operand next to a + is a string, so that + joins text as in T-SQL: a literal, a text variable, a text column of the statement's tables, a string function or a CAST to text.</summary>
+		private bool Stringish(List<Token> tokens, int i, Scope scope, ref HashSet<string> textColumns)
 		{
 			if (i < 0 || i >= tokens.Count)
 				return false;
@@ -86,7 +91,58 @@ namespace SqlServer
 				return type.Type == "nvarchar";
 			if (token.Kind == TokenKind.Variable && scope.Values.TryGetValue(token.Value, out object value))
 				return value is string;
+			if (token.Kind == TokenKind.Word && i + 1 < tokens.Count && tokens[i + 1].IsSymbol("("))
+				return StringFunctions.Contains(token.Value);
+			if (token.IsSymbol(")"))
+			{
+				int depth = 0, open = i;
+				for (; open >= 0; open--)
+				{
+					if (tokens[open].IsSymbol(")")) depth++;
+					if (tokens[open].IsSymbol("(") && --depth == 0) break;
+				}
+				if (open < 1)
+					return false;
+				if (tokens[open - 1].Is("CAST"))
+				{
+					int alias = tokens.FindLastIndex(i, i - open, t => t.Is("AS"));
+					return alias > 0 && ColumnTypes.IsText(tokens[alias + 1].Value) && tokens[alias + 1].Value.IndexOf("unique", StringComparison.OrdinalIgnoreCase) < 0;
+				}
+				return tokens[open - 1].Kind == TokenKind.Word && StringFunctions.Contains(tokens[open - 1].Value);
+			}
+			if (token.IsName && !(i + 1 < tokens.Count && tokens[i + 1].IsSymbol(".")))
+			{
+				if (textColumns == null)
+					textColumns = TextColumns(tokens);
+				return textColumns.Contains(token.Value);
+			}
 			return false;
+		}
+
+		/// <summary>The text columns of the tables the statement reads or writes (after FROM, JOIN, UPDATE, INTO).</summary>
+		private HashSet<string> TextColumns(List<Token> tokens)
+		{
+			var columns = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+			for (int i = 0; i + 1 < tokens.Count; i++)
+			{
+				if (!(tokens[i].Is("FROM") || tokens[i].Is("JOIN") || tokens[i].Is("UPDATE") || tokens[i].Is("INTO")) || !tokens[i + 1].IsName)
+					continue;
+				int at = i + 1;
+				List<string> parts = NameAt(tokens, ref at);
+				string database = DatabaseOf(parts);
+				if (database != null && !databases.Exists(database))
+					continue;
+				try
+				{
+					foreach (object[] column in Query(database, "PRAGMA table_info(" + TSql.Quote(parts[parts.Count - 1]) + ")"))
+						if (ColumnTypes.IsText(column[2] as string) && ((string)column[2]).IndexOf("unique", StringComparison.OrdinalIgnoreCase) < 0)
+							columns.Add((string)column[1]);
+				}
+				catch (Mono.Data.Sqlite.SqliteException)
+				{
+				}
+			}
+			return columns;
 		}
 
 		private string Variable(string name, Translation translation)
@@ -108,6 +164,7 @@ namespace SqlServer
 				case "VERSION": return TSql.Literal("Microsoft SQL Server 2012 - 11.0.2100.60 (stand-in over SQLite)");
 				case "FETCH_STATUS": return "-1";
 				case "LANGUAGE": return "'us_english'";
+				case "SERVICENAME": return "'MSSQLSERVER'";
 				default: return "NULL";
 			}
 		}
@@ -138,6 +195,16 @@ namespace SqlServer
 					tokens.RemoveRange(i, TSql.Closing(tokens, i + 1) - i + 1);
 					i--;
 				}
+				else if (token.Is("OFFSET") && i + 2 < tokens.Count && (tokens[i + 2].Is("ROWS") || tokens[i + 2].Is("ROW")))
+				{
+					// OFFSET n ROWS [FETCH NEXT m ROWS ONLY] -> LIMIT m OFFSET n
+					Token offset = tokens[i + 1];
+					Token fetch = i + 6 < tokens.Count && tokens[i + 3].Is("FETCH") ? tokens[i + 5] : new Token(TokenKind.Number, "-1");
+					int end = fetch.Value == "-1" ? i + 3 : i + 8;
+					tokens.RemoveRange(i, Math.Min(end, tokens.Count) - i);
+					tokens.InsertRange(i, new[] { new Token(TokenKind.Word, "LIMIT"), fetch, new Token(TokenKind.Word, "OFFSET"), offset });
+					i += 3;
+				}
 				else if (token.IsSymbol("(") && i + 2 < tokens.Count && tokens[i + 1].Is("MAX") && tokens[i + 2].IsSymbol(")"))
 					tokens[i + 1] = new Token(TokenKind.Number, "-1");
 				else if (token.Is("SELECT"))
@@ -159,34 +226,48 @@ namespace SqlServer
 						if (end < tokens.Count && tokens[end].Is("PERCENT")) end++;
 						if (end + 1 < tokens.Count && tokens[end].Is("WITH") && tokens[end + 1].Is("TIES")) end += 2;
 						tokens.RemoveRange(at, end - at);
-						int depth = 0, stop = tokens.Count;
+						int nesting = 0, stop = tokens.Count;
 						for (int j = at; j < tokens.Count; j++)
 						{
-							if (tokens[j].IsSymbol("(")) depth++;
-							if (tokens[j].IsSymbol(")") && --depth < 0) { stop = j; break; }
-							if (depth == 0 && (tokens[j].Is("UNION") || tokens[j].IsSymbol(";"))) { stop = j; break; }
+							if (tokens[j].IsSymbol("(")) nesting++;
+							if (tokens[j].IsSymbol(")") && --nesting < 0) { stop = j; break; }
+							if (nesting == 0 && (tokens[j].Is("UNION") || tokens[j].IsSymbol(";"))) { stop = j; break; }
 						}
 						tokens.Insert(stop, new Token(TokenKind.Word, "LIMIT"));
 						tokens.InsertRange(stop + 1, limit);
 					}
-					if (i == 0)
+					// SELECT @a = x (the outer SELECT: the value goes to the variable), SELECT Name = x (x AS Name)
+					int depth = 0;
+					for (int j = at; j < tokens.Count; j++)
 					{
-						// SELECT @a = x, @b = y: the values go to the variables
-						int depth = 0;
-						for (int j = at; j < tokens.Count; j++)
+						if (tokens[j].IsSymbol("(")) depth++;
+						if (tokens[j].IsSymbol(")")) depth--;
+						if (depth < 0) break;
+						if (depth != 0) continue;
+						if (tokens[j].Is("FROM") || tokens[j].Is("WHERE") || tokens[j].Is("ORDER") || tokens[j].Is("GROUP") || tokens[j].Is("UNION") || tokens[j].Is("INTO")) break;
+						bool itemStart = j == at || tokens[j - 1].IsSymbol(",");
+						if (!itemStart || j + 1 >= tokens.Count || !tokens[j + 1].IsSymbol("="))
+							continue;
+						if (i == 0 && tokens[j].Kind == TokenKind.Variable && !tokens[j].Value.StartsWith("@@"))
 						{
-							if (tokens[j].IsSymbol("(")) depth++;
-							if (tokens[j].IsSymbol(")")) depth--;
-							if (depth != 0) continue;
-							if (tokens[j].Is("FROM") || tokens[j].Is("WHERE") || tokens[j].Is("ORDER") || tokens[j].Is("GROUP")) break;
-							bool itemStart = j == at || tokens[j - 1].IsSymbol(",");
-							if (itemStart && tokens[j].Kind == TokenKind.Variable && !tokens[j].Value.StartsWith("@@") && j + 1 < tokens.Count && tokens[j + 1].IsSymbol("="))
+							translation.Assigned.Add(tokens[j].Value);
+							if (!scope.Values.ContainsKey(tokens[j].Value))
+								throw new TSqlException(137, "Must declare the scalar variable \"" + tokens[j].Value + "\".", 15);
+							tokens.RemoveRange(j, 2);
+						}
+						else if (tokens[j].IsName && !tokens[j].Is("CASE"))
+						{
+							Token alias = tokens[j];
+							tokens.RemoveRange(j, 2);
+							int end = j, level = 0;
+							for (; end < tokens.Count; end++)
 							{
-								translation.Assigned.Add(tokens[j].Value);
-								if (!scope.Values.ContainsKey(tokens[j].Value))
-									throw new TSqlException(137, "Must declare the scalar variable \"" + tokens[j].Value + "\".", 15);
-								tokens.RemoveRange(j, 2);
+								if (tokens[end].IsSymbol("(")) level++;
+								if (tokens[end].IsSymbol(")") && --level < 0) break;
+								if (level == 0 && (tokens[end].IsSymbol(",") || tokens[end].Is("FROM") || tokens[end].Is("WHERE") || tokens[end].Is("ORDER") || tokens[end].Is("GROUP") || tokens[end].Is("UNION") || tokens[end].Is("INTO"))) break;
 							}
+							tokens.Insert(end, new Token(TokenKind.Word, "AS"));
+							tokens.Insert(end + 1, new Token(TokenKind.Quoted, alias.Value));
 						}
 					}
 				}
@@ -447,7 +528,11 @@ namespace SqlServer
 					if (first.Value.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase))
 						return new SqlColumn(null, "numeric") { Precision = 38 };
 					if (first.Value.StartsWith("@@"))
-						return new SqlColumn(null, "int");
+					{
+						string name = first.Value.Substring(2).ToUpperInvariant();
+						return name == "SERVERNAME" || name == "SERVICENAME" || name == "LANGUAGE" ? new SqlColumn(null, "nvarchar", 128)
+							: name == "VERSION" ? new SqlColumn(null, "nvarchar", 300) : new SqlColumn(null, "int");
+					}
 					return scope.Types.TryGetValue(first.Value, out SqlColumn declared) ? declared : null;
 				}
 				if (first.Kind == TokenKind.String)
@@ -459,6 +544,23 @@ namespace SqlServer
 				if (first.Is("CURRENT_TIMESTAMP"))
 					return new SqlColumn(null, "datetime");
 				return null;
+			}
+			if (first.Is("CASE") && expression[expression.Count - 1].Is("END"))
+			{
+				// the type of the first THEN branch
+				int then = TopLevel(expression.Skip(1).ToList(), "THEN") + 1;
+				if (then <= 0)
+					return null;
+				var branch = new List<Token>();
+				int depth = 0;
+				for (int k = then + 1; k < expression.Count - 1; k++)
+				{
+					if (expression[k].IsSymbol("(")) depth++;
+					if (expression[k].IsSymbol(")")) depth--;
+					if (depth == 0 && (expression[k].Is("WHEN") || expression[k].Is("ELSE") || expression[k].Is("CASE"))) break;
+					branch.Add(expression[k]);
+				}
+				return ExpressionType(branch, scope);
 			}
 			if (first.Kind != TokenKind.Word || !expression[1].IsSymbol("(") || TSql.Closing(expression, 1) != expression.Count - 1)
 				return null;
@@ -478,6 +580,10 @@ namespace SqlServer
 				case "ISNUMERIC":
 				case "ERROR_NUMBER":
 					return new SqlColumn(null, "int");
+				case "MIN":
+				case "MAX":
+					// the column's type is not told for an aggregate: a date kept by this server is known by its form
+					return new SqlColumn(null, ColumnTypes.SameAsValues);
 				case "COUNT_BIG":
 					return new SqlColumn(null, "bigint");
 				case "SCOPE_IDENTITY":

@@ -12,6 +12,10 @@ namespace Enterprise.Tests
 	{
 		private readonly Process process;
 
+		/// <summary>The SQL login that connection strings and settings name (the stand-in takes any).</summary>
+		public const string User = "sa";
+		public const string Password = "StandIn-1";
+
 		public int Port { get; }
 		public string Folder { get; }
 
@@ -43,6 +47,8 @@ namespace Enterprise.Tests
 				throw new InvalidOperationException("The SQL Server stand-in did not start: " + line);
 			}
 			string port = line.Substring(at + 10).Split(',')[0];
+			// what the server prints later (errors of its own) is read away, so that it never waits on a full pipe
+			new System.Threading.Thread(() => { while (process.StandardOutput.ReadLine() != null) { } }) { IsBackground = true }.Start();
 			return new SqlServerStandIn(process, int.Parse(port), folder);
 		}
 
@@ -51,7 +57,7 @@ namespace Enterprise.Tests
 
 		public string ConnectionString(string database = "master")
 		{
-			return "Data Source=" + DataSource + ";Initial Catalog=" + database + ";User ID=sa;Password=StandIn-1;Pooling=false";
+			return "Data Source=" + DataSource + ";Initial Catalog=" + database + ";User ID=" + User + ";Password=" + Password + ";Pooling=false";
 		}
 
 		public void Dispose()
@@ -66,6 +72,13 @@ namespace Enterprise.Tests
 			{
 			}
 			process.Dispose();
+			try
+			{
+				Directory.Delete(Folder, true);
+			}
+			catch (IOException)
+			{
+			}
 		}
 	}
 }
