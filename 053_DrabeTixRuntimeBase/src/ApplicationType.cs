@@ -17,6 +17,14 @@ namespace DrabeTix.Runtime.Base
 		// The names of the validation client: the adhoc applications, and the invoice (VIM) configurations.
 		Adhoc = adhoc,
 		Invoice = vim,
-		ISH_CLOUD = cloud
+		ISH_CLOUD = cloud,
+		// The project models' names: the adhoc applications and the invoice (VIM) configurations;
+		// BC and IES applications, and the release entries the profile import skips, are kinds
+		// no part of this version creates.
+		AdHoc = adhoc,
+		VIM = vim,
+		BC,
+		IES,
+		Release
 	}
 } //namespace 

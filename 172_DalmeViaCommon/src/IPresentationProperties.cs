@@ -76,7 +76,24 @@ namespace DalmeVia.Common
         DownloadTextBox,
         LookupMatrix,
         Generic,
-        Picklist
+        Picklist,
+        // the country strategies' names of another version for the same controls
+        CheckBoxControl = CheckBox,
+        ComboBoxControl = ComboBox,
+        Combobox = ComboBox,
+        LookupListControl = LookupList,
+        LookupTextControl = LookupList,
+        LookupListWithExampleInFull = LookupList,
+        Lookup = LookupList,
+        TableLookup = LookupList,
+        ComboboxFromTable = LookupList,
+        FixedList = ItemSignFlag,
+        Memo = MultiValue,
+        RadioButtonControl = ItemSignFlag,
+        LongValueControl = MultiValue,
+        Chopped = MultiValue,
+        KeywordDropdownList = Dropdown,
+        Stringlist = List
     }
 
 }

@@ -1,38 +1,10 @@
 using System;
 using System.Windows.Forms;
 
-using DrabeTix.ZenratorTable.Gui;
 using DrabeTix.Data.Xml.Norm;
 using DrabeTix.Data.Xml.Schema;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.Domain.Security;
-using DrabeTix.EPosterior.Gui;
-using DrabeTix.EPosterior.Infobox;
-using DrabeTix.EPosterior.OutputChannels;
-using DrabeTix.EPosterior.OutputChannels.Settings;
-using DrabeTix.EPosterior.Shared;
-using DrabeTix.EPosterior.StatusMonitor;
-using DrabeTix.EPosterior.StatusMonitor.Gui;
-using DrabeTix.EPosterior.StatusMonitor.Servers;
-using DrabeTix.Graph;
-using DrabeTix.Ide.Controls;
-using DrabeTix.Ide.DataBrowser;
-using DrabeTix.Ide.Dialogs;
-using DrabeTix.Ide.Res;
-using DrabeTix.Ide.UserControls;
-using DrabeTix.Reports;
 using DrabeTix.Runtime.Base;
-using DrabeTix.Runtime.Link.SapLink;
-using DrabeTix.Runtime.Mapping;
-using DrabeTix.Runtime.Parameter;
-using DrabeTix.Runtime.Project.UI.ImageView;
-using DrabeTix.Runtime.ProjectManagment;
-using DrabeTix.Runtime.Res;
-using DrabeTix.Runtime.SourceManagment;
-using DrabeTix.Runtime.TicketGroups;
-using DrabeTix.Runtime.UI.Base;
-using ExcelEngine;
-using IXRARIX.Base.Misc;
 
 namespace DalmeVia.Common
 {

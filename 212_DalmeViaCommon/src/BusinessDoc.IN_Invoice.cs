@@ -2,28 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using IXRARIX.Base.Misc;
 
-using DrabeTix.Base;
-using DrabeTix.Ide.Dialogs;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.Ide.Base;
 using DrabeTix.Runtime.Base;
 using DrabeTix.Runtime.ScriptingHost;
-using DrabeTix.Runtime.Project.UI;
-using DrabeTix.Runtime.Transport;
 
-using DrabeTix.Runtime.Link.Connectors.SAP.General;
-using DrabeTix.Runtime.Link.Connectors.SAP.Processes.Manual;
 
-using DrabeTix.Graph.Presentation;
-using DrabeTix.Ide.Controls;
-using DrabeTix.Ide.UserControls;
 using DrabeTix.Ide.WizardControl;
-using DrabeTix.Runtime.Res;
-using DrabeTix.Reports;
 using DrabeTix.Runtime.Link;
-using DrabeTix.Runtime.TicketGroups;
 
 namespace DalmeVia.Common
 {

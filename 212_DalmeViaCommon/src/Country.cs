@@ -104,6 +104,76 @@ namespace DalmeVia.Common
             return doc.DocumentElement;
         }
 
+        /// <summary>
+        /// A field's visibility that a country sets, as a FieldVisibility/Field element of its node
+        /// in Country.xml holds it (attributes Name and Visible).
+        /// </summary>
+        public class Visibility
+        {
+            public string Name;
+            public bool visibility;
+        }
+
+        /// <summary>
+        /// A field's display name that a country sets, as a FieldSettings/Field element of its node in
+        /// Country.xml holds it (attributes type, Name, Sub and Display).
+        /// </summary>
+        public class FieldSettings
+        {
+            public string type;
+            public string Name;
+            public string Sub;
+            public string Display;
+        }
+
+        /// <summary>
+        /// The field visibilities of the countries of the cultures (a space-separated list), in
+        /// their order; none for a culture Country.xml does not hold.
+        /// </summary>
+        public static List<Visibility> GetFieldVisbility(string cultures)
+        {
+            List<Visibility> list = new List<Visibility>();
+            foreach (XmlElement field in FieldElements(cultures, "FieldVisibility"))
+            {
+                list.Add(new Visibility { Name = field.GetAttribute("Name"), visibility = field.GetAttribute("Visible") != "false" });
+            }
+            return list;
+        }
+
+        /// <summary>
+        /// The field display names of the countries of the cultures (a space-separated list).
+        /// </summary>
+        public static List<FieldSettings> GetFieldSettings(string cultures)
+        {
+            List<FieldSettings> list = new List<FieldSettings>();
+            foreach (XmlElement field in FieldElements(cultures, "FieldSettings"))
+            {
+                list.Add(new FieldSettings { type = field.GetAttribute("type"), Name = field.GetAttribute("Name"), Sub = field.GetAttribute("Sub"), Display = field.GetAttribute("Display") });
+            }
+            return list;
+        }
+
+        private static IEnumerable<XmlElement> FieldElements(string cultures, string kind)
+        {
+            foreach (string culture in (cultures ?? string.Empty).Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                XmlNode node = GetCountryNode(culture);
+                if (node == null)
+                {
+                    continue;
+                }
+                foreach (XmlElement field in node.SelectNodes(kind + "/Field"))
+                {
+                    yield return field;
+                }
+            }
+        }
+
+        public static Country GetCountry(XmlNode node)
+        {
+            return CreateCountry(node);
+        }
+
         public static Country CreateCountry(XmlNode node)
         {
             return (Country)new XmlSerializer(typeof(Country)).Deserialize(new XmlNodeReader(node));

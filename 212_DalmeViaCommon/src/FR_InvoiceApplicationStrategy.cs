@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.FR.Invoice;
 
 namespace DalmeVia.Common
 {

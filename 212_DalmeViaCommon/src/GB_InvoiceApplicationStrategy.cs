@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.GB.Invoice;
 
 namespace DalmeVia.Common
 {

@@ -2,7 +2,6 @@ using System;
 using DrabeTix.Diagnostics;
 using DrabeTix.Runtime.Configuration;
 using DrabeTix.Runtime;
-using ies;
 
 namespace DalmeVia.Common
 {

@@ -3,7 +3,6 @@ using DalmeVia.Common.Properties;
 using System.Security.Cryptography;
 using DrabeTix.Runtime.Design.Guidance;
 using DrabeTix.Runtime;
-using DrabeTix.Data.XmlSharp;
 
 namespace DalmeVia.Common
 {

@@ -1,4 +1,3 @@
-using DalmeVia.Common.InvoiceStrategies.JP.Invoice;
 
 namespace DalmeVia.Common
 {

@@ -1,12 +1,8 @@
 using System;
-using Base;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using CW;
 using DrabeTix.Diagnostics;
-using DrabeTix.Runtime.UserInterface;
-using Functions;
 
 namespace DalmeVia.Common
 {

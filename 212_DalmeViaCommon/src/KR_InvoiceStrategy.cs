@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DalmeVia.Common;
-using DalmeVia.Ide;
 
 
 namespace DalmeVia.Common
@@ -28,20 +27,20 @@ namespace DalmeVia.Common
         /// Builds every header, address, tax, item and lookup field for the channel; adding a field
         /// means choosing a free order number that fits the intended position.
         /// </summary>
-        public override void createInvoiceFields(DalmeVia.Runtime.Organization.OutputChannel channel)
+        public override void createInvoiceFields(DalmeVia.Common.OutputChannel channel)
         {
             // Set for the whole field build and cleared again at the end, so each AddField call in
             // between runs with it set to true.
             installpredefinedfields = true;
             // The cast fails with InvalidCastException if the channel's data source is not
             // editable; every field below is created through this data source.
-            DrabeTix.Art.Repository.IEditableDataSource es = (DrabeTix.Art.Repository.IEditableDataSource)channel.DataSource;
-            DalmeVia.Runtime.Organization.OutputField channelf;
+            IEditableDataSource es = (IEditableDataSource)channel.DataSource;
+            DalmeVia.Common.OutputField channelf;
 
             // The trailing number orders the fields; header fields step by 10, leaving room for
             // inserts such as 201 and 251-258.
             channelf = AddField(channel, es, "InvoiceCategory", "InvoiceCategory", "ART", false, false, 4);
-            channelf.PresentationProperties.ControlType = DalmeVia.Runtime.Organization.ControlType.Combobox;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.Combobox;
             // Keys are English category names, values are the Korean texts shown in the combo box;
             // duplicate keys would throw in Add.
             Dictionary<string, string> InvoiceCategoryDic = new Dictionary<string, string>();
@@ -51,13 +50,13 @@ namespace DalmeVia.Common
             // in the list.
             foreach (string key in InvoiceCategoryDic.Keys)
             {
-                channelf.PresentationProperties.ComboBoxSettings.List.Add(new DalmeVia.Runtime.Organization.ComboBoxItem(InvoiceCategoryDic[key]));
+                channelf.PresentationProperties.ComboBoxSettings.List.Add(new DalmeVia.Common.ComboBoxItem(InvoiceCategoryDic[key]));
             }
 
             // Vendor number is a lookup into the vendors table keyed by VENDORID; the display
             // format shows company, street, and ZIP with city on separate lines.
             channelf = AddField(channel, es, "InvoiceVendorNumber", "Vendor Number", "InvoiceVendorNumber", true, true, 10);
-            channelf.PresentationProperties.ControlType = DalmeVia.Runtime.Organization.ControlType.LookupListWithExampleInFull;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.LookupListWithExampleInFull;
             channelf.PresentationProperties.LookupListSettings.Table = VendorsTableName;
             channelf.PresentationProperties.LookupListSettings.Column = "VENDORID";
             channelf.PresentationProperties.LookupListSettings.DisplayFormat = "<COMPANY>\n<STREET>\n<ZIP> <CITYNAME>";
@@ -76,7 +75,7 @@ namespace DalmeVia.Common
             // Company code is a lookup into the recipients table keyed by COMPANYCODE, using the
             // same three-line display format as the vendor lookup.
             channelf = AddField(channel, es, "CompanyCode", "Company Code", "CompanyCode", true, true, 100);
-            channelf.PresentationProperties.ControlType = DalmeVia.Runtime.Organization.ControlType.LookupListWithExampleInFull;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.LookupListWithExampleInFull;
             channelf.PresentationProperties.LookupListSettings.Table = RecipientsTableName;
             channelf.PresentationProperties.LookupListSettings.Column = "COMPANYCODE";
             channelf.PresentationProperties.LookupListSettings.DisplayFormat = "<COMPANY>\n<STREET>\n<ZIP> <CITYNAME>";
@@ -121,7 +120,7 @@ namespace DalmeVia.Common
 
             // Credit memo is shown as a checkbox rather than a text field.
             channelf = AddField(channel, es, "InvoiceCreditMemo", "Credit Memo", "ART", true, false, 310);
-            channelf.PresentationProperties.ControlType = DalmeVia.Runtime.Organization.ControlType.Checkbox;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.Checkbox;
 
             // The items group sits at order 320; its subfields have their own sequence 10-160,
             // independent of the header orders.
@@ -138,7 +137,7 @@ namespace DalmeVia.Common
 
             // The sign flag uses its own data type and a keyword dropdown instead of free text.
             channelf = AddSubField(channel, es, "ItemSignFlag", "Debit/Credit", "InvoiceItems_ItemSignFlag", "InvoiceItems", false, 100);
-            channelf.PresentationProperties.ControlType = DalmeVia.Runtime.Organization.ControlType.KeywordDropdownList;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.KeywordDropdownList;
 
             AddSubField(channel, es, "ItemDescription", "Item Description", "ART", "InvoiceItems", true, 110);
             // These subfields are created but hidden, each with its own data type name.
@@ -151,13 +150,13 @@ namespace DalmeVia.Common
             // The delivery note and PO lists are string lists; the PO list is the second-to-last
             // flag set true, the delivery note list false.
             channelf = AddField(channel, es, "ListDN", "ListDN", "ListDN", false, false, 340);
-            channelf.PresentationProperties.ControlType = DalmeVia.Runtime.Organization.ControlType.Stringlist;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.Stringlist;
 
             channelf = AddField(channel, es, "ListPO", "ListPO", "ListPO", true, false, 350);
-            channelf.PresentationProperties.ControlType = DalmeVia.Runtime.Organization.ControlType.Stringlist;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.Stringlist;
             
             channelf = AddField(channel, es, "TaxInvoice", "Tax Invoice", "ART", false, false, 360);
-            channelf.PresentationProperties.ControlType = DalmeVia.Runtime.Organization.ControlType.Checkbox;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.Checkbox;
             
             // System is added last but takes order 330, between the items group and the list
             // fields, so its position follows the order number, not the call order.

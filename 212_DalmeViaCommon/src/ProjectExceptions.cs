@@ -42,6 +42,12 @@ namespace DalmeVia.Common
             MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
+        public static void ShowError(string message)
+        {
+            trace.WriteError(message);
+            MessageBox.Show(message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+        }
+
         public static void ShowWarning(string message)
         {
             trace.WriteWarning(message);

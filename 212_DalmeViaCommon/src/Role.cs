@@ -12,6 +12,8 @@ namespace DalmeVia.Common
         // the validation client's roles: the SAP document worker and the publisher of trained projects
         DocWorker,
         Publisher,
-        Administrator = Admin
+        Administrator = Admin,
+        // the project models' name for the publisher, who imports a configuration without setting up its environment
+        Developer = Publisher
     }
 }

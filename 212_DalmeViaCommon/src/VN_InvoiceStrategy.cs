@@ -7,9 +7,7 @@ using DrabeTix.Runtime.ScriptingHost;
 using System.Windows.Forms;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Modules.FileWriter;
-using DrabeTix.Art.Engine;
 using DrabeTix.Art.Repository;
-using DrabeTix.Repository;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
 using DrabeTix.Runtime.HotFolders;
@@ -17,17 +15,8 @@ using DalmeVia.Common;
 using System.Drawing;
 using DrabeTix.Runtime.Design.Common;
 using System.Data.SqlClient;
-using DalmeVia.MultiCompany;
 using System.Security.Cryptography;
-using DalmeVia.WebMethod;
-using DalmeVia.WebMethod.WebServiceSapRfc;
 using System.Security.Policy;
-using DrabeTix.Runtime.Link.Connectors.InMemory;
-using DalmeVia.Common.MultiResource;
-using DalmeVia.Common.Extention;
-using DalmeVia.Common.Shared;
-using static DalmeVia.Common.InvoiceOutputChannel;
-using static DalmeVia.Common.InvoiceDownloadTool;
 
 
 namespace DalmeVia.Common

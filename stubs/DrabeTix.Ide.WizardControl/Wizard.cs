@@ -46,6 +46,9 @@ namespace DrabeTix.Ide.WizardControl
 			public int OldIndex { get { return oldIndex; } }
 			/// <summary>The page to go to; a handler may set it to stay or go elsewhere.</summary>
 			public int NewIndex { get; set; }
+
+			/// <summary>Set by a handler to stay on the current page.</summary>
+			public bool Cancel { get; set; }
 		}
 
 		public class WizardPagesCollection : CollectionBase
@@ -168,6 +171,34 @@ namespace DrabeTix.Ide.WizardControl
 			set { cancelButton.Enabled = value; }
 		}
 
+		/// <summary>The Next button's text; a page switch shows the default text again.</summary>
+		[Browsable(false)]
+		public string NextText
+		{
+			get { return nextButton.Text; }
+			set { nextButton.Text = value; }
+		}
+
+		[Browsable(false)]
+		public string CancelText
+		{
+			get { return cancelButton.Text; }
+			set { cancelButton.Text = value; }
+		}
+
+		/// <summary>Wider buttons, for longer button texts.</summary>
+		[DefaultValue(false)]
+		public bool WideButtonStyle
+		{
+			get { return backButton.Width > 75; }
+			set
+			{
+				foreach (Button button in new Button[] { backButton, nextButton, cancelButton })
+					button.Width = value ? 100 : 75;
+				LayoutButtons();
+			}
+		}
+
 		/// <summary>Goes to the next page, or finishes on the last one.</summary>
 		public void Next()
 		{
@@ -195,7 +226,7 @@ namespace DrabeTix.Ide.WizardControl
 			BeforeSwitchPagesEventArgs before = new BeforeSwitchPagesEventArgs(oldIndex, index);
 			if (BeforeSwitchPages != null)
 				BeforeSwitchPages(this, before);
-			if (before.NewIndex < 0 || before.NewIndex >= pages.Count || before.NewIndex == oldIndex)
+			if (before.Cancel || before.NewIndex < 0 || before.NewIndex >= pages.Count || before.NewIndex == oldIndex)
 				return;
 			ShowPage(before.NewIndex);
 			if (AfterSwitchPages != null)
@@ -272,9 +303,10 @@ namespace DrabeTix.Ide.WizardControl
 		private void LayoutButtons()
 		{
 			int top = Height - ButtonBarHeight + (ButtonBarHeight - 23) / 2;
-			cancelButton.Location = new Point(Width - 87, top);
-			nextButton.Location = new Point(Width - 87 - 87, top);
-			backButton.Location = new Point(Width - 87 - 87 - 77, top);
+			int step = cancelButton.Width + 12;
+			cancelButton.Location = new Point(Width - step, top);
+			nextButton.Location = new Point(Width - step - step, top);
+			backButton.Location = new Point(Width - step - step - backButton.Width - 2, top);
 		}
 
 		protected override void OnPaint(PaintEventArgs e)

@@ -77,5 +77,21 @@ namespace DalmeVia.Common.Properties
         internal static string Switzerland { get { return "Switzerland"; } }
         internal static string Turkey { get { return "Turkey"; } }
         internal static string USA { get { return "USA"; } }
+        internal static string France { get { return "France"; } }
+        internal static string UnitedKingdom { get { return "United Kingdom"; } }
+        internal static string Hungary { get { return "Hungary"; } }
+        internal static string India { get { return "India"; } }
+        internal static string Japan { get { return "Japan"; } }
+        internal static string Korea { get { return "Korea"; } }
+        internal static string Thailand { get { return "Thailand"; } }
+
+        // the profile import wizard's page titles, buttons and result
+        internal static string SelectVersion { get { return "Select version"; } }
+        internal static string SAPConnection { get { return "SAP connection"; } }
+        internal static string ImportingProfile { get { return "Importing profile"; } }
+        internal static string Ready { get { return "Ready"; } }
+        internal static string Next { get { return "Next >"; } }
+        internal static string Close { get { return "Close"; } }
+        internal static string ProfileImported { get { return "The profile is imported."; } }
     }
 }
