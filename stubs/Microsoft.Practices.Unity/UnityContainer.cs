@@ -166,24 +166,32 @@ namespace Microsoft.Practices.Unity
         }
     }
 
+    /// <summary>
+    /// What a registration injects beyond the constructor the container picks; the code passes
+    /// only empty arrays of it, so no kind of member is written here.
+    /// </summary>
+    public abstract class InjectionMember
+    {
+    }
+
     public static class UnityContainerExtensions
     {
-        public static IUnityContainer RegisterType<TFrom, TTo>(this IUnityContainer container) where TTo : TFrom
+        public static IUnityContainer RegisterType<TFrom, TTo>(this IUnityContainer container, params InjectionMember[] injectionMembers) where TTo : TFrom
         {
             return container.RegisterType(typeof(TFrom), typeof(TTo), null, null);
         }
 
-        public static IUnityContainer RegisterType<TFrom, TTo>(this IUnityContainer container, LifetimeManager lifetimeManager) where TTo : TFrom
+        public static IUnityContainer RegisterType<TFrom, TTo>(this IUnityContainer container, LifetimeManager lifetimeManager, params InjectionMember[] injectionMembers) where TTo : TFrom
         {
             return container.RegisterType(typeof(TFrom), typeof(TTo), null, lifetimeManager);
         }
 
-        public static IUnityContainer RegisterType<TFrom, TTo>(this IUnityContainer container, string name) where TTo : TFrom
+        public static IUnityContainer RegisterType<TFrom, TTo>(this IUnityContainer container, string name, params InjectionMember[] injectionMembers) where TTo : TFrom
         {
             return container.RegisterType(typeof(TFrom), typeof(TTo), name, null);
         }
 
-        public static IUnityContainer RegisterType<TFrom, TTo>(this IUnityContainer container, string name, LifetimeManager lifetimeManager) where TTo : TFrom
+        public static IUnityContainer RegisterType<TFrom, TTo>(this IUnityContainer container, string name, LifetimeManager lifetimeManager, params InjectionMember[] injectionMembers) where TTo : TFrom
         {
             return container.RegisterType(typeof(TFrom), typeof(TTo), name, lifetimeManager);
         }

@@ -19,6 +19,11 @@ namespace Lorvidex.Data
         private ViewModelState state;
         private bool terminated;
 
+        protected ViewModel(IUnityContainer services)
+            : this(services, null)
+        {
+        }
+
         protected ViewModel(IUnityContainer services, ViewModel parent)
         {
             this.Services = services;
@@ -48,6 +53,7 @@ namespace Lorvidex.Data
                     this.state = value;
                     this.SendPropertyChanged("State");
                     this.SendPropertyChanged("IsReady");
+                    this.OnStateChanged();
                 }
             }
         }
@@ -55,6 +61,11 @@ namespace Lorvidex.Data
         public bool IsReady
         {
             get { return this.state == ViewModelState.Ready; }
+        }
+
+        public bool IsWorking
+        {
+            get { return this.state == ViewModelState.Working; }
         }
 
         public void Activate()
@@ -86,6 +97,10 @@ namespace Lorvidex.Data
         protected virtual void OnActivated()
         {
             this.State = ViewModelState.Ready;
+        }
+
+        protected virtual void OnStateChanged()
+        {
         }
 
         protected virtual void OnDeactivated()

@@ -12,6 +12,11 @@ namespace Lorvidex.Data
         Constructed,
         Loaded,
         Connected,
-        None
+        None,
+        // the project models' names: a free application slot, one being prepared, and one whose
+        // preparation failed
+        Deleted,
+        Preparing = Working,
+        Error = WorkingError
     }
 }

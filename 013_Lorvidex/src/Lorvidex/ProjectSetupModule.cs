@@ -1,6 +1,5 @@
 using System.Windows;
 using Lorvidex.Data;
-using Lorvidex.DalmeVia.Advanced.Infrastructure;
 using Microsoft.Practices.Composite.Logging;
 using Microsoft.Practices.Composite.Modularity;
 using Microsoft.Practices.Composite.Regions;

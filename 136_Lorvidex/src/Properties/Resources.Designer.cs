@@ -222,6 +222,24 @@ namespace Lorvidex.Properties {
         /// <summary>
         ///   Sucht eine lokalisierte Zeichenfolge, die Worklist ähnelt.
         /// </summary>
+        internal static string DeleteApplication {
+            get {
+                return ResourceManager.GetString("DeleteApplication", resourceCulture);
+            }
+        }
+
+        internal static string DeletingOfTheApplicationFailed0 {
+            get {
+                return ResourceManager.GetString("DeletingOfTheApplicationFailed0", resourceCulture);
+            }
+        }
+
+        internal static string ReallyDeleteThisApplication {
+            get {
+                return ResourceManager.GetString("ReallyDeleteThisApplication", resourceCulture);
+            }
+        }
+
         internal static string WorklistText {
             get {
                 return ResourceManager.GetString("WorklistText", resourceCulture);

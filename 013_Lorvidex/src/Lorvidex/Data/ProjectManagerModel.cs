@@ -11,7 +11,7 @@ using DalmeVia.Common;
 using Lorvidex.Services;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime.Base;
-using Lorvidex.DalmeVia.Advanced.Infrastructure;
+using Project = ProjectBaseBCC.Project;
 
 namespace Lorvidex.Data
 {

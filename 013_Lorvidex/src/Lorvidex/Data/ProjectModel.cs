@@ -10,14 +10,10 @@ namespace Lorvidex.Data
 	using System.Windows.Threading;
 	using DrabeTix.Diagnostics.Tracing;
 	using DrabeTix.Runtime.Base;
-	using Lorvidex.ProjectSetup.ViewModels.View;
-	using Lorvidex.DalmeVia.Common;
-	using Lorvidex.DalmeVia.Common.Security;
+	using DalmeVia.Common;
 	using Microsoft.Practices.Composite.Presentation.Commands;
 	using Microsoft.Practices.Unity;
-	using DalmeVia.Common;
 	using Mouse = System.Windows.Input.Mouse;
-	using DalmeVia.Common.Security;
     using System.CodeDom.Compiler;
 	using Lorvidex.Services;
     #endregion Using-Directives
