@@ -35,6 +35,9 @@ namespace Repository
 
         void SaveTemp(string profileID, string sessionID, string requestID, Dictionary<TmpDataType, FB_TempPool> pools);
 
+        /// <summary>Drops the temporary pools of a learnt document (the feedback id and the profile's slot).</summary>
+        void DeleteTemp(string sessionID, string profileID, string requestID);
+
         void LoadModelCache(string profileID, string requestID, RepoCacheState state, string layout);
 
         void SaveModelCache(string profileID, string requestID, RepoCacheState state, string layout);

@@ -52,6 +52,14 @@ namespace Repository
             }
         }
 
+        public void DeleteTemp(string sessionID, string profileID, string requestID)
+        {
+            lock (temps)
+            {
+                temps.Remove(profileID + "/" + sessionID + "/" + requestID);
+            }
+        }
+
         /// <summary>
         /// Hands the profile's stored models to RepoCache, where the operators read them.
         /// </summary>

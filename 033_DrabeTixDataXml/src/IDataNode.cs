@@ -266,6 +266,15 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// The invoice parameters transformer (192): a value as the recognition read it.
 		/// </summary>
-		Ocr
+		Ocr,
+		/// <summary>
+		/// The validation client (Lorvidex): a value the user approved, one its check failed, one still
+		/// in its initial, original or proposed state, one missing, and one valid (mandatory or not).
+		/// </summary>
+		Approved, Erroneous, Default, defaultData, Original, Proposed, Missing, Success, SuccessMandatory,
+		/// <summary>
+		/// The validation client's table auto-completion: a row the user deleted, sent to learning as a negative sample.
+		/// </summary>
+		Delete
 	}//state
 }///namespace DrabeTix.Data.Xml

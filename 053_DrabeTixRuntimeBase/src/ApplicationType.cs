@@ -25,6 +25,13 @@ namespace DrabeTix.Runtime.Base
 		VIM = vim,
 		BC,
 		IES,
-		Release
+		Release,
+		// the validation client's names: the invoice cloud and ad-hoc applications, the ad-hoc
+		// validation; ERP and Express designer profiles are kinds of their own
+		IcCloud = cloud,
+		IcAdHoc = adhoc,
+		Validation = adhoc,
+		ERP,
+		Express
 	}
 } //namespace 

@@ -27,6 +27,8 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP
       SUCCESS,
       saving,
       cancelled,
-      deleted
+      deleted,
+      // the DSP flow's export status before any export ran
+      SES_None
    }
 }

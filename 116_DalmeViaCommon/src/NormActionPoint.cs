@@ -57,6 +57,10 @@ namespace DalmeVia.Common
         ltNoCheck,
         ltUseAsIs,
         TransformOutput,
-        VoteData
+        VoteData,
+        // the validation client's name for the normalisation while a value is edited
+        OnEdit = Validation,
+        // the DSP flow's name for the action point after recognition, the extraction's
+        Ap_PostRecognition = PreInvoiceNorm
     }
 }

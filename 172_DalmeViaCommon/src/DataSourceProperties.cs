@@ -55,6 +55,8 @@ namespace DalmeVia.Common
         /// </summary>
         ItemQualifier,
         Number,
-        IntegerOrText
+        IntegerOrText,
+        // the amount grid's check-box columns (another version's name)
+        Boolean
     }
 }

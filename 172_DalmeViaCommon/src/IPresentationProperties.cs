@@ -93,7 +93,9 @@ namespace DalmeVia.Common
         LongValueControl = MultiValue,
         Chopped = MultiValue,
         KeywordDropdownList = Dropdown,
-        Stringlist = List
+        Stringlist = List,
+        // the invoice table's item qualifier column
+        DuplicateInput = ItemQualifier
     }
 
 }

@@ -1,6 +1,4 @@
-using DispatchHelper;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.Runtime.Project.UI;
 using DalmeVia.Common.Analysis;
 
 namespace DalmeVia.Common

@@ -1,4 +1,3 @@
-using DispatchHelper;
 using System.Windows.Forms;
 
 namespace DalmeVia.Common
@@ -13,7 +12,7 @@ namespace DalmeVia.Common
             // the dialog still opens.
             try
             {
-                string host = DispatchHelper.DispatchHelper.GetInfoServicesHost();
+                string host = DispatchHelper.GetInfoServicesHost();
                 // Only the host varies; port 23000 and the service path are fixed and match the
                 // fallback below.
                 remoteUrl = string.Format("tcp://{0}:23000/DrabeTix.Cluster.Application", host);

@@ -42,6 +42,26 @@ namespace DalmeVia.Common
             MessageBox.Show(ex.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
+        /// <summary>Starts a program of the installation with its arguments.</summary>
+        public static void Execute(string fileName, string arguments)
+        {
+            try
+            {
+                System.Diagnostics.Process.Start(fileName, arguments);
+            }
+            catch (Exception ex)
+            {
+                ShowError(ex);
+            }
+        }
+
+        /// <summary>A table's name without the profile's job class prefix ("id_"): the name users see.</summary>
+        public static string elimJobClass(string tableName)
+        {
+            int separator = tableName == null ? -1 : tableName.IndexOf('_');
+            return separator < 0 ? tableName : tableName.Substring(separator + 1);
+        }
+
         public static void ShowError(string message)
         {
             trace.WriteError(message);

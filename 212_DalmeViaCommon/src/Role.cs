@@ -14,6 +14,16 @@ namespace DalmeVia.Common
         Publisher,
         Administrator = Admin,
         // the project models' name for the publisher, who imports a configuration without setting up its environment
-        Developer = Publisher
+        Developer = Publisher,
+        // the validation client's roles: data entry and administration are this version's user and
+        // administrator; no role set, the invoice centre's user, the URL launcher, the modeler and the
+        // automation specialist are its own
+        Data = User,
+        Administration = Admin,
+        None,
+        InvoiceCenter,
+        UrlLauncher,
+        Modeler,
+        AutomationSpecialist
     }
 }

@@ -1,7 +1,6 @@
 namespace DalmeVia.Common {
     using DrabeTix.Data.Xml.Schema;
     using DrabeTix.Data.Xml.Schema.Design;
-    using DrabeTix.IO;
     using System;
     using System.Linq;
 
@@ -17,6 +16,24 @@ namespace DalmeVia.Common {
             }
 
             return item;
+        }
+
+        /// <summary>
+        /// The data schema of a profile: one document type per output channel, named after the
+        /// channel, with one element per output field of its data source (a group as a table).
+        /// </summary>
+        public static DataSchema GenerateXsd(ProjectBaseBCC.Project project)
+        {
+            var schemaController = new SchemaController { DataSchema = new DataSchema() };
+            foreach (OutputChannel channel in project.OutputChannels)
+            {
+                SchemaItem document = AddType(channel.Name, "documentType", schemaController);
+                foreach (OutputField field in channel.OutputFields.Where(f => f.DataSourceField != null))
+                {
+                    document.Children.Add(new ElementItem(schemaController.DataSchema, field.DataSourceField.Name, field is OutputGroup ? "tableType" : "fieldType"));
+                }
+            }
+            return schemaController.DataSchema;
         }
 
         public static TypeItem GetDocument(SchemaItem schemaItem) {

@@ -5,6 +5,8 @@ namespace DalmeVia.Common
     /// </summary>
     public enum SourceType
     {
-        Database, CSV, ISAM
+        Database, CSV, ISAM,
+        // the validation client's name for a lookup table read from a file
+        File = CSV
     }
 }

@@ -17,6 +17,9 @@ namespace BELRAVEL {
     [Guid("92704094-13AB-4DC9-A1F6-BF55DA57121E")]
     public enum FieldActivatingDirection {
 	Next,
-	Previous
+	Previous,
+	// the validation client's names
+	Forward = Next,
+	Backward = Previous
     };
 }

@@ -11,6 +11,9 @@ namespace BELRAVEL {
 	FitToWindowStyle = 1,
 	FitToWidthStyle = 2,
 	FitToHeightStyle = 3,
-	FitToZoomStyle = 4
+	FitToZoomStyle = 4,
+	// the validation client's layouts' names
+	Width = FitToWidthStyle,
+	Height = FitToHeightStyle
     };
 }

@@ -8,9 +8,7 @@ namespace Lorvidex.Data
 	using System.Xml;
 
 	using Lorvidex;
-	using Lorvidex.Data.Helper;
 	using Lorvidex.Data.Properties;
-	using Lorvidex.DalmeVia.Advanced.Infrastructure;
 
 	using DrabeTix.Data.Xml;
 	using DrabeTix.Data.Xml.Schema;
@@ -18,13 +16,12 @@ namespace Lorvidex.Data
 	using DrabeTix.Runtime;
 	using DrabeTix.Runtime.Base;
 	using DrabeTix.Runtime.Link;
-	using DrabeTix.Runtime.Link.Connectors.Files;
 	using DrabeTix.Runtime.Link.Connectors.SAP;
-	using DrabeTix.Runtime.Server.Common;
 
-	using InvoiceCENTER.Data.IcExportHelpers;
 
 	using DalmeVia.Common;
+	using InvoiceCENTER.Data;
+	using static InvoiceCENTER.Data.IcExportHelpers;
 
 	/// <summary>
 	/// Data context for DSP flow; Save runs local export checks and training instead of submitting
@@ -148,7 +145,7 @@ namespace Lorvidex.Data
 			if (ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy is DalmeVia.Common.BobApplicationBase)
 			{
 				isBOB = true;
-				Lorvidex.DalmeVia.Common.NormFieldManager normFieldManager = new Lorvidex.DalmeVia.Common.NormFieldManager();
+				DalmeVia.Common.NormFieldManager normFieldManager = new DalmeVia.Common.NormFieldManager();
 
 				// Norm fields are registered from the first output channel, its top-level fields
 				// and one level of group fields.
@@ -166,13 +163,13 @@ namespace Lorvidex.Data
 					}
 				}
 
-				Lorvidex.DalmeVia.Common.BobFieldRuleTransform fieldRuleTransformer =
-					new Lorvidex.DalmeVia.Common.BobFieldRuleTransform(normFieldManager, outputChannel.Strategy.Cultures, (CultureInfo)null);
+				DalmeVia.Common.BobFieldRuleTransform fieldRuleTransformer =
+					new DalmeVia.Common.BobFieldRuleTransform(normFieldManager, outputChannel.Strategy.Cultures, (CultureInfo)null);
 
 				// Transform a clone so post-recognition normalisation does not alter the pool that
 				// is saved and sent for training.
 				resultPool = new DataPool((XmlDocument)pool.XmlDocument.Clone());
-				fieldRuleTransformer.Transform(resultPool.RootNode.Documents[0], Lorvidex.DalmeVia.Common.NormActionPoint.Ap_PostRecognition);
+				fieldRuleTransformer.Transform(resultPool.RootNode.Documents[0], DalmeVia.Common.NormActionPoint.Ap_PostRecognition);
 			}
 
 			var sapFieldsResult = new IcExportHelpersSAPObject(SAPExportStatus.SES_None, "", "");

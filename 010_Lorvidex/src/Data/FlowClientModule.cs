@@ -4,7 +4,6 @@ using Microsoft.Practices.Composite.Logging;
 using Microsoft.Practices.Unity;
 
 using Lorvidex.Services;
-using Lorvidex.WebReferences;
 using AliasIntPtr = System.IntPtr;
 using AliasLogger = Microsoft.Practices.Composite.Logging;
 

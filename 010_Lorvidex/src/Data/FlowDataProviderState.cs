@@ -23,6 +23,10 @@ namespace Lorvidex.Data
         Running,
         Stopping,
         Stopped,
+        // the flow's request cycle: nothing asked yet, a document requested, a connection made
+        Initial,
+        Request,
+        Connected,
     }
 
     #endregion FlowDataProviderState

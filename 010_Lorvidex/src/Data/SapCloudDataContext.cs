@@ -7,7 +7,6 @@ using System.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime.Link;
 using System.IO;
-using Lorvidex.DalmeVia.Advanced;
 
 
 namespace Lorvidex.Data
@@ -54,7 +53,7 @@ namespace Lorvidex.Data
 
         #region IDataContext Members
 
-        DrabeTix.Runtime.Base.ApplicationType IDataContext.ApplicationType => Lorvidex.DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType;
+        DrabeTix.Runtime.Base.ApplicationType IDataContext.ApplicationType => DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType;
 
         IDataProvider IDataContext.Provider => provider;
 
@@ -87,7 +86,7 @@ namespace Lorvidex.Data
 				Trace.WriteFine("Get schema");
                 // The schema is regenerated from the current project on every read, so callers
                 // should cache it if they need it repeatedly.
-                return Lorvidex.DalmeVia.Common.SchemaGenerator.GenerateXsd(Lorvidex.DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project);
+                return DalmeVia.Common.SchemaGenerator.GenerateXsd(DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project);
             }
         }
  

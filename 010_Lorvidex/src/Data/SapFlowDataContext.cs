@@ -9,18 +9,14 @@ namespace Lorvidex.Data
 	using System.Xml;
 
 	using Lorvidex;
-	using Lorvidex.Data.Helper;
 	using Lorvidex.Data.Properties;
-	using Lorvidex.DalmeVia.Advanced.Infrastructure;
 	using DrabeTix.Data.Xml;
 	using DrabeTix.Data.Xml.Schema;
 	using DrabeTix.Diagnostics.Tracing;
 	using DrabeTix.Runtime.Base;
 	using DrabeTix.Runtime.Link;
 	using DrabeTix.Runtime.Link.Connectors;
-	using DrabeTix.Runtime.Link.Connectors.Files;
 	using DrabeTix.Runtime.Link.Connectors.SAP;
-	using InvoiceCENTER.Data.IcExportHelpers;
 	using DalmeVia.Common;
 
 	/// <summary>
@@ -168,7 +164,7 @@ namespace Lorvidex.Data
 			{
                 prov.CallDspForTraining(activity.DataPool);
 				((SapFlowDataProvider)provider).SapConnectorValidation.SetApplicationType(
-				ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy is Lorvidex.DalmeVia.Common.BobApplicationBase);
+				ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy is DalmeVia.Common.BobApplicationBase);
 				prov.PoolDone();
 			}
 			return result;

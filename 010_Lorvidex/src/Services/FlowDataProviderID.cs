@@ -15,6 +15,12 @@ namespace Lorvidex.Services
         SapProvider,
         SapLearningProvider,
         SapCloudProvider,
-        SapAdHocProvider      
+        SapAdHocProvider,
+        // the business application's names of the same providers
+        DspFile = DspTestProvider,
+        Sap = SapProvider,
+        SapLearning = SapLearningProvider,
+        SapCloud = SapCloudProvider,
+        SapAdHoc = SapAdHocProvider
     }
 }

@@ -3,6 +3,7 @@ using System.Windows.Threading;
 using Lorvidex.Services;
 using Microsoft.Practices.Composite.UnityExtensions;
 using Microsoft.Practices.Unity;
+using Microsoft.Practices.Composite.Logging;
 
 namespace Lorvidex.Data
 {
@@ -15,6 +16,9 @@ namespace Lorvidex.Data
     {
         /// <summary>The annotation that marks a table row the user added.</summary>
         public const string TableRowManualAdded = "TableRowManualAdded";
+
+        /// <summary>The annotation that marks a table cell whose zone the user changed, for learning.</summary>
+        public const string TableCellARTLearning = "TableCellARTLearning";
 
         private ViewModelState state;
         private bool terminated;
@@ -87,6 +91,13 @@ namespace Lorvidex.Data
             }
             this.terminated = true;
             this.OnTerminating();
+        }
+
+        /// <summary>Tells a property change, with its new value in the debug log.</summary>
+        public void SendPropertyChangedLogged(string propertyName, object value)
+        {
+            this.Logger.Log(string.Format("{0} '{1}' changed to '{2}'", GetType().Name, propertyName, value), Category.Debug, Priority.None);
+            this.SendPropertyChanged(propertyName);
         }
 
         public void SendPropertyChanged(string propertyName)

@@ -17,6 +17,15 @@ namespace Lorvidex.Data
         // preparation failed
         Deleted,
         Preparing = Working,
-        Error = WorkingError
+        Error = WorkingError,
+        // the business models' names: created, being built or busy, and ready to be worked on; a
+        // disabled model (a lookup group without its table) is a state of its own
+        Created = Constructed,
+        Construction = Working,
+        Initializing = Working,
+        Busy = Working,
+        Operable = Ready,
+        Normal = Ready,
+        Disabled
     }
 }

@@ -7,6 +7,10 @@ namespace Lorvidex.Services
     {
         Cancel = 0,
         Save = 1,
-        Reject = 2
+        Reject = 2,
+        // the business application's names: a confirmed document is saved; a skipped one is left
+        // unsaved for the next
+        Confirm = Save,
+        Skip = 3
     }
 }

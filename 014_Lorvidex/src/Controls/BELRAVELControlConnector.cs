@@ -25,6 +25,8 @@ using Controller = BELRAVEL.Controller;
 using DataNodeCollection = DrabeTix.Data.Xml.DataNodeCollection;
 using DataState = DrabeTix.Data.Xml.DataState;
 using Field = BELRAVEL.Data.Xml.Configuration.Field;
+using ITransformer = BELRAVEL.Imaging.ITransformer;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace Lorvidex.Controls;
 
@@ -930,7 +932,7 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 					text = text.Substring(0, 16) + " ...";
 				}
 				control.Navigator.Labels.TextLabel.AlternativeText = text;
-				control.ImageControl.RefreshImage(Async: true);
+				control.ImageControl.RefreshImage(true);
 			}
 		}
 		else if (e.PropertyName.StartsWith("Zone"))

@@ -12,9 +12,7 @@ using System.IO;
 
 using Lorvidex.Services;
 using Lorvidex.Data.Events;
-using Lorvidex.Imaging;
-using Lorvidex.DalmeVia.Common;
-using Lorvidex.DalmeVia.Client.Services.ProxyClasses;
+using DalmeVia.Common;
 
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Norm;

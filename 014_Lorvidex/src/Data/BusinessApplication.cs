@@ -53,7 +53,7 @@ namespace Lorvidex.Data
         private const int POLLING_INACTIVE_INTERVAL = 30;
 
         //scripting service
-        private readonly Lorvidex.Services.ScriptingService scriptingService;
+        private readonly ScriptingService scriptingService;
 
         private readonly ValidationAspect vAspect;
 

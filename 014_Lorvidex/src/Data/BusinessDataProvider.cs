@@ -1,6 +1,5 @@
 using System;
 using Microsoft.Practices.Unity;
-using Lorvidex.DalmeVia.Common.DataProvider;
 
 namespace Lorvidex.Data
 {

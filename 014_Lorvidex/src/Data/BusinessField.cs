@@ -3,7 +3,6 @@ namespace Lorvidex.Data
     using System;
     using System.Windows;
     using Lorvidex.Services;
-    using DrabeTix.Diagnostics.Logging;
     using Microsoft.Practices.Unity;
     using DalmeVia.Common;
     using DrabeTix.Rules.DataTypeLocator;

@@ -17,14 +17,12 @@ using BELRAVEL.Data.Xml.Document;
 using System.Runtime.InteropServices;
 using BELRAVEL.Imaging.Interop;
 using System.Windows;
-using Lorvidex.DalmeVia.Advanced.Module.Validation.Utility;
 using Lorvidex.Data.Properties;
 using System.Linq;
 using System.IO;
 using System.Data;
-using Lorvidex.Data.SAP.Interface;
 using Lorvidex.Services;
-using Lorvidex.DalmeVia.Advanced.Module.ImageViewer;
+using Image = BELRAVEL.Imaging.Image;
 
 namespace Lorvidex.Data
 {

@@ -10,6 +10,7 @@ using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Practices.Unity;
 
 using DrabeTix.Data.Xml;
+using DrabeTix.Data.Xml.Schema;
 
 using Lorvidex.Data.Events;
 using Lorvidex.Services;

@@ -9,6 +9,7 @@ using System.Windows.Controls;
 using DrabeTix.Data.Xml;
 using Microsoft.Practices.Unity;
 using DalmeVia.Common;
+using Table = DrabeTix.Data.Xml.Table;
 
 namespace Lorvidex.Data
 {

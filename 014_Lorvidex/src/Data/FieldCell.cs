@@ -5,16 +5,15 @@ using System.Windows;
 using System.ComponentModel;
 using System.Windows.Controls;
 using System.Windows.Media;
-using Lorvidex.Imaging;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using Lorvidex.Data.UI;
 using DrabeTix.Data.Xml.Norm;
 using Bob;
 using DalmeVia.Common;
-using DrabeTix.Normalization;
 using System.Collections.Generic;
 using System.Diagnostics;
+using ImageSource = System.Windows.Media.ImageSource;
 #endregion
 
 namespace Lorvidex.Data

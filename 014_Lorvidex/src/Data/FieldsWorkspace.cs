@@ -238,7 +238,7 @@ namespace Lorvidex.Data
             }
             // With no data loaded, the first output channel's properties are edited; otherwise the
             // channel named after the selected document type is edited.
-            DalmeVia.Common.Project currentProject = this.projectManager.CurrentProject.Project;
+            ProjectBaseBCC.Project currentProject = this.projectManager.CurrentProject.Project;
             if (Application.DataRoot == null) {
                 if (currentProject.OutputChannels.Count > 0) {
                     DalmeVia.Common.OutputChannel outputChannel = currentProject.OutputChannels[0];

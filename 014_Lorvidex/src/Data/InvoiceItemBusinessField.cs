@@ -2,7 +2,6 @@
 
 using Microsoft.Practices.Unity;
 using DrabeTix.Data.Xml;
-using DrabeTix.Data.Xml.Templates;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Rules;
 using DalmeVia.Common;

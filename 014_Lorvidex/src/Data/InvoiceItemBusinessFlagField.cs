@@ -1,17 +1,10 @@
 using System.Windows;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema;
-using DrabeTix.DalmeVia.Advanced.XML;
 using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Practices.Unity;
-using DrabeTix.Splitscreen;
-using Lorvidex.Rules;
-using Lorvidex.Rules.RuleActions;
-using Lorvidex.DalmeVia.Advanced.Infrastructure;
 using DrabeTix.Diagnostics.Tracing;
 using DalmeVia.Common;
-using Lorvidex.DalmeVia.Advanced.Infrastructure.UserManagement;
-using Lorvidex.DalmeVia.Advanced.Shell.Common;
 
 namespace Lorvidex.Data
 {

@@ -1,4 +1,3 @@
-using DrabeTix.DalmeVia.Advanced.XML;
 using DalmeVia.Common;
 using DrabeTix.Data.Xml;
 using Microsoft.Practices.Unity;

@@ -6,7 +6,6 @@ using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Practices.Unity;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema;
-using DrabeTix.DalmeVia.Advanced.XML;
 using DalmeVia.Common;
 using Lorvidex.Data.UI;
 

@@ -4,7 +4,6 @@ using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Practices.Unity;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema;
-using DrabeTix.DalmeVia.Advanced.XML;
 
 namespace Lorvidex.Data
 {

@@ -2,9 +2,9 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using DrabeTix.Data.Xml;
-using DrabeTix.DalmeVia.Advanced.XML;
 using Microsoft.Practices.Unity;
 using DalmeVia.Common;
+using Table = DrabeTix.Data.Xml.Table;
 
 namespace Lorvidex.Data
 {

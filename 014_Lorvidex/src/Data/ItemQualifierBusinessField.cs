@@ -6,7 +6,6 @@ using System.Linq;
 using System.Xml.Serialization;
 using Microsoft.Practices.Unity;
 using DrabeTix.Data.Xml;
-using DrabeTix.Data.Xml.Templates;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Rules;
 using DalmeVia.Common;

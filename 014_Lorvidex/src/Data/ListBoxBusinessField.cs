@@ -14,6 +14,7 @@ using ImageSource = DrabeTix.Data.Xml.ImageSource;
 using Color = System.Windows.Media.Color;
 using Point = System.Windows.Point;
 using DalmeVia.Common;
+using Table = DrabeTix.Data.Xml.Table;
 
 namespace Lorvidex.Data
 {
@@ -834,7 +835,7 @@ namespace Lorvidex.Data
                 foreach (var item in Model.Alternatives)
                 {
                     TableRow tr = new TableRow(Model.OwnerDataPool, "row");
-                    Field f = (Field)item.Clone();
+                    Field f = (Field)((IDataNode)item).Clone();
                     f.Rename("SimpleCol1");
                     tr.Fields.Add(f);
                     modelAsTable.Rows.Add(tr);
@@ -857,7 +858,7 @@ namespace Lorvidex.Data
                     foreach (var item in Model.Alternatives)
                     {
                         TableRow tr = new TableRow(Model.OwnerDataPool, "row");
-                        Field f = (Field)item.Clone();
+                        Field f = (Field)((IDataNode)item).Clone();
                         f.Rename("SimpleCol1");
                         tr.Fields.Add(f);
                         modelAsTable.Rows.Add(tr);
@@ -868,7 +869,7 @@ namespace Lorvidex.Data
                     foreach (var item in Model.Alternatives)
                     {
                         TableRow tr = new TableRow(Model.OwnerDataPool, "SimpleCol1");
-                        Field f = (Field)item.Clone();
+                        Field f = (Field)((IDataNode)item).Clone();
                         f.Rename("row");
                         tr.Fields.Add(f);
                         modelAsTable.Rows.Add(tr);

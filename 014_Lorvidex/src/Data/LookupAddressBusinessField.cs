@@ -12,6 +12,7 @@ using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using Microsoft.Practices.Unity;
 using DalmeVia.Common;
+using Table = DrabeTix.Data.Xml.Table;
 
 namespace Lorvidex.Data
 {

@@ -1,6 +1,6 @@
 namespace Lorvidex.Data
 {
-    using Lorvidex.DalmeVia.Common;
+    using DalmeVia.Common;
     using DrabeTix.Data.Xml;
     using Microsoft.Practices.Unity;
     using Lorvidex.UI;

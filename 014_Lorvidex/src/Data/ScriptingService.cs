@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using System.Windows;
-using Lorvidex.DalmeVia.Common;
-using Lorvidex.DalmeVia.Client.Services.ProxyClasses;
+using DalmeVia.Common;
 using Lorvidex.Services;
 using Microsoft.Practices.Unity;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Data.Xml;
 using System.Windows.Input;
 using System.Xml;
-using InvoiceCENTER.Data.IcExportHelpers;
 
 namespace Lorvidex.Data
 {
@@ -55,7 +53,7 @@ namespace Lorvidex.Data
                 ice.CustomHelper = CustomHelper;
                 if (roleService.HasCurrentRole)
                 {
-                    ice.IsIccUser = (roleService.CurrentRole == Role.InvoiceCenter);
+                    ice.IsIccUser = (roleService.CurrentRole == Role.InvoiceCenter) ? 1 : 0;
                 }
             }
 
@@ -83,7 +81,7 @@ namespace Lorvidex.Data
                 ice.CustomHelper = CustomHelper;
                 if (roleService.HasCurrentRole)
                 {
-                    ice.IsIccUser = (roleService.CurrentRole == Role.InvoiceCenter);
+                    ice.IsIccUser = (roleService.CurrentRole == Role.InvoiceCenter) ? 1 : 0;
                 }
             }          
 

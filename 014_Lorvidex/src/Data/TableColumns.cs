@@ -1,7 +1,6 @@
 namespace Lorvidex.Data
 {
     using System.Collections.ObjectModel;
-    using Lorvidex.DalmeVia.Advanced.Shell.Common;
     using DrabeTix.Data.Xml;
     using Microsoft.Practices.Unity;
 

@@ -11,11 +11,7 @@ namespace Lorvidex.Data
     using System.Windows.Controls;
     using System.Windows.Input;
     using Lorvidex.Data.Events;
-    using Lorvidex.Imaging.DrabeTixWrapper;
-    using Lorvidex.DalmeVia.Advanced.Infrastructure;
-    using Lorvidex.DalmeVia.Advanced.Infrastructure.UserManagement;
     using Lorvidex.Services;
-    using Lorvidex.Services.BELRAVEL;
     using Microsoft.Practices.Composite.Events;
     using Microsoft.Practices.Unity;
     using Lorvidex.UI;
@@ -24,9 +20,8 @@ namespace Lorvidex.Data
     using System.ComponentModel.Design;
     using Bob;
     using ZENRATOR.IntelligentNormalization;
-    using Lorvidex.DalmeVia.Common;
+    using DalmeVia.Common;
     using System.Xml.Linq;
-    using DrabeTix.Args;
 
 
     /// <summary>
@@ -58,6 +53,17 @@ namespace Lorvidex.Data
         #endregion
 
         #region Constructor
+        public XmlBusinessField(IUnityContainer services, BusinessDocument parent, BusinessField parentField, DrabeTix.Data.Xml.Field model)
+            : this(services, parent, parentField, model, null)
+        {
+        }
+
+        /// <summary>The value failed its check.</summary>
+        public bool IsInvalid
+        {
+            get { return ValueVerifyResult != null && !ValueVerifyResult.Success; }
+        }
+
         public XmlBusinessField(IUnityContainer services, BusinessDocument parent, BusinessField parentField, DrabeTix.Data.Xml.Field model, OutputField outputField)
             : base(services, parent, parentField, model, outputField)
         {

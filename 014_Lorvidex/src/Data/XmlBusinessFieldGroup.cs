@@ -6,11 +6,7 @@ namespace Lorvidex.Data
     using System.Windows;
     using System.Linq;
     using Lorvidex.Data.Events;
-    using Lorvidex.DalmeVia.Advanced.Infrastructure;
-    using Lorvidex.DalmeVia.Advanced.Infrastructure.Services;
-    using Lorvidex.DalmeVia.Advanced.Infrastructure.UserManagement;
-    using Lorvidex.DalmeVia.Advanced.Module.Scanning.Events;
-    using Lorvidex.DalmeVia.Common;
+    using DalmeVia.Common;
     using Lorvidex.Services;
     using Microsoft.Practices.Composite.Events;
     using Microsoft.Practices.Unity;

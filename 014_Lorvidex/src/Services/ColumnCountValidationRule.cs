@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Windows.Controls;
 using Lorvidex.Data.Properties;
+using Microsoft.Practices.Unity;
 
 namespace Lorvidex.Services
 {

@@ -2,8 +2,8 @@ using System.Windows;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Windows.Input;
-using Lorvidex.Data.Resources;
 using BELRAVEL;
+using Microsoft.Practices.Unity;
 
 namespace Lorvidex.Services
 {

@@ -3,8 +3,8 @@ using System.ComponentModel;
 using System.Windows.Input;
 using System;
 using System.Windows;
-using Lorvidex.Data.Resources;
 using BELRAVEL;
+using Microsoft.Practices.Unity;
 
 namespace Lorvidex.Services
 {

@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using Lorvidex.Data;
+using Lorvidex.UI.Interactivity;
 
 namespace Lorvidex.UI
 {

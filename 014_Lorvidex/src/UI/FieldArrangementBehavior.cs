@@ -4,6 +4,8 @@ using System.Windows.Controls;
 using Lorvidex.Data;
 using Lorvidex.Data.Properties;
 using Lorvidex.Services;
+using Lorvidex.UI.Interactivity;
+using Microsoft.Practices.Unity;
 
 namespace Lorvidex.UI
 {

@@ -2,6 +2,8 @@ using System.Windows;
 using System.Windows.Input;
 using Lorvidex.Data;
 using System.Windows.Media;
+using Lorvidex.UI.Interactivity;
+using Microsoft.Practices.Unity;
 
 namespace Lorvidex.UI
 {

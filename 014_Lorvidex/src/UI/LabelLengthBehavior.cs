@@ -1,5 +1,6 @@
 using System.Windows;
 using Lorvidex.Data;
+using Lorvidex.UI.Interactivity;
 
 namespace Lorvidex.UI
 {

@@ -170,7 +170,7 @@ namespace Lorvidex.UI
 			{
 
 				DalmeVia.Common.ImportSettings importSettings = this.Table.ImportSettings;
-				dataReader = new DalmeVia.Common.FileDataReader(importSettings.FileName, importSettings.CodePage,
+				dataReader = new DrabeTix.SnapMatch.Engine.FileDataReader(importSettings.FileName, importSettings.CodePage,
 					 GetSeparator(importSettings.Separator), importSettings.TextDelimiter);
 			}
 

@@ -8,10 +8,9 @@ using Microsoft.Win32;
 
 using Lorvidex.Data;
 using Lorvidex.UI;
-using Lorvidex.ViewModels;
 
 using Infragistics.Windows.Ribbon;
-using Infragistics.Windows.Controls;
+using Lorvidex.UI.Interactivity;
 
 namespace Lorvidex.UI {
     /// <summary>

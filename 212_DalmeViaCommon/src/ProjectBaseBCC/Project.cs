@@ -400,6 +400,11 @@ namespace ProjectBaseBCC
 		/// Saves the project file as Save() does; what the import's call passes changes nothing
 		/// here, since the project has nothing to generate beside its file.
 		/// </summary>
+		public void Save(bool generate)
+		{
+			Save();
+		}
+
 		public void Save(bool generate, bool checkDatabase)
 		{
 			Save();

@@ -17,6 +17,9 @@ namespace Lorvidex.Data.UI
     using DrabeTix.Diagnostics.Tracing;
 
     using DalmeVia.Common;
+    using Rectangle = System.Drawing.Rectangle;
+    using Table = DrabeTix.Data.Xml.Table;
+    using TableParams = ZENRATOR.Table.TableParams;
 
     public class TableAutoCompletion
     {
