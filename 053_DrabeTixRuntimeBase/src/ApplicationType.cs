@@ -32,6 +32,8 @@ namespace DrabeTix.Runtime.Base
 		IcAdHoc = adhoc,
 		Validation = adhoc,
 		ERP,
-		Express
+		Express,
+		// documents the validation client reads from files through the flow interface
+		FlowInterface
 	}
 } //namespace 

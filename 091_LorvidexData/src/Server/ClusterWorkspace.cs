@@ -4,14 +4,12 @@ using Microsoft.Practices.Composite.Presentation.Commands;
 using Microsoft.Practices.Unity;
 using System.Windows.Controls.Primitives;
 using System.Windows.Media.Imaging;
-using DrabeTix.Resources.ResourceManager;
 using System.Windows;
 using Infragistics.Windows.Ribbon;
 using Lorvidex.Data;
 using System.Windows.Automation;
 using Lorvidex.Services;
 using Assembly = System.Reflection.Assembly;
-using Lorvidex.DalmeVia.Advanced.Module.ProjectSetup;
 using DalmeVia.Common;
 
 namespace Lorvidex.Data.Server

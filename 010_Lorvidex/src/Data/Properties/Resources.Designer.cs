@@ -3,6 +3,34 @@ namespace Lorvidex.Data.Properties {
     // 014's Data/Properties/Resources.Designer.cs.
     internal partial class Resources {
         
+        // the label of Lorvidex.Data's (009) provider factory
+        internal static string LoadFiles {
+            get {
+                return ResourceManager.GetString("LoadFiles", resourceCulture);
+            }
+        }
+        
+        // the label of Lorvidex.Data's (009) provider factory
+        internal static string OpenDirectory {
+            get {
+                return ResourceManager.GetString("OpenDirectory", resourceCulture);
+            }
+        }
+        
+        // the label of Lorvidex.Data's (009) provider factory
+        internal static string SampleBatchData {
+            get {
+                return ResourceManager.GetString("SampleBatchData", resourceCulture);
+            }
+        }
+        
+        // the label of Lorvidex.Data's (009) provider factory
+        internal static string SampleSingleData {
+            get {
+                return ResourceManager.GetString("SampleSingleData", resourceCulture);
+            }
+        }
+        
         internal static string CancelError {
             get {
                 return ResourceManager.GetString("CancelError", resourceCulture);
