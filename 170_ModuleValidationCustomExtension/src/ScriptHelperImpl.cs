@@ -5,6 +5,7 @@ using Lorvidex.Services;
 using DrabeTix.Data.Xml;
 using DrabeTix.Runtime.ScriptingHost;
 using DalmeVia.Common;
+using Table = DrabeTix.Data.Xml.Table;
 
 namespace Module.Validation.CustomExtension
 {
