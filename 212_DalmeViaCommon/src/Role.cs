@@ -20,6 +20,7 @@ namespace DalmeVia.Common
         // automation specialist are its own
         Data = User,
         Administration = Admin,
+        UnattendedServer = Unattended,
         None,
         InvoiceCenter,
         UrlLauncher,

@@ -7,8 +7,6 @@ using System.Windows.Threading;
 using Lorvidex.Tracing;
 using DrabeTix.Localization;
 using DrabeTix.Validation.Product;
-using DrabeTix.Localization.XamlExtensions;
-using DalmeVia.Settings;
 
 namespace Lorvidex.Shell
 {
