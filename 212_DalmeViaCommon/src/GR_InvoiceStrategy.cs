@@ -12,6 +12,11 @@ namespace DalmeVia.Common
     [Serializable]
     public class GR_InvoiceStrategy : InvoiceDocumentTypeStrategy
     {
+        /// <summary>For the profile's serialiser, which reads the country back with the strategy.</summary>
+        public GR_InvoiceStrategy()
+        {
+        }
+
         public GR_InvoiceStrategy(Country country)
             : base()
         {

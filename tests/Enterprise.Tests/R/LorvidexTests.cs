@@ -60,7 +60,7 @@ namespace Enterprise.Tests
 				return null;
 			}
 
-			private class Store : IConfigurationStore
+			internal class Store : IConfigurationStore
 			{
 				private readonly ModulesConfigurationSection section;
 
@@ -105,6 +105,36 @@ namespace Enterprise.Tests
 			Assert.Equal("Pool7", ServicesExtensions.TryResolve<string>(boot.Container, "System.UsePool"));
 			Assert.Null(ServicesExtensions.TryResolve<string>(boot.Container, "System.UseRole"));
 			Assert.Contains(boot.Logger.Lines, l => l.StartsWith("Debug TryResolve failed for name='System.UseRole'"));
+		}
+
+		/// <summary>
+		/// The client's own Services config, shipped beside the program, read as its bootstrapper
+		/// reads it: the modules in an order their dependencies allow, each type loading, and the
+		/// services resolving. (Initialising the modules loads WPF styles, which Mono lacks.)
+		/// </summary>
+		[Fact]
+		public void TheShippedClientConfigNamesTheModulesInTheirOrderAndItsServicesResolve()
+		{
+			string file = Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "Lorvidex.DalmeVia.Advanced.Client.Services.config");
+			System.Configuration.Configuration configuration = ConfigurationManager.OpenMappedExeConfiguration(new ExeConfigurationFileMap { ExeConfigFilename = file }, ConfigurationUserLevel.None);
+			IUnityContainer services = new UnityContainer();
+			services.RegisterInstance<ILoggerFacade>(new ListLogger());
+			((UnityConfigurationSection)configuration.GetSection("Services")).Containers.Default.Configure(services);
+			ConfigurationModuleCatalog catalog = new ConfigurationModuleCatalog { Store = new UnattendedBootstrapper.Store((ModulesConfigurationSection)configuration.GetSection("Modules")) };
+			catalog.Initialize();
+
+			List<string> names = catalog.Modules.Select(m => m.ModuleName).ToList();
+			Assert.Equal(new[] { "InfrastructureModule", "InfrastructureUserManagementModule", "ShellModule", "ProjectSetupModule", "DataProviderFilesModule" }, names);
+			foreach (ModuleInfo module in catalog.Modules)
+			{
+				Assert.NotNull(System.Type.GetType(module.ModuleType, true));
+				Assert.All(module.DependsOn, d => Assert.True(names.IndexOf(d) >= 0 && names.IndexOf(d) < names.IndexOf(module.ModuleName)));
+			}
+			Assert.Same(services.Resolve<IApplicationMetaService>(), services.Resolve<IApplicationMetaService>());
+			Assert.True(services.IsRegistered(typeof(ICustomExtension), "Scripting"));
+			Assert.True(services.IsRegistered(typeof(ICustomExtensionIc), "DefaultIc"));
+			new Lorvidex.ProjectSetupModule(services, new Microsoft.Practices.Composite.Presentation.Regions.RegionManager()).Initialize();
+			Assert.True(services.IsRegistered(typeof(ProjectManagerModel), null));
 		}
 
 		[Fact]
