@@ -275,6 +275,11 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// The validation client's table auto-completion: a row the user deleted, sent to learning as a negative sample.
 		/// </summary>
-		Delete
+		Delete,
+		/// <summary>
+		/// The invoice validation module's names of the client's states: a failed value, a valid one and
+		/// a valid one that must not stay empty.
+		/// </summary>
+		Bad = Erroneous, ErrorState = Erroneous, ValidState = Success, EditState = SuccessMandatory
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -34,6 +34,8 @@ namespace DrabeTix.Runtime.Base
 		ERP,
 		Express,
 		// documents the validation client reads from files through the flow interface
-		FlowInterface
+		FlowInterface,
+		// the invoice validation module's core applications
+		Core
 	}
 } //namespace 

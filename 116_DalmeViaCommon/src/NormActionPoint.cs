@@ -61,6 +61,9 @@ namespace DalmeVia.Common
         // the validation client's name for the normalisation while a value is edited
         OnEdit = Validation,
         // the DSP flow's name for the action point after recognition, the extraction's
-        Ap_PostRecognition = PreInvoiceNorm
+        Ap_PostRecognition = PreInvoiceNorm,
+        // the invoice validation module's names of the normalisation for the display
+        OnFormat = Display,
+        DuringFormat = Display
     }
 }

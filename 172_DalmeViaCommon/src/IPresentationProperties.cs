@@ -95,7 +95,11 @@ namespace DalmeVia.Common
         KeywordDropdownList = Dropdown,
         Stringlist = List,
         // the invoice table's item qualifier column
-        DuplicateInput = ItemQualifier
+        DuplicateInput = ItemQualifier,
+        // the invoice validation module's names: the check box, the item table and the amount table
+        Check_Box = CheckBox,
+        Table_Recurrent = InvoiceItemTable,
+        Table_Fixed = AmountTable
     }
 
 }

@@ -13,6 +13,7 @@ using System.IO;
 using DalmeVia.Common;
 using System.Text.RegularExpressions;
 using Lorvidex.Services;
+using Table = DrabeTix.Data.Xml.Table;
 
 namespace InvoiceCENTER.Modules.Validation
 {

@@ -8,6 +8,7 @@ using DalmeVia.Common;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Data.Xml;
 using System.IO;
+using Table = DrabeTix.Data.Xml.Table;
 
 namespace InvoiceCENTER.Modules.Validation
 {

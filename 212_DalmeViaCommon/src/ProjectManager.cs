@@ -28,7 +28,7 @@ namespace DalmeVia.Common
   /// current profile and the field highlight colours. Obtain it through Instance; the constructor
   /// is private.
   /// </summary>
-  public class ProjectManager : IConfigureDatabase
+  public class ProjectManager : IConfigureDatabase, IProjectManager
   {
     private DatabaseManager databaseManager;
 
@@ -867,6 +867,12 @@ namespace DalmeVia.Common
     /// <param name="project">The ProjectDescriptor to import to</param>
     /// <param name="overrideExistingProject">The overriden existing project flag</param>
     /// <param name="skipSetupEnvironment">If true setUp environment is skiped</param>
+    /// <summary>Imports and sets the environment up (the validation module's repository migration).</summary>
+    public void Import(string file, string newName, ProjectImportExportComponents componentsToImport, ProjectDescriptor project, bool overrideExistingProject)
+    {
+      Import(file, newName, componentsToImport, project, overrideExistingProject, false);
+    }
+
     public void Import(string file, string newName, ProjectImportExportComponents componentsToImport, ProjectDescriptor project, bool overrideExistingProject, bool skipSetupEnvironment)
     {
       Dictionary<string, string> projectFiles = null;
@@ -1534,6 +1540,12 @@ namespace DalmeVia.Common
     /// folder is recreated empty first, so CSVs from an earlier export are not packed again. It is
     /// removed only after a successful zip. Progress goes 10, 30, 60, 100.
     /// </summary>
+    /// <summary>Exports without the size check and without a progress dialog (the validation module's repository migration).</summary>
+    public void Export(ProjectDescriptor projectDescriptor, string file, ProjectImportExportComponents components)
+    {
+      Export(projectDescriptor, file, components, false, null);
+    }
+
     public void Export(ProjectDescriptor projectDescriptor, string file, ProjectImportExportComponents components, bool checkApplicationSize, SetProgressDialogPercentage progressDelegate)
     {
       if(progressDelegate != null)

@@ -25,6 +25,8 @@ namespace DalmeVia.Common
         InvoiceCenter,
         UrlLauncher,
         Modeler,
-        AutomationSpecialist
+        AutomationSpecialist,
+        // the invoice validation module's offline user
+        Offline
     }
 }

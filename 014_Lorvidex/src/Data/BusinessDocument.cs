@@ -408,6 +408,26 @@ namespace Lorvidex.Data
             SendPropertyChanged("Fields");
         }
 
+        /// <summary>
+        /// The item sign flags show their values again after the credit memo or the net amount
+        /// changed. The document does not work the flags out itself, so it answers false and the
+        /// validation module checks them in the data pool.
+        /// </summary>
+        public bool RefreshInvoiceItemsSignFlag()
+        {
+            foreach (InvoiceTableBusinessField table in InvoiceTableFields)
+            {
+                foreach (InvoiceTableRow row in table.InvoiceTableRows)
+                {
+                    foreach (InvoiceItemBusinessFlagField flag in row.Fields.OfType<InvoiceItemBusinessFlagField>())
+                    {
+                        flag.SendPropertyChanged("Value");
+                    }
+                }
+            }
+            return false;
+        }
+
         /// <summary>A table's rows changed: the fields show their values again and are laid out anew.</summary>
         public void OnTableRowsChanged()
         {

@@ -133,6 +133,7 @@ namespace Enterprise.Tests
 			Assert.Same(services.Resolve<IApplicationMetaService>(), services.Resolve<IApplicationMetaService>());
 			Assert.True(services.IsRegistered(typeof(ICustomExtension), "Scripting"));
 			Assert.True(services.IsRegistered(typeof(ICustomExtensionIc), "DefaultIc"));
+			Assert.True(services.IsRegistered(typeof(ICustomExtensionIc), "IcValidation"));
 			new Lorvidex.ProjectSetupModule(services, new Microsoft.Practices.Composite.Presentation.Regions.RegionManager()).Initialize();
 			Assert.True(services.IsRegistered(typeof(ProjectManagerModel), null));
 		}
