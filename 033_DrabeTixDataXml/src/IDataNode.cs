@@ -266,6 +266,20 @@ namespace DrabeTix.Data.Xml {
 		/// <summary>
 		/// The invoice parameters transformer (192): a value as the recognition read it.
 		/// </summary>
-		Ocr
+		Ocr,
+		/// <summary>
+		/// The validation client (Lorvidex): a value the user approved, one its check failed, one still
+		/// in its initial, original or proposed state, one missing, and one valid (mandatory or not).
+		/// </summary>
+		Approved, Erroneous, Default, defaultData, Original, Proposed, Missing, Success, SuccessMandatory,
+		/// <summary>
+		/// The validation client's table auto-completion: a row the user deleted, sent to learning as a negative sample.
+		/// </summary>
+		Delete,
+		/// <summary>
+		/// The invoice validation module's names of the client's states: a failed value, a valid one and
+		/// a valid one that must not stay empty.
+		/// </summary>
+		Bad = Erroneous, ErrorState = Erroneous, ValidState = Success, EditState = SuccessMandatory
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -17,6 +17,25 @@ namespace DrabeTix.Runtime.Base
 		// The names of the validation client: the adhoc applications, and the invoice (VIM) configurations.
 		Adhoc = adhoc,
 		Invoice = vim,
-		ISH_CLOUD = cloud
+		ISH_CLOUD = cloud,
+		// The project models' names: the adhoc applications and the invoice (VIM) configurations;
+		// BC and IES applications, and the release entries the profile import skips, are kinds
+		// no part of this version creates.
+		AdHoc = adhoc,
+		VIM = vim,
+		BC,
+		IES,
+		Release,
+		// the validation client's names: the invoice cloud and ad-hoc applications, the ad-hoc
+		// validation; ERP and Express designer profiles are kinds of their own
+		IcCloud = cloud,
+		IcAdHoc = adhoc,
+		Validation = adhoc,
+		ERP,
+		Express,
+		// documents the validation client reads from files through the flow interface
+		FlowInterface,
+		// the invoice validation module's core applications
+		Core
 	}
 } //namespace 

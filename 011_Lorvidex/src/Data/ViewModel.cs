@@ -3,6 +3,7 @@ using System.Windows.Threading;
 using Lorvidex.Services;
 using Microsoft.Practices.Composite.UnityExtensions;
 using Microsoft.Practices.Unity;
+using Microsoft.Practices.Composite.Logging;
 
 namespace Lorvidex.Data
 {
@@ -16,8 +17,16 @@ namespace Lorvidex.Data
         /// <summary>The annotation that marks a table row the user added.</summary>
         public const string TableRowManualAdded = "TableRowManualAdded";
 
+        /// <summary>The annotation that marks a table cell whose zone the user changed, for learning.</summary>
+        public const string TableCellARTLearning = "TableCellARTLearning";
+
         private ViewModelState state;
         private bool terminated;
+
+        protected ViewModel(IUnityContainer services)
+            : this(services, null)
+        {
+        }
 
         protected ViewModel(IUnityContainer services, ViewModel parent)
         {
@@ -48,6 +57,7 @@ namespace Lorvidex.Data
                     this.state = value;
                     this.SendPropertyChanged("State");
                     this.SendPropertyChanged("IsReady");
+                    this.OnStateChanged();
                 }
             }
         }
@@ -55,6 +65,11 @@ namespace Lorvidex.Data
         public bool IsReady
         {
             get { return this.state == ViewModelState.Ready; }
+        }
+
+        public bool IsWorking
+        {
+            get { return this.state == ViewModelState.Working; }
         }
 
         public void Activate()
@@ -78,6 +93,13 @@ namespace Lorvidex.Data
             this.OnTerminating();
         }
 
+        /// <summary>Tells a property change, with its new value in the debug log.</summary>
+        public void SendPropertyChangedLogged(string propertyName, object value)
+        {
+            this.Logger.Log(string.Format("{0} '{1}' changed to '{2}'", GetType().Name, propertyName, value), Category.Debug, Priority.None);
+            this.SendPropertyChanged(propertyName);
+        }
+
         public void SendPropertyChanged(string propertyName)
         {
             this.PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
@@ -86,6 +108,10 @@ namespace Lorvidex.Data
         protected virtual void OnActivated()
         {
             this.State = ViewModelState.Ready;
+        }
+
+        protected virtual void OnStateChanged()
+        {
         }
 
         protected virtual void OnDeactivated()
