@@ -1270,6 +1270,7 @@ namespace Nordaza.Scan.App
 			state.Focus();
 			
 			this.ResumeLayout();
+			state.Activated();
 			Trace.WriteLine("Leave ReplaceTopStateWithoutSaving");
 
 			VisibleMenu( true);

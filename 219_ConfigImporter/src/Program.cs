@@ -192,6 +192,12 @@ namespace ConfigImporter
 				// below instead of yielding null.
 				comObj = Activator.CreateInstance(Type.GetTypeFromProgID("NORDAZA.ScanProcessingScript", true));
 			}
+			catch (NotImplementedException)
+			{
+				// No COM activation (Mono): the server is loaded by its name from beside the program.
+				Type theType = Type.GetType("Nordaza.Scan.ScanProcessingScript.ScanProcessingScript, Nordaza.Scan.ScanProcessingScript", false);
+				comObj = theType == null ? null : Activator.CreateInstance(theType);
+			}
 			catch (Exception e)
 			{
 				// wake up
@@ -321,6 +327,9 @@ namespace ConfigImporter
 					Log("Conflicting application EnterpriseScan is currently running!", "4.LOGSEV");
 					return true;
 				}
+				// Mono keeps a closed named mutex while its owner thread holds it; released here, the
+				// scan processing server can take the name in this process.
+				mutexESC.ReleaseMutex();
 
 				mutexLLS = new Mutex(true, LIVELINKSCAN_APPLICATION_MUTEX, out createdNew);
 				if (!createdNew)

@@ -5,8 +5,9 @@
 //    argument assoc; answers GetServerInfo, GetUserInfo, ListMembers, ListUserGroupEx and CreateUserEx, after
 //    checking _UserName/_UserPassword (or a _Cookie it handed out), in the protocol's text form,
 //    and the document calls of Documents.cs on the nodes it keeps in memory;
-//  - REST: POST api/v1/auth (username, password) gives a ticket; GET api/v1/members/{id} with the
-//    "otcsticket" header gives the member; a missing or unknown ticket gives 401.
+//  - REST: POST <any path>/api/v1/auth (username, password) gives a ticket; GET <any path>/api/v1/members/{id} with the
+//    "otcsticket" header gives the member, GET <any path>/api/v1/serverinfo the character encoding
+//    (UTF-8); a missing or unknown ticket gives 401.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -237,7 +238,9 @@ namespace ContentServer
 		private void AnswerRest(HttpListenerContext context)
 		{
 			var serializer = new JavaScriptSerializer();
+			// The client calls the REST API below the server's address, e.g. /livelink/livelink.exe/api/...
 			string[] path = context.Request.Url.AbsolutePath.Trim('/').Split('/');
+			path = path.Skip(Math.Max(0, Array.FindIndex(path, p => p.Equals("api", StringComparison.OrdinalIgnoreCase)))).ToArray();
 			if (path.Length >= 3 && path[0] == "api" && path[2].Equals("auth", StringComparison.OrdinalIgnoreCase) && context.Request.HttpMethod == "POST")
 			{
 				string body;
@@ -267,6 +270,12 @@ namespace ContentServer
 				return;
 			}
 
+			if (path.Length == 3 && path[2].Equals("serverinfo", StringComparison.OrdinalIgnoreCase))
+			{
+				// The stand-in answers in UTF-8.
+				Reply(context, 200, "application/json", serializer.Serialize(new { server = new { character_encoding = 1 } }));
+				return;
+			}
 			long id;
 			if (path.Length == 4 && path[2].Equals("members", StringComparison.OrdinalIgnoreCase) && long.TryParse(path[3], out id))
 			{

@@ -1,6 +1,7 @@
 // Stand-in for the client configuration library (Nordaza.Clients.ConfigManager) that the scan
 // clients and their extensions use; its source is not part of this suite. A configuration node is
-// a registry key; members are those the callers use.
+// a registry key whose values carry their type in their name ("S:" text, "L:" number, "B:" true or
+// false, all kept as text), as the clients' direct registry reads show; members are those the callers use.
 using System;
 using System.Reflection;
 using Microsoft.Win32;
@@ -86,15 +87,15 @@ namespace Nordaza.Clients.ConfigManager
 			SetValue(name, value);
 		}
 
-		/// <summary>A bool is kept as the number 1 or 0.</summary>
+		/// <summary>A bool is kept as itself; a number reads as true when it is not 0.</summary>
 		public bool GetBool(string name)
 		{
-			return Convert.ToInt32(GetValue(name)) != 0;
+			return Convert.ToBoolean(GetValue(name));
 		}
 
 		public void SetBool(string name, bool value)
 		{
-			SetValue(name, value ? 1 : 0);
+			SetValue(name, value);
 		}
 	}
 
@@ -167,26 +168,47 @@ namespace Nordaza.Clients.ConfigManager
 			return new RegistryConfigNode(m_root, m_path + "\\" + name);
 		}
 
+		private static readonly string[] s_prefixes = { "S:", "L:", "B:" };
+
+		/// <summary>The value under its typed name: text, a long or a bool.</summary>
 		internal override object GetValue(string name)
 		{
 			using (RegistryKey key = BaseKey.OpenSubKey(m_path))
 			{
-				object value = key == null ? null : key.GetValue(name);
-				if (value == null) throw new MissingValueException(name);
-				return value;
+				string text = null;
+				string prefix = null;
+				foreach (string p in s_prefixes)
+					if (key != null && (text = key.GetValue(p + name) as string) != null) { prefix = p; break; }
+				if (text == null) throw new MissingValueException(name);
+				if (prefix == "L:") return Convert.ToInt64(text);
+				if (prefix == "B:") return bool.Parse(text);
+				return text;
 			}
 		}
 
 		internal override void SetValue(string name, object value)
 		{
+			string prefix = value is bool ? "B:" : value is int || value is long ? "L:" : "S:";
 			using (RegistryKey key = BaseKey.CreateSubKey(m_path))
-				key.SetValue(name, value);
+			{
+				foreach (string p in s_prefixes)
+					if (p != prefix) key.DeleteValue(p + name, false);
+				key.SetValue(prefix + name, value is bool ? ((bool)value ? "true" : "false") : Convert.ToString(value));
+			}
 		}
 
+		/// <summary>The names of the typed values, without their type.</summary>
 		public override string[] GetValueNames()
 		{
 			using (RegistryKey key = BaseKey.OpenSubKey(m_path))
-				return key == null ? new string[0] : key.GetValueNames();
+			{
+				System.Collections.Generic.List<string> names = new System.Collections.Generic.List<string>();
+				if (key != null)
+					foreach (string name in key.GetValueNames())
+						if (Array.IndexOf(s_prefixes, name.Length > 2 ? name.Substring(0, 2) : name) >= 0)
+							names.Add(name.Substring(2));
+				return names.ToArray();
+			}
 		}
 
 		public override string[] GetSubNodeNames()
@@ -203,7 +225,9 @@ namespace Nordaza.Clients.ConfigManager
 		internal override void DeleteValue(string name)
 		{
 			using (RegistryKey key = BaseKey.OpenSubKey(m_path, true))
-				if (key != null) key.DeleteValue(name, false);
+				if (key != null)
+					foreach (string p in s_prefixes)
+						key.DeleteValue(p + name, false);
 		}
 	}
 
@@ -246,10 +270,10 @@ namespace Nordaza.Clients.ConfigManager
 			for (Type type = obj.GetType(); type != null; type = type.BaseType)
 				foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					foreach (ConfigNodeValueAttribute attribute in field.GetCustomAttributes(typeof(ConfigNodeValueAttribute), false))
-						action(field, attribute.Name);
+						action(field, attribute.Name ?? field.Name);
 		}
 
-		/// <summary>Writes the fields of obj into node; bools and integers as numbers, the rest as text.</summary>
+		/// <summary>Writes the fields of obj into node; bools as bools, integers as numbers, the rest as text.</summary>
 		public static void Transform(IConfigNode node, object obj)
 		{
 			ConfigNodeBase target = (ConfigNodeBase)node;
@@ -257,8 +281,7 @@ namespace Nordaza.Clients.ConfigManager
 			{
 				object value = field.GetValue(obj);
 				if (IsRecord(field.FieldType)) { if (value != null) Transform(node.GetSubNode(name), value); return; }
-				if (value is bool) target.SetValue(name, (bool)value ? 1 : 0);
-				else if (value is int) target.SetValue(name, value);
+				if (value is bool || value is int) target.SetValue(name, value);
 				else target.SetValue(name, Convert.ToString(value));
 			});
 		}

@@ -34,7 +34,7 @@ namespace Nordaza.Clients.ConfigManager
 				object value = node.GetValue(valueName);
 				XmlElement v = doc.CreateElement("value");
 				v.SetAttribute("name", valueName);
-				v.SetAttribute("type", value is int ? "int" : value is long ? "long" : "string");
+				v.SetAttribute("type", value is int ? "int" : value is long ? "long" : value is bool ? "bool" : "string");
 				v.InnerText = Convert.ToString(value);
 				element.AppendChild(v);
 			}
@@ -53,7 +53,7 @@ namespace Nordaza.Clients.ConfigManager
 				if (e.Name == "value")
 				{
 					string type = e.GetAttribute("type");
-					node.SetValue(name, type == "int" ? (object)int.Parse(e.InnerText) : type == "long" ? (object)long.Parse(e.InnerText) : e.InnerText);
+					node.SetValue(name, type == "int" ? (object)int.Parse(e.InnerText) : type == "long" ? (object)long.Parse(e.InnerText) : type == "bool" ? (object)bool.Parse(e.InnerText) : e.InnerText);
 				}
 				else if (e.Name == "node")
 					Read(e, (ConfigNodeBase)node.GetSubNode(name));

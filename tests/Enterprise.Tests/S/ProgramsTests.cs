@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using Nordaza.Clients.ConfigManager;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -32,14 +33,27 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
-		public void ImportWithoutTheScanProcessingServerFailsToCreateIt()
+		public void ImportsTheFilesProfileIntoTheScanConfigurationAndRefusesAnUnreadableFile()
 		{
-			string file = Path.Combine(TestFiles.NewFolder(), "config.xml");
-			File.WriteAllText(file, "<Configuration><Profile Name=\"Invoices\"/></Configuration>");
+			string folder = TestFiles.NewFolder();
+			string file = Path.Combine(folder, "config.xml");
+			File.WriteAllText(file, "<node name=\"node\"><node name=\"Profiles\"><node name=\"S2Import\">" +
+				"<value name=\"Name\" type=\"string\">S2 Import</value></node></node></node>");
+			string profiles = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\HKLM\Profiles";
 			string output;
-			Assert.Equal(6, Run(out output, file, "true"));
-			Assert.Contains("Starting import process ...", output);
-			Assert.Contains("ERROR: importing configuration failed", output);
+			try
+			{
+				Assert.Equal(0, Run(out output, file, "false"));
+				Assert.Contains("Import process successfully finished", output);
+				Assert.Equal("S2 Import", new RegistryConfigNode(RegistryRoot.CurrentUser, profiles + @"\S2Import").GetString("Name"));
+			}
+			finally
+			{
+				Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(profiles + @"\S2Import", false);
+			}
+			File.WriteAllText(file, "x");
+			Assert.Equal(7, Run(out output, file, "false"));
+			Assert.Contains("cannot be read", output);
 		}
 
 		[Fact]

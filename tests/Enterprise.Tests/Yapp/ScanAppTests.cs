@@ -45,7 +45,7 @@ namespace Enterprise.Tests
 			// the installation's keys, which the program reads at its start
 			Registry.LocalMachine.CreateSubKey(@"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan").Dispose();
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(CustomSettings))
-				key.SetValue("StoragePath", storage);
+				key.SetValue("S:StoragePath", storage);
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Sc2SapSettings))
 				key.SetValue("Port", port);
 			try
@@ -78,7 +78,7 @@ namespace Enterprise.Tests
 			finally
 			{
 				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(CustomSettings))
-					key.DeleteValue("StoragePath", false);
+					key.DeleteValue("S:StoragePath", false);
 				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(Sc2SapSettings))
 					key.DeleteValue("Port", false);
 			}

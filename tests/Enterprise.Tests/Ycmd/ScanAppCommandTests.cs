@@ -84,9 +84,9 @@ namespace Enterprise.Tests
 					key.SetValue("B:UseREST", "false");
 				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(scan + @"HKLM\" + extension))
 				{
-					key.SetValue("Url", server.Url + "/livelink/livelink.exe");
-					key.SetValue("Server", "127.0.0.1");
-					key.SetValue("Port", server.Port.ToString());
+					key.SetValue("S:Url", server.Url + "/livelink/livelink.exe");
+					key.SetValue("S:Server", "127.0.0.1");
+					key.SetValue("L:Port", server.Port.ToString());
 				}
 
 				string windows = ScanAppTests.RunApp(storage, ScanAppTests.FreePort(), delegate { },
@@ -96,7 +96,7 @@ namespace Enterprise.Tests
 
 				Assert.DoesNotContain("\"Logon\"", windows);
 				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(scan + @"HKCU\" + extension))
-					Assert.Equal("Admin", key.GetValue("User"));
+					Assert.Equal("Admin", key.GetValue("S:User"));
 			}
 			finally
 			{

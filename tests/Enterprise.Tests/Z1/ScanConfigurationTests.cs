@@ -21,7 +21,7 @@ namespace Enterprise.Tests
 			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CurrentConfigKey + @"\Z1Test"))
 			{
 				key.SetValue("S:Profile", "invoices");
-				key.SetValue("Pages", 3);
+				key.SetValue("L:Pages", "3");
 			}
 			Assert.True(ConfigurationManagement.ExportConfigurationToFile(file));
 
@@ -34,7 +34,7 @@ namespace Enterprise.Tests
 			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(CurrentConfigKey + @"\Z1Test"))
 			{
 				Assert.Equal("invoices", key.GetValue("S:Profile"));
-				Assert.Equal(3, key.GetValue("Pages"));
+				Assert.Equal("3", key.GetValue("L:Pages"));
 			}
 			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(GroupConfigKey + @"\Z1Group\HKLM\Z1Test"))
 				Assert.Equal("invoices", key.GetValue("S:Profile"));

@@ -78,7 +78,8 @@ namespace Enterprise.Tests
 		{
 			Assert.Equal(0, Run("-HELP -PHS https://help.example/docs"));
 
-			Assert.Contains("https://help.example/docs", File.ReadAllText(Path.Combine(MachineKey(@"SOFTWARE\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\GlobalSettings"), "values.xml")));
+			// Under the typed name that the app's Help Configuration reads.
+			Assert.Matches("name=\"S:PrivateHelpServer\"\\s+type=\"string\">https://help.example/docs<", File.ReadAllText(Path.Combine(MachineKey(@"SOFTWARE\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\GlobalSettings"), "values.xml")));
 		}
 
 		[Fact]

@@ -28,7 +28,7 @@ namespace Enterprise.Tests
 				t.GetCustomAttributes(typeof(ProgIdAttribute), false).Cast<ProgIdAttribute>().Any(p => p.Value == "NORDAZA.ScanProcessingScript"));
 			string cwd = Directory.GetCurrentDirectory();
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ScanHklm + @"\CustomSettings"))
-				key.SetValue("StoragePath", TestFiles.NewFolder());
+				key.SetValue("S:StoragePath", TestFiles.NewFolder());
 			try
 			{
 				// On a thread of its own, as in a ConfigImporter process: Exit closes the single-instance
@@ -59,7 +59,7 @@ namespace Enterprise.Tests
 			{
 				Directory.SetCurrentDirectory(cwd);
 				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(ScanHklm + @"\CustomSettings"))
-					key.DeleteValue("StoragePath", false);
+					key.DeleteValue("S:StoragePath", false);
 			}
 		}
 
@@ -75,8 +75,8 @@ namespace Enterprise.Tests
 				Assert.Equal(string.Empty, status);
 				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(ScanHklm + @"\Profiles\Z239Profile"))
 				{
-					Assert.Equal("Z239 Profile", key.GetValue("Name"));
-					Assert.Equal("Z239In", key.GetValue("InputID"));
+					Assert.Equal("Z239 Profile", key.GetValue("S:Name"));
+					Assert.Equal("Z239In", key.GetValue("S:InputID"));
 				}
 			}
 			finally
@@ -95,7 +95,7 @@ namespace Enterprise.Tests
 
 			// Mode 0 (server based configuration management) refuses any import.
 			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(InstallKey))
-				key.SetValue("SCANCONFIGMODE", "0");
+				key.SetValue("S:SCANCONFIGMODE", "0");
 			try
 			{
 				Assert.False(Import("<node name=\"node\"/>", out status));
@@ -104,7 +104,7 @@ namespace Enterprise.Tests
 			finally
 			{
 				using (RegistryKey key = Registry.LocalMachine.CreateSubKey(InstallKey))
-					key.DeleteValue("SCANCONFIGMODE", false);
+					key.DeleteValue("S:SCANCONFIGMODE", false);
 			}
 		}
 	}
