@@ -66,7 +66,7 @@ namespace Nordaza.Scan.ScanCore.ProcessingExtension
 			dlg.AddGlobalItem(SeparationId, new SeparationProxy());
 			dlg.AddGlobalItem(ApplicationId, new ApplicationProxy());
 			dlg.AddGlobalItem(DocAttrId, new DocAttrProxy());
-			dlg.ShowDialog(new HwndAdaptor(parent));
+			dlg.ShowDialog(new Operations.WindowWrapper(parent));
 		}
 
 

@@ -58,7 +58,7 @@ namespace Nordaza.Scan.ScanProcessing.Script
 			m_config = config;
             dlg.AddGlobalItem(ApplicationID, 
 			    new Application(null, null, null));
-			dlg.ShowDialog(new Nordaza.Clients.CommonLibrary.HwndAdaptor(parent));
+			dlg.ShowDialog(new Nordaza.Scan.ScanCore.Operations.WindowWrapper(parent));
 		}
 
 		const uint S_OK = 0;
