@@ -29,7 +29,7 @@ namespace Nordaza.Scan.Extension.SAPExtension
 		}
 
 		/// <summary>
-		/// The destination of the settings, or null while they are not filled.
+		/// The destination of the settings, logged on, or null while they are not filled.
 		/// </summary>
 		public RfcDestination Destination
 		{
@@ -55,7 +55,7 @@ namespace Nordaza.Scan.Extension.SAPExtension
 				parameters[RfcConfigParameters.Language] = m_Config.Language;
 				parameters[RfcConfigParameters.User] = m_Config.User;
 				parameters[RfcConfigParameters.Password] = new string(SecureStringHelper.ReadSecureString(m_Config.Password));
-				return RfcDestinationManager.GetDestination(parameters);
+				return SapNcoAdapter.LogOn(parameters);
 			}
 		}
 	}

@@ -65,7 +65,7 @@ namespace Nordaza.Scan.Extension.SAPExtension
 		}
 
 		/// <summary>
-		/// Shows the SAP login settings; OK stores them (the password only for this session).
+		/// Shows the SAP login settings; OK stores them (the password only for this session) and logs on.
 		/// </summary>
 		public void DisplayLogin(IWin32Window parent)
 		{
@@ -100,6 +100,17 @@ namespace Nordaza.Scan.Extension.SAPExtension
 				Config.User = boxes[4].Text;
 				Config.Password = SecureStringHelper.CreateSecureString(boxes[5].Text.ToCharArray());
 				Config.Serialize();
+				try
+				{
+					// Logs on to the system of the settings.
+					if (ActiveConnection.Destination != null)
+						System.Diagnostics.Trace.WriteLine("SessionManager.DisplayLogin(): logged on to " + Config.ApplicationServer, "4.LOGSEV");
+				}
+				catch (Exception e)
+				{
+					System.Diagnostics.Trace.WriteLine("SessionManager.DisplayLogin(): " + e.Message, "2.LOGSEV");
+					MessageBox.Show(parent, e.Message, Stringtable.MsgBoxCaption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+				}
 			}
 		}
 

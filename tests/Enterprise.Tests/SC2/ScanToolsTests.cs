@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using Microsoft.Win32;
 using Nordaza.Clients.ConfigManager;
@@ -89,6 +90,37 @@ namespace Enterprise.Tests
 				Registry.CurrentUser.DeleteSubKeyTree(ScanHklm + extension, false);
 				Registry.CurrentUser.DeleteSubKeyTree(ScanHklm.Replace(@"\HKLM", @"\HKCU") + extension, false);
 				setting.SetBool("UseREST", false);
+			}
+		}
+
+		[Fact]
+		public void SapLoginLogsOnToTheSapSystemAndRefusesAWrongPassword()
+		{
+			// The connector stand-in sits in the global assembly cache (its build installs it), where
+			// SapNcoValidator finds it through ScanSapNcoAdapter.dll in the installation's folder.
+			string systems = Environment.GetEnvironmentVariable("SAPNCO_SYSTEMS");
+			if (systems == null)
+				Environment.SetEnvironmentVariable("SAPNCO_SYSTEMS", systems = TestFiles.NewFolder());
+			File.WriteAllText(Path.Combine(systems, "SC2SAP.xml"), "<system user='SCANNER' password='secret' client='100'/>");
+			const string install = @"SOFTWARE\NORDAZA\NORDAZA_ARCHIVE\CLIENT_INST_SCAN";
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(install))
+				key.SetValue("CLIENTS_BIN", Path.GetDirectoryName(typeof(ScanToolsTests).Assembly.Location));
+			string refused = Path.Combine(TestFiles.NewFolder(), "refused.txt");
+			string logOn = "xdotool type SC2SAP; xdotool key Tab; xdotool type 00; xdotool key Tab; xdotool type 100; xdotool key Tab; " +
+				"xdotool type EN; xdotool key Tab; xdotool type SCANNER; xdotool key Tab; xdotool type ";
+			try
+			{
+				string windows = ScanAppTests.RunApp(TestFiles.NewFolder(), ScanAppTests.FreePort(), delegate { },
+					Tools(290, "SAP Login") + logOn + "wrong; xdotool key Return; sleep 3; xwininfo -root -tree > '" + refused + "'; xdotool key Return; sleep 1; " +
+					Tools(290, "SAP Login") + "xdotool key Tab Tab Tab Tab Tab; xdotool type secret; xdotool key Return; sleep 3");
+				// The refusal is the extension's message box; the dialog keeps the settings, and the right password leaves no box.
+				Assert.Contains("\"SAP Incident Manager\"", File.ReadAllText(refused));
+				Assert.DoesNotContain("\"SAP Incident Manager\"", windows);
+				Assert.DoesNotContain("\"SAP Login\"", windows);
+			}
+			finally
+			{
+				Registry.LocalMachine.DeleteSubKeyTree(install, false);
 			}
 		}
 	}
