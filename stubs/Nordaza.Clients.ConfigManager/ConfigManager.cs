@@ -87,10 +87,12 @@ namespace Nordaza.Clients.ConfigManager
 			SetValue(name, value);
 		}
 
-		/// <summary>A bool is kept as itself; a number reads as true when it is not 0.</summary>
+		/// <summary>A bool is kept as itself; a number, or its text, reads as true when it is not 0.</summary>
 		public bool GetBool(string name)
 		{
-			return Convert.ToBoolean(GetValue(name));
+			object value = GetValue(name);
+			long number;
+			return value is string && long.TryParse((string)value, out number) ? number != 0 : Convert.ToBoolean(value);
 		}
 
 		public void SetBool(string name, bool value)

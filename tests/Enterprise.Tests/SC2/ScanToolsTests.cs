@@ -31,7 +31,8 @@ namespace Enterprise.Tests
 			try
 			{
 				string windows = ScanAppTests.RunApp(TestFiles.NewFolder(), ScanAppTests.FreePort(), delegate { },
-					Tools(71, "Workstation Options") + "xdotool mousemove 391 350 click 1; sleep 0.5; xdotool mousemove 551 614 click 1; sleep 2");
+					Tools(71, "Workstation Options") + "d=$(xdotool search --name '^Workstation Options$' | head -1); " +
+					"xdotool mousemove --window $d 30 115 click 1; sleep 0.5; xdotool mousemove --window $d 190 379 click 1; sleep 2");
 				Assert.DoesNotContain("\"Workstation Options\"", windows);
 				Assert.True(settings.GetBool("LogStatistics"));
 			}
