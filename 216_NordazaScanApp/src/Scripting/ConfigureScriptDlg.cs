@@ -88,12 +88,6 @@ namespace Nordaza.Scan.App.Scripting
 			m_globals.Text = "Objects: " + string.Join(", ", new ArrayList(m_globalItems.Keys).ToArray(typeof(string)) as string[]);
 		}
 
-		public string Script
-		{
-			get { return m_script.Text; }
-			set { m_script.Text = value; }
-		}
-
 		private ArrayList References
 		{
 			get
@@ -107,7 +101,7 @@ namespace Nordaza.Scan.App.Scripting
 		}
 
 		/// <summary>Compiles the script with the global items; shows the errors or that there are none.</summary>
-		public bool CheckScript()
+		private void CheckScript()
 		{
 			using (IScripting scripting = ScriptingProvider.GetScripting(References, RootNamespace, ScriptType.Processing))
 			{
@@ -121,18 +115,17 @@ namespace Nordaza.Scan.App.Scripting
 				catch (Exception e)
 				{
 					MessageBox.Show(this, e.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
-					return false;
+					return;
 				}
 				if (compiled)
 					MessageBox.Show(this, "The script compiles.", Text, MessageBoxButtons.OK, MessageBoxIcon.Information);
 				else
 					scripting.ShowError(this, Text);
-				return compiled;
 			}
 		}
 
 		/// <summary>Stores the script and its references.</summary>
-		public void Save()
+		private void Save()
 		{
 			ArrayList references = References;
 			for (int i = 0; i < references.Count; i++)
