@@ -7,6 +7,8 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
+	// It writes the scan configuration that the scan application's tests read and write.
+	[Collection("ScanExtensionManager")]
 	public class ConfigImporterTests
 	{
 		// The program runs as its own process from the test folder, as the README starts it.

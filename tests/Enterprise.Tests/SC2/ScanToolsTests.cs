@@ -34,7 +34,10 @@ namespace Enterprise.Tests
 					Tools(71, "Workstation Options") + "d=$(xdotool search --name '^Workstation Options$' | head -1); " +
 					"xdotool mousemove --window $d 30 115 click 1; sleep 0.5; xdotool mousemove --window $d 190 379 click 1; sleep 2");
 				Assert.DoesNotContain("\"Workstation Options\"", windows);
-				Assert.True(settings.GetBool("LogStatistics"));
+				// Read from the key's file: this process's registry keeps the values it read before.
+				string values = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".mono", "registry", "CurrentUser",
+					(ScanHklm + @"\ConfigurationSetting").ToLowerInvariant().Replace('\\', '/'), "values.xml");
+				Assert.Matches("name=\"B:LogStatistics\"\\s+type=\"string\">true<", File.ReadAllText(values));
 			}
 			finally
 			{
