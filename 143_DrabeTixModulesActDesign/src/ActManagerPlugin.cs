@@ -1,6 +1,10 @@
+using System.ComponentModel;
 using ActManager = DrabeTix.Act.Design.ActManager;
 using DrabeTix.Act.Engine;
+using DrabeTix.Ide;
 using DrabeTix.Ide.Plugins.Workbench;
+using DrabeTix.Runtime.Design;
+using StartTraining = DalmeVia.Common.Analysis.Training.StartTraining;
 
 namespace DrabeTix.Modules.Act.Design
 {
@@ -11,6 +15,7 @@ namespace DrabeTix.Modules.Act.Design
 	public class ActManagerPlugin : IWorkbenchExtension
 	{
 		private readonly ActManager actManager = new ActManager(null);
+		private IWorkbench workbench;
 
 		public ActManager ActManager
 		{
@@ -30,6 +35,18 @@ namespace DrabeTix.Modules.Act.Design
 
 		public void StartUp(IWorkbench workbench)
 		{
+			EventBroker.Instance.Register(this);
+		}
+
+		/// <summary>
+		/// The training starter runs the documents through the selected project's sitemap.
+		/// </summary>
+		[EventSubscription("topic://ProjectSelected")]
+		protected void OnProjectSelected(object sender, DataEventArgs<IWorkspaceProject> e)
+		{
+			SitemapProject project = e.Data as SitemapProject;
+			if (project != null)
+				actManager.IStartTraining = new StartTraining(project.GetFileName(), project.Sitemap.BasePath, (ISynchronizeInvoke)workbench);
 		}
 
 		/// <summary>
@@ -37,6 +54,7 @@ namespace DrabeTix.Modules.Act.Design
 		/// </summary>
 		public void InitializeLayout(IWorkbench workbench)
 		{
+			this.workbench = workbench;
 			actManager.Workbench = new WorkbenchAdapter(workbench);
 		}
 

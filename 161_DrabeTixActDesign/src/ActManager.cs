@@ -80,7 +80,7 @@ namespace DrabeTix.Act.Design
 	    }
 
 		public string TempTrainingFolder { get { return tempTrainingFolder; } }
-		public IStartTraining IStartTraining { get { return startTraining; } }
+		public IStartTraining IStartTraining { get { return startTraining; } set { startTraining = value; } }
 	    public IWaitDialog WaitDialog { get { return waitDialog; } }
 	    public IProgressDialog ProgressDialog { get { return progressDialog; } }
 		public bool RunningInTrainClient{get{ return runningInTrainClient; } set{ runningInTrainClient=value; }}

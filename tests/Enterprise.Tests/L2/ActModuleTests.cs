@@ -30,7 +30,7 @@ namespace Enterprise.Tests
 				admin.Settings.LoginPassword = "StandIn-1";
 				admin.Settings.DatabaseName = "ActSamples";
 				admin.Settings.RepositoryName = "Invoices";
-				admin.Settings.RepositoryMode = RepositoryMode.ShowArtRepositoryLogin;
+				admin.Settings.RepositoryMode = RepositoryMode.ACT;
 				using (var connection = new System.Data.SqlClient.SqlConnection(server.ConnectionString()))
 				using (var command = new System.Data.SqlClient.SqlCommand("CREATE DATABASE [ActSamples]", connection))
 				{

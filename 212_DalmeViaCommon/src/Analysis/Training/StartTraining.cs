@@ -15,7 +15,7 @@ namespace DalmeVia.Common.Analysis.Training
     /// <summary>
     /// Wires the training design surface to a RunTime and to a file-import extension.
     /// </summary>
-    class StartTraining : IStartTraining
+    public class StartTraining : IStartTraining
     {
         public StartTraining(string sitemapFilename, string basePath, ISynchronizeInvoke synchronizeInvoke)
         {
