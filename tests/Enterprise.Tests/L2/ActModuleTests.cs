@@ -23,48 +23,7 @@ namespace Enterprise.Tests
 			using (SqlServerStandIn server = SqlServerStandIn.Start())
 			{
 				string folder = TestFiles.NewFolder();
-				var admin = new EngineV3();
-				admin.Settings.ComputerName = server.DataSource;
-				admin.Settings.InstanceName = "";
-				admin.Settings.LoginUser = "sa";
-				admin.Settings.LoginPassword = "StandIn-1";
-				admin.Settings.DatabaseName = "ActSamples";
-				admin.Settings.RepositoryName = "Invoices";
-				admin.Settings.RepositoryMode = RepositoryMode.ACT;
-				using (var connection = new System.Data.SqlClient.SqlConnection(server.ConnectionString()))
-				using (var command = new System.Data.SqlClient.SqlCommand("CREATE DATABASE [ActSamples]", connection))
-				{
-					connection.Open();
-					command.ExecuteNonQuery();
-				}
-				IRepositoryAdministration administration = admin.GetRepositoryAdministration();
-				administration.CreateRepositorySchema();
-				administration.CreateRepository();
-
-				var settings = new ParameterSerializer();
-				settings.ComputerName = server.DataSource;
-				settings.LoginUser = "sa";
-				settings.LoginPassword = "StandIn-1";
-				settings.ComputerConnection.InstanceName = "";
-				settings.ComputerConnection.DatabaseName = "ActSamples";
-				settings.RepositoryName = "Invoices";
-				settings.Initialize("DocType", folder);
-				var writer = new StringWriter();
-				new XmlSerializer(typeof(ParameterSerializer)).Serialize(writer, settings);
-				string settingsXml = writer.ToString().Substring(writer.ToString().IndexOf("<ParameterSerializer", StringComparison.Ordinal));
-				var engine = new ActEngine();
-				engine.SetParameters(settings, new ParameterEventArgs());
-				string[][] samples = {
-					new[] { "Invoice", "Invoice 1001 total amount VAT due payable" }, new[] { "Invoice", "Invoice 1002 VAT total amount payable net" },
-					new[] { "Reminder", "Reminder overdue payment second notice" }, new[] { "Reminder", "Reminder notice overdue account payment" } };
-				foreach (string[] sample in samples)
-				{
-					var page = new ActPage(new Source(new MemoryStream(new byte[] { 1, 2, 3 })), new MemoryStream(Encoding.UTF8.GetBytes(
-						"<drabetix><result><belravel><ocr><line><value>" + sample[1] + "</value></line></ocr></belravel></result></drabetix>")));
-					var actDocument = new ActDocument(sample[0] + samples.Length);
-					actDocument.Pages.Add(page);
-					engine.InsertDocument(actDocument, (int)FulltextType.RawStream, sample[0]);
-				}
+				string settingsXml = TrainedRepository(server, "DocType", folder);
 
 				string sitemap = Path.Combine(folder, "classify.sitemap");
 				File.WriteAllText(sitemap,
@@ -83,6 +42,58 @@ namespace Enterprise.Tests
 
 				Assert.Equal("Reminder", ((Field)result.RootNode.Documents[0].Fields["DocType"]).Value);
 			}
+		}
+
+		/// <summary>
+		/// A repository on the stand-in with two classes of samples, inserted by the ACT engine as
+		/// training inserts them; returns the module's settings as the sitemap holds them.
+		/// </summary>
+		internal static string TrainedRepository(SqlServerStandIn server, string module, string folder)
+		{
+			string database = "Act" + module;
+			var admin = new EngineV3();
+			admin.Settings.ComputerName = server.DataSource;
+			admin.Settings.InstanceName = "";
+			admin.Settings.LoginUser = "sa";
+			admin.Settings.LoginPassword = "StandIn-1";
+			admin.Settings.DatabaseName = database;
+			admin.Settings.RepositoryName = "Invoices";
+			admin.Settings.RepositoryMode = RepositoryMode.ACT;
+			using (var connection = new System.Data.SqlClient.SqlConnection(server.ConnectionString()))
+			using (var command = new System.Data.SqlClient.SqlCommand("CREATE DATABASE [" + database + "]", connection))
+			{
+				connection.Open();
+				command.ExecuteNonQuery();
+			}
+			IRepositoryAdministration administration = admin.GetRepositoryAdministration();
+			administration.CreateRepositorySchema();
+			administration.CreateRepository();
+
+			var settings = new ParameterSerializer();
+			settings.ComputerName = server.DataSource;
+			settings.LoginUser = "sa";
+			settings.LoginPassword = "StandIn-1";
+			settings.ComputerConnection.InstanceName = "";
+			settings.ComputerConnection.DatabaseName = database;
+			settings.RepositoryName = "Invoices";
+			settings.Initialize(module, folder);
+			var writer = new StringWriter();
+			new XmlSerializer(typeof(ParameterSerializer)).Serialize(writer, settings);
+			string settingsXml = writer.ToString().Substring(writer.ToString().IndexOf("<ParameterSerializer", StringComparison.Ordinal));
+			var engine = new ActEngine();
+			engine.SetParameters(settings, new ParameterEventArgs());
+			string[][] samples = {
+				new[] { "Invoice", "Invoice 1001 total amount VAT due payable" }, new[] { "Invoice", "Invoice 1002 VAT total amount payable net" },
+				new[] { "Reminder", "Reminder overdue payment second notice" }, new[] { "Reminder", "Reminder notice overdue account payment" } };
+			foreach (string[] sample in samples)
+			{
+				var page = new ActPage(new Source(new MemoryStream(new byte[] { 1, 2, 3 })), new MemoryStream(Encoding.UTF8.GetBytes(
+					"<drabetix><result><belravel><ocr><line><value>" + sample[1] + "</value></line></ocr></belravel></result></drabetix>")));
+				var actDocument = new ActDocument(sample[0] + samples.Length);
+				actDocument.Pages.Add(page);
+				engine.InsertDocument(actDocument, (int)FulltextType.RawStream, sample[0]);
+			}
+			return settingsXml;
 		}
 	}
 }

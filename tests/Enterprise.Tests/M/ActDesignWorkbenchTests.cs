@@ -9,13 +9,19 @@ namespace Enterprise.Tests
 	public class ActDesignWorkbenchTests
 	{
 		// The ACT design screens open from the workbench as a user opens them: the training client
-		// (the IDE with the ACT manifests) on a sitemap whose trainable module is in analyze mode,
-		// and xdotool choosing the commands of its ACT menu. Repository Setup opens the module
-		// manager's repository dialog, View Classes the class view editor; Show Samples and Analyze
-		// Samples create the repository and analysis editors, whose first read of the repository
-		// (an SQL Server that does not run here) is reported in a message box and in the trace.
+		// (the IDE with the ACT manifests) on a sitemap whose trainable module is in analyze mode and
+		// whose repository on the SQL Server stand-in holds trained samples, and xdotool choosing the
+		// commands of its ACT menu. Repository Setup opens the module manager's repository dialog,
+		// View Classes the class view editor, Show Samples and Analyze Samples the repository and
+		// analysis editors on the repository, Start Training the training dialog.
 		[Fact]
 		public void TheActMenuOpensTheDesignScreensOfTheTrainableModule()
+		{
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+				OpenTheDesignScreens(server);
+		}
+
+		void OpenTheDesignScreens(SqlServerStandIn server)
 		{
 			string exeDir = Path.GetDirectoryName(typeof(FormWorkbench).Assembly.Location);
 			string folder = TestFiles.NewFolder();
@@ -32,7 +38,7 @@ namespace Enterprise.Tests
 				"<category name='DrabeTix.Act.Design' additivity='false'><level value='error'/><listener-ref ref='file'/></category></trace>");
 			File.WriteAllText(Path.Combine(folder, "Invoices.sitemap"),
 				"<sitemap version='3.0' schema='Invoices.xsd'><components><component name='Classify' src='DrabeTix.Modules.Act.ClassificationTransformer' assembly='DrabeTix.Modules.Act'>" +
-				"<settings><ParameterSerializer><IsTrainable>true</IsTrainable><TrainingAnalyzeMode>true</TrainingAnalyzeMode><ComputerName>127.0.0.1,1</ComputerName><LoginUser>sa</LoginUser><RepositoryName>Samples</RepositoryName></ParameterSerializer></settings></component></components>" +
+				"<settings>" + ActModuleTests.TrainedRepository(server, "Classify", folder).Replace("<IsTrainable>false", "<IsTrainable>true").Replace("<TrainingAnalyzeMode>false", "<TrainingAnalyzeMode>true") + "</settings></component></components>" +
 				"<pipelines><pipeline name='Invoices' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'><component type='Classify'><configure /></component></pipeline></pipelines></sitemap>");
 			File.WriteAllText(Path.Combine(folder, "Invoices.xsd"),
 				"<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'><xs:element name='Document'><xs:complexType><xs:attribute name='Class' type='xs:string' /></xs:complexType></xs:element></xs:schema>");
@@ -46,8 +52,9 @@ namespace Enterprise.Tests
 				"wait_for 'ACT Training Client - Invoices'; show started\n" +
 				"act 5; wait_for '^Please specify a repository$'; show setup; press '^Cancel$' 20 10\n" +
 				"act 4; wait_for '^Classes'; show classes\n" +
-				"act 3; wait_for '^DrabeTix ACT$'; show samples; press '^OK$' 20 10\n" +
-				"act 1; wait_for '^DrabeTix ACT$'; show analysis; press '^OK$' 20 10\n" +
+				"act 3; wait_for '^RepositoryACT Module'; show samples\n" +
+				"act 1; wait_for '^AnalysisACT Module'; show analysis\n" +
+				"act 0; wait_for '^Start Training for Module'; show training\n" +
 				"show end; kill $p\n");
 			var info = new ProcessStartInfo("xvfb-run", "-a -s '-screen 0 1280x1024x24' sh '" + Path.Combine(folder, "user.sh") + "'");
 			info.UseShellExecute = false;
@@ -64,16 +71,11 @@ namespace Enterprise.Tests
 			Assert.Contains("\"Please specify a repository\"", screens["setup"]);
 			Assert.Contains("\"Repository:\"", screens["setup"]);
 			Assert.Contains("\"ClassesACT Module 'Classify'\"", screens["classes"]);
-			Assert.Contains("\"DrabeTix ACT\"", screens["samples"]);
-			Assert.DoesNotContain("\"RepositoryACT Module", screens["samples"]);
-			Assert.Contains("\"DrabeTix ACT\"", screens["analysis"]);
-			Assert.DoesNotContain("\"AnalysisACT Module", screens["end"]);
+			Assert.Contains("\"RepositoryACT Module 'Classify'\"", screens["samples"]);
+			Assert.Contains("\"AnalysisACT Module 'Classify'\"", screens["analysis"]);
+			Assert.Contains("\"Start Training for Module 'Classify'\"", screens["training"]);
 			Assert.DoesNotContain("\"DrabeTix ACT\"", screens["end"]);
-			string trace = File.ReadAllText(log);
-			Assert.Contains("OpenRepositoryEditor RepositoryACT Module 'Classify' throws exception.][System.Data.SqlClient.SqlException", trace);
-			Assert.Contains("at DrabeTix.Act.Design.RepositoryEditor.Init ()", trace);
-			Assert.Contains("Could not update classifier.][System.Data.SqlClient.SqlException", trace);
-			Assert.Contains("at DrabeTix.Act.Design.Analysis.Analyze.AnalyzeClassifier ()", trace);
+			Assert.False(File.Exists(log) && File.ReadAllText(log).Contains("Exception"));
 		}
 	}
 }
