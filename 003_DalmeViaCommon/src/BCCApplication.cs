@@ -658,10 +658,7 @@ namespace DalmeVia.Common {
         public override void Delete(Project project) {
             
             try {
-                // ART_ACT_REPOSITORIES is not defined: the project's ART/ACT repositories stay out of the build (see the csproj).
-#if ART_ACT_REPOSITORIES
                 project.DeleteArtAndActRepositories();
-#endif
             }
             catch (Exception e) {
             }

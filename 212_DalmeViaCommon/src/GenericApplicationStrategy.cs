@@ -68,10 +68,7 @@ namespace DalmeVia.Common
         {
             // Repositories go first, then the project's database sources, and the base cleanup
             // runs last.
-            // ART_ACT_REPOSITORIES is not defined: the project's ART/ACT repositories stay out of the build (see the csproj).
-#if ART_ACT_REPOSITORIES
             project.DeleteArtAndActRepositories();
-#endif
             DeleteDatabases(project.Descriptor, SourceType.Database);
 
             base.Delete(project);

@@ -161,10 +161,7 @@ namespace DalmeVia.Common {
 
             if (useDatabase && !KeepTrainingData)
             {
-                // ART_ACT_REPOSITORIES is not defined: the project's ART/ACT repositories stay out of the build (see the csproj).
-#if ART_ACT_REPOSITORIES
                 project.DeleteArtAndActRepositories();               
-#endif
             }
 
             base.Delete(project);

@@ -372,6 +372,29 @@ namespace ProjectBaseBCC
 			}
 		}
 
+		/// <summary>
+		/// Deletes the project's ART repository and the ACT repository of each of its ACT fields, those that exist.
+		/// </summary>
+		public void DeleteArtAndActRepositories()
+		{
+			DeleteRepository(GetRepository(RepositoryMode.ART, ArtModuleName.RepositoryName(Id)));
+			foreach (ActModuleName field in GetActFields())
+			{
+				DeleteRepository(GetRepository(RepositoryMode.ACT, field.RepositoryName));
+			}
+		}
+
+		/// <summary>
+		/// A database without the repository tables (schema version 0.0) holds no repository.
+		/// </summary>
+		private static void DeleteRepository(IRepositoryAdministration repository)
+		{
+			if (repository.GetSchemaVersion() != new Version("0.0") && repository.RepositoryExists())
+			{
+				repository.DeleteRepository();
+			}
+		}
+
 		private void ImportRepository(RepositoryMode mode, string name, string folder)
 		{
 			string file = Path.Combine(folder, name + ".bak");
@@ -403,7 +426,7 @@ namespace ProjectBaseBCC
 			RepositorySettings settings = new RepositorySettings();
 			settings.RepositoryMode = mode;
 			settings.ComputerName = connection.Server;
-			settings.InstanceName = connection.Instance;
+			settings.InstanceName = connection.Instance ?? string.Empty;
 			if (RepositoryVersion > 0)
 			{
 				settings.DatabaseName = connection.Database;
