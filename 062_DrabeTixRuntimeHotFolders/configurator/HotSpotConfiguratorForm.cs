@@ -22,6 +22,15 @@ namespace DrabeTix.Runtime.HotFolders
             configurationControl.Dock = DockStyle.Fill;
             Controls.Add(configurationControl);
             configurationControl.Server = server;
+            ErrorHandler.Error += showError;
+        }
+
+        /// <summary>
+        /// The errors of the hot folders' controls, the engine's refusals among them, in a message box over this window.
+        /// </summary>
+        private void showError(object sender, ErrorHandler.ErrorEventArgs e)
+        {
+            MessageBox.Show(this, e.Error.Message, Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
         public ConfigurationControl ConfigurationControl
@@ -44,6 +53,7 @@ namespace DrabeTix.Runtime.HotFolders
         protected override void OnFormClosing(FormClosingEventArgs e)
         {
             configurationControl.SaveConfig(ApplicationName, Location.X, Location.Y);
+            ErrorHandler.Error -= showError;
             base.OnFormClosing(e);
         }
 

@@ -36,6 +36,9 @@ namespace DrabeTix.Runtime.HotFolders {
 
         public ConfigurationControl() {
             InitializeComponent();
+            // Mono makes a control's window on the thread that first needs it, and only that thread
+            // serves it: the New drop-down's window is made here, before the load worker fills it.
+            IntPtr dropDownHandle = tsbNew.DropDown.Handle;
             // The profile column stays hidden at width 0 until profile names are set.
             this.ignoreList = new List<string>(Properties.Settings.Default.IgnoreConnectorTypes.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries));
             this.enableMenue = true;
