@@ -16,13 +16,18 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-	/// <summary>The hot folder engine of the test process (one per machine), started once for the hot folder tests.</summary>
+	/// <summary>
+	/// The hot folder engine of the test process (one per machine), started once for the hot folder tests; its
+	/// configuration service stands on a port of its own, so the service program's tests have the engine's port.
+	/// </summary>
 	public class HotFolderEngine : IDisposable
 	{
-		public readonly Engine Engine = Engine.Instance;
+		public readonly Engine Engine;
 
 		public HotFolderEngine()
 		{
+			DrabeTix.Diagnostics.Tracing.TrustedChannels.RegisterTcpChannel(0);
+			Engine = Engine.Instance;
 			Engine.Start();
 		}
 
@@ -32,6 +37,7 @@ namespace Enterprise.Tests
 		}
 	}
 
+	[Collection("HotFolders")]
 	public partial class HotFolderTests : IClassFixture<HotFolderEngine>
 	{
 		private readonly Engine engine;
