@@ -38,6 +38,8 @@ namespace Enterprise.Tests
 	public class HotSpotServiceTests : IClassFixture<HotSpotServiceProcess>
 	{
 		private readonly HotSpotServiceProcess service;
+		private readonly List<string> errors = new List<string>();
+		private int closedBoxes;
 
 		public HotSpotServiceTests(HotSpotServiceProcess service)
 		{
@@ -99,10 +101,12 @@ namespace Enterprise.Tests
 						written.Load(Path.Combine(folder, "out", name + "_0000.xml"));
 						Assert.Equal(name == "order-1" ? "12.50" : "22.50", written.RootNode.Documents["Invoice"].Fields["Total"].Value);
 					}
+					Assert.Empty(errors);
 				}
 				finally
 				{
 					RemoveSource(form, row);
+					form.Close();
 				}
 			}
 		}
@@ -111,41 +115,53 @@ namespace Enterprise.Tests
 		public void ConfiguratorShowsWhyTheServiceRefusesToStartASourceWhoseSitemapIsMissing()
 		{
 			string folder = TestFiles.NewFolder();
-			var errors = new List<string>();
-			EventHandler<ErrorHandler.ErrorEventArgs> recordError = (sender, e) => errors.Add(e.Error.Message);
 			using (HotSpotConfiguratorForm form = ShowConfigurator())
 			{
 				ListViewItem row = AddSource(form, "Scans", Path.Combine(folder, "missing.sitemap"), folder);
-				ErrorHandler.Error += recordError;
 				try
 				{
 					row.Selected = true;
-					string shown = null;
-					WhileModal(() => Button(form, "tsbStart").PerformClick(), box =>
-					{
-						shown = box.Text;
-						box.Close();
-					});
+					Button(form, "tsbStart").PerformClick();
 
 					Assert.Equal(new[] { "The selected sitemap does not exist." }, errors);
-					Assert.Equal(form.Text, shown);
+					Assert.Equal(1, closedBoxes);
 					Assert.False(Remote(form).GetConnectorInstances().Single(info => info.InstanceGuid == Instance(row).InstanceGuid).Config.Enabled);
 				}
 				finally
 				{
-					ErrorHandler.Error -= recordError;
 					RemoveSource(form, row);
+					form.Close();
 				}
 			}
 		}
 
-		/// <summary>The configurator on this machine, once it lists the connector types of the service.</summary>
-		private static HotSpotConfiguratorForm ShowConfigurator()
+		/// <summary>
+		/// The configurator on this machine, once it lists the connector types of the service; the errors it shows are
+		/// recorded and each message box over it is closed.
+		/// </summary>
+		private HotSpotConfiguratorForm ShowConfigurator()
 		{
 			NormDesignerTests.EnsureDisplay();
 			HotSpotConfiguratorForm form = new HotSpotConfiguratorForm("localhost");
+			EventHandler<ErrorHandler.ErrorEventArgs> recordError = (sender, e) => errors.Add(e.Error.Message);
+			ErrorHandler.Error += recordError;
+			System.Windows.Forms.Timer guard = new System.Windows.Forms.Timer { Interval = 200 };
+			guard.Tick += delegate
+			{
+				foreach (Form box in OpenForms(f => f != form && f.Text == form.Text))
+				{
+					closedBoxes++;
+					box.Close();
+				}
+			};
+			form.FormClosed += delegate
+			{
+				ErrorHandler.Error -= recordError;
+				guard.Dispose();
+			};
+			guard.Start();
 			form.Show();
-			for (int i = 0; i < 100 && NewMenu(form).DropDownItems.Count == 0; i++)
+			for (int i = 0; i < 300 && NewMenu(form).DropDownItems.Count == 0; i++)
 			{
 				Application.DoEvents();
 				Thread.Sleep(100);
@@ -157,7 +173,7 @@ namespace Enterprise.Tests
 		/// <summary>New, File System: fills the source dialog (one data pool a folder that holds the signal file "ready") and waits for its row.</summary>
 		private static ListViewItem AddSource(HotSpotConfiguratorForm form, string name, string sitemap, string input)
 		{
-			WhileModal(() => NewMenu(form).DropDownItems.Cast<ToolStripItem>().Single(item => item.Text == "File System").PerformClick(), dialog =>
+			WhileModal(() => NewMenu(form).DropDownItems.Cast<ToolStripItem>().Single(item => item.Text == "File System").PerformClick(), dialog => dialog is ConfigurationForm, dialog =>
 			{
 				TextBox[] boxes = dialog.Controls.OfType<TextBox>().ToArray();
 				boxes[0].Text = name;
@@ -171,7 +187,7 @@ namespace Enterprise.Tests
 			});
 			ListView list = form.ConfigurationControl.Controls.OfType<ListView>().Single();
 			ListViewItem row = null;
-			for (int i = 0; i < 100 && row == null; i++)
+			for (int i = 0; i < 300 && row == null; i++)
 			{
 				Application.DoEvents();
 				Thread.Sleep(100);
@@ -181,25 +197,44 @@ namespace Enterprise.Tests
 			return row;
 		}
 
-		/// <summary>Does what opens a modal window and hands that window, once shown, to the handler.</summary>
-		private static void WhileModal(Action open, Action<Form> handle)
+		/// <summary>Does what opens a modal window and hands that window, once shown, to the handler; a failing handler closes it.</summary>
+		private static void WhileModal(Action open, Func<Form, bool> isModal, Action<Form> handle)
 		{
-			Form main = Application.OpenForms.OfType<HotSpotConfiguratorForm>().Single();
+			Exception failure = null;
+			Form modal = null;
 			using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 })
 			{
-				bool handled = false;
 				timer.Tick += delegate
 				{
-					Form modal = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f != main && f.Visible);
-					if (modal != null && !handled)
+					if (modal != null || (modal = OpenForms(isModal).FirstOrDefault()) == null)
+						return;
+					try
 					{
-						handled = true;
 						handle(modal);
+					}
+					catch (Exception ex)
+					{
+						failure = ex;
+						modal.Close();
 					}
 				};
 				timer.Start();
 				open();
-				Assert.True(handled);
+			}
+			Assert.Null(failure);
+			Assert.NotNull(modal);
+		}
+
+		/// <summary>The shown windows of the test process that the condition takes (other tests' windows come and go meanwhile).</summary>
+		private static Form[] OpenForms(Func<Form, bool> condition)
+		{
+			try
+			{
+				return Application.OpenForms.Cast<Form>().Where(f => f.Visible && condition(f)).ToArray();
+			}
+			catch (InvalidOperationException)
+			{
+				return new Form[0];
 			}
 		}
 
