@@ -3,7 +3,6 @@ using System.Xml;
 using System.Collections.Generic;
 using System.Linq;
 using ContSelfAdapt;
-using Normalization;
 using ProjectBaseIEE;
 using System.Reflection;
 using DrabeTix.Diagnostics.Tracing;

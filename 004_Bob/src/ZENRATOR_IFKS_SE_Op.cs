@@ -1,6 +1,5 @@
 using ContSelfAdapt;
 using DrabeTix.Diagnostics.Tracing;
-using DalmeVia.Bob.QCC;
 
 namespace Bob
 {

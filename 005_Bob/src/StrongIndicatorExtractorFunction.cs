@@ -2,17 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using DrabeTix.Diagnostics.Tracing;
-using DrabeTix.SnapMatch.Core.Data;
-using IES.Data.MLBase.Result;
-using IES.ExtractionResult.Type.Implementation;
-using IES.Model.MLBase.Result;
-using IES.DataService;
-using IES.Interfaces;
 using ProjectBaseIEE;
 using DalmeVia.Common;
 using System.Xml;
 using System.Xml.Serialization;
-using KnowledgeService.Runtime;
 using System.Diagnostics;
 using ContSelfAdapt;
 
@@ -126,7 +119,7 @@ namespace Bob
 			IntelligentFiling.KnowledgeService.ExtractorSetup extractorSetup;
 			try
 			{
-				extractorSetup = IntelligentFiling.KnowledgeService.Serialization.Deserialize<IntelligentFiling.KnowledgeService.ExtractorSetup>(profile, "xml");
+				extractorSetup = IntelligentFiling.KnowledgeService.Serialization.Deserialize<IntelligentFiling.KnowledgeService.ExtractorSetup>(profile, IntelligentFiling.KnowledgeService.SerializationFormat.xml);
 			}
 			catch (Exception ex)
 			{
@@ -144,7 +137,7 @@ namespace Bob
 			// The whole document's plain text is the input; the extractor result is serialized as
 			// an XML fragment into a string result.
 			string input = applicationData.GetFulltextEngine().GetPlainDocumentText(null);
-			string data = IntelligentFiling.KnowledgeService.Serialization.SerializeAsFragment(extractor.Extract(input, doctypes), "xml");
+			string data = IntelligentFiling.KnowledgeService.Serialization.SerializeAsFragment(extractor.Extract(input, doctypes), IntelligentFiling.KnowledgeService.SerializationFormat.xml);
 			BobStringResult srcResult = new BobStringResult(this.Name)
 			{
 				Value = data

@@ -10,7 +10,6 @@ using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Extraction;
 using IXRARIX.Base;
 using DalmeVia.Common;
-using static Bob.IndexedFulltextNormFunction;
 
 namespace Bob
 {

@@ -65,7 +65,7 @@ namespace Bob
         ApplicationCode = appCode
       };
 
-      this.BobFunctions = new[] {
+      this.BobFunctions = new BobFunction[] {
       classifyFunc,
       strongIndicatorFunc
       };
@@ -89,7 +89,7 @@ namespace Bob
 
       // The cast assumes the classifier returns a BobStringResult; any other result type throws
       // here.
-      BobStringResult classifyResult = (BobStringResult)classifyFunc.WorkDocument(applicationData, ProjectBaseIEE.UsedPages.All(), this.Cultures);
+      BobStringResult classifyResult = (BobStringResult)classifyFunc.WorkDocument(applicationData, ProjectBaseIEE.UsedPages.All(), this.Cultures, null);
       results.Add(classifyFunc, classifyResult);
 
       swACTWork.Stop();
@@ -110,7 +110,7 @@ namespace Bob
       // with the same type on this instance fails.
       strongIndicatorFunc.DocTypes.Add(type, conf);
 
-      BobResult strongIndicatorResult = strongIndicatorFunc.WorkDocument(applicationData, ProjectBaseIEE.UsedPages.All(), this.Cultures);
+      BobResult strongIndicatorResult = strongIndicatorFunc.WorkDocument(applicationData, ProjectBaseIEE.UsedPages.All(), this.Cultures, null);
       results.Add(strongIndicatorFunc, strongIndicatorResult);
 
       swSEWork.Stop();

@@ -354,11 +354,8 @@ namespace IXRARIX.Runtime
                     return new DateFunction(nfm, name);
                 case "decimal":
                     return new DecimalFunction(nfm, name);
-                // Under BOB_UNBUILT_FUNCTIONS: functions and an application that Bob (DalmeVia.Common) does not build (see build/IXRARIX.Runtime); such an operator type or scenario takes the default branch.
-#if BOB_UNBUILT_FUNCTIONS
                 case "document_separation":
                     return new DocumentSeparationFunction(name, new DocumentSeparationParams());
-#endif
                 case "email":
                     return new EMailAddressFunction(name, new UserPlainListParams());
                 case "entity_matcher":
@@ -371,9 +368,10 @@ namespace IXRARIX.Runtime
                     return new IbanNumberFunction(name, new UserPlainListParams());
                 case "kid_number":
                     return new KIDNumberFunction(name, new KIDNumberParams());
-#if BOB_UNBUILT_FUNCTIONS
                 case "micr":
                     return new UsChecksMICRFunction(name, new UsChecksMICRParams());
+                // Under BOB_UNBUILT_FUNCTIONS: PageNumberFunction, which Bob (DalmeVia.Common) does not build (see its csproj); this operator type takes the default branch.
+#if BOB_UNBUILT_FUNCTIONS
                 case "page_number":
                     return new PageNumberFunction(name, new PageNumberParams());
 #endif
@@ -383,22 +381,18 @@ namespace IXRARIX.Runtime
                     return new PoNumberRangeFunction(name, new UserPlainListParams());
                 case "regex":
                     return new RegExpFunction(name, new RegExpParams());
-#if BOB_UNBUILT_FUNCTIONS
                 case "sentiment":
                     return new SentimentFunction(name, new SentimentParams());
                 case "namedentityrecognition":
                     return new NERFunction(name, new NERParams());
                 case "contentsummery":
                     return new SummaryFunction(name, new SummaryParams());
-#endif
                 case "string":
                     return new UserPlainFieldFunction(name);
                 case "string_list":
                     return new UserPlainListFunction(name);
-#if BOB_UNBUILT_FUNCTIONS
                 case "strong_indicator_extractor":
                     return new StrongIndicatorExtractorFunction(name);
-#endif
                 case "swiss_qr_code":
                     return new SwissQRCodeFunction(name);
                 case "india_qr_code":
@@ -411,10 +405,8 @@ namespace IXRARIX.Runtime
                     return new TaxNumberFunction(name, new TaxNumberParams());
                 case "url":
                     return new UrlFunction(name, new UserPlainListParams());
-#if BOB_UNBUILT_FUNCTIONS
                 case "subjectivity":
                     return new SubjectivityFunction(name, new SubjectivityParams());
-#endif
                 default:
                     trace.WriteError("Trying to create unknown BobFunction '" + function + "' with given name '" + name + "'");
                     // An unknown operator type throws, which stops AddCustomFields and the whole
@@ -468,10 +460,8 @@ namespace IXRARIX.Runtime
                 case "KS_ENTITYLINKER":
                     return new KnowledgeService_EL_Application();
 
-#if BOB_UNBUILT_FUNCTIONS
                 case "KS_STRONGINDICATOR_EXTRACTOR":
                     return new KnowledgeService_SE_Application();
-#endif
 
 
 
