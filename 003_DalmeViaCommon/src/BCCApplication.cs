@@ -677,10 +677,7 @@ namespace DalmeVia.Common {
             }
             if (!this.KeepHotspots) {
                 try {
-                    // BOB_HOTSPOTS is not defined: the hot-spot connectors of the extraction applications stand in no folder (see the csproj).
-#if BOB_HOTSPOTS
                     base.DeleteHotSpots(project.Descriptor);
-#endif
                 }
                 catch (Exception e) {
                 }

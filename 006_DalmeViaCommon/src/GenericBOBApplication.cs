@@ -35,10 +35,7 @@ namespace DalmeVia.Common
             // Base configuration runs first so hot spots are created against a configured project
             // descriptor.
             base.ConfigureEnvironment(project);
-            // BOB_HOTSPOTS is not defined: the hot-spot connectors of the extraction applications stand in no folder (see the csproj).
-#if BOB_HOTSPOTS
             base.CreateHotSpots(project.Descriptor);
-#endif
         }
 
         public override void Delete(ProjectBaseBCC.Project project)

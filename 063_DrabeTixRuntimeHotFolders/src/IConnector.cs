@@ -38,6 +38,8 @@ namespace DrabeTix.Runtime.HotFolders
         Guid ConnectorGuid { get; }
         Guid InstanceGuid { get; }
         string InstanceName { get; set; }
+        /// <summary>What the instance was made for (a profile's hot spot is tagged with the profile's id), as the applications find it again.</summary>
+        string Tag { get; set; }
         string LocationName { get; }
         string SiteMap { get; set; }
         bool Enabled { get; set; }

@@ -130,9 +130,7 @@ namespace DalmeVia.Common
         public override void ConfigureEnvironment(ProjectBaseBCC.Project project)
         {
             base.ConfigureEnvironment(project);
-#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
-#endif
         }
 
         protected override void SetFieldProperties(OutputField bf)

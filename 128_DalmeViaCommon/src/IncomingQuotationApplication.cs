@@ -41,9 +41,7 @@ namespace DalmeVia.Common
             base.ConfigureEnvironment( project );
             // Runs after the base setup, so hot spots are built on the descriptor that setup has
             // already configured.
-#if BOB_HOTSPOTS
             CreateHotSpots( project.Descriptor );
-#endif
         }
 
         protected override void SetFieldProperties( OutputField bf )

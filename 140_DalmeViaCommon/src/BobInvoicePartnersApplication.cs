@@ -51,9 +51,7 @@ namespace DalmeVia.Common
 		{
 			// Sets up the base environment before hot spots are created on the project descriptor.
 			base.ConfigureEnvironment(project);
-#if BOB_HOTSPOTS
 			CreateHotSpots(project.Descriptor);
-#endif
 		}
 
 		protected override void SetFieldProperties(OutputField bf)

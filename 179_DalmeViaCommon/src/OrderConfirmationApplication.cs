@@ -79,9 +79,7 @@ namespace DalmeVia.Common
             // The base call runs first so the hot spots are created on a descriptor the base has
             // already configured.
             base.ConfigureEnvironment(project);
-#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
-#endif
         }
 
         /// <summary>

@@ -47,9 +47,7 @@ namespace DalmeVia.Common
             // The base setup runs first, and the hot spots are then built from the project's
             // descriptor.
             base.ConfigureEnvironment(project);
-#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
-#endif
         }
 
         /// <summary>

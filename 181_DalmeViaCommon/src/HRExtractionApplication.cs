@@ -49,9 +49,7 @@ namespace DalmeVia.Common
         {
             base.ConfigureEnvironment(project);
             // The hot spots are built only after the base environment has been set up.
-#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
-#endif
         }
 
         /// <summary>

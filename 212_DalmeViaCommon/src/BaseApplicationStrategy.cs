@@ -52,6 +52,13 @@ namespace DalmeVia.Common
 		[XmlIgnore]
 		public bool KeepHotspots { get; set; }
 
+		/// <summary>
+		/// The connector type of the extraction applications' hot spots. No folder holds a connector
+		/// type of its own for them, so it is this suite's file-system hot folder (146), whose
+		/// instances hand the documents of their folder to the profile's hot-spot sitemap.
+		/// </summary>
+		public const string GuidFeedback = "8BFFD692-FFF5-4a89-BA1D-EDC13158ECD2";
+
 		protected LinkConfiguration extractionLinkConfiguration = new LinkConfiguration();
 		protected LinkConfiguration downloadLinkConfiguration = new LinkConfiguration();
 		protected ConnectorSchedule extractionLinkSchedule;

@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
+using System.Linq;
 using System.Xml.Serialization;
 using Bob;
 using DrabeTix.Data.Xml.Norm;
+using DrabeTix.Runtime.HotFolders;
 
 namespace DalmeVia.Common
 {
@@ -102,5 +105,65 @@ namespace DalmeVia.Common
 		}
 
 		public abstract void Compatibility(int oldProjectVersion, int newProjectVersion, OutputChannel channel);
+
+		/// <summary>
+		/// The tag of the profile's hot spot, "&lt;descriptor Id&gt;_HotSpot", as the invoice
+		/// strategy tags its connectors.
+		/// </summary>
+		public string GetHotSpotName(ProjectDescriptor descriptor)
+		{
+			return string.Format("{0}_{1}", descriptor.Id, "HotSpot");
+		}
+
+		/// <summary>
+		/// Adds the profile's hot spot to the hot-folder service (a source named after the profile
+		/// that runs its hot-spot sitemap on the documents of the In folder beside it), once, and
+		/// only when the profile asks for hot spots.
+		/// </summary>
+		protected void CreateHotSpots(ProjectDescriptor descriptor)
+		{
+			if (!descriptor.CreateHotspots)
+			{
+				return;
+			}
+			IHotFolderConfigurationService hotSpotService;
+			if (GetHotSpotConnectorInstances(out hotSpotService).Any(i => i.Config.Tag == GetHotSpotName(descriptor)))
+			{
+				return;
+			}
+			IConnectorConfiguration hotSpot = hotSpotService.CreateNewInstance(GuidFeedback);
+			hotSpot.InstanceName = descriptor.Name;
+			hotSpot.Tag = GetHotSpotName(descriptor);
+			hotSpot.SiteMap = descriptor.InputSitemapFileName;
+			string folder = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(descriptor.InputSitemapFileName), "In");
+			System.IO.Directory.CreateDirectory(folder);
+			((DrabeTix.Runtime.HotFolders.Connectors.FileSystemConnectorConfiguration)hotSpot).Folder = folder;
+			hotSpotService.SaveInstance(hotSpot);
+		}
+
+		/// <summary>
+		/// Removes the profile's hot spots from the hot-folder service.
+		/// </summary>
+		protected void DeleteHotSpots(ProjectDescriptor descriptor)
+		{
+			if (!descriptor.CreateHotspots)
+			{
+				return;
+			}
+			IHotFolderConfigurationService hotSpotService;
+			foreach (InstanceInfo info in GetHotSpotConnectorInstances(out hotSpotService).Where(i => i.Config.Tag == GetHotSpotName(descriptor)))
+			{
+				hotSpotService.RemoveInstance(info.InstanceGuid);
+			}
+		}
+
+		/// <summary>
+		/// The instances of the hot-folder service of the info services host, as the invoice
+		/// strategy reads them.
+		/// </summary>
+		public static List<InstanceInfo> GetHotSpotConnectorInstances(out IHotFolderConfigurationService hotSpotService)
+		{
+			return InvoiceApplicationStrategy.GetHotSpotConnectorInstances(out hotSpotService);
+		}
 	}
 }

@@ -577,6 +577,7 @@ namespace DalmeVia.Common {
             }
         }
 
+#endif
         /// <summary>
         /// Connects to the hot-folder service and reads its instances, waiting on socket errors. It
         /// waits 2, 4 and 8 seconds, then asks the user after each further failure. Cancel throws,
@@ -656,7 +657,6 @@ namespace DalmeVia.Common {
             }
             return connectorInstances;
         }
-#endif
         #endregion
 
         #region table management methods 

@@ -57,9 +57,7 @@ namespace DalmeVia.Common
             // The base configuration runs first, so the hotspots are created on an environment
             // that is already set up.
             base.ConfigureEnvironment(project);
-#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
-#endif
         }
         
         protected override void SetFieldProperties(OutputField bf)
