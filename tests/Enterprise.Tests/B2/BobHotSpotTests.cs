@@ -8,7 +8,16 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-	[Collection("ProjectManager")]
+	/// <summary>
+	/// Runs alone: it uses the project manager of the process and the hot spot service's port,
+	/// which the project manager's and the hot folder tests use in their own collections.
+	/// </summary>
+	[CollectionDefinition("BobHotSpots", DisableParallelization = true)]
+	public class BobHotSpotsCollection
+	{
+	}
+
+	[Collection("BobHotSpots")]
 	public class BobHotSpotTests : IClassFixture<HotSpotServiceProcess>
 	{
 		private readonly HotSpotServiceProcess service;
