@@ -2,6 +2,8 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using DalmeVia.Common;
 using DrabeTix.Runtime.HotFolders;
 using Xunit;
@@ -30,7 +32,7 @@ namespace Enterprise.Tests
 		/// <summary>
 		/// A Custom profile created with hot spots: its application adds its hot spot to the hot
 		/// spot service of the info services host (this machine, as the server configuration
-		/// names it), a source named after the profile that runs the profile's hot-spot sitemap on
+		/// names it), a source that the configurator lists, named after the profile that runs the profile's hot-spot sitemap on
 		/// the folder beside it; deleting the profile removes it.
 		/// </summary>
 		[Fact]
@@ -51,7 +53,21 @@ namespace Enterprise.Tests
 				ProjectDescriptor profile = ProjectManager.Instance.CreateProject(application, "Letters");
 				string tag = profile.Id + "_HotSpot";
 
-				InstanceInfo hotSpot = hotSpots.GetConnectorInstances().Single(i => i.Config.Tag == tag);
+				// the configurator's window lists it among the service's sources
+				InstanceInfo hotSpot = null;
+				using (var form = new HotSpotConfiguratorForm("localhost"))
+				{
+					form.Show();
+					ListView list = form.ConfigurationControl.Controls.OfType<ListView>().Single();
+					for (int i = 0; i < 300 && hotSpot == null; i++)
+					{
+						Application.DoEvents();
+						Thread.Sleep(100);
+						hotSpot = list.Items.Cast<ListViewItem>().Where(row => row.Text == "Letters").Select(row => (InstanceInfo)row.Tag).FirstOrDefault(info => info.Config.Tag == tag);
+					}
+					form.Close();
+				}
+				Assert.NotNull(hotSpot);
 				Assert.Equal("Letters", hotSpot.Config.InstanceName);
 				Assert.Equal(profile.InputSitemapFileName, hotSpot.Config.SiteMap);
 				Assert.Equal(new Guid(BaseApplicationStrategy.GuidFeedback), hotSpot.Config.ConnectorGuid);
