@@ -17,6 +17,9 @@ namespace DrabeTix.Cluster
 		private static void Main()
 		{
 			Thread.CurrentThread.Name = "Main";
+			// As a service does, the manager works in its own folder: it looks for the service types
+			// there ("."), and the cluster node workers it starts load them from there.
+			Directory.SetCurrentDirectory(AppDomain.CurrentDomain.BaseDirectory);
 			ConfigureTracing();
 			GCController.Create();
 

@@ -730,7 +730,7 @@ namespace DrabeTix.Cluster
 					string assemblyLocation = (agentClusterNode.settings.AssemblyLocation == String.Empty) 		
 						? 
 						System.IO.Path.Combine( 
-							System.IO.Path.GetDirectoryName(Process.GetCurrentProcess().MainModule.FileName), 
+							System.IO.Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly().Location), 
 							"DrabeTixClusterNode.exe" ) 
 							:
 						System.IO.Path.Combine(

@@ -124,7 +124,8 @@ namespace DrabeTix.Cluster
                     channelUri = ds.ChannelUris[0];
                 }
 
-                return string.Format("{0}{1}", channelUri, uri);
+                // The object's URI comes without its leading slash under Mono.
+                return string.Format("{0}/{1}", channelUri, uri.TrimStart('/'));
             }
         }
 
