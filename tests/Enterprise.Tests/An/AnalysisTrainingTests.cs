@@ -1,17 +1,29 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using DalmeVia.Common.Analysis;
+using DalmeVia.Common.Analysis.Training;
+using DrabeTix.Data.Xml;
+using RunEventArgs = DrabeTix.Act.Design.StartTraining.RunEventArgs;
 using DrabeTix.Act.Design;
 using DrabeTix.Act.Engine;
 using Xunit;
 
 namespace Enterprise.Tests
 {
+	[Collection("LoadManager")]
 	public class AnalysisTrainingTests
 	{
+		private readonly LoadManagerProcess loadManager;
+
+		public AnalysisTrainingTests(LoadManagerProcess loadManager)
+		{
+			this.loadManager = loadManager;
+		}
+
 		/// <summary>
 		/// The ACT manager of the design screens on DalmeVia's training host: the analysis'
 		/// StartTraining (its creator, the adaptive manager's form, is in no folder) and the
@@ -93,6 +105,38 @@ namespace Enterprise.Tests
 				Assert.Empty(tabs.TabPages);
 				Assert.Equal(new object[] { page, "Recognition", "Classify" }, closed);
 			}
+		}
+
+		/// <summary>
+		/// The training run hands the documents to train to the Load Manager, whose nodes run
+		/// them through the sitemap; each result is saved in the training folder and reported.
+		/// </summary>
+		[Fact]
+		public void TrainingRunHasTheLoadManagerProcessItsDocuments()
+		{
+			string folder = TestFiles.NewFolder();
+			string sitemap = ClusterTests.ExportSitemap(folder);
+			string training = Path.Combine(folder, "training");
+			var documents = new Hashtable();
+			foreach (string name in new[] { "Invoice", "Order" })
+			{
+				DataPool pool = new DataPool();
+				pool.RootNode.Documents.Add(new Document(pool, name));
+				pool.RootNode.Annotations.Add(new Annotation(pool, "TempTrainingFolder", training));
+				documents[name.ToLowerInvariant()] = pool;
+			}
+			var finished = new List<string>();
+			using (var synchronizer = new Control())
+			{
+				var runTime = new RunTime(sitemap, synchronizer);
+				runTime.SingleRunFinished += delegate(object sender, RunEventArgs e) { lock (finished) finished.AddRange(e.RuntimeDocuments.Keys.Cast<string>()); };
+
+				runTime.RunSync(documents);
+			}
+
+			Assert.Equal(new[] { "invoice", "order" }, finished.OrderBy(id => id));
+			Assert.Equal(new[] { "invoice.data", "order.data" }, Directory.GetFiles(training, "*.data", SearchOption.AllDirectories).Select(Path.GetFileName).OrderBy(f => f));
+			Assert.Equal(new[] { "Invoice_0000.xml", "Order_0000.xml" }, Directory.GetFiles(Path.Combine(folder, "out")).Select(Path.GetFileName).OrderBy(f => f));
 		}
 	}
 }

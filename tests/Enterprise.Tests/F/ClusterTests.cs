@@ -1,14 +1,124 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Xml;
 using DrabeTix.Cluster;
 using DrabeTix.Collections;
+using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
+using DrabeTix.Runtime;
 using Xunit;
 
 namespace Enterprise.Tests
 {
+	/// <summary>
+	/// The Load Manager program on its default port with two cluster nodes of the runtime's
+	/// processor module in its configuration; its agent starts their worker beside it.
+	/// </summary>
+	public class LoadManagerProcess : IDisposable
+	{
+		public readonly IApplication LoadManager;
+		public readonly string StartLine;
+		private readonly Process process;
+
+		public LoadManagerProcess()
+		{
+			NormDesignerTests.EnsureDisplay();
+			string config = Path.Combine(TestFiles.NewFolder(), "DrabeTixLoadManager.config");
+			File.WriteAllText(config,
+				"<configuration><drabetixLoadManager><clusterNodes>" +
+				"<ClusterNodeSettings Assembly='DrabeTix.Runtime.dll' ServiceType='DrabeTix.Runtime.RuntimeProcessorModule' Instance='1' />" +
+				"<ClusterNodeSettings Assembly='DrabeTix.Runtime.dll' ServiceType='DrabeTix.Runtime.RuntimeProcessorModule' Instance='2' />" +
+				"</clusterNodes><operationTypes /></drabetixLoadManager></configuration>");
+			var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "DrabeTixLoadManager.exe") + "\" \"-config:" + config + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+			start.EnvironmentVariables["MONO_IOMAP"] = "all";
+			process = Process.Start(start);
+			StartLine = process.StandardOutput.ReadLine();
+			TrustedChannels.RegisterTcpChannel(0);
+			LoadManager = (IApplication)Activator.GetObject(typeof(IApplication), new SystemConfiguration().MasterLoadManagerURL);
+		}
+
+		/// <summary>The monitor's view of the Load Manager: its nodes, operations and history.</summary>
+		public ClusterProperties Monitor()
+		{
+			ClusterProperties monitor = new ClusterProperties(LoadManager);
+			monitor.Refresh(false, true);
+			return monitor;
+		}
+
+		public void Dispose()
+		{
+			// Closes the nodes, whose workers end, and then the program.
+			LoadManager.Shutdown();
+			if (!process.WaitForExit(60000))
+				process.Kill();
+			process.Dispose();
+		}
+	}
+
+	[CollectionDefinition("LoadManager")]
+	public class LoadManagerCollection : ICollectionFixture<LoadManagerProcess>
+	{
+	}
+
+	[Collection("LoadManager")]
 	public class ClusterTests
 	{
+		private readonly LoadManagerProcess loadManager;
+
+		public ClusterTests(LoadManagerProcess loadManager)
+		{
+			this.loadManager = loadManager;
+		}
+
+		/// <summary>A sitemap in the folder that writes each document's data to folder/out, one file a document named after its type.</summary>
+		internal static string ExportSitemap(string folder)
+		{
+			string sitemap = Path.Combine(folder, "export.sitemap");
+			File.WriteAllText(sitemap,
+				"<sitemap><components><component name='Export' src='DrabeTix.Modules.FileWriter.FileWriterTransformer' assembly='DrabeTix.Modules.FileWriter.dll'>" +
+				"<settings><FileWriterSettings><CommonSettings><OutputPath>" + Path.Combine(folder, "out") + "</OutputPath></CommonSettings>" +
+				"<DataSettings><Enabled>true</Enabled><FileSpecification>&lt;DOCUMENTTYPE&gt;_&lt;NUMBER&gt;</FileSpecification><Format>OneFilePerDoc</Format></DataSettings>" +
+				"</FileWriterSettings></settings></component></components><pipelines>" +
+				"<pipeline name='Export' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'><component type='Export'><configure /></component></pipeline>" +
+				"</pipelines></sitemap>");
+			return sitemap;
+		}
+
+		/// <summary>
+		/// A client queues the sitemap's operation on two documents through the runtime's cluster
+		/// strategy; the Load Manager's nodes run them and the monitor counts them as succeeded.
+		/// </summary>
+		[Fact]
+		public void LoadManagersNodesProcessTheSitemapOperationsAClientQueues()
+		{
+			Assert.StartsWith("Load Manager \"Standard\" running at tcp://", loadManager.StartLine);
+			long before = loadManager.Monitor().ClusterNodes.List.Sum(n => (long)n.SucceededOperations);
+			string folder = TestFiles.NewFolder();
+			string sitemap = ExportSitemap(folder);
+			ServerClusterStrategy server = new ServerClusterStrategy(new SystemConfiguration(StartUpMode.Remote));
+			var results = new List<string>();
+			foreach (string name in new[] { "Invoice", "Order" })
+			{
+				DataPool pool = new DataPool();
+				Document document = new Document(pool, name);
+				document.Fields.Add(new Field(pool, "Total", name == "Invoice" ? "12.50" : "22.50"));
+				pool.RootNode.Documents.Add(document);
+				XmlDocument result = server.Run(sitemap, pool.XmlDocument);
+				results.Add(new DataPool(result).RootNode.Documents[0].Fields["Total"].Value);
+			}
+			server.Shutdown();
+
+			Assert.Equal(new[] { "12.50", "22.50" }, results);
+			Assert.Equal(new[] { "Invoice_0000.xml", "Order_0000.xml" }, Directory.GetFiles(Path.Combine(folder, "out")).Select(Path.GetFileName).OrderBy(f => f));
+			ClusterProperties monitor = loadManager.Monitor();
+			Assert.Equal(2, monitor.ClusterNodes.List.Count);
+			Assert.Equal(before + 2, monitor.ClusterNodes.List.Sum(n => (long)n.SucceededOperations));
+			Assert.DoesNotContain(monitor.History.List, m => m.TraceType == TraceType.Error);
+		}
+
 		private static TraceMessage Message(string text)
 		{
 			return new TraceMessage(TraceType.Warning, DateTime.Now, "DrabeTix.Cluster.Operation", text, null);
