@@ -50,8 +50,10 @@ namespace Enterprise.Tests
 
 		public void Dispose()
 		{
-			// Closes the nodes, whose workers end, and then the program.
-			LoadManager.Shutdown();
+			// Closes the nodes, whose workers end, and then the program (which has ended by itself
+			// if its port was taken).
+			if (!process.HasExited)
+				LoadManager.Shutdown();
 			if (!process.WaitForExit(60000))
 				process.Kill();
 			process.Dispose();
