@@ -32,10 +32,10 @@ namespace DrabeTix.Runtime.Design
 		private Type GetSettingsType(IDescriptor descriptor)
 		{
 			IComponentDescriptor component = Component(descriptor);
-			Type type = AssemblyLoader.Instance.LoadAssemby(component.Assembly).GetType(component.Src, true);
+			Type type = Load(component.Assembly).GetType(component.Src, true);
 			var named = (ComponentSettingsAttribute)Attribute.GetCustomAttribute(type, typeof(ComponentSettingsAttribute));
 			if (named != null)
-				return named.Type ?? AssemblyLoader.Instance.LoadAssemby(named.Assembly).GetType(named.TypeAsString, true);
+				return named.Type ?? Load(named.Assembly).GetType(named.TypeAsString, true);
 			foreach (Type face in type.GetInterfaces())
 				if (face.IsGenericType && face.GetGenericTypeDefinition() == typeof(IConfigurable2<>))
 					return face.GetGenericArguments()[0];
@@ -58,11 +58,11 @@ namespace DrabeTix.Runtime.Design
 		public IComponentDesigner GetComponentSettingsDesigner(IDescriptor descriptor)
 		{
 			IComponentDescriptor component = Component(descriptor);
-			Type type = AssemblyLoader.Instance.LoadAssemby(component.Assembly).GetType(component.Src, true);
+			Type type = Load(component.Assembly).GetType(component.Src, true);
 			var named = (ComponentDesignerAttribute)Attribute.GetCustomAttribute(type, typeof(ComponentDesignerAttribute));
 			if (named == null)
 				return null;
-			Type designerType = named.Type ?? AssemblyLoader.Instance.LoadAssemby(named.Assembly).GetType(named.TypeAsString, true);
+			Type designerType = named.Type ?? Load(named.Assembly).GetType(named.TypeAsString, true);
 			return (IComponentDesigner)Activator.CreateInstance(designerType);
 		}
 
@@ -83,6 +83,26 @@ namespace DrabeTix.Runtime.Design
 			XmlDocument serialized = new XmlDocument();
 			serialized.LoadXml(text.ToString());
 			element.AppendChild(doc.ImportNode(serialized.DocumentElement, true));
+		}
+
+		/// <summary>
+		/// The assembly file that a sitemap or an attribute names, found as the runtime's
+		/// <see cref="AssemblyLoader.CreateObject"/> finds it: beside DrabeTix.Runtime, else through the resolvers.
+		/// </summary>
+		private static System.Reflection.Assembly Load(string assembly)
+		{
+			string file = assembly;
+			if (!Path.IsPathRooted(file))
+			{
+				file = Path.Combine(Path.GetDirectoryName(typeof(AssemblyLoader).Assembly.Location), assembly);
+				foreach (IAssemblyResolver resolver in AssemblyLoader.Instance.Resolvers)
+				{
+					if (File.Exists(file))
+						break;
+					file = resolver.Resolve(assembly);
+				}
+			}
+			return System.Reflection.Assembly.LoadFrom(file);
 		}
 
 		private static IComponentDescriptor Component(IDescriptor descriptor)

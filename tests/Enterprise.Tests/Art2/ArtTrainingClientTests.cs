@@ -35,7 +35,7 @@ namespace Enterprise.Tests
 				"<trace><listener name='file' type='DrabeTix.Diagnostics.Tracing.FileTraceListener, DrabeTix'><File value='" + log + "'/><ImmediateFlush value='true'/></listener>" +
 				"<category name='DrabeTix.Art.ArtPlugin' additivity='false'><level value='error'/><listener-ref ref='file'/></category></trace>");
 			File.WriteAllText(Path.Combine(folder, "Art.sitemap"),
-				"<sitemap version='3.0' schema='Invoices.xsd'><components><component name='Art' src='DrabeTix.Modules.Transformers.ArtTransformer' assembly='DrabeTix.Modules'>" +
+				"<sitemap version='3.0' schema='Invoices.xsd'><components><component name='Art' src='DrabeTix.Modules.Transformers.ArtTransformer' assembly='DrabeTix.Modules.dll'>" +
 				"<settings><ArtTransformerSettings><ComputerName>127.0.0.1,1</ComputerName><RepositoryName>Samples</RepositoryName><DatabaseName>ART</DatabaseName><LoginUser>sa</LoginUser></ArtTransformerSettings></settings></component></components>" +
 				"<pipelines><pipeline name='Invoices' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll' /></pipelines></sitemap>");
 			File.WriteAllText(Path.Combine(folder, "Invoices.xsd"),

@@ -37,7 +37,7 @@ namespace Enterprise.Tests
 				"<trace><listener name='file' type='DrabeTix.Diagnostics.Tracing.FileTraceListener, DrabeTix'><File value='" + log + "'/><ImmediateFlush value='true'/></listener>" +
 				"<category name='DrabeTix.Act.Design' additivity='false'><level value='error'/><listener-ref ref='file'/></category></trace>");
 			File.WriteAllText(Path.Combine(folder, "Invoices.sitemap"),
-				"<sitemap version='3.0' schema='Invoices.xsd'><components><component name='Classify' src='DrabeTix.Modules.Act.ClassificationTransformer' assembly='DrabeTix.Modules.Act'>" +
+				"<sitemap version='3.0' schema='Invoices.xsd'><components><component name='Classify' src='DrabeTix.Modules.Act.ClassificationTransformer' assembly='DrabeTix.Modules.Act.dll'>" +
 				"<settings>" + ActModuleTests.TrainedRepository(server, "Classify", folder).Replace("<IsTrainable>false", "<IsTrainable>true").Replace("<TrainingAnalyzeMode>false", "<TrainingAnalyzeMode>true") + "</settings></component></components>" +
 				"<pipelines><pipeline name='Invoices' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'><component type='Classify'><configure /></component></pipeline></pipelines></sitemap>");
 			File.WriteAllText(Path.Combine(folder, "Invoices.xsd"),
