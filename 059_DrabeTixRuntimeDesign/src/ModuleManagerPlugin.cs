@@ -7,7 +7,6 @@ using System.Reflection;
 
 using DrabeTix.Ide;
 using DrabeTix.Ide.Plugins.Workbench;
-using DrabeTix.Ide.Broker;
 using System.Xml.Serialization;
 using DrabeTix.Ide.WizardControl;
 

@@ -8,6 +8,7 @@ namespace DrabeTix.Ide.ExplorerBar
 	{
 		None,
 		WithinGroupsOnly,
-		WithinAndAcrossGroups
+		WithinAndAcrossGroups,
+		Copy
 	}
 }
