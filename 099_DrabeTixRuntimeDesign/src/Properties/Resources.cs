@@ -36,7 +36,6 @@ namespace DrabeTix.Runtime.Design.Properties
 
 		internal static Bitmap properties { get { return PlainImage("properties"); } }
 		internal static Bitmap testdocuments { get { return PlainImage("testdocuments"); } }
-		internal static Bitmap text_view { get { return PlainImage("text_view"); } }
 		internal static Bitmap printer { get { return PlainImage("printer"); } }
 		internal static Bitmap save_as { get { return PlainImage("save_as"); } }
 		internal static Bitmap delete21 { get { return PlainImage("delete21"); } }
@@ -60,6 +59,8 @@ namespace DrabeTix.Runtime.Design.Properties
 		internal static Bitmap bindingNavigatorMoveNextItem_Image { get { return PlainImage("bindingNavigatorMoveNextItem_Image"); } }
 		internal static Bitmap bindingNavigatorMoveLastItem_Image { get { return PlainImage("bindingNavigatorMoveLastItem_Image"); } }
 
+		// the data viewer's editor image: the workbench sets it as the editor window's Icon
+		internal static Icon text_view { get { return Icon.FromHandle(PlainImage("text_view").GetHicon()); } }
 		internal static Icon DSPSM { get { return Icon.FromHandle(PlainImage("DSPSM").GetHicon()); } }
 		internal static Icon DSRV { get { return Icon.FromHandle(PlainImage("DSRV").GetHicon()); } }
 		internal static Icon DSHSM { get { return Icon.FromHandle(PlainImage("DSHSM").GetHicon()); } }
