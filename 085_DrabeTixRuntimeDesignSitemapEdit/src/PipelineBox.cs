@@ -523,8 +523,8 @@ namespace DrabeTix.Runtime.Design.SitemapEditorGo
 			foreach (ComponentNode node in componentNodes)
 			{
 				RectangleF rect = node.Bounds;
-				rect.Width = this.SpaceBetween;
 				rect.X = rect.Right;
+				rect.Width = this.SpaceBetween;
 				last = new Dropzone(rect, this);
 				dropzones.Zones.Add(last);
 			}
