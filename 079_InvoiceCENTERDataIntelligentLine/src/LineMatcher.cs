@@ -139,6 +139,18 @@ public class LineMatcher
                 break;
             }
 
+            // The rows that SnapMatch finds on the document for the order lines take the place of
+            // positions that were not read as valid; where it finds none, the read rows stay. The
+            // assigner then gives the rows their order lines.
+            case LineMatcherParameters.MatchMode.SnapmapAssignment: {
+                var snapMatchValues = new SMLineItemMatcher(this.matchingPrimitives) { NumberGroupSeparator = numberGroupSeparator }.ComputeSnapMatchPositions(parentDocument, poItems, positions.Name, orderNumbers, deliveryNotes);
+                if (snapMatchValues.Rows.Count > 0)
+                    positions.InnerXmlNode.InnerXml = snapMatchValues.InnerXmlNode.InnerXml;
+                parentDocument.Fields.Remove(snapMatchValues);
+                this.poPositionAssigner.AssignPOPositions(positions, poItems, expenseItems, orderNumbers, deliveryNotes);
+                break;
+            }
+
             case LineMatcherParameters.MatchMode.Merge: {
                 this.poPositionAssigner.AssignPOPositions(positions, poItems, expenseItems, orderNumbers, deliveryNotes);
                 var snapMatchValues = new SMLineItemMatcher(this.matchingPrimitives) { NumberGroupSeparator = numberGroupSeparator }.ComputeSnapMatchPositions(parentDocument, poItems, positions.Name, orderNumbers, deliveryNotes);

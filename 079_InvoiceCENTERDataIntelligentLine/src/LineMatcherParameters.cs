@@ -29,6 +29,10 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
 			/// Run all match modes
 			/// </summary>
 			All,
+			/// <summary>
+			/// SnapMatch finds the order's lines on the document, which then take the assigner's order data
+			/// </summary>
+			SnapmapAssignment,
 		}
 		/// <summary>
 		/// Source of successful matching

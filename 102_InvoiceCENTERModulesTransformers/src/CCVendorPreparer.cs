@@ -1,3 +1,5 @@
+using Table = DrabeTix.Data.Xml.Table;
+using ColumnSettings = System.Collections.Generic.List<DrabeTix.SnapMatch.Engine.Filter.ColumnSetting>;
 using System;
 using System.Linq;
 using System.Collections.Generic;
@@ -102,13 +104,13 @@ namespace InvoiceCENTER.Modules.Transformers
 
                 foreach (Field f in snapMatch.Fields)
                 {
-                    // Columns keep their names, and an empty value marks the column NotRead
+                    // Columns keep their names, and an empty value marks the column Empty
                     // instead of Verified.
                     if (f.Name != "Id")
                     {  // Id value does not belong to a column (and if so, snapMatch2Column procedure would be confused)
                         Field fi = (Field)f.Clone();
                         if (string.IsNullOrEmpty(fi.Value))
-                            fi.State = DataState.NotRead;
+                            fi.State = DataState.Empty;
                         else
                             fi.State = DataState.Verified;
                         rec.Fields.Add(fi);
@@ -129,7 +131,7 @@ namespace InvoiceCENTER.Modules.Transformers
                         {
                             Field fi = (Field)f.Clone();
                             if (string.IsNullOrEmpty(fi.Value))
-                                fi.State = DataState.NotRead;
+                                fi.State = DataState.Empty;
                             else
                                 fi.State = DataState.Verified;
 
@@ -157,7 +159,7 @@ namespace InvoiceCENTER.Modules.Transformers
             if (field == null) return;
 
             // if the field has no value, no further work to do
-            if (field.State == DataState.NotRead)
+            if (field.State == DataState.Empty)
                 return;
 
             foreach (Field subField in new FieldList(field))

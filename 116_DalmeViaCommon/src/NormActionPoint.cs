@@ -58,6 +58,9 @@ namespace DalmeVia.Common
         ltUseAsIs,
         TransformOutput,
         VoteData,
+        // the verification transformer's (125) steps that filter invalid characters or have no name
+        FilterInvalidChars,
+        Unknown,
         // the validation client's name for the normalisation while a value is edited
         OnEdit = Validation,
         // the DSP flow's name for the action point after recognition, the extraction's

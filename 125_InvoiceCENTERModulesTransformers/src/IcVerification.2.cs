@@ -1,3 +1,4 @@
+using Table = DrabeTix.Data.Xml.Table;
 using System;
 using System.Xml;
 using System.IO;
@@ -16,7 +17,6 @@ using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema;
 using DrabeTix.USE;
 using InvoiceCENTER.Data;
-using InvoiceCENTER.Data.XmlModule;
 using System.Drawing;
 using InvoiceCENTER.Data.IntelligentLineItemMatcher;
 using DalmeVia.Common;
@@ -483,7 +483,7 @@ namespace InvoiceCENTER.Modules.Transformers
 						System.Collections.Specialized.ListDictionary param = new System.Collections.Specialized.ListDictionary();
 						param["step"] = "IcVerification";
 						param["parseCultList"] = cultureName;
-						bft.Transform(VOTdoc.Fields["InvoiceItems"], "InvoiceItems", NormActionPoint.Post_6, param);
+						bft.Transform(VOTdoc.Fields["InvoiceItems"], "InvoiceItems", NormActionPoint.IcVerification, param);
 						schema.CompleteData((DataNode)VOTdoc.Fields["InvoiceItems"], "InvoiceItemsType", DataState.Original);
 						// Additional items are removed for every compatibility setting except
 						// ICC52SP1.
@@ -979,8 +979,8 @@ namespace InvoiceCENTER.Modules.Transformers
 			docStructure.ARTdoc.Rename("ART");
 			docStructure.VOTdoc.Rename("VOTER");
 
-			// Unit prices still in Original state are marked OriginalValidated here. The clearing
-			// loop further down empties every OriginalValidated cell, so this marking must stay
+			// Unit prices still in Original state are marked Checked here. The clearing
+			// loop further down empties every Checked cell, so this marking must stay
 			// ahead of that loop and only applies to prices that hold a value.
 			foreach (Field field in EXPdoc.Fields)
 			{
@@ -995,7 +995,7 @@ namespace InvoiceCENTER.Modules.Transformers
 						{
 							if ( row.Fields["ItemUnitPrice"].State == DataState.Original )
 							{
-								row.Fields["ItemUnitPrice"].State = DataState.OriginalValidated;
+								row.Fields["ItemUnitPrice"].State = DataState.Checked;
 							}
 						}
 					}
@@ -1055,7 +1055,7 @@ namespace InvoiceCENTER.Modules.Transformers
 							// or CJK-style culture) AND an item number column. Validated cells of
 							// any column are cleared, while the item number columns are cleared
 							// whatever their state when the secure check is off or jaFlag is set.
-							if (aField.State == DataState.OriginalValidated || (invoiceParameter.ItemNumSecureNumCheck == false || jaFlag == true) && (aField.Name == "ItemNumber" || aField.Name == "ItemSecurePOLineNumber"))
+							if (aField.State == DataState.Checked || (invoiceParameter.ItemNumSecureNumCheck == false || jaFlag == true) && (aField.Name == "ItemNumber" || aField.Name == "ItemSecurePOLineNumber"))
 							{
 								aField.Value = "";
 								aField.Zone = new System.Drawing.Rectangle(0, 0, 0, 0);

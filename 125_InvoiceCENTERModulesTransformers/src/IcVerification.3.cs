@@ -1,3 +1,4 @@
+using Table = DrabeTix.Data.Xml.Table;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,19 +13,12 @@ using System.Xml.Linq;
 using System.Xml.XPath;
 using DalmeVia.Common;
 using DrabeTix.Data;
-using DrabeTix.Data.Modification;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime;
-using DrabeTix.Runtime.Infrastructure;
 using DrabeTix.Runtime.Processor;
 using InvoiceCENTER.Data;
-using InvoiceCENTER.Data.IcSupport;
-using InvoiceCENTER.Data.IcClasses;
-using InvoiceCENTER.Modules.Transformer.IcVerificationParts;
 using InvoiceCENTER.Modules.Transformers;
-using Normalization;
-using ProjectBase;
 
 namespace InvoiceCENTER.Modules.Transformers
 {
@@ -433,7 +427,7 @@ namespace InvoiceCENTER.Modules.Transformers
                     // A credit memo defaults each row to "H"; an ordinary invoice defaults to "S"
                     // and flips to "H" only for a negative item amount.
                     IcItems[cur, "ItemSignFlag"].String = "H";
-                    if (doc.Fields["InvoiceTotalAmount"].State == DataState.Provided)
+                    if (doc.Fields["InvoiceTotalAmount"].State == DataState.filled)
                     {
                         // For a credit memo with a provided total, a row is marked "S" when
                         // exactly one of the total and the item amount carries a minus sign.
@@ -477,9 +471,9 @@ namespace InvoiceCENTER.Modules.Transformers
         /// </summary>
         private ArrayList POfromART(DataPool pool, Field VOTdoc, XmlDocument config, ArrayList ONumbers, string[,] par2)
         {
-            // ART order numbers are gathered only when InvoiceOrderNumber is Provided and has an
+            // ART order numbers are gathered only when InvoiceOrderNumber is filled and has an
             // ART child node. Otherwise the list passed in is returned unchanged.
-            if ((VOTdoc.Fields["InvoiceOrderNumber"].State == DataState.Provided) && (VOTdoc.Fields["InvoiceOrderNumber"].SelectSingleNode("./ART") != null))
+            if ((VOTdoc.Fields["InvoiceOrderNumber"].State == DataState.filled) && (VOTdoc.Fields["InvoiceOrderNumber"].SelectSingleNode("./ART") != null))
             {
                 InvoiceCENTER.Data.IcARTPOlist ARTPOlist = new InvoiceCENTER.Data.IcARTPOlist(pool, config);
                 ARTPOlist.AddField((Field)VOTdoc.Fields["InvoiceOrderNumber"]);
@@ -615,7 +609,7 @@ namespace InvoiceCENTER.Modules.Transformers
 
             foreach (Field n in ONumbers_result)
             {
-                if (n.State == DataState.Provided)
+                if (n.State == DataState.filled)
                 {
                     // A later field with the same value overwrites the hash entry. The second loop
                     // removes each value after its first use, so only the first field for each
@@ -636,19 +630,19 @@ namespace InvoiceCENTER.Modules.Transformers
             }
             else    // XMLto412 Document, f. ex. where INvoiceOrdernumber is donethrough coding properly
             {
-                // With no provided numbers, the header field is cleared and reset to NotExecuted
+                // With no provided numbers, the header field is cleared and reset to untested
                 // rather than removed.
                 VOTdoc.Fields["InvoiceOrderNumber"].Value = "";
-                VOTdoc.Fields["InvoiceOrderNumber"].State = DataState.NotExecuted;
+                VOTdoc.Fields["InvoiceOrderNumber"].State = DataState.untested;
             }
 
             ArrayList newPOs = new ArrayList();
 
             foreach (Field n in ONumbers_result)
             {
-                // Numbers that are not Provided are dropped from the result, so the list shrinks
+                // Numbers that are not filled are dropped from the result, so the list shrinks
                 // to unique, provided entries in their original order.
-                if ((n.State == DataState.Provided) && PONhash.Contains(n.Value))
+                if ((n.State == DataState.filled) && PONhash.Contains(n.Value))
                 {
                     newPOs.Add(n);
                     PONhash.Remove(n.Value);
@@ -668,9 +662,9 @@ namespace InvoiceCENTER.Modules.Transformers
         /// <returns>InvoiceRecipient as IcRecipient (company code, recipient, recipient vat id)</returns>
         private IcRecipient determineCompanyCode(ref string CompanyCode, ref string System, Field root, Field DSdoc, Field PREdoc)
         {
-            // A recipient that is not Provided is blanked before IcRecipient is built, so stale
+            // A recipient that is not filled is blanked before IcRecipient is built, so stale
             // recognized text is not used.
-            if (DSdoc.Fields["InvoiceRecipient"].State != DataState.Provided)
+            if (DSdoc.Fields["InvoiceRecipient"].State != DataState.filled)
             {
                 ((Field)DSdoc.Fields["InvoiceRecipient"]).Value = "";
             }

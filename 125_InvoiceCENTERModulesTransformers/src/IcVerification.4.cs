@@ -1,5 +1,5 @@
+using Table = DrabeTix.Data.Xml.Table;
 using InvoiceCENTER.Data;
-using InvoiceCENTER.Data.IcSupport;
 using InvoiceCENTER.Data.IntelligentLineItemMatcher;
 using DrabeTix.Data.Xml;
 using DrabeTix.Runtime;
@@ -152,7 +152,7 @@ namespace InvoiceCENTER.Modules.Transformers
             }
         }
 
-        static void signField(DataPool pool, IField fld)
+        static void signField(DataPool pool, Field fld)
         {
             // The sign moves into an annotation and every '-' is removed from the value, so
             // "-12.50" becomes "12.50" with Sign "-".
@@ -304,13 +304,13 @@ namespace InvoiceCENTER.Modules.Transformers
                 else
                 {
                     fld.Value = "";
-                    fld.State = DataState.Null;
+                    fld.State = DataState.Empty;
                 }
             }
             catch
             {
                 fld.Value = "";
-                fld.State = DataState.Null;
+                fld.State = DataState.Empty;
             }
         }
 

@@ -1,5 +1,6 @@
 #region Using Directives
 
+using Table = DrabeTix.Data.Xml.Table;
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -58,7 +59,7 @@ namespace InvoiceCENTER.Modules.Transformers
 			List<string> expensePhraseList, exclusionsPhraseList;
 			splitExpensePhrases(expensePhrases, out expensePhraseList, out exclusionsPhraseList);
 			phraseSearch = new PhraseSearch("qualifyPhraseSearch", Rectangle.Empty, expensePhraseList, exclusionsPhraseList);
-			((SearchField)phraseSearch).CaseSensivity = SearchField.CS.CaseInsensitive;
+			((SearchField)phraseSearch).CaseSensivity = SearchField.CS.IgnoreCase;
 
 			string lastImgFileName = "";
 			DrabeTixOcrPage ocrPage = null;
@@ -207,11 +208,11 @@ namespace InvoiceCENTER.Modules.Transformers
 					{
 						item = expenseFilter.GetValue(((DataNode)qualifier).Value);
 					}
-					// Rows whose amount was read from the page (any state other than Inserted) are
+					// Rows whose amount was read from the page (any state other than New) are
 					// always removed, as are header and uncertain rows; only inserted amounts stay
 					// up for qualifier filtering. A row with no ItemAmount field skips this amount
 					// test.
-					if (amount != null && amount.State != DataState.Inserted || (itemType.Length > 0 && "header".IndexOf(itemType) >= 0) || (itemState.Length > 0 && "uncertain".IndexOf(itemState) >= 0))
+					if (amount != null && amount.State != DataState.New || (itemType.Length > 0 && "header".IndexOf(itemType) >= 0) || (itemState.Length > 0 && "uncertain".IndexOf(itemState) >= 0))
 					{
 						((DataNodeCollection)InvoiceItems.Rows).RemoveAt(i--);
 					}
@@ -422,7 +423,7 @@ namespace InvoiceCENTER.Modules.Transformers
 					existingRows.Add(row);
 					// The footer starts at the top of the first inserted, non-header amount on
 					// that page; its height and width of 5000 reach to the page end.
-					if ((footerRect.IsEmpty) && (fld.State == DataState.Inserted) && (!string.IsNullOrEmpty(fld.Value)))
+					if ((footerRect.IsEmpty) && (fld.State == DataState.New) && (!string.IsNullOrEmpty(fld.Value)))
 					{
 						var fldType = row.Fields["ItemType"];
 						if ((fldType != null) && (fldType.Value.ToLower() != "header"))
@@ -459,7 +460,7 @@ namespace InvoiceCENTER.Modules.Transformers
 			splitExpensePhrases(expensePhrases, out expensePhraseList, out exclusionsPhraseList);
 			PhraseSearch phraseSearch;
 			phraseSearch = new PhraseSearch("expensePhraseSearch", footerRect, expensePhraseList, exclusionsPhraseList);
-			((SearchField)phraseSearch).CaseSensivity = SearchField.CS.CaseInsensitive;
+			((SearchField)phraseSearch).CaseSensivity = SearchField.CS.IgnoreCase;
 
 			// Matches amounts with exactly two decimals, either with a single thousands group
 			// ("1.234,56") or with no grouping ("1234.56").

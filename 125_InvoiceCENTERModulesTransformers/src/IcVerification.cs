@@ -1,3 +1,4 @@
+using Table = DrabeTix.Data.Xml.Table;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime;
@@ -5,10 +6,7 @@ using DrabeTix.Runtime.Processor;
 using DrabeTix.Runtime.Sitemap;
 using DrabeTix.USE;
 using InvoiceCENTER.Data;
-using InvoiceCENTER.Data.IcClasses;
-using InvoiceCENTER.Data.IcSupport;
 using InvoiceCENTER.Data.IntelligentLineItemMatcher;
-using Normalization;
 using ProjectBaseBCC;
 using ProjectBaseIEE;
 using DalmeVia.Common;
@@ -173,7 +171,7 @@ namespace InvoiceCENTER.Modules.Transformers
             NormFieldManager nfm = new NormFieldManager(xmlDoc, true);
 
             // Nur Formatieren zulassen
-            nfm.ActionPoints.Add(NormActionPoint.Format.ToString());
+            nfm.ActionPoints.Add(NormActionPoint.Display.ToString());
             nfm.ActionPoints.Add(NormActionPoint.FilterInvalidChars.ToString());
             nfm.ActionPoints.Add(NormActionPoint.Unknown.ToString());
 

@@ -1,3 +1,4 @@
+using Table = DrabeTix.Data.Xml.Table;
 using DrabeTix.Data.Xml;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.USE;
@@ -301,7 +302,7 @@ namespace InvoiceCENTER.Modules.Transformers
                                 // An empty Rectangle marks the cell as having no zone on the page.
                                 fld.Zone = new System.Drawing.Rectangle(); // empty
                                 fld.Sources.Clear();
-                                fld.State = DataState.userdata;
+                                fld.State = DataState.Edited;
                             }
                         }
                     }
@@ -347,7 +348,7 @@ namespace InvoiceCENTER.Modules.Transformers
                             tabcFld = new Field(dPool, "ItemSecurePOLineNumber");
                             tabcFld.Value = "";
                             tabcFld.Zone = new System.Drawing.Rectangle();
-                            tabcFld.State = DataState.userdata;
+                            tabcFld.State = DataState.Edited;
                             // The new field takes its source from the document's first source.
                             // This assumes the document has at least one.
                             tabcFld.Sources.Add((Source)myDoc.Sources[0].Clone());
@@ -355,7 +356,7 @@ namespace InvoiceCENTER.Modules.Transformers
                         }
                         tabcFld.Value = Regex.Replace(sres[0].Value, this.invoiceParameter.SecKeyText.Trim() + "([ ]+)?", "", RegexOptions.IgnoreCase);
                         tabcFld.Zone = sres[0].Zone;
-                        tabcFld.State = DataState.userdata;
+                        tabcFld.State = DataState.Edited;
                         tabcCntHdr++;
                     }
                 }
@@ -402,13 +403,13 @@ namespace InvoiceCENTER.Modules.Transformers
                                         tabcFld = (Field)ivTabcFld.Clone();
                                         tabcFld.Value = "";
                                         tabcFld.Zone = new System.Drawing.Rectangle();
-                                        tabcFld.State = DataState.userdata;
+                                        tabcFld.State = DataState.Edited;
                                         tabcFld.Rename("ItemSecurePOLineNumber");
                                         row.Fields.Add(tabcFld);
                                     }
                                     tabcFld.Value = Regex.Replace(sres[0].Value, this.invoiceParameter.SecKeyText.Trim() + "([ ]+)?", "", RegexOptions.IgnoreCase);
                                     tabcFld.Zone = sres[0].Zone;
-                                    tabcFld.State = DataState.userdata;
+                                    tabcFld.State = DataState.Edited;
                                     tabcCnt++;
                                 }
                             }

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 using System.Reflection;
 using DrabeTix.Diagnostics.Tracing;
@@ -16,7 +17,7 @@ namespace DrabeTix.USE {
         public enum CS { IgnoreCase, IgnoreCaseForLongWords, DontIgnoreCase };
         public enum BS { None, Multiple, All };
         public enum BY { None, WordBit, Word };
-        public enum OCC { First, Last, All };
+        public enum OCC { First, Last, All, MostCharacters };
 
         protected static ITrace trace;
 
@@ -137,6 +138,10 @@ namespace DrabeTix.USE {
                     break;
                 case OCC.Last:
                     finalResults.Add(searchResults[searchResults.Count - 1]);
+                    break;
+                case OCC.MostCharacters:
+                    // the verification's amount searches: the longest of the values found
+                    finalResults.Add(searchResults.OrderByDescending(r => r.Value.Length).First());
                     break;
                 default:
                     finalResults = searchResults;
