@@ -236,6 +236,9 @@ namespace DrabeTix.Data.Xml
 			{
 				case "documentType":
 					return typeof(Document);
+				// a copy of the root (the invoice verification clones it) is a root node too
+				case "rootType":
+					return typeof(RootNode);
 				case "fieldType":
 					return typeof(Field);
 				case "":

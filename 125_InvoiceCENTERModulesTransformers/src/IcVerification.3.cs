@@ -33,8 +33,7 @@ namespace InvoiceCENTER.Modules.Transformers
             Vsql.Parameters.AddWithValue("@p1", CompanyCode);
             Vsql.Parameters.AddWithValue("@p2", System);
             SqlDataReader MyReader = null;
-            // The reader is not closed here, so it stays open on DBconnection after this method
-            // returns.
+            // The reader is closed at the end, so the connection serves the next lookup.
             MyReader = Vsql.ExecuteReader();
             if (MyReader.HasRows)
             {
@@ -54,6 +53,7 @@ namespace InvoiceCENTER.Modules.Transformers
 
                 Vtab2.Insert(0, Vrow.Create(VisibleVcols, DBrow, null, false));
             }
+            MyReader.Close();
         }
 
         private void ExtractCandidatesFromRawData(XmlDocument config, DataPool pool)

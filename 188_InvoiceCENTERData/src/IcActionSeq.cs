@@ -77,16 +77,15 @@ namespace InvoiceCENTER.Data
                             retDS = m_Norm.normalizeReg(ocf.Value, ref normalized,
                                                         (string)ldi[(int)Param.pattern],
                                                         (string)ldi[(int)Param.replacement]);
-                            // Only a match replaces the value; on no match the value is left
-                            // unchanged and only the state may change.
-                            if (retDS == DataState.AUTO)
+                            // Only a match (the norm's dsDone) replaces the value; on no match the
+                            // value is left unchanged and only the state may change.
+                            if (retDS == DataState.dsDone)
                             {
                                 ocf.Value = normalized;
-                                // Without a stateMatch attribute the state becomes the one
-                                // returned by the match.
+                                // Without a stateMatch attribute the candidate stays accepted (filled).
                                 if (ldi[(int)Param.stateMatch] == null)
                                 {
-                                    ocf.State = retDS;
+                                    ocf.State = DataState.filled;
                                 }
                                 else
                                 {
@@ -121,9 +120,9 @@ namespace InvoiceCENTER.Data
                         break;
                 }
             }
-            // Only the state decides the result; a sequence with no Regex step never touches the
-            // state, so it returns whatever state the field came in with.
-            return (ocf.State == DataState.AUTO);
+            // Only the state decides the result: a candidate is accepted while it is filled, the
+            // state the lists give their candidates, so a sequence with no Regex step accepts it.
+            return (ocf.State == DataState.filled);
         }
 
         /// <summary>

@@ -6,7 +6,8 @@ namespace DalmeVia.Common
 	/// <summary>
 	/// Creates the project database's table of an import (in no folder; written from the invoice
 	/// application strategy's calls): one text column per mapped field beside an id column, which
-	/// the lookups leave out (Table.GetColumnsFromRealDatabaseTable). The rows come later, from the
+	/// the lookups leave out (Table.GetColumnsFromRealDatabaseTable); a column that a row leaves out
+	/// holds an empty text, as the lookups read every column as a string. The rows come later, from the
 	/// download or a CSV import into the table.
 	/// </summary>
 	public class CsvImporter
@@ -24,7 +25,7 @@ namespace DalmeVia.Common
 		/// </summary>
 		public Table CreateTable(ImportSettings settings)
 		{
-			string columns = string.Join(", ", settings.Mapping.Select(mapping => DBImExport.QuoteName(mapping.RdaField) + " nvarchar(max)"));
+			string columns = string.Join(", ", settings.Mapping.Select(mapping => DBImExport.QuoteName(mapping.RdaField) + " nvarchar(max) NOT NULL DEFAULT ''"));
 			SqlConnection connection = databaseConnection.SqlConnection;
 			DBImExport.OpenConnection(connection);
 			using (SqlCommand command = new SqlCommand("CREATE TABLE " + DBImExport.QuoteName(settings.DatabaseTableName) + " ([ID] int IDENTITY(1,1) PRIMARY KEY, " + columns + ")", connection))

@@ -9,6 +9,7 @@ using Lorvidex.Data;
 using Lorvidex.Services;
 using Microsoft.Practices.Unity;
 using Xunit;
+using Table = DrabeTix.Data.Xml.Table;
 
 namespace Enterprise.Tests
 {
@@ -40,7 +41,12 @@ namespace Enterprise.Tests
 			string csv = TestFiles.NewFolder();
 			File.WriteAllText(Path.Combine(csv, "Vendors.csv"), "\"VENDORID\",\"COMPANY\",\"CITYNAME\",\"COMPANYCODE\",\"SYSTEM\"\n\"100001\",\"Acme GmbH\",\"Hamburg\",\"1000\",\"ERP\"\n\"100002\",\"Bolt AG\",\"Bern\",\"2000\",\"ERP\"\n");
 			File.WriteAllText(Path.Combine(csv, "Recipients.csv"), "\"COMPANY\",\"COMPANYCODE\",\"SYSTEM\"\n\"Capture Corp\",\"1000\",\"ERP\"\n");
-			File.WriteAllText(Path.Combine(csv, "Positions.csv"), "\"ORDERID\",\"VENDORID\",\"CURRENCY\",\"COMPANYCODE\",\"SYSTEM\"\n\"4500000001\",\"100001\",\"EUR\",\"1000\",\"ERP\"\n");
+			File.WriteAllText(Path.Combine(csv, "Positions.csv"), "\"ORDERID\",\"VENDORID\",\"DELIVERY\",\"DELIVERYDATE\",\"CURRENCY\",\"RESERVE1\",\"RESERVE2\",\"CUSTOM1\",\"CUSTOM2\",\"COMPANYCODE\",\"SYSTEM\"\n" +
+				"\"4500000001\",\"100001\",\"\",\"\",\"EUR\",\"\",\"\",\"\",\"\",\"1000\",\"ERP\"\n");
+			// the order's lines: Bolts for 20.50 and two nuts for 10.00
+			File.WriteAllText(Path.Combine(csv, "PositionDetails.csv"), "\"ORDERID\",\"POSITION\",\"ITEMTYPE\",\"DELIVERY\",\"AMOUNT\",\"CONDITION\",\"DESCRIPTION\",\"QUANTITY\",\"UNITPRICE\",\"UNIT\",\"RESERVE1\",\"RESERVE2\",\"CUSTOM1\",\"CUSTOM2\",\"SYSTEM\"\n" +
+				"\"4500000001\",\"00010\",\"PURCHASE_ORDER_ITEM\",\"\",\"20.50\",\"\",\"Bolts\",\"1\",\"20.50\",\"\",\"\",\"\",\"\",\"\",\"ERP\"\n" +
+				"\"4500000001\",\"00020\",\"PURCHASE_ORDER_ITEM\",\"\",\"10.00\",\"\",\"Nuts\",\"2\",\"5.00\",\"\",\"\",\"\",\"\",\"\",\"ERP\"\n");
 			manager.ImportDatabases(profile, new ProjectImportExportComponents { DownloadedDBs = true, RecipientDB = true }, csv, null, null);
 			return profile;
 		}
@@ -85,6 +91,151 @@ namespace Enterprise.Tests
 					// the order number stands in the profile's positions table, the other number not
 					Assert.Equal(DataState.Empty, normed.Fields["InvoiceOrderNumber"].State);
 					Assert.Equal(DataState.Changed, normed.Fields["InvoiceDeliveryNote"].State);
+				}
+				finally
+				{
+					PM2ProjectManagerTests.ForgetHome();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The invoice pipeline's data schema (Invoice/__PreconfiguredInvoicePipe.xsd beside the sitemap):
+		/// the fields of an invoice, its items and its export record.
+		/// </summary>
+		const string InvoicePipeSchema =
+			"<xs:schema xmlns:xs='http://www.w3.org/2001/XMLSchema'>" +
+			"<xs:complexType name='InvoiceType'><xs:complexContent><xs:extension base='documentType'><xs:sequence>" +
+			"<xs:element name='InvoiceVendor' type='InvoiceVendorType'/><xs:element name='InvoiceVendorNumber' type='fieldType'/><xs:element name='InvoiceRecipient' type='fieldType'/>" +
+			"<xs:element name='InvoiceOrderNumber' type='fieldType'/><xs:element name='InvoiceType' type='fieldType'/><xs:element name='ESR_Number' type='fieldType'/>" +
+			"<xs:element name='InvoiceTotalAmount' type='fieldType'/><xs:element name='InvoiceNetAmount' type='fieldType'/><xs:element name='InvoiceVatAmount' type='fieldType'/>" +
+			"<xs:element name='InvoiceVatRate' type='fieldType'/><xs:element name='InvoiceExpenses' type='fieldType'/><xs:element name='InvoiceCurrency' type='fieldType'/>" +
+			"<xs:element name='InvoiceItems' type='InvoiceItemsType'/><xs:element name='InvoiceTotals' type='tableType'/><xs:element name='Remit' type='tableType'/><xs:element name='Ship' type='tableType'/>" +
+			"<xs:element name='InvoiceCategory' type='fieldType'/><xs:element name='InvoiceTotalTaxAmount' type='fieldType'/><xs:element name='InvoiceNumber' type='fieldType'/><xs:element name='InvoicePaymentReference' type='fieldType'/><xs:element name='TaxInvoice' type='fieldType'/><xs:element name='SplitPayment' type='fieldType'/>" +
+			"</xs:sequence></xs:extension></xs:complexContent></xs:complexType>" +
+			"<xs:complexType name='InvoiceItemsType'><xs:complexContent><xs:extension base='tableType'><xs:sequence>" +
+			"<xs:element name='row' type='InvoiceItemType' minOccurs='0' maxOccurs='unbounded'/>" +
+			"</xs:sequence></xs:extension></xs:complexContent></xs:complexType>" +
+			"<xs:complexType name='InvoiceItemType'><xs:complexContent><xs:extension base='tableRowType'><xs:sequence>" +
+			"<xs:element name='ItemAmount' type='fieldType'/><xs:element name='ItemQuantity' type='fieldType'/><xs:element name='ItemUnitPrice' type='fieldType'/>" +
+			"<xs:element name='ItemDescription' type='fieldType'/><xs:element name='ItemType' type='fieldType'/><xs:element name='ItemState' type='fieldType'/>" +
+			"<xs:element name='ItemOrderNumber' type='fieldType'/><xs:element name='ItemPOLineNumber' type='fieldType'/><xs:element name='ItemDeliveryNote' type='fieldType'/>" +
+			"<xs:element name='ItemVatAmount' type='fieldType'/><xs:element name='ItemSignFlag' type='fieldType'/>" +
+			"</xs:sequence></xs:extension></xs:complexContent></xs:complexType>" +
+			"<xs:complexType name='InvoiceVendorType'><xs:complexContent><xs:extension base='tableType'><xs:sequence>" +
+			"<xs:element name='row' type='VendorType'/></xs:sequence></xs:extension></xs:complexContent></xs:complexType>" +
+			"<xs:complexType name='VendorType'><xs:complexContent><xs:extension base='tableRowType'><xs:sequence>" +
+			"<xs:element name='VENDORID' type='fieldType'/><xs:element name='COMPANY' type='fieldType'/><xs:element name='COMPANY1' type='fieldType'/><xs:element name='STREET' type='fieldType'/><xs:element name='STATE' type='fieldType'/><xs:element name='ZIP' type='fieldType'/><xs:element name='CITYNAME' type='fieldType'/><xs:element name='POBOX' type='fieldType'/><xs:element name='ZIP1' type='fieldType'/><xs:element name='COUNTRY' type='fieldType'/><xs:element name='PHONE' type='fieldType'/><xs:element name='FAX' type='fieldType'/><xs:element name='BANKCOUNTRY' type='fieldType'/><xs:element name='BANKNUMBER' type='fieldType'/><xs:element name='BANKACCOUNT' type='fieldType'/><xs:element name='BANKNAME' type='fieldType'/><xs:element name='ESRNR' type='fieldType'/><xs:element name='VATID' type='fieldType'/><xs:element name='EMAIL' type='fieldType'/><xs:element name='IBAN' type='fieldType'/><xs:element name='SWIFT' type='fieldType'/><xs:element name='COMPANYCODE' type='fieldType'/><xs:element name='SYSTEM' type='fieldType'/>" +
+			"</xs:sequence></xs:extension></xs:complexContent></xs:complexType>" +
+			"<xs:complexType name='ExportType'><xs:complexContent><xs:extension base='documentType'><xs:sequence>" +
+			"<xs:element name='InvoiceVendorNumber' type='fieldType'/><xs:element name='InvoiceRecipient' type='fieldType'/><xs:element name='InvoiceItems' type='InvoiceItemsType'/>" +
+			"<xs:element name='CompanyCode' type='fieldType'/><xs:element name='System' type='fieldType'/><xs:element name='InvoiceCurrency' type='fieldType'/><xs:element name='InvoiceCategory' type='fieldType'/><xs:element name='InvoicePaymentReference' type='fieldType'/>" +
+			"</xs:sequence></xs:extension></xs:complexContent></xs:complexType>" +
+			"</xs:schema>";
+
+		/// <summary>A line of the page's full text as the recognition writes it: its words with their boxes and characters.</summary>
+		static string Line(int y, params string[] words)
+		{
+			string line = "<line>";
+			int x = 100;
+			foreach (string word in words)
+			{
+				line += "<geoword><value>" + word + "</value><box>" + x + " " + y + " " + 20 * word.Length + " 30</box><logword>";
+				foreach (char c in word)
+					line += "<char><choices>1 " + c + " 95</choices><box>" + (x += 20) + " " + y + " 18 30</box></char>";
+				line += "</logword></geoword>";
+				x += 100;
+			}
+			return line + "</line>";
+		}
+
+		/// <summary>The SnapMatch module's result of a lookup: one candidate row, its columns found on the page.</summary>
+		static Field SnapMatch(DataPool pool, string name, params string[] columns)
+		{
+			Field match = new Field(pool, name, columns[1]);
+			for (int i = 0; i < columns.Length; i += 2)
+			{
+				Field column = new Field(pool, columns[i], columns[i + 1], new System.Drawing.Rectangle(100, 100 + 50 * i, 300, 40));
+				column.State = DataState.Verified;
+				column.Confidence = 100;
+				column.Sources.Add(new ImageSource(pool, "page1.tif"));
+				match.Fields.Add(column);
+			}
+			return match;
+		}
+
+		[Fact]
+		public void TheVerificationTransformerMatchesTheInvoiceItemsAgainstTheOrderLinesOfTheProfilesTables()
+		{
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				try
+				{
+					ProjectDescriptor profile = Profile(server);
+					InvoiceDocumentTypeStrategy invoice = (InvoiceDocumentTypeStrategy)profile.Project.OutputChannels[0].Strategy;
+					invoice.CompanyCodeDetection = CompanyCodeDetectionType.systemDetermined;
+					invoice.DefaultCompanyCode = "1000";
+					invoice.DefaultSAPSystem = "ERP";
+					invoice.ExtractTable = true;
+					invoice.CheckOrderNumberAgainstDownload = true;
+					invoice.CheckTableAgainstDownload = true;
+					invoice.LineItemOrderRelated = true;
+					profile.Project.Save();
+					string folder = Path.Combine(Path.GetDirectoryName(profile.RecognitionSitemapFileName), "Invoice");
+					Directory.CreateDirectory(folder);
+					File.WriteAllText(Path.Combine(folder, "__PreconfiguredInvoicePipe.xsd"), InvoicePipeSchema);
+
+					// an invoice as the extraction read it: the vendor, the order number and one item of 10.00
+					DataPool pool = new DataPool();
+					Document read = new Document(pool, "Invoice");
+					pool.RootNode.Documents.Add(read);
+					read.State = DataState.Changed;
+					// the page and the words that the recognition read on it, the order number among them
+					string page = Path.Combine(TestFiles.NewFolder(), "page1.tif");
+					read.Sources.Add(new ImageSource(pool, page));
+					File.WriteAllText(Path.ChangeExtension(page, "xml"), "<drabetix><result><image><resolution><x>300</x><y>300</y></resolution><transform><offset><x>0</x><y>0</y></offset>" +
+						"<stepx><x>1</x><y>0</y></stepx><stepy><x>0</x><y>1</y></stepy></transform></image><belravel><ocr><characterdetails>" +
+						Line(300, "Order", "4500000001") + Line(900, "Nuts", "2", "5.00", "10.00") + "</characterdetails></ocr></belravel></result></drabetix>");
+					// the recognition's lookups: the vendor and the recipient (company code) rows that they found
+					read.Fields.Add(SnapMatch(pool, "SM_InvoiceVendor", "VENDORID", "100001", "VATID", "DE123456789", "COMPANYCODE", "1000", "SYSTEM", "ERP"));
+					read.Fields.Add(SnapMatch(pool, "SM_InvoiceRecipient", "COMPANYCODE", "1000", "COMPANY", "Capture Corp", "SYSTEM", "ERP"));
+					read.Fields.Add(new Field(pool, "InvoiceVendorNumber", "100001"));
+					read.Fields.Add(new Field(pool, "InvoiceOrderNumber", "4500000001"));
+					read.Fields.Add(new Field(pool, "InvoiceTotalAmount", "11.90"));
+					// the totals the extraction read on page 1: 10.00 net, 1.90 VAT at 19 %, 11.90 in all
+					Table totals = new Table(pool, "InvoiceTotals");
+					read.Fields.Add(totals);
+					totals.State = DataState.Changed;
+					foreach (string line in new[] { "total", "taxgroup" })
+					{
+						TableRow row = new TableRow(pool, line);
+						totals.Rows.Add(row);
+						row.Annotations.Add(new Annotation(pool, "Page", "1"));
+						string[] amounts = { "TotalAmount", "11.90", "NetAmount", "10.00", "VatAmount", "1.90", "VatRate", "19", "Currency", "EUR" };
+						for (int i = 0; i < amounts.Length; i += 2)
+							row.Fields.Add(new Field(pool, amounts[i], amounts[i + 1], DataState.Changed));
+					}
+					Table items = new Table(pool, "InvoiceItems");
+					read.Fields.Add(items);
+					TableRow item = new TableRow(pool);
+					items.Rows.Add(item);
+					string[] cells = { "ItemAmount", "10.00", "ItemQuantity", "2", "ItemUnitPrice", "5.00", "ItemDescription", "Nuts", "ItemType", "simple", "ItemState", "confirmed",
+						"ItemVatAmount", "", "ItemSignFlag", "", "ItemOrderNumber", "", "ItemPOLineNumber", "", "ItemDeliveryNote", "" };
+					for (int i = 0; i < cells.Length; i += 2)
+						item.Fields.Add(new Field(pool, cells[i], cells[i + 1], new System.Drawing.Rectangle(100, 900, 1500, 40)));
+
+					XmlDocument result = IcTransformerTests.RunIn(profile, "IcVerification", pool.XmlDocument, "<settings />",
+						"<components><component name='Application'><setting><ParseCultureList>en-US</ParseCultureList></setting></component>" +
+						"<component name='ListPO'><setting name='Extraction'><NormField name='PreVote' description='Order numbers' /></setting></component></components>");
+
+					// the export record: the vendor, the company code of the recipient, the order number read on the page, and the item's order line
+					Document export = (Document)new DataPool(result).RootNode.SelectSingleNode("*[@producer='EXPORT']");
+					Assert.Equal("100001", export.Fields["InvoiceVendorNumber"].Value);
+					Assert.Equal("1000", export.Fields["CompanyCode"].Value);
+					Assert.Equal("4500000001,", export.Fields["ListPO"].Value);
+					TableRow matched = (TableRow)((Table)export.Fields["InvoiceItems"]).Rows[0];
+					Assert.Equal("4500000001", matched.Fields["ItemOrderNumber"].Value);
+					Assert.Equal("00020", matched.Fields["ItemPOLineNumber"].Value);
 				}
 				finally
 				{
