@@ -231,6 +231,8 @@ namespace Enterprise.Tests
 					// the export record: the vendor, the company code of the recipient, the order number read on the page, and the item's order line
 					Document export = (Document)new DataPool(result).RootNode.SelectSingleNode("*[@producer='EXPORT']");
 					Assert.Equal("100001", export.Fields["InvoiceVendorNumber"].Value);
+					// the vendor vote's record from the profile's vendors table, kept beside the export's vendor table
+					Assert.Equal("Acme GmbH", ((TableRow)((Table)export.Fields["InvoiceVendor_old"]).Rows[0]).Fields["COMPANY"].Value);
 					Assert.Equal("1000", export.Fields["CompanyCode"].Value);
 					Assert.Equal("4500000001,", export.Fields["ListPO"].Value);
 					TableRow matched = (TableRow)((Table)export.Fields["InvoiceItems"]).Rows[0];
