@@ -60,7 +60,6 @@ namespace DrabeTix.Runtime.Design.Ipx
         /// <summary>
         /// Accessor to the documentclass with a special name
         /// </summary>
-        [System.Runtime.CompilerServices.IndexerName("DocumentClass")]
         public DocumentClass this[string name]
         {
             get
@@ -76,6 +75,14 @@ namespace DrabeTix.Runtime.Design.Ipx
 
                 return null;
             }
+        }
+
+        /// <summary>
+        /// The document class of the name, as the indexer gives it (the form its callers call).
+        /// </summary>
+        public DocumentClass get_DocumentClass(string name)
+        {
+            return this[name];
         }
 
         /// <summary>

@@ -84,7 +84,7 @@ namespace DalmeVia.Common
         LookupListControl = LookupList,
         LookupTextControl = LookupList,
         LookupListWithExampleInFull = LookupList,
-        Lookup = LookupList,
+        Lookup = Address,
         TableLookup = LookupList,
         ComboboxFromTable = LookupList,
         FixedList = ItemSignFlag,
@@ -99,7 +99,11 @@ namespace DalmeVia.Common
         // the invoice validation module's names: the check box, the item table and the amount table
         Check_Box = CheckBox,
         Table_Recurrent = InvoiceItemTable,
-        Table_Fixed = AmountTable
+        Table_Fixed = AmountTable,
+        // the field editor's names: its text box, the grid of a custom table and the table of an array field
+        Textbox = TextBox,
+        DataGridView = DataGrid,
+        ArrayTable = InvoiceItemTable
     }
 
 }

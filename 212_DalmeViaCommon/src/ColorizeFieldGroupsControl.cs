@@ -85,5 +85,13 @@ namespace DalmeVia.Common
 		public string ShipToGroupText { get { return labels[8].Text; } set { labels[8].Text = value; } }
 		public Color RemitToGroupColor { get { return swatches[9].BackColor; } set { swatches[9].BackColor = value; } }
 		public string RemitToGroupText { get { return labels[9].Text; } set { labels[9].Text = value; } }
+
+		/// <summary>
+		/// Releases the colours the control holds when its dialog closes: the swatches keep plain
+		/// colours and no brushes, so nothing is left to release.
+		/// </summary>
+		public void ReleaseAll()
+		{
+		}
 	}
 }

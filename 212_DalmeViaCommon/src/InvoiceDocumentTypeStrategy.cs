@@ -567,8 +567,6 @@ namespace DalmeVia.Common
         }
 
 
-        // the invoice properties dialog is left out of the build (see the csproj): the base's OpenPropertiesDialog applies
-#if INVOICE_PROPERTIES_DIALOG
         /// <summary>
         /// Any exception while opening the dialog is traced with its inner message and reported as
         /// Cancel.
@@ -589,7 +587,6 @@ namespace DalmeVia.Common
                 return DialogResult.Cancel;
             }
         }
-#endif
 
         /// <summary>
         /// Rebuilds AmountPhrases and AmountFilter from the *.txt files in the AmountPhrases

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml.XPath;
+using DrabeTix.Data.Xml.Norm.Design;
 
 namespace DalmeVia.Common
 {

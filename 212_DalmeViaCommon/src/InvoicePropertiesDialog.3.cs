@@ -1,5 +1,4 @@
 #nullable disable
-using DalmeVia.Invoice.Models.ExportModel;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -8,25 +7,12 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Forms;
-using CommonUtilityIEE;
 using DrabeTix.Cluster;
-using DrabeTix.Ide.Wizard.Controls;
 using DrabeTix.Runtime;
-using DrabeTix.Runtime.Base.Common;
 using DrabeTix.Runtime.Design;
 using DrabeTix.Runtime.Design.Common;
-using DrabeTix.Runtime.Design.Common.Repository;
-using DrabeTix.Runtime.Design.Common.Script;
-using DrabeTix.Runtime.Design.Extensibility;
 using DrabeTix.Runtime.Design.Guidance;
-using DrabeTix.Runtime.Design.Guidance.Channel;
-using DrabeTix.Runtime.Design.Guidance.Culture;
-using DrabeTix.Runtime.Design.Guidance.Validation;
-using DrabeTix.Runtime.Design.UI.InterfaceBuilder;
-using DrabeTix.Runtime.Project.UI;
 using DrabeTix.Runtime.ScriptingHost;
-using DrabeTix.Runtime.ScriptingHost.VisualStudio;
-using DrabeTix.Runtime.Serialization;
 using Microsoft.CSharp;
 using ProjectBaseIEE;
 

@@ -9,7 +9,6 @@ using System.Resources;
 
 
 using DrabeTix.Data.Xml.Design;
-using DrabeTix.Data.Xml.Design.Core;
 using DalmeVia.Common;
 using DrabeTix.Runtime.Design;
 
@@ -463,8 +462,11 @@ namespace DalmeVia.Common
 				}
 			}
 
+			// the invoice application's hot-spot connectors are out of the build (BOB_HOTSPOTS, see the csproj)
+#if BOB_HOTSPOTS
 			if (project.needPWCompatibility)
 				((InvoiceApplicationStrategy) project.ApplicationStrategy).UpdatePasswdInHotSpot(project.Descriptor);
+#endif
 
 			// The project is saved before the result is set and the dialog closed. Every
 			// validation above returns earlier and leaves the dialog open.

@@ -1,8 +1,6 @@
-using DispatchHelper.CheckLineItemsAgainstDispatch;
 using DrabeTix.Diagnostics.Tracing;
 using DrabeTix.Runtime;
 using DrabeTix.Runtime.Base;
-using DrabeTix.Runtime.HotFolders.Library.Profiles;
 using DalmeVia.Common.Properties;
 using System;
 using System.Collections.Generic;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Text.RegularExpressions;
-using DalmeVia.ImportExport;
 
-using DalmeVia.Common.Invoice.BarcodeSeparation;
 
 using DrabeTix.Runtime.Link;
 

@@ -2,20 +2,10 @@ using System.Windows.Forms;
 using DrabeTix.Data.Xml;
 using DrabeTix.Runtime;
 using DrabeTix.Data.Xml.Norm;
+using DrabeTix.Data.Xml.Norm.Design;
+using ProjectBaseBCC;
 using DrabeTix.Diagnostics;
 using DrabeTix.SnapMatch;
-using DrabeTix.SnapMatch.Csv.Vat;
-using DrabeTix.SnapMatch.Csv.PurchaseOrder;
-using DrabeTix.SnapMatch.Csv.Refdata;
-using DrabeTix.SnapMatch.Csv.Fields;
-using DrabeTix.SnapMatch.Csv.Fields.Compare;
-using DrabeTix.SnapMatch.Csv.Payment;
-using DrabeTix.SnapMatch.Csv.Existingdocs;
-using DrabeTix.SnapMatch.Csv;
-using DrabeTix.SnapMatch.Csv.general;
-using DrabeTix.SnapMatch.Model;
-using DrabeTix.SnapMatch.Model.Compare;
-using Normalization;
 
 namespace DalmeVia.Common
 {

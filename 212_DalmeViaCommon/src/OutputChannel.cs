@@ -136,10 +136,8 @@ namespace DalmeVia.Common
     //generic
     [XmlInclude(typeof(GenericStrategy))]
     // NOT_BUILT is not defined: these XmlInclude types are out of the build (see the csproj): the FR GB IN JP
-    // KR TH and Universal strategies, PurchaseOrderStrategy, and four practices that no file holds or creates.
-#if NOT_BUILT
+    // KR TH and Universal strategies, and four practices that no file holds or creates.
     [XmlInclude(typeof(PurchaseOrderStrategy))]    
-#endif
     
     [XmlInclude(typeof(LookupTableFieldsMapping))]
 #if NOT_BUILT

@@ -1,8 +1,6 @@
 using DrabeTix.Act.Engine;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Norm.Design;
-using DrabeTix.Runtime.Repository;
-using DrabeTix.Runtime.Repository.Project;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -14,17 +12,15 @@ using System.Windows.Forms;
 using System.Xml;
 using DrabeTix.Runtime.Design;
 using System.Windows.Forms.Design;
-using DrabeTix.ArtEngine.Practice;
 using DrabeTix.Data.Xml.Norm;
-using DrabeTix.ArtEngine.PracticeManager;
 using DrabeTix.Runtime.Sitemap;
 using DrabeTix.Modules.Transformers;
-using DrabeTix.Rules.EntityChecker;
-using DrabeTix.ArtEngine.PracticeManager.Design.UI;
 using System.Linq;
-using DrabeTix.ArtEngine.Sequence;
 using System.Text.RegularExpressions;
-using DrabeTix.Modules.Art;
+using ProjectBaseBCC;
+using DrabeTix.Runtime.Design.Ipx;
+using Field = DrabeTix.Runtime.Design.Ipx.Field;
+using SplitContainer = System.Windows.Forms.SplitContainer;
 
 namespace DalmeVia.Common
 {

@@ -55,6 +55,23 @@ namespace DalmeVia.Common
             }
         }
 
+        /// <summary>Starts a program of the installation with its arguments; exited is called when it ends.</summary>
+        public static void Execute(string fileName, string arguments, EventHandler exited)
+        {
+            try
+            {
+                System.Diagnostics.Process process = new System.Diagnostics.Process();
+                process.StartInfo = new System.Diagnostics.ProcessStartInfo(fileName, arguments);
+                process.EnableRaisingEvents = true;
+                process.Exited += exited;
+                process.Start();
+            }
+            catch (Exception ex)
+            {
+                ShowError(ex);
+            }
+        }
+
         /// <summary>A table's name without the profile's job class prefix ("id_"): the name users see.</summary>
         public static string elimJobClass(string tableName)
         {

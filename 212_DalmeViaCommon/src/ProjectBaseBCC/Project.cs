@@ -198,6 +198,29 @@ namespace ProjectBaseBCC
 			.ToArray());
 
 		/// <summary>
+		/// Loads the predefined format sequences into samples, from SamplesNorm\samples.norm as the
+		/// visual designer loads them; without the file the samples stay as they are.
+		/// </summary>
+		public static void LoadDefaultSequences(DrabeTix.Data.Xml.Norm.Normalization samples)
+		{
+			if (!File.Exists("SamplesNorm\\samples.norm"))
+				return;
+			System.Xml.XmlDocument document = new System.Xml.XmlDocument();
+			document.Load("SamplesNorm\\samples.norm");
+			DrabeTix.Runtime.Configuration.SerializeElementGroup group = (DrabeTix.Runtime.Configuration.SerializeElementGroup)new DrabeTix.Runtime.Configuration.SerializeElementsXmlReader().Read(document.SelectSingleNode("normalization"));
+			new DrabeTix.Runtime.Configuration.ObjectConfigurator2().Configure(samples, group);
+			samples.HandleReferences();
+		}
+
+		/// <summary>
+		/// The format sequences a field's format is picked from: the predefined ones of the designer.
+		/// </summary>
+		public DrabeTix.Data.Xml.Norm.NormalizationBase Normalization
+		{
+			get { return DrabeTix.Data.Xml.Norm.Design.NormControl.NormSamples; }
+		}
+
+		/// <summary>
 		/// The project's scripts (import, classification, validation events...), kept in the
 		/// project data; a project without scripts gets the starter scripts.
 		/// </summary>

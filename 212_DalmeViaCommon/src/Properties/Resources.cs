@@ -93,5 +93,20 @@ namespace DalmeVia.Common.Properties
         internal static string Next { get { return "Next >"; } }
         internal static string Close { get { return "Close"; } }
         internal static string ProfileImported { get { return "The profile is imported."; } }
+
+        // the invoice properties dialog and its field editor
+        internal static string AGroupCannotBeAddedToAGroup { get { return "A group cannot be added to a group."; } }
+        internal static string CreditMemoListEmpty { get { return "Please enter at least one credit memo phrase."; } }
+        internal static string CultureListInvalid { get { return "The display culture is not at the top of the sending countries' cultures. Do you want to move it there?"; } }
+        internal static string DoubleDefinedVatRate { get { return "This VAT rate is already defined."; } }
+        internal static string Fields { get { return "Fields"; } }
+        internal static string InvoiceCaptureCenter { get { return "Invoice Capture Center"; } }
+        internal static string NoRangeForPO { get { return "Please enter at least one order number range."; } }
+        internal static string NoRegExpForPO { get { return "Please enter a regular expression for the order numbers."; } }
+        internal static string PleaseEnterAValidVatRate { get { return "Please enter a valid VAT rate."; } }
+        internal static string TabPageTitleExpenses { get { return "Expenses"; } }
+        internal static string TabPageTitleUOM { get { return "Units of measure"; } }
+        internal static string VatRate { get { return "VAT rate"; } }
+        internal static string PurchaseOrder { get { return "Purchase order"; } }
     }
 }
