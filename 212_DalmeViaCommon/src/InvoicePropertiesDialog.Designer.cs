@@ -113,7 +113,7 @@ namespace DalmeVia.Common
 
 			// VAT rates, one list or one per region
 			label3 = new Label { Text = "VAT rates" };
-			lbVatRates = new ListBox { Width = 300, Height = 160 };
+			lbVatRates = new ListBox { Width = 300, Height = 160, Name = "lbVatRates" };
 			lbVatRates1 = new ListBox();
 			lbVatRates2 = new ListBox();
 			lbVatRates3 = new ListBox();
@@ -127,6 +127,7 @@ namespace DalmeVia.Common
 			tabControl2 = new TabControl { Width = 300, Height = 180, Visible = false };
 			tabControl2.TabPages.AddRange(new[] { tabPage8, tabPage9, tabPage10, tabPage11, tabPage12 });
 			btnAddVatRate = Button("Add...", btnAddVatRate_Click);
+			btnAddVatRate.Name = "btnAddVatRate";
 			btnEditVatRate = Button("Edit...", btnEditVatRate_Click);
 			btnRemoveVatRate = Button("Remove", btnRemoveVatRate_Click);
 			tabPage5 = Page(label3, lbVatRates, tabControl2, Line(btnAddVatRate, btnEditVatRate, btnRemoveVatRate));
