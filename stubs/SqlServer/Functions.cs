@@ -51,6 +51,14 @@ namespace SqlServer
 			public override object Invoke(object[] args) => ToSqlite(Guid.NewGuid());
 		}
 
+		[SqliteFunction(Name = "RAND", Arguments = -1, FuncType = FunctionType.Scalar)]
+		public class Rand : SqliteFunction
+		{
+			private static readonly Random Random = new Random();
+
+			public override object Invoke(object[] args) => Random.NextDouble();
+		}
+
 		[SqliteFunction(Name = "NEWSEQUENTIALID", Arguments = 0, FuncType = FunctionType.Scalar)]
 		public class NewSequentialId : SqliteFunction
 		{

@@ -2719,8 +2719,10 @@ UPDATE [Applications]
             string bcpExecutablePath = null; // execucutable path to search
             string result = "";
 
-            // find bcp.exe in environment variables
-            foreach (var environmentVariable in System.Environment.GetEnvironmentVariable("Path", EnvironmentVariableTarget.Machine).Split(';'))
+            // find bcp.exe in environment variables (Mono has no machine-wide environment: the process's PATH stands in)
+            string machinePath = System.Environment.GetEnvironmentVariable("Path", EnvironmentVariableTarget.Machine)
+                ?? System.Environment.GetEnvironmentVariable("PATH").Replace(System.IO.Path.PathSeparator, ';');
+            foreach (var environmentVariable in machinePath.Split(';'))
             {
                 // Trim removes invalid path characters only at the ends of an entry. In .NET
                 // Framework these include the double quote, so an entry written as "C:\Tools" is

@@ -128,6 +128,49 @@ namespace Enterprise.Tests
 			Assert.Equal("R-4712", access.GetDocument(id, true).Fields.Single(f => f.Name == "Number").RawValue);
 		}
 
+		// Export writes the repository through bcp (the stand-in, found on the PATH) into a zip
+		// file, and import loads that file into another repository: the sample comes back whole.
+		[Fact]
+		public void AnExportedRepositoryImportsIntoAnotherWithItsSamples()
+		{
+			string path = Environment.GetEnvironmentVariable("PATH");
+			if (!path.Contains(AppDomain.CurrentDomain.BaseDirectory))
+				Environment.SetEnvironmentVariable("PATH", AppDomain.CurrentDomain.BaseDirectory + Path.PathSeparator + path);
+			string database = "Art" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Execute("master", "CREATE DATABASE [" + database + "]");
+			EngineV3 engine = Engine(database);
+			engine.Settings.RepositoryName = "Invoices";
+			engine.Settings.RepositoryMode = RepositoryMode.ART;
+			IRepositoryAdministration administration = engine.GetRepositoryAdministration();
+			administration.CreateRepositorySchema();
+			administration.CreateRepository();
+			DocumentV3 sample = new DocumentV3();
+			sample.Name = "R-4711";
+			sample.State = "active";
+			sample.DocumentType = "Invoice";
+			sample.CategoryName = "Invoice";
+			sample.Compiled = new byte[] { 1, 2, 3 };
+			sample.AddField(new FieldV3_2(0, "Number", "R-4711", "10;20;80;12", "Field", false));
+			byte[] page = Encoding.ASCII.GetBytes("II*\0 page image");
+			engine.GetDataAccess().PutDocument(sample, new[] { new ImageV3(0, 0, Guid.NewGuid(), "page1", "tif", page) },
+				new[] { new FulltextV3(0, 0, 2, Encoding.UTF8.GetBytes("<page><w>R-4711</w></page>")) });
+			string export = Path.Combine(TestFiles.NewFolder(), "Invoices.export");
+
+			administration.ExportEntireRepository(export);
+			EngineV3 copy = Engine(database);
+			copy.Settings.RepositoryName = "Copy";
+			copy.Settings.RepositoryMode = RepositoryMode.ART;
+			copy.GetRepositoryAdministration().ImportEntireRepository(export);
+
+			IDataAccessV3_3 access = copy.GetDataAccess();
+			int id = access.GetAllIDsOfActiveDocuments().Single();
+			DocumentV3 read = access.GetDocument(id, true);
+			Assert.Equal("Copy", read.ApplicationName);
+			Assert.Equal("R-4711", read.Fields.Single(f => f.Name == "Number").RawValue);
+			Assert.Equal(page, access.GetImage(id, 0).Data);
+			Assert.False(access.GetReadOnly());
+		}
+
 		static int RunUpdateSnapMatchIndex(out string output, params string[] args)
 		{
 			MethodInfo main = Type.GetType("DrabeTix.SnapMatch.UpdateIndex.Program, UpdateSnapMatchIndex", true)

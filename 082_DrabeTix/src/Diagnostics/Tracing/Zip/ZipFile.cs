@@ -15,22 +15,27 @@ namespace DrabeTix.Diagnostics.Tracing.Zip
 		}
 
 		/// <summary>
-		/// Unpacks every entry below destinationDirectory; an existing file is replaced when overwrite is set.
+		/// Unpacks every entry below destinationDirectory, replacing existing files; with
+		/// excludeBaseDirectory the entries' first folder (the base directory that CreateFromDirectory
+		/// included) is left out, so a folder packed with its base directory unpacks into destinationDirectory.
 		/// </summary>
-		public static void ExtractToDirectory(string sourceFile, string destinationDirectory, bool overwrite)
+		public static void ExtractToDirectory(string sourceFile, string destinationDirectory, bool excludeBaseDirectory)
 		{
 			using (ZipArchive archive = System.IO.Compression.ZipFile.OpenRead(sourceFile))
 			{
 				foreach (ZipArchiveEntry entry in archive.Entries)
 				{
-					string path = Path.GetFullPath(Path.Combine(destinationDirectory, entry.FullName));
+					string name = entry.FullName;
+					if (excludeBaseDirectory)
+						name = name.Substring(name.IndexOfAny(new[] { '/', '\\' }) + 1);
+					string path = Path.GetFullPath(Path.Combine(destinationDirectory, name));
 					if (entry.Name.Length == 0)
 					{
 						Directory.CreateDirectory(path);
 						continue;
 					}
 					Directory.CreateDirectory(Path.GetDirectoryName(path));
-					entry.ExtractToFile(path, overwrite);
+					entry.ExtractToFile(path, true);
 				}
 			}
 		}
