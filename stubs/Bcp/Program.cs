@@ -4,7 +4,7 @@
 //   bcp /v
 // The XML format file's RECORD gives each field's terminator, its ROW each column's name and type; data is
 // character data (Unicode with -w or NCharTerm fields), binary columns in hex, NULL an empty field and an
-// empty string a single NUL character, as bcp writes them. Exit code 0, or 1 with the error on stdout.
+// empty string or binary value a single NUL character, as bcp writes them. Exit code 0, or 1 with the error on stdout.
 using System;
 using System.Collections.Generic;
 using System.Data;
@@ -136,7 +136,7 @@ namespace Bcp
 			if (value is string s)
 				return s.Length == 0 ? "\0" : s;
 			if (value is byte[] bytes)
-				return BitConverter.ToString(bytes).Replace("-", "");
+				return bytes.Length == 0 ? "\0" : BitConverter.ToString(bytes).Replace("-", "");
 			if (value is bool b)
 				return b ? "1" : "0";
 			if (value is DateTime d)
@@ -209,7 +209,7 @@ namespace Bcp
 			if (text.Length == 0)
 				return DBNull.Value;
 			if (text == "\0")
-				return "";
+				return type == SqlDbType.Image ? (object)new byte[0] : "";
 			switch (type)
 			{
 				case SqlDbType.Int: return int.Parse(text, CultureInfo.InvariantCulture);

@@ -95,11 +95,11 @@ namespace DrabeTix.Art.Repository.Gui.AdminImplementation
 			try
 			{
 				double sizeMB = RepositoryExplorerControl.CreateEngine(s, null).GetRepositoryAdministration().GetSizeMB();
-				MessageBox.Show(this, string.Format("The repositories database of {0} takes {1:0.##} MB.", s, sizeMB), "Size", MessageBoxButtons.OK, MessageBoxIcon.Information);
+				MessageBox.Show(this, string.Format("The repositories database of {0} takes {1:0.##} MB.", s, sizeMB), "Repository size", MessageBoxButtons.OK, MessageBoxIcon.Information);
 			}
 			catch (System.Data.SqlClient.SqlException ex)
 			{
-				new ShowExceptionForm(Text, "Size", ex).ShowDialog(this);
+				new ShowExceptionForm(Text, "Repository size", ex).ShowDialog(this);
 			}
 		}
 

@@ -664,13 +664,16 @@ namespace DrabeTix.Art.Repository.InterfaceImplementation
             }
             else
             {
-                sServerArg += $" -S{settings.ComputerName}";
+                // Quoted, so that the backslash before the instance stays where the arguments are
+                // split shell-style (Mono off Windows takes an unquoted backslash as an escape).
+                sServerArg += $" -S\"{settings.ComputerName}";
                 // A null InstanceName is not equal to "", so a null instance would add a lone
                 // backslash; the public entry points reject null before this point.
                 if (settings.InstanceName != "")
                 {
                     sServerArg += $"\\{settings.InstanceName}";
                 }
+                sServerArg += "\"";
             }
 
             return sServerArg;
