@@ -19,7 +19,6 @@ namespace DalmeVia.Common
         /// Action point of the normalization result reported back to pulser.
         /// </summary>
         Display,
-        View = Display,
 
         /// <summary>
         /// Action point before the invoice document reaches the pre-vote screen.
@@ -60,13 +59,6 @@ namespace DalmeVia.Common
         VoteData,
         // the verification transformer's (125) steps that filter invalid characters or have no name
         FilterInvalidChars,
-        Unknown,
-        // the validation client's name for the normalisation while a value is edited
-        OnEdit = Validation,
-        // the DSP flow's name for the action point after recognition, the extraction's
-        Ap_PostRecognition = PreInvoiceNorm,
-        // the invoice validation module's names of the normalisation for the display
-        OnFormat = Display,
-        DuringFormat = Display
+        Unknown
     }
 }

@@ -66,7 +66,7 @@ namespace InvoiceCENTER.Modules.Validation
             }
             if (ProjectManager.Instance.BobValidationNormalizer != null)
             {
-                ProjectManager.Instance.BobValidationNormalizer.Transform(_df, "", NormActionPoint.OnFormat, dict);
+                ProjectManager.Instance.BobValidationNormalizer.Transform(_df, "", NormActionPoint.Display, dict);
             }
 
             string EncLoc = Path.GetTempPath() + "_Val_Keyb.xml";
@@ -159,7 +159,7 @@ namespace InvoiceCENTER.Modules.Validation
 
             if (ProjectManager.Instance.BobValidationNormalizer != null)
             {
-                ProjectManager.Instance.BobValidationNormalizer.Transform(ret, tableName, NormActionPoint.DuringFormat, dict);
+                ProjectManager.Instance.BobValidationNormalizer.Transform(ret, tableName, NormActionPoint.Display, dict);
             }
 
             return ret;
@@ -322,7 +322,7 @@ namespace InvoiceCENTER.Modules.Validation
                     else
                     {           
                             if (ProjectManager.Instance.BobValidationNormalizer != null)
-                                ProjectManager.Instance.BobValidationNormalizer.Transform(ret, tableName, NormActionPoint.OnFormat, dict);
+                                ProjectManager.Instance.BobValidationNormalizer.Transform(ret, tableName, NormActionPoint.Display, dict);
 
                         field.Value = ret.Value;
                         field.State = ret.State;
@@ -720,7 +720,7 @@ namespace InvoiceCENTER.Modules.Validation
                             }
 
                             if (iProjectManager.BobValidationNormalizer != null)
-                                iProjectManager.BobValidationNormalizer.Transform(ret, tableName, NormActionPoint.OnFormat, dict);
+                                iProjectManager.BobValidationNormalizer.Transform(ret, tableName, NormActionPoint.Display, dict);
 
                             field.State = ret.State;
 

@@ -169,7 +169,7 @@ namespace Lorvidex.Data
 				// Transform a clone so post-recognition normalisation does not alter the pool that
 				// is saved and sent for training.
 				resultPool = new DataPool((XmlDocument)pool.XmlDocument.Clone());
-				fieldRuleTransformer.Transform(resultPool.RootNode.Documents[0], DalmeVia.Common.NormActionPoint.Ap_PostRecognition);
+				fieldRuleTransformer.Transform(resultPool.RootNode.Documents[0], DalmeVia.Common.NormActionPoint.PreInvoiceNorm);
 			}
 
 			var sapFieldsResult = new IcExportHelpersSAPObject(SAPExportStatus.SES_None, "", "");

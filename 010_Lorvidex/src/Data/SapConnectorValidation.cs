@@ -1430,7 +1430,7 @@ namespace Lorvidex.Data
 
             nfm.Init(och.NormFieldComponents);
             BobFieldRuleTransform t = new BobFieldRuleTransform(nfm, och.Strategy.Cultures, DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project.CloudProfiledata.DisplayCulture);
-            t.Transform(((IActivity)activity).DataPool.RootNode.Documents[0], NormActionPoint.View);
+            t.Transform(((IActivity)activity).DataPool.RootNode.Documents[0], NormActionPoint.Display);
 
             System.Data.DataTable crest = new System.Data.DataTable();
 
@@ -1536,7 +1536,7 @@ namespace Lorvidex.Data
                 // No display culture is passed here, unlike the cloud submit, which uses the
                 // profile's display culture.
                 BobFieldRuleTransform t = new BobFieldRuleTransform(nfm, och.Strategy.Cultures, null);
-                t.Transform(((IActivity)activity).DataPool.RootNode.Documents[0], NormActionPoint.View);
+                t.Transform(((IActivity)activity).DataPool.RootNode.Documents[0], NormActionPoint.Display);
             }
             try
             {

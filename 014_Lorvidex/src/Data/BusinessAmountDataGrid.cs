@@ -90,7 +90,7 @@ namespace Lorvidex.Data
 
                             // The transform runs before the null check and is handed m even when
                             // the field is missing from the model.
-                            bfrt.Transform(m, Model.Name, DalmeVia.Common.NormActionPoint.OnEdit, of.CommonProperties.NotNull);
+                            bfrt.Transform(m, Model.Name, DalmeVia.Common.NormActionPoint.Validation, of.CommonProperties.NotNull);
 
                             if (m != null)
                             {
