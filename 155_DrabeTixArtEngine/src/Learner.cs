@@ -9,6 +9,7 @@ using ZENRATOR.Table;
 using DrabeTix.Art.Repository;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema;
+using Table = DrabeTix.Data.Xml.Table;
 using DrabeTix.Diagnostics.Tracing;
 
 #endregion

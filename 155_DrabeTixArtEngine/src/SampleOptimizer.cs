@@ -6,6 +6,7 @@ using DrabeTix.Art.Repository;
 using DrabeTix.Art.Repository.Engine;
 using DrabeTix.Data.Xml;
 using DrabeTix.Data.Xml.Schema;
+using Table = DrabeTix.Data.Xml.Table;
 using DrabeTix.Diagnostics.Tracing;
 
 namespace DrabeTix.Art.Engine
