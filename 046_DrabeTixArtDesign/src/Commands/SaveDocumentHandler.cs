@@ -1,12 +1,15 @@
+using DrabeTix.ArtClient;
 using DrabeTix.Data.Xml.Design;
 
 // Written from its callers (the save commands of the samples and of the training candidates):
-// the base of a save command, which works on the document data source handed to it.
+// the base of a save command, which works on the document data source handed to it and, for a
+// training candidate, on the candidates' data source.
 namespace DrabeTix.Art.Design.Commands
 {
-	internal abstract class SaveDocumentHandler : ISaveDocumentHandler, ISupportDocumentDataSource
+	internal abstract class SaveDocumentHandler : ISaveDocumentHandler, ISupportDocumentDataSource, ISupportCandidateDataSource
 	{
 		private IDocumentDataSource documentDataSource;
+		private CandidateDataSource candidateDataSource;
 
 		public abstract void Run();
 
@@ -18,6 +21,12 @@ namespace DrabeTix.Art.Design.Commands
 		{
 			get { return documentDataSource; }
 			set { documentDataSource = value; }
+		}
+
+		public CandidateDataSource CandidateDataSource
+		{
+			get { return candidateDataSource; }
+			set { candidateDataSource = value; }
 		}
 	}
 }

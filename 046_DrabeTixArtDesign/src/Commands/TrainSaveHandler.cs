@@ -16,9 +16,13 @@ using BELRAVEL.Xml;
 using DrabeTix.Modules.Art;
 using DrabeTix.Modules.Transformers;
 using DrabeTix.Runtime.Configuration;
+using DrabeTix.Runtime.Design;
 using Document=DrabeTix.Data.Xml.Document;
 using Exception=System.Exception;
 using Source=DrabeTix.Data.Xml.Source;
+// The document manager control is the sample list of the client (124's AllSamplesControl, left out),
+// known to the train command by its interface.
+using DocumentManagerControl = DrabeTix.ArtClient.Design.IDocumentManager;
 
 namespace DrabeTix.Art.Design.Commands
 {
