@@ -6,6 +6,7 @@ using System.Windows.Forms;
 using BELRAVEL;
 using DrabeTix.Art.Repository;
 using DrabeTix.Art.Design;
+using DrabeTix.Art.Design.Commands;
 using DrabeTix.ArtClient;
 using DrabeTix.ArtClient.Events;
 using DrabeTix.Diagnostics.Tracing;
@@ -51,6 +52,8 @@ namespace DrabeTix.Art
 		private EditorCollection editors;
 		private SitemapProject currentSitemapProject;
 		private AddCandidatesCommandHandler addCandidatesCommandHandler;
+		private TrainingCandidateImageEditor trainingEditor;
+		private TrainSaveHandler trainSaveHandler;
 		private ReadOnlyCollection<ServerConnection> artServerConnections = new ReadOnlyCollection<ServerConnection>(new List<ServerConnection>());
 
 		public SitemapProject CurrentSitemapProject
@@ -142,7 +145,42 @@ namespace DrabeTix.Art
 			new FieldCommandHandler(artClientManager);
 
 			AddCandidateEditor(new ArtResultCandidateImageEditor(this, workbench, "ART Result", true));
-			AddCandidateEditor(new TrainingCandidateImageEditor(this, workbench, "Training", true));
+			trainingEditor = new TrainingCandidateImageEditor(this, workbench, "Training", true);
+			AddCandidateEditor(trainingEditor);
+			trainSaveHandler = new TrainSaveHandler(null);
+			CommandBroker.Instance.RegisterHandler(this);
+		}
+
+		/// <summary>
+		/// Save (the editors' context menu) trains the current candidate's training document into
+		/// the repository.
+		/// </summary>
+		[CommandHandler("command://default.file.save", CommandHandlerType.Other)]
+		protected void OnSave(object sender, CommandRoutedEventArgs args)
+		{
+			args.Handled = true;
+			try
+			{
+				ConnectSaveHandler().Run();
+			}
+			catch (Exception ex)
+			{
+				ShowException(ex, "The candidate could not be trained.", trace);
+			}
+		}
+
+		[CommandUIHandler("command://default.file.save", CommandHandlerType.Other)]
+		protected void OnSave(object sender, CommandUIEventArgs args)
+		{
+			args.Enabled = ConnectSaveHandler().Available;
+			args.Handled = true;
+		}
+
+		private TrainSaveHandler ConnectSaveHandler()
+		{
+			trainSaveHandler.DocumentDataSource = trainingEditor.DocumentDataSource;
+			trainSaveHandler.CandidateDataSource = trainingEditor.CandidateDataSource;
+			return trainSaveHandler;
 		}
 
 		private void AddCandidateEditor(CandidateImageEditor editor)
