@@ -163,7 +163,8 @@ namespace DrabeTix.Data.Xml
 
 		/// <summary>
 		/// Imports a data node of another pool, with all it holds, as a node of this pool; the source
-		/// instances (file, type) that its sources name by guid come along where this pool lacks them.
+		/// instances (file, type) that its sources name by guid, or that hold the pages they name, come
+		/// along where this pool lacks them, with the resources that hold their data.
 		/// </summary>
 		public IDataNode ImportNode(IDataNode node)
 		{
@@ -171,9 +172,24 @@ namespace DrabeTix.Data.Xml
 			foreach (XmlElement source in imported.InnerXmlNode.SelectNodes("descendant-or-self::*[@guid]"))
 			{
 				Guid guid = new Guid(source.GetAttribute("guid"));
-				SourceInstance instance = node.OwnerDataPool == null ? null : SourceInstance.GetInstance(node.OwnerDataPool, guid) as SourceInstance;
-				if (instance != null && SourceInstance.GetInstance(this, guid) == null)
-					RootNode.SourceInstances.Add((SourceInstance)XmlToDataNode(XmlDocument.ImportNode(instance.InnerXmlNode, true)));
+				BaseInstance found = node.OwnerDataPool == null ? null : SourceInstance.GetInstance(node.OwnerDataPool, guid) as BaseInstance;
+				// A page's source names its page instance: the source instance that holds the page comes along.
+				XmlNode instance = found == null ? null : found.InnerXmlNode;
+				while (instance != null && instance.ParentNode != null && instance.ParentNode.Name != "sourceInstances")
+					instance = instance.ParentNode;
+				if (instance == null || instance.ParentNode == null || SourceInstance.GetInstance(this, guid) != null)
+					continue;
+				XmlNode copy = XmlDocument.ImportNode(instance, true);
+				RootNode.SourceInstances.Add((SourceInstance)XmlToDataNode(copy));
+				// its pages and variants are found by guid too, and the resources that hold their data come along
+				foreach (XmlNode nested in copy.SelectNodes("descendant::*[@guid]"))
+					XmlToDataNode(nested);
+				foreach (XmlAttribute url in copy.SelectNodes("descendant-or-self::*/@url"))
+				{
+					XmlNode resource = url.Value.StartsWith("#") ? node.OwnerDataPool.XmlDocument.SelectSingleNode(url.Value.Substring(1)) : null;
+					if (resource != null && XmlDocument.SelectSingleNode(url.Value.Substring(1)) == null)
+						RootNode.Resources.Add((Resource)XmlToDataNode(XmlDocument.ImportNode(resource, true)));
+				}
 			}
 			return imported;
 		}
