@@ -74,7 +74,8 @@ namespace DrabeTix.Art.Kernel
 	{
 		/// <summary>
 		/// Hands each field that is not a table to the kernel: its name, its value, its zone on the
-		/// page of its first source (page -1 when it has none) and its confidence.
+		/// page of its first source (page -1 when it has none) and its confidence, or the OCR and ART
+		/// confidences that an extraction gave it.
 		/// </summary>
 		static unsafe void AddFields(FieldCollection fields, CDsArtKernelFields* kernelFields)
 		{
@@ -92,7 +93,12 @@ namespace DrabeTix.Art.Kernel
 					zone.Width = (uint)Math.Max(0, r.Width);
 					zone.Height = (uint)Math.Max(0, r.Height);
 				}
-				kernelFields->Append(field.Name, field.Value, field.GetType().Name, zone, field.Confidence, -1);
+				// A field that an extraction read carries its OCR and ART confidences, which go on with it.
+				IDataNode ocrConfidence = field.SelectSingleNode("ART/OcrConfidence");
+				IDataNode artConfidence = field.SelectSingleNode("ART/ArtConfidence");
+				kernelFields->Append(field.Name, field.Value, field.GetType().Name, zone,
+					artConfidence != null && ocrConfidence != null ? int.Parse(ocrConfidence.Text) : field.Confidence,
+					artConfidence != null ? int.Parse(artConfidence.Text) : -1);
 			}
 		}
 	}

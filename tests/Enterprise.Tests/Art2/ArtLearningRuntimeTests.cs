@@ -35,10 +35,17 @@ namespace Enterprise.Tests
 			return item.OutputItem.Result;
 		}
 
+		// The words of an invoice page of one supplier (text, x, y) with its number.
+		static object[] Page(string number)
+		{
+			return new object[] { "ACME", 40, 20, "LTD", 120, 20, "INVOICE", 40, 60, number, 300, 60, "DATE", 40, 120, "VAT", 40, 160, "TOTAL", 40, 200, "EUR", 200, 200 };
+		}
+
 		// The self-learner module learns a validated invoice (marked "Learn", its number read on the
-		// page) into the repository of the sitemap's ART module on the SQL Server stand-in.
+		// page) into the repository of the sitemap's ART module on the SQL Server stand-in; the ART
+		// module then reads the number of a new invoice of the same layout by the stored sample.
 		[Fact]
-		public void TheSelfLearnerStoresAValidatedInvoiceAsASampleOfTheArtModulesRepository()
+		public void TheSelfLearnerStoresTheSampleThatTheArtModuleReadsANewInvoiceBy()
 		{
 			string database = "Art" + Guid.NewGuid().ToString("N").Substring(0, 8);
 			using (SqlConnection connection = new SqlConnection(server.ConnectionString()))
@@ -64,12 +71,14 @@ namespace Enterprise.Tests
 				"<LoginUser>" + SqlServerStandIn.User + "</LoginUser><LoginPassword>" + SqlServerStandIn.Password + "</LoginPassword></ArtTransformerSettings></settings></component>";
 			string learner = "<component name='Learner' src='DrabeTix.Modules.Art.SelfLearner.ArtSelfLearner' assembly='DrabeTix.Modules.Art.SelfLearner.dll'>" +
 				"<settings><ArtSelfLearnerSettings><ArtModuleName>Art</ArtModuleName></ArtSelfLearnerSettings></settings></component>";
-			string learn = Path.Combine(folder, "Learn.sitemap");
+			string learn = Path.Combine(folder, "Learn.sitemap"), read = Path.Combine(folder, "Read.sitemap");
 			File.WriteAllText(learn, "<sitemap version='3.0'><components>" + art + learner + "</components><pipelines><pipeline name='Invoices' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
 				"<component type='Learner'><configure /></component></pipeline></pipelines></sitemap>");
+			File.WriteAllText(read, "<sitemap version='3.0'><components>" + art + "</components><pipelines><pipeline name='Invoices' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
+				"<component type='Art'><configure /></component></pipeline></pipelines></sitemap>");
 
 			// The validated invoice: its number read on the page, the document marked to be learned.
-			Document invoice = ArtKernelTests.NewDocument("Invoice", "INVOICE", 40, 60, "4711", 300, 60, "TOTAL", 40, 200);
+			Document invoice = ArtKernelTests.NewDocument("Invoice", Page("4711"));
 			Field number = new Field(invoice.OwnerDataPool, "Number", "4711");
 			number.Zone = new System.Drawing.Rectangle(300, 60, 60, 20);
 			number.Sources.Add((ImageSource)invoice.Sources[0].Clone());
@@ -81,6 +90,12 @@ namespace Enterprise.Tests
 			IDataAccessV3_3 access = engine.GetDataAccess();
 			int sample = Assert.Single(access.GetAllIDsOfActiveDocuments());
 			Assert.Equal("4711", access.GetDocument(sample, true).Fields.Single(f => f.Name == "Number").RawValue);
+
+			Document next = ArtKernelTests.NewDocument("Unknown", Page("4712"));
+			Document result = (Document)Run(read, next.OwnerDataPool).SelectSingleNode("//*[@producer='DrabeTix ART']");
+
+			Assert.Equal("Invoice", result.Name);
+			Assert.Equal("4712", result.Fields["Number"].Value);
 
 		}
 	}
