@@ -6,7 +6,8 @@ namespace DrabeTix.Data.Xml
 	/// <summary>
 	/// A field and its alternatives as one list, the field first (index 0), then its alternatives:
 	/// the verification transformer (125) and the vendor preparer (102) read and change a field's
-	/// candidates through it. Written from those callers; no folder holds it.
+	/// candidates through it, and the ART engine's sample optimizer (155) makes an alternative the field.
+	/// Written from those callers; no folder holds it.
 	/// </summary>
 	public class FieldList : IEnumerable
 	{
@@ -15,6 +16,17 @@ namespace DrabeTix.Data.Xml
 		public FieldList(IField field)
 		{
 			this.field = field;
+		}
+
+		/// <summary>The field; setting an alternative makes it the field (Field.MakeCurrent).</summary>
+		public IField Current
+		{
+			get { return field; }
+			set
+			{
+				if (value != field)
+					field = ((Field)field).MakeCurrent(value);
+			}
 		}
 
 		public int Count
