@@ -26,6 +26,14 @@ namespace DrabeTix.Runtime.Link
             this.customLinkConfiguration = customLinkConfiguration;
         }
 
+        /// <summary>
+        /// A configuration of the same custom link configuration.
+        /// </summary>
+        public LinkConfiguration(LinkConfiguration linkConfiguration)
+        {
+            this.customLinkConfiguration = linkConfiguration.customLinkConfiguration;
+        }
+
         public ICustomLinkConfiguration CustomLinkConfiguration
         {
             get { return customLinkConfiguration; }

@@ -59,6 +59,12 @@ namespace DalmeVia.Common
 		/// </summary>
 		public const string GuidFeedback = "8BFFD692-FFF5-4a89-BA1D-EDC13158ECD2";
 
+		/// <summary>
+		/// The connector types of the invoice profile's SAP (recognition) and download hot spots.
+		/// </summary>
+		public const string GuidSAP = DrabeTix.Runtime.Link.Connectors.SAP.SAPConnector.ConnectorGuid;
+		public const string GuidDownload = DrabeTix.Runtime.Link.Connectors.SAP.SAPDownloadConnector.ConnectorGuid;
+
 		protected LinkConfiguration extractionLinkConfiguration = new LinkConfiguration();
 		protected LinkConfiguration downloadLinkConfiguration = new LinkConfiguration();
 		protected ConnectorSchedule extractionLinkSchedule;

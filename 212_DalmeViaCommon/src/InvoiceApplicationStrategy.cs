@@ -127,10 +127,7 @@ namespace DalmeVia.Common {
         {
             base.ConfigureEnvironment(project);
             ProjectManager.Instance.onProgress(10);
-            // BOB_HOTSPOTS is not defined: the hot-spot connectors (the SAP and download connector types) stand in no folder (see the csproj).
-#if BOB_HOTSPOTS
             CreateHotSpots(project.Descriptor);
-#endif
             ProjectManager.Instance.onProgress(10);
             // An empty server name means no database is configured. In that case no lookup tables
             // are created at all.
@@ -168,10 +165,7 @@ namespace DalmeVia.Common {
             
             if (!KeepHotspots)
             {
-                // BOB_HOTSPOTS is not defined: the hot-spot connectors (the SAP and download connector types) stand in no folder (see the csproj).
-#if BOB_HOTSPOTS
                 DeleteHotSpots(project.Descriptor);
-#endif
             }
 
             if (useDatabase)
@@ -225,8 +219,6 @@ namespace DalmeVia.Common {
             return string.Format("{0}_{1}", descriptor.Id, "Sap");
         }
 
-        // BOB_HOTSPOTS is not defined: the hot-spot connectors (the SAP and download connector types) stand in no folder (see the csproj).
-#if BOB_HOTSPOTS
         /// <summary>
         /// Each connector is created only if no instance with its tag exists yet, so running this
         /// again does not add duplicates. Nothing happens when the descriptor does not ask for
@@ -390,7 +382,7 @@ namespace DalmeVia.Common {
                 {
                     // Only the default schedule is split between the two passes. A stored
                     // downloadLinkSchedule is given to both instances unchanged.
-                    newInstance.Schedule.Mode = DrabeTix.Framework.Scheduling.ScheduleMode.After; 
+                    newInstance.Schedule.Mode = DrabeTix.Runtime.HotFolders.Configuration.ConnectorSchedule.ModeType.OnAtTime; 
                     if (n == 0)
                     {
                         newInstance.Schedule.Hour = 4;                        
@@ -577,7 +569,6 @@ namespace DalmeVia.Common {
             }
         }
 
-#endif
         /// <summary>
         /// Connects to the hot-folder service and reads its instances, waiting on socket errors. It
         /// waits 2, 4 and 8 seconds, then asks the user after each further failure. Cancel throws,

@@ -462,11 +462,8 @@ namespace DalmeVia.Common
 				}
 			}
 
-			// the invoice application's hot-spot connectors are out of the build (BOB_HOTSPOTS, see the csproj)
-#if BOB_HOTSPOTS
 			if (project.needPWCompatibility)
 				((InvoiceApplicationStrategy) project.ApplicationStrategy).UpdatePasswdInHotSpot(project.Descriptor);
-#endif
 
 			// The project is saved before the result is set and the dialog closed. Every
 			// validation above returns earlier and leaves the dialog open.

@@ -1564,14 +1564,11 @@ namespace DalmeVia.Common
 
       Project prj = projectDescriptor.Project;
 
-      // BOB_HOTSPOTS is not defined: the hot-spot connectors stand in no folder (see the csproj).
-#if BOB_HOTSPOTS
       InvoiceApplicationStrategy invStrategy = prj.ApplicationStrategy as InvoiceApplicationStrategy;
       if (invStrategy != null)
       {
         invStrategy.UpdateDescriptorFromHotSpots(projectDescriptor);
       }	  
-#endif
 
       // Write project info file
       trace.WriteFinest("Write ProjectInfo file");

@@ -74,6 +74,12 @@ namespace ProjectBaseBCC
 
 		public ProjectDescriptor Descriptor { get; }
 
+		/// <summary>
+		/// Whether the properties dialog writes the link configurations (with their passwords) to
+		/// the invoice profile's hot spots again on OK.
+		/// </summary>
+		public bool needPWCompatibility;
+
 		public string Id { get { return Descriptor.Id; } }
 
 		public string Name { get { return Descriptor.Name; } }

@@ -16,10 +16,11 @@ namespace Enterprise.Tests
 	/// <summary>
 	/// An invoice profile whose project database is on the SQL Server stand-in: its strategy creates
 	/// the lookup tables, the profile import fills them from CSV files, and the runtime and the
-	/// validation client look documents' data up in them.
+	/// validation client look documents' data up in them. The export, delete and import of an
+	/// invoice profile also read, remove and make its hot spots: the hot spot service runs beside.
 	/// </summary>
-	[Collection("ProjectManager")]
-	public class InvoiceProfileDatabaseTests
+	[Collection("BobHotSpots")]
+	public class InvoiceProfileDatabaseTests : IClassFixture<HotSpotServiceProcess>
 	{
 		/// <summary>
 		/// Points a new project manager at the stand-in's database RdaDb10 and creates an invoice
@@ -36,7 +37,7 @@ namespace Enterprise.Tests
 			PM2ProjectManagerTests.NewHome();
 			ProjectManager manager = ProjectManager.Instance;
 			ProjectDatabaseTests.UseDatabase(manager, server);
-			ProjectDescriptor profile = manager.CreateProject(new InvoiceApplicationStrategy(), "Invoices");
+			ProjectDescriptor profile = manager.CreateProject(new InvoiceApplicationStrategy(), "Invoices", false);
 
 			string csv = TestFiles.NewFolder();
 			File.WriteAllText(Path.Combine(csv, "Vendors.csv"), "\"VENDORID\",\"COMPANY\",\"CITYNAME\",\"COMPANYCODE\",\"SYSTEM\"\n\"100001\",\"Acme GmbH\",\"Hamburg\",\"1000\",\"ERP\"\n\"100002\",\"Bolt AG\",\"Bern\",\"2000\",\"ERP\"\n");
@@ -284,6 +285,8 @@ namespace Enterprise.Tests
 				{
 					ProjectDescriptor profile = Profile(server);
 					ProjectManager manager = ProjectManager.Instance;
+					typeof(DispatchHelper).GetField("serverHome", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).SetValue(null, "127.0.0.1");
+					DrabeTix.Diagnostics.Tracing.TrustedChannels.RegisterTcpChannel(0);
 					string zip = Path.Combine(TestFiles.NewFolder(), "Invoices.zip");
 					// what learning left in the feedback tables of the project database: a layout with its counter and a model that names it
 					string appName = profile.Id.Replace("JobClass", "");
@@ -313,6 +316,8 @@ namespace Enterprise.Tests
 					Assert.Equal(1, Feedback(feedback, "SELECT COUNT(*) FROM [FB_RelTri] WHERE [AppName] = @app AND [Trigram] = 4711", importedApp));
 					Assert.Equal(1, Feedback(feedback, "SELECT COUNT(*) FROM [FB_Param] WHERE [AppName] = @app AND [ParamChar] = N'model'", importedApp));
 					feedback.Dispose();
+					// the import made the profile's hot spots: deleting it removes them again
+					manager.Delete(imported);
 				}
 				finally
 				{

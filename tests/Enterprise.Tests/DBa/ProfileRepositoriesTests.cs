@@ -5,8 +5,9 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-	[Collection("ProjectManager")]
-	public class ProfileRepositoriesTests
+	// deleting an invoice profile removes its hot spots from the hot spot service, which runs beside
+	[Collection("BobHotSpots")]
+	public class ProfileRepositoriesTests : IClassFixture<HotSpotServiceProcess>
 	{
 		// An invoice profile whose project database on the SQL Server stand-in holds its ART
 		// repository: deleting the profile deletes the repository with it.
@@ -26,7 +27,7 @@ namespace Enterprise.Tests
 					PM2ProjectManagerTests.NewHome();
 					ProjectManager manager = ProjectManager.Instance;
 					ProjectDatabaseTests.UseDatabase(manager, server);
-					ProjectDescriptor profile = manager.CreateProject(new InvoiceApplicationStrategy(), "Invoices");
+					ProjectDescriptor profile = manager.CreateProject(new InvoiceApplicationStrategy(), "Invoices", false);
 					var engine = new EngineV3();
 					engine.Settings.ComputerName = server.DataSource;
 					engine.Settings.InstanceName = "";

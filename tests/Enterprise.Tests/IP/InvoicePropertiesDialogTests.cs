@@ -25,7 +25,7 @@ namespace Enterprise.Tests
 			PM2ProjectManagerTests.NewHome();
 			ProjectManager manager = ProjectManager.Instance;
 			manager.DatabaseConnectionNoCheck.Server = string.Empty;
-			ProjectDescriptor profile = manager.CreateProject(new DE_InvoiceApplicationStrategy(), "Rechnungen");
+			ProjectDescriptor profile = manager.CreateProject(new DE_InvoiceApplicationStrategy(), "Rechnungen", false);
 			string recognition = Path.Combine(Path.GetDirectoryName(profile.RdaProjectFile), "Recognition");
 			string extraction = Path.Combine(recognition, "Invoice", "extraction");
 			Directory.CreateDirectory(extraction);

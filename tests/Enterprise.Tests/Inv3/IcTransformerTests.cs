@@ -31,7 +31,7 @@ namespace Enterprise.Tests
 			try
 			{
 				ProjectManager.Instance.DatabaseConnectionNoCheck.Server = string.Empty;
-				ProjectDescriptor profile = ProjectManager.Instance.CreateProject(new InvoiceApplicationStrategy(), "Invoices");
+				ProjectDescriptor profile = ProjectManager.Instance.CreateProject(new InvoiceApplicationStrategy(), "Invoices", false);
 				return RunIn(profile, transformer, data, settings, Configuration, stylesheet);
 			}
 			finally

@@ -22,7 +22,7 @@ namespace Enterprise.Tests
 				ProjectManager manager = ProjectManager.Instance;
 				// no project database: the strategy creates no lookup tables
 				manager.DatabaseConnectionNoCheck.Server = string.Empty;
-				ProjectDescriptor created = manager.CreateProject(new DE_InvoiceApplicationStrategy(), "Rechnungen");
+				ProjectDescriptor created = manager.CreateProject(new DE_InvoiceApplicationStrategy(), "Rechnungen", false);
 				string id = created.Id;
 
 				manager.Close();

@@ -29,7 +29,7 @@ namespace Enterprise.Tests
 			{
 				ProjectManager manager = ProjectManager.Instance;
 				manager.DatabaseConnectionNoCheck.Server = string.Empty;
-				manager.CurrentProject = manager.CreateProject(new DE_InvoiceApplicationStrategy(), "Rechnungen");
+				manager.CurrentProject = manager.CreateProject(new DE_InvoiceApplicationStrategy(), "Rechnungen", false);
 				SAPLinkConfiguration config = SAPLinkTests.Configuration("secret");
 				string system = Path.Combine(Environment.GetEnvironmentVariable("SAPNCO_SYSTEMS"), "ICV.xml");
 				File.WriteAllText(system,
