@@ -653,6 +653,13 @@ namespace DalmeVia.Common {
             set { BobApplication.ShowImagesAfterStop = value; }
         }
 
+        /// <summary>
+        /// The archive document types as they were when the settings dialog opened (copies), so a
+        /// change can be told from them; not saved with the application.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public List<ArchiveDocumentType> PrevArchiveDocumentTypes { get; } = new List<ArchiveDocumentType>();
+
         #endregion Properties
 
         public override void Delete(Project project) {

@@ -12,7 +12,9 @@ using System.Xml;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Reflection;
-using Ipx = DalmeVia.Common.IpxReader;
+using Ipx = DrabeTix.Runtime.Design.Ipx.IpxReader;
+using Project = ProjectBaseBCC.Project;
+using ColorizeBobGroupsControl = DalmeVia.Common.ColorizeFieldGroupsControl;
 using System.Drawing;
 using System.Text.RegularExpressions;
 using DrabeTix.Runtime.Design;
@@ -383,15 +385,15 @@ namespace Bob
             trace.WriteFinest((i++).ToString());
             List<OCRClassificator> ocrList = new List<OCRClassificator>
             {
-                new OCRClassificator(BobOcrClassifierType.International, "International"),
-                new OCRClassificator(BobOcrClassifierType.Chinese, "Chinese"),
-                new OCRClassificator(BobOcrClassifierType.Cyrillic, "Cyrillic"),
-                new OCRClassificator(BobOcrClassifierType.Greek, "Greek"),
-                new OCRClassificator(BobOcrClassifierType.Hebrew, "Hebrew"),
-                new OCRClassificator(BobOcrClassifierType.Japanese, "Japanese"),
-                new OCRClassificator(BobOcrClassifierType.Korean, "Korean"),
-                new OCRClassificator(BobOcrClassifierType.Thai, "Thai"),
-                new OCRClassificator(BobOcrClassifierType.Vietnamese, "Vietnamese"),
+                new OCRClassificator(BobOcrClassifierType.international, "International"),
+                new OCRClassificator(BobOcrClassifierType.zh, "Chinese"),
+                new OCRClassificator(BobOcrClassifierType.cy, "Cyrillic"),
+                new OCRClassificator(BobOcrClassifierType.el, "Greek"),
+                new OCRClassificator(BobOcrClassifierType.he, "Hebrew"),
+                new OCRClassificator(BobOcrClassifierType.ja, "Japanese"),
+                new OCRClassificator(BobOcrClassifierType.ko, "Korean"),
+                new OCRClassificator(BobOcrClassifierType.th, "Thai"),
+                new OCRClassificator(BobOcrClassifierType.vi, "Vietnamese"),
             };
             cmbOCRClassi.Items.AddRange(ocrList.ToArray());
             cmbOCRClassi.DisplayMember = "DisplayName";
@@ -678,6 +680,7 @@ namespace Bob
             SettingsDialog dlg = new SettingsDialog(project.OutputChannels[0]);
             DialogResult result = dlg.ShowDialog();
 
+#if BOB_HOTSPOTS
             if (result == DialogResult.OK)
             {
                 IHotFolderConfigurationService cs;
@@ -691,6 +694,7 @@ namespace Bob
                 }
 
             }
+#endif
 
             return result;
         }
@@ -1561,10 +1565,12 @@ namespace Bob
                 {
                     this.baseAppStrategy.ArchiveDocumentTypes.Add(archDocTypeProxy.ArchiveDocumentType);
                 }
+#if BOB_HOTSPOTS
                 if (this.bobAppStrategy != null)
                 {
                     ((BobApplicationBase)this.bobAppStrategy).UpdateArchDocTypeInHotSpot(ProjectManager.Instance.CurrentProject);
                 }
+#endif
             }
             return true;
         }
@@ -2241,7 +2247,7 @@ namespace Bob
                 this.setMaxTabOrder(this.channel, f.Id);
             }
             f.IsCustomField = true;
-            f.DataType = DataType.OCLSTRING;
+            f.DataType = DataType.String;
             OutputField nf = getChannelField(a + f.Name);
             if (nf.AutomationProperties.Practice == null)
             {
@@ -2528,7 +2534,7 @@ namespace Bob
                 this.setMaxTabOrder(this.channel, f.Id);
             }
             f.IsCustomField = true;
-            f.DataType = DataType.OCLSTRING;
+            f.DataType = DataType.String;
             OutputField nf = getChannelField(a + f.Name);
             if (a.Length > 0)
             {
@@ -3059,9 +3065,9 @@ namespace Bob
                     temp.read(temppath);
 
 
-                    foreach (DalmeVia.Common.DocumentType dt in (System.Collections.ArrayList)temp.get_DocumentClass("Unknown").DocumentTypes)
+                    foreach (DrabeTix.Runtime.Design.Ipx.DocumentType dt in (System.Collections.ArrayList)temp["Unknown"].DocumentTypes)
                     {
-                        foreach (DalmeVia.Common.Field field in dt.IndexFields)
+                        foreach (DrabeTix.Runtime.Design.Ipx.Field field in dt.IndexFields)
                         {
                             // Each index field of the "Unknown" document class becomes a Custom
                             // practice named with the user method prefix. Entries are deduplicated

@@ -68,6 +68,22 @@ namespace DalmeVia.Common
         public List<decimal> VatRates { get; set; } = new List<decimal>();
 
         /// <summary>
+        /// The countries of Country.xml as a display culture list shows them (name, Windows culture).
+        /// </summary>
+        public static object[] CountryDisplayList
+        {
+            get
+            {
+                List<object> items = new List<object>();
+                foreach (XmlNode node in LoadCountryXML().SelectNodes("/CountryData/Country"))
+                {
+                    items.Add(new CountryDisplayItem(node.SelectSingleNode("Name").InnerText, node.SelectSingleNode("Windows").InnerText));
+                }
+                return items.ToArray();
+            }
+        }
+
+        /// <summary>
         /// The country node of the culture, or null when Country.xml has no country of it.
         /// </summary>
         public static XmlNode GetCountryNode(string culture)

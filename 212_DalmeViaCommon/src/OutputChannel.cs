@@ -153,8 +153,8 @@ namespace DalmeVia.Common
 
 #if NOT_BUILT
     [XmlInclude(typeof(GenericPractice))]
-    [XmlInclude(typeof(UserPractice))]
 #endif
+    [XmlInclude(typeof(UserPractice))]
 
     [XmlInclude(typeof(AT_InvoiceStrategy))]
     [XmlInclude(typeof(AU_InvoiceStrategy))]

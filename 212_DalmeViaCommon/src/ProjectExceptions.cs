@@ -70,8 +70,30 @@ namespace DalmeVia.Common
 
         public static void ShowWarning(string message)
         {
+            ShowWarning("Warning", message);
+        }
+
+        public static void ShowWarning(string caption, string message)
+        {
             trace.WriteWarning(message);
-            MessageBox.Show(message, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(message, caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
+
+        /// <summary>Starts a program of the installation with its arguments; exited is raised when it ends.</summary>
+        public static void Execute(string fileName, string arguments, EventHandler exited)
+        {
+            try
+            {
+                System.Diagnostics.Process process = new System.Diagnostics.Process();
+                process.StartInfo = new System.Diagnostics.ProcessStartInfo(fileName, arguments);
+                process.EnableRaisingEvents = true;
+                process.Exited += exited;
+                process.Start();
+            }
+            catch (Exception ex)
+            {
+                ShowError(ex);
+            }
         }
 
         /// <summary>
