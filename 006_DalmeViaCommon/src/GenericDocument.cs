@@ -38,13 +38,7 @@ namespace DalmeVia.Common
         {
             // Ignores the channel argument and opens the settings dialog for the current project,
             // so a project must be loaded.
-            // SETTINGS_DIALOG is not defined: SettingsDialog (180) stays out of the build (see the csproj); without it no
-            // dialog opens and nothing changes, as for the ad hoc document.
-#if SETTINGS_DIALOG
             return SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project);
-#else
-            return DialogResult.Cancel;
-#endif
         }
 
     }

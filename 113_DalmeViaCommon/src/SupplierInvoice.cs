@@ -263,11 +263,9 @@ namespace DalmeVia.Common
         /// The dialog is opened for the current project held by ProjectManager; the channel
         /// argument is not used.
         /// </summary>
-#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog(OutputChannel channel)
         {
             return SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project);
         }
-#endif
     }
 }

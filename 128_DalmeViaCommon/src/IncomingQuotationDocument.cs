@@ -51,13 +51,11 @@ namespace DalmeVia.Common
              };
         }
 
-#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog( OutputChannel channel )
         {
             // Needs a current project to be open, as it reads
             // ProjectManager.Instance.CurrentProject.
             return Bob.SettingsDialog.CreateAndOpen( ProjectManager.Instance.CurrentProject.Project );
         }
-#endif
     }
 }

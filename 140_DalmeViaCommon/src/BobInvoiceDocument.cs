@@ -219,12 +219,10 @@ namespace DalmeVia.Common
 		/// <summary>
 		/// Opens the settings of the current project, whatever channel is passed.
 		/// </summary>
-#if SETTINGS_DIALOG
 		public override System.Windows.Forms.DialogResult OpenPropertiesDialog(OutputChannel channel)
 		{
 			return Bob.SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project);
 		}
-#endif
 	}
 
 

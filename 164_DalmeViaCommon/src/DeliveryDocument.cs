@@ -50,11 +50,9 @@ namespace DalmeVia.Common
         /// The dialog opens for the project currently open in the project manager; the channel
         /// argument is not used.
         /// </summary>
-#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog(OutputChannel channel)
         {
             return Bob.SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project); 
         }
-#endif
     }
 }

@@ -372,7 +372,6 @@ namespace DalmeVia.Common
         #endregion
         #region OpenPropertiesDialog
 
-#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog(OutputChannel channel)
         {
             // The channel argument is not used; the dialog always opens for the project currently
@@ -380,7 +379,6 @@ namespace DalmeVia.Common
             return Bob.SettingsDialog.CreateAndOpen(
                 ProjectManager.Instance.CurrentProject.Project);
         }
-#endif
         #endregion
     }
 }

@@ -455,7 +455,16 @@ namespace Bob
             // CultureInfo accepts, or the constructor throws.
             foreach (string cultureCode in this.channel.Strategy.Cultures.Split(' '))
             {
-                CountryDisplayItem item = new CountryDisplayItem(new CultureInfo(cultureCode).EnglishName, cultureCode);
+                // Mono knows fewer cultures than Windows (es-419, sq-XK): such a culture shows its name and stays in the list.
+                string englishName = cultureCode;
+                try
+                {
+                    englishName = new CultureInfo(cultureCode).EnglishName;
+                }
+                catch (CultureNotFoundException)
+                {
+                }
+                CountryDisplayItem item = new CountryDisplayItem(englishName, cultureCode);
                 this.lstParseCultureList.Items.Add(item);
             }
 

@@ -26,12 +26,10 @@ namespace DalmeVia.Common
             return new List<Type>{typeof (ClassificationFunction)};
         }
 
-#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog(OutputChannel channel)
         {
             return SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project);
         }
-#endif
 
 
         public void CreateFields(OutputChannel channel)

@@ -27,12 +27,10 @@ namespace DalmeVia.Common
             return new List<Type>{typeof (UserPlainFieldFunction), typeof(DSEFunction) };
         }
 
-#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog(OutputChannel channel)
         {
             return SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project);
         }
-#endif
         public void CreateFields(OutputChannel channel)
         {
                 // The order values go up in steps of ten, from 10 to 50, which sets the field

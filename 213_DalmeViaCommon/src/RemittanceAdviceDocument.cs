@@ -71,14 +71,12 @@ namespace DalmeVia.Common
         /// </summary>
         /// <param name="channel"> The function results accumulated here </param>
         /// <returns> Ok / Cancel </returns>
-#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog(OutputChannel channel)
         {
             // The settings open for the current project of the project manager, not for the
             // channel argument.
             return SettingsDialog.CreateAndOpen(ProjectManager.Instance.CurrentProject.Project);
         }
-#endif
 
         private static void ConfigurePartner(OutputGroup og, string column, string lookupId)
         {

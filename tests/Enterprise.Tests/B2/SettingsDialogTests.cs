@@ -1,0 +1,83 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using Bob;
+using DalmeVia.Common;
+using Xunit;
+
+namespace Enterprise.Tests
+{
+	[Collection("ProjectManager")]
+	public class SettingsDialogTests
+	{
+		/// <summary>
+		/// A Custom profile's document opens its settings dialog as the validation client's
+		/// application settings do (the current profile's first channel); the user changes the
+		/// description and shows all pages after a stop, OK saves, and the profile read back holds both.
+		/// </summary>
+		[Fact]
+		public void DocumentSettingsDialogOpensFromTheProfileAndSavesAChangedSetting()
+		{
+			NormDesignerTests.EnsureDisplay();
+			PM2ProjectManagerTests.NewHome();
+			try
+			{
+				Type plugin = ProjectManager.Instance.Applicationplugins.Single(t => t.Name == "GenericBOBApplication");
+				var application = (GenericBOBApplication)Activator.CreateInstance(plugin, new object[] { RsoApi.LanguageKnowledge.Instance.GetLanguageByTechnicalId("WESTERN_EUROPE"), false });
+				application.BobFunctions = new BobFunction[] { new BarcodeFunction("DocumentCode", new BarcodeParams()) };
+				var normalisation = new System.Xml.XmlDocument();
+				normalisation.LoadXml("<components />");
+				application.BobApplication.InitNormFieldManager(normalisation);
+				application.Configure();
+				ProjectDescriptor profile = ProjectManager.Instance.CreateProject(application, "Custom documents", false);
+				string id = profile.Id;
+				// the profile's recognition sitemap (its Bob application in the Bob transformer), which the dialog reads for user methods
+				string sitemap = profile.RecognitionSitemapFileName;
+				Directory.CreateDirectory(Path.GetDirectoryName(sitemap));
+				File.WriteAllText(sitemap,
+					"<sitemap version='3.0'><components><component name='Bob' src='Bob.BobTransformer' assembly='Bob.dll' /></components><pipelines>" +
+					"<pipeline name='Recognition' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
+					"<component type='Bob'><configure /></component></pipeline></pipelines></sitemap>");
+				ProjectManager.Instance.SetCurrentProject(profile);
+				Assert.False(application.ShowImagesAfterStop);
+
+				string seen = null;
+				var timer = new Timer { Interval = 200 };
+				timer.Tick += (s, e) =>
+				{
+					Form dialog = Application.OpenForms.OfType<SettingsDialog>().FirstOrDefault();
+					if (dialog == null || !dialog.Visible)
+						return;
+					timer.Stop();
+					seen = ((Label)Field(dialog, "lblAppTypeName")).Text;
+					((TextBox)Field(dialog, "txtDescription")).Text = "Letters of the north office";
+					((CheckBox)Field(dialog, "cbShowAllPages")).Checked = true;
+					((Button)Field(dialog, "btnOk")).PerformClick();
+				};
+				timer.Start();
+				OutputChannel channel = profile.Project.OutputChannels[0];
+				DialogResult result = channel.Strategy.OpenPropertiesDialog(channel);
+				timer.Dispose();
+				Assert.Equal(DialogResult.OK, result);
+				Assert.False(string.IsNullOrEmpty(seen));
+				profile.Project.Save(true);
+
+				ProjectManager.Instance.Close();
+				ProjectDescriptor read = ProjectManager.Instance.GetProjectDescriptor(id);
+				Assert.Equal("Letters of the north office", read.Description);
+				Assert.True(((GenericBOBApplication)read.Project.ApplicationStrategy).ShowImagesAfterStop);
+			}
+			finally
+			{
+				PM2ProjectManagerTests.ForgetHome();
+			}
+		}
+
+		static object Field(Form dialog, string name)
+		{
+			return typeof(SettingsDialog).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+		}
+	}
+}
