@@ -24,6 +24,7 @@ namespace Bob
             inactive.SetBounds(100, 34, 250, 22);
             parameters.SetBounds(8, 62, 400, 300);
             parameters.Anchor = AnchorStyles.Top | AnchorStyles.Bottom | AnchorStyles.Left | AnchorStyles.Right;
+            Size = new System.Drawing.Size(416, 370);
             Controls.AddRange(new Control[] { label, displayName, inactive, parameters });
         }
 
