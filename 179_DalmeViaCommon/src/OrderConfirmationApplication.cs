@@ -370,7 +370,6 @@ namespace DalmeVia.Common
         #endregion
         #region OpenPropertiesDialog
 
-#if SETTINGS_DIALOG
         public override DialogResult OpenPropertiesDialog(OutputChannel channel)
         {
             // The channel argument is not used; the dialog always opens for the project currently
@@ -378,7 +377,6 @@ namespace DalmeVia.Common
             return Bob.SettingsDialog.CreateAndOpen(
                 ProjectManager.Instance.CurrentProject.Project);
         }
-#endif
         #endregion
     }
 }

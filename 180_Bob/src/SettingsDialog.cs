@@ -12,7 +12,11 @@ using System.Xml;
 using System.Globalization;
 using System.Windows.Forms;
 using System.Reflection;
-using Ipx = DalmeVia.Common.IpxReader;
+using Ipx = DrabeTix.Runtime.Design.Ipx.IpxReader;
+using Project = ProjectBaseBCC.Project;
+using ColorizeBobGroupsControl = DalmeVia.Common.ColorizeFieldGroupsControl;
+using CultureSelectionList = DalmeVia.Common.Strategies.Invoice_ICC.CultureSelectionList;
+using FieldSequence = DrabeTix.Data.Xml.Norm.Design.FieldSequence;
 using System.Drawing;
 using System.Text.RegularExpressions;
 using DrabeTix.Runtime.Design;
@@ -383,15 +387,15 @@ namespace Bob
             trace.WriteFinest((i++).ToString());
             List<OCRClassificator> ocrList = new List<OCRClassificator>
             {
-                new OCRClassificator(BobOcrClassifierType.International, "International"),
-                new OCRClassificator(BobOcrClassifierType.Chinese, "Chinese"),
-                new OCRClassificator(BobOcrClassifierType.Cyrillic, "Cyrillic"),
-                new OCRClassificator(BobOcrClassifierType.Greek, "Greek"),
-                new OCRClassificator(BobOcrClassifierType.Hebrew, "Hebrew"),
-                new OCRClassificator(BobOcrClassifierType.Japanese, "Japanese"),
-                new OCRClassificator(BobOcrClassifierType.Korean, "Korean"),
-                new OCRClassificator(BobOcrClassifierType.Thai, "Thai"),
-                new OCRClassificator(BobOcrClassifierType.Vietnamese, "Vietnamese"),
+                new OCRClassificator(BobOcrClassifierType.international, "International"),
+                new OCRClassificator(BobOcrClassifierType.zh, "Chinese"),
+                new OCRClassificator(BobOcrClassifierType.cy, "Cyrillic"),
+                new OCRClassificator(BobOcrClassifierType.el, "Greek"),
+                new OCRClassificator(BobOcrClassifierType.he, "Hebrew"),
+                new OCRClassificator(BobOcrClassifierType.ja, "Japanese"),
+                new OCRClassificator(BobOcrClassifierType.ko, "Korean"),
+                new OCRClassificator(BobOcrClassifierType.th, "Thai"),
+                new OCRClassificator(BobOcrClassifierType.vi, "Vietnamese"),
             };
             cmbOCRClassi.Items.AddRange(ocrList.ToArray());
             cmbOCRClassi.DisplayMember = "DisplayName";
@@ -453,7 +457,16 @@ namespace Bob
             // CultureInfo accepts, or the constructor throws.
             foreach (string cultureCode in this.channel.Strategy.Cultures.Split(' '))
             {
-                CountryDisplayItem item = new CountryDisplayItem(new CultureInfo(cultureCode).EnglishName, cultureCode);
+                // Mono knows fewer cultures than Windows (es-419, sq-XK): such a culture shows its name and stays in the list.
+                string englishName = cultureCode;
+                try
+                {
+                    englishName = new CultureInfo(cultureCode).EnglishName;
+                }
+                catch (CultureNotFoundException)
+                {
+                }
+                CountryDisplayItem item = new CountryDisplayItem(englishName, cultureCode);
                 this.lstParseCultureList.Items.Add(item);
             }
 
@@ -2241,7 +2254,7 @@ namespace Bob
                 this.setMaxTabOrder(this.channel, f.Id);
             }
             f.IsCustomField = true;
-            f.DataType = DataType.OCLSTRING;
+            f.DataType = DataType.String;
             OutputField nf = getChannelField(a + f.Name);
             if (nf.AutomationProperties.Practice == null)
             {
@@ -2528,7 +2541,7 @@ namespace Bob
                 this.setMaxTabOrder(this.channel, f.Id);
             }
             f.IsCustomField = true;
-            f.DataType = DataType.OCLSTRING;
+            f.DataType = DataType.String;
             OutputField nf = getChannelField(a + f.Name);
             if (a.Length > 0)
             {
@@ -3059,9 +3072,9 @@ namespace Bob
                     temp.read(temppath);
 
 
-                    foreach (DalmeVia.Common.DocumentType dt in (System.Collections.ArrayList)temp.get_DocumentClass("Unknown").DocumentTypes)
+                    foreach (DrabeTix.Runtime.Design.Ipx.DocumentType dt in (System.Collections.ArrayList)temp["Unknown"].DocumentTypes)
                     {
-                        foreach (DalmeVia.Common.Field field in dt.IndexFields)
+                        foreach (DrabeTix.Runtime.Design.Ipx.Field field in dt.IndexFields)
                         {
                             // Each index field of the "Unknown" document class becomes a Custom
                             // practice named with the user method prefix. Entries are deduplicated

@@ -158,6 +158,20 @@ namespace DalmeVia.Common
 		}
 
 		/// <summary>
+		/// Saves the profile's hot spot again after its archive document types changed in the settings
+		/// dialog, so the hot-folder service takes up the profile as it is now; the file-system source
+		/// itself keeps no document types.
+		/// </summary>
+		public void UpdateArchDocTypeInHotSpot(ProjectDescriptor descriptor)
+		{
+			IHotFolderConfigurationService hotSpotService;
+			foreach (InstanceInfo info in GetHotSpotConnectorInstances(out hotSpotService).Where(i => i.Config.Tag == GetHotSpotName(descriptor)))
+			{
+				hotSpotService.SaveInstance(info.Config);
+			}
+		}
+
+		/// <summary>
 		/// The instances of the hot-folder service of the info services host, as the invoice
 		/// strategy reads them.
 		/// </summary>

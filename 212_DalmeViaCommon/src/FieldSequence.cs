@@ -6,7 +6,7 @@ namespace DrabeTix.Data.Xml.Norm.Design
 	/// <summary>
 	/// The steps of a rule (a norm field) in a grid: each step's sequence and parameters, and
 	/// the fields the rule is attached to. Its document type strategy and cultures are those
-	/// of the properties dialog that shows it.
+	/// of the properties dialog or the settings dialog (180) that shows it.
 	/// </summary>
 	public class FieldSequence : UserControl
 	{
@@ -19,6 +19,12 @@ namespace DrabeTix.Data.Xml.Norm.Design
 			steps.Columns.Add("Parameter", "Parameter");
 			Controls.Add(steps);
 			Controls.Add(fields);
+		}
+
+		/// <summary>The settings dialog's form: an editable one lets the steps be changed.</summary>
+		public FieldSequence(bool editable) : this()
+		{
+			steps.ReadOnly = !editable;
 		}
 
 		public InvoiceDocumentTypeStrategy Idts { get; set; }
@@ -38,6 +44,12 @@ namespace DrabeTix.Data.Xml.Norm.Design
 		public void ConnectTest(Form host)
 		{
 			TestHost = host;
+		}
+
+		/// <summary>The settings dialog's form: the cultures its test values are read in.</summary>
+		public void ConnectTest(string displayCulture, string parseCultures)
+		{
+			SetCultures(displayCulture, parseCultures);
 		}
 
 		public void SetCultures(string displayCulture, string parseCultures)

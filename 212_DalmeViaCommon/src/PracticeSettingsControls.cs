@@ -117,20 +117,47 @@ namespace DalmeVia.Common
 		public AddressControl(OutputChannel channel) : base(channel) { }
 	}
 
-	/// <summary>A translation table of the rules, edited with its word translation control.</summary>
+	/// <summary>
+	/// The settings dialog's page of a translation table: its name, the rules that use it, and
+	/// its editor (the table's WordTranslationControl, which the dialog saves with OK).
+	/// </summary>
 	public class DBTransformControl : UserControl
 	{
-		public DBTransformControl(NormFieldManager normFields, string tableName, WordTranslationControl table)
+		public DBTransformControl(NormFieldManager normFields, string tableName, WordTranslationControl translationControl)
 		{
 			Name = tableName;
-			table.Dock = DockStyle.Fill;
-			Controls.Add(table);
+			Label name = new Label { Text = tableName, Dock = DockStyle.Top, Height = 20 };
+			ListBox rules = new ListBox { Dock = DockStyle.Top, Height = 60 };
+			foreach (string description in normFields.DsList)
+			{
+				NormField rule = normFields.GetNormFieldByDescription(description);
+				foreach (NormStep step in rule.NormSteps)
+				{
+					if (step.Parameter != null && step.Parameter.Contains(tableName))
+					{
+						rules.Items.Add(description);
+						break;
+					}
+				}
+			}
+			translationControl.Dock = DockStyle.Fill;
+			Controls.Add(translationControl);
+			Controls.Add(rules);
+			Controls.Add(name);
 		}
 	}
 
-	/// <summary>A method the user made in the extraction project (a field of its "Unknown" document class).</summary>
+	/// <summary>
+	/// A method the user made in the extraction project (a field of its "Unknown" document class),
+	/// named with the user method prefix; TableType for a table field.
+	/// </summary>
+	[Serializable]
 	public class UserPractice : Practice
 	{
+		public bool TableType { get; set; }
+
+		public UserPractice() : base() { }
+
 		public UserPractice(string name, string id) : base(name, id) { }
 	}
 

@@ -87,8 +87,13 @@ namespace DalmeVia.Common
 
         public static void ShowWarning(string message)
         {
+            ShowWarning("Warning", message);
+        }
+
+        public static void ShowWarning(string caption, string message)
+        {
             trace.WriteWarning(message);
-            MessageBox.Show(message, "Warning", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+            MessageBox.Show(message, caption, MessageBoxButtons.OK, MessageBoxIcon.Warning);
         }
 
         /// <summary>
