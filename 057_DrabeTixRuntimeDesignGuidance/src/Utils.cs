@@ -1,4 +1,5 @@
 using System;
+using DrabeTix.Runtime;
 using DrabeTix.Runtime.Sitemap;
 
 namespace DrabeTix.Runtime.Design.Guidance
@@ -11,7 +12,7 @@ namespace DrabeTix.Runtime.Design.Guidance
         /// <summary>
         /// Appends the component of the given class to the pipeline. The sitemap's component of that
         /// class is used when there is one; otherwise one is registered, named by the class's last
-        /// part, its assembly taken from the loaded assemblies that hold the class.
+        /// part, its assembly the one that holds the class (FindModuleAssembly).
         /// </summary>
         public static IComponentDescriptor AddComponentToPipeline(ISitemap sitemap, IPipelineDescriptor pipeline, string className)
         {
@@ -21,13 +22,10 @@ namespace DrabeTix.Runtime.Design.Guidance
                 component = sitemap.createComponent();
                 component.Src = className;
                 component.Name = className.Substring(className.LastIndexOf('.') + 1);
-                foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+                var assembly = FindModuleAssembly(className);
+                if (assembly != null)
                 {
-                    if (assembly.GetType(className, false) != null)
-                    {
-                        component.Assembly = System.IO.Path.GetFileName(assembly.Location);
-                        break;
-                    }
+                    component.Assembly = System.IO.Path.GetFileName(assembly.Location);
                 }
             }
 
@@ -52,6 +50,38 @@ namespace DrabeTix.Runtime.Design.Guidance
 
             pipeline.createPipelineComponent(component);
             return component;
+        }
+
+        /// <summary>
+        /// The assembly that holds the class: a loaded one, else the module library that its namespace
+        /// or a leading part of it names ("DrabeTix.Modules.Transformers.ImageTransformer" is looked for in
+        /// DrabeTix.Modules.Transformers.dll, then DrabeTix.Modules.dll), found and loaded from its file as
+        /// the runtime's assembly loader does. Null when none holds it.
+        /// </summary>
+        private static System.Reflection.Assembly FindModuleAssembly(string className)
+        {
+            foreach (var assembly in AppDomain.CurrentDomain.GetAssemblies())
+            {
+                if (assembly.GetType(className, false) != null)
+                {
+                    return assembly;
+                }
+            }
+
+            for (string name = className; name.LastIndexOf('.') > 0; )
+            {
+                name = name.Substring(0, name.LastIndexOf('.'));
+                string file = AssemblyLoader.Instance.FindAssembly(name + ".dll");
+                if (file.Length > 0)
+                {
+                    var assembly = System.Reflection.Assembly.LoadFrom(file);
+                    if (assembly.GetType(className, false) != null)
+                    {
+                        return assembly;
+                    }
+                }
+            }
+            return null;
         }
 
         /// <summary>The sitemap's component of the given class, or null.</summary>
