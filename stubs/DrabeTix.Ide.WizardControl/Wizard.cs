@@ -300,6 +300,16 @@ namespace DrabeTix.Ide.WizardControl
 				SelectedPage.SetBounds(0, 0, Width, Height - ButtonBarHeight);
 		}
 
+		/// <summary>
+		/// Lays the buttons out again after each layout: a form's font scaling moves and sizes the
+		/// buttons after the wizard's own resize, which would leave them outside the dialog.
+		/// </summary>
+		protected override void OnLayout(LayoutEventArgs e)
+		{
+			base.OnLayout(e);
+			LayoutButtons();
+		}
+
 		private void LayoutButtons()
 		{
 			int top = Height - ButtonBarHeight + (ButtonBarHeight - 23) / 2;
