@@ -11,7 +11,7 @@ namespace Enterprise.Tests
 			// documents view docks at the bottom, the properties view at the east side, while the sitemap
 			// of the command line opens in the editor.
 			string output = VisualDesignerProgramTests.RunWorkbench(
-				"DrabeTix.Runtime.Design.NavigationPlugin.plugin", "DrabeTix.Runtime.Design.SettingsViewPlugin.plugin");
+				"DrabeTix.Ide.Plugins.Tracing.TracingPlugin.plugin", "DrabeTix.Runtime.Design.NavigationPlugin.plugin", "DrabeTix.Runtime.Design.SettingsViewPlugin.plugin");
 			Assert.Contains("\"DrabeTix IDE - Orders\"", output);
 			Assert.Contains("\"Test Documents\"", output);
 			Assert.Contains("\"Properties\"", output);
