@@ -48,9 +48,18 @@ namespace DrabeTix.Data.Xml
 		{
 		}
 
-		/// <summary>Gets the source or page instance registered under the guid in the pool, or null.</summary>
+		/// <summary>
+		/// Gets the source or page instance registered under the guid in the pool, or null. An instance
+		/// element not wrapped yet (the pool's document was loaded after the pool was made, as the file
+		/// writer does) is wrapped, and so registered, on the first look-up.
+		/// </summary>
 		public static IInst GetInstance(DataPool dataPool, Guid guid)
 		{
+			if (dataPool.sourceInstanceIdentities[guid] == null)
+			{
+				foreach (XmlNode node in dataPool.XmlDocument.SelectNodes(string.Format("//*[@guid='{0}']", guid)))
+					dataPool.XmlToDataNode(node);
+			}
 			return (IInst)dataPool.sourceInstanceIdentities[guid];
 		}
 

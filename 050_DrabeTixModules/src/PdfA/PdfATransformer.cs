@@ -10,6 +10,7 @@ using DrabeTix.Runtime.Processor;
 using DrabeTix.Runtime.Sitemap;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
+using PdfSharp.UniversalAccessibility;
 
 namespace DrabeTix.Modules.PdfA
 {
@@ -49,8 +50,9 @@ namespace DrabeTix.Modules.PdfA
 				{
 					pdf.SetPdfA();
 					pdf.Info.Title = document.Name;
+					UAManager structure = UAManager.ForDocument(pdf);
 					foreach (string file in images)
-						AddPages(pdf, file);
+						AddPages(pdf, structure, file);
 					pdf.Save(pdfFile);
 				}
 				trace.WriteFine(string.Format("Document '{0}': {1} image(s) written to {2}.", document.Name, images.Count, pdfFile));
@@ -59,8 +61,11 @@ namespace DrabeTix.Modules.PdfA
 			return pool.XmlDocument;
 		}
 
-		/// <summary>Adds a page of the image's size for each page (frame) of the image file.</summary>
-		private static void AddPages(PdfDocument pdf, string file)
+		/// <summary>
+		/// Adds a page of the image's size for each page (frame) of the image file, the image tagged as
+		/// the page's figure (PDF/A's tagged structure takes drawing only inside an element).
+		/// </summary>
+		private static void AddPages(PdfDocument pdf, UAManager structure, string file)
 		{
 			using (Image image = Image.FromFile(file))
 			{
@@ -78,7 +83,12 @@ namespace DrabeTix.Modules.PdfA
 							pdfPage.Width = XUnit.FromPoint(page.PointWidth);
 							pdfPage.Height = XUnit.FromPoint(page.PointHeight);
 							using (XGraphics graphics = XGraphics.FromPdfPage(pdfPage))
+							{
+								structure.StructureBuilder.BeginElement(PdfIllustrationElementTag.Figure,
+									string.Format("Page {0} of {1}", i + 1, Path.GetFileName(file)), new XRect(0, 0, page.PointWidth, page.PointHeight));
 								graphics.DrawImage(page, 0, 0, page.PointWidth, page.PointHeight);
+								structure.StructureBuilder.End();
+							}
 						}
 					}
 				}
