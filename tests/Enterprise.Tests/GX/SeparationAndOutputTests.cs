@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
 using DrabeTix.Data.Xml;
@@ -62,6 +64,35 @@ namespace Enterprise.Tests
 			Assert.Equal(3, pipeline.PipelineComponents.Count);
 			Assert.Equal("DrabeTix.Modules.PdfA.dll", project.Sitemap.getComponentDescriptor("PdfATransformer").Assembly);
 			Assert.Equal("DrabeTix.Modules.FileWriter.dll", project.Sitemap.getComponentDescriptor("FileWriterTransformer").Assembly);
+		}
+
+		[Fact]
+		public void ProjectAddRunsTheOutputAndSeparationWizardsToFinishAndSaveKeepsTheirPipelines()
+		{
+			// In the IDE the user picks Project > Add > Pipeline: Output, clears the name and is refused,
+			// names the pipeline "Out" and goes on to Finish; then Pipeline: Separation, "Split", Finish
+			// (Rule-based is its default); then saves.
+			Dictionary<string, string> screens = VisualDesignerJobsTests.RunUser(out string folder,
+				"menu 62; xdotool mousemove 570 62 click 1; wait_for '^Output pipeline$'; sleep 2\n" +
+				"press '^Output pipeline$' 341 173; xdotool key ctrl+a BackSpace alt+n; wait_for '^Visual Designer$'; show refused; xdotool key Return; sleep 1\n" +
+				"press '^Output pipeline$' 341 173; xdotool type Out; for k in n n n f; do xdotool key alt+$k; sleep 2; done; sleep 3; show output\n" +
+				"menu 62; xdotool mousemove 570 84 click 1; wait_for '^Separation pipeline$'; sleep 2\n" +
+				"press '^Separation pipeline$' 341 173; xdotool key ctrl+a; xdotool type Split; for k in n n f; do xdotool key alt+$k; sleep 2; done; sleep 3; show separation\n" +
+				"xdotool mousemove 711 37 click 1; sleep 3; kill $p\n");
+			Assert.Contains("\"Visual Designer\"", screens["refused"]);
+			Assert.DoesNotContain("\"Error", screens["output"]);
+			Assert.DoesNotContain("\"Output pipeline\"", screens["output"]);
+			Assert.DoesNotContain("\"Error", screens["separation"]);
+
+			XmlDocument saved = new XmlDocument();
+			saved.Load(Path.Combine(folder, "Orders.sitemap"));
+			// the sitemap's file writer ("Export") and matcher are taken, the PDF/A module registered
+			Assert.Equal(new[] { "XPathMatcher", "PdfATransformer", "Export" },
+				saved.SelectNodes("//pipeline[@name='Out']/component/@type").Cast<XmlNode>().Select(n => n.Value));
+			Assert.Equal(new[] { "XPathMatcher", "ImageTransformer", "ExtractionTransformer", "PageTransformer", "DocumentTransformer" },
+				saved.SelectNodes("//pipeline[@name='Split']/component/@type").Cast<XmlNode>().Select(n => n.Value));
+			Assert.Equal("DrabeTix.Modules.PdfA.dll", saved.SelectSingleNode("//component[@name='PdfATransformer']/@assembly").Value);
+			Assert.Equal("DrabeTix.Modules.Transformers.dll", saved.SelectSingleNode("//component[@name='ExtractionTransformer']/@assembly").Value);
 		}
 
 		[Fact]

@@ -71,7 +71,7 @@ namespace Enterprise.Tests
 		/// module manager, toolbox and trace output), the toolbox at the right; then the user's steps.
 		/// Returns the windows shown at each "show".
 		/// </summary>
-		static Dictionary<string, string> RunUser(out string folder, string steps)
+		internal static Dictionary<string, string> RunUser(out string folder, string steps)
 		{
 			string exeDir = Path.GetDirectoryName(typeof(FormWorkbench).Assembly.Location);
 			folder = TestFiles.NewFolder();
