@@ -1,3 +1,4 @@
+using Table = DrabeTix.Data.Xml.Table;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -181,7 +182,7 @@ namespace InvoiceCENTER.Modules.Transformers
                 String.Compare(consigneField.Value, String.Empty) == 0 )
             {
                 categoryField.Value = "VAT invoice services";
-                categoryField.State = DataState.User;
+                categoryField.State = DataState.Manual;
             }
 
 
@@ -232,7 +233,7 @@ namespace InvoiceCENTER.Modules.Transformers
                  
                 IcTable.condTrace( false, InvoiceItems, trace, "" );
 
-                schema.CompleteData((DataNode)doc.Fields["InvoiceItems"], "InvoiceItemsType", DataState.PassThrough);
+                schema.CompleteData((DataNode)doc.Fields["InvoiceItems"], "InvoiceItemsType", DataState.Original);
 
 
                 // CutAtt1 must run before the page's statistics are needed by the totals check
@@ -277,7 +278,7 @@ namespace InvoiceCENTER.Modules.Transformers
                     IcFld[] OderNumberLines = IcFld.Create( extractionDoc, pool, "//*[starts-with(name,'InvoiceOrderNumbers')]" );
                     foreach ( IcFld f in OderNumberLines )
                     {
-                        f.Rename( "InvoiceOrderNumbers" );
+                        ((Field) f).Rename( "InvoiceOrderNumbers" );
                     }
 
                     IcFld.saveAsTableCol( doc, OderNumberLines, "InvoiceOrderNumbers" );
@@ -347,7 +348,7 @@ namespace InvoiceCENTER.Modules.Transformers
                             else
                             {
                                 invoiceTotals = new IcFld( doc, "//InvoiceTotalAmount[ART]" );
-                                bft.TransformSingleField_3( invoiceTotals, NormActionPoint.onAddressBlockFound );
+                                bft.TransformSingleField_3( invoiceTotals, NormActionPoint.Reading );
                             }
                             // if there are 2 totals several pages won't be cut
                             if ( (bool)invoiceTotals && (bool)secondTotals )
@@ -636,7 +637,7 @@ namespace InvoiceCENTER.Modules.Transformers
                 {
                     for ( int i = 0 ; i < firstRow.Fields.Count  ; i++ )
                     {
-                        if ( firstRow.Fields[ i ].State == DataState.User )
+                        if ( firstRow.Fields[ i ].State == DataState.Ok )
                         {
                             int posXRight = firstRow.Fields[ i ].Zone.X + firstRow.Fields[ i ].Zone.Width;
                             string key = firstRow.Fields[ i ].Name;
@@ -666,7 +667,7 @@ namespace InvoiceCENTER.Modules.Transformers
                     for (int i = 0; i < firstRow.Fields.Count; i++)
                     {
                         string key = firstRow.Fields[i].Name;
-                        if (firstRow.Fields[i].State == DataState.User)
+                        if (firstRow.Fields[i].State == DataState.Ok)
                         {
                             Sum_xi_e[key] = Sum_xi_e.Contains(key) ? (double)Sum_xi_e[key] + 100 : 100;
                             Sum_xi2_e[key] = Sum_xi2_e.Contains(key) ? (double)Sum_xi2_e[key] + 10000 : 10000;
@@ -997,7 +998,7 @@ namespace InvoiceCENTER.Modules.Transformers
 
                 foreach (XmlNode node in AdrData.SelectNodes("*"))
                 {
-                    Field fld = new Field(pool, "xxx", "", DataState.User);
+                    Field fld = new Field(pool, "xxx", "", DataState.Manual);
                     XmlNode cont = node.SelectSingleNode("text()");
                     fld.Value = cont != null ? cont.Value : "";
                     fld.Zone = new Rectangle(int.Parse(zu[0]), int.Parse(zu[1]), int.Parse(zu[2]), int.Parse(zu[3]));
@@ -1067,7 +1068,7 @@ namespace InvoiceCENTER.Modules.Transformers
 
 
                  }
-                AdrTableRow.Fields.Add(new Field(pool, "Country", Country, DataState.User ));
+                AdrTableRow.Fields.Add(new Field(pool, "Country", Country, DataState.Manual ));
             }
             else // State not OK
             {
@@ -1076,7 +1077,7 @@ namespace InvoiceCENTER.Modules.Transformers
                 AdrTableRow.Fields.Add(new Field(pool, "City", ""));
                 AdrTableRow.Fields.Add(new Field(pool, "ZIP", ""));
                 AdrTableRow.Fields.Add(new Field(pool, "Region", ""));
-                AdrTableRow.Fields.Add(new Field(pool, "Country", Country, DataState.User ));
+                AdrTableRow.Fields.Add(new Field(pool, "Country", Country, DataState.Manual ));
             }
 
             return AdrTableRow;
