@@ -21,7 +21,7 @@ namespace InvoiceCENTER.Modules.Transformers
             if (isInit)
                 return;
 
-            // The sitemap stands in the profile's "<job class>Output" folder.
+            // The sitemap stands in the profile's folder, the job class with a six-letter suffix ("_Steps").
             string basePath = Path.GetDirectoryName(sitemap.BasePath);
             string strJob = Path.GetFileName(basePath);
             string jobClass = strJob.Substring(0, strJob.Length - "Output".Length);
