@@ -9,9 +9,13 @@ using Xunit;
 
 namespace Enterprise.Tests
 {
-	[Collection("ProjectManager")]
-	public class SettingsDialogTests
+	[Collection("BobHotSpots")]
+	public class SettingsDialogTests : IClassFixture<HotSpotServiceProcess>
 	{
+		public SettingsDialogTests(HotSpotServiceProcess service)
+		{
+		}
+
 		/// <summary>
 		/// A Custom profile's document opens its settings dialog as the validation client's
 		/// application settings do (the current profile's first channel); the user changes the
@@ -21,9 +25,13 @@ namespace Enterprise.Tests
 		public void DocumentSettingsDialogOpensFromTheProfileAndSavesAChangedSetting()
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			string projects = PM2ProjectManagerTests.NewHome();
 			try
 			{
+				// after OK the dialog saves the profile's hot spot again on the hot spot service of the info services host
+				new ServerConfig("127.0.0.1") { RepositoryLocation = Path.GetDirectoryName(projects) }.WriteToXml(Path.Combine(Path.GetDirectoryName(projects), "ServerConfig.dcf"), ServerConfig.Namespace);
+				typeof(DispatchHelper).GetField("serverHome", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, "");
+				DrabeTix.Diagnostics.Tracing.TrustedChannels.RegisterTcpChannel(0);
 				Type plugin = ProjectManager.Instance.Applicationplugins.Single(t => t.Name == "GenericBOBApplication");
 				var application = (GenericBOBApplication)Activator.CreateInstance(plugin, new object[] { RsoApi.LanguageKnowledge.Instance.GetLanguageByTechnicalId("WESTERN_EUROPE"), false });
 				application.BobFunctions = new BobFunction[] { new BarcodeFunction("DocumentCode", new BarcodeParams()) };
