@@ -2,6 +2,7 @@ using DrabeTix.Art.Engine;
 using DrabeTix.Art.Engine.Interface;
 using DrabeTix.Art.Repository;
 using DrabeTix.Art.Repository.Gui;
+using DrabeTix.Art.Repository.Gui.AdminImplementation;
 using DrabeTix.Licensing.Ticket;
 using DrabeTix.Data.Xml.Norm.Design;
 using DrabeTix.Data.Xml.Schema.Design;
@@ -902,7 +903,7 @@ namespace DrabeTix.Modules.Art
 
                     if (!exists)
                     {
-                        var newComputerConnection = new ServerConnection(computerNames[0], computerNames[1], settings.LoginUser, settings.LoginPassword, RepositoryMode.Image, settings.DatabaseName);
+                        var newComputerConnection = new ServerConnection(computerNames[0], computerNames[1], settings.LoginUser, settings.LoginPassword, RepositoryMode.ART, settings.DatabaseName);
                         computerConnections.Add(newComputerConnection);
                     }
 

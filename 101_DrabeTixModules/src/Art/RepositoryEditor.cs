@@ -232,7 +232,7 @@ namespace DrabeTix.Modules.Art
 			retrievalSettings.Settings.DatabaseName = databaseName;
 			retrievalSettings.Settings.LoginUser = userName;
 			retrievalSettings.Settings.LoginPassword = password;
-			retrievalSettings.Settings.RepositoryMode = RepositoryMode.Schnecki;
+			retrievalSettings.Settings.RepositoryMode = RepositoryMode.ART;
 			retrievalSettings.FixedSettings.LastUsageDateSettings.Show = true;
 			retrievalSettings.FixedSettings.UsageCountSettings.Show = true;
 			model.SetRetrievalSettings(retrievalSettings, selectedDocType);
