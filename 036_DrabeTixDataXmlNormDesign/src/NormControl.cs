@@ -849,6 +849,18 @@ namespace DrabeTix.Data.Xml.Norm.Design
         private ToolStripSeparator toolStripMenuItem2;
         private ToolStripMenuItem xPathToolStripMenuItem;
 
+        /// <summary>
+        /// A list view group of the resources. Mono deserializes a group without its item collection,
+        /// which a list view cannot take, so there the group is made again from its header and name.
+        /// </summary>
+        private static ListViewGroup Group(System.ComponentModel.ComponentResourceManager resources, string name)
+        {
+            ListViewGroup group = (ListViewGroup)resources.GetObject(name);
+            if (group == null || group.Items != null)
+                return group;
+            return new ListViewGroup(group.Header, group.HeaderAlignment) { Name = group.Name, Tag = group.Tag };
+        }
+
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
@@ -1057,8 +1069,8 @@ namespace DrabeTix.Data.Xml.Norm.Design
             this.listViewTargets.ContextMenuStrip = this.contextMenuStripTargets;
             resources.ApplyResources(this.listViewTargets, "listViewTargets");
             this.listViewTargets.Groups.AddRange(new ListViewGroup[] {
-            ((ListViewGroup)(resources.GetObject("listViewTargets.Groups"))),
-            ((ListViewGroup)(resources.GetObject("listViewTargets.Groups1")))});
+            Group(resources, "listViewTargets.Groups"),
+            Group(resources, "listViewTargets.Groups1")});
             this.listViewTargets.HeaderStyle = ColumnHeaderStyle.None;
             this.listViewTargets.HideSelection = false;
             this.listViewTargets.LargeImageList = this.imageListTargets;

@@ -86,7 +86,7 @@ namespace DrabeTix.Runtime.Design
 		}
 
 		/// <summary>
-		/// The assembly file that a sitemap or an attribute names, found as the runtime's
+		/// The assembly file (or name) that a sitemap or an attribute names, found as the runtime's
 		/// <see cref="AssemblyLoader.CreateObject"/> finds it: beside DrabeTix.Runtime, else through the resolvers.
 		/// </summary>
 		private static System.Reflection.Assembly Load(string assembly)
@@ -95,6 +95,9 @@ namespace DrabeTix.Runtime.Design
 			if (!Path.IsPathRooted(file))
 			{
 				file = Path.Combine(Path.GetDirectoryName(typeof(AssemblyLoader).Assembly.Location), assembly);
+				// an attribute may name the assembly rather than its file ("DrabeTix.Modules")
+				if (!File.Exists(file) && File.Exists(file + ".dll"))
+					file += ".dll";
 				foreach (IAssemblyResolver resolver in AssemblyLoader.Instance.Resolvers)
 				{
 					if (File.Exists(file))
