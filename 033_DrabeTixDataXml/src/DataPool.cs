@@ -171,9 +171,17 @@ namespace DrabeTix.Data.Xml
 			foreach (XmlElement source in imported.InnerXmlNode.SelectNodes("descendant-or-self::*[@guid]"))
 			{
 				Guid guid = new Guid(source.GetAttribute("guid"));
-				SourceInstance instance = node.OwnerDataPool == null ? null : SourceInstance.GetInstance(node.OwnerDataPool, guid) as SourceInstance;
-				if (instance != null && SourceInstance.GetInstance(this, guid) == null)
-					RootNode.SourceInstances.Add((SourceInstance)XmlToDataNode(XmlDocument.ImportNode(instance.InnerXmlNode, true)));
+				IInst found = node.OwnerDataPool == null ? null : SourceInstance.GetInstance(node.OwnerDataPool, guid);
+				// a page's source names its page instance: the image source that holds the page comes along
+				SourceInstance instance = found is PageInstance ? ((PageInstance)found).Origin : found as SourceInstance;
+				if (instance != null && SourceInstance.GetInstance(this, guid) == null && SourceInstance.GetInstance(this, instance.Guid) == null)
+				{
+					SourceInstance copy = (SourceInstance)XmlToDataNode(XmlDocument.ImportNode(instance.InnerXmlNode, true));
+					RootNode.SourceInstances.Add(copy);
+					// its pages and variants are found by guid too
+					foreach (XmlNode inner in copy.InnerXmlNode.SelectNodes(".//*[@guid]"))
+						XmlToDataNode(inner);
+				}
 			}
 			return imported;
 		}
