@@ -55,8 +55,9 @@ namespace Enterprise.Tests
 				var timer = new Timer { Interval = 200 };
 				timer.Tick += (s, e) =>
 				{
-					Form dialog = Application.OpenForms.OfType<SettingsDialog>().FirstOrDefault();
-					if (dialog == null || !dialog.Visible)
+					// the shown one: Mono's open forms may still list a dialog another test closed
+					Form dialog = Application.OpenForms.OfType<SettingsDialog>().FirstOrDefault(f => f.Visible);
+					if (dialog == null)
 						return;
 					timer.Stop();
 					seen = ((Label)Field(dialog, "lblAppTypeName")).Text;
