@@ -52,23 +52,30 @@ namespace Enterprise.Tests
 				Assert.False(application.ShowImagesAfterStop);
 
 				string seen = null;
-				var timer = new Timer { Interval = 200 };
-				timer.Tick += (s, e) =>
+				// the user, on a thread of its own: waits for the shown dialog, changes two settings and presses OK
+				var user = new System.Threading.Thread(() =>
 				{
-					// the shown one: Mono's open forms may still list a dialog another test closed
-					Form dialog = Application.OpenForms.OfType<SettingsDialog>().FirstOrDefault(f => f.Visible);
-					if (dialog == null)
+					for (int i = 0; i < 600; i++)
+					{
+						System.Threading.Thread.Sleep(200);
+						Form dialog;
+						try { dialog = Application.OpenForms.OfType<SettingsDialog>().FirstOrDefault(f => f.Visible && f.IsHandleCreated); }
+						catch (InvalidOperationException) { continue; }
+						if (dialog == null)
+							continue;
+						dialog.Invoke((Action)(() =>
+						{
+							seen = ((Label)Field(dialog, "lblAppTypeName")).Text;
+							((TextBox)Field(dialog, "txtDescription")).Text = "Letters of the north office";
+							((CheckBox)Field(dialog, "cbShowAllPages")).Checked = true;
+							((Button)Field(dialog, "btnOk")).PerformClick();
+						}));
 						return;
-					timer.Stop();
-					seen = ((Label)Field(dialog, "lblAppTypeName")).Text;
-					((TextBox)Field(dialog, "txtDescription")).Text = "Letters of the north office";
-					((CheckBox)Field(dialog, "cbShowAllPages")).Checked = true;
-					((Button)Field(dialog, "btnOk")).PerformClick();
-				};
-				timer.Start();
+					}
+				}) { IsBackground = true };
+				user.Start();
 				OutputChannel channel = profile.Project.OutputChannels[0];
 				DialogResult result = channel.Strategy.OpenPropertiesDialog(channel);
-				timer.Dispose();
 				Assert.Equal(DialogResult.OK, result);
 				Assert.False(string.IsNullOrEmpty(seen));
 				profile.Project.Save(true);
