@@ -12,6 +12,9 @@ using BELRAVEL.Normalization;
 
 namespace DrabeTix.Data.Xml.Design
 {
+	using Rectangle = System.Drawing.Rectangle;
+	using IField = BELRAVEL.Data.Xml.Configuration.IField;
+	using Field = BELRAVEL.Data.Xml.Configuration.Field;
 	/// <summary>
 	/// Aktiviert BELRAVEL (Smart Capture Editor) über die Steuerelementkollektion gebundener Objekte
 	/// </summary>

@@ -28,6 +28,7 @@ namespace BELRAVEL.Imaging
 		Point EnglishToImagePixel(Point point);
 		Rectangle EnglishToImagePixel(Rectangle rectangle);
 		Point ImagePixelToScrollPosition(Point point);
+		void SetTransformMatrix(Graphics graphics);
 	}
 
 	public partial class ImageControl
@@ -68,6 +69,24 @@ namespace BELRAVEL.Imaging
 			{
 				Point window = ImagePixelToWindowPixel(point);
 				return new Point(window.X - control.AutoScrollPosition.X, window.Y - control.AutoScrollPosition.Y);
+			}
+
+			/// <summary>
+			/// Sets the graphics up to draw in the pixels of this transformer's side, as OnPaint
+			/// does for the PaintAfterImage handlers: image pixels at the zoom and offset of the
+			/// control, or window pixels as they are.
+			/// </summary>
+			public void SetTransformMatrix(Graphics graphics)
+			{
+				graphics.PageUnit = GraphicsUnit.Pixel;
+				graphics.ResetTransform();
+				if (!image)
+				{
+					graphics.PageScale = 1f;
+					return;
+				}
+				graphics.PageScale = control.GetZoom();
+				graphics.TranslateTransform(System.Convert.ToSingle(control.Offset.Width / control.GetZoom()), System.Convert.ToSingle(control.Offset.Height / control.GetZoom()));
 			}
 		}
 	}

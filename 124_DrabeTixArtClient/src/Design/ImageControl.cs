@@ -6,7 +6,8 @@ using DrabeTix.Ide;
 // Written from its callers (the client's image views, the design's image editors and the field
 // centering adapter, 034's CenterFieldAdapter): the image control of the design's forms. It hosts
 // the extraction control, shows the current image of the document data source handed to it, and
-// hands that source on to the parts registered with it.
+// hands that source on to the parts registered with it (first the extraction control's page and
+// field connectors, whose colour schema the editors set).
 namespace DrabeTix.Data.Xml.Design
 {
 	public class ImageControl : UserControl, ISupportDocumentDataSource, ICommandForwarder
@@ -21,6 +22,11 @@ namespace DrabeTix.Data.Xml.Design
 			belravelControl.Dock = DockStyle.Fill;
 			belravelControl.Name = "belravelControl";
 			Controls.Add(belravelControl);
+			// The extraction control's page and field connectors work on the source shown here:
+			// the page one sets the control's document and active page, the field one its fields
+			// and active field, and writes a picked word into the bound field.
+			documentDataSources.Add(new BELRAVELPageConnector(belravelControl));
+			documentDataSources.Add(new BELRAVELFieldConnector(belravelControl));
 		}
 
 		/// <summary>
