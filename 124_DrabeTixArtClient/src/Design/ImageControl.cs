@@ -6,8 +6,8 @@ using DrabeTix.Ide;
 // Written from its callers (the client's image views, the design's image editors and the field
 // centering adapter, 034's CenterFieldAdapter): the image control of the design's forms. It hosts
 // the extraction control, shows the current image of the document data source handed to it, and
-// hands that source on to the parts registered with it (first the extraction control's page and
-// field connectors, whose colour schema the editors set).
+// hands that source on to the parts registered with it (first the extraction control's field
+// connector, whose colour schema the editors set).
 namespace DrabeTix.Data.Xml.Design
 {
 	public class ImageControl : UserControl, ISupportDocumentDataSource, ICommandForwarder
@@ -22,10 +22,11 @@ namespace DrabeTix.Data.Xml.Design
 			belravelControl.Dock = DockStyle.Fill;
 			belravelControl.Name = "belravelControl";
 			Controls.Add(belravelControl);
-			// The extraction control's page and field connectors work on the source shown here:
-			// the page one sets the control's document and active page, the field one its fields
-			// and active field, and writes a picked word into the bound field.
-			documentDataSources.Add(new BELRAVELPageConnector(belravelControl));
+			// The extraction control's field connector works on the source shown here: it gives the
+			// control the source's fields and active field, and writes a picked word into the bound
+			// field. (034's page connector, which would give the control the page with its words, is
+			// not joined: activating a page decrypts its text, which BELRAVEL's call-stack and
+			// activation checks refuse to an unactivated host, see the README.)
 			documentDataSources.Add(new BELRAVELFieldConnector(belravelControl));
 		}
 
