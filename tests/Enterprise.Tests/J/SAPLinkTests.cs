@@ -33,7 +33,8 @@ namespace Enterprise.Tests
 
 		static string WriteSystem()
 		{
-			string dir = TestFiles.NewFolder();
+			// one systems folder for the process: the other SAP tests write theirs into the folder named first
+			string dir = Environment.GetEnvironmentVariable("SAPNCO_SYSTEMS") ?? TestFiles.NewFolder();
 			string document = "http://localhost:" + archivePort + "/archive/?get&amp;pVersion=0045&amp;contRep=A1&amp;docId=D1";
 			File.WriteAllText(Path.Combine(dir, "DEV.xml"),
 @"<system user='CAPTURE' password='secret' client='100'>
