@@ -12,7 +12,9 @@ namespace Enterprise.Tests
 	/// The properties of a German invoice profile, opened as the project manager opens them:
 	/// the profile's document type strategy shows the invoice properties dialog for its channel.
 	/// </summary>
-	[Collection("ProjectManager")]
+	// alone, as the other dialog tests of a profile: a WinForms timer of this thread did not fire while
+	// another test's window ran its message loop on another thread
+	[Collection("BobHotSpots")]
 	public class InvoicePropertiesDialogTests
 	{
 		/// <summary>
