@@ -12,9 +12,7 @@ namespace Enterprise.Tests
 	/// The properties of a German invoice profile, opened as the project manager opens them:
 	/// the profile's document type strategy shows the invoice properties dialog for its channel.
 	/// </summary>
-	// alone, as the other dialog tests of a profile: a WinForms timer of this thread did not fire while
-	// another test's window ran its message loop on another thread
-	[Collection("BobHotSpots")]
+	[Collection("ProjectManager")]
 	public class InvoicePropertiesDialogTests
 	{
 		/// <summary>
@@ -63,7 +61,8 @@ namespace Enterprise.Tests
 						((Button)rate.AcceptButton).PerformClick();
 						return;
 					}
-					foreach (Form box in shown.Where(f => !(f is InvoicePropertiesDialog)))
+					// a message box is modal; a window another test left open is not
+					foreach (Form box in shown.Where(f => f.Modal && !(f is InvoicePropertiesDialog)))
 					{
 						// Mono's message box draws its text, which it keeps in a field
 						var text = box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
