@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Xml;
 using DrabeTix.Data.Xml;
@@ -95,6 +96,8 @@ namespace Enterprise.Tests
 		public void TheCheckLogsOnToTheSystemOfTheLogonListAndKeepsThePasswordEncrypted()
 		{
 			Assert.NotNull(systems);
+			// the logon list is read once a process: another test may have read it before this class wrote it
+			typeof(SAPLogonINI).GetField("sli", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 			SAPLinkConfiguration config = new SAPLinkConfiguration();
 			config.SystemName = "DEV System";
 			config.ConnectionString = "CLIENT=100 USER=CAPTURE PASSWD=secret";
