@@ -102,9 +102,9 @@ namespace Enterprise.Tests
 		{
 			// The connector stand-in sits in the global assembly cache (its build installs it), where
 			// SapNcoValidator finds it through ScanSapNcoAdapter.dll in the installation's folder.
+			// the process's systems folder, which the SAP link tests name (run side by side, two could be named)
+			SAPLinkTests.Configuration("");
 			string systems = Environment.GetEnvironmentVariable("SAPNCO_SYSTEMS");
-			if (systems == null)
-				Environment.SetEnvironmentVariable("SAPNCO_SYSTEMS", systems = TestFiles.NewFolder());
 			File.WriteAllText(Path.Combine(systems, "SC2SAP.xml"), "<system user='SCANNER' password='secret' client='100'/>");
 			const string install = @"SOFTWARE\NORDAZA\NORDAZA_ARCHIVE\CLIENT_INST_SCAN";
 			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(install))
