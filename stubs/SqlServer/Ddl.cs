@@ -364,8 +364,8 @@ namespace SqlServer
 		{
 			string table = name[name.Count - 1];
 			string prefix = Prefix(name);
-			List<object[]> rows = Query(null, "SELECT sql FROM " + prefix + "sqlite_master WHERE type = 'table' AND name = " + TSql.Literal(table) + " COLLATE NOCASE");
-			List<object[]> indexes = Query(null, "SELECT sql FROM " + prefix + "sqlite_master WHERE type = 'index' AND sql IS NOT NULL AND tbl_name = " + TSql.Literal(table) + " COLLATE NOCASE");
+			List<object[]> rows = Query(null, "SELECT sql FROM " + prefix + "sqlite_master WHERE type = 'table' AND name = @p0 COLLATE NOCASE", table);
+			List<object[]> indexes = Query(null, "SELECT sql FROM " + prefix + "sqlite_master WHERE type = 'index' AND sql IS NOT NULL AND tbl_name = @p0 COLLATE NOCASE", table);
 			List<Token> create = TSql.Tokenize((string)rows[0][0]);
 			int open = create.FindIndex(t => t.IsSymbol("("));
 			int close = TSql.Closing(create, open);
@@ -429,7 +429,7 @@ namespace SqlServer
 		/// <summary>The objects of a database: name, SQL Server type (U, V, P), SQLite definition.</summary>
 		private List<object[]> Objects(string database)
 		{
-			var result = Query(database, "SELECT name, CASE type WHEN 'view' THEN 'V' ELSE 'U' END, sql FROM sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite!_%' ESCAPE '!' AND name <> " + TSql.Literal(ProcedureTable) + " ORDER BY name");
+			var result = Query(database, "SELECT name, CASE type WHEN 'view' THEN 'V' ELSE 'U' END, sql FROM sqlite_master WHERE type IN ('table', 'view') AND name NOT LIKE 'sqlite!_%' ESCAPE '!' AND name <> @p0 ORDER BY name", ProcedureTable);
 			foreach (string procedure in Procedures.Names(this, database))
 				result.Add(new object[] { procedure, "P", null });
 			return result;

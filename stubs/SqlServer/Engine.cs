@@ -28,7 +28,6 @@ namespace SqlServer
 	{
 		private readonly Databases databases;
 		private readonly TdsSession session;
-		private readonly string user;
 		private SqliteConnection connection;
 		private readonly HashSet<string> attached = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 		public string Database { get; private set; }
@@ -47,11 +46,10 @@ namespace SqlServer
 			Functions.Register();
 		}
 
-		public Engine(Databases databases, TdsSession session, string database, string user)
+		public Engine(Databases databases, TdsSession session, string database)
 		{
 			this.databases = databases;
 			this.session = session;
-			this.user = user;
 			Open(database);
 		}
 
@@ -784,7 +782,6 @@ namespace SqlServer
 
 		internal SqliteConnection Connection => connection;
 		internal Databases Server => databases;
-		internal string User => user;
 		internal int Spid => session.Spid;
 		internal long RowCount => rowCount;
 		internal int TransactionCount => inTransaction ? 1 : 0;
@@ -803,7 +800,7 @@ namespace SqlServer
 			{
 				if (inTransaction)
 					throw new TSqlException(3930, "The current transaction cannot reach database '" + name + "' (attach outside a transaction).");
-				Run("ATTACH DATABASE " + TSql.Literal(databases.FileOf(name)) + " AS " + TSql.Quote(name));
+				Execute("ATTACH DATABASE @p0 AS " + TSql.Quote(name), databases.FileOf(name));
 				attached.Add(name);
 			}
 			return name;
@@ -817,7 +814,7 @@ namespace SqlServer
 		}
 
 		/// <summary>Reads from a database: this session's connection for the current one (its own changes seen), another connection for the rest.</summary>
-		internal List<object[]> Query(string database, string sql)
+		internal List<object[]> Query(string database, string sql, params object[] values)
 		{
 			SqliteConnection target = connection;
 			bool own = database != null && !string.Equals(database, Database, StringComparison.OrdinalIgnoreCase);
@@ -826,7 +823,7 @@ namespace SqlServer
 			try
 			{
 				var rows = new List<object[]>();
-				using (var command = new SqliteCommand(sql, target))
+				using (var command = Command(sql, target, values))
 				using (SqliteDataReader reader = command.ExecuteReader())
 					while (reader.Read())
 					{
@@ -849,12 +846,17 @@ namespace SqlServer
 
 		internal void Execute(string sql, params object[] values)
 		{
-			using (var command = new SqliteCommand(sql, connection))
-			{
-				for (int i = 0; i < values.Length; i++)
-					command.Parameters.Add(new SqliteParameter("@p" + i, Functions.ToSqlite(values[i])));
+			using (var command = Command(sql, connection, values))
 				command.ExecuteNonQuery();
-			}
+		}
+
+		/// <summary>A statement of this server's own, its values bound as @p0, @p1, ...</summary>
+		private static SqliteCommand Command(string sql, SqliteConnection target, object[] values)
+		{
+			var command = new SqliteCommand(sql, target);
+			for (int i = 0; i < values.Length; i++)
+				command.Parameters.Add(new SqliteParameter("@p" + i, Functions.ToSqlite(values[i])));
+			return command;
 		}
 
 		internal void RunInScope(string text, Scope scope) => RunAll(TSql.Parse(TSql.Tokenize(text)), scope);

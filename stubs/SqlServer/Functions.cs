@@ -39,12 +39,6 @@ namespace SqlServer
 			public override object Invoke(object[] args) => ToSqlite(DateTime.Now);
 		}
 
-		[SqliteFunction(Name = "GETUTCDATE", Arguments = 0, FuncType = FunctionType.Scalar)]
-		public class GetUtcDate : SqliteFunction
-		{
-			public override object Invoke(object[] args) => ToSqlite(DateTime.UtcNow);
-		}
-
 		[SqliteFunction(Name = "NEWID", Arguments = 0, FuncType = FunctionType.Scalar)]
 		public class NewId : SqliteFunction
 		{
@@ -57,12 +51,6 @@ namespace SqlServer
 			private static readonly Random Random = new Random();
 
 			public override object Invoke(object[] args) => Random.NextDouble();
-		}
-
-		[SqliteFunction(Name = "NEWSEQUENTIALID", Arguments = 0, FuncType = FunctionType.Scalar)]
-		public class NewSequentialId : SqliteFunction
-		{
-			public override object Invoke(object[] args) => ToSqlite(Guid.NewGuid());
 		}
 
 		[SqliteFunction(Name = "LEN", Arguments = 1, FuncType = FunctionType.Scalar)]
@@ -217,27 +205,6 @@ namespace SqlServer
 					case "minute": case "mi": case "n": return ToSqlite(date.AddMinutes(n));
 					case "second": case "ss": case "s": return ToSqlite(date.AddSeconds(n));
 					default: return ToSqlite(date.AddMilliseconds(n));
-				}
-			}
-		}
-
-		[SqliteFunction(Name = "DATEDIFF", Arguments = 3, FuncType = FunctionType.Scalar)]
-		public class DateDiff : SqliteFunction
-		{
-			public override object Invoke(object[] args)
-			{
-				if (args[1] is DBNull || args[2] is DBNull)
-					return DBNull.Value;
-				DateTime from = Date(args[1]), to = Date(args[2]);
-				switch (Text(args[0]).ToLowerInvariant())
-				{
-					case "year": case "yy": case "yyyy": return (long)(to.Year - from.Year);
-					case "month": case "mm": case "m": return (long)((to.Year - from.Year) * 12 + to.Month - from.Month);
-					case "day": case "dd": case "d": return (long)(to.Date - from.Date).TotalDays;
-					case "hour": case "hh": return (long)Math.Floor((to - from).TotalHours);
-					case "minute": case "mi": case "n": return (long)Math.Floor((to - from).TotalMinutes);
-					case "second": case "ss": case "s": return (long)Math.Floor((to - from).TotalSeconds);
-					default: return (long)(to - from).TotalMilliseconds;
 				}
 			}
 		}

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using Mono.Data.Sqlite;
 
 namespace SqlServer
 {
@@ -14,12 +13,6 @@ namespace SqlServer
 	{
 		/// <summary>An argument given as DEFAULT.</summary>
 		public static readonly object Default = new object();
-
-		private static readonly HashSet<string> Permissions = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
-		{
-			"sp_addlogin", "sp_droplogin", "sp_adduser", "sp_dropuser", "sp_grantdbaccess", "sp_revokedbaccess", "sp_addrolemember",
-			"sp_droprolemember", "sp_addsrvrolemember", "sp_changedbowner", "sp_defaultdb", "sp_grantlogin", "sp_configure", "sp_dboption",
-		};
 
 		private static string Table(Engine engine, string database)
 		{
@@ -53,14 +46,14 @@ namespace SqlServer
 
 		private static bool HasTable(Engine engine, string database)
 		{
-			return engine.Query(database, "SELECT COUNT(*) FROM sqlite_master WHERE name = " + TSql.Literal(Engine.ProcedureTable)).Select(r => Convert.ToInt64(r[0])).First() > 0;
+			return engine.Query(database, "SELECT COUNT(*) FROM sqlite_master WHERE name = @p0", Engine.ProcedureTable).Select(r => Convert.ToInt64(r[0])).First() > 0;
 		}
 
 		public static string Definition(Engine engine, string database, string name)
 		{
 			if (!engine.Server.Exists(database) || !HasTable(engine, database))
 				return null;
-			return engine.Query(database, "SELECT definition FROM " + TSql.Quote(Engine.ProcedureTable) + " WHERE name = " + TSql.Literal(name) + " COLLATE NOCASE")
+			return engine.Query(database, "SELECT definition FROM " + TSql.Quote(Engine.ProcedureTable) + " WHERE name = @p0 COLLATE NOCASE", name)
 				.Select(r => (string)r[0]).FirstOrDefault();
 		}
 
@@ -135,13 +128,13 @@ namespace SqlServer
 					Rename(engine, argument(0, "@objname"), argument(1, "@newname"), argument(2, "@objtype"));
 					return true;
 				case "sp_spaceused":
-					SpaceUsed(engine, argument(0, "@objname"), scope);
+					SpaceUsed(engine, scope);
 					return true;
 				case "sp_columns_managed":
 					ColumnsManaged(engine, argument(0, "@Catalog"), argument(1, "@Owner"), argument(2, "@Table"), argument(3, "@Column"), scope);
 					return true;
 				default:
-					return Permissions.Contains(name);
+					return false;
 			}
 		}
 
@@ -150,7 +143,7 @@ namespace SqlServer
 			List<string> parts = Engine.SplitName(objectName ?? "");
 			bool column = string.Equals(type, "COLUMN", StringComparison.OrdinalIgnoreCase);
 			string table = column ? parts[parts.Count - 2] : parts[parts.Count - 1];
-			bool exists = engine.Query(null, "SELECT COUNT(*) FROM sqlite_master WHERE type IN ('table', 'view') AND name = " + TSql.Literal(table) + " COLLATE NOCASE").Select(r => Convert.ToInt64(r[0])).First() > 0;
+			bool exists = engine.Query(null, "SELECT COUNT(*) FROM sqlite_master WHERE type IN ('table', 'view') AND name = @p0 COLLATE NOCASE", table).Select(r => Convert.ToInt64(r[0])).First() > 0;
 			if (exists && column)
 				exists = engine.Query(null, "PRAGMA table_info(" + TSql.Quote(table) + ")").Any(r => string.Equals((string)r[1], parts[parts.Count - 1], StringComparison.OrdinalIgnoreCase));
 			if (!exists)
@@ -164,30 +157,13 @@ namespace SqlServer
 
 		private static string Kilobytes(long bytes) => (bytes / 1024).ToString(CultureInfo.InvariantCulture) + " KB";
 
-		private static void SpaceUsed(Engine engine, string objectName, Scope scope)
+		private static void SpaceUsed(Engine engine, Scope scope)
 		{
 			long pageSize = Convert.ToInt64(engine.Query(null, "PRAGMA page_size")[0][0]);
 			long pages = Convert.ToInt64(engine.Query(null, "PRAGMA page_count")[0][0]);
 			long free = Convert.ToInt64(engine.Query(null, "PRAGMA freelist_count")[0][0]);
 			string file = engine.Server.FileOf(engine.Database);
 			long size = File.Exists(file) ? new FileInfo(file).Length : 0;
-			if (objectName != null)
-			{
-				string table = Engine.SplitName(objectName).Last();
-				long rows = Convert.ToInt64(engine.Query(null, "SELECT COUNT(*) FROM " + TSql.Quote(table))[0][0]);
-				long used;
-				try
-				{
-					used = Convert.ToInt64(engine.Query(null, "SELECT COUNT(*) FROM dbstat WHERE name = " + TSql.Literal(table) + " COLLATE NOCASE")[0][0]) * pageSize;
-				}
-				catch (SqliteException)
-				{
-					used = pages * pageSize;
-				}
-				Send(engine, scope, new[] { "name", "rows", "reserved", "data", "index_size", "unused" },
-					new object[] { table, rows.ToString(CultureInfo.InvariantCulture), Kilobytes(used), Kilobytes(used), "0 KB", "0 KB" });
-				return;
-			}
 			double megabytes = size / 1048576.0;
 			Send(engine, scope, new[] { "database_name", "database_size", "unallocated space" },
 				new object[] { engine.Database, megabytes.ToString("0.00", CultureInfo.InvariantCulture) + " MB", (free * pageSize / 1048576.0).ToString("0.00", CultureInfo.InvariantCulture) + " MB" });

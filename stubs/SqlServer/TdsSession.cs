@@ -194,7 +194,7 @@ namespace SqlServer
 				return;
 			}
 			loginDatabase = databases.CanonicalName(database);
-			engine = new Engine(databases, this, loginDatabase, user);
+			engine = new Engine(databases, this, loginDatabase);
 			writer.EnvChange(1, loginDatabase, "master");
 			writer.Info(5701, 0, 2, "Changed database context to '" + loginDatabase + "'.");
 			writer.EnvChange(2, "us_english", "");

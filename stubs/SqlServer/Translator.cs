@@ -157,14 +157,8 @@ namespace SqlServer
 			{
 				case "IDENTITY": return "last_insert_rowid()";
 				case "ROWCOUNT": return rowCount.ToString(CultureInfo.InvariantCulture);
-				case "ERROR": return "0";
 				case "TRANCOUNT": return TransactionCount.ToString(CultureInfo.InvariantCulture);
 				case "SPID": return Spid.ToString(CultureInfo.InvariantCulture);
-				case "SERVERNAME": return TSql.Literal(Environment.MachineName);
-				case "VERSION": return TSql.Literal("Microsoft SQL Server 2012 - 11.0.2100.60 (stand-in over SQLite)");
-				case "FETCH_STATUS": return "-1";
-				case "LANGUAGE": return "'us_english'";
-				case "SERVICENAME": return "'MSSQLSERVER'";
 				default: return "NULL";
 			}
 		}
@@ -188,7 +182,7 @@ namespace SqlServer
 					tokens.RemoveRange(i, close - i + 1);
 					tokens.InsertRange(i, cast);
 				}
-				else if ((token.Is("DATEADD") || token.Is("DATEDIFF") || token.Is("DATEPART") || token.Is("DATENAME")) && call && i + 2 < tokens.Count && tokens[i + 2].Kind == TokenKind.Word)
+				else if ((token.Is("DATEADD") || token.Is("DATEPART") || token.Is("DATENAME")) && call && i + 2 < tokens.Count && tokens[i + 2].Kind == TokenKind.Word)
 					tokens[i + 2] = new Token(TokenKind.String, tokens[i + 2].Value);
 				else if (token.Is("WITH") && call && i + 2 < tokens.Count && LockHints.Contains(tokens[i + 2].Value))
 				{
@@ -378,10 +372,6 @@ namespace SqlServer
 				case "CURRENT_USER":
 					i = close;
 					return "'dbo'";
-				case "SUSER_SNAME":
-				case "SUSER_NAME":
-					i = close;
-					return TSql.Literal(User);
 				case "DB_NAME":
 					i = close;
 					return arguments.Count == 0 ? TSql.Literal(Database) : "(SELECT name FROM " + Catalog(null, "sysdatabases") + " WHERE dbid = " + Translate(arguments[0], scope).Sql + ")";
@@ -414,29 +404,10 @@ namespace SqlServer
 				case "ERROR_SEVERITY":
 					i = close;
 					return scope.CaughtError == null ? "NULL" : scope.CaughtError.Severity.ToString(CultureInfo.InvariantCulture);
-				case "HOST_NAME":
-					i = close;
-					return TSql.Literal(Environment.MachineName);
-				case "APP_NAME":
-					i = close;
-					return "''";
 				case "SERVERPROPERTY":
-				{
+					// the entity framework asks whether the server is Azure's (5): this one runs here, as an Express (4)
 					i = close;
-					string property = Convert.ToString(Evaluate(arguments[0], scope));
-					switch (property.ToLowerInvariant())
-					{
-						case "productversion": return "'11.0.2100.60'";
-						case "productlevel": return "'RTM'";
-						case "edition": return "'Express Edition'";
-						case "engineedition": return "4";
-						case "machinename":
-						case "servername": return TSql.Literal(Environment.MachineName);
-						case "collation": return "'SQL_Latin1_General_CP1_CI_AS'";
-						case "isintegratedsecurityonly": return "0";
-						default: return "NULL";
-					}
-				}
+					return string.Equals(Convert.ToString(Evaluate(arguments[0], scope)), "EngineEdition", StringComparison.OrdinalIgnoreCase) ? "4" : "NULL";
 			}
 			FunctionNames.TryGetValue(name, out string mapped);
 			return mapped ?? name;
@@ -528,11 +499,7 @@ namespace SqlServer
 					if (first.Value.Equals("@@IDENTITY", StringComparison.OrdinalIgnoreCase))
 						return new SqlColumn(null, "numeric") { Precision = 38 };
 					if (first.Value.StartsWith("@@"))
-					{
-						string name = first.Value.Substring(2).ToUpperInvariant();
-						return name == "SERVERNAME" || name == "SERVICENAME" || name == "LANGUAGE" ? new SqlColumn(null, "nvarchar", 128)
-							: name == "VERSION" ? new SqlColumn(null, "nvarchar", 300) : new SqlColumn(null, "int");
-					}
+						return new SqlColumn(null, "int");
 					return scope.Types.TryGetValue(first.Value, out SqlColumn declared) ? declared : null;
 				}
 				if (first.Kind == TokenKind.String)
@@ -570,7 +537,6 @@ namespace SqlServer
 				case "LEN":
 				case "CHARINDEX":
 				case "DATALENGTH":
-				case "DATEDIFF":
 				case "DATEPART":
 				case "YEAR":
 				case "MONTH":
@@ -590,18 +556,14 @@ namespace SqlServer
 				case "IDENT_CURRENT":
 					return new SqlColumn(null, "numeric") { Precision = 38 };
 				case "GETDATE":
-				case "GETUTCDATE":
 				case "SYSDATETIME":
 				case "DATEADD":
 					return new SqlColumn(null, "datetime");
 				case "NEWID":
 					return new SqlColumn(null, "uniqueidentifier");
 				case "USER_NAME":
-				case "SUSER_SNAME":
 				case "DB_NAME":
 				case "FILEGROUP_NAME":
-				case "HOST_NAME":
-				case "APP_NAME":
 					return new SqlColumn(null, "nvarchar", 128);
 				case "ERROR_MESSAGE":
 					return new SqlColumn(null, "nvarchar", 4000);

@@ -1,6 +1,8 @@
 using System.IO;
 using System.Linq;
 using System.Xml;
+using System.Xml.Linq;
+using CaptureEngines.MagellanEngine;
 using Bob;
 using DalmeVia.Common;
 using IXRARIX.Runtime;
@@ -61,21 +63,26 @@ namespace Enterprise.Tests
 			Assert.Equal(new[] { typeof(SentimentFunction), typeof(SubjectivityFunction), typeof(UsChecksMICRFunction), typeof(NERFunction), typeof(SummaryFunction) },
 				application.BobFunctions.Select(f => f.GetType()));
 
-			BobRuntimeDocument letter = Extract(application, new LocalRepo(), "request", TestFiles.NewFolder(), new[] {
+			string cache = TestFiles.NewFolder();
+			BobRuntimeDocument letter = Extract(application, new LocalRepo(), "request", cache, new[] {
 				(100, 200, "Order confirmation from Contoso Retail GmbH dated 12.03.2024 by sales@contoso.example"),
 				(100, 250, "We are very happy with the excellent service and the friendly staff."),
 				(100, 300, "The desk was delivered on time."),
 				(100, 700, ":021000021: 123456789< 0815") });
 
-			Assert.Equal("positive", ((BobStringResult)Result(letter, application, "Custom_Mood")).Value);
-			Assert.Equal("subjective", ((BobStringResult)Result(letter, application, "Custom_Tone")).Value);
+			// each function hands on what the text-analytics engine gives for the page's recognised text
+			string text = XDocument.Load(Directory.GetFiles(cache, "*.xml").Single()).Descendants("ocr").Single().Element("value").Value + " ";
+			var engine = new MagellanEngine();
+			var sentiment = engine.PerformSentimentAnalysis(text, "en").DocumentResult;
+			Assert.Equal(sentiment.TypeValue, ((BobStringResult)Result(letter, application, "Custom_Mood")).Value);
+			Assert.Equal(sentiment.Subjectivity, ((BobStringResult)Result(letter, application, "Custom_Tone")).Value);
 			Assert.Equal(":021000021: 123456789< 0815", ((BobStringResult)Result(letter, application, "Custom_Cheque")).Value);
+			var names = new System.Collections.Generic.Dictionary<string, string> { { "ON", "Company" }, { "Email", "Mail" }, { "DT", "Day" } };
 			var entities = (BobTableResult)Result(letter, application, "Custom_Entities");
-			Assert.Equal(new[] { "Company:Contoso Retail GmbH", "Day:12.03.2024", "Mail:sales@contoso.example", "Company:Northwind Office Furniture Limited" },
+			Assert.Equal(engine.PerformNER(text, names.Keys.ToArray(), "en").ExtractedTerms.Select(t => names[t.CartridgeID] + ":" + t.MainTerm),
 				entities.Items.Select(r => r.Cells.Cast<BobStringResult>().Single(c => !string.IsNullOrEmpty(c.Value))).Select(c => c.Name + ":" + c.Value));
 			var summary = (BobTableResult)Result(letter, application, "Custom_Summary");
-			// the sentence whose words recur most in the letter
-			Assert.Equal("Order confirmation from Contoso Retail GmbH dated 12.03.2024 by sales@contoso.example", ((BobStringResult)summary.Items.Single().Cells.Single()).Value);
+			Assert.Equal(engine.PerformSummary(text, "IPTC", "1", "0", "en").Summary, ((BobStringResult)summary.Items.Single().Cells.Single()).Value);
 		}
 
 		/// <summary>

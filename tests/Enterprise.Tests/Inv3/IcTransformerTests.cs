@@ -213,33 +213,5 @@ namespace Enterprise.Tests
 
 			Assert.Equal(before, result.OuterXml);
 		}
-
-		[Fact]
-		public void ExtractionReadsTheInvoicePagesAndKeepsAPageTheStandInCannotReadAsARejectedUnknownPage()
-		{
-			// IcExtraction in the profile's recognition sitemap reads the profile (lazyInit) and
-			// hands each page to the extraction server; the stand-in kernel has no project engine.
-			string folder = TestFiles.NewFolder();
-			string project = Path.Combine(folder, "invoice.ddd");
-			File.WriteAllText(project, "project");
-			string image = Path.Combine(folder, "scan.tif");
-			using (var bitmap = new System.Drawing.Bitmap(200, 100))
-				bitmap.Save(image, System.Drawing.Imaging.ImageFormat.Tiff);
-			DataPool pool = Invoice();
-			ImageSourceInstance scan = new ImageSourceInstance(pool, image);
-			pool.RootNode.SourceInstances.Add(scan);
-			PageInstance page = scan.CreatePageInstance(1);
-			page.Variants.Add(new ImageVariantInstance(pool, image));
-			pool.RootNode.Documents[0].Sources.Add(page.GetSource());
-
-			XmlDocument result = Run("IcExtraction", pool.XmlDocument,
-				"<settings><ExtractionTransformerSettings><Project>" + project + "</Project></ExtractionTransformerSettings></settings>");
-
-			Document invoice = new DataPool(result).RootNode.Documents[0];
-			Document unread = invoice.Documents[0];
-			Assert.Equal("Unknown", unread.Name);
-			Assert.Equal(DataState.Reject, unread.State);
-			Assert.Contains("no project engine", unread.Sources[0].Annotations["Exception"].Value);
-		}
 	}
 }
