@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using Nordaza.Clients.CommonLibrary;
+using Nordaza.Clients.Measures;
 using Nordaza.Scan.Extension.SAP;
 
 namespace Nordaza.Scan.Extension.SAPExtension
@@ -115,14 +116,27 @@ namespace Nordaza.Scan.Extension.SAPExtension
 		}
 
 		/// <summary>
-		/// Reports an incident to the SAP incident manager after a login. The incident dialog
-		/// itself is not in the source.
+		/// The machine node of the extension's settings (the scan application's machine node, its
+		/// "Extensions" and the extension's type name), where the incident server is set.
+		/// </summary>
+		private static readonly string ExtensionMachinePath = "Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan\\HKLM\\Extensions\\" + typeof(ScanExtentionSAP).FullName;
+
+		/// <summary>
+		/// Reports an incident to the SAP incident manager after a login: the incident dialog of
+		/// Nordaza.Clients.Measures, with the incident server of the extension's settings and the
+		/// client's log file.
 		/// </summary>
 		public void DisplayReportIncident(IWin32Window parent)
 		{
 			if (!ConnectorAvailable(parent)) return;
 			if (!Config.IsFilled) DisplayLogin(parent);
-			throw new NotSupportedException("The SAP incident report dialog is not part of this source.");
+			IIncidentManager incident = new IncidentManager();
+			incident.RegistryPath = ExtensionMachinePath;
+			foreach (object listener in System.Diagnostics.Trace.Listeners)
+				if (listener is CCTraceListener) incident.LogFilePath = ((CCTraceListener)listener).FileName;
+			// the scan client's help, the topic the frame's Help opens
+			incident.HelpID = 0x20000;
+			incident.Show();
 		}
 
 		public void Dispose()
