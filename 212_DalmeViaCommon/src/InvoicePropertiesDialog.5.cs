@@ -9,6 +9,9 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using System.Xml;
+// the rule dialogs are those of Bob's settings dialog (180)
+using Frm_AddRule = Bob.Frm_AddRule;
+using SelectFieldForRule = Bob.SelectFieldForRule;
 
 namespace DalmeVia.Common
 {

@@ -6,6 +6,8 @@ using System.Text.RegularExpressions;
 
 
 using DrabeTix.Runtime.Link;
+// the rule selection of Bob's settings dialog (180)
+using RuleSelection = Bob.RuleSelection;
 
 namespace DalmeVia.Common {
   public partial class InvoicePropertiesDialog : Form {

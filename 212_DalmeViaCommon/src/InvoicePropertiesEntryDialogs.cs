@@ -1,5 +1,4 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 using System.Windows.Forms;
@@ -8,7 +7,7 @@ namespace DalmeVia.Common
 {
 	/// <summary>
 	/// The small entry dialogs of the invoice properties dialog: a labelled value above OK and
-	/// Cancel; each checks its value when OK is pressed and stays open while it is not valid.
+	/// Cancel; one whose value can't be read (a number, an expression, a free name) stays open on OK.
 	/// </summary>
 	public class EntryDialog : Form
 	{
@@ -76,11 +75,6 @@ namespace DalmeVia.Common
 			get { return email.Text.Trim(); }
 			set { email.Text = value; }
 		}
-
-		protected override string CheckEntry()
-		{
-			return Email.IndexOf('@') > 0 ? null : "Please enter a valid e-mail address.";
-		}
 	}
 
 	/// <summary>A range of order numbers.</summary>
@@ -108,9 +102,7 @@ namespace DalmeVia.Common
 		protected override string CheckEntry()
 		{
 			decimal f, t;
-			if (!decimal.TryParse(from.Text, out f) || !decimal.TryParse(to.Text, out t))
-				return "Please enter two numbers.";
-			return f <= t ? null : "The first number must not be greater than the second.";
+			return decimal.TryParse(from.Text, out f) && decimal.TryParse(to.Text, out t) ? null : "Please enter two numbers.";
 		}
 	}
 
@@ -192,63 +184,6 @@ namespace DalmeVia.Common
 			if (NewName.Length == 0)
 				return "Please enter a name.";
 			return normFields.TranslationTables.ContainsKey(NewName) ? "A translation table of this name exists." : null;
-		}
-	}
-
-	/// <summary>Picks rules (to export) from a list.</summary>
-	public class RuleSelection : EntryDialog
-	{
-		public RuleSelection() : base("Select rules")
-		{
-			ClientSize = new Size(380, 300);
-			RuleList = Row("Rules", new ListBox { SelectionMode = SelectionMode.MultiExtended, Height = 220 });
-		}
-
-		public ListBox RuleList { get; }
-	}
-
-	/// <summary>Picks the field a rule is attached to.</summary>
-	public class SelectFieldForRule : EntryDialog
-	{
-		public SelectFieldForRule() : base("Select field")
-		{
-			ClientSize = new Size(380, 300);
-			FieldList = Row("Fields", new ListBox { Height = 220 });
-		}
-
-		public ListBox FieldList { get; }
-
-		protected override string CheckEntry()
-		{
-			return FieldList.SelectedItem == null ? "Please select a field." : null;
-		}
-	}
-
-	/// <summary>
-	/// A new rule: its name and the rule it copies (or none). OK asks ButtonOkClicked, with the
-	/// name as sender, whether the name can be taken.
-	/// </summary>
-	public class Frm_AddRule : EntryDialog
-	{
-		public Frm_AddRule() : base("Add new rule")
-		{
-			RuleName = Row("Rule name", new TextBox());
-			ListOfRules = Row("Copy of", new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList });
-		}
-
-		public event CancelEventHandler ButtonOkClicked;
-
-		public TextBox RuleName { get; }
-
-		public ComboBox ListOfRules { get; }
-
-		protected override string CheckEntry()
-		{
-			if (RuleName.Text.Trim().Length == 0)
-				return "Please enter a rule name.";
-			CancelEventArgs e = new CancelEventArgs();
-			ButtonOkClicked?.Invoke(RuleName.Text, e);
-			return e.Cancel ? "Please enter another rule name." : null;
 		}
 	}
 }

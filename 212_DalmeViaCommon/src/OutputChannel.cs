@@ -135,11 +135,10 @@ namespace DalmeVia.Common
 
     //generic
     [XmlInclude(typeof(GenericStrategy))]
-    // NOT_BUILT is not defined: these XmlInclude types are out of the build (see the csproj): the FR GB IN JP
-    // KR TH and Universal strategies, and four practices that no file holds or creates.
     [XmlInclude(typeof(PurchaseOrderStrategy))]    
     
     [XmlInclude(typeof(LookupTableFieldsMapping))]
+    // NOT_BUILT is not defined: no folder holds these three practices (see the csproj).
 #if NOT_BUILT
     [XmlInclude(typeof(PurchaseOrderPractice))]
 #endif
@@ -165,7 +164,12 @@ namespace DalmeVia.Common
     [XmlInclude(typeof(DE_InvoiceStrategy))]
     [XmlInclude(typeof(DK_InvoiceStrategy))]
     [XmlInclude(typeof(FI_InvoiceStrategy))]
+    [XmlInclude(typeof(FR_InvoiceStrategy))]
+    [XmlInclude(typeof(IN_InvoiceStrategy))]
     [XmlInclude(typeof(IT_InvoiceStrategy))]
+    [XmlInclude(typeof(JP_InvoiceStrategy))]
+    [XmlInclude(typeof(TH_InvoiceStrategy))]
+    [XmlInclude(typeof(KR_InvoiceStrategy))]
     [XmlInclude(typeof(CHT_InvoiceStrategy))]
     [XmlInclude(typeof(NL_InvoiceStrategy))]
     [XmlInclude(typeof(NO_InvoiceStrategy))]
@@ -175,15 +179,8 @@ namespace DalmeVia.Common
     [XmlInclude(typeof(SE_InvoiceStrategy))]
     [XmlInclude(typeof(SG_InvoiceStrategy))]
     [XmlInclude(typeof(ES_InvoiceStrategy))]
-    [XmlInclude(typeof(US_InvoiceStrategy))]
-#if NOT_BUILT
-    [XmlInclude(typeof(FR_InvoiceStrategy))]
-    [XmlInclude(typeof(IN_InvoiceStrategy))]
-    [XmlInclude(typeof(JP_InvoiceStrategy))]
-    [XmlInclude(typeof(TH_InvoiceStrategy))]
-    [XmlInclude(typeof(KR_InvoiceStrategy))]
     [XmlInclude(typeof(GB_InvoiceStrategy))]
-#endif
+    [XmlInclude(typeof(US_InvoiceStrategy))]
     [XmlInclude(typeof(Language))]
     [XmlInclude(typeof(GenericApplicationStrategy))]
     [XmlInclude(typeof(AT_InvoiceApplicationStrategy))]
@@ -197,7 +194,12 @@ namespace DalmeVia.Common
     [XmlInclude(typeof(DE_InvoiceApplicationStrategy))]
     [XmlInclude(typeof(DK_InvoiceApplicationStrategy))]
     [XmlInclude(typeof(FI_InvoiceApplicationStrategy))]
+    [XmlInclude(typeof(FR_InvoiceApplicationStrategy))]
+    [XmlInclude(typeof(IN_InvoiceApplicationStrategy))]    
     [XmlInclude(typeof(IT_InvoiceApplicationStrategy))]
+    [XmlInclude(typeof(JP_InvoiceApplicationStrategy))]
+    [XmlInclude(typeof(TH_InvoiceApplicationStrategy))]
+    [XmlInclude(typeof(KR_InvoiceApplicationStrategy))]
     [XmlInclude(typeof(CHT_InvoiceApplicationStrategy))]
     [XmlInclude(typeof(NL_InvoiceApplicationStrategy))]
     [XmlInclude(typeof(NO_InvoiceApplicationStrategy))]
@@ -206,17 +208,10 @@ namespace DalmeVia.Common
     [XmlInclude(typeof(SE_InvoiceApplicationStrategy))]
     [XmlInclude(typeof(SG_InvoiceApplicationStrategy))]
     [XmlInclude(typeof(ES_InvoiceApplicationStrategy))]
-    [XmlInclude(typeof(US_InvoiceApplicationStrategy))]
-#if NOT_BUILT
-    [XmlInclude(typeof(FR_InvoiceApplicationStrategy))]
-    [XmlInclude(typeof(IN_InvoiceApplicationStrategy))]    
-    [XmlInclude(typeof(JP_InvoiceApplicationStrategy))]
-    [XmlInclude(typeof(TH_InvoiceApplicationStrategy))]
-    [XmlInclude(typeof(KR_InvoiceApplicationStrategy))]
     [XmlInclude(typeof(GB_InvoiceApplicationStrategy))]
+    [XmlInclude(typeof(US_InvoiceApplicationStrategy))]
     [XmlInclude(typeof(Universal_InvoiceApplicationStrategy))]
     [XmlInclude(typeof(Universal_InvoiceStrategy))]
-#endif
     [XmlInclude(typeof(BobApplicationBase))]
     [XmlInclude(typeof(BobDocument))]
     [XmlInclude(typeof(Practice))]
