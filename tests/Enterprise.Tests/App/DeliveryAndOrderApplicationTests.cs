@@ -45,7 +45,6 @@ namespace Enterprise.Tests
 		/// </summary>
 		internal static BobRuntimeDocument LearnAndReadNext(BobApplication application, string numberField, string dateField, string firstNumber, string nextNumber, string header, (int X, string Heading)[] columns, string[] names, string[][] first, string[][] next, string[][] expected, string footer = null)
 		{
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var normalisation = new System.Xml.XmlDocument();
 			normalisation.Load(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "pluginsBob", "BobTemplates", "configurationBobTemplate.xml"));
 			// As the host hands in the template with the project's rules: those that the

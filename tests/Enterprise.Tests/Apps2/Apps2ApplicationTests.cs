@@ -86,7 +86,6 @@ namespace Enterprise.Tests
 		static BobRuntimeDocument Extract(BCCApplication application, XElement index, params (int X, int Y, string Text)[] lines)
 		{
 			string dir = TestFiles.NewFolder();
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var normalisation = new System.Xml.XmlDocument();
 			normalisation.Load(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "pluginsBob", "BobTemplates", "configurationBobTemplate.xml"));
 			application.BobApplication.InitNormFieldManager(normalisation);

@@ -57,7 +57,6 @@ namespace Enterprise.Tests
 					server.Shutdown();
 				}
 
-				Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 				var bob = (BCCApplication)new ProjectBaseBCC.Project(profile).ApplicationStrategy;
 				bob.InitializeFromProject(profile.Project);
 				string slot = profile.Id.Replace("JobClass", "");

@@ -18,7 +18,6 @@ namespace Enterprise.Tests
 
 		static BobApplication Customized(string profile)
 		{
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var document = new XmlDocument();
 			document.LoadXml(profile);
 			var application = new BobApplication(new[] { "en-US" });
@@ -111,7 +110,6 @@ namespace Enterprise.Tests
 			profile.LoadXml("<create_profile><scenario_id>ks_strongindicator_extractor</scenario_id></create_profile>");
 			BobApplication application = new IESConfiguration().Load(profile, null);
 			Assert.IsType<KnowledgeService_SE_Application>(application);
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var normalisation = new XmlDocument();
 			normalisation.Load(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "pluginsBob", "BobTemplates", "configurationBobTemplate.xml"));
 			application.InitNormFieldManager(normalisation);

@@ -23,7 +23,6 @@ namespace Enterprise.Tests
 			Directory.CreateDirectory(Path.Combine(dir, "CsvTables"));
 			string list = Path.Combine(dir, "CsvTables", "Vendor.csv");
 			File.WriteAllText(list, "Name\tCity\nBluebird Bakery\tLakeside\nMiller Hardware Supplies\tSpringfield\n");
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 
 			var parameters = new LookupListParams { OriginalSourceFile = list, NewImport = true, Columns = new[] { "Name", "City" } };
 			var function = new LookupListFunction(null, new DataSourceGroup { Name = "Vendor" }, new AutomationProperties { Practice = parameters }, new CommonProperties(), new PresentationProperties());

@@ -23,7 +23,6 @@ namespace Enterprise.Tests
 					new SqlCommand("CREATE DATABASE [Feedback]", connection).ExecuteNonQuery();
 				}
 				string dir = TestFiles.NewFolder();
-				Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 				var application = new BobApplication(new[] { "de-DE" }) { BobFunctions = new BobFunction[] { new BarcodeFunction("DocumentCode", new BarcodeParams()) } };
 				using (var feedback = new SqlConnection(server.ConnectionString("Feedback")))
 				{

@@ -31,7 +31,6 @@ namespace Enterprise.Tests
 		static (string[] Found, string[] Read, BobResult Result)[] Extract(BobApplication application, LocalRepo repo, string request, string documentParameters, string contosoHeading, string fabrikamHeading, params string[] functions)
 		{
 			string dir = TestFiles.NewFolder();
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var normalisation = new XmlDocument();
 			normalisation.Load(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "pluginsBob", "BobTemplates", "configurationBobTemplate.xml"));
 			application.InitNormFieldManager(normalisation);

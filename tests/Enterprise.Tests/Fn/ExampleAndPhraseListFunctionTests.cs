@@ -19,7 +19,6 @@ namespace Enterprise.Tests
 		static (BobResult Found, SerializationResult Read) Extract(BobFunction function, string model, params string[] lines)
 		{
 			string dir = TestFiles.NewFolder();
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var application = new BobApplication(new[] { "en-US" }) { BobFunctions = new[] { function } };
 			var normalisation = new XmlDocument();
 			normalisation.LoadXml("<components />");

@@ -17,7 +17,6 @@ namespace Enterprise.Tests
 
 		static BobInvoiceApplication Application()
 		{
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var application = new BobInvoiceApplication(new[] { "de-DE" });
 			var normalisation = new System.Xml.XmlDocument();
 			normalisation.Load(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "pluginsBob", "BobTemplates", "configurationBobTemplate.xml"));

@@ -23,7 +23,6 @@ namespace Enterprise.Tests
 			// document's parameters give its doctype and the candidates: the third names another
 			// doctype, the fourth has one value of three in the letter's text.
 			var application = new KnowledgeService_EL_Application();
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var normalisation = new XmlDocument();
 			normalisation.Load(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "pluginsBob", "BobTemplates", "configurationBobTemplate.xml"));
 			application.InitNormFieldManager(normalisation);

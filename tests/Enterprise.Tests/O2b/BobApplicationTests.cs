@@ -36,7 +36,6 @@ namespace Enterprise.Tests
 			// the validated result, the application's next extraction of that page gives the
 			// code of the learned type.
 			string dir = TestFiles.NewFolder();
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			byte[] page;
 			using (var sheet = new Bitmap(1400, 600))
 			using (Graphics g = Graphics.FromImage(sheet))

@@ -87,7 +87,6 @@ namespace Enterprise.Tests
 
 		internal static BobApplication Application(params BobFunction[] functions)
 		{
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var application = new BobApplication(new[] { "de-DE" }) { BobFunctions = functions };
 			var normalisation = new System.Xml.XmlDocument();
 			normalisation.Load(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "pluginsBob", "BobTemplates", "configurationBobTemplate.xml"));

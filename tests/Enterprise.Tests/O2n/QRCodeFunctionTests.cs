@@ -19,7 +19,6 @@ namespace Enterprise.Tests
 		internal static (BobStringSetResult Result, BobStringSetResult Read) Extract(BarcodeFunction function, string code, string culture = "en-US")
 		{
 			string dir = TestFiles.NewFolder();
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var writer = new ZXing.BarcodeWriter { Format = ZXing.BarcodeFormat.QR_CODE, Options = new ZXing.Common.EncodingOptions { Width = 500, Height = 500, Margin = 4 } };
 			byte[] page;
 			using (var sheet = new Bitmap(1300, 700))

@@ -47,7 +47,6 @@ namespace Enterprise.Tests
 				Assert.Equal(10, function.PresentationProperties.TabOrder);
 
 				string dir = TestFiles.NewFolder();
-				Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 				var input = new IXRARIX.Base.Content { Name = "sheet", FileName = "sheet.tif", MimeType = "image/tiff", BinaryData = Page("PO-4711") };
 				var result = (BobBarcodeResult)application.BobApplication.Extract(application.OutputChannelName, new[] { input }, new LocalRepo(), "profile", "session", "request", dir, dir, dir, null, null, false).BobResultDict[function];
 				Assert.Equal("PO-4711", result.Value);

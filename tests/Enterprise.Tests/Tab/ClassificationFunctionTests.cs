@@ -29,7 +29,6 @@ namespace Enterprise.Tests
 			// and a resume are learned; the next resume is classified as one, also when read back
 			// from the written cloud result.
 			string cache = TestFiles.NewFolder();
-			Directory.CreateDirectory(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "DSE", "bin"));
 			var application = new HRClassificationApplication(new[] { "en-US" });
 			var normalisation = new System.Xml.XmlDocument();
 			normalisation.Load(Path.Combine(Path.GetDirectoryName(typeof(BobApplication).Assembly.Location), "pluginsBob", "BobTemplates", "configurationBobTemplate.xml"));
