@@ -17,7 +17,8 @@ namespace Enterprise.Tests
 		// opened, and creates the ART result and training editors. ART > Add Candidates from Train
 		// Folder reads the document saved in the project's MyDocumentsToTrain folder; the candidate
 		// runs through the sitemap and the repository (which fails: its result is the unknown
-		// document on the candidate's image), and the training editor shows the candidate's page.
+		// document on the candidate's image), and the training editor shows the candidate's page,
+		// where a right click opens the editor's context menu.
 		[Fact]
 		public void TheTrainFolderCandidateShowsInTheTrainingEditor()
 		{
@@ -71,6 +72,9 @@ namespace Enterprise.Tests
 				"xdotool mousemove 212 37 click 1; sleep 1; xdotool mousemove_relative 23 47; sleep 0.3; xdotool key Return\n" +
 				"wait_for '^Browse For Folder$'; xdotool key Return\n" +
 				"wait_for '^Candidate 1 of 1$'; timeout 120 sh -c \"while xdotool search --name '^Reading candidate$' >/dev/null; do sleep 1; done\"; sleep 3; white\n" +
+				// a right click on the page opens the editor's context menu, whose left margin is not white
+				"xdotool mousemove --window $(xdotool search --name '^Training$' | head -1) 150 180; eval $(xdotool getmouselocation --shell)\n" +
+				"xdotool click 3; sleep 2; import -window root -crop 16x40+$((X+4))+$((Y+5)) '" + shot + "'; echo \"white $(convert '" + shot + "' -fill black +opaque white -format '%[fx:mean]' info:)\"\n" +
 				"kill $p\n");
 			var info = new ProcessStartInfo("xvfb-run", "-a -s '-screen 0 1280x1024x24' sh '" + Path.Combine(folder, "user.sh") + "'");
 			info.UseShellExecute = false;
@@ -88,9 +92,10 @@ namespace Enterprise.Tests
 			string output = File.ReadAllText(log);
 			Assert.Contains("The ART repository could not be opened.][System.Exception: Connection to ART repository 'Samples' on server 127.0.0.1,1#ART failed", output);
 			Assert.DoesNotContain("The candidates could not be read.", output);
-			Assert.Equal(2, white.Count);
+			Assert.Equal(3, white.Count);
 			Assert.True(white[0] < 0.05, "the training editor shows a page before a candidate is read: " + white[0]);
 			Assert.True(white[1] > 0.3, "the training editor shows no page after the candidate is read: " + white[1]);
+			Assert.True(white[2] < 0.5, "a right click on the page opens no context menu: " + white[2]);
 		}
 	}
 }
