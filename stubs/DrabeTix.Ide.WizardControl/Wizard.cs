@@ -217,8 +217,9 @@ namespace DrabeTix.Ide.WizardControl
 		}
 
 		/// <summary>
-		/// Raises BeforeSwitchPages, shows the page its handler left as the target, then raises
-		/// AfterSwitchPages with the old and the new index.
+		/// Raises BeforeSwitchPages, shows the page its handler left as the target with Next enabled,
+		/// then raises AfterSwitchPages with the old and the new index, whose handler may disable Next
+		/// for that page.
 		/// </summary>
 		private void SwitchTo(int index)
 		{
@@ -228,6 +229,7 @@ namespace DrabeTix.Ide.WizardControl
 				BeforeSwitchPages(this, before);
 			if (before.Cancel || before.NewIndex < 0 || before.NewIndex >= pages.Count || before.NewIndex == oldIndex)
 				return;
+			nextEnabled = true;
 			ShowPage(before.NewIndex);
 			if (AfterSwitchPages != null)
 				AfterSwitchPages(this, new AfterSwitchPagesEventArgs(oldIndex, selectedIndex));

@@ -77,6 +77,32 @@ namespace Enterprise.Tests
 			Assert.Equal(new Version("4.0"), administration.GetSchemaVersion());
 		}
 
+		// With its window, after a step fails (Windows authentication: Mono's SqlClient asks for
+		// Kerberos), Back leads to the connection page with Next enabled: with the SQL login taken
+		// again the step runs anew and creates the database, and Finish closes the wizard.
+		[Fact]
+		public void AfterAFailedStepBackAndNextRunTheStepAgain()
+		{
+			string database = "Repositories" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			string user = Path.Combine(TestFiles.NewFolder(), "user.sh");
+			File.WriteAllText(user,
+				"timeout 90 mono '" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "RepositoryWizard.exe") + "' '" + ConnectionString(database) + "' & p=$!\n" +
+				"w=$(timeout 60 xdotool search --sync --onlyvisible --name '^Repositories Database Wizard$' | head -1); sleep 3\n" +
+				"click() { xdotool mousemove --window $w $1 $2 click 1; sleep $3; }\n" +
+				// Next, Windows authentication, Next (the step fails), Back, the SQL login, Next, Next, Finish
+				"click 408 333 2; click 116 109 1; click 408 333 8; click 318 329 2; click 116 109 1; click 408 333 15; click 408 333 2; click 408 333 2\n" +
+				"wait $p; echo exit $?\n");
+			ProcessStartInfo start = new ProcessStartInfo("xvfb-run", "-a sh '" + user + "'");
+			start.UseShellExecute = false;
+			start.RedirectStandardOutput = true;
+			using (Process process = Process.Start(start))
+			{
+				Assert.Contains("exit 0", process.StandardOutput.ReadToEnd());
+				process.WaitForExit(10000);
+			}
+			Assert.Equal(new Version("4.0"), Engine(database).GetRepositoryAdministration().GetSchemaVersion());
+		}
+
 		// The repository administration lays the schema into an empty database (as the wizard does),
 		// creates a repository, and the data access stores a sample with its page image, full text
 		// and fields and reads them back.
