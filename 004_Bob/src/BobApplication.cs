@@ -886,7 +886,7 @@ namespace Bob
             CacheBase cacheManager = new DrabeTix.Runtime.Processor.CacheBase();
             // The cache subfolder is unique per profile, session and a fresh GUID, so parallel
             // requests never share a cache directory.
-            cacheManager.Init(engineCacheDir, 32, CacheLifetime.Session, "IEECache", string.Format("{0}_{1}_{2}", profileID, sessionID, System.Guid.NewGuid().ToString("N")));
+            cacheManager.Init(engineCacheDir, 32, CacheLifetime.NonBuffered, "IEECache", string.Format("{0}_{1}_{2}", profileID, sessionID, System.Guid.NewGuid().ToString("N")));
             DrabeTix.Data.Xml.DataPool.CacheFolder = cacheManager.CacheDirectory;
             this.LastCacheDir = cacheManager.CacheDirectory;
             cacheManager.Clear();
@@ -1146,7 +1146,7 @@ namespace Bob
                 {
                     Countries = languages,
                     CreateUprightImage = false,
-                    IppMode = ImagingMode.OcrImage,
+                    IppMode = ImagingMode.IPP_BIN,
                     StopSplitPage = usedPages.NumFirstPages,
                     SplitLastPages = usedPages.NumLastPages
                 };

@@ -271,7 +271,7 @@ namespace Bob
             if (OneBasedPageNumber > 1)
             {
                 OutNode = PrepareOutNode(xElement);
-                return FilterResult.PageAbortedChildSkipped;
+                return FilterResult.Error;
             }
             if (!string.IsNullOrEmpty(relation))
             {
@@ -298,7 +298,7 @@ namespace Bob
                 this.resultList.Add(cfld);
             }
             OutNode = null;
-            return FilterResult.PageAcceptedChildrenNotConsumed;
+            return FilterResult.Found;
         }
 
         virtual public string UsageAlgorithm(string SubPartnerModel, List<CompactField> AllFieldsRec)

@@ -172,17 +172,17 @@ namespace Bob
 
 						N = DecisionTree;
 
-						N = FindOrInsertFeature(ContSelfAdapt.DecisionTree.FeatureType.Mask, Word4Mask, N, ref FreqMax);
+						N = FindOrInsertFeature(ContSelfAdapt.DecisionTree.FeatureType.SyntaxMask, Word4Mask, N, ref FreqMax);
 						FreqMax = Math.Max((Int32)N.Attribute("f"), FreqMax);
 						Int32 FeatureInt = ConsideredValidationData[i].Rect.X;
 						if (!LeftAligned)
 							FeatureInt += ConsideredValidationData[i].Rect.Width;
 
-						N = ApproxFindOrInsertFeature(ContSelfAdapt.DecisionTree.FeatureType.X_Pos, FeatureInt, N, ref FreqMax, 50);
+						N = ApproxFindOrInsertFeature(ContSelfAdapt.DecisionTree.FeatureType.ZoneHorizontal, FeatureInt, N, ref FreqMax, 50);
 						if (FixedPos)
 						{
 							FeatureInt = ConsideredValidationData[i].Rect.Y;
-							N = ApproxFindOrInsertFeature(ContSelfAdapt.DecisionTree.FeatureType.Y_Pos, FeatureInt, N, ref FreqMax, 50);
+							N = ApproxFindOrInsertFeature(ContSelfAdapt.DecisionTree.FeatureType.ZoneVertical, FeatureInt, N, ref FreqMax, 50);
 						}
 						if (StringWithSyntax)
 						{
@@ -194,7 +194,7 @@ namespace Bob
 							{
 								FreqMax = Math.Max((Int32)N.Attribute("f"), FreqMax);
 
-								N = FindOrInsertFeature(ContSelfAdapt.DecisionTree.FeatureType.Character, s, N, ref FreqMax);
+								N = FindOrInsertFeature(ContSelfAdapt.DecisionTree.FeatureType.CharOfString, s, N, ref FreqMax);
 							}
 						}
 					}
@@ -649,7 +649,7 @@ namespace Bob
 			{
 				// The walk stops at the first character that has no child node. The score reached
 				// so far then decides the result.
-				DecisionNode = FindFeature_B(ContSelfAdapt.DecisionTree.FeatureType.Character, cf.RawValue[i].ToString(), DecisionNode, ref FreqStore);
+				DecisionNode = FindFeature_B(ContSelfAdapt.DecisionTree.FeatureType.CharOfString, cf.RawValue[i].ToString(), DecisionNode, ref FreqStore);
 				if (DecisionNode == null)
 				{
 					// Default scores in cases that upper calling function only needs the sufficient decision 

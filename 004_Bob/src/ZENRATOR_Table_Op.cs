@@ -132,12 +132,12 @@ namespace Bob
       {
         // The layout model serves both the zenrator and layout engines, so learning keeps only those
         // flags.
-        params0 = this.EngineParams.Clone(this.EngineParams.Algorithm & (ZENRATOR.Table.TableParams.AlgorithmEnum.zenrator | ZENRATOR.Table.TableParams.AlgorithmEnum.layout));
+        params0 = this.EngineParams.Clone(this.EngineParams.Algorithm & (ZENRATOR.Table.TableParams.AlgorithmEnum.Traditional | ZENRATOR.Table.TableParams.AlgorithmEnum.TopDown));
         if (params0.Algorithm != ZENRATOR.Table.TableParams.AlgorithmEnum.nothing)
         {
           // When zenrator is enabled, its line pairs train the layout model; otherwise the topdown
           // pairs do.
-          TableLinePair[] associatedLinesLayout = (this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.zenrator) != 0 ? associatedLinesZenrator : associatedLinesTop;
+          TableLinePair[] associatedLinesLayout = (this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.Traditional) != 0 ? associatedLinesZenrator : associatedLinesTop;
 
           model = GetModel(layout);
           model = TableWrapper.Learn(associatedLinesLayout, pages, model, params0);
@@ -147,7 +147,7 @@ namespace Bob
         }
       }
 
-      params0 = this.EngineParams.Clone(this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.global);
+      params0 = this.EngineParams.Clone(this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.Global);
       if (params0.Algorithm != ZENRATOR.Table.TableParams.AlgorithmEnum.nothing)
       {
         model = GetModel(global);
@@ -194,7 +194,7 @@ namespace Bob
         // The template model feeds both the zenrator and topdown engines.
         zenratorModel = GetCharModel(template);
 
-        if ((this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.global) != 0)
+        if ((this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.Global) != 0)
           globalModel = GetCharModel(global);
       }
 
@@ -204,11 +204,11 @@ namespace Bob
 
       if (!string.IsNullOrEmpty(zenratorModel))
       {
-        if ((this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.zenrator) != 0)
-          resZENRATOR = Extract(pages, zenratorModel, configuredColumns, this.TableName, this.EngineParams.Clone(ZENRATOR.Table.TableParams.AlgorithmEnum.zenrator));
+        if ((this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.Traditional) != 0)
+          resZENRATOR = Extract(pages, zenratorModel, configuredColumns, this.TableName, this.EngineParams.Clone(ZENRATOR.Table.TableParams.AlgorithmEnum.Traditional));
 
-        if ((this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.layout) != 0)
-          resTopdown = Extract(pages, zenratorModel, configuredColumns, this.TableName, this.EngineParams.Clone(ZENRATOR.Table.TableParams.AlgorithmEnum.layout));
+        if ((this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.TopDown) != 0)
+          resTopdown = Extract(pages, zenratorModel, configuredColumns, this.TableName, this.EngineParams.Clone(ZENRATOR.Table.TableParams.AlgorithmEnum.TopDown));
       }
 
       // The global model is used only when neither the zenrator nor the topdown engine found anything.
@@ -218,7 +218,7 @@ namespace Bob
         {
           if (resTopdown == null || resTopdown.IsEmpty)
           {
-            resGlobal = Extract(pages, globalModel, configuredColumns, this.TableName, this.EngineParams.Clone(ZENRATOR.Table.TableParams.AlgorithmEnum.global));
+            resGlobal = Extract(pages, globalModel, configuredColumns, this.TableName, this.EngineParams.Clone(ZENRATOR.Table.TableParams.AlgorithmEnum.Global));
           }
         }
       }
@@ -408,9 +408,9 @@ namespace Bob
     public static void AssociateLines(ColumnDescription[] columns, BobTableResult valRes, BobTableResult zenratorRes, BobTableResult topRes, BobTableResult globalRes, ZENRATOR.Table.TableParams engineParams,
     out TableLinePair[] zenratorPairs, out TableLinePair[] topPairs, out TableLinePair[] globalPairs)
     {
-      zenratorPairs = AssociateLines(columns, valRes, zenratorRes, ZENRATOR.Table.TableParams.AlgorithmEnum.zenrator, BobTableResult.NameZENRATOR, engineParams);
-      topPairs = AssociateLines(columns, valRes, topRes, ZENRATOR.Table.TableParams.AlgorithmEnum.layout, BobTableResult.NameTopdown, engineParams);
-      globalPairs = AssociateLines(columns, valRes, globalRes, ZENRATOR.Table.TableParams.AlgorithmEnum.global, BobTableResult.NameGlobal, engineParams);
+      zenratorPairs = AssociateLines(columns, valRes, zenratorRes, ZENRATOR.Table.TableParams.AlgorithmEnum.Traditional, BobTableResult.NameZENRATOR, engineParams);
+      topPairs = AssociateLines(columns, valRes, topRes, ZENRATOR.Table.TableParams.AlgorithmEnum.TopDown, BobTableResult.NameTopdown, engineParams);
+      globalPairs = AssociateLines(columns, valRes, globalRes, ZENRATOR.Table.TableParams.AlgorithmEnum.Global, BobTableResult.NameGlobal, engineParams);
     }
 
     /// <summary>

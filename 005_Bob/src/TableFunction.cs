@@ -142,7 +142,7 @@ namespace Bob
                     var engineParams = new ZENRATOR.Table.TableParams();
                     if (tableParams.AlsoLayoutIndependent)
                     {
-                        engineParams.Algorithm |= ZENRATOR.Table.TableParams.AlgorithmEnum.LayoutIndependent;
+                        engineParams.Algorithm |= ZENRATOR.Table.TableParams.AlgorithmEnum.Global;
                     }
 
                     // The table operator is keyed by the function name and the first learnable

@@ -11,9 +11,7 @@ namespace ContSelfAdapt
     /// </summary>
     public class DecisionTree
     {
-        public enum FeatureType { SyntaxMask = 1, CharOfString = 2, ZoneHorizontal = 3, ZoneVertical = 4,
-            // the names ZENRATOR_Simple_Op learns and walks its tree by
-            Mask = SyntaxMask, Character = CharOfString, X_Pos = ZoneHorizontal, Y_Pos = ZoneVertical };
+        public enum FeatureType { SyntaxMask = 1, CharOfString = 2, ZoneHorizontal = 3, ZoneVertical = 4 };
         public const string Node = "N";
 
         /// <summary>

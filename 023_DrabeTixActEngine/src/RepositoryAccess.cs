@@ -130,7 +130,7 @@ namespace DrabeTix.Act.Engine
 
 			var engine = new EngineV3();
 			// Connection settings must all be set before GetDataAccess is called.
-			engine.Settings.RepositoryMode = RepositoryMode.ShowArtRepositoryLogin;
+			engine.Settings.RepositoryMode = RepositoryMode.ACT;
 			engine.Settings.ComputerName = parameters.ComputerName;
 			engine.Settings.LoginUser = parameters.LoginUser;
 			engine.Settings.LoginPassword = parameters.LoginPassword;

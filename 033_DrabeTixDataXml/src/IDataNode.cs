@@ -280,11 +280,6 @@ namespace DrabeTix.Data.Xml {
 		/// The extraction module's page documents (095's OcrPageDocumentCreator): a value the extraction
 		/// found without being sure of it, and a table row that is a subheading or a text line.
 		/// </summary>
-		Extracted, Subheading,
-		/// <summary>
-		/// The invoice validation module's names of the client's states: a failed value, a valid one and
-		/// a valid one that must not stay empty.
-		/// </summary>
-		Bad = Erroneous, ErrorState = Erroneous, ValidState = Success, EditState = SuccessMandatory
+		Extracted, Subheading
 	}//state
 }///namespace DrabeTix.Data.Xml

@@ -47,10 +47,10 @@ namespace DrabeTix.Data.Xml
                         bool hasOverwrite = !string.IsNullOrEmpty(proc.OverwriteProperty);
 
                         // identify direction and use corresponding Control
-                        GroupBox grp = (proc.Direction == WiringDirection.Input) ? groupBoxIn : groupBoxOut;
+                        GroupBox grp = (proc.Direction == WiringDirection.In) ? groupBoxIn : groupBoxOut;
                         // Pre-incremented, so the first row sits at y = 25, below the group box
                         // caption.
-                        int cnt = (proc.Direction == WiringDirection.Input) ? ++cntIn : ++cntOut;
+                        int cnt = (proc.Direction == WiringDirection.In) ? ++cntIn : ++cntOut;
 
                         // increase height of group box
                         grp.Size = new System.Drawing.Size(grp.Size.Width, cnt * lineHeight + lineHeight);

@@ -7,12 +7,6 @@ namespace DrabeTix.Data.Xml {
 		In = 0,
 	
 		///<summary>Out</summary>
-		Out = 1,
-
-		///<summary>In, as the wired settings name it</summary>
-		Input = In,
-
-		///<summary>Out, as the wired settings name it</summary>
-		Output = Out
+		Out = 1
 	}//WiringDirection
 }///namespace DrabeTix.Data.Xml

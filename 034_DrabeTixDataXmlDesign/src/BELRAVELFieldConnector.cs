@@ -550,7 +550,7 @@ namespace DrabeTix.Data.Xml.Design
 			// - bzw. auf letzter Spaltenstelle belassen (rückwärts)
 			// - mit Datenbindung bestehender Zeile wird bis Letztspaltenstelle vorgewalzt und dann auf Erstspaltenstelle der Folgezeile umgestellt; Datenansicht ist auf Folgezeile zu setzen
 			// - mit Datenbindung bestehender Zeile wird ab Erstspaltenstelle auf Letztspaltenstelle der Vorgängerzeile umgestellt; Datenansicht ist auf Vorgängerzeile zu setzen
-			if ( e.Direction == FieldActivatingDirection.Forward )
+			if ( e.Direction == FieldActivatingDirection.Next )
 			{
 				if ( IsTableCell( currentField ) )
 				{
@@ -604,7 +604,7 @@ namespace DrabeTix.Data.Xml.Design
 					e.Handled = this.TryTurnAround( currentField, true );
 				}
 			}
-			else if ( e.Direction == FieldActivatingDirection.Backward )
+			else if ( e.Direction == FieldActivatingDirection.Previous )
 			{
 				IField previousField = this.GetPreviousField( currentField );
 				if ( previousField != null && previousField.Id != currentField.Id )

@@ -33,13 +33,13 @@ namespace DrabeTix.Ide.Community
 
 			// The command id must match the CommandHandler and CommandUIHandler attributes
 			// exactly, or the menu entry does nothing.
-			CommandItem cmdSources = new CommandItem("&Online Sources", "command:openOnlineSources", null, CommandItemType.Normal, global::DrabeTix.Ide.Community.Properties.Resources.earth21);
+			CommandItem cmdSources = new CommandItem("&Online Sources", "command:openOnlineSources", null, CommandItemType.Button, global::DrabeTix.Ide.Community.Properties.Resources.earth21);
 			cmdSources.Tooltip = "Open Online Sources";
 			// Both entries go under the same "Help|&Help" path, so they show up in the order they
 			// are added here.
 			workbench.AddMenuItem("Help|&Help", cmdSources);
 
-			CommandItem cmdFaq = new CommandItem("&Frequently Asked Questions", "command:openFaq", null, CommandItemType.Normal, global::DrabeTix.Ide.Community.Properties.Resources.help_earth);
+			CommandItem cmdFaq = new CommandItem("&Frequently Asked Questions", "command:openFaq", null, CommandItemType.Button, global::DrabeTix.Ide.Community.Properties.Resources.help_earth);
 			cmdFaq.Tooltip = "Open Frequently Asked Questions";
 			workbench.AddMenuItem("Help|&Help", cmdFaq);
 		}

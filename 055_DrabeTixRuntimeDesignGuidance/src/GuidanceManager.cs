@@ -274,7 +274,7 @@ namespace DrabeTix.Runtime.Design.Guidance
 							"Pipeline: " + package.Name,
 							baseCommandName + package.Name,
 							null,
-							CommandItemType.Default,
+							CommandItemType.Button,
 							null);
 
 				item.Tag = baseCommandName + i;

@@ -267,7 +267,7 @@ namespace DrabeTix.Runtime.Design
             // item through it.
             this.workbench = workbench;
             // Build menu structure
-            CommandItem newitem = new CommandItem(Resources.MenuItemModuleWizard, "command:openWizard", null,  CommandItemType.Command, Resources.Component);
+            CommandItem newitem = new CommandItem(Resources.MenuItemModuleWizard, "command:openWizard", null,  CommandItemType.Button, Resources.Component);
             newitem.Tooltip = Resources.WizardTooltip;
             workbench.AddMenuItem("Tools|&Tools", newitem);
             

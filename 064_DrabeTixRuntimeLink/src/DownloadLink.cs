@@ -78,7 +78,7 @@ namespace DrabeTix.Runtime.Link {
         public void ApproveRows_DownloadVendors(Boolean isLastRowsPackage) {
             try {
                 trace.Enter();
-                RowsAcknowledge ack = isLastRowsPackage ? RowsAcknowledge.FinalRowsPackageOK : RowsAcknowledge.RowsPackageOK;
+                RowsAcknowledge ack = isLastRowsPackage ? RowsAcknowledge.LastRowsPackageOk : RowsAcknowledge.RowsPackageOk;
                 customLink.AcknowledgeRows_DownloadVendors(ack);
                 trace.Leave();
             }
@@ -156,7 +156,7 @@ namespace DrabeTix.Runtime.Link {
         public void ApproveRows_DownloadPurchaseOrders(Boolean isLastRowsPackage) {
             try {
                 trace.Enter();
-                RowsAcknowledge ack = isLastRowsPackage ? RowsAcknowledge.FinalRowsPackageOK : RowsAcknowledge.RowsPackageOK;
+                RowsAcknowledge ack = isLastRowsPackage ? RowsAcknowledge.LastRowsPackageOk : RowsAcknowledge.RowsPackageOk;
                 customLink.AcknowledgeRows_DownloadPurchaseOrders(ack);
                 trace.Leave();
             }

@@ -10,9 +10,6 @@ namespace DrabeTix.Runtime.Link
   {
     Extraction,
     Validation,
-    // The names that the SAP link uses for the same activities.
-    AutoExtraction = Extraction,
-    Verification = Validation,
     // Documents that the SAP link's cloud activity puts into the archive.
     ARCHIVE_PUT
   }
@@ -60,13 +57,7 @@ namespace DrabeTix.Runtime.Link
   {
     RowsPackageOk,
     LastRowsPackageOk,
-    RowsPackageError,
-    // The same acknowledgements under the names that the download link and the SAP link use.
-    RowsPackageOK = RowsPackageOk,
-    FinalRowsPackageOK = LastRowsPackageOk,
-    Complete = RowsPackageOk,
-    CompleteAndLastRows = LastRowsPackageOk,
-    Error = RowsPackageError
+    RowsPackageError
   }
 
 }

@@ -1118,7 +1118,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
                     string sceid = ((IRfcElement)cloudProfiles[0]["PROFILE_ID"]).GetString();
                     string scenario = ((IRfcElement)cloudProfiles[0]["SCENARIO_ID"]).GetString();
                     string description = ((IRfcElement)cloudProfiles[0]["DESCRIPTION"]).GetString();
-                    appInfo = new ApplicationInfo(sceid, scenario, description, "1", description, 1, ApplicationType.RemoteScenario);
+                    appInfo = new ApplicationInfo(sceid, scenario, description, "1", description, 1, ApplicationType.cloud);
 
                     IRfcStructure s_users_settings = f_get_cloud_adhoc.GetStructure("PES_USER_SETTINGS");
                     // The language defaults to "EN" when SAP sends no ISO language.
@@ -1225,7 +1225,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
 
                 IRfcFunction rfcFunction;
                 switch(activityName) {
-                    case ActivityName.AutoExtraction:
+                    case ActivityName.Extraction:
                         if(f_new_doc_list == null) {
                             f_new_doc_list = GetFunctionVersioned(s_new_doc_list);
                         }
@@ -1233,7 +1233,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
 
                         break;
 
-                    case ActivityName.Verification:
+                    case ActivityName.Validation:
                         if(f_val_doc_list == null) {
                             f_val_doc_list = GetFunctionVersioned(s_val_doc_list);
                         }
@@ -1322,7 +1322,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
 
                         // For auto-extraction DOC_URL is the location where results are written.
                         // For verification it is the input document, which is read.
-                        if(activityName == ActivityName.AutoExtraction) {
+                        if(activityName == ActivityName.Extraction) {
                             p_InputUri = null;
                             p_OutputUri = TryCreateUri(row.GetString("DOC_URL"), "Doc_Url");
                         }
@@ -1529,7 +1529,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
                         p_fields["SAPLink.InputUri"] = (p_InputUri == null ? null : p_InputUri.ToString());
                         p_fields["SAPLink.OutputUri"] = (p_OutputUri == null ? null : p_OutputUri.ToString());
 
-                        SAPLinkActivity activity = new SAPLinkActivity(this, ActivityName.Verification, p_DocId, p_RetryNr, p_imageUri, p_InputUri, p_OutputUri, p_fields);
+                        SAPLinkActivity activity = new SAPLinkActivity(this, ActivityName.Validation, p_DocId, p_RetryNr, p_imageUri, p_InputUri, p_OutputUri, p_fields);
                         result_activities.Add(activity);
                     }
                 }
@@ -1675,7 +1675,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
                         string scenario = ((IRfcElement)row["SCENARIO_ID"]).GetString();
                         string description = ((IRfcElement)row["DESCRIPTION"]).GetString();
                         int count = ((IRfcElement)row["DOC_COUNT"]).GetInt();
-                        result_applications.Add(new ApplicationInfo(sceid, scenario, description, "1", description, count, ApplicationType.RemoteScenario));
+                        result_applications.Add(new ApplicationInfo(sceid, scenario, description, "1", description, count, ApplicationType.cloud));
                         trace.WriteFinest("Cloud profile " + description + " with doc count " + count.ToString());
                     }
                     IRfcStructure p_return = f_get_cloud_list.GetStructure("PES_RETURN");
@@ -1746,7 +1746,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
                                                                         row.GetString("VERSION"),
                                                                         row.GetString("DESCRIPTION"),
                                                                         (configApllCount.ContainsKey(appl_name) ? configApllCount[appl_name] : -1),
-                                                                        ApplicationType.Freevariable));
+                                                                        ApplicationType.vim));
                         }
                     }
                     catch(Exception) {
@@ -1784,7 +1784,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
                                                                         row.GetString("VERSION"),
                                                                         row.GetString("DESCRIPTION"),
                                                                         (configApllCount.ContainsKey(appl_name) ? configApllCount[appl_name] : -1),
-                                                                        ApplicationType.Scenario));
+                                                                        ApplicationType.bob));
                         }
                     }
                     catch(Exception) {
@@ -1819,7 +1819,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
                                                                     row.GetString("VERSION"),
                                                                     row.GetString("DESCRIPTION"),
                                                                     (configApllCount.ContainsKey(appl_name) ? configApllCount[appl_name] : -1),
-                                                                    ApplicationType.Freevariable));
+                                                                    ApplicationType.vim));
                     }
                 }
                 // Column validation runs only after the calls, so a layout mismatch throws after
@@ -2041,7 +2041,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
             // Only the /OTX/ function accepts PI_IDF. Free-variable applications send it blank,
             // and every other type sends "X".
             if(rfcFunction.Metadata.Name.StartsWith("/OTX/")) {
-                rfcFunction.SetValue("PI_IDF", ((type == ApplicationType.Freevariable) ? "" : "X"));
+                rfcFunction.SetValue("PI_IDF", ((type == ApplicationType.vim) ? "" : "X"));
             }
 
             IRfcTable T_Appl_Query = rfcFunction.GetTable(GetFuncParam(rfcFunction, "T_APPL_QUERY"));
@@ -2677,9 +2677,9 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
 
         private string GetRowsCompleteAcknowledge(RowsAcknowledge ack) {
             switch(ack) {
-                case RowsAcknowledge.Complete: return ack_DownloadPackageComplete;
-                case RowsAcknowledge.CompleteAndLastRows: return ack_LastDownloadPackageComplete;
-                case RowsAcknowledge.Error: return ack_DownloadPackageError;
+                case RowsAcknowledge.RowsPackageOk: return ack_DownloadPackageComplete;
+                case RowsAcknowledge.LastRowsPackageOk: return ack_LastDownloadPackageComplete;
+                case RowsAcknowledge.RowsPackageError: return ack_DownloadPackageError;
 
                 default:
                     throw new Exception(string.Format("The rows package acknowledge value '{0}' is unknown.", ack));
@@ -2831,8 +2831,8 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
 
                 string p_callpoint = null;
                 switch(activityName) {
-                    case ActivityName.AutoExtraction: p_callpoint = "EX"; break;
-                    case ActivityName.Verification: p_callpoint = "VA"; break;
+                    case ActivityName.Extraction: p_callpoint = "EX"; break;
+                    case ActivityName.Validation: p_callpoint = "VA"; break;
 
                     default:
                         throw new Exception("ActivityName unhandeled. ActivityName = " + activityName.ToString());

@@ -9,7 +9,7 @@ using DrabeTix.Runtime.Link.Connectors.SAP.Properties;
 namespace DrabeTix.Runtime.Link.Connectors.SAP {
     [Serializable]
     public class SAPLinkConfiguration : ICustomLinkConfiguration {
-        private LoginSource loginSource = LoginSource.UserAndPassword;
+        private LoginSource loginSource = LoginSource.ConnectionStringDirect;
         private string systemName;
         private string connectionString = "";
 

@@ -8,8 +8,6 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP
         // The connection type pertains to 'connectionstring'. Neither SNC nor ssouser= must be given in the connectionstring.
         ConnectionStringDirect =0,
         // The connection type pertains to selecting a server entry from SAPUILandscape.xml, SAPLogon.ini or SAPGUI.INI
-        CopyFromSapLogin = 1,
-        // The name that the link configuration's default uses for the connection string's user and password.
-        UserAndPassword = ConnectionStringDirect
+        CopyFromSapLogin = 1
     }
 }

@@ -14,15 +14,7 @@ namespace DrabeTix.Splitter
         IPP_NO,
         IPP_BIN,
         IPP_CUSTOM,
-        // The same modes under the names of the image transformer module (095) and its editor;
-        // in ImagingServer mode the module's imaging project is its IPP file.
-        NoImaging = IPP_NO,
-        BinaryImaging = IPP_BIN,
-        CustomImaging = IPP_CUSTOM,
-        // The image OCR reads, under the name the extraction applications use: binarized.
-        OcrImage = IPP_BIN,
-        // The validation client's name for the settings' default mode.
-        Auto = IPP_BIN,
+        // In ImagingServer mode the image transformer module's (095) imaging project is its IPP file.
         ImagingServer
     }
 

@@ -1359,9 +1359,9 @@ namespace Nordaza.Scan.App
             strip.Items.AddRange( new ToolStripItem[] {
                 toolStripLabelProfile,
                 toolButton,
-                CreateSubProfileButton(profInfo, ESubProfileType.InputSubProfile, 1, StringTable.GetString("Configure/Select current input subprofile")),
-                CreateSubProfileButton(profInfo, ESubProfileType.ProcessingSubProfile, 2, StringTable.GetString("Configure/Select current processing subprofile")),
-                CreateSubProfileButton(profInfo, ESubProfileType.ExportSubProfile, 3, StringTable.GetString("Configure/Select current archiving subprofile")),
+                CreateSubProfileButton(profInfo, ESubProfileType.INPUT, 1, StringTable.GetString("Configure/Select current input subprofile")),
+                CreateSubProfileButton(profInfo, ESubProfileType.PROCESSING, 2, StringTable.GetString("Configure/Select current processing subprofile")),
+                CreateSubProfileButton(profInfo, ESubProfileType.ARCHIVING, 3, StringTable.GetString("Configure/Select current archiving subprofile")),
             });
         }
 
@@ -1693,7 +1693,7 @@ namespace Nordaza.Scan.App
 
 		private void m_menuProfileConfigureExport_Click(object sender, EventArgs e)
 		{
-			if( m_globals.ProcessingCore.ConfigureSubProfile(ESubProfileType.ExportSubProfile, this.Handle))
+			if( m_globals.ProcessingCore.ConfigureSubProfile(ESubProfileType.ARCHIVING, this.Handle))
 			{
 				ProcessingCore_ProfileContentChanged(null);
 			}
@@ -1701,7 +1701,7 @@ namespace Nordaza.Scan.App
 
 		private void m_menuProfileConfigureProcessing_Click(object sender, EventArgs e)
 		{
-            if (m_globals.ProcessingCore.ConfigureSubProfile(ESubProfileType.ProcessingSubProfile, this.Handle))
+            if (m_globals.ProcessingCore.ConfigureSubProfile(ESubProfileType.PROCESSING, this.Handle))
             {
                 BackupConfigurationToGroupConfig();
             }
@@ -1709,7 +1709,7 @@ namespace Nordaza.Scan.App
 
 		private void m_menuProfileConfigureInput_Click(object sender, EventArgs e)
         {
-            if (m_globals.ProcessingCore.ConfigureSubProfile(ESubProfileType.InputSubProfile, this.Handle))
+            if (m_globals.ProcessingCore.ConfigureSubProfile(ESubProfileType.INPUT, this.Handle))
             {
                 BackupConfigurationToGroupConfig();
             }
@@ -1739,7 +1739,7 @@ namespace Nordaza.Scan.App
 
                 if( this.m_globals.ProcessingCore.ConfigureSubProfile( type, this.Handle))
                 {
-                    if( type != ESubProfileType.InputSubProfile && type != ESubProfileType.ProcessingSubProfile)
+                    if( type != ESubProfileType.INPUT && type != ESubProfileType.PROCESSING)
                         this.ProcessingCore_ProfileContentChanged( null);
                 }
             }
@@ -1771,7 +1771,7 @@ namespace Nordaza.Scan.App
 
                 if( this.m_globals.ProcessingCore.ConfigureSubProfile( type, this.Handle))
                 {
-                    if( type != ESubProfileType.InputSubProfile && type != ESubProfileType.ProcessingSubProfile)
+                    if( type != ESubProfileType.INPUT && type != ESubProfileType.PROCESSING)
                     {
                         this.ProcessingCore_ProfileContentChanged( null);
                         return;
@@ -1800,7 +1800,7 @@ namespace Nordaza.Scan.App
             ToolStripSplitButtonTwoImages buttonSP = sender as ToolStripSplitButtonTwoImages;
             Menu parent = new ContextMenu();
             ESubProfileType subProfile = buttonSP.SubProfile;
-            if( ESubProfileType.Profile == subProfile)
+            if( ESubProfileType.NONE == subProfile)
             {
                 this.InitProfilesMenu( parent.MenuItems);
             }

@@ -189,7 +189,7 @@ namespace Nordaza.Scan.App
 		private bool m_buttonPressed;
 
 		public ToolStripSplitButtonTwoImages(string name, string text, string toolTipText, Image image, Image imageLarge)
-			: this(name, text, image, Nordaza.Scan.ScanProcessing.ESubProfileType.Profile)
+			: this(name, text, image, Nordaza.Scan.ScanProcessing.ESubProfileType.NONE)
 		{
 			ToolTipText = toolTipText;
 			ImageLarge = imageLarge;

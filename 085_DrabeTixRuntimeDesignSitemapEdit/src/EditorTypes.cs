@@ -45,13 +45,11 @@ namespace DrabeTix.Runtime.Design.SitemapEditorGo
         South
     }
 
-    /// <summary>A component's neighbour in its pipeline: Right and Next are the one after it.</summary>
+    /// <summary>A component's neighbour in its pipeline: Right is the one after it.</summary>
     internal enum Neighbor
     {
         Left,
-        Right,
-        Previous = Left,
-        Next = Right
+        Right
     }
 
     public enum ZoomRange
@@ -63,8 +61,7 @@ namespace DrabeTix.Runtime.Design.SitemapEditorGo
     }
 
     /// <summary>
-    /// The run state of a component shown in the editor. The run view's names (Executing, OK,
-    /// Failed, Cancelled, Pending) stand for the node's states.
+    /// The run state of a component shown in the editor.
     /// </summary>
     public class StateInfo
     {
@@ -74,12 +71,7 @@ namespace DrabeTix.Runtime.Design.SitemapEditorGo
             Working,
             Success,
             Error,
-            Canceled,
-            Pending = Ready,
-            Executing = Working,
-            OK = Success,
-            Failed = Error,
-            Cancelled = Canceled
+            Canceled
         }
 
         public StateInfo(State status)

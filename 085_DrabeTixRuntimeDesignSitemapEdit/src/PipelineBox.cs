@@ -578,7 +578,7 @@ namespace DrabeTix.Runtime.Design.SitemapEditorGo
 				return null;
 			}
 
-			if (neighbor == Neighbor.Next)
+			if (neighbor == Neighbor.Right)
 			{
 				indexOfNeighbor = index + 1;
 			}

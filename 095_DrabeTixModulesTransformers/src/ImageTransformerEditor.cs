@@ -76,21 +76,21 @@ namespace DrabeTix.Modules.Transformers
 			
 			switch (settings.IppMode)
 			{
-				case ImagingMode.NoImaging:
+				case ImagingMode.IPP_NO:
 					rbBinary.Checked = false;
 					rbCustom.Checked = false;
 					rbNothing.Checked = true;
 					btnSelect.Enabled = false;
 					txtCustomRspFile.Text = String.Empty;
 					break;
-                case ImagingMode.BinaryImaging:
+                case ImagingMode.IPP_BIN:
 					rbBinary.Checked = true;
 					rbCustom.Checked = false;
 					rbNothing.Checked = false;
 					btnSelect.Enabled = false;
 					txtCustomRspFile.Text = String.Empty;
 					break;
-                case ImagingMode.CustomImaging:
+                case ImagingMode.IPP_CUSTOM:
 					rbBinary.Checked = false;
 					rbCustom.Checked = true;
 					rbNothing.Checked = false;
@@ -115,27 +115,27 @@ namespace DrabeTix.Modules.Transformers
 				{
 					case "LoadBinaryImageOperator.rsp":
 					case "UprightBinImage.rsp":
-						actSettings.IppMode = ImagingMode.BinaryImaging;
+						actSettings.IppMode = ImagingMode.IPP_BIN;
 						break;
 					case "imgNoImaging.rsp":
-						actSettings.IppMode = ImagingMode.NoImaging;
+						actSettings.IppMode = ImagingMode.IPP_NO;
 						break;
 					default:
 						// Any other non-empty file name is taken as a custom profile; an empty
 						// name means no imaging.
 						if (actSettings.IppFile.Length > 0)
 						{
-							actSettings.IppMode = ImagingMode.CustomImaging;
+							actSettings.IppMode = ImagingMode.IPP_CUSTOM;
 						}
 						else
 						{
-							actSettings.IppMode = ImagingMode.NoImaging;
+							actSettings.IppMode = ImagingMode.IPP_NO;
 						}
 						break;
 				}
 				// Non-custom modes get the standard project name, so a later call skips the
 				// mapping and the call is idempotent.
-				if (actSettings.IppMode != ImagingMode.CustomImaging)
+				if (actSettings.IppMode != ImagingMode.IPP_CUSTOM)
 				{
 					actSettings.IppFile = SplitterHelper.StdRecoStarProjectName;
 				}
@@ -180,7 +180,7 @@ namespace DrabeTix.Modules.Transformers
 
 		private void rbBinary_CheckedChanged(object sender, System.EventArgs e)
 		{
-			settings.IppMode = ImagingMode.BinaryImaging;
+			settings.IppMode = ImagingMode.IPP_BIN;
 			btnSelect.Enabled = false;
 			// Only the text box is cleared; IppFile is left as it was.
 			txtCustomRspFile.Text = String.Empty;
@@ -188,14 +188,14 @@ namespace DrabeTix.Modules.Transformers
 
 		private void rbNothing_CheckedChanged(object sender, System.EventArgs e)
 		{
-			settings.IppMode = ImagingMode.NoImaging;
+			settings.IppMode = ImagingMode.IPP_NO;
 			btnSelect.Enabled = false;
 			txtCustomRspFile.Text = String.Empty;
 		}
 
 		private void rbCustom_CheckedChanged(object sender, System.EventArgs e)
 		{
-			settings.IppMode = ImagingMode.CustomImaging;
+			settings.IppMode = ImagingMode.IPP_CUSTOM;
 			// The previous path stays in the text box and in IppFile, so switching back to custom
 			// keeps it.
 			btnSelect.Enabled = true;

@@ -53,7 +53,7 @@ namespace DrabeTix.Runtime.Design
         {
             // The command string must match the one in both handler attributes, or the menu and
             // toolbar item do nothing.
-            CommandItem item = new CommandItem("Cluster &Monitor", "command:OpenClusterMonitor", null, CommandItemType.Text, Resources.DSPCM.ToBitmap());
+            CommandItem item = new CommandItem("Cluster &Monitor", "command:OpenClusterMonitor", null, CommandItemType.Button, Resources.DSPCM.ToBitmap());
             item.Tooltip = "Cluster Monitor";
 
             workbench.AddMenuItem("Tools|&Tools", item);

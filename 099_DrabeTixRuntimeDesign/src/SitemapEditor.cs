@@ -326,25 +326,25 @@ namespace DrabeTix.Runtime.Design
             // Actions not listed here are ignored.
             if (e.Action == "START_PIPELINECOMPONENT")
             {
-                sitemapEditorControl.ShowStatus(pipelineComponentDescriptor, new SitemapEditorGo.StateInfo(SitemapEditorGo.StateInfo.State.Executing));
+                sitemapEditorControl.ShowStatus(pipelineComponentDescriptor, new SitemapEditorGo.StateInfo(SitemapEditorGo.StateInfo.State.Working));
             }
             else if (e.Action == "UPDATE_PIPELINECOMPONENT")
             {
-                sitemapEditorControl.ShowStatus(pipelineComponentDescriptor, new SitemapEditorGo.StateInfo(SitemapEditorGo.StateInfo.State.Executing, timeString, e.Message));
+                sitemapEditorControl.ShowStatus(pipelineComponentDescriptor, new SitemapEditorGo.StateInfo(SitemapEditorGo.StateInfo.State.Working, timeString, e.Message));
             }
             else if (e.Action == "END_PIPELINECOMPONENT")
             {
-                sitemapEditorControl.ShowStatus(pipelineComponentDescriptor, new SitemapEditorGo.StateInfo(SitemapEditorGo.StateInfo.State.OK, timeString));
+                sitemapEditorControl.ShowStatus(pipelineComponentDescriptor, new SitemapEditorGo.StateInfo(SitemapEditorGo.StateInfo.State.Success, timeString));
             }
             else if (e.Action == "END_WITH_EXCEPTION_PIPELINECOMPONENT")
             {
-                sitemapEditorControl.ShowStatus(pipelineComponentDescriptor, new SitemapEditorGo.StateInfo(SitemapEditorGo.StateInfo.State.Failed, timeString));
+                sitemapEditorControl.ShowStatus(pipelineComponentDescriptor, new SitemapEditorGo.StateInfo(SitemapEditorGo.StateInfo.State.Error, timeString));
             }
             else if (e.Action == "CANCEL_OPERATION")
             {
                 // Only the component that matches ModuleId is marked cancelled; the others keep
                 // their last state.
-                sitemapEditorControl.ShowStatus(pipelineComponentDescriptor, new SitemapEditorGo.StateInfo(SitemapEditorGo.StateInfo.State.Cancelled, timeString));
+                sitemapEditorControl.ShowStatus(pipelineComponentDescriptor, new SitemapEditorGo.StateInfo(SitemapEditorGo.StateInfo.State.Canceled, timeString));
             }
             else if (e.Action == "START_OPERATION")
             {
@@ -354,7 +354,7 @@ namespace DrabeTix.Runtime.Design
                 {
                     foreach (PipelineComponentDescriptor pcd in pipelineDescriptor.PipelineComponents)
                     {
-                        sitemapEditorControl.ShowStatus(pcd, new SitemapEditorGo.StateInfo(SitemapEditorGo.StateInfo.State.Pending, "", ""));
+                        sitemapEditorControl.ShowStatus(pcd, new SitemapEditorGo.StateInfo(SitemapEditorGo.StateInfo.State.Ready, "", ""));
                     }
                 }
             }

@@ -661,18 +661,18 @@ namespace DrabeTix.Runtime.Design
 
             // add menus
 
-            CommandItem closeMenuItem = new CommandItem("&Close", "Close", null, CommandItemType.Normal);
+            CommandItem closeMenuItem = new CommandItem("&Close", "Close", null, CommandItemType.Button);
             closeMenuItem.Tooltip = "Close project";
 
             workbench.AddMenuItem("File|&File", closeMenuItem);
 
-            CommandItem printMenuItem = new CommandItem("&Print", "Print", null, CommandItemType.Normal, Resources.printer);
+            CommandItem printMenuItem = new CommandItem("&Print", "Print", null, CommandItemType.Button, Resources.printer);
             printMenuItem.Shortcut = Shortcut.CtrlP;
             printMenuItem.Tooltip = "Print sitemap";
 
             workbench.AddMenuItem("File|&File", printMenuItem);
 
-			CommandItem saveAsMenuItem1 = new CommandItem("&Save", "Save", null, CommandItemType.Normal, new Bitmap(typeof(Dummy), "Resources.disk16.png"));
+			CommandItem saveAsMenuItem1 = new CommandItem("&Save", "Save", null, CommandItemType.Button, new Bitmap(typeof(Dummy), "Resources.disk16.png"));
 			saveAsMenuItem1.Shortcut = Shortcut.CtrlS;
             saveAsMenuItem1.Tooltip = "Save project";
 
@@ -682,25 +682,25 @@ namespace DrabeTix.Runtime.Design
 			workbench.AddToolbarItem("Standard", saveAsMenuItem1);
 			workbench.AddToolbarItem("Standard", printMenuItem);
 
-            CommandItem saveAsMenuItem = new CommandItem("Save &As", "SaveAs", null, CommandItemType.Normal, Resources.save_as);
+            CommandItem saveAsMenuItem = new CommandItem("Save &As", "SaveAs", null, CommandItemType.Button, Resources.save_as);
             saveAsMenuItem.Tooltip = "Save project as";
 
             workbench.AddMenuItem("File|&File", saveAsMenuItem);
 
 
-			CommandItem deleteMenuItem = new CommandItem("&Delete", "command:Delete", null, CommandItemType.Normal, Resources.delete21);
+			CommandItem deleteMenuItem = new CommandItem("&Delete", "command:Delete", null, CommandItemType.Button, Resources.delete21);
 			deleteMenuItem.Tooltip = "Delete";
 			deleteMenuItem.Shortcut = Shortcut.Del;
             
       		workbench.AddMenuItem("Edit|&Edit", deleteMenuItem);            
-			CommandItem selectAllMenuItem = new CommandItem("Select &All", "command:SelectAll", null, CommandItemType.Normal);
+			CommandItem selectAllMenuItem = new CommandItem("Select &All", "command:SelectAll", null, CommandItemType.Button);
 			selectAllMenuItem.Tooltip = "Select All";
 			selectAllMenuItem.Shortcut = Shortcut.CtrlA;
             
 			workbench.AddMenuItem("Edit|&Edit", selectAllMenuItem);            
 			workbench.AddToolbarItem("Standard", deleteMenuItem);
             
-			CommandItem findMenuItem = new CommandItem("F&ind...", "command:Find", null, CommandItemType.Normal, new Bitmap(typeof(Dummy), "Resources.find24.png"));
+			CommandItem findMenuItem = new CommandItem("F&ind...", "command:Find", null, CommandItemType.Button, new Bitmap(typeof(Dummy), "Resources.find24.png"));
 			findMenuItem.Tooltip = "Find...";
 			findMenuItem.Shortcut = Shortcut.CtrlF;
             
@@ -712,7 +712,7 @@ namespace DrabeTix.Runtime.Design
 			{
 				// The command id is built from the item's ToString(), not from Name. All run
 				// extensions share the F7 shortcut.
-				CommandItem runDocumentDropDownButton = new CommandItem("&Run Document from " + runextensionItem.Name, "command:RunDocument." + runextensionItem, null, CommandItemType.Normal, Resources.image_play);
+				CommandItem runDocumentDropDownButton = new CommandItem("&Run Document from " + runextensionItem.Name, "command:RunDocument." + runextensionItem, null, CommandItemType.Button, Resources.image_play);
 				runDocumentDropDownButton.Tooltip = "Run Document from " + runextensionItem.Name;
 				runDocumentDropDownButton.Shortcut = Shortcut.F7;
 				
@@ -720,21 +720,21 @@ namespace DrabeTix.Runtime.Design
 				workbench.AddToolbarItem("Project", runDocumentDropDownButton);
 			}
 
-			CommandItem runProjectMenuItem = new CommandItem("Run &Project", "command:RunAll", null, CommandItemType.Normal, Resources.gears_run);
+			CommandItem runProjectMenuItem = new CommandItem("Run &Project", "command:RunAll", null, CommandItemType.Button, Resources.gears_run);
 			runProjectMenuItem.Tooltip = "Run Project";
 			runProjectMenuItem.Shortcut = Shortcut.F6;
 			
 			workbench.AddMenuItem("Project|&Project", runProjectMenuItem);
 			workbench.AddToolbarItem("Project", runProjectMenuItem);
 
-			CommandItem showProjectPropertiesMenuItem = new CommandItem("S&ettings", "command:ShowProjectProperties", null, CommandItemType.Normal, Resources.gears_preferences);
+			CommandItem showProjectPropertiesMenuItem = new CommandItem("S&ettings", "command:ShowProjectProperties", null, CommandItemType.Button, Resources.gears_preferences);
 			showProjectPropertiesMenuItem.Tooltip = "Show Project Settings";
 			showProjectPropertiesMenuItem.Shortcut = Shortcut.CtrlShiftP;
 			
 			workbench.AddMenuItem("Project|&Project", showProjectPropertiesMenuItem);
 			workbench.AddToolbarItem("Project", showProjectPropertiesMenuItem);
 
-			CommandItem clearAllResultsMenuItem = new CommandItem("&Clear All Results", "command:ClearAllResults", null, CommandItemType.Normal, Resources.result_clear);
+			CommandItem clearAllResultsMenuItem = new CommandItem("&Clear All Results", "command:ClearAllResults", null, CommandItemType.Button, Resources.result_clear);
 			clearAllResultsMenuItem.Tooltip = "Clear All Results";
 			clearAllResultsMenuItem.Shortcut = Shortcut.F8;
 			
@@ -745,7 +745,7 @@ namespace DrabeTix.Runtime.Design
 			{
                 // As above, each add-input command uses the item's ToString() in its id and the
                 // shared F9 shortcut.
-                CommandItem addDocumentDropDownButton = new CommandItem("&Add Document from " + runextensionItem.Name, "command:AddInput." + runextensionItem, null, CommandItemType.Normal, Resources.image_add);
+                CommandItem addDocumentDropDownButton = new CommandItem("&Add Document from " + runextensionItem.Name, "command:AddInput." + runextensionItem, null, CommandItemType.Button, Resources.image_add);
                	addDocumentDropDownButton.Tooltip = "Add Document from " + runextensionItem.Name;
     			addDocumentDropDownButton.Shortcut = Shortcut.F9;
                
@@ -753,40 +753,40 @@ namespace DrabeTix.Runtime.Design
                 workbench.AddToolbarItem("Project", addDocumentDropDownButton);
 			}
 
-			CommandItem licenseManagerMenuItem = new CommandItem("&License Manager", "command:OpenLicenseManager", null, CommandItemType.Normal, Resources.key1);
+			CommandItem licenseManagerMenuItem = new CommandItem("&License Manager", "command:OpenLicenseManager", null, CommandItemType.Button, Resources.key1);
 			licenseManagerMenuItem.Tooltip = "License Manager";
             
 			workbench.AddMenuItem("Tools|&Tools", licenseManagerMenuItem);			
 			workbench.AddToolbarItem("Tools", licenseManagerMenuItem);            
 
-			CommandItem createDataPoolMenuItem = new CommandItem("&Create DataPool...", "command:DataPoolWizard", null, CommandItemType.Normal, Resources.text_tree);
+			CommandItem createDataPoolMenuItem = new CommandItem("&Create DataPool...", "command:DataPoolWizard", null, CommandItemType.Button, Resources.text_tree);
 			createDataPoolMenuItem.Tooltip = "Create DataPool...";
             
 			workbench.AddMenuItem("Tools|&Tools", createDataPoolMenuItem);
 			workbench.AddToolbarItem("Tools", createDataPoolMenuItem);
 
-			CommandItem reportsMenuItem = new CommandItem("R&eports...", "command:ShowReports", null, CommandItemType.Normal, Resources.DSRV.ToBitmap());
+			CommandItem reportsMenuItem = new CommandItem("R&eports...", "command:ShowReports", null, CommandItemType.Button, Resources.DSRV.ToBitmap());
 			reportsMenuItem.Tooltip = "Reports...";
             
 			workbench.AddMenuItem("Tools|&Tools", reportsMenuItem);
 			workbench.AddToolbarItem("Tools", reportsMenuItem);
 
-			CommandItem hotSpotsMenuItem = new CommandItem("&HotSpots...", "command:ShowHotSpots", null, CommandItemType.Normal, Resources.DSHSM.ToBitmap());
+			CommandItem hotSpotsMenuItem = new CommandItem("&HotSpots...", "command:ShowHotSpots", null, CommandItemType.Button, Resources.DSHSM.ToBitmap());
 			hotSpotsMenuItem.Tooltip = "HotSpots...";           
 			workbench.AddMenuItem("Tools|&Tools", hotSpotsMenuItem);
 			workbench.AddToolbarItem("Tools", hotSpotsMenuItem);
 
-			CommandItem openTraceViewerMenuItem = new CommandItem("Tra&ce Viewer...", "command:OpenTraceViewer", null, CommandItemType.Normal, Resources.DSIDSI.ToBitmap());
+			CommandItem openTraceViewerMenuItem = new CommandItem("Tra&ce Viewer...", "command:OpenTraceViewer", null, CommandItemType.Button, Resources.DSIDSI.ToBitmap());
 			openTraceViewerMenuItem.Tooltip = "Trace viewer...";
 			workbench.AddMenuItem("Tools|&Tools", openTraceViewerMenuItem);
 			workbench.AddToolbarItem("Tools", openTraceViewerMenuItem);
 
-			CommandItem openTraceConfiguratorMenuItem = new CommandItem("Config&ure Traces...", "command:OpenTraceConfig", null, CommandItemType.Normal, Resources.DSIDSI.ToBitmap());
+			CommandItem openTraceConfiguratorMenuItem = new CommandItem("Config&ure Traces...", "command:OpenTraceConfig", null, CommandItemType.Button, Resources.DSIDSI.ToBitmap());
 			openTraceConfiguratorMenuItem.Tooltip = "Configure traces ...";
 			workbench.AddMenuItem("Tools|&Tools", openTraceConfiguratorMenuItem);
 			workbench.AddToolbarItem("Tools", openTraceConfiguratorMenuItem);
 
-			CommandItem showApiDocu = new CommandItem("A&PI Documentation", "command:openApiDocumentation", null, CommandItemType.Normal, Resources.text_code_colored);
+			CommandItem showApiDocu = new CommandItem("A&PI Documentation", "command:openApiDocumentation", null, CommandItemType.Button, Resources.text_code_colored);
 			showApiDocu.Tooltip = "API Documentation";
 			workbench.AddMenuItem("Help|&Help", showApiDocu);
 

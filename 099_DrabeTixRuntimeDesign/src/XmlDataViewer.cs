@@ -1518,10 +1518,10 @@
 
         switch(item.Type)
         {
-          case C.CommandItemType.ButtonTool:
+          case C.CommandItemType.Button:
             newTool = new Infragistics.Win.UltraWinToolbars.ButtonTool(item.Key);
             break;
-          case C.CommandItemType.StateButtonTool:
+          case C.CommandItemType.StateMenu:
             newTool = new Infragistics.Win.UltraWinToolbars.StateButtonTool(item.Key);
             if(item.CheckBoxStyle == C.CheckBoxStyle.CheckBox)
               ((Infragistics.Win.UltraWinToolbars.StateButtonTool)newTool).MenuDisplayStyle =  Infragistics.Win.UltraWinToolbars.StateButtonMenuDisplayStyle.DisplayToolImage;

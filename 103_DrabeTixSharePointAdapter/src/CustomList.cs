@@ -143,7 +143,7 @@ namespace DrabeTix.SharePoint.Adapter
                 attributes.Remove("Title");
             }
 
-            if (hierarchySettings != null && hierarchySettings.Mode != HierarchyMode.NoHierarchy)
+            if (hierarchySettings != null && hierarchySettings.Mode != HierarchyMode.None)
             {
                 // This must run before the batch is built, because the RootFolder attribute uses
                 // HierarchyFolderPath.

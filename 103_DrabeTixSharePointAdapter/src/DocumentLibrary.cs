@@ -156,7 +156,7 @@ namespace DrabeTix.SharePoint.Adapter
             targetFileName = ReplaceIllegalCharacters(targetFileName);
             Log(string.Format("Upload as: '{0}'", targetFileName));
 
-            if (hierarchySettings != null && hierarchySettings.Mode != HierarchyMode.NoHierarchy)
+            if (hierarchySettings != null && hierarchySettings.Mode != HierarchyMode.None)
             {
                 // This must run before the destination URL is built, since that URL includes
                 // HierarchyFolderPath.

@@ -11,8 +11,7 @@ namespace DrabeTix.SharePoint.Adapter
 		None,
 		ByDay,
 		ByYearMonthDay,
-		ByCapacity,
-		NoHierarchy = None
+		ByCapacity
 	}
 
 	public class HierarchySettings : INotifyPropertyChanged

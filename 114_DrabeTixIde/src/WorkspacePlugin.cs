@@ -140,7 +140,7 @@ namespace DrabeTix.Ide
 			// RecentFiles
             if (enableRecentFiles)
             {
-				CommandItem recentProjects = new CommandItem("&Recent Projects", "Recent Projects", null, CommandItemType.Menu);
+				CommandItem recentProjects = new CommandItem("&Recent Projects", "Recent Projects", null, CommandItemType.PopupMenu);
 				workbench.AddMenuItem("File|&File", recentProjects);
 				RefreshRecentFilesMenu();
             }
@@ -149,7 +149,7 @@ namespace DrabeTix.Ide
 		public void StartUpComplete(IWorkbench workbench) {
 			if (enableRecentFiles)
             {
-				CommandItem recentProjects = new CommandItem("&Recent Projects", "Recent Projects", null, CommandItemType.Menu);
+				CommandItem recentProjects = new CommandItem("&Recent Projects", "Recent Projects", null, CommandItemType.PopupMenu);
 				workbench.AddMenuItem("File|&File", recentProjects);
 				RefreshRecentFilesMenu();
 			}
@@ -159,7 +159,7 @@ namespace DrabeTix.Ide
 		{
 			if (enableRecentFiles)
             {
-				CommandItem recentProjects = new CommandItem("&Recent Projects", "Recent Projects", null, CommandItemType.Menu);
+				CommandItem recentProjects = new CommandItem("&Recent Projects", "Recent Projects", null, CommandItemType.PopupMenu);
 				workbench.AddMenuItem("File|&File", recentProjects);
 				RefreshRecentFilesMenu();
 			}
@@ -311,7 +311,7 @@ namespace DrabeTix.Ide
                             }
                             CommandItem ci;
                             ci = new CommandItem("&" + i.ToString() + " " + VisibleFile, i.ToString(),
-                                OpenFromRecentFiles, CommandItemType.MenuItem);
+                                OpenFromRecentFiles, CommandItemType.Button);
                             workbench.AddMenuItem("File|&File/Recent Projects", ci);
                             // The full path is kept in Tag, since the menu text may be shortened.
                             ci.Tag = file;

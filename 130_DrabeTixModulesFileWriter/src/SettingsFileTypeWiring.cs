@@ -14,7 +14,7 @@ namespace DrabeTix.Modules.FileWriter
 		/// <summary>
 		/// Specifies the first image input.
 		/// </summary>
-		[Wiring(WiringDirection.Input, "Image")]
+		[Wiring(WiringDirection.In, "Image")]
 		public string InputImage
 		{
 			set
@@ -36,7 +36,7 @@ namespace DrabeTix.Modules.FileWriter
 		/// <summary>
 		/// Specifies the first text input.
 		/// </summary>
-		[Wiring(WiringDirection.Input, "Text")]
+		[Wiring(WiringDirection.In, "Text")]
 		public string InputText
 		{
 			set
@@ -56,7 +56,7 @@ namespace DrabeTix.Modules.FileWriter
 		/// <summary>
 		/// Specifies the first PDF input.
 		/// </summary>
-		[Wiring(WiringDirection.Input, "PDF")]
+		[Wiring(WiringDirection.In, "PDF")]
 		public string InputPdf
 		{
 			set

@@ -72,35 +72,35 @@ namespace Lorvidex
             // GroupColors must hold an entry for every group read below.
             Dictionary<BusinessFieldGroup, Color> testcolors = ProjectManager.Instance.GroupColors;
 
-            ColorControl.VendorGroupColor = testcolors[BusinessFieldGroup.VendorGroup];
+            ColorControl.VendorGroupColor = testcolors[BusinessFieldGroup.Vendor];
             ColorControl.VendorGroupText = Lorvidex.Properties.Resources.VendorGroup;
             
-            ColorControl.CompanyCodeGroupColor = testcolors[BusinessFieldGroup.CompanyCodeGroup];
+            ColorControl.CompanyCodeGroupColor = testcolors[BusinessFieldGroup.Recipient];
             // The company code group is labelled with the RecipientGroup text.
             ColorControl.CompanyCodeGroupText = Lorvidex.Properties.Resources.RecipientGroup;
 
-            ColorControl.AmountGroupColor = testcolors[BusinessFieldGroup.AmountGroup];
+            ColorControl.AmountGroupColor = testcolors[BusinessFieldGroup.Amount];
             ColorControl.AmountGroupText = Lorvidex.Properties.Resources.AmountGroup;
 
-            ColorControl.TableGroupColor = testcolors[BusinessFieldGroup.TableGroup];
+            ColorControl.TableGroupColor = testcolors[BusinessFieldGroup.Table];
             ColorControl.TableGroupText = Lorvidex.Properties.Resources.TableGroup;
 
-            ColorControl.StandardGroupColor = testcolors[BusinessFieldGroup.StandardGroup];
+            ColorControl.StandardGroupColor = testcolors[BusinessFieldGroup.Standard];
             ColorControl.StandardGroupText = Lorvidex.Properties.Resources.StandardGroup;
 
-            ColorControl.SelectedFieldOkColor = testcolors[BusinessFieldGroup.SelectedFieldOk];
+            ColorControl.SelectedFieldOkColor = testcolors[BusinessFieldGroup.SelectedOk];
             ColorControl.SelectedFieldOkText = Lorvidex.Properties.Resources.SelectedFieldOk;
 
-            ColorControl.SelectedFieldErrorColor = testcolors[BusinessFieldGroup.SelectedFieldError];
+            ColorControl.SelectedFieldErrorColor = testcolors[BusinessFieldGroup.SelectedError];
             ColorControl.SelectedFieldErrorText = Lorvidex.Properties.Resources.SelectedFieldError;
 
-            ColorControl.SelectedTableRowColor = testcolors[BusinessFieldGroup.SelectedTableRow];
+            ColorControl.SelectedTableRowColor = testcolors[BusinessFieldGroup.SelectedRow];
             ColorControl.SelectedTableRowText = Lorvidex.Properties.Resources.SelectedTableRow;
 
-            ColorControl.ShipToGroupColor = testcolors[BusinessFieldGroup.ShipToGroup];
+            ColorControl.ShipToGroupColor = testcolors[BusinessFieldGroup.Shipto];
             ColorControl.ShipToGroupText = Lorvidex.Properties.Resources.ShipToGroup;
 
-            ColorControl.RemitToGroupColor = testcolors[BusinessFieldGroup.RemitToGroup];
+            ColorControl.RemitToGroupColor = testcolors[BusinessFieldGroup.Remitto];
             ColorControl.RemitToGroupText = Lorvidex.Properties.Resources.RemitToGroup;
         }
         #endregion GUI Events

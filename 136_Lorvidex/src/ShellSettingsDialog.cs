@@ -299,16 +299,16 @@ namespace Lorvidex
             // the flags from an earlier accepted run are kept.
             if (colorDialog.ShowDialog() == DialogResult.OK)
             {
-                groupColors[BusinessFieldGroup.VendorGroup] = colorDialog.ColorControl.VendorGroupColor;
-                groupColors[BusinessFieldGroup.CompanyCodeGroup] = colorDialog.ColorControl.CompanyCodeGroupColor;
-                groupColors[BusinessFieldGroup.AmountGroup] = colorDialog.ColorControl.AmountGroupColor;
-                groupColors[BusinessFieldGroup.TableGroup] = colorDialog.ColorControl.TableGroupColor;
-                groupColors[BusinessFieldGroup.StandardGroup] = colorDialog.ColorControl.StandardGroupColor;
-                groupColors[BusinessFieldGroup.SelectedFieldOk] = colorDialog.ColorControl.SelectedFieldOkColor;
-                groupColors[BusinessFieldGroup.SelectedFieldError] = colorDialog.ColorControl.SelectedFieldErrorColor;
-                groupColors[BusinessFieldGroup.SelectedTableRow] = colorDialog.ColorControl.SelectedTableRowColor;
-                groupColors[BusinessFieldGroup.ShipToGroup] = colorDialog.ColorControl.ShipToGroupColor;
-                groupColors[BusinessFieldGroup.RemitToGroup] = colorDialog.ColorControl.RemitToGroupColor;
+                groupColors[BusinessFieldGroup.Vendor] = colorDialog.ColorControl.VendorGroupColor;
+                groupColors[BusinessFieldGroup.Recipient] = colorDialog.ColorControl.CompanyCodeGroupColor;
+                groupColors[BusinessFieldGroup.Amount] = colorDialog.ColorControl.AmountGroupColor;
+                groupColors[BusinessFieldGroup.Table] = colorDialog.ColorControl.TableGroupColor;
+                groupColors[BusinessFieldGroup.Standard] = colorDialog.ColorControl.StandardGroupColor;
+                groupColors[BusinessFieldGroup.SelectedOk] = colorDialog.ColorControl.SelectedFieldOkColor;
+                groupColors[BusinessFieldGroup.SelectedError] = colorDialog.ColorControl.SelectedFieldErrorColor;
+                groupColors[BusinessFieldGroup.SelectedRow] = colorDialog.ColorControl.SelectedTableRowColor;
+                groupColors[BusinessFieldGroup.Shipto] = colorDialog.ColorControl.ShipToGroupColor;
+                groupColors[BusinessFieldGroup.Remitto] = colorDialog.ColorControl.RemitToGroupColor;
                 this.colorChanged = colorDialog.ColorControl.ColorChanged;
                 this.defaultColor = colorDialog.ColorControl.DefaultColor;
             }

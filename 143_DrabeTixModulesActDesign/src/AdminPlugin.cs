@@ -134,7 +134,7 @@ namespace DrabeTix.Modules.Act.Design
             {
                 // The second argument is the command id. EnableMenuItem and DisableMenuItem find
                 // commands by this id, so it must stay the same in every place.
-                actTrainingCommand = new CommandItem("Start &Training...", "DrabeTix ACT Training", new CommandItemEventHandler(this.actTrainingHandler), CommandItemType.Action);
+                actTrainingCommand = new CommandItem("Start &Training...", "DrabeTix ACT Training", new CommandItemEventHandler(this.actTrainingHandler), CommandItemType.Button);
                 actTrainingCommand.Image = new System.Drawing.Bitmap(typeof(ActAdministratorPlugin), "AdministrationPlugin.data_edit16.png");
                 actTrainingCommand.ImageLarge = new System.Drawing.Bitmap(typeof(ActAdministratorPlugin), "AdministrationPlugin.data_edit24.png");
                 actTrainingCommand.Checked = false;
@@ -146,7 +146,7 @@ namespace DrabeTix.Modules.Act.Design
 
             if (actAnalyzeCommand == null)
             {
-                actAnalyzeCommand = new CommandItem("&Analyze Samples", "DrabeTix ACT Analyze", new CommandItemEventHandler(this.actAnalyzeHandler), CommandItemType.Action);
+                actAnalyzeCommand = new CommandItem("&Analyze Samples", "DrabeTix ACT Analyze", new CommandItemEventHandler(this.actAnalyzeHandler), CommandItemType.Button);
                 actAnalyzeCommand.Image = new System.Drawing.Bitmap(typeof(ActAdministratorPlugin), "AdministrationPlugin.dot-chart16.png");
                 actAnalyzeCommand.ImageLarge = new System.Drawing.Bitmap(typeof(ActAdministratorPlugin), "AdministrationPlugin.dot-chart24.png");
                 actAnalyzeCommand.Checked = false;
@@ -158,7 +158,7 @@ namespace DrabeTix.Modules.Act.Design
 
             if (actAnalyzeCandidatesCommand == null)
             {
-                actAnalyzeCandidatesCommand = new CommandItem("&Analyze Candidates", "DrabeTix ACT Analyze Candidates", new CommandItemEventHandler(this.actAnalyzeCandidatesHandler), CommandItemType.Action);
+                actAnalyzeCandidatesCommand = new CommandItem("&Analyze Candidates", "DrabeTix ACT Analyze Candidates", new CommandItemEventHandler(this.actAnalyzeCandidatesHandler), CommandItemType.Button);
                 actAnalyzeCandidatesCommand.Image = new System.Drawing.Bitmap(typeof(ActAdministratorPlugin), "AdministrationPlugin.dot-chart16.png");
                 actAnalyzeCandidatesCommand.ImageLarge = new System.Drawing.Bitmap(typeof(ActAdministratorPlugin), "AdministrationPlugin.dot-chart24.png");
                 actAnalyzeCandidatesCommand.Checked = false;
@@ -170,7 +170,7 @@ namespace DrabeTix.Modules.Act.Design
 
             if (actOpenSamplesCommand == null)
             {
-                actOpenSamplesCommand = new CommandItem("&Show Samples", "DrabeTix ACT Open Samples", new CommandItemEventHandler(this.actOpenSamplesHandler), CommandItemType.Action);
+                actOpenSamplesCommand = new CommandItem("&Show Samples", "DrabeTix ACT Open Samples", new CommandItemEventHandler(this.actOpenSamplesHandler), CommandItemType.Button);
                 actOpenSamplesCommand.Image = new System.Drawing.Bitmap(typeof(ActAdministratorPlugin), "AdministrationPlugin.data_view16.png");
                 actOpenSamplesCommand.ImageLarge = new System.Drawing.Bitmap(typeof(ActAdministratorPlugin), "AdministrationPlugin.data_view24.png");
                 actOpenSamplesCommand.Checked = false;
@@ -181,7 +181,7 @@ namespace DrabeTix.Modules.Act.Design
 
             if (actClassviewCommand == null)
             {
-                actClassviewCommand = new CommandItem("&View Classes", "DrabeTix ACT View Classes", new CommandItemEventHandler(this.actViewClassesHandler), CommandItemType.Action);
+                actClassviewCommand = new CommandItem("&View Classes", "DrabeTix ACT View Classes", new CommandItemEventHandler(this.actViewClassesHandler), CommandItemType.Button);
                 actClassviewCommand.Image = new System.Drawing.Bitmap(typeof(ActAdministratorPlugin), "AdministrationPlugin.data_view16.png");
                 actClassviewCommand.ImageLarge = new System.Drawing.Bitmap(typeof(ActAdministratorPlugin), "AdministrationPlugin.data_view24.png");
                 // This is the only command that starts checked. Like the others, it stays disabled
@@ -193,11 +193,11 @@ namespace DrabeTix.Modules.Act.Design
             workbench.AddMenuItem(menuPart, actClassviewCommand);
             workbench.AddToolbarItem("Act", actClassviewCommand);
 
-            workbench.AddMenuItem(menuPart, new CommandItem("&Repository Setup...", "DrabeTix ACT Repository Setup", new CommandItemEventHandler(this.actRepositorySetupHandler), CommandItemType.Action));
+            workbench.AddMenuItem(menuPart, new CommandItem("&Repository Setup...", "DrabeTix ACT Repository Setup", new CommandItemEventHandler(this.actRepositorySetupHandler), CommandItemType.Button));
 
             // The command has no handler of its own. It is handled through the broker by
             // OnCloseCommand and OnCommandCloseUIHandler.
-            CommandItem close = new CommandItem("&Close", "Close", null, CommandItemType.Action);
+            CommandItem close = new CommandItem("&Close", "Close", null, CommandItemType.Button);
             workbench.AddMenuItem("File", close);
 
             EnableMenuItems();

@@ -143,7 +143,7 @@ namespace InvoiceCENTER
             TaxSearchState child = (TaxSearchState)parent.Clone();
             sonState = child;
 
-            if (parent.globalState != TaxSearchState.state.S)
+            if (parent.globalState != TaxSearchState.state.Positions)
                 return false;
 
             // getAmount returns -1 when the row does not parse or is past the end. The bounds
@@ -187,7 +187,7 @@ namespace InvoiceCENTER
             trace.WriteFiner(string.Format("cf AssessableFromPhrase in: {0}, nAmount = {1}", parent.ToString(), nAmount));
             if (parent.nextRow < filteredItems.Rows.Count)
             {
-                if (parent.globalState == TaxSearchState.state.S)
+                if (parent.globalState == TaxSearchState.state.Positions)
                 {
                     if (rowIsType(parent.nextRow, "Assessable") || rowIsType(parent.nextRow, "NetAmount") || rowIsType(parent.nextRow, "TotalAmount"))
                     {
@@ -232,7 +232,7 @@ namespace InvoiceCENTER
 
 			if (nnRow < filteredItems.Rows.Count)
 			{
-				if (parent.globalState == TaxSearchState.state.S || parent.globalState == TaxSearchState.state.Assessable)
+				if (parent.globalState == TaxSearchState.state.Positions || parent.globalState == TaxSearchState.state.Assessable)
 				{
 					// This is an exact match with no rounding tolerance. A non-positive result is
 					// rejected so that a discount cannot use up the whole sum.
@@ -321,7 +321,7 @@ namespace InvoiceCENTER
 
             // Same as DiscountAfterAssessable but starting from state S. The reduced sum becomes
             // the assessable, and the state moves to Assessable.
-            if (nRow < filteredItems.Rows.Count && (parent.globalState == TaxSearchState.state.S) && expected > 0)
+            if (nRow < filteredItems.Rows.Count && (parent.globalState == TaxSearchState.state.Positions) && expected > 0)
             {
                 child.actSum = expected;
                 child.assessable.amount = child.actSum;
@@ -368,7 +368,7 @@ namespace InvoiceCENTER
                         else
                             child.globalState = TaxSearchState.state.Total;
                     }
-                    else if (parent.globalState == TaxSearchState.state.S)
+                    else if (parent.globalState == TaxSearchState.state.Positions)
                     {
                         child.assessable.amount = nAmount;
                         child.assessable.poolField = getAmountCellCopy(parent.nextRow);

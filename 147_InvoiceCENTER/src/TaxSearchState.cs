@@ -17,7 +17,7 @@ namespace InvoiceCENTER
 		public decimal actSum;
 		public TableAmount subtotal, assessable, discount, excise, cess, she, net, vat, vatRate, additionalVat, additionalVatRate, total;
 		public int nextRow = 0;
-		public enum state { Positions, S = Positions, Assessable, Discount, Excise, Net, Vat, Total, Success }
+		public enum state { Positions, Assessable, Discount, Excise, Net, Vat, Total, Success }
 		public state globalState;
 		private DrabeTix.Data.Xml.Table poolTable;
 

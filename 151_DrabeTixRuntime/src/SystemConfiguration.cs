@@ -32,7 +32,7 @@ namespace DrabeTix.Runtime
         private string saveIntermediateResultConfigValue = null;
         private string cacheSizeConfigValue = null;
 
-        private DrabeTix.Runtime.Processor.CacheLifetime cacheLifetime = DrabeTix.Runtime.Processor.CacheLifetime.Keep;
+        private DrabeTix.Runtime.Processor.CacheLifetime cacheLifetime = DrabeTix.Runtime.Processor.CacheLifetime.Buffered;
         private string cacheLifetimeConfigValue = null;
 
         /// <summary>

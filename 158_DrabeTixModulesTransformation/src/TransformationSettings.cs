@@ -90,7 +90,7 @@ namespace DrabeTix.Modules.Transformation
 		/// Input image for the transformation.
 		/// Empty string means default image is chosen.
 		/// </summary>
-		[Wiring(WiringDirection.Input, "Image")]
+		[Wiring(WiringDirection.In, "Image")]
 		public string InputImage
 		{
 			get { return inputImage; }
@@ -110,7 +110,7 @@ namespace DrabeTix.Modules.Transformation
 		/// Name of the produced target image.
 		/// Empty string means default variant is chosen.
 		/// </summary>
-		[Wiring(WiringDirection.Output, "Image")]
+		[Wiring(WiringDirection.Out, "Image")]
 		public string OutputImage
 		{
 			get { return outputImage; }
@@ -127,7 +127,7 @@ namespace DrabeTix.Modules.Transformation
 		/// <summary>
 		/// Input text where the ocr text of input image is written to.
 		/// </summary>
-		[Wiring(WiringDirection.Input, "Text")]
+		[Wiring(WiringDirection.In, "Text")]
 		public string InputText
 		{
 			get { return inputText; }
@@ -144,7 +144,7 @@ namespace DrabeTix.Modules.Transformation
 		/// <summary>
 		/// Output text where the ocr text of output image is written to.
 		/// </summary>
-		[Wiring(WiringDirection.Output, "Text")]
+		[Wiring(WiringDirection.Out, "Text")]
 		public string OutputText
 		{
 			get { return outputText; }

@@ -115,7 +115,7 @@ namespace DrabeTix.Act.Design
 		public void SelectRepository()
 		{
 		    var dialog = new SelectRepositoryForm();
-            dialog.RepositoryMode = RepositoryMode.ReadWrite;
+            dialog.RepositoryMode = RepositoryMode.ACT;
 			// Without a known server list, a single "(local)" connection is offered from the
 			// module's own parameters; if those specify no connection the dialog gets no list at
 			// all.
@@ -126,7 +126,7 @@ namespace DrabeTix.Act.Design
                     List<ServerConnection> serverConnections = new List<ServerConnection>();
 			        ServerConnection serverConnection = new ServerConnection("(local)",
                         engine.Parameters.ComputerConnection.InstanceName, 
-                        engine.Parameters.LoginUser,engine.Parameters.LoginPassword,RepositoryMode.ReadWrite,
+                        engine.Parameters.LoginUser,engine.Parameters.LoginPassword,RepositoryMode.ACT,
                         engine.Parameters.ComputerConnection.DatabaseName);
                     serverConnections.Add(serverConnection);
 			        dialog.SetServerConnections(new ReadOnlyCollection<ServerConnection>(serverConnections));

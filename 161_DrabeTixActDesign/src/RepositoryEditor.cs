@@ -532,7 +532,7 @@ namespace DrabeTix.Act.Design
 
                     /* We only allow to access an existing repository in USE mode. The name must not be changed.
                      */
-                    setting.Settings.RepositoryMode = DrabeTix.Art.Repository.RepositoryMode.Use;
+                    setting.Settings.RepositoryMode = DrabeTix.Art.Repository.RepositoryMode.ACT;
                     setting.Settings.ComputerName = engine.Parameters.ComputerName;
                     setting.Settings.RepositoryName = engine.Parameters.RepositoryName;
                     setting.Settings.LoginUser = engine.Parameters.LoginUser;

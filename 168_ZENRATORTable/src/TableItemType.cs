@@ -38,11 +38,6 @@ namespace ZENRATOR.Table
         /// <summary>
         /// the amount and Unit (d.h. SymbolStore.Roles.ContainsKey(cell.AbsRect) == true
         /// </summary>
-        UnitAmount,
-        // the validation client's table auto-completion's names: text columns, amounts, and unit
-        // prices and quantities
-        Text = Generic,
-        Numeric = Amount,
-        Value = UnitAmount
+        UnitAmount
     }
 }

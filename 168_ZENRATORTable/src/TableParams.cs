@@ -19,12 +19,8 @@ namespace ZENRATOR.Table
 			TopDown = 2,
 			Global = 4,
 
-			// The names the Bob table operator and function use for the same algorithms.
-			nothing = 0,
-			zenrator = Traditional,
-			layout = TopDown,
-			global = Global,
-			LayoutIndependent = Global
+			// No algorithm, as the Bob table operator tests for it.
+			nothing = 0
 		}
 
 		public AlgorithmEnum Algorithm { get; set; } = AlgorithmEnum.Traditional;

@@ -16,12 +16,5 @@ namespace DrabeTix.Art.Repository
 		Document = 4,
 		DeveloperStudio = 8,
 		NetTcp = 16,
-		/// <summary>
-		/// The names under which the ACT code (its engine's data access, its repository editor and its
-		/// repository selection) opens its repositories: a repository's stored type is ACT.
-		/// </summary>
-		ShowArtRepositoryLogin = ACT,
-		ReadWrite = ACT,
-		Use = ACT,
 	}
 }

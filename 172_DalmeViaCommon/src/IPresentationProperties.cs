@@ -76,34 +76,7 @@ namespace DalmeVia.Common
         DownloadTextBox,
         LookupMatrix,
         Generic,
-        Picklist,
-        // the country strategies' names of another version for the same controls
-        CheckBoxControl = CheckBox,
-        ComboBoxControl = ComboBox,
-        Combobox = ComboBox,
-        LookupListControl = LookupList,
-        LookupTextControl = LookupList,
-        LookupListWithExampleInFull = LookupList,
-        Lookup = Address,
-        TableLookup = LookupList,
-        ComboboxFromTable = LookupList,
-        FixedList = ItemSignFlag,
-        Memo = MultiValue,
-        RadioButtonControl = ItemSignFlag,
-        LongValueControl = MultiValue,
-        Chopped = MultiValue,
-        KeywordDropdownList = Dropdown,
-        Stringlist = List,
-        // the invoice table's item qualifier column
-        DuplicateInput = ItemQualifier,
-        // the invoice validation module's names: the check box, the item table and the amount table
-        Check_Box = CheckBox,
-        Table_Recurrent = InvoiceItemTable,
-        Table_Fixed = AmountTable,
-        // the field editor's names: its text box, the grid of a custom table and the table of an array field
-        Textbox = TextBox,
-        DataGridView = DataGrid,
-        ArrayTable = InvoiceItemTable
+        Picklist
     }
 
 }

@@ -493,11 +493,11 @@ namespace Bob
             // The colour dictionary must contain all five groups, because the indexer throws
             // KeyNotFoundException for a missing key.
             Dictionary<BusinessFieldGroup, Color> cl=this.project.GroupColors;
-            this.colorizeBobGroupsControl1.TableGroupColor= cl[BusinessFieldGroup.TableGroup];
-            this.colorizeBobGroupsControl1.StandardGroupColor = cl[BusinessFieldGroup.StandardGroup];
-            this.colorizeBobGroupsControl1.SelectedTableRowColor = cl[BusinessFieldGroup.SelectedTableRow];
-            this.colorizeBobGroupsControl1.SelectedFieldOkColor = cl[BusinessFieldGroup.SelectedFieldOK];
-            this.colorizeBobGroupsControl1.SelectedFieldErrorColor = cl[BusinessFieldGroup.SelectedFieldError];
+            this.colorizeBobGroupsControl1.TableGroupColor= cl[BusinessFieldGroup.Table];
+            this.colorizeBobGroupsControl1.StandardGroupColor = cl[BusinessFieldGroup.Standard];
+            this.colorizeBobGroupsControl1.SelectedTableRowColor = cl[BusinessFieldGroup.SelectedRow];
+            this.colorizeBobGroupsControl1.SelectedFieldOkColor = cl[BusinessFieldGroup.SelectedOk];
+            this.colorizeBobGroupsControl1.SelectedFieldErrorColor = cl[BusinessFieldGroup.SelectedError];
 
 
             this.menuTree.NodeMouseClick += new System.Windows.Forms.TreeNodeMouseClickEventHandler(this.menuTree_NodeMouseClick);
@@ -1558,11 +1558,11 @@ namespace Bob
             ProjectManager.Instance.NormFieldManager = ((BobApplicationBase)this.bobAppStrategy).GetNormFieldManager();
                      
             Dictionary<BusinessFieldGroup, Color> cl = project.GroupColors;
-            cl[BusinessFieldGroup.TableGroup]=this.colorizeBobGroupsControl1.TableGroupColor;
-            cl[BusinessFieldGroup.StandardGroup]=this.colorizeBobGroupsControl1.StandardGroupColor;
-            cl[BusinessFieldGroup.SelectedTableRow] = this.colorizeBobGroupsControl1.SelectedTableRowColor;
-            cl[BusinessFieldGroup.SelectedFieldOK] = this.colorizeBobGroupsControl1.SelectedFieldOkColor;
-            cl[BusinessFieldGroup.SelectedFieldError] = this.colorizeBobGroupsControl1.SelectedFieldErrorColor;
+            cl[BusinessFieldGroup.Table]=this.colorizeBobGroupsControl1.TableGroupColor;
+            cl[BusinessFieldGroup.Standard]=this.colorizeBobGroupsControl1.StandardGroupColor;
+            cl[BusinessFieldGroup.SelectedRow] = this.colorizeBobGroupsControl1.SelectedTableRowColor;
+            cl[BusinessFieldGroup.SelectedOk] = this.colorizeBobGroupsControl1.SelectedFieldOkColor;
+            cl[BusinessFieldGroup.SelectedError] = this.colorizeBobGroupsControl1.SelectedFieldErrorColor;
             project.GroupColors=cl;
 
             // Archive types replace the strategy list only when they were added, edited or
@@ -2473,7 +2473,7 @@ namespace Bob
             this.AddField(false);
             OutputField nf = this.functionControl.CurrentField;
             nf.AutomationProperties.PracticeId = "Bob.TableFunction_Item";
-            nf.AutomationProperties.Practice = new TableItemParams() { Type = TableItemType.Text };
+            nf.AutomationProperties.Practice = new TableItemParams() { Type = TableItemType.Generic };
             this.functionControl.CurrentField = nf;
             TreeNode tn2 = tn.Nodes.Add(this.functionControl.CurrentField.Name, this.functionControl.CurrentField.Name);
             addDPAR(tn2);
@@ -2743,7 +2743,7 @@ namespace Bob
                         TableItemParams tp=(tablefield.AutomationProperties.Practice as TableItemParams);
                         // For Normalize, table columns are offered only when they are Text or have
                         // no item parameters. Amount, date and decimal functions are not offered.
-                        if (tp == null || tp.Type == TableItemType.Text || ! normalize )
+                        if (tp == null || tp.Type == TableItemType.Generic || ! normalize )
                         {
                             f.FieldList.Items.Add(bf.Name + tablefield.Name);
                         }

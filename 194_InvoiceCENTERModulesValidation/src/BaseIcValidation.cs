@@ -448,8 +448,8 @@ namespace InvoiceCENTER.Modules.Validation
                     DataSourceField dsf = dsfs[i];
                     PresentationProperties pp = myOC.GetPresentationProperties(dsf);
                     if (pp.ControlType == ControlType.Table
-                             || pp.ControlType == ControlType.Table_Recurrent
-                             || pp.ControlType == ControlType.Table_Fixed
+                             || pp.ControlType == ControlType.InvoiceItemTable
+                             || pp.ControlType == ControlType.AmountTable
                             )
                     {
                         DataSourceGroup dsg = (DataSourceGroup)dsf;
@@ -590,9 +590,9 @@ namespace InvoiceCENTER.Modules.Validation
                                 }
                                 else
                                 {
-                                    if (colFld.State == DataState.Bad)
+                                    if (colFld.State == DataState.Erroneous)
                                     {
-                                        string statusText = getStatusText(fld.Name + colFld.Name, DataState.Bad, colFld);
+                                        string statusText = getStatusText(fld.Name + colFld.Name, DataState.Erroneous, colFld);
                                         CustomHelper.SetError(colFld, statusText);
                                     }
                                 }
@@ -619,9 +619,9 @@ namespace InvoiceCENTER.Modules.Validation
                             }
                             else
                             {
-                                if (fld.State == DataState.Bad)
+                                if (fld.State == DataState.Erroneous)
                                 {
-                                    string statusText = getStatusText(fld.Name, DataState.Bad, fld);
+                                    string statusText = getStatusText(fld.Name, DataState.Erroneous, fld);
                                     CustomHelper.SetError(fld, statusText);
                                 }
                             }
@@ -824,7 +824,7 @@ namespace InvoiceCENTER.Modules.Validation
                 CustomHelper.SetError(field, getStatusText(tableName + field.Name, field.State, field));
             }
 
-            trace.WriteFinest(String.Format("OUT: FieldActivated. Name:{0} Value:{1} Handled-Flag:{2}", field.Name, field.Value, field.State == DataState.Bad ? true : false));
+            trace.WriteFinest(String.Format("OUT: FieldActivated. Name:{0} Value:{1} Handled-Flag:{2}", field.Name, field.Value, field.State == DataState.Erroneous ? true : false));
         }
         /// <summary>
         /// Default handler - can be modified but only from derived classes
@@ -846,7 +846,7 @@ namespace InvoiceCENTER.Modules.Validation
                 PresentationProperties pp = GetPresentationProperties(tableName + field.Name);
                 // A check box has no leave step to hang on, so its sign logic runs right away and
                 // the pending change is cleared.
-                if (pp != null && pp.ControlType == ControlType.Check_Box)
+                if (pp != null && pp.ControlType == ControlType.CheckBox)
                 {
                     SignFlagMimik(field, tableName);
                     fieldChanged = false;
@@ -925,11 +925,11 @@ namespace InvoiceCENTER.Modules.Validation
                             }
                         }
                     }
-                    trace.WriteFinest(String.Format("OUT: onFieldDeactivated. Name:{0} Value:{1} Handled-Flag:{2}", field.Name, field.Value, field.State == DataState.Bad ? true : false));
+                    trace.WriteFinest(String.Format("OUT: onFieldDeactivated. Name:{0} Value:{1} Handled-Flag:{2}", field.Name, field.Value, field.State == DataState.Erroneous ? true : false));
                 }
                 catch (Exception e)
                 {
-                    trace.WriteError(String.Format("ERROR: onFieldDeactivated. Name:{0} Value:{1} Handled-Flag:{2}\n{3}", field.Name, field.Value, field.State == DataState.Bad ? true : false, e.ToString()));
+                    trace.WriteError(String.Format("ERROR: onFieldDeactivated. Name:{0} Value:{1} Handled-Flag:{2}\n{3}", field.Name, field.Value, field.State == DataState.Erroneous ? true : false, e.ToString()));
                 }
             }
             // Both flags are reset even when conf is null or formatting threw, so the next field
@@ -1452,7 +1452,7 @@ namespace InvoiceCENTER.Modules.Validation
             {
                 field.Annotations.Add(new Annotation(field.OwnerDataPool, "groupError", "false"));
             }
-            if (pp != null && pp.ControlType == ControlType.Check_Box)
+            if (pp != null && pp.ControlType == ControlType.CheckBox)
             {
                 if (type == EventType.import)
                 {
@@ -1481,7 +1481,7 @@ namespace InvoiceCENTER.Modules.Validation
                 if (field.Value.Length == 0)
                 {
                     if (cp != null && cp.NotNull == true)
-                    { field.State = DataState.Bad; }
+                    { field.State = DataState.Erroneous; }
                     else { field.State = DataState.Ok; }
                 }
                 else
@@ -1514,7 +1514,7 @@ namespace InvoiceCENTER.Modules.Validation
                 }
                 setConfirmedValue(field, "false");
                 // A group error is shown as a warning text, every other failure as an error text.
-                String statusText = getStatusText(tableName + field.Name, bool.Parse(field.Annotations["groupError"].Value) ? DataState.Warning : DataState.Bad, field);
+                String statusText = getStatusText(tableName + field.Name, bool.Parse(field.Annotations["groupError"].Value) ? DataState.Warning : DataState.Erroneous, field);
                 CustomHelper.SetError(field, statusText);
             }
         }
@@ -1534,7 +1534,7 @@ namespace InvoiceCENTER.Modules.Validation
             bool equationFail = (fld.Annotations["EquationFail"] != null);
             string consString
 
-                = (dst == DataState.Bad)//Fehlerfall
+                = (dst == DataState.Erroneous)//Fehlerfall
                     ? ((fld.Value.Length == 0) ? "StateEmptyText" :
                             ((equationFail ? "StateErrorText" :
                                 (hasColumnSum ? "StateColumnSumText" :
@@ -1555,7 +1555,7 @@ namespace InvoiceCENTER.Modules.Validation
                 // Without a configured text the localized resources are used, first with the
                 // field-specific key such as "Field_FehlerMsg" and then with the general key
                 // "_FehlerMsg".
-                consString = (dst == DataState.Bad)
+                consString = (dst == DataState.Erroneous)
                     ? ((fld.Value.Length == 0) ? "PflichtfeldMsg" :
                             (equationFail ? "EquationFail" :
                                 (hasColumnSum ? "ColumnSum" :

@@ -87,7 +87,7 @@ namespace InvoiceCENTER.Modules.Validation
 
             // The handled flag that is logged shows whether the field is in edit state, not the
             // value of handled.
-            trace.WriteFinest(string.Format("OUT: FieldToShow. Name:{0} Value:{1} Handled-Flag:{2}", field.Name, field.Value, (field.State == DataState.EditState) ? true : false));
+            trace.WriteFinest(string.Format("OUT: FieldToShow. Name:{0} Value:{1} Handled-Flag:{2}", field.Name, field.Value, (field.State == DataState.SuccessMandatory) ? true : false));
 
             return ret.Value;
         }
@@ -298,9 +298,9 @@ namespace InvoiceCENTER.Modules.Validation
                     field.Zone = Rectangle.Empty;
                     field.Sources.Clear();
                     if (Common != null && Common.NotNull == true)
-                        field.State = DataState.EditState;
+                        field.State = DataState.SuccessMandatory;
                     else
-                        field.State = DataState.ValidState;
+                        field.State = DataState.Success;
 
 
                     if (this.ListFieldListe.ContainsKey(ret.Name))
@@ -312,7 +312,7 @@ namespace InvoiceCENTER.Modules.Validation
                 {
                     // The clone starts out valid, so the normalizer only has to lower the state
                     // when it finds a problem. The state is then copied back to the field.
-                    ret.State = DataState.ValidState;                    
+                    ret.State = DataState.Success;                    
 
                     if (this.ListFieldListe.ContainsKey(ret.Name))
                     {
@@ -376,7 +376,7 @@ namespace InvoiceCENTER.Modules.Validation
                     }
                 }
 
-                if (field.State == DataState.ValidState)
+                if (field.State == DataState.Success)
                 {
                     this.CustomHelper.ClearError(field);
                 }
@@ -484,7 +484,7 @@ namespace InvoiceCENTER.Modules.Validation
                                 var f = ((Lorvidex.Data.CustomHelper)CustomHelper).GetBusinessField(rField);
                                 if (f != null && f.ChecksumRuleField != null)
                                 {
-                                    if (rField.State == DataState.EditState)
+                                    if (rField.State == DataState.SuccessMandatory)
                                     {
                                         f.ChecksumRuleField.RuleError = true;
                                     }
@@ -560,11 +560,11 @@ namespace InvoiceCENTER.Modules.Validation
                             this.setFirstItemOfListfield(field);
                         }
                     }
-                    trace.WriteFinest(string.Format("OUT: onFieldDeactivated. Name:{0} Value:{1} Handled-Flag:{2}", field.Name, field.Value, (field.State == DataState.EditState) ? true : false));
+                    trace.WriteFinest(string.Format("OUT: onFieldDeactivated. Name:{0} Value:{1} Handled-Flag:{2}", field.Name, field.Value, (field.State == DataState.SuccessMandatory) ? true : false));
                 }
                 catch (Exception e)
                 {
-                    trace.WriteError(string.Format("ERROR: onFieldDeactivated. Name:{0} Value:{1} Handled-Flag:{2}\n{3}", field.Name, field.Value, (field.State == DataState.EditState) ? true : false,e.ToString()));
+                    trace.WriteError(string.Format("ERROR: onFieldDeactivated. Name:{0} Value:{1} Handled-Flag:{2}\n{3}", field.Name, field.Value, (field.State == DataState.SuccessMandatory) ? true : false,e.ToString()));
 
                 }
             }
@@ -591,7 +591,7 @@ namespace InvoiceCENTER.Modules.Validation
 
                 if (type == EventType.import)
                 {
-                    if (field.State != DataState.ValidState)
+                    if (field.State != DataState.Success)
                     {
                         if (presentation != null && presentation.Visible == true)
                         {
@@ -685,9 +685,9 @@ namespace InvoiceCENTER.Modules.Validation
                     if (field.Value.Length == 0)
                     {
                         if (Common != null && Common.NotNull == true)
-                            field.State = DataState.EditState;
+                            field.State = DataState.SuccessMandatory;
                         else
-                            field.State = DataState.ValidState;
+                            field.State = DataState.Success;
                     }
                     else
                     {
@@ -702,7 +702,7 @@ namespace InvoiceCENTER.Modules.Validation
                         // state afterwards.
                         if(type == EventType.changed || getOrInitConfirmedValue(field) == "true")
                         {
-                            field.State = DataState.ValidState;
+                            field.State = DataState.Success;
                         }
 
                         //try to normalize the field via normalizinglib if there is a rule connected
@@ -728,7 +728,7 @@ namespace InvoiceCENTER.Modules.Validation
                         }
                     }
                 }
-                if (field.State != DataState.ValidState && presentation != null && presentation.Visible == true)
+                if (field.State != DataState.Success && presentation != null && presentation.Visible == true)
                 {
                     if (xFld != null)
                     {
@@ -738,7 +738,7 @@ namespace InvoiceCENTER.Modules.Validation
 
                     // groupError chooses between error state and edit state for the status text.
                     // The field's own state is not used for this choice.
-                    String statusText = getStatusText(tableName + field.Name, bool.Parse(((DataNode)field.Annotations["groupError"]).Value) ? DataState.ErrorState : DataState.EditState, ret);
+                    String statusText = getStatusText(tableName + field.Name, bool.Parse(((DataNode)field.Annotations["groupError"]).Value) ? DataState.Erroneous : DataState.SuccessMandatory, ret);
                     CustomHelper.SetError(field, statusText);
 
 

@@ -52,7 +52,7 @@ namespace DalmeVia.Common
             // The vendor number is entered through a lookup list. It searches VendorsTableName by
             // the VENDORID column and shows company, street and ZIP/city on three lines, as
             // DisplayFormat's \n breaks specify.
-            field.PresentationProperties.ControlType = ControlType.LookupListControl;
+            field.PresentationProperties.ControlType = ControlType.LookupList;
             field.PresentationProperties.LookupListSettings.Table = VendorsTableName;
             field.PresentationProperties.LookupListSettings.Column = "VENDORID";
             field.PresentationProperties.LookupListSettings.DisplayFormat = "<COMPANY>\n<STREET>\n<ZIP> <CITYNAME>"; 
@@ -73,7 +73,7 @@ namespace DalmeVia.Common
             field = AddField(channel, ds, "CompanyCode", "Company Code", "CompanyCode", true, true, 100);
             // Company code uses the same lookup pattern, but against RecipientsTableName keyed by
             // COMPANYCODE.
-            field.PresentationProperties.ControlType = ControlType.LookupListControl;
+            field.PresentationProperties.ControlType = ControlType.LookupList;
             field.PresentationProperties.LookupListSettings.Table = RecipientsTableName;
             field.PresentationProperties.LookupListSettings.Column = "COMPANYCODE";
             field.PresentationProperties.LookupListSettings.DisplayFormat = "<COMPANY>\n<STREET>\n<ZIP> <CITYNAME>"; 
@@ -122,7 +122,7 @@ namespace DalmeVia.Common
             AddField(channel, ds, "InvoicePaymentReference", "KID", "InvoicePaymentReference", false, false, 305);
             // AddField returns the field, so its control can be set on the same line. Credit Memo
             // is shown as a checkbox.
-            AddField(channel, ds, "InvoiceCreditMemo", "Credit Memo", "InvoiceCreditMemo", true, false, 310).PresentationProperties.ControlType = ControlType.CheckBoxControl;
+            AddField(channel, ds, "InvoiceCreditMemo", "Credit Memo", "InvoiceCreditMemo", true, false, 310).PresentationProperties.ControlType = ControlType.CheckBox;
 
             // The group is created before any AddSubField call names it as the parent
             // "InvoiceItems". Sub-field order numbers are counted within the group.
@@ -142,7 +142,7 @@ namespace DalmeVia.Common
             // The qualifier is a combo box, but it is hidden. It keeps a group-qualified third
             // argument, InvoiceItems_ItemQualifier, unlike the ART sub-fields.
             field= AddSubField(channel, ds, "ItemQualifier", "Qualifier", "InvoiceItems_ItemQualifier", "InvoiceItems", false, 105);
-            field.PresentationProperties.ControlType = ControlType.ComboBoxControl;
+            field.PresentationProperties.ControlType = ControlType.ComboBox;
             field.PresentationProperties.Visible = false;
 
             // Per-item GST and TCS sub-fields. Within the group they sit between Unit Price (60)
@@ -159,7 +159,7 @@ namespace DalmeVia.Common
 
             AddSubField(channel, ds, "ItemAmount", "Amount", "ART", "InvoiceItems", false, 90);
             // Debit/Credit is a radio button and uses its own group-qualified third argument.
-            AddSubField(channel, ds, "ItemSignFlag", "Debit/Credit", "InvoiceItems_ItemSignFlag", "InvoiceItems", false, 100).PresentationProperties.ControlType = ControlType.RadioButtonControl;
+            AddSubField(channel, ds, "ItemSignFlag", "Debit/Credit", "InvoiceItems_ItemSignFlag", "InvoiceItems", false, 100).PresentationProperties.ControlType = ControlType.ItemSignFlag;
             AddSubField(channel, ds, "ItemDescription", "Item Descr.", "ART", "InvoiceItems", true, 110);
             // ConditionType and the CUSTOM/RESERVE sub-fields are created but hidden. They stay in
             // the data without appearing in the item table.
@@ -170,10 +170,10 @@ namespace DalmeVia.Common
             AddSubField(channel, ds, "ItemRESERVE2", "Reserve2", "ART", "InvoiceItems", false, 160).PresentationProperties.Visible = false;
 
             // The DN and PO lists use LongValueControl for values longer than a single-line field.
-            AddField(channel, ds, "ListDN", "Delivery Note No. List", "ListDN", false, false, 340).PresentationProperties.ControlType = ControlType.LongValueControl;
-            AddField(channel, ds, "ListPO", "PO Number List", "ListPO", true, false, 350).PresentationProperties.ControlType = ControlType.LongValueControl;
+            AddField(channel, ds, "ListDN", "Delivery Note No. List", "ListDN", false, false, 340).PresentationProperties.ControlType = ControlType.MultiValue;
+            AddField(channel, ds, "ListPO", "PO Number List", "ListPO", true, false, 350).PresentationProperties.ControlType = ControlType.MultiValue;
 
-            AddField(channel, ds, "TaxInvoice", "Tax Invoice", "TaxInvoice", true, false, 360).PresentationProperties.ControlType = ControlType.CheckBoxControl;
+            AddField(channel, ds, "TaxInvoice", "Tax Invoice", "TaxInvoice", true, false, 360).PresentationProperties.ControlType = ControlType.CheckBox;
 
             // System has order 330. It lands between the item group (320) and the lists (340,
             // 350), even though it is added after them.
@@ -184,7 +184,7 @@ namespace DalmeVia.Common
             if (!useSpecialInvoiceCategory)
             {
                 OutputField invoiceCategoryField=AddField(channel, ds, "InvoiceCategory", "InvoiceCategory", "InvoiceCategory", false, false, 400);
-                invoiceCategoryField.PresentationProperties.ControlType = ControlType.LookupTextControl;
+                invoiceCategoryField.PresentationProperties.ControlType = ControlType.LookupList;
 
                 // Both category entries are translated into Country.BaseCulture before being
                 // added, so the list shows them in that culture's wording and not in the English

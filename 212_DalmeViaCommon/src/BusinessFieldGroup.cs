@@ -2,8 +2,8 @@ namespace DalmeVia.Common
 {
 	/// <summary>
 	/// The groups fields are coloured by in the validation (vendor, amounts, table...) and the
-	/// states a selected field or row is shown in. The shell's settings dialog names the groups
-	/// VendorGroup, CompanyCodeGroup...; those names stand for the same groups as Vendor, Recipient...
+	/// states a selected field or row is shown in. The shell's settings dialog's colours
+	/// (VendorGroupColor, CompanyCodeGroupColor...) are those of Vendor, Recipient...
 	/// </summary>
 	public enum BusinessFieldGroup
 	{
@@ -28,18 +28,7 @@ namespace DalmeVia.Common
 		ListboxAlternative,
 		Selected,
 		SelectedRow,
-		SelectedTableRow = SelectedRow,
 		SelectedOk,
-		SelectedError,
-		SelectedFieldOk = SelectedOk,
-		SelectedFieldOK = SelectedOk,
-		SelectedFieldError = SelectedError,
-		StandardGroup = Standard,
-		VendorGroup = Vendor,
-		AmountGroup = Amount,
-		TableGroup = Table,
-		CompanyCodeGroup = Recipient,
-		ShipToGroup = Shipto,
-		RemitToGroup = Remitto
+		SelectedError
 	}
 }

@@ -738,7 +738,7 @@ namespace DalmeVia.Common
         {
             this.outputChannelDialog.CurrentField = null;
             this.outputChannelDialog.AddField(true);
-            this.outputChannelDialog.CurrentField.PresentationProperties.ControlType = ControlType.DataGridView;
+            this.outputChannelDialog.CurrentField.PresentationProperties.ControlType = ControlType.DataGrid;
             TreeNode tnn = this.actTreenode.Nodes.Add(this.outputChannelDialog.CurrentField.Name, this.outputChannelDialog.CurrentField.Name);
             tnn.Nodes.Add("Elements", "Elements");
             this.outputChannelDialog.CurrentField = null;

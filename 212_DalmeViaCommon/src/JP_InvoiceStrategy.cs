@@ -172,11 +172,11 @@ namespace DalmeVia.Common
                 .PresentationProperties.Visible = false;
             //Logic
             AddField(channel, dataSource, "ListDN", "ListDN", "ListDN", false, false, 340)
-                .PresentationProperties.ControlType = ControlType.Chopped;
+                .PresentationProperties.ControlType = ControlType.MultiValue;
             // ListDN and ListPO use the Chopped control type; ListPO is created with true as its
             // first flag, ListDN with false.
             AddField(channel, dataSource, "ListPO", "ListPO", "ListPO", true, false, 350)
-                .PresentationProperties.ControlType = ControlType.Chopped;
+                .PresentationProperties.ControlType = ControlType.MultiValue;
             AddField(channel, dataSource, "TaxInvoice", "Tax Invoice", "ART", false, false, 360)
                 .PresentationProperties.ControlType = ControlType.CheckBox;
             //System

@@ -40,7 +40,7 @@ namespace DalmeVia.Common
             // The trailing number orders the fields; header fields step by 10, leaving room for
             // inserts such as 201 and 251-258.
             channelf = AddField(channel, es, "InvoiceCategory", "InvoiceCategory", "ART", false, false, 4);
-            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.Combobox;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.ComboBox;
             // Keys are English category names, values are the Korean texts shown in the combo box;
             // duplicate keys would throw in Add.
             Dictionary<string, string> InvoiceCategoryDic = new Dictionary<string, string>();
@@ -56,7 +56,7 @@ namespace DalmeVia.Common
             // Vendor number is a lookup into the vendors table keyed by VENDORID; the display
             // format shows company, street, and ZIP with city on separate lines.
             channelf = AddField(channel, es, "InvoiceVendorNumber", "Vendor Number", "InvoiceVendorNumber", true, true, 10);
-            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.LookupListWithExampleInFull;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.LookupList;
             channelf.PresentationProperties.LookupListSettings.Table = VendorsTableName;
             channelf.PresentationProperties.LookupListSettings.Column = "VENDORID";
             channelf.PresentationProperties.LookupListSettings.DisplayFormat = "<COMPANY>\n<STREET>\n<ZIP> <CITYNAME>";
@@ -75,7 +75,7 @@ namespace DalmeVia.Common
             // Company code is a lookup into the recipients table keyed by COMPANYCODE, using the
             // same three-line display format as the vendor lookup.
             channelf = AddField(channel, es, "CompanyCode", "Company Code", "CompanyCode", true, true, 100);
-            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.LookupListWithExampleInFull;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.LookupList;
             channelf.PresentationProperties.LookupListSettings.Table = RecipientsTableName;
             channelf.PresentationProperties.LookupListSettings.Column = "COMPANYCODE";
             channelf.PresentationProperties.LookupListSettings.DisplayFormat = "<COMPANY>\n<STREET>\n<ZIP> <CITYNAME>";
@@ -137,7 +137,7 @@ namespace DalmeVia.Common
 
             // The sign flag uses its own data type and a keyword dropdown instead of free text.
             channelf = AddSubField(channel, es, "ItemSignFlag", "Debit/Credit", "InvoiceItems_ItemSignFlag", "InvoiceItems", false, 100);
-            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.KeywordDropdownList;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.Dropdown;
 
             AddSubField(channel, es, "ItemDescription", "Item Description", "ART", "InvoiceItems", true, 110);
             // These subfields are created but hidden, each with its own data type name.
@@ -150,10 +150,10 @@ namespace DalmeVia.Common
             // The delivery note and PO lists are string lists; the PO list is the second-to-last
             // flag set true, the delivery note list false.
             channelf = AddField(channel, es, "ListDN", "ListDN", "ListDN", false, false, 340);
-            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.Stringlist;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.List;
 
             channelf = AddField(channel, es, "ListPO", "ListPO", "ListPO", true, false, 350);
-            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.Stringlist;
+            channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.List;
             
             channelf = AddField(channel, es, "TaxInvoice", "Tax Invoice", "ART", false, false, 360);
             channelf.PresentationProperties.ControlType = DalmeVia.Common.ControlType.Checkbox;

@@ -329,13 +329,13 @@ namespace DalmeVia.Common
             // Table fields keep their control type fixed. FillControlList offers no Table entry,
             // so an entry labelled "Table" with type ArrayTable is added and selected.
             // StorePropertiesToField still stores Table for fields whose type is Table.
-            if (field.PresentationProperties.ControlType == ControlType.Table || field.PresentationProperties.ControlType == ControlType.ArrayTable)
+            if (field.PresentationProperties.ControlType == ControlType.Table || field.PresentationProperties.ControlType == ControlType.InvoiceItemTable)
             {
                 cmbControl.Enabled = false;
                 ControlListItem t = cmbControl.SelectedItem as ControlListItem;
                 if (t == null || t.Type != ControlType.Table)
                 {
-                    ControlListItem array = new ControlListItem("Table", ControlType.ArrayTable);
+                    ControlListItem array = new ControlListItem("Table", ControlType.InvoiceItemTable);
                     cmbControl.Items.Add(array);
                     cmbControl.SelectedItem = array;
                 }
@@ -343,7 +343,7 @@ namespace DalmeVia.Common
             else
             {
                 //  der Item in list of control " Table " wird entfernt
-                ControlListItem array = GetControlListitem(ControlType.ArrayTable);
+                ControlListItem array = GetControlListitem(ControlType.InvoiceItemTable);
                 // ItemQualifier and ItemSignFlag are offered only to fields inside a group.
                 // Top-level fields lose them here, and group members get them back below if they
                 // are missing.
@@ -472,7 +472,7 @@ namespace DalmeVia.Common
             }
             else if (cmbControl.SelectedItem == null)
             {
-                field.PresentationProperties.ControlType = ControlType.Textbox;
+                field.PresentationProperties.ControlType = ControlType.TextBox;
             }
             else
             {
@@ -581,14 +581,14 @@ namespace DalmeVia.Common
         {
 
             cmbControl.Items.Clear();
-            cmbControl.Items.Add(new ControlListItem("TextBox", ControlType.Textbox));
+            cmbControl.Items.Add(new ControlListItem("TextBox", ControlType.TextBox));
             cmbControl.Items.Add(new ControlListItem("Checkbox", ControlType.CheckBox));
             cmbControl.Items.Add(new ControlListItem("ComboBox", ControlType.ComboBox));
             cmbControl.Items.Add(new ControlListItem("LookupList", ControlType.LookupList));
             cmbControl.Items.Add(new ControlListItem("ListBox", ControlType.ListBox));
             if (ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy is InvoiceApplicationStrategy)
             {
-                cmbControl.Items.Add(new ControlListItem("Address", ControlType.Lookup));
+                cmbControl.Items.Add(new ControlListItem("Address", ControlType.Address));
                 cmbControl.Items.Add(new ControlListItem("Button", ControlType.Button));
                 cmbControl.Items.Add(new ControlListItem("ItemQualifier", ControlType.ItemQualifier));
                 cmbControl.Items.Add(new ControlListItem("ItemSignFlag", ControlType.ItemSignFlag));
@@ -970,7 +970,7 @@ namespace DalmeVia.Common
             if (currentField.PresentationProperties.ControlType == ControlType.Table)
             {
                 // for changing control type of the array but table keep the behavior of the table.
-                controlType = ControlType.ArrayTable;
+                controlType = ControlType.InvoiceItemTable;
             }
             currentField.PresentationProperties.ControlType = controlType;
 
@@ -984,7 +984,7 @@ namespace DalmeVia.Common
                     if (!(currentField.PresentationProperties.Layout is LookupListLayoutSettings))
                         currentField.PresentationProperties.Layout = new LookupListLayoutSettings();
                     break;
-                case ControlType.Lookup:
+                case ControlType.Address:
                     if (!(currentField.PresentationProperties.Layout is LookupAddressLayoutSettings))
                         currentField.PresentationProperties.Layout = new LookupAddressLayoutSettings();
                     break;
@@ -1022,7 +1022,7 @@ namespace DalmeVia.Common
                 case ControlType.LookupList:
                     ShowLookupListSettings();
                     break;
-                case ControlType.Lookup:
+                case ControlType.Address:
                     ShowAddressSettings();
                     cbReadOnly.Enabled = false;
                     break;

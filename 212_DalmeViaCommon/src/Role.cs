@@ -12,15 +12,8 @@ namespace DalmeVia.Common
         // the validation client's roles: the SAP document worker and the publisher of trained projects
         DocWorker,
         Publisher,
-        Administrator = Admin,
-        // the project models' name for the publisher, who imports a configuration without setting up its environment
-        Developer = Publisher,
-        // the validation client's roles: data entry and administration are this version's user and
-        // administrator; no role set, the invoice centre's user, the URL launcher, the modeler and the
-        // automation specialist are its own
-        Data = User,
-        Administration = Admin,
-        UnattendedServer = Unattended,
+        // the validation client's roles: no role set, the invoice centre's user, the URL launcher, the
+        // modeler and the automation specialist
         None,
         InvoiceCenter,
         UrlLauncher,

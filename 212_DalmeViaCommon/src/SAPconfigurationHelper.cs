@@ -214,7 +214,7 @@ namespace DalmeVia.Common
             tempFileName = Path.GetTempFileName();
             
 
-            if (info.ApplicationType == ApplicationType.ISH_CLOUD)
+            if (info.ApplicationType == ApplicationType.cloud)
             {
                 Thread.CurrentThread.CurrentCulture = CultureInfo.InvariantCulture;
                 Thread.CurrentThread.CurrentUICulture = CultureInfo.InvariantCulture;

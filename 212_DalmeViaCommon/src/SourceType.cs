@@ -5,8 +5,6 @@ namespace DalmeVia.Common
     /// </summary>
     public enum SourceType
     {
-        Database, CSV, ISAM,
-        // the validation client's name for a lookup table read from a file
-        File = CSV
+        Database, CSV, ISAM
     }
 }

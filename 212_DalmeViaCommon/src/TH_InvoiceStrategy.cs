@@ -44,7 +44,7 @@ namespace DalmeVia.Common
 			// display line of the format shows one column value.
 			var vendornumber =
 				AddField(channel, ods, "InvoiceVendorNumber", "Vendor Number", "InvoiceVendorNumber", true, true, 10);
-			vendornumber.PresentationProperties.ControlType = ControlType.TableLookup;
+			vendornumber.PresentationProperties.ControlType = ControlType.LookupList;
 			vendornumber.PresentationProperties.LookupListSettings.Table = VendorsTableName;
 			vendornumber.PresentationProperties.LookupListSettings.Column = "VENDORID";
 			vendornumber.PresentationProperties.LookupListSettings.DisplayFormat =
@@ -63,7 +63,7 @@ namespace DalmeVia.Common
 			// The company code is a lookup on the COMPANYCODE column of the recipients table.
 			var companycode =
 				AddField(channel, ods, "CompanyCode", "Company Code", "CompanyCode", true, true, 100);
-			companycode.PresentationProperties.ControlType = ControlType.TableLookup;
+			companycode.PresentationProperties.ControlType = ControlType.LookupList;
 			companycode.PresentationProperties.LookupListSettings.Table = RecipientsTableName;
 			companycode.PresentationProperties.LookupListSettings.Column = "COMPANYCODE";
 			companycode.PresentationProperties.LookupListSettings.DisplayFormat =
@@ -124,7 +124,7 @@ namespace DalmeVia.Common
 			// The sign flag is shown as a lookup control.
 			var signflag = AddSubField(channel, ods, "ItemSignFlag", "Debit/Credit", "InvoiceItems_ItemSignFlag", "InvoiceItems", false, 100);
 
-			signflag.PresentationProperties.ControlType = ControlType.Lookup;
+			signflag.PresentationProperties.ControlType = ControlType.Address;
 			AddSubField(channel, ods, "ItemDescription", "Item Description", "ART", "InvoiceItems", true, 110);
 			// These line-item columns are created but hidden from the user.
 			AddSubField(channel, ods, "ItemConditionType", "ConditionType", "InvoiceItems_ConditionType", "InvoiceItems",

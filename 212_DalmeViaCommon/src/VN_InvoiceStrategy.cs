@@ -52,7 +52,7 @@ namespace DalmeVia.Common
             // for example 201 between 200 and 210.
             field = AddField(channel, editableDataSource, "InvoiceCategory", "InvoiceCategory", "ART", false, false, 4);
 
-            field.PresentationProperties.ControlType = ControlType.Combobox;
+            field.PresentationProperties.ControlType = ControlType.ComboBox;
             
             // The English keys only drive the loop. Only the Vietnamese values reach the combobox,
             // so a stored selection is the Vietnamese text, not the key.
@@ -71,7 +71,7 @@ namespace DalmeVia.Common
 
             // The vendor number is picked from the vendors table, and the matching value is taken
             // from its VENDORID column.
-            vFieldVendorNumber.PresentationProperties.ControlType = ControlType.ComboboxFromTable;
+            vFieldVendorNumber.PresentationProperties.ControlType = ControlType.LookupList;
 
             vFieldVendorNumber.PresentationProperties.LookupListSettings.Table = VendorsTableName;
 
@@ -101,7 +101,7 @@ namespace DalmeVia.Common
 
             OutputField fieldCompanyCode = AddField(channel, editableDataSource, "CompanyCode", "Company Code", "CompanyCode", true, true, 100);
 
-            fieldCompanyCode.PresentationProperties.ControlType = ControlType.ComboboxFromTable;
+            fieldCompanyCode.PresentationProperties.ControlType = ControlType.LookupList;
 
             // The company code uses the same pattern as the vendor lookup, but against the
             // recipients table and its COMPANYCODE column.
@@ -184,7 +184,7 @@ namespace DalmeVia.Common
             // This sub-field and the hidden ones below pass their own "InvoiceItems_..." name
             // instead of "ART", and it is shown as a fixed list.
             OutputField vFieldItemSignFlag = AddSubField(channel, editableDataSource, "ItemSignFlag", "Debit/Credit", "InvoiceItems_ItemSignFlag", "InvoiceItems", false, 100);
-            vFieldItemSignFlag.PresentationProperties.ControlType = ControlType.FixedList;
+            vFieldItemSignFlag.PresentationProperties.ControlType = ControlType.ItemSignFlag;
 
             OutputField outputField;
             OutputField vFieldInvoiceItemDescription = AddSubField(channel, editableDataSource, "ItemDescription", "Item Description", "ART", "InvoiceItems", true, 110);
@@ -208,10 +208,10 @@ namespace DalmeVia.Common
             // ListDN and ListPO use memo controls so that they can hold several lines, one entry
             // per line.
             OutputField vFieldListDN = AddField(channel, editableDataSource, "ListDN", "ListDN", "ListDN", false, false, 340);
-            vFieldListDN.PresentationProperties.ControlType = ControlType.Memo;
+            vFieldListDN.PresentationProperties.ControlType = ControlType.MultiValue;
           
             OutputField vFieldListPO = AddField(channel, editableDataSource, "ListPO", "ListPO", "ListPO", true, false, 350);
-            vFieldListPO.PresentationProperties.ControlType = ControlType.Memo;
+            vFieldListPO.PresentationProperties.ControlType = ControlType.MultiValue;
 
             OutputField vfield = AddField(channel, editableDataSource, "TaxInvoice", "Tax Invoice", "ART", false, false, 360);
             vfield.PresentationProperties.ControlType = ControlType.Checkbox;

@@ -20,11 +20,6 @@ namespace Nordaza.Scan.Export
 		/// <summary>
 		/// Used when the format cannot be determined.
 		/// </summary>
-		OutputFormatUnknown,
-		/// <summary>
-		/// The names the content server export gives the multipage TIFF and the text PDF formats.
-		/// </summary>
-		MultiPageTIFF = OutputFormatTiffOnly,
-		Textpages = OutputFormatPdfText
+		OutputFormatUnknown
 	}
 }

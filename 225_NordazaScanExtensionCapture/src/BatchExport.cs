@@ -317,10 +317,10 @@ namespace Nordaza.Scan.Extension.Capture
 					if (count > 1)
 						fieldName = String.Format("{0}{1}", name, i);
 					string value = null;
-					EIndexingValueType type = EIndexingValueType.String;
+					EIndexingValueType type = EIndexingValueType.EIVTString;
 					indexingValues.GetValueFromDocument(ID, i, document, out value, out type);
 				
-					if ( type == EIndexingValueType.DateTime && value.Length > 0 )
+					if ( type == EIndexingValueType.EIVTDateTime && value.Length > 0 )
 					{
 						// final format is 'YYYY-mm-dd HH:MM:ss'
 						string[] tmp = value.Split(' ');
@@ -349,20 +349,20 @@ namespace Nordaza.Scan.Extension.Capture
 						{
 							switch (type)
 							{
-								case EIndexingValueType.String:
+								case EIndexingValueType.EIVTString:
 								case EIndexingValueType.Long:	// Ignore type long = is that true?
 									m_OccBatch.WriteField(fieldName, value, Enum.GetName(typeof(DatapoolTypes), DatapoolTypes.stringType), null);
 									break;
-								case EIndexingValueType.Bool:
+								case EIndexingValueType.EIVTBool:
 									m_OccBatch.WriteField(fieldName, value, Enum.GetName(typeof(DatapoolTypes), DatapoolTypes.boolType), null);
 									break;
-								case EIndexingValueType.Int:
+								case EIndexingValueType.EIVTInt:
 									m_OccBatch.WriteField(fieldName, value, Enum.GetName(typeof(DatapoolTypes), DatapoolTypes.int64Type), null);
 									break;
-								case EIndexingValueType.Decimal:
+								case EIndexingValueType.EIVTDecimal:
 									m_OccBatch.WriteField(fieldName, value, Enum.GetName(typeof(DatapoolTypes), DatapoolTypes.decimalType), null);
 									break;
-								case EIndexingValueType.DateTime:
+								case EIndexingValueType.EIVTDateTime:
 									m_OccBatch.WriteField(fieldName, value, Enum.GetName(typeof(DatapoolTypes), DatapoolTypes.dateTimeUtcType), Enum.GetName(typeof(DatapoolKinds), DatapoolKinds.Utc));
 									break;
 								default:

@@ -89,7 +89,7 @@ namespace Nordaza.Scan.Extension.Livelink
 			// A new configuration defaults to multipage output as multipage TIFF until stored
 			// format settings are loaded.
 			m_ExportConfig.Multipage = true;
-			m_ExportConfig.OutputFormat = EOutputFormat.MultiPageTIFF;
+			m_ExportConfig.OutputFormat = EOutputFormat.OutputFormatTiffOnly;
 		}
 		#endregion
 

@@ -631,7 +631,7 @@ namespace Nordaza.Scan.Extension.Livelink
 			// if OCR Options are given, we have to ensure multipage and ocr
 			if( m_Config.ExportConfig.UseOcrOptions == "yes" )
 			{
-				m_Config.ExportConfig.OutputFormat = EOutputFormat.Textpages;
+				m_Config.ExportConfig.OutputFormat = EOutputFormat.OutputFormatPdfText;
 				m_Config.ExportConfig.Multipage = true;
 			}
 			

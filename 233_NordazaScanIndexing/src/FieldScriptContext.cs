@@ -46,7 +46,7 @@ namespace Nordaza.Scan.Indexing
 
             if (ContainsSript(field.UpdateScript))
             {
-                this.CompileAndRegister(field.UpdateScript, ScriptType.UpdateIndexValues);
+                this.CompileAndRegister(field.UpdateScript, ScriptType.Update);
             }
         }
 

@@ -790,12 +790,12 @@ namespace Nordaza.Scan.Indexing {
 		private void ExecuteGlobalFieldsInit() {
 			if(!m_StockInitScriptExecuted) {
 				foreach(Editor editor in m_GlobalFields) {
-					Execute(ScriptType.GlobalInitialize, editor);
+					Execute(ScriptType.Initialize, editor);
 				}
 				m_StockInitScriptExecuted = true;
 			}
 			foreach(Editor editor in m_GlobalFields) {
-				Execute(ScriptType.GlobalSelection, editor);
+				Execute(ScriptType.Selection, editor);
 			}
 		}
 
@@ -1338,7 +1338,7 @@ namespace Nordaza.Scan.Indexing {
 				ShowError(editor);
 				return false;
 			}
-			if(Execute(ScriptType.Validate, editor)) {
+			if(Execute(ScriptType.Validation, editor)) {
 				if(executeUpdateScript) {
 					// Update scripts normally run only for global fields or a single selected
 					// document. In a multi-selection they run only if the

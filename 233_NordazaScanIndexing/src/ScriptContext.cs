@@ -180,7 +180,7 @@ namespace Nordaza.Scan.Indexing
                 case ScriptType.Global:
                     result = StringTable.GetString("GlobalScript");
                     break;
-                case ScriptType.Prearchive:
+                case ScriptType.PreArchive:
                     result = StringTable.GetString("PreArchiveScript");
                     break;
                 case ScriptType.InitProfile:

@@ -17,9 +17,6 @@ namespace BELRAVEL {
     [Guid("92704094-13AB-4DC9-A1F6-BF55DA57121E")]
     public enum FieldActivatingDirection {
 	Next,
-	Previous,
-	// the validation client's names
-	Forward = Next,
-	Backward = Previous
+	Previous
     };
 }

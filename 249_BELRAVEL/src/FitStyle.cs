@@ -11,9 +11,6 @@ namespace BELRAVEL {
 	FitToWindowStyle = 1,
 	FitToWidthStyle = 2,
 	FitToHeightStyle = 3,
-	FitToZoomStyle = 4,
-	// the validation client's layouts' names
-	Width = FitToWidthStyle,
-	Height = FitToHeightStyle
+	FitToZoomStyle = 4
     };
 }

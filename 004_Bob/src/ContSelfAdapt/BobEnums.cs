@@ -49,13 +49,5 @@ namespace ContSelfAdapt
         /// The partner filter ran; its node's State attribute says whether a partner was found. Holds the Found bit
         ///</summary>
         OK_PartnerFound = Found | 0x80,
-        ///<summary>
-        /// A page filter skipped the page (the entity learner on a page after the first); as Error, nothing found
-        ///</summary>
-        PageAbortedChildSkipped = Error,
-        ///<summary>
-        /// A page filter worked the page and keeps what it found itself, handing on no node; holds the Found bit
-        ///</summary>
-        PageAcceptedChildrenNotConsumed = Found,
     }
 }

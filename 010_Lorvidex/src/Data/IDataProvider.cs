@@ -163,7 +163,7 @@ namespace Lorvidex.Data
                     continue;
                 }
 
-                if (roleService.CurrentRole == DalmeVia.Common.Role.Administrator || UserMayLearn(doc.Name))
+                if (roleService.CurrentRole == DalmeVia.Common.Role.Admin || UserMayLearn(doc.Name))
                 {
                     Annotation learnAnn = new Annotation(pool, "Learn", "true");
                     doc.Annotations.Add(learnAnn);
@@ -204,7 +204,7 @@ namespace Lorvidex.Data
         /// </summary>
         public void CallDspForTraining(DataPool pool)
         {
-            if (roleService.CurrentRole != DalmeVia.Common.Role.Administrator)
+            if (roleService.CurrentRole != DalmeVia.Common.Role.Admin)
             {
                 return;
             }
@@ -229,7 +229,7 @@ namespace Lorvidex.Data
             string sitemapPath           = project.ExportSitemapFileName;
 
             // Delete transaction table from pool, because its content was not extracted by DSP:
-            if (project.Project.ApplicationStrategy.ApplicationType == ApplicationType.Invoice)
+            if (project.Project.ApplicationStrategy.ApplicationType == ApplicationType.vim)
             {
                 Table transactionTable = (Table)pool.RootNode.Documents[0].Fields["InvoiceItems"];
                 if (transactionTable != null)

@@ -47,7 +47,7 @@ namespace Lorvidex.Data
 
         ApplicationType IDataContext.ApplicationType
         {
-            get { return ApplicationType.Validation; }
+            get { return ApplicationType.adhoc; }
         }
 
         IDataProvider IDataContext.Provider

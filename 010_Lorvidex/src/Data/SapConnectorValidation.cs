@@ -142,7 +142,7 @@ namespace Lorvidex.Data
             // project's profile. The output channel is taken from an application built for that
             // profile. The project's output channel list is reset to that single channel, which
             // Submit later reads as index 0.
-            if (app.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.Adhoc)
+            if (app.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.adhoc)
             {
                 cp = ((CloudLinkActivity)activity.CustomActivity).CloudProfileData;
                 DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project.CloudProfiledata = cp;
@@ -177,9 +177,9 @@ namespace Lorvidex.Data
             nfm.Init(app.outputChannel.NormFieldComponents);
             ProjectManager.Instance.NormFieldManager = nfm;
 
-            if (app.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.Adhoc)
+            if (app.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.adhoc)
             {
-                if (metaService != null && app.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.Adhoc)
+                if (metaService != null && app.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.adhoc)
                 {
                     DalmeVia.Common.ProjectManager.Instance.CurrentProject.Name = "Workplace Validation - " + ((CloudLinkActivity)activity.CustomActivity).CloudProfileData.ApplicationInfo.ApplicationLabel;
                     metaService.ApplicationName = DalmeVia.Common.ProjectManager.Instance.CurrentProject.Name;
@@ -2361,7 +2361,7 @@ namespace Lorvidex.Data
                 DrabeTix.Splitter.SplitterSettings settings = new DrabeTix.Splitter.SplitterSettings();
                 settings.Countries = countries;
                 settings.CreateUprightImage = true;
-                settings.IppMode = DrabeTix.Splitter.ImagingMode.Auto;
+                settings.IppMode = DrabeTix.Splitter.ImagingMode.IPP_BIN;
 
                 splitter.Configure(settings);
 

@@ -15,12 +15,6 @@ namespace Lorvidex.Services
         SapProvider,
         SapLearningProvider,
         SapCloudProvider,
-        SapAdHocProvider,
-        // the business application's names of the same providers
-        DspFile = DspTestProvider,
-        Sap = SapProvider,
-        SapLearning = SapLearningProvider,
-        SapCloud = SapCloudProvider,
-        SapAdHoc = SapAdHocProvider
+        SapAdHocProvider      
     }
 }

@@ -13,19 +13,9 @@ namespace Lorvidex.Data
         Loaded,
         Connected,
         None,
-        // the project models' names: a free application slot, one being prepared, and one whose
-        // preparation failed
+        // a free application slot of the project models
         Deleted,
-        Preparing = Working,
-        Error = WorkingError,
-        // the business models' names: created, being built or busy, and ready to be worked on; a
-        // disabled model (a lookup group without its table) is a state of its own
-        Created = Constructed,
-        Construction = Working,
-        Initializing = Working,
-        Busy = Working,
-        Operable = Ready,
-        Normal = Ready,
+        // a disabled business model (a lookup group without its table)
         Disabled
     }
 }

@@ -8,9 +8,7 @@ namespace Lorvidex.Services
         Cancel = 0,
         Save = 1,
         Reject = 2,
-        // the business application's names: a confirmed document is saved; a skipped one is left
-        // unsaved for the next
-        Confirm = Save,
+        // a skipped document is left unsaved for the next
         Skip = 3
     }
 }

@@ -239,11 +239,11 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 			BusinessField field = Field;
 			if (field != null)
 			{
-				if (e.Direction == FieldActivatingDirection.Forward)
+				if (e.Direction == FieldActivatingDirection.Next)
 				{
 					ActivateNextField(field, selectionScopeConnector);
 				}
-				else if (e.Direction == FieldActivatingDirection.Backward)
+				else if (e.Direction == FieldActivatingDirection.Previous)
 				{
 					ActivatePreviousField(field, selectionScopeConnector);
 				}

@@ -146,7 +146,7 @@ namespace Lorvidex.Data
             vAspect = parent;
 
             //Command or Logic State
-            this.State = ViewModelState.Normal;
+            this.State = ViewModelState.Ready;
 
             // polling timer
             this.pollingTimer = new DispatcherTimer
@@ -503,7 +503,7 @@ namespace Lorvidex.Data
         {
             get
             {
-                if (RoleService.CurrentRole == DalmeVia.Common.Role.Administrator)
+                if (RoleService.CurrentRole == DalmeVia.Common.Role.Admin)
                 {
                     return true;
                 }
@@ -572,7 +572,7 @@ namespace Lorvidex.Data
                     {
                         // Cloud projects count activities by profile ID; all other project types
                         // count by the names of the archive document types.
-                        if (ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.IcCloud && null != ProjectManager.Instance.CurrentProject.Info)
+                        if (ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.cloud && null != ProjectManager.Instance.CurrentProject.Info)
                         {
                             iccversion = this.ValidationAspect.SapConnectorValidation.ActivitiesCount(ProjectManager.Instance.CurrentProject.Info.ProfileID);
                         }
@@ -787,7 +787,7 @@ namespace Lorvidex.Data
             try
             {
                 Services.Resolve<Lorvidex.Aspects.Aspect>("Lorvidex.Data.StartPageAspect");
-                bool res = this.IsPolling && null != this.RoleService && this.RoleService.CurrentRole == DalmeVia.Common.Role.Administrator;
+                bool res = this.IsPolling && null != this.RoleService && this.RoleService.CurrentRole == DalmeVia.Common.Role.Admin;
                 return res;
             }
             catch
@@ -1398,7 +1398,7 @@ namespace Lorvidex.Data
             {
                 IDataProvider provider = Services
                     .Resolve<DataProviderService>()
-                    .GetProvider(FlowDataProviderID.DspFile);
+                    .GetProvider(FlowDataProviderID.DspTestProvider);
                 // A missing provider is reported only when a user can see the message; the open is
                 // abandoned in both cases.
                 if (null == provider)
@@ -1438,7 +1438,7 @@ namespace Lorvidex.Data
             bool enabled;
             // Administrators additionally need the SAPValiInCust role property; other roles depend
             // only on CanOpenData.
-            if ((enabled = this.CanOpenData()) && DalmeVia.Common.ProjectManager.Instance.Role == DalmeVia.Common.Role.Administrator)
+            if ((enabled = this.CanOpenData()) && DalmeVia.Common.ProjectManager.Instance.Role == DalmeVia.Common.Role.Admin)
             {
                 if (!this.RoleService.SAPValiInCust)
                 {
@@ -1465,14 +1465,14 @@ namespace Lorvidex.Data
 
             // The project's application type selects the provider: IcCloud uses SapCloud, IcAdHoc
             // uses SapAdHoc, all others use Sap.
-            bool condiction1 = ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.IcCloud;
-            bool condiction2 = ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.IcAdHoc;
+            bool condiction1 = ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.cloud;
+            bool condiction2 = ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.adhoc;
             //Provider must be created first, so now we set the dataprovider!
             //Distinguish between the 2 datacontainers SAPCloud and SAPIcc
             if (null == DataProvider || !(DataProvider.Model is SapFlowDataProvider && !condiction1 && !condiction2 || DataProvider.Model is SapCloudDataProvider && condiction1 || DataProvider.Model is SapAdHocDataProvider && condiction2))
             {
                 DataProviderService myDataProviderService = Services.Resolve<DataProviderService>();
-                FlowDataProviderID myDataProviderID = condiction1 ? FlowDataProviderID.SapCloud : condiction2 ? FlowDataProviderID.SapAdHoc : FlowDataProviderID.Sap;
+                FlowDataProviderID myDataProviderID = condiction1 ? FlowDataProviderID.SapCloudProvider : condiction2 ? FlowDataProviderID.SapAdHocProvider : FlowDataProviderID.SapProvider;
 
                 IDataProvider provider = myDataProviderService.GetProvider(myDataProviderID);
 
@@ -1552,7 +1552,7 @@ namespace Lorvidex.Data
             if (null == DataProvider || !(DataProvider.Model is SapLearningDataProvider))
             {
                 DataProviderService myDataProviderService = Services.Resolve<DataProviderService>();
-                FlowDataProviderID myDataProviderID = FlowDataProviderID.SapLearning;
+                FlowDataProviderID myDataProviderID = FlowDataProviderID.SapLearningProvider;
 
                 IDataProvider provider = myDataProviderService.GetProvider(myDataProviderID);
 
@@ -1762,7 +1762,7 @@ namespace Lorvidex.Data
             }
 
             // Scripting can veto the save; a false answer aborts without touching the job.
-            if (!this.ScriptingClosing(DatapoolClosingMode.Confirm))
+            if (!this.ScriptingClosing(DatapoolClosingMode.Save))
             {
                 return false;
             }
@@ -2290,7 +2290,7 @@ namespace Lorvidex.Data
             }
 
             DrabeTix.Runtime.Base.ApplicationType myApplicationType = ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType;
-            bool rejectReasonFromDb = myApplicationType == DrabeTix.Runtime.Base.ApplicationType.IcCloud || myApplicationType == DrabeTix.Runtime.Base.ApplicationType.IcAdHoc;
+            bool rejectReasonFromDb = myApplicationType == DrabeTix.Runtime.Base.ApplicationType.cloud || myApplicationType == DrabeTix.Runtime.Base.ApplicationType.adhoc;
 
             // show the reject dialog
             Lorvidex.Controls.RejectReasonDialog dlg = new Lorvidex.Controls.RejectReasonDialog(rejectReasonFromDb);
@@ -2566,7 +2566,7 @@ namespace Lorvidex.Data
                 {
                     try
                     {
-                        if (!this.ScriptingClosing(DatapoolClosingMode.Confirm))
+                        if (!this.ScriptingClosing(DatapoolClosingMode.Save))
                         {
                             return false;
                         }
@@ -2635,7 +2635,7 @@ namespace Lorvidex.Data
                 {
                     try
                     {
-                        if (!this.ScriptingClosing(DatapoolClosingMode.Confirm))
+                        if (!this.ScriptingClosing(DatapoolClosingMode.Save))
                         {
                             return false;
                         }
@@ -2742,13 +2742,13 @@ namespace Lorvidex.Data
 
             // In the Developer role the first job is confirmed, saved and the shell terminated at
             // once; the return value of the closing check is not used here.
-            if (DalmeVia.Common.ProjectManager.Instance.Role == DalmeVia.Common.Role.Developer)
+            if (DalmeVia.Common.ProjectManager.Instance.Role == DalmeVia.Common.Role.Publisher)
             {
                 if (this.DataContext != null)
                 {
                     try
                     {
-                        this.ScriptingClosing(DatapoolClosingMode.Confirm);
+                        this.ScriptingClosing(DatapoolClosingMode.Save);
                         this.scriptingService.SendDatapoolClosed();
                         this.DataContext.Save();
                     }

@@ -465,7 +465,7 @@ namespace Lorvidex.Data
                 return; // Already created, cancel.
             }
 
-            base.State = ViewModelState.Busy; // ViewModel is initializing
+            base.State = ViewModelState.Working; // ViewModel is initializing
 
             /*
              * Default states for each field type

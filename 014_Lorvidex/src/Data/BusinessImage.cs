@@ -352,7 +352,7 @@ namespace Lorvidex.Data
             {
                 return;
             }
-            State = ViewModelState.Construction;
+            State = ViewModelState.Working;
 
             // The screen device context is needed to create the HBITMAP for the thumbnail. It is
             // released on every path out of this method.

@@ -598,7 +598,7 @@ namespace Lorvidex.Data
 
         public bool CanAdd(DocumentTypeDescriptor descriptor)
         {
-            if (State == ViewModelState.Created)
+            if (State == ViewModelState.Constructed)
             {
                 return false;
             }
@@ -683,7 +683,7 @@ namespace Lorvidex.Data
         /// </summary>
         protected void PrepareRoot(object state)
         {
-            State = ViewModelState.Initializing;
+            State = ViewModelState.Working;
 
             ISchemaService schemaService = Services.Resolve<ISchemaService>();
 
@@ -739,7 +739,7 @@ namespace Lorvidex.Data
             // Operable only after they have run.
             ConstructionStrategy.BeginInvoke(Dispatcher, System.Windows.Threading.DispatcherPriority.SystemIdle, (ThreadStart)delegate
             {
-                State = ViewModelState.Operable;
+                State = ViewModelState.Ready;
                 ForceLastDocumentUpdate();
             });
         }

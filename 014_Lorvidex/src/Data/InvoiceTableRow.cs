@@ -175,7 +175,7 @@ namespace Lorvidex.Data
                     }
                     switch (header.OutputField.PresentationProperties.ControlType)
                     {
-                        case ControlType.DuplicateInput:
+                        case ControlType.ItemQualifier:
                             tableBusinessField = new ItemQualifierBusinessField(services, parent.TableField.Document, this, bField, header);
                             break;
                         case ControlType.CheckBox:

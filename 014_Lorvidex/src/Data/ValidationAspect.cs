@@ -264,7 +264,7 @@ namespace Lorvidex.Data
             {
                 boot = false;
 
-                if (roleService.CurrentRole == Role.Data) // Only relevant in Dataentry - SAP is not relevant in archive.
+                if (roleService.CurrentRole == Role.User) // Only relevant in Dataentry - SAP is not relevant in archive.
                 {
                     // If the SAP login fails, the main window is closed and the startup stops.
                     var ok = SapConnectorValidation.Login(true);
@@ -328,7 +328,7 @@ namespace Lorvidex.Data
                         string message = "ICC server not present or profile folder not accessable.\nURL: "+url;
 
                         IMessageBoxService messageBox = Services.Resolve<IMessageBoxService>();
-                        if (roleService.CurrentRole == Role.Administration)
+                        if (roleService.CurrentRole == Role.Admin)
                         {
                             messageBox.Show(message, "Startup", MessageBoxButton.OK, MessageBoxImage.Hand);
                         }

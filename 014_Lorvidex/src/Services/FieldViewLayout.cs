@@ -419,7 +419,7 @@ namespace Lorvidex.Services
             DefaultBelravelWindowSize = new GridLength(1, GridUnitType.Star);
             DefaultSnippetWindowSize = new GridLength(1, GridUnitType.Star);
             DefaultInnerFieldsWindowSize = new GridLength(6, GridUnitType.Star);
-            DefaultFitStyle = FitStyle.Width;
+            DefaultFitStyle = FitStyle.FitToWidthStyle;
             // The grid values start in the label-above arrangement whatever label position is
             // stored, and UpdateLabelPositions applies the stored one. No handlers can be attached
             // yet, so nothing is notified here.

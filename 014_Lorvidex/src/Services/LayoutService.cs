@@ -134,7 +134,7 @@ namespace Lorvidex.Services
         MinFieldColumns = 1,
         MaxFieldColumns = 10,
         DefaultFieldColumns = 6,
-        DefaultFitStyle = FitStyle.Height,
+        DefaultFitStyle = FitStyle.FitToHeightStyle,
         KeyboardShortcut = Key.F7
       };
       
@@ -153,7 +153,7 @@ namespace Lorvidex.Services
         MinFieldColumns = 1,
         MaxFieldColumns = 10,
         DefaultFieldColumns = 6,
-        DefaultFitStyle = FitStyle.Height,
+        DefaultFitStyle = FitStyle.FitToHeightStyle,
         KeyboardShortcut = Key.F8
       };
       

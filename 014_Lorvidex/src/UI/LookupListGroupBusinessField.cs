@@ -327,7 +327,7 @@ namespace Lorvidex.UI
 			DalmeVia.Common.Table table = this.Table;
 			if (table != null)
 			{
-				if (table.Source == DalmeVia.Common.SourceType.File)
+				if (table.Source == DalmeVia.Common.SourceType.CSV)
 				{
 					readCsvFile();
 				}
@@ -431,7 +431,7 @@ namespace Lorvidex.UI
 				DalmeVia.Common.Table table = this.Table;
 				if (table != null)
 				{
-					if (table.Source == DalmeVia.Common.SourceType.File)
+					if (table.Source == DalmeVia.Common.SourceType.CSV)
 					{
 						readCsvFile();
 					}
@@ -776,7 +776,7 @@ namespace Lorvidex.UI
 				if (columnNames.Count == 0)
 				{
 					if (
-						 Table != null && Table.Source == DalmeVia.Common.SourceType.File)
+						 Table != null && Table.Source == DalmeVia.Common.SourceType.CSV)
 					{
 						readCsvFileHeader();
 					}

@@ -369,7 +369,7 @@ namespace DrabeTix.Ide.Plugins.Workbench
 		/// </summary>
 		public void ValueChanged(object sender, ToolEventArgs e) 
 		{
-			if (this.type == CommandItemType.DropDown) 
+			if (this.type == CommandItemType.ComboBox) 
 			{
 				// A tool that is not a ComboBoxTool is ignored here.
 				ComboBoxTool ctrl = e.Tool as ComboBoxTool;

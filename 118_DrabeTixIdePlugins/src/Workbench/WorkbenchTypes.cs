@@ -18,9 +18,7 @@ namespace DrabeTix.Ide.Plugins.Workbench
 	/// </summary>
 	public enum CommandItemType
 	{
-		Button, PopupMenu, StateMenu, ComboBox, HistoryList,
-		Normal = Button, Default = Button, ButtonTool = Button, Action = Button, Command = Button, MenuItem = Button, Text = Button,
-		Menu = PopupMenu, StateButtonTool = StateMenu, DropDown = ComboBox
+		Button, PopupMenu, StateMenu, ComboBox, HistoryList
 	}
 
 	/// <summary>Whether a command item shows a check box.</summary>

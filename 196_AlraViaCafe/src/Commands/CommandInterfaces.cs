@@ -7,8 +7,8 @@ namespace AlraVia.Cafe.Commands
 {
 	public enum CommandState { Unprocessed, Executed, Unexecuted, Failed }
 	public enum CommandType { Unknown, Create, Delete, Modify }
-	/// <summary>How a command event runs its command: Do (also read as Execute, the default), Undo or Redo.</summary>
-	public enum CommandEventMode { Do, Execute = Do, Undo, Redo }
+	/// <summary>How a command event runs its command: Do (the default), Undo or Redo.</summary>
+	public enum CommandEventMode { Do, Undo, Redo }
 
 	/// <summary>What the views update after a command ran.</summary>
 	[Flags]

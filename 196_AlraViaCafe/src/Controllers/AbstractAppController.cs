@@ -59,7 +59,7 @@ namespace AlraVia.Cafe.Controllers {
         public virtual AppControllerLoginResult Login( Dictionary<string, string> commandLineArguments ) {
             // The default reports OK without reading the arguments, so applications with no login
             // step start directly.
-            return AppControllerLoginResult.OK;
+            return AppControllerLoginResult.Success;
         }
 
         /// <summary>

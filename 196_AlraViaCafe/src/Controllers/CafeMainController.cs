@@ -830,7 +830,7 @@ namespace AlraVia.Cafe.Controllers
             else
             {
                 string progressText = "";
-                if (commandEvent.Mode == CommandEventMode.Execute)
+                if (commandEvent.Mode == CommandEventMode.Do)
                 {
                     progressText = IXCafe.GetString("CafeMainController.Executing");
                 }

@@ -12,9 +12,9 @@ using AlraVia.Cafe.Views;
 namespace AlraVia.Cafe.Controllers
 {
 	public enum ControllerChildrenType { Unknown, Static, Dynamic }
-	/// <summary>Whether a controller shows: Visible (also read as Tree and ViewList) in the tree, where its descriptor asks for a tree node, and in lists; Invisible nowhere; Unavailable not even for choosing.</summary>
-	public enum ControllerVisibility { Visible, Tree = Visible, ViewList = Visible, Invisible, Unavailable }
-	public enum AppControllerLoginResult { Success, OK = Success, Cancel }
+	/// <summary>Whether a controller shows: Visible in the tree, where its descriptor asks for a tree node, and in lists; Invisible nowhere; Unavailable not even for choosing.</summary>
+	public enum ControllerVisibility { Visible, Invisible, Unavailable }
+	public enum AppControllerLoginResult { Success, Cancel }
 
 	/// <summary>Which controllers an iterator visits and how.</summary>
 	[Flags]

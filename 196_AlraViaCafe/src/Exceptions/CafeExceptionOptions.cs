@@ -8,9 +8,6 @@ namespace AlraVia.Cafe.Exceptions
 		None = 0x0,
 		UseMessageFromOutermostException = 0x1,
 		LogIt = 0x2,
-		InnerExceptionIsServerException = 0x4,
-		// Other names that the customization libraries give these options.
-		NoLogging = None,
-		Ignore = None
+		InnerExceptionIsServerException = 0x4
 	}
 }

@@ -1012,7 +1012,7 @@ namespace AlraVia.Cafe.Model
                             ValidateErrorType errorType = (iterationError != null &&
                                                            iterationError.ValidateErrorType == ValidateErrorType.Warning) ?
                                                             ValidateErrorType.Warning :
-                                                            ValidateErrorType.Error;
+                                                            ValidateErrorType.Invalid;
 
                             string errorMessage = CreateGeneralErrorMessage();
                             error = new ValidateError(errorType, "", errorMessage);

@@ -29,8 +29,7 @@ namespace AlraVia.Cafe.Model
         User,
         Internal,
         SubModelItem,
-        Invalid,
-        Error = Invalid
+        Invalid
     }
 
     /// <summary>

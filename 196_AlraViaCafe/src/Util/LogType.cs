@@ -18,11 +18,7 @@ namespace AlraVia.Cafe.Util
 		/// <summary>
 		/// The most detailed level, below Info.
 		/// </summary>
-		Debug = 5,
-		// Other names that the customization libraries give these levels.
-		LogTypeError = Error,
-		LogTypeInfo = Info,
-		LogDebug = Debug
+		Debug = 5
 	}
 
 }

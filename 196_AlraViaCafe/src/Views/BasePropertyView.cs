@@ -1158,7 +1158,7 @@ namespace AlraVia.Cafe.Views
 				bool valid = (validateModelItem) ? miAttribute.Validate(validateHint) : true;
 
                 // A non-empty errorText forces Error even if the attribute itself validates.
-                ValidateErrorType = (valid && errorText == "") ? ValidateErrorType.None : ValidateErrorType.Error;
+                ValidateErrorType = (valid && errorText == "") ? ValidateErrorType.None : ValidateErrorType.Invalid;
 
 				string validateMessage = miAttribute.ValidateMessage;
 				if (validateMessage == "")
@@ -1216,7 +1216,7 @@ namespace AlraVia.Cafe.Views
 				}
 			}
             
-			ValidateErrorType = (valid) ? ValidateErrorType.None : ValidateErrorType.Error;
+			ValidateErrorType = (valid) ? ValidateErrorType.None : ValidateErrorType.Invalid;
 			this.SetControllerErrorState(ValidateErrorType, controlsIndeterminated);
 		}
 

@@ -1974,7 +1974,7 @@ namespace AlraVia.Cafe.Views
                             if (childController.Visibility != ControllerVisibility.Unavailable)
                                 Insert(childController, childController.InsertOrder, -1);
                         }
-                        else if (childController.Visibility == ControllerVisibility.ViewList)
+                        else if (childController.Visibility == ControllerVisibility.Visible)
                             Insert(childController, childController.InsertOrder, childController.InsertIndex);
                     }
                     ListViewItemSorter = tempListViewItemSorter;
@@ -2011,9 +2011,9 @@ namespace AlraVia.Cafe.Views
                         }
                         else
                         {
-                            if (found == false && childController.Visibility == ControllerVisibility.ViewList)
+                            if (found == false && childController.Visibility == ControllerVisibility.Visible)
                                 Insert(childController, childController.InsertOrder, -1);
-                            else if (found == true && childController.Visibility != ControllerVisibility.ViewList)
+                            else if (found == true && childController.Visibility != ControllerVisibility.Visible)
                                 Remove(childController);
                         }
                     }

@@ -304,7 +304,7 @@ namespace AlraVia.Cafe.Views
 			CafeTreeNode cafeTreeNode = null;
 			// Only controllers whose visibility is Tree get a node. For all others, null is
 			// returned.
-			if (controller.Visibility == ControllerVisibility.Tree)
+			if (controller.Visibility == ControllerVisibility.Visible)
 			{
 				// Create tree node and
 				// add new object as view to the controller

@@ -533,7 +533,7 @@ namespace AlraVia.Customization.Model.WS
             if (SourceObject is IErrorItem)
             {
                 string entityTypeString = ExternalDataDictionariesUtil.ExtractExternalEntityTypeDisplayIdentifier((SourceObject as IErrorItem).Identifier);
-                error = new ValidateError(ValidateErrorType.Error, "", ValidateErrorCode.MissingDependency,
+                error = new ValidateError(ValidateErrorType.Invalid, "", ValidateErrorCode.MissingDependency,
                     DorraTecWS.FormatString("DmsAbstractModelItem.ItemDoesNotExist", TypeText.ToLower(CultureInfo.InvariantCulture), entityTypeString));
 
                 string value = (SourceObject as IErrorItem).Identifier;
@@ -594,7 +594,7 @@ namespace AlraVia.Customization.Model.WS
                 }
                 if (error == null && message != "")
                 {
-                    error = new ValidateError(ValidateErrorType.Error, name, message);
+                    error = new ValidateError(ValidateErrorType.Invalid, name, message);
                 }
             }
             else

@@ -846,7 +846,7 @@ namespace AlraVia.Customization.Model.WS
 			if ( this is IErrorItem )
 			{
 				string displayEntityTypeIdentifier = AlraVia.Customization.Model.DataDict.WSExternal.ExternalDataDictionariesUtil.ExtractExternalEntityTypeDisplayIdentifier( Identifier );
-				validateError = new ValidateError( ValidateErrorType.Error, "", ValidateErrorCode.ItemDoesNotExist, DorraTecWS.FormatString( "DmsAbstractModelItem.ItemDoesNotExist", TypeText.ToLower( System.Globalization.CultureInfo.InvariantCulture ), displayEntityTypeIdentifier ) );
+				validateError = new ValidateError( ValidateErrorType.Invalid, "", ValidateErrorCode.ItemDoesNotExist, DorraTecWS.FormatString( "DmsAbstractModelItem.ItemDoesNotExist", TypeText.ToLower( System.Globalization.CultureInfo.InvariantCulture ), displayEntityTypeIdentifier ) );
 
 				// find parent item implementing our project type
 				IProject project = GetParentItemOfType( this, typeof( IProject ) ) as IProject;

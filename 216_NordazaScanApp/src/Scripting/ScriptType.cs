@@ -21,12 +21,6 @@ namespace Nordaza.Scan.App.Scripting
         PreArchive,
         InitProfile,
 		// The field's init script (InitScript), beside the initialization script.
-		Initialize,
-		// Names the indexing (233) gives the same scripts.
-		Validate = Validation,
-		UpdateIndexValues = Update,
-		Prearchive = PreArchive,
-		GlobalInitialize = Initialize,
-		GlobalSelection = Selection,
+		Initialize
     }
 }

@@ -1418,7 +1418,7 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
             {
                 switch (j.Value[iIndex].Value)
                 {
-                    case EIndexingValueType.User:
+                    case EIndexingValueType.EIVTUser:
                         {
                             if (!string.IsNullOrEmpty(j.Value[iIndex].Key))    //perform key lookup only if order list element
                             {        //key is non-empty
@@ -1452,8 +1452,8 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
 
                             break;
                         }
-                    case EIndexingValueType.String:
-                    case EIndexingValueType.StringTableKeyLookup:
+                    case EIndexingValueType.EIVTString:
+                    case EIndexingValueType.EIVTStringTableKeyLookup:
                         {
                             if (!string.IsNullOrEmpty(j.Value[iIndex].Key))
                             {
@@ -1469,7 +1469,7 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
                             break;
                         }
 
-                    case EIndexingValueType.Real:
+                    case EIndexingValueType.EIVTDecimal:
                         {
                             if (!string.IsNullOrEmpty(j.Value[iIndex].Key))
                             {
@@ -1491,7 +1491,7 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
                             break;
                         }
 
-                    case EIndexingValueType.Int:
+                    case EIndexingValueType.EIVTInt:
                         {
                             if (!string.IsNullOrEmpty(j.Value[iIndex].Key))
                             {
@@ -1508,7 +1508,7 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
                             break;
                         }
 
-                    case EIndexingValueType.Boolean:
+                    case EIndexingValueType.EIVTBool:
                         {
                             //added to fix SCAN-51611 where Boolean value were set as false when configured in one of the combo of  plugin + category attribute type
                             if (!string.IsNullOrEmpty(j.Value[iIndex].Key))
@@ -1527,7 +1527,7 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
 
                         }
 
-                    case EIndexingValueType.DateTime:
+                    case EIndexingValueType.EIVTDateTime:
                         {
                             if (!string.IsNullOrEmpty(j.Value[iIndex].Key))
                             {
@@ -1566,7 +1566,7 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
                             break;
                         }
 
-                    case EIndexingValueType.Date:
+                    case EIndexingValueType.EIVTDate:
                         {
                             if (!string.IsNullOrEmpty(j.Value[iIndex].Key))
                             {
@@ -2498,14 +2498,14 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
         {
             switch ( eValueType )   
             {
-                case EIndexingValueType.String:
-                case EIndexingValueType.Int:
-                case EIndexingValueType.Boolean:
-                case EIndexingValueType.DateTime:
-                case EIndexingValueType.Date:
-                case EIndexingValueType.Real:
-                case EIndexingValueType.User:
-                case EIndexingValueType.StringTableKeyLookup:
+                case EIndexingValueType.EIVTString:
+                case EIndexingValueType.EIVTInt:
+                case EIndexingValueType.EIVTBool:
+                case EIndexingValueType.EIVTDateTime:
+                case EIndexingValueType.EIVTDate:
+                case EIndexingValueType.EIVTDecimal:
+                case EIndexingValueType.EIVTUser:
+                case EIndexingValueType.EIVTStringTableKeyLookup:
                 {
                     return true;
                 }

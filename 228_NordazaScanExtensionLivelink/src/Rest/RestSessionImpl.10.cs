@@ -27,7 +27,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
 
                 switch (j.Current.Value[i].Value)
                 {
-                    case EIndexingValueType.UGID:
+                    case EIndexingValueType.EIVTUser:
                         if (!string.IsNullOrEmpty(j.Current.Value[i].Key))
                         {
                             long userID = -1;
@@ -58,17 +58,17 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                         }
                         attrAsStrList.Add(attr);
                         break;
-                    case EIndexingValueType.ANSI:
-                    case EIndexingValueType.Int:
-                    case EIndexingValueType.Float:
-                    case EIndexingValueType.Table:
+                    case EIndexingValueType.EIVTString:
+                    case EIndexingValueType.EIVTInt:
+                    case EIndexingValueType.EIVTDecimal:
+                    case EIndexingValueType.EIVTStringTableKeyLookup:
                         if (!string.IsNullOrEmpty(j.Current.Value[i].Key))
                         {
                             attr = j.Current.Value[i].Key;
                         }
                         attrAsStrList.Add(attr);
                         break;
-                    case EIndexingValueType.Boolean:
+                    case EIndexingValueType.EIVTBool:
                         if (!string.IsNullOrEmpty(j.Current.Value[i].Key))
                         {
                             // The comparison ignores case, so "TRUE" and "true" both become
@@ -80,7 +80,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                         }
                         attrAsStrList.Add(attr);
                         break;
-                    case EIndexingValueType.DateTime:
+                    case EIndexingValueType.EIVTDateTime:
                         if (!string.IsNullOrEmpty(j.Current.Value[i].Key))
                         {
                             int yr = 2000, mt = 1, dy = 1, hr = 1, min = 1, sec = 1;
@@ -108,7 +108,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                         }
                         attrAsStrList.Add(attr);
                         break;
-                    case EIndexingValueType.Date:
+                    case EIndexingValueType.EIVTDate:
                         if (!string.IsNullOrEmpty(j.Current.Value[i].Key))
                         {
                             int yr = 2000, mt = 1, dy = 1;
@@ -218,7 +218,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
 
                 switch (j.Current.Value[i].Value)
                 {
-                    case EIndexingValueType.UGID:
+                    case EIndexingValueType.EIVTUser:
                         long userID = -1;
                         if (!string.IsNullOrEmpty(j.Current.Value[i].Key))
                         {
@@ -247,15 +247,15 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                             attrAsObjList.Add(attrAsStr);
                         }
                         break;
-                    case EIndexingValueType.ANSI:
-                    case EIndexingValueType.Table:
+                    case EIndexingValueType.EIVTString:
+                    case EIndexingValueType.EIVTStringTableKeyLookup:
                         if (!string.IsNullOrEmpty(j.Current.Value[i].Key))
                         {
                             attrAsStr = j.Current.Value[i].Key;
                         }
                         attrAsObjList.Add(attrAsStr);
                         break;
-                    case EIndexingValueType.Int:
+                    case EIndexingValueType.EIVTInt:
                         if (!string.IsNullOrEmpty(j.Current.Value[i].Key))
                         {
                             attrAsStr = j.Current.Value[i].Key;
@@ -273,7 +273,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                             attrAsObjList.Add(attrAsStr);
                         }
                         break;
-                    case EIndexingValueType.Float:
+                    case EIndexingValueType.EIVTDecimal:
                         if (!string.IsNullOrEmpty(j.Current.Value[i].Key))
                         {
                             decimal dcl = 0.0M;
@@ -292,7 +292,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                             attrAsObjList.Add(attrAsStr);
                         }
                         break;
-                    case EIndexingValueType.Boolean:
+                    case EIndexingValueType.EIVTBool:
                         if (!string.IsNullOrEmpty(j.Current.Value[i].Key))
                         {
                             bool dcl = false;
@@ -305,7 +305,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                             attrAsObjList.Add(attrAsStr);
                         }
                         break;
-                    case EIndexingValueType.DateTime:
+                    case EIndexingValueType.EIVTDateTime:
                         if (!string.IsNullOrEmpty(j.Current.Value[i].Key))
                         {
                             int yr = 2000, mt = 1, dy = 1, hr = 1, min = 1, sec = 1;
@@ -326,7 +326,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                         }
                         attrAsObjList.Add(attrAsStr);
                         break;
-                    case EIndexingValueType.Date:
+                    case EIndexingValueType.EIVTDate:
                         if (!string.IsNullOrEmpty(j.Current.Value[i].Key))
                         {
                             int yr = 2000, mt = 1, dy = 1;
@@ -361,14 +361,14 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
         {
             // These are the types that PopulateCatObject converts. Values of other types are
             // dropped before they reach the maps.
-            return (eValueType == EIndexingValueType.ANSI) ||
-                    (eValueType == EIndexingValueType.Boolean) ||
-                    (eValueType == EIndexingValueType.Date) ||
-                    (eValueType == EIndexingValueType.DateTime) ||
-                    (eValueType == EIndexingValueType.Float) ||
-                    (eValueType == EIndexingValueType.Int) ||
-                    (eValueType == EIndexingValueType.UGID) ||
-                    (eValueType == EIndexingValueType.Table);
+            return (eValueType == EIndexingValueType.EIVTString) ||
+                    (eValueType == EIndexingValueType.EIVTBool) ||
+                    (eValueType == EIndexingValueType.EIVTDate) ||
+                    (eValueType == EIndexingValueType.EIVTDateTime) ||
+                    (eValueType == EIndexingValueType.EIVTDecimal) ||
+                    (eValueType == EIndexingValueType.EIVTInt) ||
+                    (eValueType == EIndexingValueType.EIVTUser) ||
+                    (eValueType == EIndexingValueType.EIVTStringTableKeyLookup);
         }
 
         /// <summary>

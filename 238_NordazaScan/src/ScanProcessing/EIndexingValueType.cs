@@ -59,24 +59,7 @@ namespace Nordaza.Scan.ScanProcessing
 		/// </summary>
 		EIVTStringTableKeyLookup,
 
-		/// <summary>
-		/// The names the content server sessions give the types.
-		/// </summary>
-		String = EIVTString,
-		Int = EIVTInt,
-		Boolean = EIVTBool,
-		Real = EIVTDecimal,
-		Date = EIVTDate,
-		DateTime = EIVTDateTime,
-		User = EIVTUser,
-		StringTableKeyLookup = EIVTStringTableKeyLookup,
-		ANSI = EIVTString,
-		Float = EIVTDecimal,
-		UGID = EIVTUser,
-		Table = EIVTStringTableKeyLookup,
-
-		// Names of another version that the capture export (225) uses: Long and the value sources
-		// of the indexing fields have values of their own, Bool and Decimal are the types above.
+		// The types and value sources of the indexing fields that the capture export (225) uses.
 		Long = EIVTStringTableKeyLookup + 1,
 		IVT_CallBack,
 		IVT_RFID,
@@ -87,8 +70,6 @@ namespace Nordaza.Scan.ScanProcessing
 		IVT_Barcode1D,
 		IVT_Barcode2D,
 		IVT_OCR,
-		IVT_RegionOCR,
-		Bool = EIVTBool,
-		Decimal = EIVTDecimal
+		IVT_RegionOCR
 	}
 }

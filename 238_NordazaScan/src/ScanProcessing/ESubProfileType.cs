@@ -14,11 +14,6 @@ namespace Nordaza.Scan.ScanProcessing
 		/// <summary>
 		/// NONE marks a type that matches no sub-profile category.
 		/// </summary>
-		NONE,
-		// The names the scan app's frame uses for the same kinds (the profile itself has no sub-profile kind).
-		InputSubProfile = INPUT,
-		ProcessingSubProfile = PROCESSING,
-		ExportSubProfile = ARCHIVING,
-		Profile = NONE
+		NONE
 	}
 }

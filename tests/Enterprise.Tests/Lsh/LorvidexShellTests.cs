@@ -104,7 +104,7 @@ namespace Enterprise.Tests
 			try
 			{
 				ProjectManager.Instance.SetDefaultFieldGroupColor(false);
-				ProjectManager.Instance.GroupColors[BusinessFieldGroup.VendorGroup] = Color.Blue;
+				ProjectManager.Instance.GroupColors[BusinessFieldGroup.Vendor] = Color.Blue;
 
 				using (ColorizeFieldGroups page = new ColorizeFieldGroups())
 				{

@@ -105,15 +105,15 @@ namespace Enterprise.Tests
 			public bool HasDocumentFields { get { return false; } }
 			public int GetCount(string fieldID) { return 1; }
 			public string GetTypeName(string fieldID) { return "String"; }
-			public EIndexingValueType[] GetGlobalUsedValueTypes() { return Count > 0 ? new[] { EIndexingValueType.String } : new EIndexingValueType[0]; }
+			public EIndexingValueType[] GetGlobalUsedValueTypes() { return Count > 0 ? new[] { EIndexingValueType.EIVTString } : new EIndexingValueType[0]; }
 			public EIndexingValueType[] GetDocumentUsedValueTypes() { return new EIndexingValueType[0]; }
 			public IIndexingValues GetCopy() { IndexingValues copy = new IndexingValues(); foreach (KeyValuePair<string, string> each in this) copy.Add(each.Key, each.Value); return copy; }
-			public void GetValue(string fieldID, out string fieldValue, out EIndexingValueType fieldType) { fieldValue = this[fieldID]; fieldType = EIndexingValueType.String; }
+			public void GetValue(string fieldID, out string fieldValue, out EIndexingValueType fieldType) { fieldValue = this[fieldID]; fieldType = EIndexingValueType.EIVTString; }
 			public void GetValue(string fieldID, int fieldIndex, out string fieldValue, out EIndexingValueType fieldType) { GetValue(fieldID, out fieldValue, out fieldType); }
 			public void GetValueFromDocument(string fieldID, IDocument document, out string fieldValue, out EIndexingValueType fieldType) { GetValue(fieldID, out fieldValue, out fieldType); }
 			public void GetValueFromDocument(string fieldID, int fieldIndex, IDocument document, out string fieldValue, out EIndexingValueType fieldType) { GetValue(fieldID, out fieldValue, out fieldType); }
 			public void GetCurrentCultureValue(string fieldID, IDocument document, out string fieldValue, out EIndexingValueType fieldType) { GetValue(fieldID, out fieldValue, out fieldType); }
-			public void GetRealValue(string fieldID, out object fieldValue, out EIndexingValueType fieldType, out int fieldownerType) { fieldValue = this[fieldID]; fieldType = EIndexingValueType.String; fieldownerType = 0; }
+			public void GetRealValue(string fieldID, out object fieldValue, out EIndexingValueType fieldType, out int fieldownerType) { fieldValue = this[fieldID]; fieldType = EIndexingValueType.EIVTString; fieldownerType = 0; }
 			public void SetValue(string fieldID, object fieldValue, EIndexingValueType fieldType) { this[fieldID] = Convert.ToString(fieldValue); }
 			public void RemoveField(string fieldID) { Remove(fieldID); }
 		}

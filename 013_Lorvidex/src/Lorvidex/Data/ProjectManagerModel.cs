@@ -554,7 +554,7 @@ namespace Lorvidex.Data
             Project pr = apd.Project;
 
             pr.OutputChannels.Clear();
-            ApplicationInfoSAP appinfo = new ApplicationInfoSAP(null, "AdHocApplication", "", "", "", 0, ApplicationType.AdHoc);
+            ApplicationInfoSAP appinfo = new ApplicationInfoSAP(null, "AdHocApplication", "", "", "", 0, ApplicationType.adhoc);
 
             apd.Info = appinfo;
             apd.Name = appinfo.ApplicationName;
@@ -563,7 +563,7 @@ namespace Lorvidex.Data
             // The output channel and strategy come from the application object created for the
             // ad-hoc info, and the ad-hoc type is set on it explicitly.
             BobApplicationBase app = ProjectManager.Instance.GetBobApplication(appinfo.ScenarioID, null, 0, 0, appinfo.ProfileID);
-            app.ApplicationType = ApplicationType.AdHoc;
+            app.ApplicationType = ApplicationType.adhoc;
             pr.OutputChannels.Add(app.outputChannel);
             pr.ApplicationStrategy = app;
 
@@ -614,7 +614,7 @@ namespace Lorvidex.Data
                 if (ProjectManager.Instance.CurrentProject != null)
                 {
                     // Opening is disabled while the current project is an ad-hoc one.
-                    if (ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType == ApplicationType.AdHoc)
+                    if (ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType == ApplicationType.adhoc)
                     {
                         enable = false;
                     }

@@ -149,7 +149,7 @@ namespace Lorvidex.Data
                     case ApplicationType.IES:
                         appType = "IES:";
                         break;
-                    case ApplicationType.VIM:
+                    case ApplicationType.vim:
                         appType = "VIM:";
                         break;
                 }
@@ -355,7 +355,7 @@ namespace Lorvidex.Data
                 {
                     SapConfigurationHelper helper = new SapConfigurationHelper();
 
-                    if (global::DalmeVia.Common.ProjectManager.Instance.Role == Role.Developer)
+                    if (global::DalmeVia.Common.ProjectManager.Instance.Role == Role.Publisher)
                     {
                         helper.ImportFromSap(this.Descriptor.Configuration, this.Descriptor.Info, true);
                         IsCurrent = true;
@@ -485,7 +485,7 @@ namespace Lorvidex.Data
             // The entry is made current before it is marked Preparing. PrepareNewProject then
             // reads Model.CurrentProject.
             IsCurrent = true;
-            State = ViewModelState.Preparing;
+            State = ViewModelState.Working;
             Description = string.Empty;
 
             UpdateUI();
@@ -507,7 +507,7 @@ namespace Lorvidex.Data
             catch
             {
                 // Error stops the Ready transition below, and the UI is still refreshed.
-                State = ViewModelState.Error;
+                State = ViewModelState.WorkingError;
             }
             // State changes and editing have to go back onto the dispatcher thread at ContextIdle
             // priority.
@@ -516,7 +516,7 @@ namespace Lorvidex.Data
                                                                  {
                                                                      // Only a preparation that succeeded moves to Ready
                                                                      // and opens the name for editing.
-                                                                     if (State == ViewModelState.Preparing)
+                                                                     if (State == ViewModelState.Working)
                                                                      {
                                                                          State = ViewModelState.Ready;
                                                                          BeginEdit();

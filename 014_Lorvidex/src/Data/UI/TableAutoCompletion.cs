@@ -142,14 +142,14 @@ namespace Lorvidex.Data.UI
                     // numeric, "UnitPrice" or "Quantity" are values, and everything else is text.
                     for (int i = 0; i < columndescr.Length; i++)
                     {
-                        var colType = TableItemType.Text;
+                        var colType = TableItemType.Generic;
                         if (columnNames[i].Contains("Amount"))
                         {
-                            colType = TableItemType.Numeric;
+                            colType = TableItemType.Amount;
                         }
                         else if (columnNames[i].Contains("UnitPrice") || columnNames[i].Contains("Quantity"))
                         {
-                            colType = TableItemType.Value;
+                            colType = TableItemType.UnitAmount;
                         }
 
                         columndescr[i] = new ColumnDescription(columnNames[i], colType, new TableParams());

@@ -124,7 +124,7 @@ namespace Lorvidex.Shell
                     }
                     if (string.Equals("Unattended", setting.Value, StringComparison.InvariantCultureIgnoreCase))
                     {
-                        role = Role.UnattendedServer;
+                        role = Role.Unattended;
                     }
                 }
                 if (setting.Option != null && setting.Option.Equals(applicationSwitch))
@@ -160,7 +160,7 @@ namespace Lorvidex.Shell
             // This runs after the culture step, so a role switched to User here has already been
             // given en-US, and HomePrefix and InitUserRole stay unset. A pool is ignored for
             // Unattended.
-            if (!string.IsNullOrEmpty(ServicesExtensions.TryResolve<string>(container, "System.UsePool")) && role != Role.UnattendedServer)
+            if (!string.IsNullOrEmpty(ServicesExtensions.TryResolve<string>(container, "System.UsePool")) && role != Role.Unattended)
             {
                 // hier wird angenommen, daß es für Manage einen gültigen Konditionalen Pool gibt
                 container.RegisterInstance<string>("System.UseRole", "User");
@@ -244,7 +244,7 @@ namespace Lorvidex.Shell
         {
             // Unattended runs get no window, no ApplicationConfiguration load and no close
             // handlers, so ShellClosed never saves the configuration.
-            if (ProjectManager.Instance.Role == Role.UnattendedServer)
+            if (ProjectManager.Instance.Role == Role.Unattended)
             {
                 return null;
             }

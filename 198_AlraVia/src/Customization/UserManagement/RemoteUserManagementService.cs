@@ -109,7 +109,7 @@ namespace AlraVia.Customization.UserManagement{
 			try
 			{
 				// login to external server
-				LogType logType = LogType.LogTypeInfo;
+				LogType logType = LogType.Info;
 				String mesg = "Authenticating to UMS with URL '{0}', clientele '{1}', domain '{2}' and user '{3}'";
 				object[] args = new object[]{authenticationServer.Url, clientele, domain, user};
 				CafeLog.WriteMessage(logType, mesg, args);
@@ -129,7 +129,7 @@ namespace AlraVia.Customization.UserManagement{
 				}
 			} catch (Exception e) {
 
-				CafeLog.WriteMessage(LogType.LogTypeError, e, true);
+				CafeLog.WriteMessage(LogType.Error, e, true);
 				throw new IXUserManagementException(50004, e);
 			}
 			return new String[0];
@@ -143,7 +143,7 @@ namespace AlraVia.Customization.UserManagement{
 				}
 			} catch (Exception e) {
 
-				CafeLog.WriteMessage(LogType.LogTypeError, e, true);
+				CafeLog.WriteMessage(LogType.Error, e, true);
 				throw new IXUserManagementException(50001, e, StartsWith, Domain, Clientele);
 			}
 			return new String[0];
@@ -156,7 +156,7 @@ namespace AlraVia.Customization.UserManagement{
 				}
 			} catch (Exception e) {
 
-				CafeLog.WriteMessage(LogType.LogTypeError, e, true);
+				CafeLog.WriteMessage(LogType.Error, e, true);
 				throw new IXUserManagementException(50005, e, Domain, Clientele);
 			}
 			return new String[0];
@@ -169,7 +169,7 @@ namespace AlraVia.Customization.UserManagement{
 				}
 			} catch (Exception e) {
 
-				CafeLog.WriteMessage(LogType.LogTypeError, e, true);
+				CafeLog.WriteMessage(LogType.Error, e, true);
 				throw new IXUserManagementException(50006, e, Domain, Clientele);
 			}
 			return new String[0];
@@ -182,7 +182,7 @@ namespace AlraVia.Customization.UserManagement{
 			}
 		} catch (Exception e) {
 
-			CafeLog.WriteMessage(LogType.LogTypeError, e, true);
+			CafeLog.WriteMessage(LogType.Error, e, true);
 			throw new IXUserManagementException(50005, e, Domain, Clientele);
 		}
 			return new String[0];
@@ -212,7 +212,7 @@ namespace AlraVia.Customization.UserManagement{
 
 				}
 			} catch (Exception e) {
-				CafeLog.WriteMessage(LogType.LogTypeError, e, true);
+				CafeLog.WriteMessage(LogType.Error, e, true);
 				throw new IXUserManagementException(50007, e, principalType, Domain, Clientele);
 			}
 			return new String[0];
@@ -224,7 +224,7 @@ namespace AlraVia.Customization.UserManagement{
 				return principalService.createPrincipal(AccessToken, Clientele, Name, principalType, new String[0]);
 			} catch (Exception e) {
 
-				CafeLog.WriteMessage(LogType.LogTypeError, e, true);
+				CafeLog.WriteMessage(LogType.Error, e, true);
 				throw new IXUserManagementException(50001, e, principalType, Name, Clientele);
 			}
 		}
@@ -235,7 +235,7 @@ namespace AlraVia.Customization.UserManagement{
 				principalService.addMember(AccessToken, ParentId, ChildId, "MemberRT");
 			} catch (Exception e) {
 
-				CafeLog.WriteMessage(LogType.LogTypeError, e, true);
+				CafeLog.WriteMessage(LogType.Error, e, true);
 				throw new IXUserManagementException(50003, e, ParentId, ChildId);
 			}
 		}
@@ -245,7 +245,7 @@ namespace AlraVia.Customization.UserManagement{
 				return principalService.getMembers(AccessToken, ParentId.ToString(), memberType);
 			} catch (Exception e) {
 
-				CafeLog.WriteMessage(LogType.LogTypeError, e, true);
+				CafeLog.WriteMessage(LogType.Error, e, true);
 				throw new IXUserManagementException(50020, e, ParentId.ToString());
 			}
 		}
@@ -255,7 +255,7 @@ namespace AlraVia.Customization.UserManagement{
 				return principalService.getMemberships(AccessToken, ChildId.ToString(), memberType);
 			} catch (Exception e) {
 
-				CafeLog.WriteMessage(LogType.LogTypeError, e, true);
+				CafeLog.WriteMessage(LogType.Error, e, true);
 				throw new IXUserManagementException(50021, e, ChildId.ToString());
 			}
 		}

@@ -243,7 +243,7 @@ namespace AlraVia.Customization.UserManagement
             }
             catch (System.Exception e)
             {
-                throw new CafeException("Failed to check group " + groupname, e, CafeExceptionOptions.Ignore);
+                throw new CafeException("Failed to check group " + groupname, e, CafeExceptionOptions.None);
             }
 
             return null;
@@ -274,7 +274,7 @@ namespace AlraVia.Customization.UserManagement
             }
             catch (System.Exception e)
             {
-                throw new CafeException("Failed to check user " + username, e, CafeExceptionOptions.Ignore);
+                throw new CafeException("Failed to check user " + username, e, CafeExceptionOptions.None);
 
             }
 
@@ -326,7 +326,7 @@ namespace AlraVia.Customization.UserManagement
             }
             catch (System.Exception e)
             {
-                throw new CafeException("Failed to get principal for id" + id, e, CafeExceptionOptions.Ignore);
+                throw new CafeException("Failed to get principal for id" + id, e, CafeExceptionOptions.None);
             }
         }
 

@@ -66,12 +66,12 @@ namespace AlraVia.Customization.UserManagement
 				}
 				catch (Exception e)
 				{
-					throw new CafeException("Internal error: Illegal forma of Soap response, could parse key/value pairs", e, CafeExceptionOptions.NoLogging);
+					throw new CafeException("Internal error: Illegal forma of Soap response, could parse key/value pairs", e, CafeExceptionOptions.None);
 				}
 			}
 			else
 			{
-				throw new CafeException("Illegal WebResponse from user management, expected 'clientele=', got " + webResponse[index], CafeExceptionOptions.NoLogging);
+				throw new CafeException("Illegal WebResponse from user management, expected 'clientele=', got " + webResponse[index], CafeExceptionOptions.None);
 			}
 		}
 
@@ -101,7 +101,7 @@ namespace AlraVia.Customization.UserManagement
 			}
 			else
 			{
-				throw new CafeException("Could not parse we response, expected '=' in string " + responsevalue, CafeExceptionOptions.NoLogging);
+				throw new CafeException("Could not parse we response, expected '=' in string " + responsevalue, CafeExceptionOptions.None);
 			}
 		}
 
@@ -401,7 +401,7 @@ namespace AlraVia.Customization.UserManagement
 			}
 			catch (System.Web.Services.Protocols.SoapException se)
 			{
-                throw new CafeException("NORDAZA User Management Services throw an Exeption", se, CafeExceptionOptions.NoLogging);
+                throw new CafeException("NORDAZA User Management Services throw an Exeption", se, CafeExceptionOptions.None);
 			}
 			return true;
 		}

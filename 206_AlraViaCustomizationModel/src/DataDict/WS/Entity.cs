@@ -961,7 +961,7 @@ public class Entity: WSAbstractModelItem, IEntity
 			{
 				if (str == null || str.Length == 0 || 128 < str.Length)
 				{
-					validateError = new ValidateError(ValidateErrorType.Error,
+					validateError = new ValidateError(ValidateErrorType.Invalid,
 						"DisplayName",
 						DorraTecWS.GetString("EntityIdentifierValidator.TooShortTooLong"));
 				}
@@ -969,7 +969,7 @@ public class Entity: WSAbstractModelItem, IEntity
 			// The character check runs even for index items, but a null name always passes.
 			if (validateError == null && str != null && str.IndexOfAny(DisallowedCharacters) != -1)
 			{
-				validateError = new ValidateError(ValidateErrorType.Error,
+				validateError = new ValidateError(ValidateErrorType.Invalid,
 					"DisplayName", DorraTecWS.FormatString("EntityIdentifierValidator.DisallowedCharacters",
 					DisallowedCharactersAsText));
 			}
@@ -985,7 +985,7 @@ public class Entity: WSAbstractModelItem, IEntity
 					{
 						if (iEntity.DisplayName == str && iEntity.RuntimeId != modelItemAttribute.ParentItem.RuntimeId)
 						{
-							validateError = new ValidateError(ValidateErrorType.Error,
+							validateError = new ValidateError(ValidateErrorType.Invalid,
 								"DisplayName",
 								DorraTecWS.GetString(NotUniqueMessageKey));
 						}

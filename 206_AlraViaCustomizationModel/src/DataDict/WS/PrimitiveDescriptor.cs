@@ -248,7 +248,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
                             // is rejected.
                             if (value1 != Math.Round(value1, (int)primitiveType.Scale))
                             {
-                                validateError = new ValidateError(ValidateErrorType.Error, "DefaultValue", DorraTecWS.FormatString("PrimitiveDescriptor.DefaultValueValidator.Scale", primitiveType.Scale));
+                                validateError = new ValidateError(ValidateErrorType.Invalid, "DefaultValue", DorraTecWS.FormatString("PrimitiveDescriptor.DefaultValueValidator.Scale", primitiveType.Scale));
                             }
                             if (validateError == null)
                             {
@@ -260,7 +260,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
                                 valueText = valueText.Replace("-", "");
                                 if (primitiveType.Precision < valueText.Length)
                                 {
-                                    validateError = new ValidateError(ValidateErrorType.Error, "DefaultValue", DorraTecWS.FormatString("PrimitiveDescriptor.DefaultValueValidator.Precision", primitiveType.Precision-primitiveType.Scale));
+                                    validateError = new ValidateError(ValidateErrorType.Invalid, "DefaultValue", DorraTecWS.FormatString("PrimitiveDescriptor.DefaultValueValidator.Precision", primitiveType.Precision-primitiveType.Scale));
                                 }
                             }
                         }
@@ -285,7 +285,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
                 {
                     if (!primitiveDescriptor.PrimitiveType.IsSystemType)
                     {
-                        validateError = new ValidateError(ValidateErrorType.Error, "Accessibility", DorraTecWS.GetString("PrimitiveDescriptor.ValidationError.ValueForSystemTypesOnly"));
+                        validateError = new ValidateError(ValidateErrorType.Invalid, "Accessibility", DorraTecWS.GetString("PrimitiveDescriptor.ValidationError.ValueForSystemTypesOnly"));
                     }
                 }
                 return validateError;
@@ -304,7 +304,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
                 {
                     if (!primitiveDescriptor.PrimitiveType.IsSystemType)
                     {
-                        validateError = new ValidateError(ValidateErrorType.Error, "VersioningBehaviour", DorraTecWS.GetString("PrimitiveDescriptor.ValidationError.ValueForSystemTypesOnly"));
+                        validateError = new ValidateError(ValidateErrorType.Invalid, "VersioningBehaviour", DorraTecWS.GetString("PrimitiveDescriptor.ValidationError.ValueForSystemTypesOnly"));
                     }
                 }
                 return validateError;

@@ -113,7 +113,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
 			if ((validateModeToDo & ValidateMode.ItemExistence) != 0)
 			{
 				validateError = new ValidateError(
-					ValidateErrorType.Error,
+					ValidateErrorType.Invalid,
 					"", // attribute
 					ValidateErrorCode.ItemDoesNotExist,
 					DorraTecWS.FormatString(

@@ -304,7 +304,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
 
                     // Insert new error
                     validateError = new ValidateError(
-                        ValidateErrorType.Error,
+                        ValidateErrorType.Invalid,
                         "", // attribute
                         DorraTecWS.FormatString(
                         "ExternalPrimitiveDescriptor.ValidationError.MissingPrimitiveTypes",
@@ -332,7 +332,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
 
                             // Insert new error
                             validateError = new ValidateError(
-                                ValidateErrorType.Error,
+                                ValidateErrorType.Invalid,
                                 "", // attribute
                                 DorraTecWS.FormatString(
                                 "ExternalPrimitiveDescriptor.ValidationError.PrimitiveTypeMissing",

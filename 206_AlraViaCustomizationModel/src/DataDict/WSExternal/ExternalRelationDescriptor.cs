@@ -252,7 +252,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                     IEntityType entityType = AbstractModelItem.GetParentItemOfType(this, typeof(IEntityType))
                         as IEntityType;
                     validateError = new ValidateError(
-                        ValidateErrorType.Error, "",
+                        ValidateErrorType.Invalid, "",
                         DorraTecWS.FormatString("ExternalRelationType.Validate.SourceEntityTypeMissing",
                             externalRelationType.SourceEntityTypeIdentifier, DisplayIdentifier,
                             entityType.DisplayIdentifier));
@@ -268,7 +268,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                     IEntityType entityType = AbstractModelItem.GetParentItemOfType(this, typeof(IEntityType))
                         as IEntityType;
                     validateError = new ValidateError(
-                        ValidateErrorType.Error, "",
+                        ValidateErrorType.Invalid, "",
                         DorraTecWS.FormatString("ExternalRelationType.Validate.TargetEntityTypeMissing",
                             externalRelationType.TargetEntityTypeIdentifier, DisplayIdentifier,
                             entityType.DisplayIdentifier));
@@ -281,7 +281,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                     string text1 = "Mappings must not be empty in " + LogIdentity + ".";
                     CafeLog.WriteMessage(LogType.Error, text1, false);
                     validateError = new ValidateError(
-                        ValidateErrorType.Error, "",
+                        ValidateErrorType.Invalid, "",
                         DorraTecWS.GetString("ExternalRelationDescriptor.ValidationError.MissingMappings"));
                 }
                 else
@@ -294,7 +294,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                             string text1 = "Source property type is missing in the mappings of " + LogIdentity + ".";
                             CafeLog.WriteMessage(LogType.Error, text1, false);
                             validateError = new ValidateError(
-                                ValidateErrorType.Error, "",
+                                ValidateErrorType.Invalid, "",
                                 DorraTecWS.GetString(
                                     "ExternalRelationDescriptor.ValidationError.SourcePropertyTypeMissing"));
                             // Only the first broken mapping is reported; the rest are not
@@ -306,7 +306,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                             string text1 = "Target property type is missing in the mappings of " + LogIdentity + ".";
                             CafeLog.WriteMessage(LogType.Error, text1, false);
                             validateError = new ValidateError(
-                                ValidateErrorType.Error, "",
+                                ValidateErrorType.Invalid, "",
                                 DorraTecWS.GetString(
                                     "ExternalRelationDescriptor.ValidationError.TargetPropertyTypeMissing"));
                             break;

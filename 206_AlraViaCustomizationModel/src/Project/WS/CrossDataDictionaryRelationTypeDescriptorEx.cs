@@ -330,7 +330,7 @@ namespace AlraVia.Customization.Model.Project.WS
                     if (propertyMapping.SourcePropertyType == null || propertyMapping.TargetPropertyType == null)
                     {
                         // Initialize the validate error
-                        validateError = new ValidateError(ValidateErrorType.Error, "", DorraTecWS.FormatString("CrossDataDictionaryRelationTypeDescriptor.Validate.ErrorInMapping", this.DisplayIdentifier));
+                        validateError = new ValidateError(ValidateErrorType.Invalid, "", DorraTecWS.FormatString("CrossDataDictionaryRelationTypeDescriptor.Validate.ErrorInMapping", this.DisplayIdentifier));
                         string message = DorraTecWS.FormatString("DmsProjectModelItem.ErrorText.ValidationError",
                             this.TypeText.ToLower(System.Globalization.CultureInfo.InvariantCulture),
                             this.Identifier, this.Project.DisplayIdentifier, validateError.Description);

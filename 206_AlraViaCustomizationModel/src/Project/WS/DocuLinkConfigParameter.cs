@@ -734,7 +734,7 @@ namespace AlraVia.Customization.Model.Project.WS
             {
                 if (this.ConnectorInfo == null)
                 {
-                    error = new ValidateError(ValidateErrorType.Error, "", this.CreateGeneralErrorMessage());
+                    error = new ValidateError(ValidateErrorType.Invalid, "", this.CreateGeneralErrorMessage());
 
                     IProject project = GetParentItemOfType(this, typeof(IProject)) as IProject;
                     IDocuLinkNode node = GetParentItemOfType(this, typeof(IDocuLinkNode)) as IDocuLinkNode;

@@ -727,9 +727,9 @@ namespace AlraVia.Customization.Model.Project.WS
                 // Static folders get a different "empty" message than folders that have a record
                 // manager.
                 if (docuLinkFolder.IsStaticFolder)
-                    return new ValidateError(ValidateErrorType.Error, "DisplayNames",
+                    return new ValidateError(ValidateErrorType.Invalid, "DisplayNames",
                         DorraTecWS.GetString("DocuLinkFolderDisplayNameValidator.NameEmpty"));
-                return new ValidateError(ValidateErrorType.Error, "DisplayNames",
+                return new ValidateError(ValidateErrorType.Invalid, "DisplayNames",
                     DorraTecWS.GetString("DocuLinkFolderDisplayNameValidator.DisplayNameEmpty"));
 
             }

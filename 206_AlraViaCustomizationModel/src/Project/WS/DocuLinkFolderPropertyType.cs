@@ -405,7 +405,7 @@ namespace AlraVia.Customization.Model.Project.WS
                 {
                     if (DocuLinkPropertyType == null)
                     {
-                        validateError = new ValidateError(ValidateErrorType.Error, "",
+                        validateError = new ValidateError(ValidateErrorType.Invalid, "",
                             DorraTecWS.FormatString("DocuLinkFolderPropertyType.PropertyDoesNotExist", DisplayIdentifier));
                         string validationErrorMessage = DorraTecWS.FormatString("DmsAbstractModelItem.ErrorText.ValidationError", TypeText.ToLower(CultureInfo.InvariantCulture),
                                                                                Identifier, validateError.Description);
@@ -425,7 +425,7 @@ namespace AlraVia.Customization.Model.Project.WS
                                 {
                                     IEntityType entity = GetParentItemOfType(primitive, typeof(IEntityType)) as IEntityType;
                                     IDocuLinkFolder docuLinkFolder = GetParentItemOfType(this, typeof(IDocuLinkFolder)) as IDocuLinkFolder;
-                                    validateError = new ValidateError(ValidateErrorType.Error, "",
+                                    validateError = new ValidateError(ValidateErrorType.Invalid, "",
                                         DorraTecWS.FormatString("DocuLinkFolderPropertyType.Validate.ExternalIndexIncomplete",
                                                            primitive.DisplayIdentifier,
                                                                entity.DisplayIdentifier,
@@ -440,7 +440,7 @@ namespace AlraVia.Customization.Model.Project.WS
                             else if (primitive.DataType == DataType.Blob)
                             {
                                 IDocuLinkFolder docuLinkFolder = GetParentItemOfType(this, typeof(IDocuLinkFolder)) as IDocuLinkFolder;
-                                validateError = new ValidateError(ValidateErrorType.Error, "",
+                                validateError = new ValidateError(ValidateErrorType.Invalid, "",
                                     DorraTecWS.FormatString("DocuLinkFolderPropertyType.Validate.LongStringNotSupported",
                                        primitive.DisplayIdentifier,
                                            docuLinkFolder.Identifier));

@@ -418,7 +418,7 @@ namespace AlraVia.Customization.Model.Project.WS
         {
           if (DocuLinkNode == null)
           {
-            ValidateErrorType validateErrorType = ValidateErrorType.Error;
+            ValidateErrorType validateErrorType = ValidateErrorType.Invalid;
             string attributeName = "";
             string s = "EntityContainerType.DocuLinkViewDoesNotExist";
             object[] sFormatArgs = { Identifier };

@@ -152,7 +152,7 @@ namespace AlraVia.Customization.Model.Project.WS
             // while its container type is missing.
             if ((validateModeToDo & ValidateMode.Duplicates) != 0)
             {
-                result = new ValidateError(ValidateErrorType.Error, "", DorraTecWS.FormatString("EntityContainerInvalidTab.EntityContainerTypeDoesNotExist", identifier));
+                result = new ValidateError(ValidateErrorType.Invalid, "", DorraTecWS.FormatString("EntityContainerInvalidTab.EntityContainerTypeDoesNotExist", identifier));
 
                 // The message is logged as well as returned, so each validation pass writes one
                 // error line to the log.

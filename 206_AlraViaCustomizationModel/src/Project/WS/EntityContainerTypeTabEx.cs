@@ -360,7 +360,7 @@ namespace AlraVia.Customization.Model.Project.WS
                 // error is also written to the log with its type, tab, profile and project.
                 if (!UIProfile.IsDefaultProfile && DefaultProfileTab == null)
                 {
-                    error = new ValidateError(ValidateErrorType.Error, "", AlraVia.Customization.Model.WS.DorraTecWS.FormatString("EntityContainerTab.DefaultTabDoesNotExist", Identifier));
+                    error = new ValidateError(ValidateErrorType.Invalid, "", AlraVia.Customization.Model.WS.DorraTecWS.FormatString("EntityContainerTab.DefaultTabDoesNotExist", Identifier));
                     string msg = AlraVia.Customization.Model.WS.DorraTecWS.FormatString("DmsUIProfileModelItem.ErrorText.ValidationError",
                                        TypeText.ToLower(CultureInfo.InvariantCulture),  // type of error model item violating the constraint rule
                                        Identifier,  //identifier of the model item
@@ -404,7 +404,7 @@ namespace AlraVia.Customization.Model.Project.WS
                                         if (primitiveType.IsMultivalue || primitiveType.IsMultivalue)
                                         {
                                             String message = DorraTecWS.GetString("EntityContainerTypeTab.IllegalSortCriterionField");
-                                            error = new ValidateError(ValidateErrorType.Error, "", message);
+                                            error = new ValidateError(ValidateErrorType.Invalid, "", message);
                                             CafeLog.WriteMessage(LogType.Error, message, false);
                                         }
                                     }

@@ -714,7 +714,7 @@ namespace AlraVia.Customization.Model.Project.WS
                 // default profile field must exist!
                 if (!this.Tab.UIProfile.IsDefaultProfile && this.DefaultProfileField == null)
                 {
-                    result = new ValidateError(ValidateErrorType.Error, "", DorraTecWS.FormatString("EntityTypeField.DefaultFieldDoesNotExist", this.Identifier));
+                    result = new ValidateError(ValidateErrorType.Invalid, "", DorraTecWS.FormatString("EntityTypeField.DefaultFieldDoesNotExist", this.Identifier));
 
                     string sErrMsg = DorraTecWS.FormatString("DmsUIProfileModelItem.ErrorText.ValidationError", TypeText.ToLower(CultureInfo.InvariantCulture), Identifier, this.Tab.UIProfile.Identifier, Project.DisplayIdentifier, result.Description);
                     CafeLog.WriteMessage(LogType.Error, sErrMsg, false);

@@ -425,7 +425,7 @@ namespace AlraVia.Customization.Model.Project.WS
 			{
 				if (!this.Tab.UIProfile.IsDefaultProfile && this.DefaultProfileField == null)
 				{
-					validateError = new ValidateError(ValidateErrorType.Error, "", DorraTecWS.FormatString("EntityTypeField.DefaultFieldDoesNotExist", Identifier));
+					validateError = new ValidateError(ValidateErrorType.Invalid, "", DorraTecWS.FormatString("EntityTypeField.DefaultFieldDoesNotExist", Identifier));
 					string errorText = DorraTecWS.FormatString("DmsUIProfileModelItem.ErrorText.ValidationError", TypeText.ToLower(System.Globalization.CultureInfo.InvariantCulture), Identifier, this.Tab.UIProfile.Identifier, this.Project.DisplayIdentifier, validateError.Description);
 					CafeLog.WriteMessage(LogType.ForcedOutput, errorText, false);
 				}

@@ -228,7 +228,7 @@ namespace AlraVia.Customization.Model.Project.WS
                 Object attrValue = attrib.Value;
                 if (attrValue == null)
                 {
-                    error = new ValidateError(ValidateErrorType.Error, "Value", DorraTecWS.GetString("PermissionProfileAccessRight.ValidationError.InvalidRightAssignment"));
+                    error = new ValidateError(ValidateErrorType.Invalid, "Value", DorraTecWS.GetString("PermissionProfileAccessRight.ValidationError.InvalidRightAssignment"));
                 }
                 else if (attrValue is AbstractModelItem)
                 {
@@ -239,7 +239,7 @@ namespace AlraVia.Customization.Model.Project.WS
                     // recent stored error is copied onto "Value".
                     if (modelItem.LastValidateError != null)
                     {
-                        error = new ValidateError(ValidateErrorType.Error, "Value", modelItem.LastValidateError.Description);
+                        error = new ValidateError(ValidateErrorType.Invalid, "Value", modelItem.LastValidateError.Description);
                     }
                 }
             }

@@ -2675,7 +2675,7 @@ namespace AlraVia.Customization.Model.Project.WS
                 else
                     if (ProjectType == ProjectType.ECMApp && DefaultUIProfile == null)
                     {
-                        resultValidateError = new AlraVia.Cafe.Model.ValidateError(AlraVia.Cafe.Model.ValidateErrorType.Error, "", DorraTecWS.FormatString("Project.Validate.DefaultUIProfileMissing"));
+                        resultValidateError = new AlraVia.Cafe.Model.ValidateError(AlraVia.Cafe.Model.ValidateErrorType.Invalid, "", DorraTecWS.FormatString("Project.Validate.DefaultUIProfileMissing"));
 
                         CafeLog.WriteMessage(LogType.Error, DorraTecWS.FormatString("Project.Validate.ErrorText", DisplayIdentifier, resultValidateError.Description), false);
                     }

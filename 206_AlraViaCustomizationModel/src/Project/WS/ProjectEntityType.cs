@@ -604,7 +604,7 @@ namespace AlraVia.Customization.Model.Project.WS
                 if (entityType == null || entityType is IErrorItem)
                 {
                     String message = DorraTecWS.FormatString("DmsAbstractModelItem.ItemDoesNotExist", TypeText.ToLower(CultureInfo.InvariantCulture), DisplayIdentifier);
-                    error = new ValidateError(ValidateErrorType.Error, "", ValidateErrorCode.ReferencedElementDoesNotExist, message);
+                    error = new ValidateError(ValidateErrorType.Invalid, "", ValidateErrorCode.ReferencedElementDoesNotExist, message);
                     CafeLog.WriteMessage(LogType.Debug, message, false);
                 }
             }

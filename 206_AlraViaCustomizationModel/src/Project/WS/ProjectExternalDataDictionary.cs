@@ -309,7 +309,7 @@ namespace AlraVia.Customization.Model.Project.WS
       {
         if (this.ReferencedExternalDataDictionary == null)
         {
-          error = new AlraVia.Cafe.Model.ValidateError(AlraVia.Cafe.Model.ValidateErrorType.Error, "", WS.DorraTecWS.FormatString("ProjectExternalDataDictionary.ExternalDataDictionaryDoesNotExist", this.DisplayIdentifier, this.Identifier));
+          error = new AlraVia.Cafe.Model.ValidateError(AlraVia.Cafe.Model.ValidateErrorType.Invalid, "", WS.DorraTecWS.FormatString("ProjectExternalDataDictionary.ExternalDataDictionaryDoesNotExist", this.DisplayIdentifier, this.Identifier));
           string strLogText;
           strLogText = WS.DorraTecWS.FormatString("DmsProjectModelItem.ErrorText.ValidationError", this.TypeText.ToLower(CultureInfo.InvariantCulture), this.Identifier, this.Project.DisplayIdentifier, error.Description);
           CafeLog.WriteMessage(LogType.Error, strLogText, false);

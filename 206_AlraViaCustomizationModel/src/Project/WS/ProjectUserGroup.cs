@@ -415,7 +415,7 @@ namespace AlraVia.Customization.Model.Project.WS
       {
         if (this.UIProfile == null)
         {
-          error = new AlraVia.Cafe.Model.ValidateError(AlraVia.Cafe.Model.ValidateErrorType.Error, "", WS.DorraTecWS.FormatString("ProjectUserGroup.Validate.UIProfileEmpty", this.Identifier));
+          error = new AlraVia.Cafe.Model.ValidateError(AlraVia.Cafe.Model.ValidateErrorType.Invalid, "", WS.DorraTecWS.FormatString("ProjectUserGroup.Validate.UIProfileEmpty", this.Identifier));
         }
         // Group validation runs only when the UI profile check passed. Either error is logged
         // together with the project name.

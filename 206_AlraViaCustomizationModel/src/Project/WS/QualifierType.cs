@@ -888,7 +888,7 @@ namespace AlraVia.Customization.Model.Project.WS
 						ParseQualifier(parser, QualifierItem as QualifierItem);
 						if ((QualifierItem as QualifierItem).LastValidateError != null)
 						{
-							returnError = new ValidateError(ValidateErrorType.Error, "",CreateGeneralErrorMessage());
+							returnError = new ValidateError(ValidateErrorType.Invalid, "",CreateGeneralErrorMessage());
 							// The error is also traced to the log with the type, identifier and
 							// project.
 							string str=DorraTecWS.FormatString("DmsProjectModelItem.ErrorText.ValidationError", TypeText.ToLower(System.Globalization.CultureInfo.InvariantCulture), Identifier, Project.DisplayIdentifier, returnError.Description);

@@ -17,7 +17,7 @@ namespace AlraVia.Customization.UserManagement.Exceptions
 		/// <param name="ex">An inner exception to be one as inner exception.</param>
 		/// <param name="parameter">Optional parameters to be used in the message string every parameter will replace its appropriate variable in the message string.</param>
 		public IXUserManagementException(int msgid, Exception ex, params object[] parameter) : 
-			base(msgid, IXUserManagement.ResourceManager, ex, CafeExceptionOptions.NoLogging, parameter)
+			base(msgid, IXUserManagement.ResourceManager, ex, CafeExceptionOptions.None, parameter)
 		{
 
 		}
@@ -28,7 +28,7 @@ namespace AlraVia.Customization.UserManagement.Exceptions
 		/// <param name="msgid">The message id refering to a resource string containing variable parameters</param>
 		/// <param name="parameter">Optional parameters to be used in the message string every parameter will replace its appropriate variable in the message string.</param>
 		public IXUserManagementException(int msgid, params object[] parameter) : 
-			base(msgid, IXUserManagement.ResourceManager, null, CafeExceptionOptions.NoLogging, parameter)
+			base(msgid, IXUserManagement.ResourceManager, null, CafeExceptionOptions.None, parameter)
 		{
 
 		}

@@ -90,7 +90,7 @@ namespace AlraVia.Customization.UserManagement.Trace
 			// Reads newStream from position 0, which the line above sets, so the whole serialized
 			// request is logged.
 			Copy(newStream, tempStream);
-			CafeLog.WriteMessage(LogType.LogDebug, "{0}", ToString(tempStream));
+			CafeLog.WriteMessage(LogType.Debug, "{0}", ToString(tempStream));
 			// Rewinds again after logging so the second copy forwards the full request to the
 			// network stream.
 			newStream.Position = 0;
@@ -130,7 +130,7 @@ namespace AlraVia.Customization.UserManagement.Trace
 
 			newStream.Position = 0;
 			Copy(newStream, tempStream);
-			CafeLog.WriteMessage(LogType.LogDebug, "{0}", ToString(tempStream));
+			CafeLog.WriteMessage(LogType.Debug, "{0}", ToString(tempStream));
 			// Deserialization reads newStream from here, so it has to start at 0 again.
 			newStream.Position = 0;
 		}
