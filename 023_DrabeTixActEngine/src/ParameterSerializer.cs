@@ -72,8 +72,8 @@ namespace DrabeTix.Act.Engine
 		/// <param name="basePath"></param>
 		public ParameterSerializer(XmlNode xmlNodeParameters, string basePath)
 		{
-            // default: RepositoryMode.Tcp
-            computerConnection.RepositoryMode = RepositoryMode.NetTcp;
+            // default: RepositoryMode.Tcp, this code's ACT
+            computerConnection.RepositoryMode = RepositoryMode.ACT;
 			// Migration runs before the thresholds handlers are attached, so its own
 			// thresholds.OnThresholdsChanged call reaches no handler here.
 			MigrateFromDSP1_5(xmlNodeParameters, basePath);
@@ -90,8 +90,8 @@ namespace DrabeTix.Act.Engine
 		/// </summary>
 		public ParameterSerializer()
 		{
-            // default: RepositoryMode.Tcp
-            computerConnection.RepositoryMode = RepositoryMode.NetTcp;
+            // default: RepositoryMode.Tcp, this code's ACT
+            computerConnection.RepositoryMode = RepositoryMode.ACT;
         }
 
 		#region properties

@@ -15,6 +15,5 @@ namespace DrabeTix.Art.Repository
 		ACT = 2,
 		Document = 4,
 		DeveloperStudio = 8,
-		NetTcp = 16,
 	}
 }

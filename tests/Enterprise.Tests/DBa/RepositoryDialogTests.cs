@@ -13,7 +13,8 @@ namespace Enterprise.Tests
 		// The ACT training client's repository dialog (Repository Setup) on the SQL Server stand-in,
 		// as a user drives it with xdotool: it lists the server's repositories, creates one, shows the
 		// database's size, tests and clears the new repository and deletes it, then exports the
-		// trained one through bcp (the stand-in, on the PATH) and imports the file into another.
+		// trained one through bcp (the stand-in, on the PATH) and imports the file into another, as an
+		// ACT repository (under Mono an enum alias of ACT named it otherwise).
 		[Fact]
 		public void TheRepositoryDialogManagesTheServersRepositories()
 		{
@@ -42,7 +43,7 @@ namespace Enterprise.Tests
 					"mono '" + Path.Combine(exeDir, "DrabeTixIde.exe") + "' -plugins='" + plugins + "' '" + Path.Combine(folder, "Invoices.sitemap") + "' & p=$!\n" +
 					"wait_for() { timeout 60 xdotool search --sync --name \"$1\" >/dev/null; }\n" +
 					"press() { xdotool mousemove --window $(xdotool search --name \"$1\" | head -1) $2 $3; sleep 0.3; xdotool click 1; sleep 1; }\n" +
-					"answer() { wait_for \"$1\"; echo \"== $1\"; sleep 1; xdotool key Return; sleep 2; }\n" +
+					"answer() { wait_for \"$1\" && echo \"== $1\"; sleep 1; xdotool key Return; sleep 2; }\n" +
 					"name() { press '^Repository:$' 200 8; xdotool key ctrl+a; xdotool type \"$1\"; }\n" +
 					"wait_for 'ACT Training Client - Invoices'\n" +
 					"press '^&ACT$' 37 12; xdotool mousemove_relative 23 135; sleep 0.3; xdotool key Return\n" +
@@ -53,7 +54,7 @@ namespace Enterprise.Tests
 					"press '^Clear$' 20 10; answer '^Clear repository$'; answer '^Clear repository$'\n" +
 					"press '^Delete$' 20 10; answer '^Delete repository$'\n" +
 					"name Invoices; press '^Export...$' 20 10; wait_for '^Select Export File$'; sleep 1; xdotool type '" + export + "'; xdotool key Return; answer '^Export repository$'\n" +
-					"name Copy; press '^Import...$' 20 10; wait_for '^Select Export File$'; sleep 1; xdotool type '" + export + "'; xdotool key Return; answer '^Import repository$'; answer '^Import [A-Za-z]+-Repository$'\n" +
+					"name Copy; press '^Import...$' 20 10; wait_for '^Select Export File$'; sleep 1; xdotool type '" + export + "'; xdotool key Return; answer '^Import repository$'; answer '^Import ACT-Repository$'\n" +
 					"kill $p\n");
 				var info = new ProcessStartInfo("xvfb-run", "-a -s '-screen 0 1280x1024x24' sh '" + Path.Combine(folder, "user.sh") + "'");
 				info.UseShellExecute = false;
@@ -67,6 +68,7 @@ namespace Enterprise.Tests
 				}
 				Assert.Contains("== ^Repository size$", output);
 				Assert.Contains("== ^Test connection$", output);
+				Assert.Contains("== ^Import ACT-Repository$", output);
 				var engine = new EngineV3();
 				engine.Settings.ComputerName = server.DataSource;
 				engine.Settings.InstanceName = "";

@@ -44,6 +44,19 @@ namespace Enterprise.Tests
 			}
 		}
 
+		// A module whose settings name its repository and no database (as a connection string of
+		// another version migrates to) finds the repository's database as ACT$<name>.
+		[Fact]
+		public void AModuleNamingOnlyItsRepositoryUsesTheActDatabaseOfThatName()
+		{
+			var settings = new ParameterSerializer();
+			settings.ComputerName = "(local)";
+			settings.ComputerConnection.InstanceName = "";
+			settings.RepositoryName = "Sales";
+			settings.Initialize("Classify", TestFiles.NewFolder());
+			Assert.Equal("ACT$Sales", settings.ComputerConnection.DatabaseName);
+		}
+
 		/// <summary>
 		/// A repository on the stand-in with two classes of samples, inserted by the ACT engine as
 		/// training inserts them; returns the module's settings as the sitemap holds them.
