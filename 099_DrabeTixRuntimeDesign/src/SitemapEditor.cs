@@ -348,7 +348,7 @@ namespace DrabeTix.Runtime.Design
             }
             else if (e.Action == "START_OPERATION")
             {
-                // A new operation resets every component in the sitemap to Pending, whatever
+                // A new operation resets every component in the sitemap to Ready, whatever
                 // ModuleId holds.
                 foreach (PipelineDescriptor pipelineDescriptor in sitemapProject.Sitemap.Pipelines)
                 {

@@ -785,7 +785,7 @@ namespace Nordaza.Scan.Indexing {
 		}
 
 		/// <summary>
-		/// GlobalInitialize runs once per rendered mask. GlobalSelection runs on every call.
+		/// The global fields' Initialize scripts run once per rendered mask, their Selection scripts on every call.
 		/// </summary>
 		private void ExecuteGlobalFieldsInit() {
 			if(!m_StockInitScriptExecuted) {

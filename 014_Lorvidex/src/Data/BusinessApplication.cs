@@ -1463,8 +1463,8 @@ namespace Lorvidex.Data
             }
 
 
-            // The project's application type selects the provider: IcCloud uses SapCloud, IcAdHoc
-            // uses SapAdHoc, all others use Sap.
+            // The project's application type selects the provider: cloud uses SapCloudProvider, adhoc
+            // uses SapAdHocProvider, all others use SapProvider.
             bool condiction1 = ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.cloud;
             bool condiction2 = ProjectManager.Instance.CurrentProject.Project.ApplicationStrategy.ApplicationType == DrabeTix.Runtime.Base.ApplicationType.adhoc;
             //Provider must be created first, so now we set the dataprovider!

@@ -1968,7 +1968,7 @@ namespace AlraVia.Cafe.Views
                         }
 
                         // In checkbox mode every available child is listed. Otherwise only
-                        // children marked ViewList are shown.
+                        // visible children are shown.
                         if (CheckBoxes)
                         {
                             if (childController.Visibility != ControllerVisibility.Unavailable)

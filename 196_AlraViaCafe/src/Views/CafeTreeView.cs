@@ -302,7 +302,7 @@ namespace AlraVia.Cafe.Views
 		public virtual IView Insert(IController controller, InsertOrder insertOrder, int index)
 		{
 			CafeTreeNode cafeTreeNode = null;
-			// Only controllers whose visibility is Tree get a node. For all others, null is
+			// Only visible controllers get a node. For all others, null is
 			// returned.
 			if (controller.Visibility == ControllerVisibility.Visible)
 			{

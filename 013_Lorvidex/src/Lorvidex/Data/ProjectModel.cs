@@ -482,7 +482,7 @@ namespace Lorvidex.Data
                 return;
             }
             Name = GetNewApplicationName();
-            // The entry is made current before it is marked Preparing. PrepareNewProject then
+            // The entry is made current before it is marked Working. PrepareNewProject then
             // reads Model.CurrentProject.
             IsCurrent = true;
             State = ViewModelState.Working;
