@@ -41,19 +41,43 @@ namespace Enterprise.Tests
 
 		/// <summary>
 		/// Starting the training opens the training dialog on the project's documents to train
-		/// (the "File" import of the directory tree under the base path), with the training runtime.
+		/// (the "File" import of the directory tree under the base path), with the training runtime;
+		/// its folder button, laid out where a click reaches it, picks the folder (the folder browser
+		/// confirmed as it opens) and the dialog counts the images in its class folders.
 		/// </summary>
 		[Fact]
-		public void TrainingStartOffersTheFileImportOfTheDocumentsToTrain()
+		public void TrainingStartCountsTheImagesOfThePickedFolder()
 		{
 			NormDesignerTests.EnsureDisplay();
 			string basePath = TestFiles.NewFolder();
-			Directory.CreateDirectory(Path.Combine(basePath, "MyDocumentsToTrain", "Invoice"));
+			foreach (string name in new[] { "Invoice", "Reminder" })
+			{
+				Directory.CreateDirectory(Path.Combine(basePath, "MyDocumentsToTrain", name));
+				for (int i = 0; i < 2; i++)
+					using (var image = new System.Drawing.Bitmap(40, 40))
+						image.Save(Path.Combine(basePath, "MyDocumentsToTrain", name, name + i + ".tif"), System.Drawing.Imaging.ImageFormat.Tiff);
+			}
 			using (var tabs = new TabControl())
 			{
 				ActManager actManager = NewActManager(basePath, tabs, out ParameterSerializer module);
+				module.ClassNames.AddIfNotExists("Invoice");
+				module.ClassNames.AddIfNotExists("Reminder");
+				module.ClassNames.Save();
 				var seen = new List<string>();
 				var timer = new Timer { Interval = 200 };
+				var folderBrowser = new Timer { Interval = 200 };
+				folderBrowser.Tick += delegate
+				{
+					foreach (Form form in Application.OpenForms)
+						if (form.Name != "TrainingDialog" && form.Visible)
+							foreach (Control control in form.Controls)
+								if (control is Button && control.Text == "OK")
+								{
+									folderBrowser.Stop();
+									((Button)control).PerformClick();
+									return;
+								}
+				};
 				timer.Tick += delegate
 				{
 					foreach (Form form in Application.OpenForms)
@@ -63,6 +87,15 @@ namespace Enterprise.Tests
 							seen.Add(form.Text);
 							seen.Add(form.Controls.Find("comboBoxSources", true)[0].Text);
 							seen.Add(form.Controls.Find("textBoxDirectoryTreePath", true)[0].Text);
+							var button = (Button)form.Controls.Find("buttonSelectForAutomatedTraining", true)[0];
+							Control reached = form;
+							System.Drawing.Point center = button.PointToScreen(new System.Drawing.Point(button.Width / 2, button.Height / 2));
+							for (Control child; (child = reached.GetChildAtPoint(reached.PointToClient(center))) != null; )
+								reached = child;
+							seen.Add(reached.Name + ": " + reached.Text);
+							folderBrowser.Start();
+							button.PerformClick();
+							seen.Add(form.Controls.Find("labelNumberOfCandidates", true)[0].Text);
 							form.Close();
 							return;
 						}
@@ -71,7 +104,8 @@ namespace Enterprise.Tests
 
 				actManager.StartTraining("Recognition", module);
 
-				Assert.Equal(new[] { "Start Training for Module 'Classify'", "File", Path.Combine(basePath, "MyDocumentsToTrain") }, seen);
+				Assert.Equal(new[] { "Start Training for Module 'Classify'", "File", Path.Combine(basePath, "MyDocumentsToTrain"),
+					"buttonSelectForAutomatedTraining: Select Folder...", "Number of image files for training: 4." }, seen);
 			}
 		}
 
