@@ -83,7 +83,7 @@ namespace Enterprise.Tests
 					"xdotool mousemove 170 120 click 1; wait_for '^Show &Samples$'\n" +
 					"xdotool mousemove --window $(xdotool search --name '^Show &Samples$' | head -1) 30 10; sleep 0.3; xdotool click 1\n" +
 					"wait_for '^Samples - 127.0.0.1'; e=$(xdotool search --name '^Samples - 127.0.0.1' | tail -1); xdotool windowsize $e 1150 600; sleep 2\n" +
-					"xdotool mousemove --window $e 83 77 click 1; sleep 1; xdotool mousemove --window $e 272 34 click 1\n" +
+					"xdotool mousemove --window $e 83 107 click 1; sleep 1; xdotool mousemove --window $e 272 34 click 1\n" +
 					"wait_for '^Samples Samples - '; sleep 3; echo '== windows'; xwininfo -root -tree | grep '\"'\n" +
 					"kill $p\n");
 				var info = new ProcessStartInfo("xvfb-run", "-a -s '-screen 0 1280x1024x24' sh '" + Path.Combine(folder, "user.sh") + "'");
