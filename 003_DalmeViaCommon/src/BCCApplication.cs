@@ -129,9 +129,8 @@ namespace DalmeVia.Common {
                         }
 
                         field.AutomationProperties.Practice = column;
-                        // The method stops after the first column whose name matches its field, so
-                        // at most one column gets a Practice.
-                        return;
+                        // Every column whose name matches its field gets a Practice.
+                        continue;
                     }
                 }
             }
@@ -1068,7 +1067,7 @@ namespace DalmeVia.Common {
             // The list passed in is sorted in place.
             numbers.Sort();
             if (numbers.Count % 2 == 0) {
-                return (int)Math.Round(((double)numbers[(numbers.Count - 2) / 2] + (double)numbers[(numbers.Count - 1) / 2]) * 0.5);
+                return (int)Math.Round(((double)numbers[(numbers.Count - 2) / 2] + (double)numbers[numbers.Count / 2]) * 0.5);
             }
             // With an odd count, the middle element is returned. For example, for [3, 7, 9] the
             // result is 7.
