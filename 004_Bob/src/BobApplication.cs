@@ -223,11 +223,10 @@ namespace Bob
                             if (function != null)
                             {
                                 trace.WriteFine("Configure application: BobFunction " + function.Name);
-                                if (string.Equals(function.Name, "Custom_cs") || string.Equals(function.Name, "Custom_Summary"))
+                                if ((string.Equals(function.Name, "Custom_cs") || string.Equals(function.Name, "Custom_Summary")) && operatorSetParams.custom_operator_set != null)
                                 {
-                                    // operatorSetParams.custom_operator_set is not checked for
-                                    // null here, although the enclosing condition lets it be null
-                                    // when operator_parameter_set is set.
+                                    // Only reached when operatorSetParams.custom_operator_set is
+                                    // present. Otherwise the function is configured directly below.
                                     foreach (var x in operatorSetParams.custom_operator_set)
                                     {
                                         foreach (XmlNode item in opSet.SelectSingleNode("custom_operator_set").SelectNodes("custom_operator"))
@@ -915,6 +914,7 @@ namespace Bob
                 initializedForRuntime = true;
             }
 
+            ConsiderPageLimitations(parameters);
             UsedPages fulltextUsedPages = this.GetUsedPagesForAllFields();
             pool = EvaluateContents(pool, inputContents, fulltextUsedPages, cacheDirectory, useSplitter);
 
