@@ -58,6 +58,7 @@ namespace Bob
             {
                 RunPage(pageNo);
             }
+            if (pageResults[pageNo] == null) return null;
             // The operator handle is placed inside the XPath literal as it is, so a handle
             // containing a single quote breaks the query.
             return pageResults[pageNo].SelectSingleNode("//drabetix/result/index/*[name/text()=\'" + operatorHandle + "\']");
