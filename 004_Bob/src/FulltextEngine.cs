@@ -142,7 +142,9 @@ namespace Bob
 
             var result = new StringBuilder();
             for (int i = 0; i < pageTexts.Length; i++) {
-                result.Append(GetPlainPageText(i));
+                if (pageTexts[i] != null) {
+                    result.Append(GetPlainPageText(i));
+                }
                 result.Append(pageDelimiter);
             }
 
