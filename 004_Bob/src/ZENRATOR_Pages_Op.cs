@@ -39,7 +39,7 @@ namespace Bob
         /// </summary>
         public void Learn(CompactField[] recData, ZENRATOR_TempReaderExt tempReader, CompactField[] valData, string layout)
         {
-            CompactField valField = valData.Where(f => f.Name == InstanceName).Single();
+            CompactField valField = valData.Where(f => f.Name == InstanceName).SingleOrDefault();
 
             List<CompactField> LOCALTmpFields = new List<CompactField>();
             if (!LOCALTmpFields.Any())
