@@ -83,14 +83,15 @@ namespace Bob
 
             foreach (var fld in CharacteristicFields)
             {
+                CountExceeded = false;
                 var matches = ModelInUse.Where(w => w.V == fld.RawValue && w.R == PartnerFromValidation);
                 if (matches.Any())
                 {
                     matches.First().C = matches.First().C + 1;
                     if (matches.First().C > FieldValueLimit)
                     {
-                        // Once set, this flag is never reset, so every later word of the same
-                        // document is also cut by 3 right after it is counted.
+                        // The flag is cleared for each word, so only the word that passed the
+                        // limit is cut by 3.
                         CountExceeded = true;
                     }
                 }
