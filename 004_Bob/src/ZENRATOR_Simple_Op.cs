@@ -365,11 +365,12 @@ namespace Bob
 			if (FixedPos)
 			{
 				var IndexedResultList = from c in resultList
-										from y in VerPosList
+										let ds = VerPosList.Select(y => Math.Abs(c.Rect.Y - y))
+										where ds.Any()
 										select new
 										{
 											F = c,
-											D = Math.Abs(c.Rect.Y - y)
+											D = ds.Min()
 										};
 				resultList = IndexedResultList.OrderBy(n => n.D).Select(m => m.F).ToList();
 				// OrderByDescending is stable, so among equal frequencies the order by nearest
@@ -680,7 +681,8 @@ namespace Bob
 			// The confidence is a percentage of the best possible trail. For example, with 3
 			// characters and FreqMax 10 the maximum is (1+2+3)*10 = 60, and a trail of 45 gives
 			// 75.
-			cf.Confidence = TrailScore * 100 / (SumNatNum(cf.RawValue.Length) * FreqMax);
+			int divisor = SumNatNum(cf.RawValue.Length) * FreqMax;
+			cf.Confidence = divisor == 0 ? 0 : TrailScore * 100 / divisor;
 			return TrailScore >= MinTrailScore;
 		}
 
