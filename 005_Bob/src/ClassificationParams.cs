@@ -54,7 +54,7 @@ namespace Bob
 
       public ClassificationParams() { Init(); }
 
-      public ClassificationParams(string name, string id) : base(name, id) { Init(); }
+      public ClassificationParams(string name, string id) : base(name, id) { Init(); this.Id = id; this.Name = name; }
 
       /// <summary>
       /// True if either trainable classifier is enabled; the layout engine is not counted.
