@@ -1450,7 +1450,7 @@ namespace Bob
                 // Both temp results must come from WorkDocument with the names EntityLearner and
                 // SnapMatchExtractor.
                 BobStringsResult res2 = (BobStringsResult) recResultInput.TempResults.Where(x => x is BobStringsResult && x.Name == EntityLearner).FirstOrDefault();
-                entityLearner_Handle.Learn(((BobStringResult)res2.Elements[0]).Value, validatedId, tempReader, layout);
+                entityLearner_Handle.Learn(res2.Elements.Length > 0 ? ((BobStringResult)res2.Elements[0]).Value : "", validatedId, tempReader, layout);
                 string P1;
                 string P2;
                 getEntityIds(res2, out P1, out P2);
