@@ -58,12 +58,12 @@ namespace Bob {
 
     /// <summary>
     /// Reads only page index 0 and ignores usedPages and cultures. If the OCR value node is
-    /// missing, SelectSingleNode returns null and InnerText throws.
+    /// missing, the result is an empty string.
     /// </summary>
     public override BobResult WorkDocument(ApplicationData applicationData, UsedPages usedPages, string[] cultures, string parentname) {
       ExampleParams t_param = (ExampleParams)BobFunctionParams;
       XmlNode xnocrtext = applicationData.GetFulltextEngine().WorkPage(0).DseFulltext.SelectSingleNode("//drabetix/result/belravel/ocr/value");
-      return new BobStringResult(base.Name, xnocrtext.InnerText);
+      return new BobStringResult(base.Name, xnocrtext != null ? xnocrtext.InnerText : string.Empty);
     }
 
   }
