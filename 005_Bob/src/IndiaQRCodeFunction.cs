@@ -236,7 +236,7 @@ namespace Bob
         private string DecodeBase64(string base64encoded, bool replaceBackslashes)
         {
 
-            byte[] base64EncodedBytes = System.Convert.FromBase64String(Repad(base64encoded));
+            byte[] base64EncodedBytes = System.Convert.FromBase64String(Repad(base64encoded).Replace('-', '+').Replace('_', '/'));
             if (replaceBackslashes)
             {
                 return System.Text.Encoding.UTF8.GetString(base64EncodedBytes).Replace("\\", "");
