@@ -90,7 +90,7 @@ namespace Bob
         BobFunctionParams = parameters;
 
       CreateValidationNormRules(nfm);
-      InitSubengines(nfm, parameters);
+      InitSubengines(nfm, (InvoiceAmountBlockParams)BobFunctionParams);
     }
 
     private UserPlainListFunction CreateCMPsubFunction(string name, InvoiceAmountBlockParams parameters)
