@@ -76,11 +76,12 @@ namespace Melvazo
             if (this.normalizationChangedDelegate == null) throw new InvalidOperationException("Init of NormalizationControl must be called first");
 
             IntelligentNormalization param = ViewToModel();
-            // Compared with the value given to Init, so the owner hears nothing when the box ends
-            // where it started.
+            // Compared with the last value the owner knows (first the one given to Init), so the
+            // owner hears nothing when the box ends where it started.
             if (param != this.orig)
             {
                 this.normalizationChangedDelegate(param);
+                this.orig = param;
             }
         }
 
