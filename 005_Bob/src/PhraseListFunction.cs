@@ -103,9 +103,8 @@ namespace Bob
             foreach (int pageSeqNumber in this.runtimeDocument.GetUsedPageNumbers(usedPages))
             {
          
-                // The fulltext is always read from WorkPage(0), so every used page is tested
-                // against the same text while each match gets its own page number.
-                string wordsOnPage = applicationData.GetFulltextEngine().WorkPage(0).DseFulltext.SelectSingleNode("//drabetix/result/belravel/ocr/value").InnerText;
+                // The fulltext is read from the page being tested, and each match gets that page number.
+                string wordsOnPage = applicationData.GetFulltextEngine().WorkPage(pageSeqNumber).DseFulltext.SelectSingleNode("//drabetix/result/belravel/ocr/value").InnerText;
                 foreach (var phrase in phraseList)
                 {
                     // The match is an ordinal, case-sensitive substring test. A phrase found on
