@@ -4,8 +4,8 @@ namespace Bob{
     [Serializable]
     public class PhraseListParams : BobParams{
         public PhraseListParams(){
-            // The Id is taken from ExampleFunction, not from PhraseListFunction.
-            Id = typeof(ExampleFunction).FullName;
+            // The Id is taken from PhraseListFunction.
+            Id = typeof(PhraseListFunction).FullName;
             Name = "PhraseList";
         }
     }
