@@ -68,8 +68,11 @@ namespace Bob
                 string[] splitQRCode = Regex.Split(rawResult, "\\*");
                 for (int i = 0; i < splitQRCode.Length; i++) {
                     // Splitting on every ':' means a value that itself holds ':' keeps only its
-                    // first piece, and a part with no ':' makes index 1 throw.
+                    // first piece, and a part with no ':' is skipped.
                     var qRCodeKeyValuePair = Regex.Split(splitQRCode[i], ":");
+                    if (qRCodeKeyValuePair.Length < 2) {
+                        continue;
+                    }
                     // Key H holds the ATCUD and is stored under the result's ATCUD name; every
                     // other key keeps its own letter.
                     if (qRCodeKeyValuePair[0] == "H") {
