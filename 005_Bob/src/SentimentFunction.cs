@@ -75,11 +75,11 @@ namespace Bob
       SentimentParams parameters = (SentimentParams)BobFunctionParams;
 
       StringBuilder text = new StringBuilder(); // for future optimization
-      // Pages are joined with a space. A page without the OCR value node throws on InnerText.
+      // Pages are joined with a space. A page without the OCR value node adds no text.
       foreach (int page in runtimeDocument.GetUsedPageNumbers(usedPages))
       {
         XmlNode xnocrtext = applicationData.GetFulltextEngine().WorkPage(page).DseFulltext.SelectSingleNode("//drabetix/result/belravel/ocr/value");
-        text.Append(xnocrtext.InnerText);
+        text.Append(xnocrtext?.InnerText);
         text.Append(" ");
       }
 
