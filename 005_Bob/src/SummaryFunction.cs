@@ -82,14 +82,17 @@ namespace Bob
                     {
                         Id = SummaryKBConfig.TranslateFromProfile(customOperator.operator_type)
                     };
-                    // When parameters exist, both sentence count and percentage are read, so a
-                    // single parameter throws an index error.
+                    // When parameters exist, the sentence count is read first and the percentage
+                    // only when a second parameter is present.
                     if (customOperator.operator_parameter_set != null
                         && customOperator.operator_parameter_set.Length > 0)
                     {
                         summaryKBConfig.NumberOfSentences =
                             customOperator.operator_parameter_set[0].InnerText;
-                        summaryKBConfig.Percentage = customOperator.operator_parameter_set[1].InnerText;
+                        if (customOperator.operator_parameter_set.Length > 1 && customOperator.operator_parameter_set[1] != null)
+                        {
+                            summaryKBConfig.Percentage = customOperator.operator_parameter_set[1].InnerText;
+                        }
                     }
 
                     this.knowledgeBases.Add(summaryKBConfig);
