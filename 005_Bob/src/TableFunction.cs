@@ -1526,7 +1526,7 @@ namespace Bob
         /// </summary>
         private bool ColumnUsesZENRATOR()
         {
-            foreach (var tip in ColumnParams)
+            foreach (var tip in ColumnParams ?? new TableItemParams[0])
             {
                 if (tip.IntelligentNormalization != IntelligentNormalization.None)
                 {
