@@ -26,6 +26,8 @@ namespace Bob
 		{
 			Init();
 			Type = type;
+			if ( Type == TableItemType.Date )
+				DateDataType = true;
 			ColumnName = name;
 		}
 
