@@ -29,8 +29,8 @@ namespace Bob
         protected ZENRATOR_Simple_Op ZENRATOROperatorHandle;
         protected ZENRATOR_Voting_Op ZENRATORVotingHandle;
         /// <summary>
-        /// Created in Init only when UseLUPL is set, yet SetProfileModel uses it without that
-        /// check.
+        /// Created in Init only when UseLUPL is set; SetProfileModel skips the model when it is
+        /// null.
         /// </summary>
         private ZENRATOR_LUPL_Op LUPL_OperatorHandle;
         /// <summary>
@@ -636,7 +636,7 @@ namespace Bob
         public override void SetProfileModel(XmlNode node)
         {
             string pmVal = node != null ? node.InnerText : null;
-            if (string.IsNullOrEmpty(pmVal))
+            if (string.IsNullOrEmpty(pmVal) || LUPL_OperatorHandle == null)
             {
                 return;
             }
