@@ -258,6 +258,10 @@ namespace Bob
 							trace.WriteFinest( "Preferring neither list nor single result" );
 					}
 				}
+				else
+				{
+					ResultZENRATOR = listResultBest.Elements.ToList();
+				}
 			}
 
 			if ( parameters.UseDSE )
