@@ -21,7 +21,7 @@ namespace Bob
 		/// BobDateResult
 		/// 
 		protected BobDateResult() { }
-		public BobDateResult(BobStringResult bobRes) : base(bobRes) { }
+		public BobDateResult(BobStringResult bobRes) : base(bobRes) { this.DateEndian = ""; }
 
 		///////////////////////////////////////////////////////////////////
 		/// BobDateResult
