@@ -386,8 +386,9 @@ namespace Bob {
                     result.Cells[i] = (BobResult) Cells[i].Clone();
                 }
 
-                // The MemberwiseClone copy shares the TempResults list with this row, so the
-                // clones overwrite entries in that shared list too.
+                // A fresh list of the same length is made before filling it, so the clone does not
+                // write into this row's list.
+                result.TempResults = new BobResult[TempResults.Count].ToList();
                 for (int i = 0; i < TempResults.Count; i++) {
                     result.TempResults[i] = (BobResult) TempResults[i].Clone();
                 }
