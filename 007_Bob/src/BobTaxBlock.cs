@@ -132,7 +132,7 @@ namespace Bob
                 CalculatedVatRate = decimal.Parse(calcVatRate.Value);
         }
 
-        public BobTaxBlock(TableRow row)
+        public BobTaxBlock(TableRow row) : this()
         {
             { 
                 IField field = ((Field)row).Fields["Total"];
