@@ -135,7 +135,7 @@ namespace Bob
                     NormFieldManager normFieldManager = ProjectManager.Instance.NormFieldManager;
                     ProjectManager.Instance.Close();
                     ProjectManager.Instance.NormFieldManager = normFieldManager;
-                    bobApp.BobApplication.InitNormFieldManager(normFieldManager.CreateConfigurationXml());
+                    bobApp?.BobApplication.InitNormFieldManager(normFieldManager.CreateConfigurationXml());
                 }
             }
             // This static flag is set only after configuration has finished.
