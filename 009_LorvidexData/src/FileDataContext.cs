@@ -110,11 +110,12 @@ namespace Lorvidex.Data
             {
                 if (this.pool == null)
                 {
-                    this.pool = new DataPool();
-                    this.pool.Load(this.pathPool);
+                    DataPool loaded = new DataPool();
+                    loaded.Load(this.pathPool);
 
                     // store pathPool as reference for later pools eventually produced in the flow
-                    FlowDataProvider.GetHomePathAnnotation(this.pool).Value = this.pathPool;
+                    FlowDataProvider.GetHomePathAnnotation(loaded).Value = this.pathPool;
+                    this.pool = loaded;
                 }
                 return this.pool;
             }
