@@ -31,6 +31,7 @@ namespace Lorvidex.Data
         private bool canceled;
         private readonly IUnityContainer services;
         private readonly Dictionary<string, XmlDocument> resultXmlDocuments = new Dictionary<string, XmlDocument>();
+        private readonly object resultsLock = new object();
         private int modificationCount;
         private bool ar_object_set = false;
         private bool workInProgress;
@@ -160,7 +161,10 @@ namespace Lorvidex.Data
                 var dataPool = new DataPool(xmlDocument);
                 // SourceFile records which result file this pool was loaded from.
                 dataPool.RootNode.Annotations.Add(new Annotation(dataPool, "SourceFile", file));
-                Results.Add(dataPool);
+                lock (resultsLock)
+                {
+                    Results.Add(dataPool);
+                }
                 UpdateBacklogChanged();
             }
             catch (Exception ex)
@@ -206,7 +210,10 @@ namespace Lorvidex.Data
                     Helper.ShowError(ex);
                     // A sitemap that fails to load clears the whole queue, including results
                     // queued earlier.
-                    Results = new List<DataPool>();
+                    lock (resultsLock)
+                    {
+                        Results = new List<DataPool>();
+                    }
                     UpdateBacklogChanged();
                     State = FlowDataProviderState.Stopped;
                     return;
@@ -284,14 +291,20 @@ namespace Lorvidex.Data
                 Trace.WriteFine("Received result from DSP");
                 // push document with results onto list
                 var resultDataPool = new DataPool(doc);
-                Results.Add(resultDataPool);
+                lock (resultsLock)
+                {
+                    Results.Add(resultDataPool);
+                }
                 UpdateBacklogChanged();
             }
             catch (PipelineCanceledException)
             {
                 Trace.WriteFine("Processing cancelled");
 
-                Results = new List<DataPool>();
+                lock (resultsLock)
+                {
+                    Results = new List<DataPool>();
+                }
                 UpdateBacklogChanged();
                 State = FlowDataProviderState.Stopped;
             }
@@ -323,7 +336,7 @@ namespace Lorvidex.Data
 
         /// <summary>
         /// Polled by the processor. It answers true once CancelProcessing has set canceled.
-        /// canceled is reset to false only when a new processor is created.
+        /// canceled is reset to false when a new processor is created or a new batch starts.
         /// </summary>
         private void processor_Cancel(object sender, ProcessorCancelEventArgs e)
         {
@@ -485,6 +498,7 @@ namespace Lorvidex.Data
                 return;
             if (ProjectManager.Instance.CurrentProject.Project.Descriptor == null)
                 return;
+            canceled = false;
             // RunWorkerAsync throws InvalidOperationException if the worker is still busy with an
             // earlier batch.
             backgroundWorker.RunWorkerAsync(imageFilenames);
@@ -506,7 +520,12 @@ namespace Lorvidex.Data
             
             Trace.WriteFine("Get next result");
             // The head stays in the queue while it is being checked. PoolDone removes it.
-            DataPool result = Results[0];
+            DataPool result;
+            lock (resultsLock)
+            {
+                result = HasMoreData ? Results[0] : null;
+            }
+            if (result == null) return null;
             return new DspFlowDataContext(this, result);
         }
 
@@ -514,7 +533,10 @@ namespace Lorvidex.Data
         {
             Trace.WriteFine("Result processed, remove from list");
             // Always removes the head. Callers must have a queued result.
-            Results.Remove(Results[0]);
+            lock (resultsLock)
+            {
+                Results.Remove(Results[0]);
+            }
             UpdateBacklogChanged();
             if (Results.Count == 0)
             {
