@@ -251,6 +251,11 @@ namespace Lorvidex.Data
 			// activities[0] is read after Cancel, so the result reflects the head at that point.
 			idc.Cancel();
 
+			if (!HasMoreData)
+			{
+				return null;
+			}
+
 			// Return the data context
 
 			return new SapCloudDataContext(this, activities[0]);
