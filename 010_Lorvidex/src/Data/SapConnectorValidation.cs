@@ -280,10 +280,11 @@ namespace Lorvidex.Data
                 Trace.WriteFine("Document types count: " + s.Count.ToString());
                 this.DocTypes = s.ToArray();
                 this.activities = this.validationLink.GetDocumentsForTrain(this.DocTypes, 1);
-                // A null result returns early and leaves activitiesToGet at 1, so later fetch
-                // requests are ignored.
+                // A null result returns early and resets activitiesToGet, so later fetch
+                // requests can start again.
                 if (this.activities == null)
                 {
+                    this.activitiesToGet = 0;
                     return;
                 }
                 if (this.activities.Length != 0)
@@ -349,12 +350,22 @@ namespace Lorvidex.Data
         {
             if (errActivity is IValidationCloudActivity) Error((IValidationCloudActivity)errActivity, message, code);
             else Error(errActivity, message, code);
-            if (activities != null)
+            if (errActivity is IValidationCloudActivity)
+            {
+                if (cactivities != null)
+                {
+                    foreach (var cactivity in cactivities)
+                    {
+                        if (cactivity != errActivity) Cancel(cactivity);
+                    }
+                }
+            }
+            else if (activities != null)
             {
                 foreach (var activity in activities)
                 {
-                    // Only activities in the activities field are cancelled. Cloud activities held
-                    // in cactivities are not reached by this loop.
+                    // Validation activities are cancelled here. Cloud activities from cactivities
+                    // are cancelled in the branch above.
                     if (activity != errActivity) Cancel(activity);
                 }
             }
@@ -556,11 +567,12 @@ namespace Lorvidex.Data
             }
             else
             {
-                // A null result from the link clears the busy flag but leaves activitiesToGet as
-                // it was, so further GetActivities calls are ignored until it is reset.
+                // A null result from the link clears the busy flag and resets activitiesToGet, so
+                // further GetActivities calls can start a new fetch.
                 if (this.activities == null)
                 {
                     this.getDocActive = false;
+                    this.activitiesToGet = 0;
                     if (this.getCountRequest)
                     {
                         ActivitiesCount(this.lastDocTypes);
@@ -657,6 +669,7 @@ namespace Lorvidex.Data
                 if (this.cactivities == null)
                 {
                     this.getDocActive = false;
+                    this.activitiesToGet = 0;
                     if (this.getCountRequest)
                     {
                         ActivitiesCount(profileId);
@@ -780,6 +793,7 @@ namespace Lorvidex.Data
                 if (this.cactivities == null)
                 {
                     this.getDocActive = false;
+                    this.activitiesToGet = 0;
                     if (this.getCountRequest)
                     {
                         ActivitiesCount(profileId);
@@ -1406,8 +1420,9 @@ namespace Lorvidex.Data
                 {
                     StripSnapMatch(((IActivity)activity).DataPool.RootNode.Documents[0], pp, dsf.Name);
                 }
-                // Every data source field is treated as a group here. Lookup fields at both levels
+                // Group fields also have their child fields checked. Lookup fields at both levels
                 // are stripped, with child paths written as "group/child".
+                if ((object)dsf is DataSourceGroup)
                 foreach (DataSourceField cdsf in ((DataSourceGroup)(object)dsf).Fields)
                 {
                     pp = och.GetPresentationProperties(cdsf);
@@ -1964,11 +1979,11 @@ namespace Lorvidex.Data
                 {
                     decompressionStream.CopyTo(decompress);
                 }
-                imgarray = decompress.GetBuffer();
+                imgarray = decompress.ToArray();
             }
             else
             {
-                imgarray = imgMS.GetBuffer();
+                imgarray = imgMS.ToArray();
             }
 
 
