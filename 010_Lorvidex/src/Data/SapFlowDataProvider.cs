@@ -187,6 +187,8 @@ namespace Lorvidex.Data
             state = FlowDataProviderState.Running;
             idc.Cancel();
 
+            if (activities.Count == 0) return null;
+
             return new SapFlowDataContext(this, (IValidationActivity)activities[0]);
         }
 
