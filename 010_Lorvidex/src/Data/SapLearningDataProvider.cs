@@ -52,7 +52,7 @@ namespace Lorvidex.Data {
 
             PrefetchCount = 1;
 
-            // Switching projects discards the connector's state through Reset so that items from
+            // Switching projects clears the queue and resets the connector so that items from
             // the old project are not carried over.
             ProjectManager.Instance.ProjectActivated += new ProjectManager.ProjectHandler(Instance_ProjectActivated);
         }
@@ -75,6 +75,12 @@ namespace Lorvidex.Data {
 
         void Instance_ProjectActivated(object sender, ProjectEventArgs e) {
             sapConnectorValidation?.Reset();
+            activities.Clear();
+            UpdateDocumentInfo();
+            if (sapConnectorValidation != null) {
+                sapConnectorValidation.Activities -= new SapConnectorValidation.ActivitiesEventHandler(sapAdapter_Activities);
+                InitSapConnector();
+            }
         }
 
         /// <summary>
