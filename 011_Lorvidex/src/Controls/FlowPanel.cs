@@ -131,13 +131,16 @@ namespace Lorvidex.Controls
 			{
 				element.Height = arrangeSize.Height;
 				element.Width = arrangeSize.Width;
-				if (x == SelectedIndex)
+				if (!GetIsInAnimation(element))
 				{
-					SetLeft(element, 0d);
-				}
-				else
-				{
-					SetLeft(element, arrangeSize.Width + 1d);
+					if (x == SelectedIndex)
+					{
+						SetLeft(element, 0d);
+					}
+					else
+					{
+						SetLeft(element, arrangeSize.Width + 1d);
+					}
 				}
 
 				x++;
@@ -153,9 +156,9 @@ namespace Lorvidex.Controls
 			FrameworkElement element = visualAdded as FrameworkElement;
 			if (element != null)
 			{
-				// New children start collapsed and only become visible once selected, so stacked
-				// children do not all render.
-				element.Visibility = Visibility.Collapsed;
+				// New children start collapsed unless already selected, and only become visible once
+				// selected, so stacked children do not all render.
+				element.Visibility = element == SelectedItem ? Visibility.Visible : Visibility.Collapsed;
 			}
 		}
 
