@@ -24,8 +24,8 @@ namespace Lorvidex.Controls
             get { return this.content; }
             set
             {
-                // The value is stored even before the template is applied, but it is only pushed
-                // into a host part at the moment it is set.
+                // The value is stored even before the template is applied; it is pushed into a host
+                // part when it is set and again whenever the template is applied.
                 this.content = value;
                 if (value == null)
                 {
@@ -66,9 +66,12 @@ namespace Lorvidex.Controls
         public override void OnApplyTemplate()
         {
             base.OnApplyTemplate();
+            object current = this.content;
+            this.InnerContent = null;
             // Either part may be missing from the template; the setter skips missing hosts.
             this.winHost = this.GetTemplateChild("PART_WinForm") as WindowsFormsHost;
             this.wpfHost = this.GetTemplateChild("PART_WPF") as ContentControl;
+            this.InnerContent = current;
         }
     }
 }
