@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -92,11 +93,11 @@ namespace Lorvidex.Controls
 
         /// <summary>
         /// Called after load, on visibility changes and when IsContentProcessing changes. Whether
-        /// the animation runs or stops is decided by IsVisible.
+        /// the animation runs or stops is decided by IsVisible and IsContentProcessing.
         /// </summary>
         private void Refresh()
         {
-            if (IsVisible)
+            if (IsVisible && IsContentProcessing)
                 Animate();
             else
                 StopAnimating();
@@ -143,7 +144,7 @@ namespace Lorvidex.Controls
                 
             if (panel != null && brush!=null)
             {
-                foreach (Shape shape in panel.Children)
+                foreach (Shape shape in panel.Children.OfType<Shape>())
                 {
                     // Each unfilled shape gets its own clone, because one shared brush would
                     // animate every shape at once. A clone of a frozen brush is unfrozen, so it
