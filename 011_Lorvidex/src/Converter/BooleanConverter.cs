@@ -88,7 +88,7 @@ namespace Lorvidex.Converter
                     if (!((bool)obj))
                         return FalseValue;
                 }
-                return true;
+                return TrueValue;
             }
             else if (Mode == ModeState.Or)
             {
