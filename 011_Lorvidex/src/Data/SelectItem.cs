@@ -114,7 +114,8 @@ namespace Lorvidex.Data
         {
             // GotFocus bubbles, so focus landing on any child inside the element also selects its
             // item.
-            ISelectable selectableItem = FindSelectableFrameworkElement(sender, e.OriginalSource).DataContext as ISelectable;
+            FrameworkElement selectableElement = FindSelectableFrameworkElement(sender, e.OriginalSource);
+            ISelectable selectableItem = selectableElement != null ? selectableElement.DataContext as ISelectable : null;
             if (selectableItem != null)
             {
                 selectableItem.IsSelected = true;
@@ -148,6 +149,8 @@ namespace Lorvidex.Data
             // The element found may be the click source rather than sender. IsMouseDown is set on
             // whichever element was found.
             FrameworkElement item = FindSelectableFrameworkElement(sender, e.OriginalSource);
+            if (item == null)
+                return;
             SetIsMouseDown(item, true);
             
             ISelectable selectableItem = item.DataContext as ISelectable;
@@ -176,7 +179,9 @@ namespace Lorvidex.Data
         private static void OnMouseUp(object sender, MouseButtonEventArgs e)
         {
             // Clears the flag on the element found by the same search that OnMouseDown uses.
-            SetIsMouseDown(FindSelectableFrameworkElement(sender, e.OriginalSource), false);
+            FrameworkElement item = FindSelectableFrameworkElement(sender, e.OriginalSource);
+            if (item != null)
+                SetIsMouseDown(item, false);
         }
 
         /// <summary>
