@@ -1,5 +1,6 @@
 using System.Windows;
 using System.Windows.Media;
+using System.Windows.Media.Media3D;
 
 using Microsoft.Practices.Unity;
 using Microsoft.Practices.Composite.Logging;
@@ -45,6 +46,11 @@ namespace Lorvidex.Services
 
 			// Only the visual tree is searched; elements that are not visuals, or logical-only
 			// parents, are not found this way.
+			if (!(obj is Visual) && !(obj is Visual3D))
+			{
+				return Instance;
+			}
+
 			return FindServices(VisualTreeHelper.GetParent(obj));
 		}
 	}
