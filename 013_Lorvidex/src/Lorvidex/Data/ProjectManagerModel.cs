@@ -97,7 +97,7 @@ namespace Lorvidex.Data
         {
             if (name == null)
             {
-                ActivateProject(null);
+                CloseProject();
                 return true;
             }
 
