@@ -121,6 +121,12 @@ namespace Lorvidex.Controls
                 {
                     InnerControl.SetZoom(zoomFactor);
                 }
+                // A configuration set before the inner control existed is applied here.
+                if (Configuration != null)
+                {
+                    InnerControl.Controller.Configuration = Configuration;
+                    InnerControl.Controller.FirstField();
+                }
             }
 
             NavigationManagerBehavior manager = NavigationItemBehavior.GetManager(this);
@@ -316,6 +322,7 @@ namespace Lorvidex.Controls
         {
             BELRAVELControl control = sender as BELRAVELControl;
             Configuration configuration = e.NewValue as Configuration;
+            if (control.InnerControl == null) return;
             control.InnerControl.Controller.Configuration = configuration;
 
             // A new configuration starts navigation at its first field; a null configuration
