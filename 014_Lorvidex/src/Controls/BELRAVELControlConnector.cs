@@ -625,8 +625,8 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 					if (currentFieldCell.Field.Sources.Count == 0 || currentFieldCell.Zone == System.Windows.Rect.Empty)
 					{
 						rectangle = currentFieldCell.FieldRow.drow.Zone;
-						zone = new System.Windows.Rect(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
 					}
+					zone = new System.Windows.Rect(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
 				}
 				else
 				{
