@@ -52,7 +52,16 @@ namespace Lorvidex.Controls
                 // set page to null
                 control.InnerControl.Controller.ActivePage = null;
                 // preview
-                var image2 = new OldImage(image.Path);
+                OldImage image2;
+                try
+                {
+                    image2 = new OldImage(image.Path);
+                }
+                catch (Exception e)
+                {
+                    trace.WriteError("BELRAVEL control could not load image " + image.Path, e);
+                    return;
+                }
                 control.InnerControl.ImageControl.Image = image2;
                 control.InnerControl.Angle = image.Angle;
             }
@@ -162,8 +171,10 @@ namespace Lorvidex.Controls
         /// </summary>
         private void OnActivateDocument(object sender, EventArgs e)
         {
-            // Skips re-assigning the same document, which would reset the view to the first page.
-            if ((currentDocument != null) && (control.InnerControl.Controller.Document != currentDocument))
+            // Skips re-assigning the same document while a page is shown, which would reset the
+            // view to the first page.
+            if ((currentDocument != null) && ((control.InnerControl.Controller.Document != currentDocument)
+                || (control.InnerControl.Controller.ActivePage == null)))
             {
                 control.InnerControl.Controller.Document = currentDocument;
                 control.InnerControl.Controller.FirstPage();
