@@ -79,7 +79,7 @@ namespace Lorvidex.Data {
                     Document document = GetOrCreateDocument(businessDocument.Model, businessDocument.Services.Resolve<ISchemaService>().GetDocumentType(otherDocument.Name));
                     Field documentField = GetField(document, field.Name);
                     // GetField returns null when the target has no field with this name.
-                    if (string.IsNullOrEmpty(documentField.Value))
+                    if (documentField != null && string.IsNullOrEmpty(documentField.Value))
                     { 
                         // The field in the addition hasn't been filled, so transfer the value
                         DataPool dataPool = documentField.OwnerDataPool;
