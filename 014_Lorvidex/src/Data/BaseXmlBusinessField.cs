@@ -185,7 +185,7 @@ namespace Lorvidex.Data
         {
             if (this.image != null)
             {
-                this.image.Dispose();
+                this.image = null;
             }
             this.innerModel.PropertyChanged -= innerModel_PropertyChanged;
             base.OnTerminating();
@@ -234,7 +234,7 @@ namespace Lorvidex.Data
 
                 // Look for a predefined translation based on the document name and the field name.
                 string predef = null;
-                if (((BusinessDocument)Parent).Model != null)
+                if (((BusinessDocument)Parent).Model != null && outputField != null)
                 {
                     predef = Lorvidex.Data.Properties.Resources.ResourceManager.GetString("PredefField_" + ((BusinessDocument)Parent).Model.Name + "_" + outputField.Name, displayCulture);
                 }
@@ -442,10 +442,12 @@ namespace Lorvidex.Data
                     bool valid = scriptingService.SendFieldChangedWS(Document, m, oldValue);
                     if (!valid)
                     {
-                        // This annotation exists only if IsConfirmed added it above. Otherwise an
-                        // invalid result would dereference null, which is not a ScriptingException
-                        // and so is not caught here.
-                        m.Annotations["Confirmed"].Value = "false";
+                        // This annotation exists only if IsConfirmed added it above or it was
+                        // already present on the model, so it is updated only when it exists.
+                        if (m.Annotations["Confirmed"] != null)
+                        {
+                            m.Annotations["Confirmed"].Value = "false";
+                        }
                     }
 
                     if (ValueVerifyResult == null)
