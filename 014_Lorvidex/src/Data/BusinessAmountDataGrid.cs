@@ -153,7 +153,7 @@ namespace Lorvidex.Data
 
         /// <summary>
         /// Looks up the column by its SortMemberPath; a match runs the scripting hook on row 0.
-        /// With no match the base gets oldvalue as both arguments.
+        /// With no match the base gets oldvalue and subFieldName.
         /// </summary>
         public override void OnValueChanged(string oldvalue, string subFieldName)
         {
@@ -177,7 +177,7 @@ namespace Lorvidex.Data
                 return;
             }
 
-            base.OnValueChanged(oldvalue, oldvalue);
+            base.OnValueChanged(oldvalue, subFieldName);
         }
 
         /// <summary>
