@@ -2920,13 +2920,13 @@ namespace Lorvidex.Data
         }
 
         /// <summary>
-        /// Runs once per tick while polling is enabled. The cast assumes the current provider model
-        /// is a FlowDataProvider.
+        /// Runs once per tick while polling is enabled. A provider model that is not a
+        /// FlowDataProvider uses the inactive interval.
         /// </summary>
         private void OnPollingTimerTick(object sender, EventArgs e)
         {
             //use a different interval to avoid black wholes if user interaction is required to init
-            if (null != dataProvider && null != dataProvider.Model && ((FlowDataProvider)this.dataProvider.Model).State == FlowDataProviderState.Request)
+            if (null != dataProvider && null != dataProvider.Model && this.dataProvider.Model is FlowDataProvider && ((FlowDataProvider)this.dataProvider.Model).State == FlowDataProviderState.Request)
             {
                 this.pollingTimer.Interval = TimeSpan.FromSeconds(POLLING_INTERVAL);
             }
