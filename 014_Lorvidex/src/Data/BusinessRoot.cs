@@ -202,9 +202,9 @@ namespace Lorvidex.Data
             {
                 foreach (string key in Checkprevious.Keys)
                 {
-                    // Only the first document is checked and marked, so Documents must not be
-                    // empty when this runs.
-                    XmlBusinessField xmlBusinessField = Documents[0].GetBusinessField(key);
+                    // Only the first document is checked and marked; nothing is marked when
+                    // Documents is empty.
+                    XmlBusinessField xmlBusinessField = Documents.Count == 0 ? null : Documents[0].GetBusinessField(key);
                     if (xmlBusinessField != null)
                     {
                         xmlBusinessField.SetCheckResultSuccess(Checkprevious[key]);
@@ -226,7 +226,7 @@ namespace Lorvidex.Data
             Checkprevious = CheckResult;
             foreach (string key in CheckResult.Keys)
             {
-                XmlBusinessField xmlBusinessField = Documents[0].GetBusinessField(key);
+                XmlBusinessField xmlBusinessField = Documents.Count == 0 ? null : Documents[0].GetBusinessField(key);
                 if (xmlBusinessField != null)
                 {
                     xmlBusinessField.SetCheckResultError(CheckResult[key]);
