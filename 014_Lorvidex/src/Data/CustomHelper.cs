@@ -220,7 +220,7 @@ namespace Lorvidex.Data
                             return;
                         }
                         // A field shown again goes before the first visible field that comes later
-                        // in the overall order; if no such field exists, it is not inserted.
+                        // in the overall order; if no such field exists, it is added at the end.
                         foreach (BusinessField otherField in businessField.Document.Fields)
                         {
                             if (businessField.Document.OverallFieldList.IndexOf(otherField) > overallIndex)
@@ -232,6 +232,10 @@ namespace Lorvidex.Data
                                     break;
                                 }
                             }
+                        }
+                        if (businessField.Document.Fields.IndexOf(businessField) < 0)
+                        {
+                            businessField.Document.Fields.Add(businessField);
                         }
                     }
                     else
