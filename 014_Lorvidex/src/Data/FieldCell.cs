@@ -86,6 +86,8 @@ namespace Lorvidex.Data
                 var t = thisAsFCFlag.Field.Value.Length;
             }
 
+            valuechanged = true;
+
             if (BusinessTable.mygrid != null && this != BusinessTable.GetCurrentFieldCell())
             {
                 if(thisAsFCFlag != null)
