@@ -85,11 +85,12 @@ namespace Lorvidex.Data
                 {
                     c = false;
                 }
-                // When the stored sign contradicts the cached flag, the getter calls the setter,
-                // which writes the value back.
+                // When the stored sign contradicts the cached flag, the getter updates the cached
+                // flag and label without writing the value back.
                 if (c != credit)
                 {
-                    Credit = c;
+                    credit = c;
+                    DText = c ? Properties.Resource1.CreditValue : Properties.Resource1.DebitValue;
                     return c;
                 }
                 return credit;
