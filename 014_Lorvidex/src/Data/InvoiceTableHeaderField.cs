@@ -125,9 +125,12 @@ namespace Lorvidex.Data
                 {
                     // Resource key is "PredefField_" + document model name + "_" + parent name +
                     // field name, with no separator between the last two; for model "Inv", parent
-                    // "Items", field "Qty" the key is "PredefField_Inv_ItemsQty". The cast assumes
-                    // the parent is a BusinessDocument.
-                    var resourceText = Lorvidex.Data.Properties.Resources.ResourceManager.GetString("PredefField_" + ((BusinessDocument)this.Parent).Model.Name + "_" + this.OutputField.Parent.Name + this.OutputField.Name);
+                    // "Items", field "Qty" the key is "PredefField_Inv_ItemsQty". The document is
+                    // the parent, or the parent field's document (a grid or the invoice table).
+                    var document = this.Parent as BusinessDocument ?? (this.Parent as BusinessField)?.Document;
+                    if (document == null)
+                        return this.OutputField.Name;
+                    var resourceText = Lorvidex.Data.Properties.Resources.ResourceManager.GetString("PredefField_" + document.Model.Name + "_" + this.OutputField.Parent.Name + this.OutputField.Name);
                     // Falls back to the raw field name when no localized text exists.
                     return resourceText != null ? resourceText : this.OutputField.Name;
                 }
