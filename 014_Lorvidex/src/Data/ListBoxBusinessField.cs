@@ -812,7 +812,7 @@ namespace Lorvidex.Data
         {
             // One entry per line; each line is typed in and committed as though Enter was pressed,
             // so duplicates are skipped case-insensitively.
-            string[] paststring = Clipboard.GetText().Split('\n');
+            string[] paststring = Clipboard.GetText().Replace("\r\n", "\n").Split('\n');
             foreach (string s in paststring)
             {
                 if (!String.IsNullOrEmpty(s))
