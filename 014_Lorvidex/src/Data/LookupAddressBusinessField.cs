@@ -499,7 +499,7 @@ namespace Lorvidex.Data
         {
             get
             {
-                return this.Addresses.Count > 1;
+                return this.Addresses != null && this.Addresses.Count > 1;
             }
         }
 
@@ -758,9 +758,12 @@ namespace Lorvidex.Data
                 this.currentAddress.Terminate();
             this.currentAddress = null;
 
-            foreach (var add in this.Addresses)
-                add.Terminate();
-            this.Addresses.Clear();
+            if (this.Addresses != null)
+            {
+                foreach (var add in this.Addresses)
+                    add.Terminate();
+                this.Addresses.Clear();
+            }
 
             base.OnTerminating();
         }
