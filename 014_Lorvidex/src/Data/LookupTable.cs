@@ -166,7 +166,7 @@ namespace Lorvidex.Data
         void dataGridView1_DoubleClick(object sender, EventArgs e)
         {
             // Header cells report row -1 and are ignored.
-            if (ml.RowIndex >= 0)
+            if (ml.RowIndex > 0)
             {
                 selected = dataGridView1.Rows[ml.RowIndex];
                 this.DialogResult = DialogResult.OK;
@@ -447,11 +447,14 @@ namespace Lorvidex.Data
                     // Example key: model "Invoice", table "Vendors", column "NAME" gives
                     // "PredefField_Invoice_Vendors_NAME". A resource found for it overrides the
                     // translated header set above.
-                    string key = "PredefField_" + xbf.Document.Model.Name + "_" + table.TableName + "_" + column.Name;
-                    string value = Lorvidex.Data.Properties.Resources.ResourceManager.GetString(key);
-                    if (!string.IsNullOrEmpty(value))
+                    if (xbf != null)
                     {
-                        column.HeaderText = value;
+                        string key = "PredefField_" + xbf.Document.Model.Name + "_" + table.TableName + "_" + column.Name;
+                        string value = Lorvidex.Data.Properties.Resources.ResourceManager.GetString(key);
+                        if (!string.IsNullOrEmpty(value))
+                        {
+                            column.HeaderText = value;
+                        }
                     }
                 }
             }
@@ -515,10 +518,11 @@ namespace Lorvidex.Data
             // Reads as (scv != null && scv.LoggedIn) || VendorTable != null.
             if (scv != null && scv.LoggedIn || VendorTable != null)
             {
-                if (VendorTable != null)
+                if (VendorTable == null)
                 {
-                    dataGridView1.DataSource = VendorTable;
+                    VendorTable = new DataTable();
                 }
+                dataGridView1.DataSource = VendorTable;
                 prepareGrid(VendorTable, true);
                 if (dataGridView1.Rows.Count > 0)
                 {
