@@ -107,10 +107,10 @@ namespace Lorvidex.Data
             // A missing key returns false and raises no event.
             if (base.TryGetValue(key, out oldValue)) {
                 KeyValuePair<TKey, TValue> oldItem = new KeyValuePair<TKey, TValue>(key, base[key]);
+                int index = new List<TKey>(this.Keys).IndexOf(key);
                 bool result = base.Remove(key);
-                // The key is gone by now, so IndexOf returns -1. Listeners get a Remove event with
-                // index -1.
-                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, oldItem, new List<TKey>(this.Keys).IndexOf(key)));
+                // The index is taken before the key is removed, so listeners get its position.
+                OnCollectionChanged(new NotifyCollectionChangedEventArgs(NotifyCollectionChangedAction.Remove, oldItem, index));
                 OnPropertyChanged(new PropertyChangedEventArgs("Count"));
                 return result;
             } else {
