@@ -498,8 +498,8 @@ namespace Lorvidex.Data
 
         /// <summary>
         /// Logs the error, shows a modal message box, and then always throws. Because the throw
-        /// happens inside each Send loop's catch, the first failing extension ends the dispatch and
-        /// leaves that event's UserCode flag set to true. Callers must catch ScriptingException.
+        /// happens inside each Send loop's catch, the first failing extension ends the dispatch, and
+        /// the root's UserCode flags are cleared first. Callers must catch ScriptingException.
         /// </summary>
         private void ReportError(string command, Exception ex)
         {
@@ -507,6 +507,11 @@ namespace Lorvidex.Data
                           "': " + ex.Message;
             trace.WriteError(error);
             MessageBox.Show(error, "Validation", MessageBoxButton.OK, MessageBoxImage.Error);
+            if (root != null)
+            {
+                root.UserCode = root.UserCode1 = root.UserCode2 = root.UserCode3 = false;
+                root.UserCode4 = root.UserCode5 = root.UserCode6 = root.UserCode7 = false;
+            }
             throw new ScriptingException(error);
         }
 
