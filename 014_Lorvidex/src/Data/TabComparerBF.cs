@@ -26,7 +26,12 @@ namespace Lorvidex.Data
         public int Compare(BusinessField bf1, BusinessField bf2)
         {
             // Fields with no output field or no presentation properties sort first. When both
-            // sides lack them, the result is 1 both ways, so their relative order is not stable.
+            // sides lack them, they compare as equal.
+            if ((bf1.outputField == null || bf1.outputField.PresentationProperties == null)
+                && (bf2.outputField == null || bf2.outputField.PresentationProperties == null))
+            {
+                return 0;
+            }
             if (bf2.outputField == null || bf2.outputField.PresentationProperties == null)
             {
                 return 1;
