@@ -666,13 +666,14 @@ namespace Lorvidex.Data.UI
 
                     foreach (Field artField in artRow.Fields)
                     {
-                        // Every returned field is expected to have an image source. Sources[0]
-                        // throws on a field without one, and the exception is caught below, which
-                        // stops the rebuild part way.
-                        ImageSource source = artField.Sources[0] as ImageSource;
+                        // A returned field without an image source is added without a source.
+                        ImageSource source = artField.Sources.Count > 0 ? artField.Sources[0] as ImageSource : null;
                         Field newField = new Field(iccPool, artField.Name) { Value = artField.Value, Zone = artField.Zone, State = artField.State };
-                        ImageSource newSource = (ImageSource)iccPool.ImportNode(source);
-                        newField.Sources.Add(newSource);
+                        if (source != null)
+                        {
+                            ImageSource newSource = (ImageSource)iccPool.ImportNode(source);
+                            newField.Sources.Add(newSource);
+                        }
                         CopyAnnotationsAndSetModified(artField, newField);
                         newRow.Fields.Add(newField);
                     }
