@@ -123,7 +123,7 @@ namespace Lorvidex.Data
             {
                 PrepareRibbon();
                 // The ribbon is prepared again on every ribbon change, but the ribbonInitialized
-                // flag makes later calls no-ops once a tab has been found.
+                // flag makes later calls no-ops once the application tab has been found.
                 ribbonService.RibbonChanging += delegate
                 {
                     PrepareRibbon();
@@ -170,10 +170,11 @@ namespace Lorvidex.Data
                     if (Application.Current.Resources.Contains("RibbonGroupTools"))
                     {
                         var groupTools = Application.Current.Resources["RibbonGroupTools"] as Infragistics.Windows.Ribbon.RibbonGroup;
-                        tabGeneral.RibbonGroups.Add(groupTools);
+                        if (!tabGeneral.RibbonGroups.Contains(groupTools))
+                        {
+                            tabGeneral.RibbonGroups.Add(groupTools);
+                        }
                     }
-
-                    ribbonInitialized = true;
                 }
 
                 var tab = ribbonService.FindElement("RibbonTabItemApplication") as Infragistics.Windows.Ribbon.RibbonTabItem;
