@@ -31,7 +31,7 @@ namespace Lorvidex.Services
         protected override void OnPreviousValueChanged()
         {
             base.OnPreviousValueChanged();
-            ApplicationConfiguration.SetValue("SourceFileTypeInitialDirectory", InitialDirectory);
+            ApplicationConfiguration.SetValue("SourceFileTypeInitialDirectory", PreviousValue);
         }
 
         #endregion
