@@ -106,11 +106,11 @@ namespace Lorvidex.UI
             {
                 XmlBusinessField xmlField = null;
 
-                if (AssociatedObject.DataContext is BusinessField)
+                if (AssociatedObject.DataContext is XmlBusinessField)
                     xmlField = (XmlBusinessField)AssociatedObject.DataContext;
 
-                // Shift+Return goes back one tab field. Plain Return advances only for non-field
-                // contexts; a field runs its scripting extension instead.
+                // Shift+Return goes back one tab field. Plain Return advances unless the context
+                // is an XML field, which runs its scripting extension instead.
                 if (Keyboard.Modifiers == ModifierKeys.Shift)
                 {
                     FocusPreviousTabField();
