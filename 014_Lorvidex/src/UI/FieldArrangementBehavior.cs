@@ -216,7 +216,7 @@ namespace Lorvidex.UI
         {
             for (int row = pos.Row; row < pos.Row + height; row++)
             {
-                for (int col = 0; col < pos.Column + width; col++)
+                for (int col = pos.Column; col < pos.Column + width; col++)
                 {
                     usedPosition[row, col] = true;
                 }
