@@ -697,10 +697,11 @@ namespace Lorvidex.UI
 
 		private void OnDataCompleted(IAsyncResult result)
 		{
+			DataThreadState state = (DataThreadState)result.AsyncState;
+			SqlDataReader reader = null;
 			try
 			{
-				DataThreadState state = (DataThreadState)result.AsyncState;
-				SqlDataReader reader = state.SqlCommand.EndExecuteReader(result);
+				reader = state.SqlCommand.EndExecuteReader(result);
 				List<List<string>> resultData = new List<List<string>>();
 
 				// Stops reading early once a newer query has cancelled this one.
@@ -738,14 +739,21 @@ namespace Lorvidex.UI
 			}
 			catch
 			{
-				// Any failure, including the exception a cancelled command raises, clears Data.
-				// This can also clear results already set by a newer query.
+				// A failure clears Data unless the query was cancelled by a newer one.
 				base.Dispatcher.BeginInvoke(DispatcherPriority.DataBind,
 					 new ThreadStart(
 						  () =>
 						  {
-							  this.Data = null;
+							  if (!state.Canceled)
+							  {
+								  this.Data = null;
+							  }
 						  }));
+			}
+			finally
+			{
+				if (reader != null)
+					reader.Close();
 			}
 		}
 
