@@ -109,6 +109,8 @@ namespace Lorvidex.UI {
             // key on a Button ends in this branch, so table and field navigation below never apply
             // to it.
             if (t == typeof(Button)) {
+                if (bd == null)
+                    return;
                 // Plain Enter is left unhandled so the button's own click still happens. Shift
                 // jumps to the last tab field, Ctrl to the first.
                 if (e.Key == Key.Return) {
@@ -607,10 +609,10 @@ namespace Lorvidex.UI {
 
             // Key.Prior is Page Up and passes true; Key.Next is Page Down and passes false.
             // Neither marks the event handled, so it keeps routing.
-            if (e.Key == Key.Prior) {
+            if (e.Key == Key.Prior && bd != null) {
                 bd.SetFocusToNextImagePage(true);
             }
-            if (e.Key == Key.Next) {
+            if (e.Key == Key.Next && bd != null) {
                 bd.SetFocusToNextImagePage(false);
             }
             if ((e.Key == Key.Down && Keyboard.Modifiers == ModifierKeys.Shift) || e.Key == bdTabKey) {
