@@ -78,9 +78,9 @@ namespace CaptureEngines.NLPClassification
                 throw new ArgumentNullException("settings");
             }
 
-            // Embedded images are written out to this fixed directory before their full text is
+            // Embedded images are written out to the system temp directory before their full text is
             // read.
-            var tempPath = @"d:\temp";
+            var tempPath = Path.GetTempPath();
 
             NLPClassificationResult result = null;
 
