@@ -98,7 +98,14 @@ namespace CaptureEngines.TiffText
 				: (long)EncoderValue.CompressionLZW;
 			encoderParms.Param[0] = new EncoderParameter(encoder, ParameterValue);
 			
-			bitMapImage.Save(file, imageCodecInfo, encoderParms);
+			if(Environment.Is64BitOperatingSystem)
+			{
+				// CCITT4 requires a 1-bit image, so the page is converted before saving.
+				using(Bitmap monoImage = bitMapImage.Clone(new Rectangle(Point.Empty, bitMapImage.Size), PixelFormat.Format1bppIndexed))
+					monoImage.Save(file, imageCodecInfo, encoderParms);
+			}
+			else
+				bitMapImage.Save(file, imageCodecInfo, encoderParms);
 		}
 
 		/// <summary>
