@@ -27,7 +27,7 @@ namespace CaptureEngines.TiffText
 
 		public static double ToMillimeters(int tagValue, int fontSize)
 		{
-			return 0.000352778*tagValue*fontSize;
+			return 0.000000352778*tagValue*fontSize;
 		}
 
 		public static int FromMillimeters(double milllimeters)
