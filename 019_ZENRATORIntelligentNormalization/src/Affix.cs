@@ -177,7 +177,7 @@ namespace ZENRATOR.IntelligentNormalization
   {
     public int Compare(Affix a, Affix b)
     {
-      int c = AbsCount(b.Count).CompareTo(AbsCount(a.Count));
+      int c = AbsCount(a.Count).CompareTo(AbsCount(b.Count));
       if (c == 0)
         c = a.Char.CompareTo(b.Char);
       if (c == 0)
