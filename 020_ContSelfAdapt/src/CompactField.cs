@@ -297,8 +297,11 @@ namespace ContSelfAdapt
                 var fld = ZENRATOR_ExportData_CSV_Reader.CreateCfldFromCSVline(line.Split('\t'));
                 var ctfld = fld.AsTableField();
                 // AsTableField can return null here for an Item name without a table part, which
-                // adds a null entry.
-                cflds.Add(ctfld);
+                // is skipped.
+                if (ctfld != null)
+                {
+                    cflds.Add(ctfld);
+                }
             }
             var annotations = lines.Where(x => x.Split('\t')[0] == "Annotation");
             foreach (var cfld in cflds)
