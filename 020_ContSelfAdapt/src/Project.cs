@@ -864,8 +864,11 @@ namespace ContSelfAdapt
           FB_ProfileBlobLine.ProfileID = AppOrgID;
           // An unreadable Created value falls back to the current time, as the column is NOT NULL.
           FB_ProfileBlobLine.Created = DateTime.TryParse(combined[1], out DateTime created) ? created : DateTime.Now;
-          FB_ProfileBlobLine.Properties = combined[2];
-          FB_ProfileBlobLine.ProfileBlob = Convert.FromBase64String(combined[3]);
+          FB_ProfileBlobLine.Properties = combined[2] != "__null__" ? combined[2] : null;
+          if (combined[3] == "__null__")
+            FB_ProfileBlobLine.ProfileBlob = null;
+          else
+            FB_ProfileBlobLine.ProfileBlob = Convert.FromBase64String(combined[3]);
           DBcontext.FB_ProfileBlobs.InsertOnSubmit(FB_ProfileBlobLine);
           DBcontext.SubmitChanges();
         }
