@@ -55,6 +55,11 @@ namespace ContSelfAdapt
             {
                 return Path.Combine(FolderPath, name);
             }
+            // A name whose subdirectory is not there yet names no file; the search would throw.
+            if (!Directory.Exists(Path.GetDirectoryName(Path.Combine(FolderPath, name))))
+            {
+                return null;
+            }
             var ss = Directory.GetFiles(FolderPath, name, SearchOption.AllDirectories);
             if (ss.Length == 0)
             {
@@ -89,6 +94,7 @@ namespace ContSelfAdapt
                 else
                 {
                     p = Path.Combine(FolderPath, name);
+                    Directory.CreateDirectory(Path.GetDirectoryName(p));
                 }
                 fs = File.Open(p, FileMode.CreateNew, FileAccess.ReadWrite, FileShare.None);
             }
