@@ -36,9 +36,10 @@ namespace ContSelfAdapt
             }
             else
             {
-                // The target folder is created first; a bare file name without a directory makes
-                // GetDirectoryName return empty, and CreateDirectory throws on that.
-                Directory.CreateDirectory(Path.GetDirectoryName(zipFile));
+                // The target folder is created first when the path names one; a bare file name
+                // without a directory makes GetDirectoryName return empty, so nothing is created.
+                var dir = Path.GetDirectoryName(zipFile);
+                if (!string.IsNullOrEmpty(dir)) Directory.CreateDirectory(dir);
                 var fs = File.Open(zipFile, FileMode.Create, FileAccess.Write, FileShare.None);
                 OpenedStreams.Add(zipFile, fs);
                 Zip = new ZipArchive(fs, ZipArchiveMode.Create);
@@ -85,7 +86,7 @@ namespace ContSelfAdapt
         public ZipArchiveEntry Find(string name)
         {
             ZipArchiveEntry[] entry = Zip.Entries.Where(
-                ze => Path.GetFileName(ze.FullName).Equals(name, StringComparison.OrdinalIgnoreCase)).ToArray();
+                ze => ze.FullName.Equals(name, StringComparison.OrdinalIgnoreCase)).ToArray();
 
             if (entry.Count() == 0)
             {
