@@ -91,8 +91,8 @@ namespace ContSelfAdapt
 
         /// <summary>
         /// Each existing OCR XML file is gzip-compressed alone and the list of byte arrays is
-        /// serialized with BinaryFormatter; pages without a file are skipped, so list positions
-        /// need not match page numbers.
+        /// serialized with BinaryFormatter; pages without a file get an empty entry, so list
+        /// positions match page numbers.
         /// </summary>
         public static byte[] saveOcrResultsBin(IEnumerable<Source> sources)
         {
@@ -122,6 +122,10 @@ namespace ContSelfAdapt
                         }
                     }
                     
+                }
+                else
+                {
+                    ocrFileArray.Add(new byte[0]);
                 }
             }
 
