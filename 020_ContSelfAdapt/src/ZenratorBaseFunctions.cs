@@ -27,6 +27,9 @@ namespace ContSelfAdapt
         {
             using (var dataContext = new FeedbackDBDataContext(Fb_DB_Conn))
             {
+                short l_Type = (short)Type;
+                if (dataContext.FB_UsageCounters.Any(c => c.CounterType == l_Type && c.Instance == Relation))
+                    return;
                 // create a new dummy counter
                 FB_UsageCounter l_UsageCounter = new FB_UsageCounter
                 {
