@@ -224,6 +224,7 @@ namespace DalmeVia.Common
                     if (lockWasTaken)
                     {
                         System.Threading.Monitor.Exit(staticLockObj);
+                        lockWasTaken = false;
                     }
                 }
             }
