@@ -75,9 +75,15 @@ namespace DrabeTix.Act.Engine
                 // One extra byte holds the orientation, so the buffer is the image length plus
                 // one, for example 1000 image bytes plus 1.
                 this.ImageData = new byte[this.Source.Image.Length + 1];
-                // A single Read call is assumed to fill the whole image. Images of 2 GB or more
-                // cannot fit, because of the int cast and array limits.
-                this.Source.Image.Read(this.ImageData, 0, (int)this.Source.Image.Length);
+                // Reading repeats until the whole image is copied or the stream ends. Images of
+                // 2 GB or more cannot fit, because of the int cast and array limits.
+                int length = (int)this.Source.Image.Length;
+                int offset = 0;
+                int read;
+                while (offset < length && (read = this.Source.Image.Read(this.ImageData, offset, length - offset)) > 0)
+                {
+                    offset += read;
+                }
                 this.ImageData[this.Source.Image.Length] = orientation;
             }
         }
