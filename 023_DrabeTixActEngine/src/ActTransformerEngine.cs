@@ -298,9 +298,9 @@ namespace DrabeTix.Act.Engine
 
         private DocumentResult Classify(Document doc, ClassifySettings classifySettings, string ignoreTrainDocument)
         {
-            DocumentResult result = null;
-            // Any other type, such as Vote, returns null, which ClassifyDocument then
-            // dereferences.
+            DocumentResult result = new DocumentResult();
+            // Any other type, such as Vote, returns an empty result, which ClassifyDocument
+            // turns into "Unknown".
             switch (Settings.ClassificationType)
             {
                 case ClassificationType.Text:
