@@ -177,7 +177,9 @@ namespace DrabeTix.Act.Engine
       }
       // Records the version just written so a later save does not treat its own write as an
       // outside change.
-      currVersion = FileAccessHelper.GetCurrentVersion(fileName);
+      if (this.fileName != null && fileName == this.fileName.Trim()) {
+        currVersion = FileAccessHelper.GetCurrentVersion(fileName);
+      }
       return true;
     }
 
