@@ -122,9 +122,9 @@ namespace DrabeTix.Act.Engine {
       for (int i = 0; i < pages.Length; i++) {
         Rectangle zone = (zones.Any() ? zones[i] : Rectangle.Empty);
         fulltexts.Append(ContentFromResultXmlDocument(pages[i], zone));
-        // The check runs after appending, so pages 0..stopReadingAfterPage are read, one more than
-        // the limit; for example a limit of 2 reads three pages.
-        if (i >= stopReadingAfterPage) {
+        // The check runs after appending, so pages 0..stopReadingAfterPage-1 are read; for example
+        // a limit of 2 reads two pages.
+        if (i + 1 >= stopReadingAfterPage) {
           break;
         }
       }
@@ -187,10 +187,10 @@ namespace DrabeTix.Act.Engine {
         case (int)FulltextType.TextWithQualityByte: {
             XmlDocument xdoc = new XmlDocument();
             xdoc.Load(fulltextStream);
+            ocrQualities = new List<int>();
             string content = ContentFromResultXmlDocument(xdoc);
-            // The median is over every quality gathered on this instance since the last reset, not
-            // only this stream's lines, and the cast keeps only the low 8 bits of values above
-            // 255.
+            // The median is over this stream's lines only, and the cast keeps only the low 8 bits
+            // of values above 255.
             byte ocrQuality = (byte)GetOcrQualityMedian();
 
             UTF8Encoding enc = new UTF8Encoding();
