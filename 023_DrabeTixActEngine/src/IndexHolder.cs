@@ -289,7 +289,7 @@ namespace DrabeTix.Act.Engine
                 var identity = new SecurityIdentifier(WellKnownSidType.WorldSid, null).Translate(typeof(NTAccount)) as NTAccount;
                 string accountName = identity.ToString();
                 FileSecurity fileSecurity = File.GetAccessControl(file);
-                fileSecurity.AddAccessRule(new FileSystemAccessRule(accountName, FileSystemRights.FullControl, AccessControlType.Allow));
+                fileSecurity.AddAccessRule(new FileSystemAccessRule(accountName, FileSystemRights.Modify, AccessControlType.Allow));
                 File.SetAccessControl(file, fileSecurity);
             }
             catch (Exception ex)
