@@ -312,8 +312,8 @@ namespace DrabeTix.Act.Engine
 			get { return stopReadingAfterPage; }
 			set
 			{
-				if (stopReadingAfterPage < 1)
-					throw new ArgumentOutOfRangeException(string.Format(CultureInfo.InvariantCulture, "stopReadingAfterPage {0} < 1", stopReadingAfterPage));
+				if (value < 1)
+					throw new ArgumentOutOfRangeException(string.Format(CultureInfo.InvariantCulture, "stopReadingAfterPage {0} < 1", value));
 				if (stopReadingAfterPage != value)
 				{
 					stopReadingAfterPage = value;
