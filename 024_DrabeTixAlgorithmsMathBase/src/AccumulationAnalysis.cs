@@ -71,6 +71,7 @@ namespace DrabeTix.Algorithms.MathBase
             // add a second increment, so at most three passes run.
             int numberOfTrials = 0;
 			numClasses=numcl;
+			accumulMaxima.Clear();
 
 			while(true)
 			{
