@@ -47,7 +47,7 @@ namespace DrabeTix.Algorithms.MathBase
 		{
 			foreach(AccumulationMaximum maximum in this)
 			{
-				maximum.Var*=normFactor;
+				maximum.Var/=normFactor;
 			}
 		}
 
