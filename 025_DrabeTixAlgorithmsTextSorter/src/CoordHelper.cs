@@ -7,16 +7,15 @@ namespace DrabeTix.Algorithms.TextSorter
     public static class CoordHelper
     {
         /// <summary>
-        /// Rotates about the origin using polar form; the angle comes from Asin(Y/len), so the X
-        /// sign is lost and a point with negative X comes back mirrored to positive X.
+        /// Rotates about the origin using polar form; the angle comes from Atan2(Y, X), so the
+        /// quadrant of the point is kept.
         /// </summary>
         public static Point RotatePoint(Point point, double angle)
         {
             double sixx = point.X * point.X + point.Y * point.Y;
             double len = Math.Sqrt(sixx);
-            // Integer division: point.Y / len is computed in double only because len is double,
-            // but a point at the origin gives len 0 and Asin of NaN.
-            double origAngle = Math.Asin(point.Y / len);
+            // Atan2 keeps the sign of X, and a point at the origin gives angle 0 and len 0.
+            double origAngle = Math.Atan2(point.Y, point.X);
             double newAngle = origAngle + angle;
 
             int newX = MathFunctions.Round(len * Math.Cos(newAngle));
