@@ -94,7 +94,7 @@ namespace DrabeTix.Algorithms.TextSorter
             int orientation = pages[pageIndex].Orientation;
             int pageW = pages[pageIndex].MaxRightPos + pages[pageIndex].HorShift;
             int pageH = pages[pageIndex].MaxBottomPos + pages[pageIndex].VerShift;
-            Box result = new Box();
+            Box result = box.Clone();
 
             switch (orientation)
             {
