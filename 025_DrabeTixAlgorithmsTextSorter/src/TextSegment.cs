@@ -485,13 +485,15 @@ namespace DrabeTix.Algorithms.TextSorter
         }
 
         /// <summary>
-        /// Equal Left and Top count as equal; anything else is ordered by horizontal difference and
-        /// is never 0.
+        /// Equal Left and Top count as equal; anything else is ordered by horizontal difference,
+        /// then by Top.
         /// </summary>
         public static int ComparePositions(TextSegment a, TextSegment b)
         {
             if (a.Zone.Left == b.Zone.Left && a.Zone.Top == b.Zone.Top)
                 return 0;
+            else if (a.Zone.GetHorizontalPosDiff(b.Zone) == 0)
+                return a.Zone.Top.CompareTo(b.Zone.Top);
             else
                 return ((a.Zone.GetHorizontalPosDiff(b.Zone) < 0)? -1 : 1);
         }
