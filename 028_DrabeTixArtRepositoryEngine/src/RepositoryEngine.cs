@@ -196,7 +196,7 @@ namespace DrabeTix.Art.Repository.Engine
         catch (Exception exc)
         {
           success = false;
-          if (!(exc is System.Data.SqlClient.SqlException) || ((exc as System.Data.SqlClient.SqlException).Number != 1205))
+          if (retries == 4 || !(exc is System.Data.SqlClient.SqlException) || ((exc as System.Data.SqlClient.SqlException).Number != 1205))
           {
             string fieldName = exc.Data["FieldName"] as string;
             if (fieldName == null)
@@ -211,7 +211,7 @@ namespace DrabeTix.Art.Repository.Engine
           break;
         }
       }
-      // When all 5 attempts end in a deadlock, this returns 0 without throwing.
+      // When all 5 attempts end in a deadlock, the last error is wrapped and thrown as above.
       return docId;
     }
 
