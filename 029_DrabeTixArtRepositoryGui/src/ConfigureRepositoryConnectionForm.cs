@@ -413,6 +413,7 @@ namespace DrabeTix.Art.Repository.Gui
             engine.Settings.InstanceName = serverConnection.InstanceName;
             engine.Settings.LoginUser = serverConnection.LoginUser;
             engine.Settings.LoginPassword = serverConnection.LoginPassword;
+            engine.Settings.RepositoryMode = serverConnection.RepositoryMode;
             engine.Settings.DatabaseName = serverConnection.DatabaseName;
             
             IDataAccessV3_2 da = engine.GetDataAccess();
