@@ -227,8 +227,8 @@ namespace DrabeTix.Art.Repository.Gui.Retrieval
             // The degree sign is replaced with "_._" so the name can be stored in XML;
             // GetInternalFromXmlCompatibleName reverses this. Example: "Temp°C" becomes
             // "Temp_._C".
-            return name
-                .Replace("°", "_._");
+            return XmlConvert.EncodeLocalName(name
+                .Replace("°", "_._"));
         }
      
         /// <summary>
@@ -245,7 +245,7 @@ namespace DrabeTix.Art.Repository.Gui.Retrieval
 
             // Every "_._" becomes a degree sign, so a name that already contained "_._" does not
             // survive a round trip unchanged.
-            return name
+            return XmlConvert.DecodeName(name)
                 .Replace("_._", "°");
         }
 	}
