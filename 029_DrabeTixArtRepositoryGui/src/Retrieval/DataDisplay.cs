@@ -42,10 +42,11 @@ namespace DrabeTix.Art.Repository.Gui.Retrieval {
                 int result = 0;
                 string sItem1 = xItem.SubItems[column].Text;
                 string sItem2 = yItem.SubItems[column].Text;
-                if (isInt) {
-                    // When isInt is set, both cells must parse as int. Otherwise int.Parse throws,
-                    // and the "null" placeholder text would not parse.
-                    result = int.Parse(sItem1) - int.Parse(sItem2);
+                int iItem1, iItem2;
+                if (isInt && int.TryParse(sItem1, out iItem1) && int.TryParse(sItem2, out iItem2)) {
+                    // When isInt is set and both cells parse as int, they are compared numerically.
+                    // Otherwise, e.g. for the "null" placeholder text, they are compared as strings.
+                    result = iItem1 - iItem2;
                 }
                 else {
                     // Uses string.Compare without options, so the comparison is culture-sensitive
