@@ -241,7 +241,7 @@ namespace DrabeTix.Art.Repository.Gui.Retrieval
 				for (int i = dataTable.Rows.Count-1; i >= 0; i--)
 				{
 					DataRow row = dataTable.Rows[i];
-					if (row.ItemArray[colId] != null)
+					if (row.ItemArray[colId] != null && row.ItemArray[colId] != DBNull.Value)
 					{
 						try
 						{
@@ -822,14 +822,14 @@ namespace DrabeTix.Art.Repository.Gui.Retrieval
                         dataAdapter.Fill(dataSet, resultTableName);
 
                         DataTable dataTable = dataSet.Tables[resultTableName];
-                        // The result table is built from the rows returned by the query as they
-                        // stand at this point.
-                        DataTable resultTable = CreateResultTable(dataTable.Rows, documentColumnSettingsVisible, fieldsColumnSettingsVisible);
-
                         if (settingsDateRange.Count > 0)
                         {
                             ApplyDataRanges(settingsDateRange, dataTable);
                         }
+
+                        // The result table is built from the rows returned by the query as they
+                        // stand at this point.
+                        DataTable resultTable = CreateResultTable(dataTable.Rows, documentColumnSettingsVisible, fieldsColumnSettingsVisible);
 
                         return resultTable;
                     }
