@@ -649,8 +649,7 @@ namespace DrabeTix.Art.Repository.Gui
                 // Copy export to easily accessable place and retry.
                 string tempexportFileName = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData) + @"\DSPRepositoryImport", Path.GetFileName(exportFileName));
                 // A retry happens only when the file is not already at the copy location;
-                // otherwise the first failure is swallowed and the method goes on to the schema
-                // check.
+                // otherwise the first failure is passed on to the caller.
                 if (tempexportFileName != exportFileName)
                 {
                     try
@@ -666,6 +665,10 @@ namespace DrabeTix.Art.Repository.Gui
                     {
                         File.Delete(tempexportFileName);
                     }
+                }
+                else
+                {
+                    throw;
                 }
             }
 
@@ -697,6 +700,7 @@ namespace DrabeTix.Art.Repository.Gui
             // The conversion always uses one fixed temporary repository name, so two conversions
             // running at once on the same server would share it.
             engine.Settings.RepositoryName = RepositoryMode.Document.ToString() + "Conversion3536";
+            engine.Settings.DatabaseName = selectedServerConnection.DatabaseName;
 
             IRepositoryAdministration administration = engine.GetRepositoryAdministration();
 
@@ -733,13 +737,12 @@ namespace DrabeTix.Art.Repository.Gui
             {
                 Directory.CreateDirectory(Path.GetDirectoryName(temporaryExportFileName));
 
-                // A second engine is configured from the first engine's settings, but with an
-                // empty repository name and with DatabaseName copied from an engine that never set
-                // it.
+                // A second engine is configured from the first engine's settings, including the
+                // temporary repository name and the database name.
                 IEngineV3 countEngine = new EngineV3();
                 countEngine.Settings.ComputerName = engine.Settings.ComputerName;
                 countEngine.Settings.InstanceName = engine.Settings.InstanceName;
-                countEngine.Settings.RepositoryName = "";
+                countEngine.Settings.RepositoryName = engine.Settings.RepositoryName;
                 countEngine.Settings.LoginUser = engine.Settings.LoginUser;
                 countEngine.Settings.LoginPassword = engine.Settings.LoginPassword;
                 countEngine.Settings.RepositoryMode = engine.Settings.RepositoryMode;
