@@ -77,8 +77,11 @@ namespace DrabeTix.Cluster
 			}
 			foreach (string searchPath in searchPaths)
 			{
-				// A search path that does not exist makes GetFiles throw, and that exception is
-				// not caught here.
+				// A search path that does not exist is skipped.
+				if (!Directory.Exists(searchPath))
+				{
+					continue;
+				}
 				string[] files = Directory.GetFiles(searchPath, searchPattern);
 				foreach (string file in files)
 				{
@@ -92,9 +95,9 @@ namespace DrabeTix.Cluster
 						}
 					}
 					catch {continue;}
-					// Files found under a relative path starting with "." are returned by bare
-					// file name, others by full path as given.
-					if (file.StartsWith("."))
+					// Files found in the current folder are returned by bare file name, others
+					// by path as given.
+					if (searchPath == ".")
 					{
 						serviceAssemblies.Add(Path.GetFileName(file));
 					}
