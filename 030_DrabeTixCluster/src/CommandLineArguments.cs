@@ -67,7 +67,7 @@ namespace DrabeTix.Cluster
             // followed by ':' or '=' with the value within quotes or not.
             // Imbedded quotes in quoted values are ok.
 
-            Regex parser = new Regex(@"^-{1,2}|^/|=|:"
+            Regex parser = new Regex(@"^-{1,2}|^/|(?<=^(?:-{1,2}|/)[^=:]*)[=:]"
                 + @"",
                 RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
