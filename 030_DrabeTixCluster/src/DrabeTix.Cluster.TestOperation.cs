@@ -246,7 +246,7 @@ namespace DrabeTix.Cluster
       try {
         ShellCommand(preInvokeStep);
         RunOperation(true);
-        ShellCommand(postInvokeStep);
+        if (invokeType != InvokeType.Asynchron) ShellCommand(postInvokeStep);
         Console.WriteLine(
           "Operation {0} {1} finished.", 
           method, 
@@ -257,6 +257,8 @@ namespace DrabeTix.Cluster
       catch (Exception ex) {
         Console.WriteLine(ex);
         lastException = ex;
+        completedEvent.Set();
+        thread = null;
       }
 
       // The delay is a random whole number of seconds in [0, 2*recurrent); for example, recurrent
