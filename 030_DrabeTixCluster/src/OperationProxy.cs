@@ -162,6 +162,8 @@ namespace DrabeTix.Cluster
 			object result=null;
 
 			DateTime start=DateTime.Now;
+			if(retryCount<0)
+				retryCount=0;
 			// Post-decrement with >=0 runs the body retries+1 times: retries=2 gives three
 			// attempts. The count is consumed, so a second Invoke on the same proxy gets fewer
 			// retries.
@@ -263,15 +265,6 @@ namespace DrabeTix.Cluster
 			{
 				trace.WriteFinest("OperationCallback locked");
 
-				// stop timer
-				if(timer!=null)
-				{
-					// The timer is stopped first so it cannot report a timeout while the result is
-					// being collected.
-					timer.Change(-1,-1);
-					timer.Dispose();
-				}
-
 				// The timeout timer has already completed the operation, so a late result is
 				// dropped.
 				if(operationFinished)
@@ -303,6 +296,15 @@ namespace DrabeTix.Cluster
 					}
 
 					exception=ex;
+				}
+
+				// stop timer
+				if(timer!=null)
+				{
+					// The timer is stopped once the result is final; during a retry it keeps
+					// running so the client timeout still applies.
+					timer.Change(-1,-1);
+					timer.Dispose();
 				}
 
 				operationFinished=true;
@@ -376,9 +378,28 @@ namespace DrabeTix.Cluster
 				if(trace.IsFineEnabled)
 					trace.WriteFine(string.Format("Retrying operation. {0}",GetOperationInfo()));
 
-				innerOperation=clusterProvider.CreateOperation(operationTypeName,tag,clientID,label,TimeSpan.Zero,priority);
-				innerOperation.BeginInvoke(methodName,parameters,this);
+				try
+				{
+					innerOperation=clusterProvider.CreateOperation(operationTypeName,tag,clientID,label,TimeSpan.Zero,priority);
+					innerOperation.BeginInvoke(methodName,parameters,this);
+					return;
+				}
+				catch(Exception ex)
+				{
+					trace.WriteWarning(ex.Message,ex);
+					exception=ex;
+					operationFinished=true;
+				}
 			}
+
+			// signal the sync event
+			syncEventOperation.Set();
+
+			// signal the sync event and invoke async callback
+			if(asyncCallback!=null)
+				asyncCallback(asyncResult);
+
+			syncEventAsyncResult.Set();
 		}
 
 		/// <summary>
