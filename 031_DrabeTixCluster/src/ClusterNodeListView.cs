@@ -248,8 +248,8 @@ namespace DrabeTix.Cluster
                     return;
                 }
 
-                // Rows of the old collection go first. Nodes already in the new collection are not
-                // listed; new rows appear only through later Insert events.
+                // Rows of the old collection go first. Nodes already in the new collection are
+                // listed below in collection order; later rows appear through Insert events.
                 this.listView.Items.Clear();
                 this.ShowTitle();
 
@@ -263,6 +263,11 @@ namespace DrabeTix.Cluster
 
                 if (this.clusterProperties != null)
                 {
+                    foreach (ClusterNodeProperties clusterNodeProperties in this.clusterProperties.ClusterNodes.List)
+                    {
+                        this.listView.Items.Add(this.MakeItem(null, clusterNodeProperties));
+                    }
+                    this.ShowTitle();
                     this.clusterProperties.ClusterNodes.StateChanged += new DrabeTix.Collections.CollectionStateChangedEventHandler(this.ClusterNodes_StateChanged);
                 }
             }
