@@ -41,6 +41,7 @@ namespace DrabeTix.Cluster
 				// The proxy is made here without contacting the server; the first remote call is
 				// the real connect.
 				this.loadManager = (IApplication)Activator.GetObject(typeof(IApplication), value);
+				this.clusterProperties = null;
 				this.OnDisconnected(false, null);
 				this.StopTimer();
 				//Connect on a different thread to giva any connect delay enough time
