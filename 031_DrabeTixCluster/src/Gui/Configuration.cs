@@ -159,7 +159,7 @@ namespace DrabeTix.Cluster.Gui
 		{
 			try
 			{	
-				if( loadManager == null)
+				if( loadManager == null || !connected)
 				{
 					return;
 				}
