@@ -260,7 +260,7 @@ namespace DrabeTix.Cluster.Gui
 				{
 					// Rebuilds from scheme, host, port and path; query and fragment are dropped.
 					// On failure url keeps its previous value.
-					url = new Uri(string.Format("{0}://{1}:{2}{3}",url.Scheme,serverName,tcpPort.ToString(),url.AbsolutePath));
+					Url = new Uri(string.Format("{0}://{1}:{2}{3}",url.Scheme,serverName,tcpPort.ToString(),url.AbsolutePath));
 				}
 				catch
 				{
