@@ -247,17 +247,23 @@ namespace DrabeTix.Cluster
 				gridOffset += gridSpacing;
 			foreach (HistogramElement histogram in this.histograms)
 				histogram.Update();
+			if (backBuffer != null)
+				backBuffer.Dispose();
 			backBuffer = null;
 			this.Invalidate();
 		}
 
 		protected override void OnSizeChanged(EventArgs e)
 		{
+			if (this.backBuffer != null)
+				this.backBuffer.Dispose();
 			this.backBuffer = null;
 			this.Invalidate();
 		}
 		protected override void OnBackColorChanged(EventArgs e)
 		{
+			if (this.backBuffer != null)
+				this.backBuffer.Dispose();
 			this.backBuffer = null;
 			this.Invalidate();
 		}
