@@ -274,8 +274,8 @@ namespace DrabeTix.Cluster
 
 				//Clear items
 				listView.Items.Clear();
-				// Rows of the new collection are not loaded here. Only StateChanged events raised
-				// after subscribing fill the list.
+				// Rows of the new collection are loaded after subscribing. Later StateChanged
+				// events keep the list up to date.
 				ShowTitle();
 
 				//Unsubscribe
@@ -292,6 +292,11 @@ namespace DrabeTix.Cluster
 				if (clusterProperties != null)
 				{
 					ClusterProperties.Operations.StateChanged += Operations_StateChanged;
+					foreach (OperationProperties operationProperties in ClusterProperties.Operations.List)
+					{
+						listView.Items.Add(MakeItem(null, operationProperties));
+					}
+					ShowTitle();
 				}
 			}
 		}
