@@ -23,9 +23,9 @@ namespace DrabeTix.Cluster
 
         public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
         {
-            // Anything that is not a string is replaced by an empty string; a null value throws
-            // here before the check.
-            if (value.GetType() != typeof(string))
+            // Anything that is not a string is replaced by an empty string; a null value is
+            // passed on to the editor.
+            if (value != null && value.GetType() != typeof(string))
                 return string.Empty;
 
             edSvc = (IWindowsFormsEditorService)provider.GetService(typeof(IWindowsFormsEditorService));
