@@ -73,6 +73,16 @@ namespace DrabeTix.Collections
 		/// </summary>
 		protected override void OnSetComplete(int index, object oldValue, object newValue)
 		{
+			ICollectionItemStateChanged oldItemState = oldValue as ICollectionItemStateChanged;
+			if (oldItemState != null)
+			{
+				oldItemState.StateChanged -= new EventHandler(this.Item_StateChanged);
+			}
+			ICollectionItemStateChanged newItemState = newValue as ICollectionItemStateChanged;
+			if (newItemState != null)
+			{
+				newItemState.StateChanged += new EventHandler(this.Item_StateChanged);
+			}
 			this.Item_StateChanged(newValue, null);
 		}
 
