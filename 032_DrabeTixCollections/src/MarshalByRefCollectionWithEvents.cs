@@ -72,7 +72,7 @@ namespace DrabeTix.Collections
 				{
 					// SafeDelegate drops every handler that threw, for example a remote client
 					// that is gone, so it is not called again.
-					this.stateChanged = (CollectionStateChangedEventHandler)SafeDelegate.Invoke(this.stateChanged, this, new CollectionStateChangedEventArgs(CollectionStateChangedAction.Inserted, index, value));
+					this.RaiseStateChanged(new CollectionStateChangedEventArgs(CollectionStateChangedAction.Inserted, index, value));
 				}
 			}
 			catch
@@ -95,7 +95,7 @@ namespace DrabeTix.Collections
 				}
 				if (stateChanged != null)
 				{
-					this.stateChanged = (CollectionStateChangedEventHandler)SafeDelegate.Invoke(this.stateChanged, this, new CollectionStateChangedEventArgs(CollectionStateChangedAction.Removed, index, value));
+					this.RaiseStateChanged(new CollectionStateChangedEventArgs(CollectionStateChangedAction.Removed, index, value));
 				}
 			}
 			catch
@@ -105,6 +105,16 @@ namespace DrabeTix.Collections
 
 		protected override void OnSetComplete(int index, object oldValue, object newValue)
 		{
+			ICollectionItemStateChanged oldState = oldValue as ICollectionItemStateChanged;
+			if (oldState != null)
+			{
+				oldState.StateChanged -= new EventHandler(this.Item_StateChanged);
+			}
+			ICollectionItemStateChanged newState = newValue as ICollectionItemStateChanged;
+			if (newState != null)
+			{
+				newState.StateChanged += new EventHandler(this.Item_StateChanged);
+			}
 			this.Item_StateChanged(newValue, null);
 		}
 
@@ -128,7 +138,7 @@ namespace DrabeTix.Collections
 					}
 					if (stateChanged != null)
 					{
-						this.stateChanged = (CollectionStateChangedEventHandler)SafeDelegate.Invoke(this.stateChanged, this, new CollectionStateChangedEventArgs(CollectionStateChangedAction.ItemStateChanged, index, sender));
+						this.RaiseStateChanged(new CollectionStateChangedEventArgs(CollectionStateChangedAction.ItemStateChanged, index, sender));
 					}
 				}
 				catch
@@ -181,6 +191,27 @@ namespace DrabeTix.Collections
 		}
 
 		#region private method
+		private void RaiseStateChanged(CollectionStateChangedEventArgs args)
+		{
+			CollectionStateChangedEventHandler handlers = this.stateChanged;
+			if (handlers == null)
+			{
+				return;
+			}
+			Delegate remaining = (Delegate)SafeDelegate.Invoke(handlers, this, args);
+			Delegate[] kept = remaining == null ? new Delegate[0] : remaining.GetInvocationList();
+			lock (this)
+			{
+				foreach (Delegate d in handlers.GetInvocationList())
+				{
+					if (Array.IndexOf(kept, d) < 0)
+					{
+						this.stateChanged -= (CollectionStateChangedEventHandler)d;
+					}
+				}
+			}
+		}
+
 		private void AddCommand(ChangeCommand command)
 		{
 			// When the log is full the oldest command is dropped, which advances the lowest
