@@ -82,11 +82,20 @@ namespace DrabeTix.Collections
 
 		public void Clear()
 		{
-			// Only OnClear and OnClearComplete run. No per-entry remove hooks are called.
+			// OnClear and OnClearComplete run, and the remove hooks are called for each entry.
 			lock (this.InnerHashtable.SyncRoot)
 			{
 				this.OnClear();
+				ArrayList entries = new ArrayList(this.InnerHashtable);
+				foreach (DictionaryEntry entry in entries)
+				{
+					this.OnRemove(entry.Key, entry.Value);
+				}
 				this.InnerHashtable.Clear();
+				foreach (DictionaryEntry entry in entries)
+				{
+					this.OnRemoveComplete(entry.Key, entry.Value);
+				}
 				this.OnClearComplete();
 			}
 		}
@@ -99,7 +108,7 @@ namespace DrabeTix.Collections
 			lock (this.InnerHashtable.SyncRoot)
 			{
 				this.OnValidate(key, value);
-				this.OnInsert(this.InnerHashtable.Count, value);
+				this.OnInsert(key, value);
 				// A duplicate key makes Hashtable.Add throw after OnInsert has already run.
 				this.InnerHashtable.Add(key, value);
 				try
