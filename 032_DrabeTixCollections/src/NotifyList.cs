@@ -60,7 +60,17 @@ namespace DrabeTix.Collections
 				{
 					return;
 				}
+				System.ComponentModel.INotifyPropertyChanged oldNotify = this.list[index] as System.ComponentModel.INotifyPropertyChanged;
 				this.list[index] = value;
+				if (oldNotify != null)
+				{
+					oldNotify.PropertyChanged -= notifyItem_PropertyChanged;
+				}
+				System.ComponentModel.INotifyPropertyChanged newNotify = value as System.ComponentModel.INotifyPropertyChanged;
+				if (newNotify != null)
+				{
+					newNotify.PropertyChanged += notifyItem_PropertyChanged;
+				}
 				this.OnChanged(ListChangedAction.Replaced, index, value, null);
 			}
 		}
@@ -209,7 +219,11 @@ namespace DrabeTix.Collections
 
 		public void Remove(object value)
 		{
-			((IList)this.list).Remove(value);
+			int index = ((IList)this.list).IndexOf(value);
+			if (index >= 0)
+			{
+				this.RemoveAt(index);
+			}
 		}
 
 		object IList.this[int index]
