@@ -159,8 +159,8 @@ namespace DrabeTix.Data.Xml.Classes {
 
 			list.Add(type.BaseType);
 
-			// Check type itself
-			if (type.Name == "documentType")
+			// Check type itself and the name of its base type, which the schema need not declare
+			if (type.Name == "documentType" || type.BaseType == "documentType")
 				return true;
 
 			// An unknown base type name ends the chain with false.
