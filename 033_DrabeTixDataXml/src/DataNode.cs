@@ -285,6 +285,7 @@ namespace DrabeTix.Data.Xml
 				// Namen ändern
 				innerXmlNode = newXmlNode;
 				name = newName;
+				childNodes = null;
 				// Maps the new element back to this wrapper, so lookups through the pool find the
 				// same object after the rename.
 				dataPool.dataNodes[newXmlNode] = this;
@@ -371,6 +372,7 @@ namespace DrabeTix.Data.Xml
 
 			// Nach der letzten Kindnode einfügen, die eine niedrigere Sequenzposition hat
 			int maxChildPosition = -1;
+			int maxChildIDx = -1;
 			// Scans children from the front while their names appear earlier in Sequence, in
 			// non-decreasing order. The first child that does not fit ends the scan. Example:
 			// Sequence {a,b,c}, inserting c into children a,b,x puts it after b.
@@ -383,6 +385,7 @@ namespace DrabeTix.Data.Xml
 					if (childName == Sequence[idx])
 					{
 						maxChildPosition = idx;
+						maxChildIDx = childIDx;
 						break;
 					}
 				}
@@ -394,7 +397,7 @@ namespace DrabeTix.Data.Xml
 			// A null reference node makes InsertAfter put the node first.
 			innerXmlNode.InsertAfter(
 				xmlNode,
-				(maxChildPosition >= 0) ? innerXmlNode.ChildNodes[maxChildPosition] : null
+				(maxChildIDx >= 0) ? innerXmlNode.ChildNodes[maxChildIDx] : null
 				);
 			return xmlNode;
 		}
@@ -495,7 +498,7 @@ namespace DrabeTix.Data.Xml
 				}
 				if (result == null)
 				{
-					PropertyInfo property = nodeType.GetProperty("XmlName");
+					PropertyInfo property = nodeType.GetProperty("XmlName", BindingFlags.Public | BindingFlags.Static);
 					if (property != null)
 					{
 						result = (string)property.GetValue(null, null);
