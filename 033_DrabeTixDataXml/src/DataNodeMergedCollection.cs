@@ -196,10 +196,10 @@ namespace DrabeTix.Data.Xml
 
         int IList.Add(object element)
         {
-            // Appending is an insert at Count; the returned value is the count after the insert,
-            // not the index of the new element.
-            List.Insert(InnerList.Count, element);
-            return InnerList.Count;
+            // Appending is an insert at Count; the returned value is the index of the new element.
+            int index = InnerList.Count;
+            List.Insert(index, element);
+            return index;
         }
 
         void IList.Insert(int index, object element)
@@ -302,11 +302,10 @@ namespace DrabeTix.Data.Xml
 
         void ICollection.CopyTo(Array array, int index)
         {
-            // This loop covers every XML child of the container, not just the nodes matched by the
-            // XPath, so it can write more items than Count.
-            for (int i = 0; i < containerDataNode.InnerXmlNode.ChildNodes.Count; i++)
+            // This loop covers only the nodes matched by the XPath, so it writes exactly Count items.
+            for (int i = 0; i < InnerList.Count; i++)
             {
-                array.SetValue(dataPool.XmlToDataNode(containerDataNode.InnerXmlNode.ChildNodes[i]), index + i);
+                array.SetValue(dataPool.XmlToDataNode((XmlNode)InnerList[i]), index + i);
             }
         }
 
