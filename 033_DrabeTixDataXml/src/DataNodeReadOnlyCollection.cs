@@ -68,9 +68,9 @@ namespace DrabeTix.Data.Xml
 		{
 			for (int i = 0; i < xmlNodes.Count; i++)
 			{
-				// Unlike the enumerator and indexer, this copies the raw XmlNode objects rather
-				// than data nodes.
-				array.SetValue(xmlNodes[i], index + i);
+				// Like the enumerator and indexer, this copies data nodes rather than the raw
+				// XmlNode objects.
+				array.SetValue(dataPool.XmlToDataNode(xmlNodes[i]), index + i);
 			}
 		}
 
