@@ -157,6 +157,7 @@ namespace DrabeTix.Data.Xml.ETextExtensions {
 					}
 					ifdEntry.Offset = AdjustReference( ifdEntry.Offset, srcOffset, count );
 				}
+				AdjustReferenceWriteBytes( ifd.Offset + 2 + (uint)( ifd.IFDEntries.Count * 12 ), srcOffset, count );
 				ifd.Offset = AdjustReference( ifd.Offset, srcOffset, count );
 			}
 			uint headerRef = ReadUInt( 4 );
