@@ -216,6 +216,7 @@ namespace DrabeTix.Data.Xml
             // default-constructed Transformation. The reco_image_box text becomes both the image
             // box and the upright image box.
             setImageDataUprightXML(m_DomNode, Resolution);
+            m_bUprightTrafoSet = false;
         }
 
         /// <summary>
@@ -224,6 +225,8 @@ namespace DrabeTix.Data.Xml
         public void SetImageData(Transformation uprightTrafo, string imageBoxStr, string uprightImageBoxStr, PointF resolution)
         {
             setImageDataXML(m_DomNode, uprightTrafo, imageBoxStr, uprightImageBoxStr, resolution);
+            m_resolution = new PointF(0,0);
+            m_bUprightTrafoSet = false;
         }
 
         /// <summary>
@@ -413,14 +416,14 @@ namespace DrabeTix.Data.Xml
             //set the transformation
             if (dom.SelectSingleNode(trafoStr) != null)
             {
-                dom.SelectSingleNode(trafoStr + "/offset/x").InnerText = uprightTrafo.Offset.X.ToString();
-                dom.SelectSingleNode(trafoStr + "/offset/y").InnerText = uprightTrafo.Offset.Y.ToString();
+                dom.SelectSingleNode(trafoStr + "/offset/x").InnerText = uprightTrafo.Offset.X.ToString(CultureInfo.InvariantCulture);
+                dom.SelectSingleNode(trafoStr + "/offset/y").InnerText = uprightTrafo.Offset.Y.ToString(CultureInfo.InvariantCulture);
 
-                dom.SelectSingleNode(trafoStr + "/stepx/x").InnerText = uprightTrafo.StepX.X.ToString();
-                dom.SelectSingleNode(trafoStr + "/stepx/y").InnerText = uprightTrafo.StepX.Y.ToString();
+                dom.SelectSingleNode(trafoStr + "/stepx/x").InnerText = uprightTrafo.StepX.X.ToString(CultureInfo.InvariantCulture);
+                dom.SelectSingleNode(trafoStr + "/stepx/y").InnerText = uprightTrafo.StepX.Y.ToString(CultureInfo.InvariantCulture);
 
-                dom.SelectSingleNode(trafoStr + "/stepy/x").InnerText = uprightTrafo.StepY.X.ToString();
-                dom.SelectSingleNode(trafoStr + "/stepy/y").InnerText = uprightTrafo.StepY.Y.ToString();
+                dom.SelectSingleNode(trafoStr + "/stepy/x").InnerText = uprightTrafo.StepY.X.ToString(CultureInfo.InvariantCulture);
+                dom.SelectSingleNode(trafoStr + "/stepy/y").InnerText = uprightTrafo.StepY.Y.ToString(CultureInfo.InvariantCulture);
                 return;
             }
 
