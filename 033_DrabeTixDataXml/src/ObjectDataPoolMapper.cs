@@ -52,7 +52,7 @@ namespace DrabeTix.Data.Xml
                         else
                         {
                             // just map the string
-                            propertyValue = Convert.ChangeType(field.Value, info.PropertyType);
+                            propertyValue = Convert.ChangeType(field.Value, info.PropertyType, NormFormat.DefaultCulture);
                         }
                         if (propertyValue != null)
                         {
