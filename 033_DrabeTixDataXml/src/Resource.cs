@@ -193,7 +193,12 @@ namespace DrabeTix.Data.Xml
             // The buffer is sized from stream.Length, so the stream must support Length. Reading
             // starts at the current position.
             byte[] bytes = new byte[stream.Length];
-            stream.Read(bytes, 0, bytes.Length);
+            int offset = 0;
+            int read;
+            while (offset < bytes.Length && (read = stream.Read(bytes, offset, bytes.Length - offset)) > 0)
+            {
+                offset += read;
+            }
             this.BinaryData = bytes;
         }
         #endregion
