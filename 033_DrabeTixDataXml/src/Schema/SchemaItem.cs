@@ -85,7 +85,7 @@ namespace DrabeTix.Data.Xml.Schema {
       }
       for( int i = 0; i < Classes.Count; i++ ) {
         string classPath = Classes[i];
-        if( classPath.StartsWith( theOldName ) ) {
+        if( ( classPath == theOldName ) || classPath.StartsWith( theOldName + "." ) ) {
           Classes[i] = path + classPath.Substring( theOldName.Length );
           OnClassRenamed( Classes[i], classPath );
         }
