@@ -142,7 +142,7 @@ namespace DrabeTix.Data.Xml.Design
 			Point metricPosition = this.belravelControl.ImageControl.ViewTransformer.WindowPixelToImagePixel(new Point(e.X, e.Y));
 			metricPosition = this.belravelControl.ImageControl.ViewTransformer.ImagePixelToMetric(metricPosition);
 			// The timer starts on the first move or when the position repeats, so the label
-			// appears only after the mouse rests for 100 ms; any change hides the labels and stops
+			// appears only after the mouse rests for 100 ms; any change hides the labels and restarts
 			// the timer.
 			if (this.lastImageMousePosition.HasValue is false || metricPosition == this.lastImageMousePosition.Value)
 			{
@@ -153,6 +153,7 @@ namespace DrabeTix.Data.Xml.Design
 				this.timer.Enabled = false;
 				this.belravelControl.Navigator.Labels.TitleLabel.Enable = false;
 				this.belravelControl.Navigator.Labels.TextLabel.Enable = false;
+				this.timer.Enabled = true;
 			}
 			this.lastImageMousePosition = metricPosition;
 
