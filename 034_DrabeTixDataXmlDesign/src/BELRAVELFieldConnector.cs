@@ -926,6 +926,10 @@ namespace DrabeTix.Data.Xml.Design
 			}
 
 			FieldBindingProxy field = GetDataField( belravelField, true );
+			if ( field == null )
+			{
+				return;
+			}
 			field.ImageIndex = dataSource.ImageBindingSource.Position;
 			field.Zone = zone;
 			field.Value = value;
