@@ -173,7 +173,7 @@ namespace DrabeTix.Data.Xml.Design
 					this.BELRAVELExpander.FillPage(page, imageIndex);
 			}
 
-			if (page.Image == null || page.Image.Data == null || page.Image.Data.Data == null)
+			if (page.Image == null || page.Image.Data == null || page.Image.Data.Data == null || page.Image.Data.Data.Length == 0)
 				return null;
 
 			BELRAVEL.Imaging.Image image = new BELRAVEL.Imaging.Image(page.Image.Data.Data);
