@@ -46,6 +46,7 @@ namespace DrabeTix.Data.Xml.Design
       this.schema = schema;
       this.imageIndexCache = int.MaxValue;
       this.field = (Field)dataObject;
+      this.tableProxy = null;
 	//如果是表格数据，生成表格绑定代理对象。
       if (IsTableField)
       {
