@@ -133,9 +133,10 @@ namespace DrabeTix.Data.Xml.Design
             Guard.ArgumentNotNull(dataObject, "dataObject");
             Guard.ArgumentIsType(dataObject, "dataObject", typeof(FieldCollection));
 
-            // Detach clears only the fields; proxies added earlier stay in the list, so attaching
-            // again appends to them.
+            // Detach clears only the fields; proxies added earlier are removed here so that
+            // attaching again does not append to them.
             Detach();
+            this.Clear();
 
             this.schema = schema;
 
