@@ -54,6 +54,7 @@ namespace DrabeTix.Data.Xml.Design
         /// </summary>
         public override void Detach()
         {
+            this.Clear();
             this.businessObject = null;
             this.xpath = string.Empty;
             this.schema = null;
@@ -84,7 +85,7 @@ namespace DrabeTix.Data.Xml.Design
         /// <param name="xpath">The xpath expression.</param>
         public void Attach(DataSchema schema, IDataNode businessObject, string xpath)
         {
-            // Detach resets the fields only; items added by an earlier attach stay in the list.
+            // Detach resets the fields and removes items added by an earlier attach.
             Detach();
 
             this.businessObject = businessObject;
