@@ -72,7 +72,7 @@ namespace DrabeTix.Dispatch.FileIO
             filepath = path;
             // The file is held with FileShare.None until Close. CloseAndAlignFileStream must close
             // this handle before reopening the file to truncate it.
-            filestream = new FileStream(filepath, FileMode.OpenOrCreate, FileAccess.Write, FileShare.None, 8, FileFlagNoBuffering | FileOptions.WriteThrough);
+            filestream = new FileStream(filepath, FileMode.Create, FileAccess.Write, FileShare.None, 8, FileFlagNoBuffering | FileOptions.WriteThrough);
         }
 
         public override bool CanRead
