@@ -258,6 +258,8 @@ namespace DrabeTix.IdsKernel
 		}
 		public virtual void ReplaceSubField(IField subField)
 		{
+			IField oldField = SubField;
+			if (oldField != null) Children.Remove((IItem)oldField);
 			Children.Add((IItem)subField);
 		}
 	}
@@ -275,6 +277,8 @@ namespace DrabeTix.IdsKernel
 		}
 		public virtual void ReplaceSubField(IField subField)
 		{
+			IField oldField = SubField;
+			if (oldField != null) Children.Remove((IItem)oldField);
 			Children.Add((IItem)subField);
 		}
 	}
