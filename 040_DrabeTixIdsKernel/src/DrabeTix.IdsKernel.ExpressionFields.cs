@@ -75,6 +75,10 @@ namespace DrabeTix.IdsKernel {
     /// IItem.
     /// </summary>
     public virtual void ReplaceSubField(IField subField) {
+      IField old = this.SubField;
+      if (old != null) {
+        this.Children.Remove((IItem) old);
+      }
       this.Children.Add((IItem) subField);
     }
   }
