@@ -248,6 +248,7 @@ namespace DrabeTix {
             {
                 unsafe
                 {
+                    _ids_sec_.ensure_granted(this);
                     _ids_sec_.msys.sig_msys.ConnectInfo(ids_this());
                 }// unsafe - void: connectInfo
             }// method: connectInfo
@@ -256,6 +257,7 @@ namespace DrabeTix {
             {
                 unsafe
                 {
+                    _ids_sec_.ensure_granted(this);
                     _ids_sec_.msys.sig_msys.DisconnectInfo(ids_this());
                 }// unsafe - void: disconnectInfo
             }// method: disconnectInfo
