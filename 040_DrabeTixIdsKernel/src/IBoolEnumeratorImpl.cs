@@ -15,6 +15,7 @@ namespace DrabeTix.IdsKernel {
             // A null marker is skipped, so there is nothing to release.
             if (current != null) {
                 Module1.delete(current, 4u);
+                this.m_Current = null;
             }
             // Keeps this wrapper reachable until the native iterator has been released.
             GC.KeepAlive(this);
