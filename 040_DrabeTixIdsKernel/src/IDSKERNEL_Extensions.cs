@@ -199,10 +199,11 @@ namespace DrabeTix.IdsKernel
     internal class NodeDescriptor : PropertyDescriptor
     {
         /// <summary>
-        /// Nothing in this class assigns it; a subclass or other code must set it before any member
-        /// is read, as most of them dereference it.
+        /// The node shown; the property is named after it.
         /// </summary>
         protected INode m_innerNode;
+
+        public NodeDescriptor(INode pNode, Attribute[] attributes) : base(pNode.Name, attributes) { m_innerNode = pNode; }
 
         /**
          * Returns a collection of custom attributes for the property.
