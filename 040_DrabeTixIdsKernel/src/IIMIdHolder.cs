@@ -14,6 +14,7 @@ namespace DrabeTix.IdsKernel
             // Nothing is deleted while the id is null.
             if (pId != null)
             {
+                m_pIIMId = null;
                 Module1.delete((void*)pId, 4U);
             }
 
