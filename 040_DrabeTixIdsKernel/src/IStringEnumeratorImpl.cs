@@ -17,6 +17,7 @@ namespace DrabeTix.IdsKernel {
             UnmanagedStringIterator* current = this.m_Current;
             if (current != null) {
                 Module1.delete(current, 4u);
+                this.m_Current = null;
             }
             // Keeps this wrapper reachable until the native iterator has been released.
             GC.KeepAlive(this);
