@@ -74,14 +74,22 @@ namespace DrabeTix.IdsKernel {
         }
         
         /// <summary>
-        /// The work item behind this XML is never disposed here.
+        /// The work item behind this XML is disposed before this returns.
         /// </summary>
         public XmlDocument RunXml(string imageFile, int pageNo) {
-            return this.Run(imageFile, pageNo).ToXml();
+            SafeItem<IWorkItem> workItem = (SafeItem<IWorkItem>)null;
+            try {
+                workItem = new SafeItem<IWorkItem>(this.Run(imageFile, pageNo));
+                return workItem.Item.ToXml();
+            } finally {
+                if ((object)workItem != null) {
+                    ((IDisposable)workItem).Dispose();
+                }
+            }
         }
         
         public XmlDocument RunXml(string imageFile) {
-            return this.Run(imageFile, 1).ToXml();
+            return this.RunXml(imageFile, 1);
         }
         
         public IWorkCarrier CreateWorkCarrier(IOperator projectOperator) {
