@@ -1094,6 +1094,7 @@ namespace DrabeTix.IdsKernel
 		{
 			// The enumerator returns itself, so every foreach over this object shares one
 			// position; a second loop run while another is going moves both.
+			Reset();
 			return this;
 		}
 
