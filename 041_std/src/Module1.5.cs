@@ -565,9 +565,9 @@ internal sealed partial class Module1
 		}
 		// Computes the gap between the end of the previous character (x plus width) and the start
 		// of the next, shared evenly among the blanks. Example: prev x=100, width=20, next x=160,
-		// 2 blanks gives (160-100-20)/2 = 20. When no blank was found, blankCount is still 0 at
-		// this point and the division throws.
-		int blankWidth = (*(int*)nextCharZone - *(int*)prevCharZone - *(int*)((byte*)prevCharZone + 8)) / blankCount;
+		// 2 blanks gives (160-100-20)/2 = 20. When no blank was found, the gap is divided by 1
+		// and the width goes unused.
+		int blankWidth = (*(int*)nextCharZone - *(int*)prevCharZone - *(int*)((byte*)prevCharZone + 8)) / ((blankCount > 0) ? blankCount : 1);
 		// A zero or negative gap, from touching or overlapping zones or from integer truncation,
 		// is clamped to 1 so every blank keeps a nonzero width.
 		blankWidth = (blankWidth > 0) ? blankWidth : 1;
