@@ -49,7 +49,7 @@ namespace DrabeTix.Link {
       if (obj == null || !(obj is NodeLink))
         return false;
 
-      return GetHashCode() == obj.GetHashCode();
+      return string.Equals(FullUri, ((NodeLink)obj).FullUri);
     }
 
     /// <summary>
