@@ -35,7 +35,8 @@ namespace DrabeTix.Art.Design {
         /// </summary>
         Dictionary<string, DataPool> currentRT = new Dictionary<string, DataPool>();
         /// <summary>
-        /// One DataPool per picked image file, keyed by file name without extension.
+        /// One DataPool per picked image file, keyed by file name without extension (with
+        /// extension when that key is already taken).
         /// </summary>
         Dictionary<string, DataPool> currentRT_Images = new Dictionary<string, DataPool>();
 
@@ -90,10 +91,12 @@ namespace DrabeTix.Art.Design {
                     ImageSource objImgSource = new ImageSource(objRT, Path.GetFileNameWithoutExtension(strPfad), strPfad, Path.GetExtension(strPfad).Replace(".", ""));
                     objRT.RootNode.Sources.Add(objImgSource);
 
-                    // Keys are file names without extension, so two picked files that differ only
-                    // in extension (scan.tif, scan.pdf) share a key and Dictionary.Add throws
-                    // ArgumentException.
-                    currentRT_Images.Add(Path.GetFileNameWithoutExtension(strPfad), objRT);
+                    // Keys are file names without extension; when two picked files differ only
+                    // in extension (scan.tif, scan.pdf), the later one is keyed by its full file name.
+                    string strKey = Path.GetFileNameWithoutExtension(strPfad);
+                    if (currentRT_Images.ContainsKey(strKey))
+                        strKey = Path.GetFileName(strPfad);
+                    currentRT_Images.Add(strKey, objRT);
                 }
             }
 
