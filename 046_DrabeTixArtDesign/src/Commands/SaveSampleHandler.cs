@@ -31,10 +31,10 @@ namespace DrabeTix.Art.Design.Commands
 		{
 			get
 			{
-				// Also available when there is no data source or the id is not positive, so Run is
-				// reached in those cases.
-				return (DocumentDataSource==null || artDocumentId<=0) || 
-					!(DocumentDataSource is ISupportModified) || ((ISupportModified) DocumentDataSource).Modified;
+				// Not available when there is no data source or the id is not positive, so Run is
+				// not reached in those cases.
+				return (DocumentDataSource!=null && artDocumentId>0) && 
+					(!(DocumentDataSource is ISupportModified) || ((ISupportModified) DocumentDataSource).Modified);
 			}
 		}
 
