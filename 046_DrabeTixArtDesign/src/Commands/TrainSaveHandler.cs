@@ -117,9 +117,9 @@ namespace DrabeTix.Art.Design.Commands
                 artSelfLearnerSettings.MaxSampleCount = 0;
             }
 
-            // Requires an ArtTransformer component in the sitemap; without one transformerSettings
-            // stays null.
-            if (transformerSettings.TrainWithSelfLearner)
+            // Without an ArtTransformer component in the sitemap transformerSettings stays null and
+            // the sample is trained directly.
+            if (transformerSettings != null && transformerSettings.TrainWithSelfLearner)
             {
                 ArtClientEvents.Instance.FireDocumentInsertingEvent(this, new DocumentInsertingEventData(session));
                 DataPool dataPool = CreateLearnPool(documentDataSource.Document.Document, trainingModuleName);
