@@ -300,6 +300,10 @@ namespace DrabeTix.Art.Design
             if (e.EditorKey.Equals(editorKey))
             {
                 OnClosed();
+                workbench.EditorActivated -= new EditorEventHandler(EditorActivated);
+                workbench.EditorDeactivated -= new EditorEventHandler(EditorDeactivated);
+                workbench.EditorClosed -= new EditorEventHandler(EditorClosed);
+                workbench.EditorClosing -= new CancelableEditorEventHandler(workbench_EditorClosing);
             }
         }
 
@@ -372,11 +376,11 @@ namespace DrabeTix.Art.Design
             {
                 // Setting a non-null source can trigger Create through CheckAutoCreate. The title
                 // is then refreshed so the "*" suffix matches the new source.
-                InnerControl.DocumentDataSource = value;
-                if (DocumentDataSource != null)
+                if (value != null)
                 {
                     CheckAutoCreate();
                 }
+                InnerControl.DocumentDataSource = value;
                 workbench.SetEditorName(EditorKey, Title);
             }
         }
