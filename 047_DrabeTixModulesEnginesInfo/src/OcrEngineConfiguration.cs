@@ -55,9 +55,8 @@ namespace DrabeTix.Modules.Engines.Info {
                 throw new ArgumentNullException("NeedsMigrate: Argument language is null!");
             }
 
-            // Only these names count as needing migration. "Hongkong" is handled by Migrate but is
-            // not in this list, so a list whose only old name is "Hongkong" comes back unchanged.
-            List<string> sourceLanguages = new List<string> { "ChineseSimplified", "ChineseTraditional", "Czechia", "England", "Singapore", "USA", "Serbia", "Western-Europe", "ChinaTraditional_HK" };
+            // Only these names count as needing migration. They are the names that Migrate maps.
+            List<string> sourceLanguages = new List<string> { "ChineseSimplified", "ChineseTraditional", "Czechia", "England", "Singapore", "Hongkong", "USA", "Serbia", "Western-Europe", "ChinaTraditional_HK" };
             return sourceLanguages.Contains(language.Name);
         }
 
