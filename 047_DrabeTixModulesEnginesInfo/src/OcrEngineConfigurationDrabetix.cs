@@ -261,19 +261,23 @@ namespace DrabeTix.Modules.Engines.Info {
             }
 
             IpxReader ipxReader = new IpxReader();
+            string readError = null;
             try {
-                // Exceptions while reading are swallowed, so the outcome is judged only by the
-                // reader's error count.
+                // An exception while reading is counted as one more error next to the reader's
+                // own error count.
                 ipxReader.read(ipxFileName);
             }
-            catch { }
+            catch (Exception ex) { readError = ex.Message; }
 
-            if (ipxReader.HasErrors > 0) {
-                validationMessage = string.Format(Properties.Resources.IpxParsing, ipxReader.HasErrors);
+            if (ipxReader.HasErrors > 0 || readError != null) {
+                validationMessage = string.Format(Properties.Resources.IpxParsing, ipxReader.HasErrors + (readError != null ? 1 : 0));
                 validationMessage += Environment.NewLine;
                 int i = 1;
                 foreach (string error in ipxReader.GetErrors) {
                     validationMessage += i++ + ": " + error + Environment.NewLine;
+                }
+                if (readError != null) {
+                    validationMessage += i++ + ": " + readError + Environment.NewLine;
                 }
                 validationMessage += Environment.NewLine;
                 validationMessage += Properties.Resources.Solution + Environment.NewLine;
