@@ -102,7 +102,7 @@ namespace DrabeTix.Modules.Engines.Info
                     string firstLine = sr.ReadLine();
                     //encoding Parsen
                     //<?xml version="1.0" encoding="ISO-8859-1" ?>
-                    string codePage = System.Text.RegularExpressions.Regex.Replace(firstLine, ".*encoding\\s*=\\s*['\"](.*)['\"].*", "$1");
+                    string codePage = System.Text.RegularExpressions.Regex.Replace(firstLine, ".*encoding\\s*=\\s*['\"]([^'\"]*)['\"].*", "$1");
                     // If the first line has no encoding attribute, the regex matches nothing and
                     // returns the whole line unchanged. GetEncoding then fails on that line, and
                     // the catch below reports it as a missing encoding.
@@ -234,12 +234,12 @@ namespace DrabeTix.Modules.Engines.Info
             System.IO.StreamWriter sw = null;
             try
             {
-                // If the file cannot be opened, the method returns silently and nothing is saved.
+                // If the file cannot be opened, the exception is passed to the caller and nothing is saved.
                 sw = new System.IO.StreamWriter(fileName, false, encode);
             }
             catch (Exception)
             {
-                return;
+                throw;
             }
             sw.Write(xmlString);
             sw.Close();
