@@ -156,6 +156,7 @@ namespace Bob
             {
                 RunPage(pageNo);
             }
+            if (pageResults[pageNo] == null) return null;
             
             return GetPageTableResult(operatorHandle, pageNo);
         }
