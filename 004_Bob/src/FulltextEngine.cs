@@ -152,9 +152,8 @@ namespace Bob
         }
 
         public string GetPlainPageText(int pageIndex) {
-            // A page never worked is a null slot, so this throws for it rather than returning an
-            // empty string.
-            var result = pageTexts[pageIndex].PlainText;
+            // A page never worked is a null slot and gives an empty string.
+            var result = pageTexts[pageIndex]?.PlainText;
             return result == null ? "" : result;
         }
 
