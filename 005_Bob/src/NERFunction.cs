@@ -222,7 +222,7 @@ namespace Bob
       foreach (int page in  runtimeDocument.GetUsedPageNumbers(usedPages))
       {
         XmlNode xnocrtext = applicationData.GetFulltextEngine().WorkPage(page).DseFulltext.SelectSingleNode("//drabetix/result/belravel/ocr/value");
-        text.Append(xnocrtext.InnerText);
+        text.Append(xnocrtext?.InnerText);
         text.Append(" ");
       }
       // Duplicate codes are passed on as they come, for example from both PII and Email.

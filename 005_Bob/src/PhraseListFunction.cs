@@ -104,7 +104,7 @@ namespace Bob
             {
          
                 // The fulltext is read from the page being tested, and each match gets that page number.
-                string wordsOnPage = applicationData.GetFulltextEngine().WorkPage(pageSeqNumber).DseFulltext.SelectSingleNode("//drabetix/result/belravel/ocr/value").InnerText;
+                string wordsOnPage = applicationData.GetFulltextEngine().WorkPage(pageSeqNumber).DseFulltext.SelectSingleNode("//drabetix/result/belravel/ocr/value")?.InnerText ?? "";
                 foreach (var phrase in phraseList)
                 {
                     // The match is an ordinal, case-sensitive substring test. A phrase found on

@@ -55,7 +55,7 @@ namespace Bob
       foreach (int page in runtimeDocument.GetUsedPageNumbers(usedPages))
       {
         XmlNode xnocrtext = applicationData.GetFulltextEngine().WorkPage(page).DseFulltext.SelectSingleNode("//drabetix/result/belravel/ocr/value");
-        text.Append(xnocrtext.InnerText);
+        text.Append(xnocrtext?.InnerText);
         text.Append(" ");
       }
       var ret = engine.PerformSentimentAnalysis(text.ToString(), LanguageHelper.GetLanguage(cultures));

@@ -115,7 +115,7 @@ namespace Bob
                 XmlNode node = applicationData.GetFulltextEngine()
                     .WorkPage(pageNumber)
                     .DseFulltext.SelectSingleNode("//drabetix/result/belravel/ocr/value");
-                textForSummary.Append(node.InnerText);
+                textForSummary.Append(node?.InnerText);
                 textForSummary.Append(" ");
             }
             
