@@ -18,6 +18,12 @@ namespace Enterprise.Tests
 		/// </summary>
 		static (BobResult Found, SerializationResult Read) Extract(BobFunction function, string model, params string[] lines)
 		{
+			return Extract(function, model, new[] { lines });
+		}
+
+		/// <summary>As above, on a document of one page for each set of lines.</summary>
+		static (BobResult Found, SerializationResult Read) Extract(BobFunction function, string model, string[][] pages)
+		{
 			string dir = TestFiles.NewFolder();
 			var application = new BobApplication(new[] { "en-US" }) { BobFunctions = new[] { function } };
 			var normalisation = new XmlDocument();
@@ -32,10 +38,10 @@ namespace Enterprise.Tests
 				application.SetProfileModel(modelData);
 				BobApplication.SaveModelCache(repo, "profile", "model", "");
 			}
-			var input = new IXRARIX.Base.Content { Name = "page", FileName = "page.tif", MimeType = "image/tiff",
-				BinaryData = PlainFieldFunctionTests.Page(dir, lines.Select((l, i) => (100, 100 + 50 * i, l)).ToArray()) };
+			var inputs = pages.Select(lines => new IXRARIX.Base.Content { Name = "page", FileName = "page.tif", MimeType = "image/tiff",
+				BinaryData = PlainFieldFunctionTests.Page(dir, lines.Select((l, i) => (100, 100 + 50 * i, l)).ToArray()) }).ToArray();
 
-			BobRuntimeDocument extracted = application.Extract("Invoice", new[] { input }, repo, "profile", "session", "request", dir, dir, dir, null, null, false);
+			BobRuntimeDocument extracted = application.Extract("Invoice", inputs, repo, "profile", "session", "request", dir, dir, dir, null, null, false);
 
 			var cloud = (BobCloudResult)Serializer.DeserializeFromXmlString(File.ReadAllText(Path.Combine(dir, "cloudResult.xml")), typeof(BobCloudResult), null, null);
 			return (extracted.BobResultDict[function], cloud.GetResult(function.Name));
@@ -58,6 +64,14 @@ namespace Enterprise.Tests
 
 			foreach (BobResult result in new[] { found, new BobStringsResult((StringsSerializationResult)read) })
 				Assert.Equal(new[] { "Reminder", "Total EUR" }, ((BobStringsResult)result).Elements.Select(r => r.ToString()));
+		}
+
+		[Fact]
+		public void PhraseListFunctionFindsEachPhraseOnItsOwnPage()
+		{
+			var (found, _) = Extract(new PhraseListFunction("Custom_Phrases"), "Reminder;Total EUR", new[] { new[] { "Reminder of invoice 815" }, new[] { "Total EUR 12,50" } });
+
+			Assert.Equal(new[] { "Reminder 0", "Total EUR 1" }, ((BobStringsResult)found).Elements.Select(r => r + " " + r.PageNumber));
 		}
 	}
 }
