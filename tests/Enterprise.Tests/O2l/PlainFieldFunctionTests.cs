@@ -189,5 +189,20 @@ namespace Enterprise.Tests
 			Assert.Equal(100.00m, ((BobDecimalResult)results[amount]).DecimalValue);
 			Assert.Equal(Zone(640, 300, 6), results[amount].Zone);
 		}
+
+		[Fact]
+		public void OrderNumberLearnedWithoutTheSingleValueFieldIsFoundOnTheNextPage()
+		{
+			// With the single-value subfield off, the list's own learner gives the order numbers.
+			string cache = TestFiles.NewFolder();
+			var order = new PONumberFunction("OrderNumber", new PONumberParams { UseSubStringField = false });
+			BobApplication application = Application(order);
+			var repo = new LocalRepo();
+			Extract(application, repo, "request1", Page(cache, (100, 200, "Order: PO-4711 Customer: 20815")), cache);
+			application.Learn(repo, "profile", "session", "request1", new BobCloudResult(new BobResult[] { List("OrderNumber", "PO-4711", Zone(240, 200, 7)) }, "ValidationResult"));
+
+			var results = Extract(application, repo, "request2", Page(cache, (100, 200, "Order: PO-4712 Customer: 20815")), cache).BobResultDict;
+			Assert.Equal(new[] { "PO-4712" }, Values(results[order]));
+		}
 	}
 }
