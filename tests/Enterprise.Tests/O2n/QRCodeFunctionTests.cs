@@ -91,5 +91,14 @@ namespace Enterprise.Tests
 				Assert.Equal("false", india.GetComponent("SignatureVerified").Value);
 			}
 		}
+
+		[Fact]
+		public void PortugueseQrCodeFunctionGivesTheAtcudOfACodeThatEndsWithItsSeparator()
+		{
+			var (result, read) = Extract(new PortugueseQRCodeFunction("InvoiceCode"), "A:123456789*B:999999990*C:PT*D:FT*E:N*F:20261213*G:FT AB2026/35*H:CSDF7T5H-35*N:11.50*O:61.50*Q:bhHt*R:9999*");
+
+			foreach (BobStringSetResult portugal in new[] { result, read })
+				Assert.Equal("CSDF7T5H-35", portugal.GetComponent(BobPortugueseQRCodeResult.sATCUD).Value);
+		}
 	}
 }
