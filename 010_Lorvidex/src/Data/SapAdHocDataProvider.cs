@@ -276,6 +276,11 @@ namespace Lorvidex.Data
 			// head at that point.
 			idc.Cancel();
 
+			if (activities.Count == 0)
+			{
+				return null;
+			}
+
 			// Return the data context
 
 			return new SapAdHocDataContext(this, activities[0]);
