@@ -4,6 +4,7 @@ using System.Linq;
 using System.Xml;
 using Bob;
 using DalmeVia.Common;
+using DrabeTix.Data.Xml;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -30,6 +31,21 @@ namespace Enterprise.Tests
 			Assert.Equal(1234.56m, new BobDecimalResult((DecimalSerializationResult)read.GetResult("TotalAmount")).DecimalValue);
 			var readIbans = new BobStringsResult((StringsSerializationResult)read.GetResult("IbanNumbers"));
 			Assert.Equal("DE89370400440532013000", ((BobStringResult)readIbans.Elements.Single()).Value);
+		}
+
+		[Fact]
+		public void AnAmountBlockReadBackFromTheDataPoolDerivesTheRateOfATaxLineWithoutOne()
+		{
+			// The amount block's tax line as the extraction wrote it to the document (net 100, VAT 19,
+			// no rate printed), read back from the data pool as the amount block function does.
+			DataPool pool = new DataPool();
+			Document invoice = new Document(pool, "Invoice");
+			pool.RootNode.Documents.Add(invoice);
+			var tax = new BobTaxBlock(new BobAmountResult("Total"), new BobAmountResult(new BobStringResult("Net", "100.00")), new BobAmountResult(new BobStringResult("Vat", "19.00")), null, null);
+
+			Field field = new BobAmountBlockResult(tax, "InvoiceAmountBlock").ToDataPool(invoice).First();
+
+			Assert.Equal(19m, new BobAmountBlockResult(field).TaxBlocks[0].CalculatedVatRate);
 		}
 
 		[Fact]
