@@ -548,6 +548,8 @@ namespace Lorvidex.UI {
 
             Type t = this.AssociatedObject.GetType();
             if (t == typeof(Button)) {
+                if (bd == null)
+                    return;
                 if (e.Key == Key.Return) {
                     if (Keyboard.Modifiers == ModifierKeys.Shift) {
                         bd.SetFocusToLastTabField();
