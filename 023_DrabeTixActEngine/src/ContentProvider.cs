@@ -171,7 +171,11 @@ namespace DrabeTix.Act.Engine {
       switch (fulltextType) {
         case (int)FulltextType.RawStream:
           fulltextData = new byte[fulltextStream.Length];
-          fulltextStream.Read(fulltextData, 0, (int)fulltextStream.Length);
+          int offset = 0;
+          int read;
+          while (offset < fulltextData.Length && (read = fulltextStream.Read(fulltextData, offset, fulltextData.Length - offset)) > 0) {
+            offset += read;
+          }
           break;
 
         case (int)FulltextType.Text: {
