@@ -125,7 +125,12 @@ namespace ContSelfAdapt
             if (xmlCache[page] == null)
             {
                 XmlDocument ret = new XmlDocument();
-                ret.LoadXml(this.GetD_PageData(page));
+                // A page without an OCR file has an empty entry and reads as a page without words.
+                string pageData = this.GetD_PageData(page);
+                if (pageData.Length > 0)
+                {
+                    ret.LoadXml(pageData);
+                }
                 if (D_pageData.Count < maxCacheSize)
                 {
                     xmlCache[page] = ret;
