@@ -59,6 +59,11 @@ namespace DrabeTix.Cluster
 				this.clusterProperties = value;
 				if (this.clusterProperties != null)
 				{
+					foreach (TraceMessage message in this.clusterProperties.History.List)
+					{
+						this.listView.Items.Add(this.MakeItem(message));
+					}
+					this.ShowTitle();
 					this.clusterProperties.History.StateChanged += new CollectionStateChangedEventHandler(this.History_StateChanged);
 				}
 			}
