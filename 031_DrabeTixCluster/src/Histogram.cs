@@ -270,8 +270,8 @@ namespace DrabeTix.Cluster
 		private Image CreateBuffer()
 		{
 			Image image = new Bitmap(this.Width, this.Height);
-			Graphics g = Graphics.FromImage(image);
-			this.Redraw(g, new Rectangle(0,0,this.Width, this.Height));
+			using (Graphics g = Graphics.FromImage(image))
+				this.Redraw(g, new Rectangle(0,0,this.Width, this.Height));
 			return image;
 		}
 		/// <summary>
