@@ -727,6 +727,10 @@ namespace DrabeTix.Art.Repository.Gui
                         File.Delete(tempexportFileName);
                     }
                 }
+                else
+                {
+                    throw;
+                }
             }
 
             // export to temporary SCB 3.6 export
