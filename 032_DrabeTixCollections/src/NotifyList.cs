@@ -238,7 +238,17 @@ namespace DrabeTix.Collections
 				{
 					return;
 				}
+				System.ComponentModel.INotifyPropertyChanged oldNotify = this.list[index] as System.ComponentModel.INotifyPropertyChanged;
 				((IList)this.list)[index] = value;
+				if (oldNotify != null)
+				{
+					oldNotify.PropertyChanged -= notifyItem_PropertyChanged;
+				}
+				System.ComponentModel.INotifyPropertyChanged newNotify = value as System.ComponentModel.INotifyPropertyChanged;
+				if (newNotify != null)
+				{
+					newNotify.PropertyChanged += notifyItem_PropertyChanged;
+				}
 				this.OnChanged(ListChangedAction.Replaced, index, (T)value, null);
 			}
 		}
