@@ -109,14 +109,14 @@ namespace DrabeTix.Data.Xml
 		}
 
 		/// <summary>
-		/// Copies the stored XmlNode objects themselves, not wrapped data nodes. The array needs
-		/// room from index to index + Count - 1.
+		/// Like the enumerator and indexer, copies data nodes rather than the stored XmlNode
+		/// objects. The array needs room from index to index + Count - 1.
 		/// </summary>
 		void ICollection.CopyTo(Array array, int index)
 		{
 			for (int i=0;i<xmlNodes.Count;i++) 
 			{
-				array.SetValue(xmlNodes[i], index+i);
+				array.SetValue(dataPool.XmlToDataNode((XmlNode)xmlNodes[i]), index+i);
 			}		
 		}
 
