@@ -53,7 +53,12 @@ namespace DrabeTix.Data.Xml
 			using (Stream inputStream = this.OpenStream(sourceInstance))
 			{
 				byte [] bytes = new byte[inputStream.Length];
-				inputStream.Read(bytes,0,bytes.Length);
+				int offset = 0;
+				int read;
+				while (offset < bytes.Length && (read = inputStream.Read(bytes, offset, bytes.Length - offset)) > 0)
+				{
+					offset += read;
+				}
 
 				return bytes;
 			}
