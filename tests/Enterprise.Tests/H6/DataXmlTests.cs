@@ -2,13 +2,15 @@ using System;
 using System.IO;
 using System.Xml;
 using DrabeTix.Data.Xml;
+using DrabeTix.Data.Xml.Classes;
+using DrabeTix.Data.Xml.Schema;
 using DrabeTix.Data.Xml.ETextExtensions;
 using DrabeTix.Dispatch.FileIO;
 using Xunit;
 
 namespace Enterprise.Tests
 {
-	public class DataXmlFileTests
+	public class DataXmlTests
 	{
 		[Fact]
 		public void PagedWriteThroughFileStreamReplacesALongerFile()
@@ -39,6 +41,17 @@ namespace Enterprise.Tests
 			TiffReader reader = new TiffReader(cleaned);
 			Assert.Equal(2, reader.IFDs.Count);
 			Assert.Equal(2u, reader.IFDs[1].IFDEntries[0].ValueOffset);
+		}
+
+		[Fact]
+		public void ClassTreeHasANodeForATypeExtendingDocumentType()
+		{
+			string xsd = Path.Combine(TestFiles.NewFolder(), "schema.xsd");
+			File.WriteAllText(xsd, "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\">" +
+				"<xs:complexType name=\"invoiceType\"><xs:complexContent><xs:extension base=\"documentType\"><xs:sequence>" +
+				"<xs:element name=\"Number\" type=\"fieldType\"/></xs:sequence></xs:extension></xs:complexContent></xs:complexType></xs:schema>");
+			ClassTree tree = new ClassTree(new DataSchema(xsd), false);
+			Assert.Contains(tree.Nodes, node => node.Name == "invoiceType" && node.IsDocumentType);
 		}
 
 		[Fact]
