@@ -50,9 +50,11 @@ namespace DrabeTix.Collections
 				// Do nothing if same item is referenced.
 				if (Equals(list[index], value)) return;
 
-				// The replaced item is not unsubscribed and the new one is not subscribed, because
-				// OnChanged only wires handlers for Inserted and Removed.
+				// The replaced item is unsubscribed here and OnChanged subscribes the new one.
+				INotifyPropertyChanged oldNPC = list[index] as INotifyPropertyChanged;
 				list[index] = value;
+				if (oldNPC != null)
+					oldNPC.PropertyChanged -= notifyItem_PropertyChanged;
 				OnChanged(ListChangedAction.Replaced, index, value, null);
 			}
 		}
@@ -141,6 +143,7 @@ namespace DrabeTix.Collections
 			switch (action)
 			{
 				case ListChangedAction.Inserted:
+				case ListChangedAction.Replaced:
 					if (currentNPC != null)
 						currentNPC.PropertyChanged += notifyItem_PropertyChanged;
 					break;
@@ -197,7 +200,10 @@ namespace DrabeTix.Collections
 				// Do nothing if same item is referenced.
 				if (Equals(list[index], value)) return;
 
+				INotifyPropertyChanged oldNPC = list[index] as INotifyPropertyChanged;
 				((IList)list)[index] = value;
+				if (oldNPC != null)
+					oldNPC.PropertyChanged -= notifyItem_PropertyChanged;
 				OnChanged(ListChangedAction.Replaced, index, (T)value, null);
 			}
 		}
