@@ -187,10 +187,12 @@ namespace DrabeTix.Collections
 
 		public bool IsFixedSize { get { return ((IList)list).IsFixedSize; } }
 
-		/// <summary>
-		/// Raises no Changed event and does not unsubscribe the removed item.
-		/// </summary>
-		public void Remove(object value) { ((IList)list).Remove(value); }
+		public void Remove(object value)
+		{
+			int index = ((IList)list).IndexOf(value);
+			if (index >= 0)
+				RemoveAt(index);
+		}
 
 		object IList.this[int index]
 		{
