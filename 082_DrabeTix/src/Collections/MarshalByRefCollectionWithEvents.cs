@@ -142,7 +142,13 @@ namespace DrabeTix.Collections
 		protected override void OnSetComplete(int index, object oldValue, object newValue)
 		{
 			// A replacement is recorded and raised as ItemStateChanged for the new value at its
-			// index, not as a remove and insert.
+			// index, not as a remove and insert; the item subscription moves to the new value.
+			ICollectionItemStateChanged icisc = oldValue as ICollectionItemStateChanged;
+			if (icisc != null)
+				icisc.StateChanged -= Item_StateChanged;
+			icisc = newValue as ICollectionItemStateChanged;
+			if (icisc != null)
+				icisc.StateChanged += Item_StateChanged;
 			Item_StateChanged(newValue, null);
 		}
 		#endregion OnInsertComplete, OnRemoveComplete, OnSetComplete
