@@ -94,10 +94,10 @@ namespace DrabeTix.Collections
 				// time one fails.
 				if (StateChanged != null)
 					// Remove event handler when all targets have become obsolete (i.e. SafeDelegate.Invoke returns null)
-					StateChanged = SafeDelegate.Invoke(StateChanged, this, new CollectionStateChangedEventArgs(
+					RaiseStateChanged(new CollectionStateChangedEventArgs(
 						CollectionStateChangedAction.Inserted,
 						index,
-						value)) as CollectionStateChangedEventHandler;
+						value));
 				#endregion
 			}
 			catch
@@ -128,10 +128,10 @@ namespace DrabeTix.Collections
 				#region raise else notify 'parents'
 				if (StateChanged != null)
 					// Remove event handler when all targets have become obsolete (i.e. SafeDelegate.Invoke returns null)
-					StateChanged = SafeDelegate.Invoke(StateChanged, this, new CollectionStateChangedEventArgs(
+					RaiseStateChanged(new CollectionStateChangedEventArgs(
 						CollectionStateChangedAction.Removed,
 						index,
-						value)) as CollectionStateChangedEventHandler;
+						value));
 				#endregion
 			}
 			catch
@@ -184,10 +184,10 @@ namespace DrabeTix.Collections
 					#region raise else notify 'parents'
 					if (StateChanged != null)
 						// Remove event handler when all targets have become obsolete (i.e. SafeDelegate.Invoke returns null)
-						StateChanged = SafeDelegate.Invoke(StateChanged, this, new CollectionStateChangedEventArgs(
+						RaiseStateChanged(new CollectionStateChangedEventArgs(
 							CollectionStateChangedAction.ItemStateChanged,
 							index,
-							sender)) as CollectionStateChangedEventHandler;
+							sender));
 					#endregion
 				}
 				catch
@@ -245,6 +245,21 @@ namespace DrabeTix.Collections
 			// the version with GetChanges.
 			lock (InnerList.SyncRoot)
 				return new AllItems(changeVersion, InnerList.ToArray());
+		}
+		#endregion
+
+		#region RaiseStateChanged
+		private void RaiseStateChanged(CollectionStateChangedEventArgs args)
+		{
+			// Only the handlers that threw are removed, through the event itself, so a handler
+			// added meanwhile on another thread is kept.
+			CollectionStateChangedEventHandler handlers = StateChanged;
+			if (handlers == null)
+				return;
+			Delegate kept = SafeDelegate.Invoke(handlers, this, args);
+			foreach (Delegate d in handlers.GetInvocationList())
+				if (kept == null || Array.IndexOf(kept.GetInvocationList(), d) < 0)
+					StateChanged -= (CollectionStateChangedEventHandler)d;
 		}
 		#endregion
 
