@@ -87,11 +87,16 @@ namespace DrabeTix.Collections
 		/// </summary>
 		public void Clear()
 		{
-			// Per-entry remove hooks do not fire on Clear.
+			// The remove hooks fire for each entry, between OnClear and OnClearComplete.
 			lock (hashtable.SyncRoot)
 			{
 				OnClear();
+				ArrayList entries = new ArrayList(hashtable);
+				foreach (DictionaryEntry entry in entries)
+					OnRemove(entry.Key, entry.Value);
 				hashtable.Clear();
+				foreach (DictionaryEntry entry in entries)
+					OnRemoveComplete(entry.Key, entry.Value);
 				OnClearComplete();
 			}
 		}

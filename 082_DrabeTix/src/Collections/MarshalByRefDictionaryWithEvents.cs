@@ -25,8 +25,7 @@ namespace DrabeTix.Collections
 			try
 			{
 				#region register with IDictionaryEntryStateChanged objects
-				// The subscription lasts until the entry is removed through Remove; Clear does not
-				// unsubscribe.
+				// The subscription lasts until the entry is removed through Remove or Clear.
 				IDictionaryEntryStateChanged icisc = value as IDictionaryEntryStateChanged;
 				if (icisc != null)
 					icisc.StateChanged += Entry_StateChanged;
