@@ -109,9 +109,7 @@ namespace DrabeTix.Collections
 			lock (hashtable.SyncRoot)
 			{
 				OnValidate(key, value);
-				// The current count is passed as the key argument, unlike the indexer setter,
-				// which passes the key.
-				OnInsert(hashtable.Count, value);
+				OnInsert(key, value);
 
 				hashtable.Add(key, value);
 
