@@ -42,7 +42,8 @@ namespace DrabeTix.Modules.InvoiceItems
 		/// <returns>The modified xml data.</returns>
 		public override global::System.Xml.XmlDocument transform(global::System.Xml.XmlDocument data, global::DrabeTix.Runtime.Sitemap.IParameters parameters)
 		{
-			this.settings = new global::DrabeTix.Modules.InvoiceItems.InvoiceItemsSettings();
+			if (this.settings == null)
+				this.settings = new global::DrabeTix.Modules.InvoiceItems.InvoiceItemsSettings();
 			// copy to pool
 
 			global::DrabeTix.Data.Xml.DataPool pool = new global::DrabeTix.Data.Xml.DataPool(data);
