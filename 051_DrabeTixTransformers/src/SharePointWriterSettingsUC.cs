@@ -154,7 +154,9 @@ namespace DrabeTix.Transformers
 		{
 			// Paths under the site map base path become relative, e.g. base "C:\Proj" and
 			// "C:\Proj\forms\a.xml" give ".\forms\a.xml". Other paths are stored unchanged.
-			if (infoPathTemplate.StartsWith(this.context.Sitemap.BasePath))
+			string basePath = this.context.Sitemap.BasePath;
+			if (infoPathTemplate.Length > basePath.Length && infoPathTemplate.StartsWith(basePath)
+				&& (infoPathTemplate[basePath.Length] == '\\' || infoPathTemplate[basePath.Length] == '/'))
 			{
 				infoPathTemplate = "." + infoPathTemplate.Substring(context.Sitemap.BasePath.Length);
 			}
