@@ -151,16 +151,16 @@ namespace DrabeTix.Runtime.Base
 					timeformat = "H:mm:ss";
 					break;
 				case "1":
-					timeformat = "h:mm:ss xx";
+					timeformat = "h:mm:ss tt";
 					break;
 				case "2":
-					timeformat = "h:mm:ss xx";
+					timeformat = "h:mm:ss tt";
 					break;
 				case "3":
-					timeformat = "h:mm:ss xx";
+					timeformat = "h:mm:ss tt";
 					break;
 				case "4":
-					timeformat = "h:mm:ss xx";
+					timeformat = "h:mm:ss tt";
 					break;
 			}
 
