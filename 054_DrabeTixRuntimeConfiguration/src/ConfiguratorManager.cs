@@ -713,7 +713,7 @@ namespace DrabeTix.Runtime.Configuration
 
 
 						XmlAttribute typeAtt = xmlTargetElement.OwnerDocument.CreateAttribute(TYPE_ATTR);
-						typeAtt.Value = type.ToString();
+						typeAtt.Value = val.GetType().AssemblyQualifiedName;
 						objValElement.Attributes.Append(typeAtt);
 
 						SerializeObject(objValElement, val, null);
