@@ -116,6 +116,10 @@ namespace DrabeTix.Runtime.Design.Guidance
             IPipelineDescriptor pip = this.sitemapProject.Sitemap.getPipelineDescriptor(name);
             if (pip != null)
             {
+                MessageBox.Show("A pipeline with the name '" + name + "' already exists. No pipeline was created.",
+                    "Visual Designer",
+                    MessageBoxButtons.OK,
+                    MessageBoxIcon.Exclamation);
                 return;
             }
             else
