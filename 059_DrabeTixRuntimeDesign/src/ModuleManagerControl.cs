@@ -311,8 +311,11 @@ namespace DrabeTix.Runtime.Design
                         user.SetDebugEXEToDrabetix();
                         user.Save();
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
+                        MessageBox.Show("Error adapting project '" + projPath + "': " + ex.Message,
+                            Properties.Resources.VisualDesigner, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        return;
                     }
 
                     // build the project file
