@@ -114,6 +114,11 @@ namespace DrabeTix.Runtime.Design
 
         public void Save()
         {
+            if (this.xDoc == null)
+            {
+                return;
+            }
+
             this.xDoc.Save(this.qualifiedFilename);
         }
 
