@@ -182,7 +182,10 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
                 {
                     byte[] content = new byte[num];
                     a.Position = 0;
-                    a.Read(content, 0, num);
+                    int offset = 0;
+                    int read;
+                    while (offset < num && (read = a.Read(content, offset, num - offset)) > 0)
+                        offset += read;
 
                     String filename = String.Empty;
                     
