@@ -29,6 +29,8 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
 
         private static string clientId  = "00000000-0000-0000-0000-000000000000";
         private static string tenant    = "00000000-0000-0000-0000-000000000000";
+        private static string clientAppClientId;
+        private static string clientAppAuthority;
         private static IPublicClientApplication clientApp = PublicClientApplicationBuilder
             .Create(clientId)
             .WithAuthority(AzureCloudInstance.AzurePublic, tenant, validateAuthority: true)
@@ -92,7 +94,7 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
             _pop.Settings.SslAcceptAllCertificates = !checkCert;
             var sslmode = useImplicitSecurity ? SslMode.Implicit : SslMode.Explicit;
 
-            return _pop.Connect(server, sslmode);
+            return _pop.Connect(server, port, sslmode);
         }
 
         /// <summary>
@@ -141,10 +143,15 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
                 tracer.WriteInfo("Trying login with OAuth");
                 if (!(oAuthConfig.AuthorityUrl.Equals(string.Empty) || oAuthConfig.OAuthClientId.Equals(string.Empty)))
                 {
-                    clientApp = PublicClientApplicationBuilder.Create(oAuthConfig.OAuthClientId)
-                                                    .WithAuthority(AzureCloudInstance.AzurePublic, oAuthConfig.AuthorityUrl, validateAuthority: true)
-                                                    .WithDefaultRedirectUri()
-                                                    .Build();
+                    if (clientApp == null || oAuthConfig.OAuthClientId != clientAppClientId || oAuthConfig.AuthorityUrl != clientAppAuthority)
+                    {
+                        clientApp = PublicClientApplicationBuilder.Create(oAuthConfig.OAuthClientId)
+                                                        .WithAuthority(AzureCloudInstance.AzurePublic, oAuthConfig.AuthorityUrl, validateAuthority: true)
+                                                        .WithDefaultRedirectUri()
+                                                        .Build();
+                        clientAppClientId = oAuthConfig.OAuthClientId;
+                        clientAppAuthority = oAuthConfig.AuthorityUrl;
+                    }
                 }
                 else
                 {
