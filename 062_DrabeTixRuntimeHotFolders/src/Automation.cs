@@ -52,8 +52,12 @@ namespace DrabeTix.Runtime.HotFolders
 
         public static ErrorDocument[] GetErrorDocument(string instanceGuid)
         {
-            // Globals.Service is only set by DeleteConnectors, so calling this first finds it null
-            // unless other code has set it.
+            // get the service connector:
+            if (Globals.Service == null)
+            {
+                string connectorUrl = String.Format("tcp://{0}:{1}/{2}.rem", Properties.Settings.Default.Server, 23062, typeof(IHotFolderConfigurationService).Name);
+                Globals.Service = (IHotFolderConfigurationService)Activator.GetObject(typeof(IHotFolderConfigurationService), connectorUrl);
+            }
             return Globals.Service.GetErrorDocuments(instanceGuid);
         }
     }
