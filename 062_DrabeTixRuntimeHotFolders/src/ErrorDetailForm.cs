@@ -189,6 +189,13 @@ namespace DrabeTix.Runtime.HotFolders
 
         private void bwLoadErrorDocuments_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                ShowException(e.Error);
+                buttonRefresh.Enabled = true;
+                return;
+            }
+
             ErrorDocument[] docs = (ErrorDocument[]) e.Result;
 
             // Items.Clear below drops the selection, so Restart stays off until the user selects
