@@ -182,7 +182,8 @@ namespace DrabeTix.Runtime.Link
 
     /// <summary>
     /// Unknown names are ignored. If the removed editor is the one shown, the pane is emptied and
-    /// LinkConfiguration returns null until another kind is selected.
+    /// LinkConfiguration returns null until another kind is selected, unless exactly one kind
+    /// remains, which is then shown.
     /// </summary>
     public void RemoveConfigurationControl(string displayName)
     {
@@ -205,6 +206,15 @@ namespace DrabeTix.Runtime.Link
       this.configTypesDict.Remove(displayName);
       this.configControlsDict.Remove(type);
       this.configNamesDict.Remove(type);
+
+      // With the chooser collapsed, the only remaining kind must be shown.
+      if (this.configControlsDict.Count == 1 && GetCurrentConfigurationControl() == null)
+      {
+        foreach (Control remaining in this.configControlsDict.Values)
+        {
+          SetCurrentConfigurationControl(remaining);
+        }
+      }
 
       UpdateControls();
     }
