@@ -27,12 +27,11 @@ namespace DrabeTix.Runtime.Link
         {
             try
             {
-                // Path.GetDirectoryName returns an empty string for a bare file name, and
-                // Directory.Exists("") is false, so CreateDirectory then throws and the save is
-                // reported as failed.
+                // Path.GetDirectoryName returns an empty string for a bare file name, so the
+                // directory is only created when the name has a directory part.
                 string directoryName = Path.GetDirectoryName(filename);
 
-                if (!Directory.Exists(directoryName))
+                if (!string.IsNullOrEmpty(directoryName) && !Directory.Exists(directoryName))
                 {
                     Directory.CreateDirectory(directoryName);
                 }
