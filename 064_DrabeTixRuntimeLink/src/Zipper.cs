@@ -336,7 +336,7 @@ namespace DrabeTix.Runtime.Link
         {
             // This prevents adding the same path twice, which DotNetZip would otherwise reject as
             // a duplicate entry.
-            if (!(this.oStream.EntryFileNames.Contains(path)))
+            if (!(this.oStream.ContainsEntry(path)))
             {
                 this.oStream.AddFile(path);
             }
