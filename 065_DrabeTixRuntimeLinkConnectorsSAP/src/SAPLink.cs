@@ -2602,8 +2602,9 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
                     if(f_get_lookup_table.Metadata.TryNameToIndex("PI_REGID") >= 0) {
                         f_get_lookup_table.SetValue("PI_REGID", regid);
                         f_get_lookup_table.SetValue("PI_LOOKUP_FIELD", lookupfield);
-                        // PT_VAL_FIELDS is not cleared before rows are appended.
+                        // PT_VAL_FIELDS is cleared before rows are appended.
                         IRfcTable valFields = f_get_lookup_table.GetTable("PT_VAL_FIELDS");
+                        valFields.Clear();
                         foreach(KeyValuePair<string, string> valfield in valfields) {
                             IRfcStructure row = valFields.Metadata.LineType.CreateStructure();
                             row.SetValue("EXTFIELD", valfield.Key);
@@ -2741,7 +2742,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP {
                 throw new Exception(message);
             }
             catch {
-                trace.WriteFine("Function " + f_get_url_for_xml.Metadata.Name + " not available. Seemes to be an older VIM version. Trying to get the url the old way.");
+                trace.WriteFine("Function " + (f_get_url_for_xml == null ? s_get_url_for_xml[1] : f_get_url_for_xml.Metadata.Name) + " not available. Seemes to be an older VIM version. Trying to get the url the old way.");
             }
 
             //Not ok, try old way
