@@ -154,6 +154,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP
             // status other than 201, the request is repeated through the system proxy. A second
             // failure clears the stored proxy and throws.
             bool bRetry = false;
+            long startPosition = documentStream.Position;
             // Verlust des Systemproxys abfangen
             while (true)
             {
@@ -196,9 +197,10 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP
                         int numInBytes;
                         int dataCount = 0;
                         trace.WriteFinest("Write data into webrequest stream");
+                        documentStream.Position = startPosition;
 
-                        // The document is copied in 4 KB blocks from its current position. The
-                        // total in dataCount is only traced.
+                        // The document is copied in 4 KB blocks from the position it had when the
+                        // call began. The total in dataCount is only traced.
                         while ((numInBytes = documentStream.Read(inBuffer, 0, inBuffer.Length)) > 0)
                         {
                             requestStream.Write(inBuffer, 0, numInBytes);
@@ -210,9 +212,9 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP
 
                     // Lesen der Daten (Response) aus der Request-Kommunikation.
                     trace.WriteFinest("Look for WebResponse");
+                    HttpWebResponse webResponse = webRequest.GetResponse() as HttpWebResponse;
                     if (webRequest.HaveResponse)
                     {
-                        HttpWebResponse webResponse = webRequest.GetResponse() as HttpWebResponse;
                         trace.WriteFinest(string.Format("Webresponse={0}",webResponse.StatusCode.ToString()));
 
                         // Archive gibt 201 bei Erfolg zurück.
