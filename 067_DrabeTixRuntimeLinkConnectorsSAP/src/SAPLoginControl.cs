@@ -367,12 +367,12 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP
             string sapSystemName = comboBox_SapSystems.SelectedItem as string;
 
             SAPLink30.Instance.SapConfig.SetParameters(this.destinationKey, sapSystemName);
-            destination = SAPLink30.Instance.GetConfigParms(this.destinationKey);
+            RfcConfigParameters newDestination = SAPLink30.Instance.GetConfigParms(this.destinationKey);
             
             systemName = sapSystemName;
             // Client and language, and user and password unless the old destination is SSO, are
             // carried over from the previously shown destination.
-            destination = this.MergeUserData(destination);
+            destination = this.MergeUserData(newDestination);
                        
             destination = SAPConnectionStringHelper.AdjustSAPDestinationConnectionString(destination);
             this.OnConfigurationChanged();
@@ -434,8 +434,8 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP
         /// </summary>
         private RfcConfigParameters MergeUserData(RfcConfigParameters dest)
         {
-            // Nothing is merged when there is no current destination or dest is the same instance.
-            if (destination != null && destination != dest)
+            // Nothing is merged when there is no current destination, dest is null or dest is the same instance.
+            if (destination != null && dest != null && destination != dest)
             {
                 if (destination.ContainsKey("CLIENT"))
                     if (dest.ContainsKey("CLIENT"))
@@ -465,7 +465,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP
                 }
             }
 
-            return destination;
+            return dest;
         }
 
         private string[] GetSapLoginDestinationNames()
