@@ -258,7 +258,7 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP
                             if (s.Substring(endpos + 1, 1) == sepchar)
                             {
                                 startpos = endpos + 2;
-                                endpos = s.IndexOf(sepchar, startpos);
+                                endpos = s.IndexOf(sepchar, startpos, StringComparison.Ordinal);
                                 lastpos = 2;
                             }
                             else if (s.Substring(endpos + 1, 1) == "\"")
@@ -269,6 +269,10 @@ namespace DrabeTix.Runtime.Link.Connectors.SAP
                                 if (endpos < 0 && s.EndsWith("\""))
                                 {
                                     endpos = s.Length - 1;
+                                }
+                                else if (endpos < 0)
+                                {
+                                    break;
                                 }
                             }
                             else
