@@ -42,7 +42,7 @@ namespace DrabeTix.Runtime.ScriptingHost
 
 				// Bare "\n" breaks become Environment.NewLine so the multi-line text box shows
 				// separate lines.
-				string code = scriptHost.Script.Code.Replace("\n", System.Environment.NewLine);
+				string code = scriptHost.Script.Code.Replace("\r\n", "\n").Replace("\n", System.Environment.NewLine);
 
 				textMakro.Text = code;
 
