@@ -43,7 +43,9 @@ namespace DrabeTix.SnapMatch.Design
 
         private void buttonNoDuplicate_Click(object sender, EventArgs e)
         {
-            // Leaves the current candidate's flag as it is.
+            // Clearing the box raises CheckedChanged, which unmarks the current candidate before
+            // moving on. If the box is already clear, nothing is sent.
+            this.checkBoxIsDuplicate.Checked = false;
             ShowNextCandidate();
         }
 
