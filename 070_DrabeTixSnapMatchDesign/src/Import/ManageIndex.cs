@@ -140,7 +140,7 @@ namespace DrabeTix.SnapMatch.Design.Import
             SaveParameters(coreParameters, coreParameterPath);
 
             // start the external process to do the importing
-            SpawnProcessSynchronous(importerPath, "\"" + parameterPath + "\"", delegate(object sender, DataReceivedEventArgs eventArgs)
+            int exitCode = SpawnProcessSynchronous(importerPath, "\"" + parameterPath + "\"", delegate(object sender, DataReceivedEventArgs eventArgs)
             {
                 // This runs on a reader thread, not the UI thread. A null Data marks the end of
                 // the output stream.
@@ -164,6 +164,9 @@ namespace DrabeTix.SnapMatch.Design.Import
             File.Delete(parameterPath);
             // These deletes run only when nothing above threw. Otherwise the files stay on disk.
             File.Delete(coreParameterPath);
+
+            if (exitCode != 0)
+                throw new SnapMatchException("SnapMatchImporter failed with exit code " + exitCode + ".");
         }
 
         /// <summary>
