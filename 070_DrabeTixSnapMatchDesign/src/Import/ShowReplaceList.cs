@@ -126,10 +126,12 @@ namespace DrabeTix.SnapMatch.Design.Import
 		/// </summary>
 		private void bindingSourceReplaceStrings_CurrentItemChanged(object sender, EventArgs e)
 		{
-			// A negative position means the list is empty, and the buttons keep their current
-			// state.
+			// A negative position means the list is empty, so only inserting a first entry is
+			// possible.
 			if (bindingSourceReplaceStrings.Position < 0)
 			{
+				buttonDelete.Enabled = buttonMoveUp.Enabled = buttonMoveDown.Enabled = false;
+				buttonInsert.Enabled = true;
 				return;
 			}
 
@@ -206,7 +208,7 @@ namespace DrabeTix.SnapMatch.Design.Import
 		private void buttonInsert_Click(object sender, EventArgs e)
 		{
 			// The new empty entry goes before the selected one and becomes the selection.
-			int position = bindingSourceReplaceStrings.Position;
+			int position = Math.Max(bindingSourceReplaceStrings.Position, 0);
 			bindingSourceReplaceStrings.Insert(position, new ReplaceString());
 			bindingSourceReplaceStrings.Position = position;
 		}
