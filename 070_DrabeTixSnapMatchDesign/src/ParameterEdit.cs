@@ -267,8 +267,9 @@ namespace DrabeTix.SnapMatch.Design
 
 		private void MakeDataBindings()
 		{
-			// The grid binding is added only on the first assignment; a second Binding on the same
-			// "Value" property would be rejected by Windows Forms.
+			// Any earlier binding is removed first, so the control follows the current instance; a
+			// second Binding on the same "Value" property would be rejected by Windows Forms.
+			this.numericUpDownMaxResultCount.DataBindings.Clear();
 			if(this.numericUpDownMaxResultCount.DataBindings.Count == 0)
 			{
 				this.numericUpDownMaxResultCount.DataBindings.Add(new System.Windows.Forms.Binding("Value", this.Parameters.RuntimeParameters, "MaximumResultCount"));
