@@ -79,6 +79,7 @@ namespace DrabeTix.Splitter
                     {
                         this.lastErrorMessage = this.ConvertToString(message);
                         this.lastErrorMessageId = message.MessageId;
+                        this.lastMessageCategory = message.Category;
                     }
                     break;
                 case EMessageCategory.ERROR:
@@ -87,6 +88,7 @@ namespace DrabeTix.Splitter
                     {
                         this.lastErrorMessage = this.ConvertToString(message);
                         this.lastErrorMessageId = message.MessageId;
+                        this.lastMessageCategory = message.Category;
                     }
                     break;
                 case EMessageCategory.WARN:
