@@ -105,7 +105,7 @@ namespace DrabeTix.Splitter
                         if (settings.BackupImageBeforeSplit) // make a backup of the image
                         {
                             string bakName = Path.Combine(workPath, "bak_" + Path.GetFileName(imgSource.Url));
-                            File.Copy(imgSource.Url, bakName);
+                            File.Copy(imgSource.Url.Replace("file://", ""), bakName, true);
                             trace.WriteFine(String.Format("Backup '{0}' into cache '{1}'.", imgSource.Name, bakName));
                         }
 
