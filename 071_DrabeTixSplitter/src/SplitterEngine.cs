@@ -136,7 +136,10 @@ namespace DrabeTix.Splitter
                     {
                         DisposeProject(refImgProject);
                         DisposeProject(uprightImgProject);
-                        DisposeProject(outImgProject);
+                        if (!ReferenceEquals(outImgProject, refImgProject))
+                        {
+                            DisposeProject(outImgProject);
+                        }
                         DisposeProject(compressToJpegProject);
                     }
                 }
