@@ -967,7 +967,11 @@ namespace Nordaza.Scan.App
 				@"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan").GetValue("B:DisablePortListeners");
 			if (string.IsNullOrEmpty(val))
 			{
-				val = (string)Registry.CurrentUser.OpenSubKey("Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan\\HKLM\\CustomSettings").GetValue("B:DisablePortListeners");
+				RegistryKey userKey = Registry.CurrentUser.OpenSubKey("Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan\\HKLM\\CustomSettings");
+				if (userKey != null)
+				{
+					val = (string)userKey.GetValue("B:DisablePortListeners");
+				}
 			}
 			if (!string.IsNullOrEmpty(val))
 			{
