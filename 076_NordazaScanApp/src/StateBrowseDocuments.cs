@@ -215,7 +215,7 @@ namespace Nordaza.Scan.App
 
 		private void SetStatusText()
 		{
-			if (!this.Focused)
+			if (!this.ContainsFocus)
 			{
 				return;
 			}
