@@ -46,14 +46,14 @@ internal class LineItemsMerger
 
         var sortedLines =
             (from s in combinedRows
-                let imageSource = s.Sources[0] as ImageSource
-                let orientation = MatchingPrimitives.GetSourceOrientation(imageSource)
+                let imageSource = s.Sources.Count > 0 ? s.Sources[0] as ImageSource : null
+                let orientation = imageSource != null ? MatchingPrimitives.GetSourceOrientation(imageSource) : "0"
                 let sortval =
                 orientation == "0" ? s.Zone.Top :
                 orientation == "180" ? -s.Zone.Top :
                 orientation == "270" ? s.Zone.Left :
                 -s.Zone.Left // orientation = 90     
-                orderby imageSource.Url, sortval
+                orderby imageSource?.Url, sortval
                 select s);
 
         mergedTable.Rows.Clear();
