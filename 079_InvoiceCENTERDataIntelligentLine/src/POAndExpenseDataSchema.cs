@@ -48,7 +48,7 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
             }
             // Writes go to the mapped property so change tracking and notifications run. The value
             // is stored exactly as given.
-            set => AMOUNTInternal = value;
+            set { AMOUNTInternal = value; amount = null; }
         }
         public string UNITPRICE
         {
@@ -58,7 +58,7 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
                     unitprice = RemoveThousandSeparators(UNITPRICEInternal);
                 return unitprice;
             }
-            set => UNITPRICEInternal = value;
+            set { UNITPRICEInternal = value; unitprice = null; }
         }
         public string QUANTITY
         {
@@ -68,7 +68,7 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
                     quantity = RemoveThousandSeparators(QUANTITYInternal);
                 return quantity;
             }
-            set => QUANTITYInternal = value;
+            set { QUANTITYInternal = value; quantity = null; }
         }
             private int _Id;
 		
