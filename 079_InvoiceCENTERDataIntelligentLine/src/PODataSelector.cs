@@ -75,7 +75,7 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
             PODataClassesDataContext dataContext = new PODataClassesDataContext(connection, mappingSource);
             if (!dataContext.DatabaseExists())
             {
-                trace.WriteError(string.Format("Database [{0}] does not exist.", connection.ConnectionString));
+                trace.WriteError(string.Format("Database [{0}] does not exist.", connection.Database));
                 throw new ArgumentException("Database does not exist");
             }
 
@@ -127,9 +127,6 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
             trace.WriteFine(string.Format("Check Connection: Database contains {0} headers and {1} items.", headerCount, itemCount));
         }
 
-        static IEnumerable<POHeader> cachedHeaders;
-        static IEnumerable<POItem> cachedItems;
-
         /// <summary>
         /// orderNumbers and deliveryNotes must not be null, because their Length is read before any
         /// check.
@@ -153,8 +150,8 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
 
                 // These are deferred queries. They run against the open context in the ToArray
                 // calls below.
-                cachedHeaders = dataContext.POHeaders;
-                cachedItems = dataContext.POItems;
+                IEnumerable<POHeader> cachedHeaders = dataContext.POHeaders;
+                IEnumerable<POItem> cachedItems = dataContext.POItems;
 
                 // Nur die nicht-leeren Bestellnummern behalten
                 string[] orderNumberValues = orderNumbers
