@@ -66,7 +66,7 @@ namespace InvoiceCENTER.Data.IntelligentLineItemMatcher
         {
             if (field0.Sources.Count == 0)
                 return 20000;
-            if (field0.Sources[0] != field1.Sources[0])
+            if ((field0.Sources[0] as ImageSource).Url != (field1.Sources[0] as ImageSource).Url)
                 return 10000;
             int dy = Math.Max(0, Math.Max(field0.Zone.Top - field1.Zone.Bottom, field1.Zone.Top - field0.Zone.Bottom));
             int dx = Math.Max(0, Math.Max(field0.Zone.Left - field1.Zone.Right, field1.Zone.Left - field0.Zone.Right));
