@@ -259,7 +259,12 @@ namespace DrabeTix.Modules.ImageToPdf
                     }
                 }
 
-                // Set on every form; a mode not listed here keeps the project's own setting.
+                if (fullPageField == null)
+                {
+                    continue;
+                }
+
+                // Set on every form with a full page field; a mode not listed here keeps the project's own setting.
                 switch (eTextProcessingMode)
                 {
                     case FprETextProcessingMode.OcrOnly:
