@@ -376,7 +376,7 @@ namespace DrabeTix.Modules.ImageToPdf
 			{
 				// Gray conversion replaces the color JPEG step; the converted image still gets
 				// JPEG compression through the gray sequence below when the rate is in range.
-				if (!imageProcessingHelper.AddOperator("ExtractGrayFromRgbOperator", "ColorFilterOperator")) return;
+				if (!imageProcessingHelper.AddOperator("ExtractGrayFromRgbOperator", "ColorImageSequence")) return;
 				// this operator has no parameters
 			}
 			else if (this.IsValidJpegCompressionRate) 
