@@ -100,10 +100,6 @@ namespace DrabeTix.Modules.ImageToPdf
                 this.textBoxApplication.Text = this.settings.MetadataApplication;
 
                 this.checkBoxUprightImage.DataBindings.Add(new Binding("Checked", this.settings, "DisplayImageUpright"));
-                this.comboBoxJpegCompression.DataBindings.Add(new Binding("Text", this.settings, "JpegCompressionRate"));
-                this.comboBoxDisplayZoom.DataBindings.Add(new Binding("Text", this.settings, "DisplayZoom"));
-                this.comboBoxDisplayPageLayout.DataBindings.Add(new Binding("Text", this.settings, "DisplayPageLayout"));
-                this.comboBoxImageResolution.DataBindings.Add(new Binding("Text", this.settings, "ImageResolution"));
                 this.textBoxSubject.DataBindings.Add(new Binding("Text", this.settings, "MetadataSubject"));
                 this.textBoxTitle.DataBindings.Add(new Binding("Text", this.settings, "MetadataTitle"));
                 this.textBoxAuthor.DataBindings.Add(new Binding("Text", this.settings, "MetadataAuthor"));
@@ -150,6 +146,18 @@ namespace DrabeTix.Modules.ImageToPdf
                     // item already selected. The index does not change, so the round trip ends
                     // there.
                     this.SelectItem(this.comboBoxPdfVersion, this.settings.PdfVersion);
+                    break;
+                case "JpegCompressionRate":
+                    this.SelectItem(this.comboBoxJpegCompression, this.settings.JpegCompressionRate);
+                    break;
+                case "DisplayZoom":
+                    this.SelectItem(this.comboBoxDisplayZoom, this.settings.DisplayZoom);
+                    break;
+                case "DisplayPageLayout":
+                    this.SelectItem(this.comboBoxDisplayPageLayout, this.settings.DisplayPageLayout);
+                    break;
+                case "ImageResolution":
+                    this.SelectItem(this.comboBoxImageResolution, this.settings.ImageResolution);
                     break;
             }
         }
