@@ -114,7 +114,7 @@ namespace DrabeTix.Collections
 				// Null keys and null values fail the is checks, so neither can be stored, even
 				// when TValue is a reference type.
 				OnValidate(key, value);
-				OnInsert(InnerHashtable.Count, value);
+				OnInsert(key, value);
 				InnerHashtable.Add(key, value);
 				try
 				{
