@@ -94,7 +94,7 @@ namespace DrabeTix.Diagnostics
 
 				// Find the command line qualifier and get an array of parameters 
 				// separated by =
-				String[] pieces = cmdRegex.Split(arg, 3);
+				String[] pieces = (arg.StartsWith("-") || arg.StartsWith("/")) ? cmdRegex.Split(arg, 3) : new String[] { arg };
 
 				// Split with a limit of 3 yields one piece for a plain argument, two for "/f" (an
 				// empty piece before the prefix), three for "/Report=Enable"; further = or : stay
