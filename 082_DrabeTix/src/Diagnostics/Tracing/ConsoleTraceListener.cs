@@ -124,7 +124,7 @@ namespace DrabeTix.Diagnostics.Tracing
 			lock(this.SyncRoot)
 			{
 				if(textWriterTraceListener!=null)
-					textWriterTraceListener.Close();
+					textWriterTraceListener.Flush();
 			}
 		}
 		
