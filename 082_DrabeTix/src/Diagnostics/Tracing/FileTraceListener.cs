@@ -299,9 +299,13 @@ namespace DrabeTix.Diagnostics.Tracing
 				opened = false;
 				// The handler is detached before the timer is closed, so a pending tick does not
 				// flush into the closed writer.
-				flushTimer.Elapsed -= new ElapsedEventHandler(Timer_Elapsed);
-				flushTimer.Close();
-				textWriterTraceListener.Close();
+				if(flushTimer != null)
+				{
+					flushTimer.Elapsed -= new ElapsedEventHandler(Timer_Elapsed);
+					flushTimer.Close();
+				}
+				if(textWriterTraceListener != null)
+					textWriterTraceListener.Close();
 				base.OnClose();
 			}
 		}
