@@ -202,7 +202,7 @@ namespace DrabeTix.Diagnostics.Tracing
 				// settings text.
 				xmlDocument.XmlResolver = null;
 				xmlDocument.LoadXml(value);
-				FromXml(xmlDocument);
+				FromXml(xmlDocument.DocumentElement);
 			}
 		}
 
