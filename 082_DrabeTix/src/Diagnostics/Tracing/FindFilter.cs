@@ -124,10 +124,10 @@ namespace DrabeTix.Diagnostics.Tracing
 			if (!RegularExpression)
 			{
 				// Convert simple text to regexp syntax.
-				regexExpression = regexExpression.Replace(" ", @"\s");
+				regexExpression = Regex.Escape(regexExpression).Replace(@"\ ", @"\s");
 
-				// Plain text is not escaped, so characters such as "." or "(" still act as regex
-				// syntax; only spaces become \s, e.g. "a b" becomes "a\sb", and with whole-word
+				// Plain text is escaped, so characters such as "." or "(" match literally;
+				// spaces become \s, e.g. "a b" becomes "a\sb", and with whole-word
 				// "\ba\sb\b".
 				if (MatchWholeWord)
 					regexExpression = @"\b" + regexExpression + @"\b";
