@@ -217,15 +217,24 @@ namespace DrabeTix.Diagnostics.Tracing
 		/// Closed is set even when flushing or OnClose throws, so Close runs its steps at most once
 		/// and errors from them are swallowed.
 		/// </summary>
-		public void Close()
+		public override void Close()
 		{
+			try
+			{
+				if (!closed)
+				{
+					this.QueueMessages = false; // flush queue and stop thread
+				}
+			}
+			catch
+			{
+			}
 			lock (SyncRoot)
 			{
 				try
 				{
 					if (!closed)
 					{
-						this.QueueMessages = false; // flush queue and stop thread
 						Flush();
 						OnClose();
 					}
