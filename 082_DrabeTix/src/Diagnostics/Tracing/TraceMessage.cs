@@ -238,11 +238,11 @@ namespace DrabeTix.Diagnostics.Tracing
                     traceMessage.Application = fields[++index];
                     traceMessage.PID = fields[++index];
                     traceMessage.Category = fields[++index];
-                    if (fields.Length > 6)
+                    if (fields.Length > index + 1)
                     {
                         traceMessage.ThreadId = fields[++index];
                     }
-                    if (fields.Length > 7)
+                    if (fields.Length > index + 1)
                     {
                         int.TryParse(fields[++index], styleForParsingInts, CultureInfo.InvariantCulture, out traceMessage.EventId);
                     }
