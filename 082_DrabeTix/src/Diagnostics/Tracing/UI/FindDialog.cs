@@ -116,7 +116,7 @@ namespace DrabeTix.Diagnostics.Tracing.UI
 			// 
 			// FindDialog
 			// 
-			AcceptButton = buttonClose;
+			AcceptButton = buttonFindNext;
 			resources.ApplyResources(this, "$this");
 			AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 			CancelButton = buttonClose;
