@@ -422,6 +422,7 @@ namespace DrabeTix.Diagnostics.Tracing.UI
 
 		private void SelectItem(int index)
 		{
+			listView.SelectedItems.Clear();
 			listView.Items[index].Selected = true;
 			// Marks the shown row in Control colours. DeselectItem restores Window colours, so
 			// selectedIndex must always point at the marked row.
