@@ -199,7 +199,7 @@ namespace DrabeTix.Runtime.Processor
       }
       // prevent double entries
       if (File.Exists(cachedFileName))
-        cachedFileName = Path.Combine(cacheDirectory, cacheFileBasename + System.Guid.NewGuid().ToString() + ".xml");
+        cachedFileName = Path.Combine(cacheDirectory, cacheFileBasename + System.Guid.NewGuid().ToString() + (containsError ? ".Exception" : ".xml"));
 
       // Written before the summary entry, so the summary only lists a file once it exists.
       data.Save(cachedFileName);
