@@ -96,7 +96,7 @@ namespace Lorvidex.Shell
                 boot.logger.Log(Details(ex), Microsoft.Practices.Composite.Logging.Category.Exception, Microsoft.Practices.Composite.Logging.Priority.High);
             }
 
-            Controls.ExceptionMessageBox dlg = new Controls.ExceptionMessageBox(ex, boot.Catalog);
+            Controls.ExceptionMessageBox dlg = new Controls.ExceptionMessageBox(ex, boot != null ? boot.Catalog : null);
             dlg.ShowDialog();
         }
 
