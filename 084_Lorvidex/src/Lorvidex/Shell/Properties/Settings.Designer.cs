@@ -8,6 +8,10 @@ namespace Lorvidex.Shell.Properties {
         private static Settings defaultInstance = ((Settings)(global::System.Configuration.ApplicationSettingsBase.Synchronized(new Settings())));
         
         public Settings() {
+            global::System.Configuration.SettingsProperty connection = new global::System.Configuration.SettingsProperty(this.Properties["UICulture"]);
+            connection.Name = "SQLConnectionstring";
+            connection.DefaultValue = null;
+            this.Properties.Add(connection);
         }
         
         public string SqlConnectionstring2 {
