@@ -179,7 +179,7 @@ namespace DrabeTix.Runtime.Design.SitemapEditorGo
 
 		public ComponentNode(IPipelineComponentDescriptor pipelineComponentDescriptor, PipelineBox parentPipeline)
 		{
-			// Any failure while building the node is swallowed, leaving a partly built box; with a
+			// Any failure while building the node is passed on to the caller; with a
 			// null descriptor, reading Component.Src throws and the remaining setup below is
 			// skipped.
 			try 
@@ -283,7 +283,7 @@ namespace DrabeTix.Runtime.Design.SitemapEditorGo
 				ListGroup.TopIndex = -1;
 
 				BorderPen = null;
-			} catch(Exception) {}
+			} catch(Exception) { throw; }
 		}
 
 		#endregion
