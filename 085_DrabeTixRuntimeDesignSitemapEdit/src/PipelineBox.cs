@@ -482,9 +482,8 @@ namespace DrabeTix.Runtime.Design.SitemapEditorGo
 			else
 			{
 				// When the target zone lies at or before the old position, removal does not shift
-				// it, so the zone index is still valid and is resolved again against the reduced
-				// list.
-				this.InsertComponent(zone, node);
+				// it, so the zone index is still valid and is used directly on the reduced list.
+				this.InsertComponent(index, node);
 			}
 
 			this.Refresh();
@@ -603,19 +602,24 @@ namespace DrabeTix.Runtime.Design.SitemapEditorGo
 
 			try
 			{
-				// Unlinking changes the port's link collection while it is enumerated; any
-				// exception is swallowed so Refresh can still rebuild the links.
+				// Links are collected first and unlinked afterwards; any exception is swallowed
+				// so Refresh can still rebuild the links.
+				List<GoLink> links = new List<GoLink>();
 				foreach (ComponentNode node in this.componentNodes)
 				{
 					//alle links der Pipeline entfernen => wird direkt in einem Task neu aufgebaut. 
 					foreach (GoLink link in node.WestPort.Links)
 					{
-						link.Unlink();
+						if (!links.Contains(link)) links.Add(link);
 					}
 					foreach (GoLink link in node.EastPort.Links)
 					{
-						link.Unlink();
+						if (!links.Contains(link)) links.Add(link);
 					}
+				}
+				foreach (GoLink link in links)
+				{
+					link.Unlink();
 				}
 			}
 			catch
