@@ -56,10 +56,10 @@ namespace DrabeTix.Runtime.HotFolders
         {
             GcHelper.Instance.Start(); // trigger regular garbage collection
             DoneFolderCleaner.Start(); // trigger regular clean up of done folder
-            bool isNew;
+            bool isNew = instanceMutex != null;
             // The Global\ mutex blocks a second engine across all sessions on the machine. It is
             // kept in a static field so it stays alive and held as long as the process runs.
-            System.Threading.Mutex mutex = new System.Threading.Mutex(true, @"Global\A4BE603A-43AA-450c-8693-1E74389D8DA3", out isNew);
+            System.Threading.Mutex mutex = instanceMutex ?? new System.Threading.Mutex(true, @"Global\A4BE603A-43AA-450c-8693-1E74389D8DA3", out isNew);
             if (!isNew)
             {
                 throw new OnlyOneInstanceException();
