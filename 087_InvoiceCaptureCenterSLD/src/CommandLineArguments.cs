@@ -50,7 +50,7 @@ namespace InvoiceCaptureCenter.SLD
 
     private static void Parse(string[] args)
     {
-      Regex splitter = new Regex(@"^-{1,2}|^/|=|:", RegexOptions.IgnoreCase | RegexOptions.Compiled);
+      Regex splitter = new Regex(@"^-{1,2}|^/|=|(?<!^[A-Za-z]):", RegexOptions.IgnoreCase | RegexOptions.Compiled);
       Regex remover = new Regex(@"^['""]?(.*?)['""]?$", RegexOptions.IgnoreCase | RegexOptions.Compiled);
 
       string parameterName = null;
