@@ -184,6 +184,11 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
             }
             #endregion
 
+            if (!bDocumentFound)
+            {
+                throw new FileNotFoundException(string.Format("No attachment found for item {0}", documentID));
+            }
+
             #region Create connector pool with resource ans set Name and Details annotations
             DataPool pool = new DataPool();
             // Create a resource and add it to the root node. The root node is always available 
