@@ -984,7 +984,7 @@ namespace LogoEditor
             bool DrawingButtonPressedRet = default;
             // The cut toggle takes precedence. While it is checked, no stroke is drawn even if
             // clean or repair is also checked.
-            if (!m_CutButton.Checked)
+            if (m_CutButton is not null && !m_CutButton.Checked)
             {
                 DrawingButtonPressedRet = m_RepairButton.Checked || m_CleanButton.Checked;
             }
@@ -1837,7 +1837,7 @@ namespace LogoEditor
                 Cancel = true;
             // Closing with changes and at least one logo offers a test. Answering Yes cancels this
             // close and opens the tester, so the user has to close again afterwards.
-            if (LogoGlobal.g_DirtyFlagLogoDataBase & (m_ImageGrid.CellCount > 0))
+            if (LogoGlobal.g_DirtyFlagLogoDataBase && m_ImageGrid is not null && (m_ImageGrid.CellCount > 0))
             {
                 string InfoText = "Logo data base has been changed or is invalid." + '\r' + '\n' + "Do you want to test before closing?";
                 if (LogoGlobal.Ask(ref InfoText) == MsgBoxResult.Yes)
