@@ -143,6 +143,8 @@ namespace LogoEditor
                 // create, init and parameterize Logo Operator
                 ErrorFor = "(Creating LogoOperator failed!)";
                 g_LogoOp = (DrabeTix.IdsKernel.IOperator)g_KernelApp.FactoryDatabase.Create("LogoOperator");
+                ErrorFor = "(Initializing LogoOperator failed!)";
+                g_LogoOp.init();
                 // Starting values only. SearchLogo reads the operator's parameters over them.
                 g_MinConfidence = 50;
                 g_RotTolerance = 10;
