@@ -312,9 +312,9 @@ namespace Lorvidex.Data
             {
                 // Only outside changes to IsSelected are mirrored, and only when they differ from
                 // the tab state; this avoids a selection loop.
-                if ("IsSelected" == e.PropertyName && !selfOperation && IsSelected != group.IsActive)
+                if ("IsSelected" == e.PropertyName && !selfOperation && IsSelected != group.IsSelected)
                 {
-                    IsSelected = group.IsActive;
+                    IsSelected = group.IsSelected;
                 }
             }
         }
