@@ -358,6 +358,8 @@ namespace DrabeTix.Data.Viewer
             {
                 this.ultraStatusBar.Text = "";
                 Cursor.Current = Cursors.Default;
+                this.SetMenuState("Open", true);
+                this.SetMenuState("OpenCacheFolder", true);
                 MessageBox.Show(filename + " is not a valid Capture Document Reader datapool document!", "Document not valid", MessageBoxButtons.OK, MessageBoxIcon.Warning);
             }
             this.ultraStatusBar.Text = "";
