@@ -213,9 +213,8 @@ namespace DrabeTix.Modules.Transformers
 				{
 					newPage.Confidence = int.Parse(((DDocumentType)dseResult.Classify.DocumentTypes[1]).Confidence);
 				}
-				// Height is passed where Rectangle expects the width, and Width where it expects
-				// the height.
-				newPage.Zone = new Rectangle(0, 0, dseResult.Image.Height, dseResult.Image.Width);
+				// Width and Height are passed where Rectangle expects the width and the height.
+				newPage.Zone = new Rectangle(0, 0, dseResult.Image.Width, dseResult.Image.Height);
 				// The type is always stored as an attribute, even when the page is named after the
 				// class.
 				newPage.SetAttribute("ClassificationType", dseResult.Classify.DocType);
@@ -343,7 +342,7 @@ namespace DrabeTix.Modules.Transformers
 
 				indexNode = indexNode.ParentNode;
 			}
-			if (indexNode != null && int.TryParse(indexNode.SelectSingleNode("confidence").InnerText, NumberStyles.Integer, CultureInfo.InvariantCulture, out var confidence))
+			if (indexNode != null && int.TryParse(indexNode.SelectSingleNode("confidence")?.InnerText, NumberStyles.Integer, CultureInfo.InvariantCulture, out var confidence))
 			{
 				field.Confidence = confidence;
 			}
