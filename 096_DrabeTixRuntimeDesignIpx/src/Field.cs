@@ -866,8 +866,8 @@ namespace DrabeTix.Runtime.Design.Ipx
         public bool IsTabularField()
         {
             bool tableOrInvItems;
-            // The result is computed from m_type alone, and only these two kinds return true.
-            if (m_type == FieldType.TABLE | m_type == FieldType.INVOICEITEMS)
+            // The result is computed from m_type alone, and only the three table kinds return true.
+            if (m_type == FieldType.TABLE | m_type == FieldType.INVOICEITEMS | m_type == FieldType.USINVOICEITEMS)
                 tableOrInvItems = true;
             else
                 tableOrInvItems = false;
