@@ -66,8 +66,14 @@ namespace DrabeTix.Runtime.Design.Ipx
                 if (column_local != null)
                 {
                     // The name always comes from the column element, even when the contents came
-                    // from a child; if name is missing this throws.
-                    column_local.m_name = column.SelectSingleNode("name").InnerText;
+                    // from a child; if name is missing the column is skipped with a message.
+                    XmlNode name_local = column.SelectSingleNode("name");
+                    if (name_local == null)
+                    {
+                        errorMessages.Add("TableField: column name missing at " + node.Name);
+                        continue;
+                    }
+                    column_local.m_name = name_local.InnerText;
                     column_local.SetSubfields();
 
                     m_columns.Add(column_local);
