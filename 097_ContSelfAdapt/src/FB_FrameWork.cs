@@ -328,7 +328,7 @@ namespace ContSelfAdapt
             string s = nd.SelectSingleNode("value/text()").Value;
             // A missing box text yields a zero rectangle. Box values must fit in a short, or
             // short.Parse throws.
-            string[] boxVal = nd.SelectSingleNode("box/text()").Value != null ? nd.SelectSingleNode("box/text()").Value.Split(' ') : new string[] { "0", "0", "0", "0" };
+            string[] boxVal = nd.SelectSingleNode("box/text()")?.Value != null ? nd.SelectSingleNode("box/text()").Value.Split(' ') : new string[] { "0", "0", "0", "0" };
             short box1 = short.Parse(boxVal[0]);
             short box2 = short.Parse(boxVal[1]);
             short box3 = short.Parse(boxVal[2]);
@@ -431,8 +431,8 @@ namespace ContSelfAdapt
                 foreach (var ord in fields.OrderBy(f => f.Rect.Y).ThenBy(f => f.Rect.X))
                 {
                     // The average character width is the box width divided by the character count.
-                    // An empty RawValue divides by zero here.
-                    int Cho = ord.Rect.Width / ord.RawValue.Length;
+                    // An empty RawValue gives a width of 0.
+                    int Cho = ord.RawValue.Length > 0 ? ord.Rect.Width / ord.RawValue.Length : 0;
                     string norm = " " + ord.RawValue + " ";
 
                     // Basic Latin letters become "L" and all other letters become "A". The padding
