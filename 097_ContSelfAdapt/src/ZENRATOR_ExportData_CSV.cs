@@ -58,6 +58,7 @@ namespace ContSelfAdapt
         public void Load(Document doc, string bobCloudResult)
         {
             // Only fields whose baseType attribute is "fieldType" are written.
+            if (doc != null)
             foreach (var f in doc.Fields.Cast<Field>().Where(f => f.GetAttribute("baseType") == "fieldType"))
             {
                 stringBuilder = ZENRATOR_ExportData_CSV_Writer.SaveField(stringBuilder, f, f.Name, false);
