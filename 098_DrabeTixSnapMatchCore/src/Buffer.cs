@@ -171,7 +171,8 @@ namespace DrabeTix.SnapMatch.Core
                             if (data[i] != int.MaxValue)
                                 data[i] = data[i] - 1;
                         }
-                        capacity++;
+                        if (data[i] != int.MaxValue)
+                            capacity++;
                     }
                 }
             }
