@@ -292,7 +292,7 @@ namespace DrabeTix.SnapMatch.Core
 						// page 2 with height 1000 moves Y down by 2000, so a box spanning pages
 						// grows in height.
 						rcText.Y += zone.PageIndex * pageHeight;
-						if (i == 0)
+						if (boundingRect.IsEmpty)
 							boundingRect = rcText;
 						else
 							boundingRect = Rectangle.Union(boundingRect, rcText);
