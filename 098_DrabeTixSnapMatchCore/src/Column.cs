@@ -90,8 +90,10 @@ namespace DrabeTix.SnapMatch.Core
 
     public override bool Equals( Object obj )
     {
-      // obj must be a non-null Column; anything else fails in the cast or on the member access.
-      Column column = (Column)obj;
+      // obj that is null or not a Column is never equal.
+      Column column = obj as Column;
+      if (column == null)
+        return false;
       return ( this.Name == column.Name && this.toMatch == column.ToMatch && this.perWord == column.perWord );
     }
 
