@@ -242,7 +242,7 @@ namespace DrabeTix.SnapMatch.Core
 		{
 			List<IndexedLocation> compactLocations = new List<IndexedLocation>();
 
-			for (int featureIndex = 0; featureIndex < cellCombination.FeatureStartPositions.Count; featureIndex++)
+			for (int featureIndex = 0; featureIndex < cellCombination.CellFeatureMatches.Count; featureIndex++)
 			{
 				// linked CellFeatureMatch maps featureIndex to cellIndex
 				int positionIndex = cellCombination.GetFeatureStartPositionIndexToCell(featureIndex);
