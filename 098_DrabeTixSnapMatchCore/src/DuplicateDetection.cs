@@ -66,6 +66,7 @@ namespace DrabeTix.SnapMatch.Core
 			// decisions are discarded.
 			InitDuplicateLinks();
 			currentPosition = -1;
+			maximumPosition = 0;
 		}
 
 		public Duplicate GetNextDuplicateCandidate()
@@ -202,11 +203,11 @@ namespace DrabeTix.SnapMatch.Core
 			foreach (DuplicateCluster cluster in clusters)
 			{
 				streamWriter.WriteLine("Cluster {0} with {1} duplicates:", clusterCount, cluster.MemberRecordNumbers.Count);
-				// Record numbers are passed as record ids to LineFromFile.
-				streamWriter.WriteLine(" Center {0}: {1}", cluster.RepresentantRecordNumber, LineFromFile(cluster.RepresentantRecordNumber));
+				// Record numbers are mapped to record ids for LineFromFile.
+				streamWriter.WriteLine(" Center {0}: {1}", cluster.RepresentantRecordNumber, LineFromFile(snapMatchEngine.InvertedIndex.GetRecord(cluster.RepresentantRecordNumber).RecordID));
 				for (int i = 0; i < cluster.MemberRecordNumbers.Count; i++)
 				{
-					streamWriter.WriteLine("  Mem{0} {1}: {2}", i, cluster.MemberRecordNumbers[i], LineFromFile(cluster.MemberRecordNumbers[i]));
+					streamWriter.WriteLine("  Mem{0} {1}: {2}", i, cluster.MemberRecordNumbers[i], LineFromFile(snapMatchEngine.InvertedIndex.GetRecord(cluster.MemberRecordNumbers[i]).RecordID));
 				}
 				clusterCount++;
 			}
