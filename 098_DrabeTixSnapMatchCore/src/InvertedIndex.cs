@@ -115,6 +115,7 @@ namespace DrabeTix.SnapMatch.Core
 			correlations = new Correlations();
 			tempFileCount = 0;
 			maximalExpectedNumberOfFeatures = 0;
+			activeDocumentCount = 0;
 		}
 
 		/// <summary>
