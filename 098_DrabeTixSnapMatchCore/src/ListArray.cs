@@ -137,7 +137,7 @@ namespace DrabeTix.SnapMatch.Core
                         highIndex : nextHighIndex;
                     sublist = array[subListIndex];
                     int i = SearchFunctions<T>.BinarySearch(sublist, newElement, comparer);
-                    sublist.Insert(~i, newElement);
+                    sublist.Insert(i < 0 ? ~i : i, newElement);
 
                     for (int z = subListIndex; z < counts.Count; z++)
                     {
