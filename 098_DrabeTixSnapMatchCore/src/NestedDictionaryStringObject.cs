@@ -78,9 +78,8 @@ namespace DrabeTix.SnapMatch.Core {
             foreach(Dictionary<string, object> dictionary in dictionaries) {
                 dictionary.Clear();
             }
-            // After Clear the list is empty, so Add, ContainsKey and the enumerator fail with no
-            // dictionary to index.
-            dictionaries = new List<Dictionary<string, object>>();
+            // The emptied dictionaries stay in the list, so Add, ContainsKey and the enumerator
+            // still have a dictionary to index.
             count = 0;
         }
 
@@ -151,21 +150,20 @@ namespace DrabeTix.SnapMatch.Core {
 
             public void Reset() {
                 nIndex = 0;
-                // Throws when the dictionary list is empty, e.g. after Clear.
+                // Throws when the dictionary list is empty.
                 currentDictionary = features.dictionaries[nIndex].GetEnumerator();
             }
 
             public bool MoveNext() {
-                if(!currentDictionary.MoveNext()) {
+                while(!currentDictionary.MoveNext()) {
                     nIndex++;
                     if(nIndex >= features.dictionaries.Count) {
                         return false;
                     }
 
                     currentDictionary = features.dictionaries[nIndex].GetEnumerator();
-                    // An empty next dictionary ends the enumeration early, so later dictionaries
-                    // are skipped.
-                    return currentDictionary.MoveNext();
+                    // An empty next dictionary is skipped, so later dictionaries are still
+                    // enumerated.
                 }
 
                 return true;
