@@ -317,7 +317,7 @@ namespace DrabeTix.SnapMatch.Core
 
 				byte[] byteArray = new byte[value.Length * sizeof(int)];
 
-				stream.Read(byteArray, 0, byteArray.Length);
+				ReadFully(stream, byteArray);
 
 				System.Buffer.BlockCopy(byteArray, 0, value, 0, byteArray.Length);
 			}
@@ -357,7 +357,7 @@ namespace DrabeTix.SnapMatch.Core
 
 				byte[] byteArray = new byte[value.Length * sizeof(ushort)];
 
-				stream.Read(byteArray, 0, byteArray.Length);
+				ReadFully(stream, byteArray);
 
 				System.Buffer.BlockCopy(byteArray, 0, value, 0, byteArray.Length);
 			}
@@ -371,6 +371,20 @@ namespace DrabeTix.SnapMatch.Core
 			    || (stream.CanSeek && (long)count * elementSize > stream.Length - stream.Position))
 			{
 				throw new InvalidDataException("Invalid array length in stream");
+			}
+		}
+
+		private static void ReadFully(Stream stream, byte[] buffer)
+		{
+			int offset = 0;
+			while (offset < buffer.Length)
+			{
+				int read = stream.Read(buffer, offset, buffer.Length - offset);
+				if (read <= 0)
+				{
+					throw new EndOfStreamException("in Reading array");
+				}
+				offset += read;
 			}
 		}
 
