@@ -49,7 +49,7 @@ namespace DrabeTix.SnapMatch.Core
       StringLinkValueComparer vComparer = new StringLinkValueComparer(comparer, searchValue);
       // Array.BinarySearch expects the array to be sorted by the comparer. When nothing is found
       // it returns the bitwise complement of the insertion point.
-      return Array.BinarySearch<StringLink>( array, item, vComparer );
+      return Array.BinarySearch<StringLink>( array, 0, count, item, vComparer );
     }
 
     public void Clear()
