@@ -664,6 +664,10 @@ namespace DrabeTix.SnapMatch.Core
                 {
                     disjunctCellCombinations.Add(cellCombinations[0]);
                 }
+                else
+                {
+                    break;
+                }
             } while (AllOccurences);
 
             return disjunctCellCombinations;
