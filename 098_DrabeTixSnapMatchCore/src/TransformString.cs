@@ -278,7 +278,7 @@ namespace DrabeTix.SnapMatch.Core
                 //  proper position.
                 if (cur + oldValueLength < this.minimumPositions.Count)
                 {
-                    //  if oldValueLength was 0, posmin = 0, posmax = 0;
+                    //  if oldValueLength was 0, the inserted characters take the range of the character they precede
                     if (originalEndPos + oldValueLength >= 0)
                     {
                         int posmin = this.minimumPositions[originalEndPos + oldValueLength];
@@ -295,8 +295,13 @@ namespace DrabeTix.SnapMatch.Core
                         }
                     }
                     else {
-                        this.minimumPositions.Insert(0, 0);
-                        this.maximumPositions.Insert(0, 0);
+                        int posmin = this.minimumPositions[cur + oldValueLength];
+                        int posmax = this.maximumPositions[cur + oldValueLength];
+                        for (int i = oldValueLength; i < NewValue.Length; i++)
+                        {
+                            this.minimumPositions.Insert(cur + oldValueLength, posmin);
+                            this.maximumPositions.Insert(cur + oldValueLength, posmax);
+                        }
                     }
                 }
                 else
