@@ -64,7 +64,7 @@ namespace DrabeTix.SnapMatch.Core
 				if( found == true )
 				{
 					ReplaceAt(ref pos, max, replaceWith);
-					pos += max;
+					pos += replaceWith.Length;
 					if( max == 0 )
 					{
 						pos++;
@@ -175,7 +175,7 @@ namespace DrabeTix.SnapMatch.Core
 				{
 					pos++;
 				}
-				pos += m.Length;
+				pos += replacement.Length;
 			}
 		}
 
