@@ -89,7 +89,7 @@ namespace DrabeTix.Runtime.Design
 
         private void ultraTextEditor1_ValueChanged(object sender, EventArgs e)
         {
-            if (ultraTextEditor1.Text.Trim() == string.Empty)
+            if (tree == null || ultraTextEditor1.Text.Trim() == string.Empty)
                 ultraButton1.Enabled = false;
             else
                 ultraButton1.Enabled = true;
