@@ -179,7 +179,7 @@ namespace DrabeTix.Runtime.Design {
       public void ZoomOut() {
 
         float z = belravelControl.ImageControl.GetZoom();
-        if (z < 10.0f) {
+        if (z - 0.05f > 0.00001f) {
           z = z - 0.05f;
         }
 
