@@ -299,8 +299,8 @@ namespace DrabeTix.Runtime.Design
       [CommandHandler("command:AddSampleImages")]
       protected void OnCommandAddSampleImages(object sender, CommandRoutedEventArgs args)
       {
-         // This relative path resolves against the process's current directory.
-         string src = "SampleImages";
+         // The sample folder is resolved against the application's startup folder.
+         string src = Path.Combine(Application.StartupPath, "SampleImages");
          string trg = Path.Combine(this.currentProject.Sitemap.BasePath, "Images");
          if (!Directory.Exists(trg))
             Directory.CreateDirectory(trg);
