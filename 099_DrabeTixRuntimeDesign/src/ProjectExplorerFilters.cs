@@ -120,12 +120,12 @@ namespace DrabeTix.Runtime.Design
         #region Implementation of IUIElementDrawFilter
 
         /// <summary>
-        /// Only node text is filtered, and only after its default drawing.
+        /// Only node text is filtered, and only before its default foreground drawing.
         /// </summary>
         DrawPhase IUIElementDrawFilter.GetPhasesToFilter(ref UIElementDrawParams drawParams)
         {
             if (drawParams.Element is NodeTextUIElement)
-                return DrawPhase.AfterDrawElement;
+                return DrawPhase.BeforeDrawForeground;
             else
                 return DrawPhase.None;
         }

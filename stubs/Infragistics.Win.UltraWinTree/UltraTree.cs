@@ -376,7 +376,7 @@ namespace Infragistics.Win.UltraWinTree
 				return;
 			}
 			UIElementDrawParams drawParams = new UIElementDrawParams(new NodeTextUIElement((UltraTreeNode)e.Node, e.Bounds), e.Graphics, e.Node.NodeFont ?? Font);
-			if ((drawFilter.GetPhasesToFilter(ref drawParams) & DrawPhase.AfterDrawElement) == 0)
+			if ((drawFilter.GetPhasesToFilter(ref drawParams) & DrawPhase.BeforeDrawForeground) == 0)
 			{
 				e.DrawDefault = true;
 				return;
@@ -384,7 +384,7 @@ namespace Infragistics.Win.UltraWinTree
 			bool selected = (e.State & TreeNodeStates.Selected) != 0;
 			using (SolidBrush back = new SolidBrush(selected ? SystemColors.Highlight : BackColor))
 				e.Graphics.FillRectangle(back, e.Bounds);
-			if (!drawFilter.DrawElement(DrawPhase.AfterDrawElement, ref drawParams))
+			if (!drawFilter.DrawElement(DrawPhase.BeforeDrawForeground, ref drawParams))
 				e.DrawDefault = true;
 		}
 
@@ -484,7 +484,7 @@ namespace Infragistics.Win
 	using Infragistics.Win.UltraWinTree;
 
 	[Flags]
-	public enum DrawPhase { None = 0, BeforeDrawElement = 1, AfterDrawElement = 2 }
+	public enum DrawPhase { None = 0, BeforeDrawElement = 1, AfterDrawElement = 2, BeforeDrawForeground = 4 }
 
 	/// <summary>A part of a control's display: its bounds, parent and child parts and what it shows.</summary>
 	public class UIElement
