@@ -466,9 +466,8 @@ namespace DrabeTix.Runtime.Design
         [EventSubscription("topic://ProjectUnselected")]
         protected void OnProjectUnselected(object sender, DataEventArgs<IWorkspaceProject> e)
         {
-            // The cast throws for any project that is not a SitemapProject; null passes through
-            // and is ignored.
-            if ((SitemapProject)e.Data != this.sitemapProject)
+            // Any project other than this editor's SitemapProject, including null, is ignored.
+            if ((e.Data as SitemapProject) != this.sitemapProject)
             {
                 return;
             }
@@ -478,7 +477,7 @@ namespace DrabeTix.Runtime.Design
         [EventSubscription("topic://ProjectSelected")]
         protected void OnProjectSelected(object sender, DataEventArgs<IWorkspaceProject> e)
         {
-            if ((SitemapProject)e.Data != this.sitemapProject)
+            if ((e.Data as SitemapProject) != this.sitemapProject)
             {
                 return;
             }
