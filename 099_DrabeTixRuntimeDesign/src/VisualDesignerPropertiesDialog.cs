@@ -425,17 +425,14 @@ namespace DrabeTix.Runtime.Design
 
 						// Stops before 4 + counter could exceed the text length, so Substring
 						// below stays in range.
-						if ( counter > (text.Length - 4) )
+						if ( counter > (node.Text.Length - 4) )
 							break;
 
-						text = startOfPath + @"\..." + text.Substring(4 + counter);
+						text = startOfPath + @"\..." + node.Text.Substring(4 + counter);
 						counter++;
 					}
 				}
 				while (foundFit == false);
-
-				// Writes the shortened caption into the node, so it persists beyond this draw.
-				node.Text = text;
 
 				SolidBrush brush;
 				if ( node.Selected )
