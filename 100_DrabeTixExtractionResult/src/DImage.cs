@@ -154,9 +154,9 @@ namespace DrabeTix.Extraction.Result {
 			get {
 				XmlNode tmpNode = null;
 				string retVal = string.Empty;
-				// This path starts at the document root, so it ignores m_node and reads the first
-				// page's transform; it returns an empty string when that node is absent.
-				tmpNode = m_node.SelectSingleNode("/drabetix/result/image/transform/reco_image_box");
+				// This path is relative to m_node, so it reads this page's own transform; it
+				// returns an empty string when that node is absent.
+				tmpNode = m_node.SelectSingleNode("transform/reco_image_box");
 				if (tmpNode != null) {
 					retVal = tmpNode.InnerText;
 				}
