@@ -107,8 +107,7 @@ namespace DrabeTix.Extraction.Result
 
         /// <summary>
         /// This overload works like the one above, except ThisXmlNode points at extNode when it is
-        /// given. Here the choices text is split without the triple-space reduction, so a space
-        /// character among the choices is not restored.
+        /// given. The choices text is split after the same triple-space reduction.
         /// </summary>
         public DChar(XmlNode node, XmlNode extNode)
         {
@@ -133,7 +132,7 @@ namespace DrabeTix.Extraction.Result
                 m_pos = Convert.ToInt32(nextNode.InnerText);
 
             // The choices values
-            nodeChoices = Strings.Split(node.SelectSingleNode("choices").InnerText, " ");
+            nodeChoices = Strings.Split(node.SelectSingleNode("choices").InnerText.Replace("   ", "  "), " ");
             m_surelyRecognized = Convert.ToInt32(nodeChoices[0]);
             for (i = 1; i <= Information.UBound(nodeChoices, 1); i += 2)
             {
