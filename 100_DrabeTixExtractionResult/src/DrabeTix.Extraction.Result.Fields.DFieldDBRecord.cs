@@ -46,7 +46,14 @@ namespace DrabeTix.Extraction.Result
                     foreach (XmlNode col in collColumn)
                     {
                         fld = DRCommon.CreateField(col, (XmlNode)null);
-                        m_RevertReadingFields.Add(fld);
+                        if (m_RevertReadingFields.Contains(fld.Name))
+                        {
+                            m_RevertReadingFields.Add(fld);
+                        }
+                        else
+                        {
+                            m_RevertReadingFields.Add(fld, fld.Name);
+                        }
                     }
                 }
             }
@@ -122,7 +129,8 @@ namespace DrabeTix.Extraction.Result
         }
 
         /// <summary>
-        /// The fields are added without a key, so this lookup by name finds nothing and throws.
+        /// The fields are keyed by their name. An unknown name throws, because the VB Collection
+        /// indexer throws for a key that is missing.
         /// </summary>
         public DField GetRevertReadingFieldByName(string name)
         {
