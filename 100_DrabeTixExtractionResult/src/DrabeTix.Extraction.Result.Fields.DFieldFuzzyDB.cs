@@ -40,7 +40,10 @@ namespace DrabeTix.Extraction.Result
                     foreach (XmlNode f in subFields)
                     {
                         fld = DRCommon.CreateField(f, (XmlNode)null);
-                        m_RevertReadingFields.Add(fld);
+                        if (m_RevertReadingFields.Contains(fld.Name))
+                            m_RevertReadingFields.Add(fld);
+                        else
+                            m_RevertReadingFields.Add(fld, fld.Name);
                     }
                 }
             }
@@ -97,7 +100,7 @@ namespace DrabeTix.Extraction.Result
         }
 
         /// <summary>
-        /// The fields are stored without keys, so a lookup by name throws.
+        /// The fields are keyed by their name.
         /// </summary>
         public DField GetRevertReadingFieldByName(string name)
         {
