@@ -217,7 +217,9 @@ namespace DrabeTix.Modules.Art
             if (absolutePath.StartsWith(basePath))
             {
                 string relativeFolder = absolutePath.Substring(basePath.Length);
-                if (relativeFolder[0] == '\\')
+                if (relativeFolder.Length == 0)
+                    relativeFolder = @".\";
+                else if (relativeFolder[0] == '\\')
                     relativeFolder = "." + relativeFolder;
                 // Assigned through the property so that PropertyChanged is raised.
                 this.CollectionFolder = relativeFolder;
