@@ -60,13 +60,18 @@ namespace DrabeTix.Modules.Art.ClassifyAnalysis
 
         /// <summary>
         /// Closing is always cancelled here; the form is hidden by the cleanup worker's completion
-        /// handler instead.
+        /// handler instead, or at once when there is no clusterer.
         /// </summary>
         private void ClassifyAnalysisForm_FormClosing(object sender, FormClosingEventArgs e)
         {
             if (this.clusterer != null)
             {
-                this.backgroundWorkerRemoveAllInsertedCenters.RunWorkerAsync();
+                if (!this.backgroundWorkerRemoveAllInsertedCenters.IsBusy)
+                    this.backgroundWorkerRemoveAllInsertedCenters.RunWorkerAsync();
+            }
+            else
+            {
+                this.Hide();
             }
             e.Cancel = true;
         }
