@@ -67,7 +67,7 @@ namespace DrabeTix.Modules.Art.ClassifyAnalysis
 
         private void checkBoxShowCenter_CheckedChanged(object sender, EventArgs e)
         {
-            if (!(this.treeViewClusters.SelectedNode.Tag is Member))
+            if (this.treeViewClusters.SelectedNode == null || !(this.treeViewClusters.SelectedNode.Tag is Member))
                 return;
 
             this.DisplayObject();
