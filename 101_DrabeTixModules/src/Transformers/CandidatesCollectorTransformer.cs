@@ -204,7 +204,7 @@ namespace DrabeTix.Modules.Transformers
             trace.WriteFinest(string.Format("Write DataPool for training to {0} file {1}.", trainfolder, name));
             // The name has second-level precision. For example, a file saved on 3 March 2021 at
             // 14:05:09 for id X gets "20210303 140509 X.data".
-            trainingpool.Save(Path.Combine(trainfolder, name));
+            trainingpool.Save(GetNextDisjointFileName(Path.Combine(trainfolder, name)));
         }
 
         private void CopyImagesAndXmls(Document doc, string destFolder)
