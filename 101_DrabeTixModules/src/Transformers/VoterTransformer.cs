@@ -591,11 +591,11 @@ namespace DrabeTix.Modules.Transformers
 
 				string row1ThisSource = "";
 				string row2ThisSource = "";
-				if (row1 != null)
+				if (row1 != null && row1.Sources.Count > 0)
 				{
 					row1ThisSource = ((ImageSource)row1.Sources[0]).Url;
 				}
-				if (row2 != null)
+				if (row2 != null && row2.Sources.Count > 0)
 				{
 					row2ThisSource = ((ImageSource)row2.Sources[0]).Url;
 				}
@@ -751,7 +751,10 @@ namespace DrabeTix.Modules.Transformers
 					resultRow.Columns.Remove(resultRow.Columns[extractionField.Name]);
 				}
 				//add new
-				resultRow.Columns.Add(votedField);
+				if (votedField != null)
+				{
+					resultRow.Columns.Add(votedField);
+				}
 
 			}
 
@@ -766,12 +769,15 @@ namespace DrabeTix.Modules.Transformers
 		private Rectangle UnionZoneOfFields(FieldCollection fields)
 		{
 			// The union starts from the first field, so the collection must hold at least one
-			// entry. Rectangle.Union also counts empty zones, and an empty zone at 0,0 stretches
-			// the union up to the origin.
+			// entry. Empty zones are skipped, so they do not stretch the union up to the origin.
 			Rectangle union = fields[0].Zone;
 			foreach (IField c in fields)
 			{
-				union = Rectangle.Union(union, c.Zone);
+				if (c.Zone.IsEmpty)
+				{
+					continue;
+				}
+				union = union.IsEmpty ? c.Zone : Rectangle.Union(union, c.Zone);
 			}
 			return union;
 		}
