@@ -254,13 +254,12 @@ namespace DrabeTix.SharePoint.Adapter
 				{
 					return schema;
 				}
-				schema = new XmlDocument();
-
 				XmlNode list = listService.GetList(listId);
 				if (list == null)
 				{
 					throw new NullReferenceException(Properties.Resources.MOSSListInfoNotAvailable);
 				}
+				schema = new XmlDocument();
 
 				// add the processing instruction first
 				XmlProcessingInstruction pi =
@@ -336,6 +335,7 @@ namespace DrabeTix.SharePoint.Adapter
 			if (string.IsNullOrEmpty(HierarchyFolder))
 			{
 				// get item count for root folder
+				schema = null;
 				ListInformation temp = GetInformation();
 				return temp.ItemCount;
 			}
