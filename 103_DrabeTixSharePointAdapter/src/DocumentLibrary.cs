@@ -88,6 +88,7 @@ namespace DrabeTix.SharePoint.Adapter
                         // propagates.
                         if (httpStatusCode == HttpStatusCode.MethodNotAllowed)
                         {
+                            e.Response.Close();
                             continue;
                         }
                     }
@@ -329,9 +330,9 @@ namespace DrabeTix.SharePoint.Adapter
                 {
                     // A row without ows_FileLeafRef throws here, which ends the search.
                     string serverFilename = resultNode.Attributes["ows_FileLeafRef"].Value;
-                    // Matching is by substring of the file name, and the first hit in newest-first
-                    // order is taken. For example, "a.pdf" also matches "xa.pdf".
-                    if (serverFilename.Contains(searchTitle))
+                    // Matching is by the whole file name, with or without a leading "ID;#" part,
+                    // and the first hit in newest-first order is taken.
+                    if (serverFilename == searchTitle || serverFilename.EndsWith(";#" + searchTitle))
                     {
                         itemID = resultNode.Attributes[SP_ID].Value;
                         break;
@@ -528,6 +529,10 @@ namespace DrabeTix.SharePoint.Adapter
             batch = string.Format(batch, EscapeXml(documentID), EscapeXml(documentName), EscapeXml(url));
             elementBatch.InnerXml = batch;
             XmlNode resultDoc = listService.UpdateListItems(listId, elementBatch);
+            if (resultDoc.FirstChild.FirstChild.InnerText != "0x00000000")
+            {
+                throw new Exception("Can NOT remove document from SharePoint: " + documentName);
+            }
         }
 
         /// <summary>
