@@ -209,6 +209,7 @@ namespace DrabeTix.SharePoint.Adapter
         {
             Cursor.Current = Cursors.WaitCursor;
             cbShowAll.Enabled = false;
+            bool inUpdate = false;
 
             try
             {
@@ -254,6 +255,7 @@ namespace DrabeTix.SharePoint.Adapter
                 }
 
                 listView1.BeginUpdate();
+                inUpdate = true;
 
                 if (siteUri.LastIndexOf(@"/") == siteUri.Length - 1) siteUri = siteUri.Remove(siteUri.LastIndexOf(@"/"));
 
@@ -337,6 +339,7 @@ namespace DrabeTix.SharePoint.Adapter
                     }
                 }
                 listView1.EndUpdate();
+                inUpdate = false;
 
                 // Show All becomes usable only after a full load. After an error or a refused
                 // connection it stays disabled.
@@ -345,6 +348,7 @@ namespace DrabeTix.SharePoint.Adapter
             }
             catch (Exception ex)
             {
+                if (inUpdate) listView1.EndUpdate();
                 MessageBox.Show(ex.Message, this.Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
             } finally
             {
@@ -458,7 +462,7 @@ namespace DrabeTix.SharePoint.Adapter
         private void MoveLevelUp()
         {
             int index = SitetextBox.Text.LastIndexOf('/');
-            if (SitetextBox.Text[index - 1] == '/') // https://
+            if (index < 1 || SitetextBox.Text[index - 1] == '/') // https://
                 return;
 
             SitetextBox.Text = SitetextBox.Text.Remove(index);
