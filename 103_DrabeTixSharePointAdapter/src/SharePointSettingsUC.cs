@@ -152,6 +152,7 @@ namespace DrabeTix.SharePoint.Adapter
 					// select the entry in the combobox that matches the mode
 					if ( this.sharePointSettings.Hierarchy == null )
 					{
+						this.sharePointSettings.Hierarchy = new HierarchySettings();
 						this.cbHierarchies.SelectedIndex = 0;
 					}
 					else
