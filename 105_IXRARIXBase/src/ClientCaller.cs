@@ -172,11 +172,11 @@ namespace IXRARIX.Base
                     //parse the response and return the call status
                     if (httpResponse.IsSuccessStatusCode)
                     {
-                        trace.WriteInfo(actionResponseSet.response.request_id + " - Response has been successful having status '" + httpResponse.StatusCode.ToString() + "'");
+                        trace.WriteInfo(actionResponseSet.response?.request_id + " - Response has been successful having status '" + httpResponse.StatusCode.ToString() + "'");
                     }
                     else
                     {
-                        trace.WriteError(actionResponseSet.response.request_id + " - Response has NOT been successful error status is '" + httpResponse.StatusCode.ToString() + "'");
+                        trace.WriteError(actionResponseSet.response?.request_id + " - Response has NOT been successful error status is '" + httpResponse.StatusCode.ToString() + "'");
                     }
 
                     //fill the call result
