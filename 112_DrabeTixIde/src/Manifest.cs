@@ -159,8 +159,11 @@ namespace DrabeTix.Ide
 
       try
       {
-        // The lib value is used as written. It is not combined with the host directory first.
-        System.Reflection.Assembly ass = System.Reflection.Assembly.LoadFrom(assembly);
+        // A relative lib path is resolved against the directory of the executing assembly.
+        string assemblyCodebase = assembly;
+        if ( !Path.IsPathRooted(assemblyCodebase) ) 
+          assemblyCodebase = Path.Combine( Path.GetDirectoryName( System.Reflection.Assembly.GetExecutingAssembly().Location ), assemblyCodebase);
+        System.Reflection.Assembly ass = System.Reflection.Assembly.LoadFrom(assemblyCodebase);
         Type cType = ass.GetType(pluginName);
         object obj = Activator.CreateInstanceFrom(ass.CodeBase, pluginName).Unwrap();
             
