@@ -77,11 +77,11 @@ namespace DrabeTix.Ide
 
         IManifest p = new Manifest(xml);
 
-        // At the first duplicate plug-in name the loop stops, so that file and every file after it
-        // in GetFiles order are left out.
+        // A manifest whose plug-in name is already registered is skipped; the remaining files in
+        // GetFiles order are still read.
         if (GetManifest(p.PluginName) != null)
         {
-          break;
+          continue;
         }
 
         manifests.Add(p);
