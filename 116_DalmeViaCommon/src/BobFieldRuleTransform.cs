@@ -1057,7 +1057,7 @@ namespace DalmeVia.Common
 		private static XmlNode GetCulturedTranslate(XmlNode doc, string from, List<string> cultures, XmlNode def)
 		{
 			XmlNode result = def;
-			XmlNodeList nList = doc.SelectNodes("/*/Translate[@From='" + from + "'][@Culture]");
+			XmlNodeList nList = doc.SelectNodes("/*/Translate[@From=" + XPathLiteral(from) + "][@Culture]");
 			List<int> cultureCountList = new List<int>();
 			foreach (XmlNode node in nList)
 			{
@@ -1074,10 +1074,10 @@ namespace DalmeVia.Common
 			if (cultureCountList.Count > 1)
 			{
 				cultureCountList.Sort();
-				string xPathList = "/*/Translate[@From='" + from + "'][@Culture='" + cultures[cultureCountList[0]] + "']";
+				string xPathList = "/*/Translate[@From=" + XPathLiteral(from) + "][@Culture='" + cultures[cultureCountList[0]] + "']";
 				if (def is XmlAttribute)
 				{
-					xPathList = "/*/Translate[@From='" + from + "'][@Culture='" + cultures[cultureCountList[0]] + "']/@To";
+					xPathList = "/*/Translate[@From=" + XPathLiteral(from) + "][@Culture='" + cultures[cultureCountList[0]] + "']/@To";
 				}
 				result = doc.SelectSingleNode(xPathList);
 			}
@@ -1124,11 +1124,11 @@ namespace DalmeVia.Common
 			else
 			{
 				orgValue = inField.Value;
-				// using "'" in xPath requires the following replacement
-				inField.Value = inField.Value.Replace("'", "&apos");
+				// using "'" in xPath requires a quoted literal
+				string xPathValue = XPathLiteral(inField.Value);
 				XmlNode node = SecureSelectSingleNode(
 					doc,
-					"/*/Translate[@From='" + inField.Value + "']/@To",
+					"/*/Translate[@From=" + xPathValue + "]/@To",
 					substring,
 					ref orgValue);
 				if (node != null)
@@ -1139,7 +1139,7 @@ namespace DalmeVia.Common
 				{
 					node = SecureSelectSingleNode(
 						doc,
-						"/*/currency[text()='" + inField.Value + "']/@iso",
+						"/*/currency[text()=" + xPathValue + "]/@iso",
 						substring,
 						ref orgValue);
 				}
@@ -1147,7 +1147,7 @@ namespace DalmeVia.Common
 				{
 					node = SecureSelectSingleNode(
 						doc,
-						"/*/alternative[text()='" + inField.Value + "']/@isocode",
+						"/*/alternative[text()=" + xPathValue + "]/@isocode",
 						substring,
 						ref orgValue);
 				}
@@ -1157,7 +1157,7 @@ namespace DalmeVia.Common
 				{
 					node = SecureSelectSingleNode(
 						doc,
-						"/*/Translate[translate(@From,'abcdefghijklmnopqrstuvwxyz','ABCDEFGHIJKLMNOPQRSTUVWXYZ')='" + inField.Value.ToUpper() + "']/@To",
+						"/*/Translate[translate(@From,'abcdefghijklmnopqrstuvwxyz','ABCDEFGHIJKLMNOPQRSTUVWXYZ')=" + XPathLiteral(inField.Value.ToUpper()) + "]/@To",
 						substring,
 						ref orgValue);
 				}
@@ -1165,7 +1165,7 @@ namespace DalmeVia.Common
 				{
 					node = SecureSelectSingleNode(
 						doc,
-						"/*/currency[translate(text(),'abcdefghijklmnopqrstuvwxyz','ABCDEFGHIJKLMNOPQRSTUVWXYZ')='" + inField.Value.ToUpper() + "']/@iso",
+						"/*/currency[translate(text(),'abcdefghijklmnopqrstuvwxyz','ABCDEFGHIJKLMNOPQRSTUVWXYZ')=" + XPathLiteral(inField.Value.ToUpper()) + "]/@iso",
 						substring,
 						ref orgValue);
 				}
@@ -1173,7 +1173,7 @@ namespace DalmeVia.Common
 				{
 					node = SecureSelectSingleNode(
 						doc,
-						"/*/alternative[translate(text(),'abcdefghijklmnopqrstuvwxyz','ABCDEFGHIJKLMNOPQRSTUVWXYZ')='" + inField.Value.ToUpper() + "']/@isocode",
+						"/*/alternative[translate(text(),'abcdefghijklmnopqrstuvwxyz','ABCDEFGHIJKLMNOPQRSTUVWXYZ')=" + XPathLiteral(inField.Value.ToUpper()) + "]/@isocode",
 						substring,
 						ref orgValue);
 				}
@@ -1189,6 +1189,12 @@ namespace DalmeVia.Common
 			}
 		}
 
+		private static string XPathLiteral(string value)
+		{
+			if (!value.Contains("'")) return "'" + value + "'";
+			if (!value.Contains("\"")) return "\"" + value + "\"";
+			return "concat('" + value.Replace("'", "',\"'\",'") + "')";
+		}
 		private static XmlNode SecureSelectSingleNode(XmlNode doc, string xPath, bool substring, ref string orgValue)
 		{
 			XmlNode node = null;
