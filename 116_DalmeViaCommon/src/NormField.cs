@@ -259,8 +259,8 @@ namespace DalmeVia.Common
         public XmlNode FieldNode { get; private set; }
 
         /// <summary>
-        /// Copies names, steps and translation tables; Index, CurrencySet, FieldNode, normFields
-        /// and the status text flag are not copied.
+        /// Copies names, steps, status texts and translation tables; Index, CurrencySet,
+        /// FieldNode and normFields are not copied.
         /// </summary>
         public NormField Clone()
         {
@@ -274,7 +274,7 @@ namespace DalmeVia.Common
             nf.NormSteps = new List<NormStep>();
             foreach (NormStep ns in this.NormSteps)
             {
-                NormStep nsClone = new NormStep(ns.Sequence, ns.ParameterList);
+                NormStep nsClone = ns.Statustext ? new NormStep(ns.Sequence, ns.Parameter) { Statustext = true } : new NormStep(ns.Sequence, ns.ParameterList);
                 if(ns.TranslationTable != null)
                 {
                     nsClone.TranslationTable = (XmlDocument)ns.TranslationTable.Clone();
@@ -317,7 +317,7 @@ namespace DalmeVia.Common
 
             // status text steps are collected and appended at the end
             var transformActions = new List<NormStep>();
-            // counter holds each step's position in NormSteps, status text steps included, and is
+            // counter holds each step's position among the steps that are not status text, and is
             // used below to put TransChars nodes back in place.
             var counter = 0;
             var transformClasses = new Dictionary<int, XmlNode>();
@@ -325,7 +325,6 @@ namespace DalmeVia.Common
                 if( step.Statustext)
                 {
                     transformActions.Add(step);
-                    counter = counter + 1;
                     continue;
                 }
                 switch (step.Sequence)
@@ -461,7 +460,7 @@ namespace DalmeVia.Common
                         {
                             if (xml[i] == '&')
                             {
-                                var matcher = new Regex("^&#[0-9]+;");
+                                var matcher = new Regex("^&(#[0-9]+|[A-Za-z]+);");
                                 var subStringAvailable = xml.Substring(i);
                                 var subStringMatches = matcher.Match(subStringAvailable).Success;
                                 if (!subStringMatches)
