@@ -539,7 +539,7 @@ namespace DrabeTix.Data.Xml.Schema.Design
 			string dragPath = e.Data.GetData(DataFormats.Text).ToString();
 			UltraTreeNode targetNode = ultraTree.GetNodeFromPoint(e.X,e.Y);
 
-			if(targetNode.FullPath != dragPath)
+			if(targetNode != null && targetNode.FullPath != dragPath)
 			{
 			}
 		}
