@@ -64,6 +64,8 @@ namespace DrabeTix.Data.Xml.Schema.Design
 				// element's subtree.
 				ChangeType(((SchemaController)mainController).DataSchema.TypeItems, this.name, name);
 				ChangeType(((SchemaController)mainController).DataSchema.RootElement.Children, this.name, name);
+				if (((SchemaController)mainController).DataSchema.RootElement.BaseType == this.name)
+					((SchemaController)mainController).DataSchema.RootElement.BaseType = name;
 			}
 			base.Rename(name);
 			((SchemaController)mainController).UpdateAll();
