@@ -37,7 +37,6 @@ namespace DrabeTix.Data.Xml.Schema.Design
 		{
 			this.requestRemoveMode = requestRemoveMode;
 			this.requestRemoveMessage = requestRemoveMessage;
-			SubscribeDesigner();
 		}
 		public SchemaProxy(DataSchema dataSchema, string path)
 		{
@@ -196,7 +195,7 @@ namespace DrabeTix.Data.Xml.Schema.Design
 			if (lastSlashPos <= 0)
 				return;
 			string oldFullPath = hostPath.Substring(0, lastSlashPos + 1) + oldName;
-			if (!path.StartsWith(oldFullPath))
+			if (path != oldFullPath && !path.StartsWith(oldFullPath + "/"))
 				return;
 			string oldPath = path;
 			path = hostPath + path.Substring(oldFullPath.Length);
@@ -267,7 +266,7 @@ namespace DrabeTix.Data.Xml.Schema.Design
 				if (lastSlashPos <= 0)
 					continue;
 				string oldFullPath = elementPath.Substring(0, lastSlashPos + 1) + e.OldName;
-				if (!path.StartsWith(oldFullPath))
+				if (path != oldFullPath && !path.StartsWith(oldFullPath + "/"))
 					continue;
 				string oldPath = path;
 				path = elementPath + path.Substring(oldFullPath.Length);
