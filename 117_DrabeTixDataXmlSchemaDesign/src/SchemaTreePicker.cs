@@ -107,6 +107,10 @@ namespace DrabeTix.Data.Xml.Schema.Design
 				{
 					components.Dispose();
 				}
+				if (selectorForm != null)
+				{
+					selectorForm.Dispose();
+				}
 			}
 			base.Dispose(disposing);
 		}
