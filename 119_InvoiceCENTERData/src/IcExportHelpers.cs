@@ -233,7 +233,8 @@ namespace InvoiceCENTER.Data
                             rfP.FieldState = DataState.Known;
                             // Only the text between the first and second ':' is kept; "H:ATCUD:T9"
                             // yields "ATCUD".
-                            rfP.FieldValue = fieldValueP.Split(':')[1];
+                            string[] partsP = fieldValueP.Split(':');
+                            rfP.FieldValue = partsP.Length > 1 ? partsP[1] : "";
                             rfP.FieldZone = new Zone(PageNumber(fld), fld.Zone);
                             rfP.FieldConfidence = fld.Confidence;
                             alResult.Add(rfP);
@@ -314,11 +315,11 @@ namespace InvoiceCENTER.Data
                                     ResultField rP = new ResultField();
                                     rP.DocumentPart = DocumentPart.Header;
                                     rP.FieldName = fld.Name + fieldP.Name;
-                                    rP.FieldState = fld.State;
+                                    rP.FieldState = fieldP.State;
                                     rP.FieldValue = fieldP.Value;
-                                    rP.FieldZone = new Zone(PageNumber(fld), fld.Zone);
-                                    rP.FieldConfidence = fld.Confidence;
-                                    Annotation rawValP = fld.Annotations["__RawValue"];
+                                    rP.FieldZone = new Zone(PageNumber(fieldP), fieldP.Zone);
+                                    rP.FieldConfidence = fieldP.Confidence;
+                                    Annotation rawValP = fieldP.Annotations["__RawValue"];
                                     if (rawValP != null) rP.FieldRawValue = rawValP.Value;
                                     if (sapStatus.bobApplication)
                                     {
