@@ -93,9 +93,10 @@ namespace DrabeTix.Cluster
                         // Nothing to do.
                     }
                 }
-                // This always replaces loadManagerUrl, so the address read from the config file
-                // above survives only when an earlier step throws.
-                loadManagerUrl = String.Format("tcp://{0}:{1}/DrabeTix.Cluster.Application", server, port);
+                // A server or port given on the command line replaces the address read from the
+                // config file above.
+                if (CommandLineArguments.Files.Count > 0 || CommandLineArguments.Parameters["port"] != null)
+                    loadManagerUrl = String.Format("tcp://{0}:{1}/DrabeTix.Cluster.Application", server, port);
                 // Activator.GetObject only builds a proxy without contacting the server, so an
                 // unreachable service shows up on the first remote call, not here.
                 loadManager = (IApplication)Activator.GetObject(typeof(IApplication), loadManagerUrl);
