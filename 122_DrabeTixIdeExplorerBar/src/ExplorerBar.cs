@@ -183,7 +183,11 @@ namespace DrabeTix.Ide.ExplorerBar
         /// </summary>
         public void AddPanelItem( string panel, string key, string name, string tooltip, object image, ItemStyle style, ExplorerEventHandler eventHandler )
         {
-            AddItem( panel, key, style, name, image, eventHandler );
+            UltraExplorerBarItem item = AddItem( panel, key, style, name, image, eventHandler );
+            if( item != null )
+            {
+                item.ToolTipText = tooltip;
+            }
         }
 
         /// <summary>
@@ -196,6 +200,7 @@ namespace DrabeTix.Ide.ExplorerBar
             if( item != null )
             {
                 item.Tag = tag;
+                item.ToolTipText = tooltip;
             }
         }
 

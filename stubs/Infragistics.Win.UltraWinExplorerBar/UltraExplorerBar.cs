@@ -74,6 +74,8 @@ namespace Infragistics.Win.UltraWinExplorerBar
 
 		public object Tag { get; set; }
 
+		public string ToolTipText { get; set; }
+
 		public bool Visible { get; set; }
 
 		public ItemSettings Settings { get { return settings; } }
