@@ -81,7 +81,9 @@ namespace DrabeTix.Act.Core {
 					if( data[i] > documentLink && data[i] != ushort.MaxValue ) {
 						data[i]--;
 					}
-					remainingCount++;
+					if( data[i] != ushort.MaxValue ) {
+						remainingCount++;
+					}
 				}
 			}
 
