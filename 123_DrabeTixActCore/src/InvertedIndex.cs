@@ -44,6 +44,7 @@ namespace DrabeTix.Act.Core {
             Documents.Clear();
             Features.Clear();
             CategoryNameMap.Clear();
+            activeDocumentCount = 0;
         }
 
         internal int GetCategoryID(string categoryName) {
@@ -129,8 +130,10 @@ namespace DrabeTix.Act.Core {
             // that renumbers IDs, so the document is fetched again before its new category is
             // assigned.
             CategoryReference oldCategory = Categories[document.CategoryId];
-            oldCategory.DocumentCount--;
-            if (oldCategory.DocumentCount == 0) {
+            if (document.IsActive) {
+                oldCategory.DocumentCount--;
+            }
+            if (oldCategory.DocumentCount == 0 && GetMembers(oldCategory).Count == 1) {
                 RemoveCategory(document.CategoryId);
             }
             document = Documents[documentId];
@@ -140,7 +143,9 @@ namespace DrabeTix.Act.Core {
             int newCategory = AddCategory(newCategoryName);
             document.CategoryId = newCategory;
             document.CategoryName = newCategoryName;
-            Categories[document.CategoryId].DocumentCount += 1;
+            if (document.IsActive) {
+                Categories[document.CategoryId].DocumentCount += 1;
+            }
         }
 
         internal void RemoveDocument(string documentName) {
@@ -157,16 +162,17 @@ namespace DrabeTix.Act.Core {
             }
             DocumentReference document = Documents[documentID];
 
-            activeDocumentCount--;
             CategoryReference category = Categories[document.CategoryId];
-            category.DocumentCount--;
+            if (document.IsActive) {
+                activeDocumentCount--;
+                category.DocumentCount--;
+            }
             //Remove document with id in features list
             Features.RemoveDocumentId((ushort)documentID);
 
             // The category is removed once it has no documents left; DocumentCount excludes
-            // deactivated members, so a category can go while deactivated documents still
-            // reference it.
-            if (category.DocumentCount == 0) {
+            // deactivated members, so those are counted among its members as well.
+            if (category.DocumentCount == 0 && GetMembers(category).Count == 1) {
                 RemoveCategory(document.CategoryId);
             }
             document = Documents[documentID];
