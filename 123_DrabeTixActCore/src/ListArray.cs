@@ -107,7 +107,7 @@ namespace DrabeTix.Act.Core {
 
                 List<T> insertSubList = array[insertHighIndex];
                 int searchIndex = SearchFunctions<T>.BinarySearch(insertSubList, newElement, comparer);
-                insertSubList.Insert(~searchIndex, newElement);
+                insertSubList.Insert(searchIndex < 0 ? ~searchIndex : searchIndex, newElement);
                 //adjust counts:
                 int highIndex = insertHighIndex;
                 while (highIndex < counts.Count) {
