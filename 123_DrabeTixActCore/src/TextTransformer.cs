@@ -105,8 +105,8 @@ namespace DrabeTix.Act.Core
 			defaultReplaceList.Add(new string[2] { "´", "" });
 			defaultReplaceList.Add(new string[2] { "`", "" });
 
-			// The content is upper-cased before these pairs run, so lower-case search strings only
-			// match characters that upper-casing leaves unchanged.
+			// The content is upper-cased before these pairs run, so the pairs are applied in their
+			// upper-cased form.
 			defaultReplaceList.Add(new string[2] { "L", "I" });
 			defaultReplaceList.Add(new string[2] { "Ä", "AE" });
 			defaultReplaceList.Add(new string[2] { "Ö", "OE" });
@@ -179,7 +179,7 @@ namespace DrabeTix.Act.Core
 			}
 
 			transformString.ToUpper();
-			foreach (string[] aStrArray in replaceList)
+			foreach (string[] aStrArray in replaceListUpper)
 			{
 				transformString.Replace(aStrArray[0], aStrArray[1]);
 			}
