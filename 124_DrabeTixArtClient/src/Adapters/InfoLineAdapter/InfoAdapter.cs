@@ -43,9 +43,8 @@ namespace DrabeTix.ArtClient.Adapters.InfoLineAdapter
         {
             templateDocument = string.Empty;
 
-            // GetCallingAssembly is used, so the resource is looked up in the assembly that
-            // triggered the type initialiser, not always in this one.
-            Stream stream = Assembly.GetCallingAssembly().GetManifestResourceStream("DrabeTix.ArtClient.Adapters.InfoLineAdapter.InfoAdapter.html");
+            // The resource is looked up in the assembly that declares this type.
+            Stream stream = typeof(InfoAdapter).Assembly.GetManifestResourceStream("DrabeTix.ArtClient.Adapters.InfoLineAdapter.InfoAdapter.html");
             if (stream == null)
                 throw new System.Resources.MissingManifestResourceException();
 
@@ -281,8 +280,8 @@ namespace DrabeTix.ArtClient.Adapters.InfoLineAdapter
         }
 
         /// <summary>
-        /// Only changes that alter position or count, or the result and trained-id fields shown in
-        /// the panel, cause a redraw. Edits to other properties do not repaint.
+        /// Only changes that alter position or count, the whole item, or the result and trained-id
+        /// fields shown in the panel, cause a redraw. Edits to other properties do not repaint.
         /// </summary>
         private void CandidateBindingSource_ListChanged(object sender, ListChangedEventArgs e)
         {
@@ -290,7 +289,8 @@ namespace DrabeTix.ArtClient.Adapters.InfoLineAdapter
                 e.ListChangedType == ListChangedType.ItemDeleted ||
                 e.ListChangedType == ListChangedType.ItemMoved ||
                 (e.ListChangedType == ListChangedType.ItemChanged &&
-                 (e.PropertyDescriptor.Name == CandidateBindingViewProxy.ArtResultPropertyName ||
+                 (e.PropertyDescriptor == null ||
+                  e.PropertyDescriptor.Name == CandidateBindingViewProxy.ArtResultPropertyName ||
                   e.PropertyDescriptor.Name == CandidateBindingViewProxy.TrainedArtDocumentIdPropertyName)))
                 Refresh();
         }
@@ -322,12 +322,12 @@ namespace DrabeTix.ArtClient.Adapters.InfoLineAdapter
             set 
             {
                 // first remove source 
-                if (candidateDataSource != null) Term();
+                Term();
 
                 candidateDataSource = value;
                 
                 // add new source
-                if (candidateDataSource != null) Init();
+                Init();
 
                 // refresh the content
                 Refresh();
