@@ -296,12 +296,10 @@ namespace DrabeTix.ArtClient
             Guard.ArgumentNotNull(images, "images");
 
             XmlDocument xmlDoc = dataPool.XmlDocument;
-            // Recovery from a null XmlDocument reads the same null property again, so this branch
-            // cannot yield a document.
+            // A null XmlDocument is replaced by an empty one; the property is not read again.
             if (null == xmlDoc)
             {
                 xmlDoc = new XmlDocument();
-                xmlDoc.LoadXml(dataPool.XmlDocument.InnerXml);                
             }
 
             ArtClientEvents.Instance.FireDocumentInsertingEvent(this, new DocumentInsertingEventData(this.session));
