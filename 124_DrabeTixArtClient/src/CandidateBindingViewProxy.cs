@@ -354,9 +354,9 @@ namespace DrabeTix.ArtClient
 					return null;
 
 				DataPool datapool = artResult.Data;
-				// Assumes Data is not null; an invalid result from CreateUnknownDocument can have
-				// null data, which would throw here.
-				if ( datapool.RootNode == null )
+				// An invalid result from CreateUnknownDocument can have null data, which yields
+				// no document.
+				if ( datapool == null || datapool.RootNode == null )
 					return null;
 
 				// Returns null unless there is exactly one root document.
