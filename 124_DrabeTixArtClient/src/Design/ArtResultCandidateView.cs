@@ -57,12 +57,12 @@ namespace DrabeTix.ArtClient.Design
 
         protected override void OnCandidateUpdated(CandidateBindingViewProxy item, System.ComponentModel.ListChangedEventArgs e)
         {
-            // Only adds, deletes, moves and changes to the art-result property refresh; other
-            // property changes are ignored.
+            // Only adds, deletes, moves, whole-item changes and changes to the art-result property
+            // refresh; other property changes are ignored.
             if (e.ListChangedType == ListChangedType.ItemAdded
                 || e.ListChangedType == ListChangedType.ItemDeleted
                 || e.ListChangedType == ListChangedType.ItemMoved
-                || (e.ListChangedType == ListChangedType.ItemChanged && e.PropertyDescriptor.Name == CandidateBindingViewProxy.ArtResultPropertyName))
+                || (e.ListChangedType == ListChangedType.ItemChanged && (e.PropertyDescriptor == null || e.PropertyDescriptor.Name == CandidateBindingViewProxy.ArtResultPropertyName)))
             {
                 OnCandidateUpdate(item);
             }
