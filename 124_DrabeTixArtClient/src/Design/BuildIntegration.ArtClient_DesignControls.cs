@@ -86,9 +86,9 @@ namespace DrabeTix.ArtClient.Design
 
         private void FieldBindingSource_ListChanged(object sender, ListChangedEventArgs e)
         {
-            // Only changes to Value repaint, since the detail row shows Value. The whole list is
-            // invalidated, not just the changed item.
-            if (e.ListChangedType == ListChangedType.ItemChanged && e.PropertyDescriptor.Name == "Value")
+            // Only changes to Value or to the whole item repaint, since the detail row shows
+            // Value. The whole list is invalidated, not just the changed item.
+            if (e.ListChangedType == ListChangedType.ItemChanged && (e.PropertyDescriptor == null || e.PropertyDescriptor.Name == "Value"))
             {
                 this.Invalidate(); //just redraw all
             }            
