@@ -47,6 +47,7 @@ namespace DrabeTix.ArtClient.Design
             this.documentDataSources.DocumentDataSource.FieldBindingSource.CurrentChanged += new EventHandler(FieldBindingSource_CurrentChanged);
             this.documentDataSources.DocumentDataSource.FieldBindingSource.PositionChanged += new EventHandler(FieldBindingSource_PositionChanged);
             this.documentDataSources.DocumentDataSource.FieldBindingSource.ListChanged += new ListChangedEventHandler(FieldBindingSource_ListChanged);
+            ConnectTable();
             
             UpdateImage();
         }
@@ -60,6 +61,7 @@ namespace DrabeTix.ArtClient.Design
             this.documentDataSources.DocumentDataSource.FieldBindingSource.CurrentChanged -= new EventHandler(FieldBindingSource_CurrentChanged);
             this.documentDataSources.DocumentDataSource.FieldBindingSource.PositionChanged -= new EventHandler(FieldBindingSource_PositionChanged);
             this.documentDataSources.DocumentDataSource.FieldBindingSource.ListChanged -= new ListChangedEventHandler(FieldBindingSource_ListChanged);
+            DisconnectTable();
                        
             Clear();
         }
