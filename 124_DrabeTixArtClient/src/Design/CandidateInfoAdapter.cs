@@ -196,7 +196,7 @@ namespace DrabeTix.ArtClient.Design
         {
             if (CurrentCandidate != null)
             {
-                Events.Sample.Open.Fire(new SampleDataEventArgs(session, CurrentCandidate.SampleDocumentId));
+                Events.Sample.Open.Fire(new SampleDataEventArgs(session, CurrentCandidate.TrainedArtDocumentId));
             }
             if (CommandProcessed != null) CommandProcessed.Invoke(this, EventArgs.Empty);
         }
@@ -458,7 +458,8 @@ namespace DrabeTix.ArtClient.Design
                 e.ListChangedType == ListChangedType.ItemDeleted ||
                 e.ListChangedType == ListChangedType.ItemMoved ||
                 (e.ListChangedType == ListChangedType.ItemChanged &&
-                 (e.PropertyDescriptor.Name == CandidateBindingViewProxy.ArtResultPropertyName ||
+                 (e.PropertyDescriptor == null ||
+                  e.PropertyDescriptor.Name == CandidateBindingViewProxy.ArtResultPropertyName ||
                   e.PropertyDescriptor.Name == CandidateBindingViewProxy.TrainedArtDocumentIdPropertyName)))
                 Refresh();
         }
