@@ -107,6 +107,10 @@ namespace DrabeTix.ArtClient.Design
         {
             if( disposing )
             {
+                if(candidateDataSource != null)
+                {
+                    this.Term();
+                }
                 if(components != null)
                 {
                     components.Dispose();
