@@ -93,13 +93,14 @@ namespace DrabeTix.ArtClient.Design {
         /// update the image view (image index change only - no navigation relevant change)
         /// </remarks>
         protected override void OnCandidateUpdated(CandidateBindingViewProxy item, ListChangedEventArgs e) {
-            // Only additions, deletions, moves and changes to the two data-source properties
-            // refresh the view; other property changes are ignored. PropertyDescriptor is read
-            // only for ItemChanged.
+            // Only additions, deletions, moves, whole-item changes and changes to the two
+            // data-source properties refresh the view; other property changes are ignored.
+            // PropertyDescriptor is read only for ItemChanged.
             if (e.ListChangedType==ListChangedType.ItemAdded
                 || e.ListChangedType==ListChangedType.ItemDeleted
                 || e.ListChangedType==ListChangedType.ItemMoved
-                || (e.ListChangedType==ListChangedType.ItemChanged && (e.PropertyDescriptor.Name==CandidateBindingViewProxy.DocumentDataSourceTrainingPropertyName
+                || (e.ListChangedType==ListChangedType.ItemChanged && (e.PropertyDescriptor==null
+                                                                      || e.PropertyDescriptor.Name==CandidateBindingViewProxy.DocumentDataSourceTrainingPropertyName
                                                                       || e.PropertyDescriptor.Name==CandidateBindingViewProxy.DocumentDataSourceArtResultPropertyName))) {
 
                 this.OnCandidateUpdate(item);
