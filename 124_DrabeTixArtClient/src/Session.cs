@@ -165,6 +165,8 @@ namespace DrabeTix.ArtClient
 
 		private void ConnectDatabase()
 		{
+			connectedToDatabase = false;
+
 			// Validate values.
 			if ( repositoryInfo.Database == null || repositoryInfo.Machine == null || repositoryInfo.DatabaseName == null )
 			{
@@ -217,7 +219,7 @@ namespace DrabeTix.ArtClient
 				throw new Exception( String.Format( "Connection to ART repository '{0}' on server {1}#{2} failed..", repositoryInfo.Database, repositoryInfo.Machine, repositoryInfo.DatabaseName ), ex );
 			}
 
-			// Never set back to false, even when a later connection attempt fails.
+			// Reset to false at the start of every connection attempt; set only on success.
 			connectedToDatabase = true;
 		}
 
