@@ -482,7 +482,7 @@ namespace InvoiceCENTER.Modules.Transformers
 						}
 						System.Collections.Specialized.ListDictionary param = new System.Collections.Specialized.ListDictionary();
 						param["step"] = "IcVerification";
-						param["parseCultList"] = cultureName;
+						param["parseCultList"] = parseCultList;
 						bft.Transform(VOTdoc.Fields["InvoiceItems"], "InvoiceItems", NormActionPoint.IcVerification, param);
 						schema.CompleteData((DataNode)VOTdoc.Fields["InvoiceItems"], "InvoiceItemsType", DataState.Original);
 						// Additional items are removed for every compatibility setting except
@@ -875,8 +875,14 @@ namespace InvoiceCENTER.Modules.Transformers
 			{
 				((Field)EXPdoc.Fields["InvoiceItems"]).Fields.Add(unfilteredInvoiceItems);
 			}
-			((Field)EXPdoc.Fields["InvoiceItems"]).Fields.Add(invoiceOrderNumbers);
-			((Field)EXPdoc.Fields["InvoiceItems"]).Fields.Add(invoiceDeliveryNotes);
+			if (invoiceOrderNumbers != null)
+			{
+				((Field)EXPdoc.Fields["InvoiceItems"]).Fields.Add(invoiceOrderNumbers);
+			}
+			if (invoiceDeliveryNotes != null)
+			{
+				((Field)EXPdoc.Fields["InvoiceItems"]).Fields.Add(invoiceDeliveryNotes);
+			}
 			((Field)EXPdoc.Fields["InvoiceItems"]).Fields.Add(new Field(datapool, "JobClass", jobClass, DataState.Changed));
 
 			// Fill in schema defaults after all added fields, so missing export fields exist as
