@@ -634,6 +634,10 @@ namespace InvoiceCENTER.Modules.Transformers
         /// </summary>
         static IField getVatRateFromItems(Table items)
         {
+            if (items == null)
+            {
+                return null;
+            }
             IField commonVatRate = null;
             foreach (TableRow row in items.Rows)
             {
