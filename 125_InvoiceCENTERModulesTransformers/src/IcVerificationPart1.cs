@@ -40,10 +40,9 @@ namespace InvoiceCENTER.Modules.Transformers
                         // The result travels with the fields even when it is false.
                         bool verified = VerifyQrCodeSignature(indiaQRCode.Value);
 
-                        // Index 1 is the JWT payload. Repad is used here, not FromBase64Url, so a
-                        // payload containing '-' or '_' fails to decode and ends in the catch
-                        // below.
-                        byte[] data1 = Convert.FromBase64String(Repad(splitQRCodes[1]));
+                        // Index 1 is the JWT payload. It is Base64url-encoded, so FromBase64Url
+                        // restores the padding and the standard alphabet before decoding.
+                        byte[] data1 = FromBase64Url(splitQRCodes[1]);
                         // Escaping backslashes are stripped so that the nested "Irn" key can be
                         // found as plain text.
                         string decodedString = Encoding.UTF8.GetString(data1).Replace("\\", "");
