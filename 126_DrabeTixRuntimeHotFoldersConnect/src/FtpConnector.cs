@@ -177,11 +177,11 @@ namespace DrabeTix.Runtime.HotFolders.Connectors.FTP
 						}
 						else
 						{
-							returnValue = new ConnectorDocument(Path.GetFileNameWithoutExtension(documentId), data);
 							string documentName = GetDocumentName(documentId);
+							returnValue = new ConnectorDocument(documentName, data);
 							returnValue.MetaData.Add("Details", documentName);
 							returnValue.MetaData.Add("Name", documentName);
-							returnValue.Extension = Path.GetExtension(documentId).Trim(new char[] { '.' });
+							returnValue.Extension = Path.GetExtension(ReplaceInvalidPathChars(documentId)).Trim(new char[] { '.' });
 						}
 						// Added in both branches.
 						returnValue.MetaData.Add("InputDirectory", config.Folder);
@@ -237,6 +237,16 @@ namespace DrabeTix.Runtime.HotFolders.Connectors.FTP
                 copyId = copyId.Replace(c, '_');
             }
             return Path.GetFileNameWithoutExtension(copyId);
+        }
+
+        private static string ReplaceInvalidPathChars(string documentId)
+        {
+            string copyId = documentId;
+            foreach (char c in Path.GetInvalidPathChars())
+            {
+                copyId = copyId.Replace(c, '_');
+            }
+            return copyId;
         }
 
         /// <summary>
