@@ -95,9 +95,9 @@ namespace DrabeTix.Runtime.Design.Guidance
             Utils.AddComponentToPipeline(sitemapProject.Sitemap, pipeDesc, "DrabeTix.Modules.Transformers.ImageTransformer");
             Utils.AddComponentToPipeline(sitemapProject.Sitemap, pipeDesc, "DrabeTix.Modules.Transformers.ExtractionTransformer");
 
-            // Only the Adaptive button adds classification, placed after extraction and before the
-            // page step.
-            if (rbAdaptive.Checked)
+            // The Adaptive and the Rule-based and adaptive buttons add classification, placed after
+            // extraction and before the page step.
+            if (rbAdaptive.Checked || rbRulebasedAdaptive.Checked)
             {
                 Utils.AddComponentToPipeline(sitemapProject.Sitemap, pipeDesc, "DrabeTix.Modules.Act.ClassificationTransformer");
             }
