@@ -674,6 +674,7 @@ namespace DrabeTix.Modules.FileWriter
 					txtXslFile.Focus();
 					txtXslFile.SelectAll();
 					e.Cancel = true;
+					return;
 				}
 				e.Cancel = false;
 				return;
@@ -1964,8 +1965,7 @@ namespace DrabeTix.Modules.FileWriter
 			this.cbFieldNames.Items.AddRange(new object[] {
             "no",
             "as column headers",
-            "in front of each value",
-            ""});
+            "in front of each value"});
 			this.cbFieldNames.Location = new System.Drawing.Point(94, 360);
 			this.cbFieldNames.Name = "cbFieldNames";
 			this.cbFieldNames.Size = new System.Drawing.Size(195, 21);
