@@ -391,11 +391,12 @@ namespace DrabeTix.Modules.FileWriter
 			}
 			catch (Exception x)
 			{
+				xWriter.Close();
 				throw new Exception("Cannot execute the xsl transformation '" +
 					xslFilename + "' on file '" + filename + "': " + x.Message + " " +
 					x.InnerException);
 			}
-			// The writer is closed only after a successful transformation.
+			// After a successful transformation the writer is closed here.
 			xWriter.Close();
 
 			return true;
