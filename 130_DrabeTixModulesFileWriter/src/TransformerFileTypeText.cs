@@ -360,8 +360,8 @@ namespace DrabeTix.Modules.FileWriter
             values += EncloseText( field.Name );
             values += GetSeparator();
           }
-          // Values are enclosed without escaping, so a quote or separator inside a value is
-          // written as is.
+          // Values are enclosed with any enclosure quote inside doubled; without an enclosure a
+          // separator inside a value is written as is.
           values += EncloseText( field.Value );
           values += GetSeparator();
         }
@@ -420,9 +420,9 @@ namespace DrabeTix.Modules.FileWriter
       switch ( textSettings.TextEnclosure )
       {
         case TextWriterStringEnclosure.SingleQuote:
-          return "'" + str + "'";
+          return "'" + ( str ?? "" ).Replace( "'", "''" ) + "'";
         case TextWriterStringEnclosure.DoubleQuote:
-          return "\"" + str + "\"";
+          return "\"" + ( str ?? "" ).Replace( "\"", "\"\"" ) + "\"";
         default:
           return str;
       }
