@@ -58,13 +58,15 @@ namespace DrabeTix.Rules.DataTypeLocator
               sw.Write("?");
             else
             {
-              // An empty first choice writes no character but still adds a zone, which shifts
-              // later zones against the text.
+              // An empty first choice writes "?" as a placeholder so that its zone stays aligned
+              // with the text.
               if (keyChars[1].Length > 0)
               {
                 sw.Write(keyChars[1]);
                 choice1 = int.Parse(keyChars[2]);
               }
+              else
+                sw.Write("?");
             }
 
             string[] box = ocrChar.SelectSingleNode("box").InnerText.Split(' ');
