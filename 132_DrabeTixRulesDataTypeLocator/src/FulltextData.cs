@@ -166,6 +166,7 @@ namespace DrabeTix.Rules.DataTypeLocator
       int start = -1;
       int end = 0;
       StringBuilder result = new StringBuilder();
+      int offset = documentRectangles.Take(sourceIndex).Sum(d => d.Length);
       int index = 0;
       foreach (Rectangle r in documentRectangles[sourceIndex])
       {
@@ -179,9 +180,9 @@ namespace DrabeTix.Rules.DataTypeLocator
         {
           if (result.Length > 0)
             result.AppendLine();
-          // Substring indexes the combined content with a document-local index, so the output
-          // matches only when sourceIndex is 0 or the earlier documents have no characters.
-          result.Append(content.Substring(start, end - start + 1));
+          // Substring indexes the combined content, so the document-local index is shifted by the
+          // lengths of the earlier documents.
+          result.Append(content.Substring(offset + start, end - start + 1));
           start = -1;
         }
         index++;
@@ -191,7 +192,7 @@ namespace DrabeTix.Rules.DataTypeLocator
       {
         if (result.Length > 0)
           result.AppendLine();
-        result.Append(content.Substring(start, end - start + 1));
+        result.Append(content.Substring(offset + start, end - start + 1));
       }
 
       return result.ToString();
