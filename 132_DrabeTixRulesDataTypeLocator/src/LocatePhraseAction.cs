@@ -183,6 +183,7 @@ namespace DrabeTix.Rules.DataTypeLocator
             for (int lineIndex = 0; lineIndex < lineSchnippets.Count; ++lineIndex)
             {
               string testwords = "";
+              int runStart = lineSchnippets[lineIndex].Start;
               for (int wordIndex = lineIndex; wordIndex < lineSchnippets.Count; ++wordIndex)
               {
                 testwords += lineSchnippets[wordIndex].Value;
@@ -191,7 +192,7 @@ namespace DrabeTix.Rules.DataTypeLocator
                 {
                   // The length is that of the OCR text actually matched, while the value is the
                   // normalised phrase.
-                  textLocations.Add(new TextLocation(lineSchnippets[lineIndex].Start + lineOffset, testwords.Length, phrase));
+                  textLocations.Add(new TextLocation(runStart + lineOffset, testwords.Length, phrase));
                   lineIndex = wordIndex;
                 }
               }
@@ -204,9 +205,12 @@ namespace DrabeTix.Rules.DataTypeLocator
               LocateAt(line, lineSchnippets[i].Start, lineOffset, textLocations);
             }
           }
-          // The extra 1 counts the newline, which assumes single-character line endings; CRLF
-          // content would shift later offsets.
-          lineOffset += line.Length + 1;
+          // The line ending is counted as two characters for CRLF and one otherwise.
+          lineOffset += line.Length;
+          if (lineOffset + 1 < content.Length && content[lineOffset] == '\r' && content[lineOffset + 1] == '\n')
+            lineOffset += 2;
+          else
+            lineOffset += 1;
         }
       }
       return textLocations.ToArray();
