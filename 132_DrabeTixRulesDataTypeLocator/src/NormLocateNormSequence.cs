@@ -103,8 +103,10 @@ namespace DrabeTix.Rules.DataTypeLocator
     {
       set
       {
-        // Only the slot is replaced; the transformer links made in Construct are not renewed here.
+        // The slot is replaced and the transformer links made in Construct are renewed here.
         this.Actions[0] = (this.preparationSequence = value);
+        this.locateNormSequence.SetIStringTransformer(this.preparationSequence);
+        this.normSequence.SetPreparationSequence(this.preparationSequence);
       }
       get { return this.preparationSequence; }
     }
