@@ -197,7 +197,7 @@ namespace DrabeTix.Rules.DataTypeLocator
       // shortened by the same amount.
       textLocation.Start = minimumPositions[start];        // Artificial locations may yield indices < 0.
       if ((start + length - 1) >= minimumPositions.Count)  // Artificial locations may yield indices after the end.
-        length = (minimumPositions.Count - start - 1);
+        length = (minimumPositions.Count - start);
       textLocation.Length = (maximumPositions[start + (length - 1)]) - textLocation.Start + 1;
       if ((textLocation.Start + textLocation.Length) > origContent.Length)
         textLocation.Length = origContent.Length - 1 - textLocation.Start;
