@@ -207,12 +207,28 @@ namespace DrabeTix.Extraction.Server
         }
 
         private delegate byte[] ExtractBytesDelegate(byte[] image, string waf);
+        private delegate byte[] ExtractBytesPageDelegate(byte[] image, int pageNo, string waf);
         public byte[] Extract(byte[] image, int pageNo, string waf)
         {
             if (synchronizer != null && synchronizer.InvokeRequired == true)
-                return (byte[])synchronizer.Invoke(new ExtractBytesDelegate(ExtractSynchronized), new object[] { image, waf });
+                return (byte[])synchronizer.Invoke(new ExtractBytesPageDelegate(ExtractSynchronized), new object[] { image, pageNo, waf });
 
-            return ExtractSynchronized(image, waf);
+            return ExtractSynchronized(image, pageNo, waf);
+        }
+
+        private byte[] ExtractSynchronized(byte[] image, int pageNo, string waf)
+        {
+            try
+            {
+                trace.WriteFine(string.Format("Extract(image, {0}, {1})", pageNo, waf));
+
+                return GetInnerExtractor().Extract(image, pageNo, waf);
+            }
+            catch (Exception exception)
+            {
+                trace.WriteError(string.Format("Extract(image, {0}, {1}) failed.", pageNo, waf), exception);
+                throw new Exception(exception.Message);
+            }
         }
 
         public byte[] ExtractSynchronized(byte[] image, string waf)
