@@ -292,9 +292,8 @@ namespace Lorvidex.Data
 
         /// <summary>
         /// Raised by the role service. Every role change tears down and rebuilds the workspace
-        /// list, but the initial selection is made only on the first call. Later role changes leave
-        /// ActiveWorkspace pointing at whatever was chosen before, even if that instance was just
-        /// terminated.
+        /// list, but the initial selection is made only on the first call. Later role changes select
+        /// the rebuilt workspace of the previously chosen type, or clear the selection if none exists.
         /// </summary>
         private void OnCurrentRoleChanged(object sender, EventArgs e)
         {
@@ -317,6 +316,15 @@ namespace Lorvidex.Data
                 else
                 {
                     SetActiveItem("Lorvidex.Data.Server.LogsWorkspace");
+                }
+            }
+            else if (selectedWorkspace != null)
+            {
+                var previous = selectedWorkspace;
+                SetActiveItem(previous.GetType());
+                if (selectedWorkspace == previous && !Workspaces.Contains(previous))
+                {
+                    ActiveWorkspace = null;
                 }
             }
         }
