@@ -114,9 +114,9 @@ namespace BrariVio
                 {
                     foreach (DictionaryEntry entry in AllFields)
                     {
-                        // Prefix match on the raw string, so "/a/b" also matches keys under
-                        // "/a/bc".
-                        if(((string)entry.Key).IndexOf(path) == 0)
+                        // Prefix match up to a "/" boundary, so "/a/b" matches keys under
+                        // "/a/b/" but not under "/a/bc".
+                        if(((string)entry.Key).IndexOf(path + "/") == 0)
                         {
                             // Cuts a key down to the path plus one more segment, e.g. "/t/r1/f"
                             // with path "/t" gives "/t/r1".
