@@ -354,6 +354,8 @@ namespace FENVABEX
                             LUPLPhrase combPhrase = new LUPLPhrase(normPhraseCand(wordArr[prevInd2].Content + " " + wordArr[prevInd1].Content + " " + testWord.Content), OcrObject.Add2Zone(wordArr[prevInd2].Zone, OcrObject.Add2Zone(wordArr[prevInd1].Zone, testWord.Zone)));
                             if (string.IsNullOrEmpty(combPhrase.content))
                             { // not a combination of words
+                                prevInd2 = prevInd1;
+                                prevInd1 = wordInd;
                                 continue;
                             }
 
@@ -432,6 +434,7 @@ namespace FENVABEX
                                 LUPLPhrase combPhrase = new LUPLPhrase(normPhraseCand(wordArr[prevInd1].Content + " " + testWord.Content), OcrObject.Add2Zone(wordArr[prevInd1].Zone, testWord.Zone));
                                 if (string.IsNullOrEmpty(combPhrase.content))
                                 { // not a combination of words
+                                    prevInd1 = wordInd;
                                     continue;
                                 }
 
