@@ -299,7 +299,7 @@ namespace FENVABEX
 			{
 				return BlockType.DDD;
 			}
-			if (ddd > 0 && aaa == 0 && aaa_ == 0)
+			if (ddd > 0 && aaa == 0 && aaa_ == 0 && ooo == 0)
 			{
 				return BlockType.ZZZ;
 			}
@@ -428,8 +428,12 @@ namespace FENVABEX
 
 		public void ReduceInstancesByNumber(int overallRemainingInstances, ITrace trace)
 		{
-			// NofInstances must be nonzero and current from the last Analyze; a factor above 1
-			// makes the removal count negative.
+			// NofInstances must be current from the last Analyze; with no instances or a larger
+			// requested count nothing is reduced.
+			if (this.NofInstances == 0 || this.NofInstances < overallRemainingInstances)
+			{
+				return;
+			}
 			float red = (float)overallRemainingInstances / (float)this.NofInstances;
 			this.ReduceInstancesByFactor(red, trace);
 		}
