@@ -73,7 +73,7 @@ namespace DrabeTix.Modules.Act.Design.TrainingstudioViewer
                     }
                 }
 
-                var item = new InputListViewItem(new InputItem(importId, "Act Training", imageSource.Url, doc));
+                var item = new InputListViewItem(new InputItem(importId, "Act Training", imageSource != null ? imageSource.Url : null, doc));
                 items.Add(item);
                 pageIndex++;
             }
