@@ -100,7 +100,7 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
 				config.DeleteFolder = this.checkBoxDeleteFolder.Enabled && this.checkBoxDeleteFolder.Checked;
 
 				// calculate latency value
-				config.LatencySeconds = this.checkBoxLatency.Enabled ? (int)this.numericUpDownLatency.Value : 0;
+				config.LatencySeconds = this.checkBoxLatency.Checked ? (int)this.numericUpDownLatency.Value : 0;
 
 				// external stored images
 				config.UseRefImages = this.checkBoxNotEmbedded.Checked;
