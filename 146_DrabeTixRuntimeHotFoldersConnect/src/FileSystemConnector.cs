@@ -185,8 +185,8 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
         }
 
         /// <summary>
-        /// A file matching two patterns is returned twice, since results are appended per pattern
-        /// without removing duplicates.
+        /// A file matching two patterns is returned once, since results already appended for an
+        /// earlier pattern are skipped.
         /// </summary>
         private FileInfo[] DirectoryGetFilesHelper(DirectoryInfo directoryInfo, string filterMask)
         {
@@ -195,7 +195,10 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
             foreach (var filter in filters)
             {
                 var directoryFileInfo = directoryInfo.GetFiles(filter);
-                foreach (var fileInfo in directoryFileInfo) fileInfos.Add(fileInfo);
+                foreach (var fileInfo in directoryFileInfo)
+                {
+                    if (!fileInfos.Any(f => f.FullName == fileInfo.FullName)) fileInfos.Add(fileInfo);
+                }
             }
             return fileInfos.ToArray();
         }
@@ -216,7 +219,7 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
                 if(!IsFileAccessApproved(fileInfo.FullName)) continue;
                 // The id is relative to the input folder; the +1 drops the separator, e.g.
                 // "C:\in\a\b.tif" gives "a\b.tif".
-                documents.Add(fileInfo.FullName.Substring(directory.FullName.Length + 1));
+                documents.Add(fileInfo.FullName.Substring(directory.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length + 1));
             }
 
             if (configuration.IncludeSubDirectories)
