@@ -27,7 +27,7 @@ namespace InvoiceCENTER.Data
 			trace.WriteFine("AppSitemapPath " + AppSitemapPath);
 		
 			// A relative project path is resolved against the sitemap base path. That result is
-			// only used to find the folder that holds configuration.xml.
+			// also used to find the folder that holds configuration.xml.
 			if (!Path.IsPathRooted(fullConfigurationFilename)) 
 				fileToLoad = Path.Combine(AppSitemapPath,fullConfigurationFilename);
 			fileToLoad = Path.GetDirectoryName(fileToLoad);
@@ -36,7 +36,7 @@ namespace InvoiceCENTER.Data
 			XmlDocument ipjDoc = new XmlDocument();
 
 			// load from file
-			ipjDoc.Load(fullConfigurationFilename);
+			ipjDoc.Load(Path.Combine(AppSitemapPath, fullConfigurationFilename));
 
                         // create a new XML config document
 			XmlDocument icConfDoc = new XmlDocument();
