@@ -107,5 +107,43 @@ namespace Enterprise.Tests
 				Assert.Equal("00020", item.Fields["ItemPOLineNumber"].Value);
 			}
 		}
+
+		[Fact]
+		public void MergeModeKeepsTheItemsTypedWithoutAPlaceOnThePage()
+		{
+			// An invoice item typed in by hand has no source on the page; the merge sorts it with the
+			// SnapMatch rows, and it stays in the table with its order line.
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				using (var connection = new SqlConnection(server.ConnectionString()))
+				{
+					connection.Open();
+					new SqlCommand("CREATE DATABASE [RdaDb11]", connection).ExecuteNonQuery();
+					connection.ChangeDatabase("RdaDb11");
+					string text = " nvarchar(255) NOT NULL DEFAULT ''";
+					new SqlCommand("CREATE TABLE [POHeaders] ([Id] int IDENTITY(1,1) PRIMARY KEY, [ORDERID]" + text + ", [VENDORID]" + text + ", [DELIVERY]" + text + ", [DELIVERYDATE]" + text +
+						", [CURRENCY]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text + ", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ", [COMPANYCODE]" + text + ");" +
+						"CREATE TABLE [POItems] ([Id] int IDENTITY(1,1) PRIMARY KEY, [AMOUNT]" + text + ", [QUANTITY]" + text + ", [UNITPRICE]" + text + ", [ORDERID]" + text + ", [POSITION]" + text +
+						", [ITEMTYPE]" + text + ", [DELIVERY]" + text + ", [CONDITION]" + text + ", [DESCRIPTION]" + text + ", [UNIT]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text +
+						", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ");" +
+						"INSERT INTO [POHeaders] ([ORDERID], [VENDORID], [CURRENCY], [SYSTEM], [COMPANYCODE]) VALUES (N'4500000001', N'100001', N'EUR', N'ERP', N'1000');" +
+						"INSERT INTO [POItems] ([AMOUNT], [QUANTITY], [UNITPRICE], [ORDERID], [POSITION], [ITEMTYPE], [DESCRIPTION], [SYSTEM]) VALUES " +
+						"(N'10.00', N'2', N'5.00', N'4500000001', N'00020', N'PURCHASE_ORDER_ITEM', N'Nuts', N'ERP')", connection).ExecuteNonQuery();
+				}
+				DataPool pool = new DataPool();
+				Document invoice = new Document(pool, "Invoice");
+				pool.RootNode.Documents.Add(invoice);
+				Table items = Items(pool, invoice, "10.00");
+				LineMatcherParameters parameters = LineMatcherParameters.GetDefaultParameters();
+				parameters.SelectedMatchMode = LineMatcherParameters.MatchMode.Merge;
+				LineMatcher matcher = new LineMatcher();
+				matcher.Configure(new SqlConnection(server.ConnectionString("RdaDb11")), "POHeaders", "POItems", parameters);
+
+				matcher.Match("100001", "1000", "ERP", invoice, new IField[] { new Field(pool, "InvoiceOrderNumbers", "4500000001") }, new IField[0], items);
+
+				Assert.Equal(1, items.Rows.Count);
+				Assert.Equal("00020", ((TableRow)items.Rows[0]).Fields["ItemPOLineNumber"].Value);
+			}
+		}
 	}
 }
