@@ -98,6 +98,28 @@ namespace Enterprise.Tests
 			Assert.Contains("\"Documents: 2\"", windows);
 			Assert.Contains("\"Pages: 3\"", windows);
 		}
+
+		[Fact]
+		public void TheProgramOpensItsFrameForAUserWithoutScanSettings()
+		{
+			// A user who has set nothing yet: the program runs with a home of its own, whose registry
+			// has no CustomSettings key, so the default storage is used.
+			string exe = Path.Combine(Path.GetDirectoryName(typeof(SC2SAP).Assembly.Location), "Nordaza.Scan.App.exe");
+			Registry.LocalMachine.CreateSubKey(@"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan").Dispose();
+			string script = "mono '" + exe + "' & p=$!; for i in $(seq 120); do xwininfo -root -tree | grep -q 'Pages: ' && break; sleep 0.5; done; xwininfo -root -tree; kill $p";
+			ProcessStartInfo info = new ProcessStartInfo("xvfb-run", "-a -s \"-screen 0 1280x1024x24\" sh -c \"" + script + "\"");
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.EnvironmentVariables["MONO_IOMAP"] = "all";
+			info.EnvironmentVariables["HOME"] = TestFiles.NewFolder();
+			using (Process process = Process.Start(info))
+			{
+				string windows = process.StandardOutput.ReadToEnd();
+				process.WaitForExit(30000);
+				Assert.Contains("\"Enterprise Scan\"", windows);
+				Assert.Contains("\"Pages: 0\"", windows);
+			}
+		}
 	
 		[Fact]
 		public void TheLeadingApplicationHasTheBatchSavedThroughTheFrame()
