@@ -65,8 +65,8 @@ namespace DrabeTix.Extraction.Server
             string param;
 
             // Splits on a leading -, -- or / and on = or :. With a count of 3, "/param3:a:b" gives
-            // "", "param3", "a:b", so later colons stay in the value. A token is a bare value only
-            // if it has none of these.
+            // "", "param3", "a:b", so later colons stay in the value. A token without a leading
+            // prefix is a bare value.
             regex = new Regex(@"^-{1,2}|^/|=|:", RegexOptions.IgnoreCase | RegexOptions.Compiled);
             // Strips one optional leading and one optional trailing quote, e.g. "'--=nice=--'"
             // becomes "--=nice=--".
@@ -82,7 +82,7 @@ namespace DrabeTix.Extraction.Server
             {
                 // Look for new parameters (-,/ or --) and a
                 // possible enclosed value (=,:)
-                string[] parts = regex.Split(args[i], 3);
+                string[] parts = (args[i].StartsWith("-") || args[i].StartsWith("/")) ? regex.Split(args[i], 3) : new string[] { args[i] };
 
                 switch (parts.Length)
                 {

@@ -74,7 +74,7 @@ namespace DrabeTix.Module.Server
                 String arg = args[i];
                 // The limit of 3 keeps later separators inside the value: "-path:C:\x" gives "",
                 // "path", "C:\x".
-                Parts = Splitter.Split(arg, 3);
+                Parts = (arg.StartsWith("-") || arg.StartsWith("/")) ? Splitter.Split(arg, 3) : new String[] { arg };
 
                 switch (Parts.Length)
                 {
