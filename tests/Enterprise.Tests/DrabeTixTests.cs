@@ -26,6 +26,16 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void CommandLineArgumentsKeepsAPathWithADriveAsFileOrValue()
+		{
+			typeof(CommandLineArguments).GetMethod("Parse", BindingFlags.Static | BindingFlags.NonPublic)
+				.Invoke(null, new object[] { new[] { "Server.exe", @"C:\scans\in.xml", "/log", @"D:\logs\run.txt" } });
+
+			Assert.True(CommandLineArguments.Files.Contains(@"C:\scans\in.xml"));
+			Assert.Equal(@"D:\logs\run.txt", CommandLineArguments.Parameters["log"]);
+		}
+
+		[Fact]
 		public void FileListenerWritesAtTheConfiguredLevelAndNotBelow()
 		{
 			string dir = TestFiles.NewFolder();
