@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.Reflection;
 using DrabeTix.Diagnostics;
@@ -33,6 +34,27 @@ namespace Enterprise.Tests
 
 			Assert.True(CommandLineArguments.Files.Contains(@"C:\scans\in.xml"));
 			Assert.Equal(@"D:\logs\run.txt", CommandLineArguments.Parameters["log"]);
+		}
+
+		[Fact]
+		public void ConsoleListenerLeavesTheConsoleOpenWhenClosed()
+		{
+			TextWriter console = Console.Out;
+			StringWriter output = new StringWriter();
+			Console.SetOut(output);
+			try
+			{
+				ConsoleTraceListener listener = new ConsoleTraceListener();
+				listener.WriteLine("traced");
+				listener.Close();
+				Console.Out.WriteLine("printed after");
+			}
+			finally
+			{
+				Console.SetOut(console);
+			}
+			Assert.Contains("traced", output.ToString());
+			Assert.Contains("printed after", output.ToString());
 		}
 
 		[Fact]
