@@ -393,9 +393,9 @@ namespace DrabeTix.Runtime.Design
 
 		Infragistics.Win.DrawPhase Infragistics.Win.IUIElementDrawFilter.GetPhasesToFilter(ref Infragistics.Win.UIElementDrawParams drawParams)
 		{
-			// Only node text is redrawn, after its default drawing.
+			// Only node text is redrawn, in place of its default foreground drawing.
 			if (drawParams.Element is Infragistics.Win.UltraWinTree.NodeTextUIElement)
-				return Infragistics.Win.DrawPhase.AfterDrawElement;
+				return Infragistics.Win.DrawPhase.BeforeDrawForeground;
 			else
 				return Infragistics.Win.DrawPhase.None;
 		}
