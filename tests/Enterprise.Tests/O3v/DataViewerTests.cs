@@ -7,6 +7,7 @@ using BELRAVEL.Imaging;
 using DrabeTix.Data.Viewer;
 using DrabeTix.Data.Xml;
 using DrabeTix.Runtime.Design;
+using Infragistics.Win.UltraWinToolbars;
 using Infragistics.Win.UltraWinTree;
 using Xunit;
 
@@ -66,6 +67,39 @@ namespace Enterprise.Tests
 				Assert.True(field.Selected);
 				ImageControl imageControl = All(data.Image).OfType<ImageControl>().Single();
 				Assert.Equal(new Size(400, 300), imageControl.Image.Size);
+			}
+		}
+
+		[Fact]
+		public void DataViewerOpensAnotherFileAfterOneThatIsNoPool()
+		{
+			NormDesignerTests.EnsureDisplay();
+			string file = Path.Combine(TestFiles.NewFolder(), "notes.xml");
+			File.WriteAllText(file, "no pool");
+
+			using (FormViewer viewer = new FormViewer())
+			{
+				viewer.Show();
+				string warned = null;
+				Timer timer = new Timer { Interval = 200 };
+				timer.Tick += (sender, e) =>
+				{
+					Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+					if (box != null)
+					{
+						warned = box.Text;
+						box.DialogResult = DialogResult.OK;
+					}
+				};
+				timer.Start();
+				viewer.LoadPool(file);
+				timer.Stop();
+
+				Assert.Equal("Document not valid", warned);
+				// Open and Open Cache Folder are usable again for the next file.
+				UltraToolbarsManager toolbars = viewer.Controls.OfType<UltraToolbarsDockArea>().First().ToolbarsManager;
+				Assert.True(toolbars.Toolbars[0].Tools["Open"].SharedProps.Enabled);
+				Assert.True(toolbars.Toolbars[0].Tools["OpenCacheFolder"].SharedProps.Enabled);
 			}
 		}
 	}
