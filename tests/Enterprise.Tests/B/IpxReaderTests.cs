@@ -29,5 +29,23 @@ namespace Enterprise.Tests
 			Assert.Equal(FieldType.DATE, ((Field)invoice.IndexFieldsDocType[0]).Type);
 			Assert.Equal(0, reader.HasErrors);
 		}
+
+		[Fact]
+		public void UsInvoiceItemsFieldIsTabular()
+		{
+			// The settings dialog lists the method of a tabular field in its table panel only.
+			string file = Path.Combine(TestFiles.NewFolder(), "setup.ipx");
+			File.WriteAllText(file,
+				"<drabetixsetup><class><name>Unknown</name><typelink><name>Types.Unknown.Custom</name><index>" +
+				"<usinvoiceitems><name>Items</name><columns><column><name>Qty</name><amount><name>Qty</name></amount></column></columns></usinvoiceitems>" +
+				"<date><name>InvoiceDate</name></date></index></typelink></class></drabetixsetup>");
+
+			var reader = new IpxReader();
+			reader.read(file);
+
+			Field[] fields = reader["Unknown"]["Custom"].IndexFields.Cast<Field>().ToArray();
+			Assert.True(fields.Single(f => f.Name == "Items").IsTabularField());
+			Assert.False(fields.Single(f => f.Name == "InvoiceDate").IsTabularField());
+		}
 	}
 }
