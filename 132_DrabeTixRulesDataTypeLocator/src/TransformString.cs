@@ -156,9 +156,14 @@ namespace DrabeTix.Rules.DataTypeLocator
             }
             else
             {
-              // An insertion with no character before it maps to original position 0.
-              minimumPositions.Insert(0, 0);
-              maximumPositions.Insert(0, 0);
+              // An insertion with no character before it takes the range of the character it precedes.
+              int minPosValue = minimumPositions[p + oldValueLength];
+              int maxPosValue = maximumPositions[p + oldValueLength];
+              for (int i = oldValueLength; i < newValue.Length; i++)
+              {
+                minimumPositions.Insert(p + oldValueLength, minPosValue);
+                maximumPositions.Insert(p + oldValueLength, maxPosValue);
+              }
             }
           }
           else
