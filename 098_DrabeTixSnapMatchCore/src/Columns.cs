@@ -41,8 +41,8 @@ namespace DrabeTix.SnapMatch.Core
     /// <returns>if the object is equal</returns>
     public override bool Equals( Object obj )
     {
-      // A null argument returns false. A non-Columns object throws in the cast.
-      Columns columns = (Columns)obj;
+      // A null argument or a non-Columns object returns false.
+      Columns columns = obj as Columns;
       if (columns == null || columns.Count != Count)
         return false;
       for ( int index = 0; index < Count; ++index )

@@ -74,9 +74,10 @@ namespace DrabeTix.SnapMatch.Core
     /// <returns>true if the objects are equal</returns>
     public override bool Equals( Object obj )
     {
-      // obj must be a non-null ReplaceString; anything else fails in the cast or on the member
-      // access.
-      ReplaceString rs = (ReplaceString)obj;
+      // obj that is null or not a ReplaceString is never equal.
+      ReplaceString rs = obj as ReplaceString;
+      if (rs == null)
+        return false;
       return this.Search == rs.Search && this.Replace == rs.Replace;
     }
 
