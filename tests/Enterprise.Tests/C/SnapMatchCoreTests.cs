@@ -57,6 +57,36 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void ReplaceStringThatInsertsTextLeavesTheFoundValuesInPlace()
+		{
+			CoreParameters parameters = VendorColumns();
+			parameters.ReplaceStrings.Add(new ReplaceString("REGEX:(?=[0-9])", " "));
+			ICoreFactory factory = CoreFactory.Create(parameters);
+			AddVendors(factory.GetInitializationInterface());
+			IRun run = factory.GetRunInterface();
+			run.GetCellsToRecordIdCallBack = id => Vendors[id];
+
+			List<MatchResult> results = run.FindData(new MatchInput("INVOICE 2024\nNorthwind Office Furniture\nHarbour Road 7\nPortsmouth"));
+
+			Assert.Equal("V200", results[0].RecordName);
+			Assert.Equal("Northwind Office Furniture", results[0].MatchCellResults[1].FoundValue);
+		}
+
+		[Fact]
+		public void RecordsAreTransformedLikeDocuments()
+		{
+			// Records go into the index through TransformStringNoBackTransform, documents are read
+			// through TransformString: both must give one text.
+			TransformString document = new TransformString("Oak    Street");
+			TransformStringNoBackTransform record = new TransformStringNoBackTransform("Oak    Street");
+			document.Replace("  ", " ");
+			record.Replace("  ", " ");
+
+			Assert.Equal("Oak  Street", document.ToString());
+			Assert.Equal(document.ToString(), record.ToString());
+		}
+
+		[Fact]
 		public void SavedIndexLoadsAndStillMatches()
 		{
 			ICoreFactory factory = CoreFactory.Create(VendorColumns());
