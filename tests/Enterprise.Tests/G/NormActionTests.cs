@@ -116,5 +116,24 @@ namespace Enterprise.Tests
 			normLocate.NormSequence.Actions.Add(new AmountNormAction(norm, "Amount"));
 			Assert.Equal("1234.50", normLocate.Normalize("1.234,50").Value);
 		}
+
+		[Fact]
+		public void LocateHitsKeepTheirTextWhenThePreparationInsertsText()
+		{
+			Normalization norm = new Normalization();
+			LocateNormSequence locate = new LocateNormSequence(norm, "Locate");
+			LocateRegexAction word = new LocateRegexAction(norm, "Word");
+			word.Pattern = "Total";
+			locate.Actions.Add(word);
+			locate.PrepareInput = true;
+			ReplaceNormSequence prepare = new ReplaceNormSequence(norm, "Prepare");
+			ReplaceRegexAction split = new ReplaceRegexAction(norm, "Split");
+			split.Pattern = @"(?=\d)";
+			split.Replace = " ";
+			prepare.Actions.Add(split);
+			locate.SetIStringTransformer(prepare);
+
+			Assert.Equal("1 locations\n0: Total\n", locate.Normalize("Total42").Value);
+		}
 	}
 }
