@@ -380,7 +380,7 @@ namespace DrabeTix.SharePoint.Adapter
             XmlNode xmlViewFields = xmldc.CreateNode(XmlNodeType.Element, "ViewFields", "");
             xmlViewFields.InnerXml = "<FieldRef Name='Title'/>";
             // Scans the list's change set rather than only recent items. Rows missing either
-            // attribute are skipped by the empty catch. The first substring match wins, and no
+            // attribute are skipped by the empty catch. The first whole-name match wins, and no
             // match throws.
             XmlNode xmlDoc = listService.GetListItemChanges(listId, xmlViewFields, null, null);
             ////get all the li elements (they contain attributes).
@@ -390,7 +390,7 @@ namespace DrabeTix.SharePoint.Adapter
                 try
                 {
                     string iDocFilename = node.Attributes.GetNamedItem("ows_FileLeafRef").Value.ToString();
-                    if (iDocFilename.Contains(searchTitle))
+                    if (iDocFilename == searchTitle || iDocFilename.EndsWith(";#" + searchTitle))
                     {
                         itemId = node.Attributes.GetNamedItem(SP_ID).Value.ToString();
                         break;
