@@ -80,6 +80,41 @@ namespace Enterprise.Tests
 			Assert.Empty(voted.Documents);
 		}
 
+		// The voter merges the item tables row by row where the rows' zones meet; a row without a
+		// zone takes the union of its columns' zones, and a column without a zone adds nothing.
+		[Fact]
+		public void VoterModuleMergesOnlyTheTableRowsThatMeet()
+		{
+			string sitemap = Sitemap("VoterTransformer", "<VoterTransformerSettings />");
+			DataPool pool = new DataPool();
+			Document invoice = new Document(pool, "Invoice") { Producer = "DrabeTix Extraction" };
+			pool.RootNode.Documents.Add(invoice);
+			invoice.Fields.Add(ItemTable(pool, new[] { 1000, 1100 }, new[] { "1", "2" }, 60));
+			Document art = new Document(pool, "Invoice") { Producer = "DrabeTix ART" };
+			invoice.Documents.Add(art);
+			art.Fields.Add(ItemTable(pool, new[] { 1100 }, new[] { "20" }, 90));
+
+			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
+			DataPool result = new DataPool(server.Run(sitemap, pool.XmlDocument));
+			server.Shutdown();
+
+			Table items = (Table)result.RootNode.Documents["Invoice"].Fields["Items"];
+			Assert.Equal(new[] { "1", "20" }, items.Rows.Cast<TableRow>().Select(row => row.Columns["Qty"].Value).ToArray());
+		}
+
+		static Table ItemTable(DataPool pool, int[] tops, string[] quantities, int confidence)
+		{
+			Table table = new Table(pool, "Items");
+			for (int i = 0; i < tops.Length; i++)
+			{
+				TableRow row = new TableRow(pool);
+				row.Columns.Add(new Field(pool, "Qty", quantities[i], new System.Drawing.Rectangle(1500, tops[i], 100, 40), DataState.Ok) { Confidence = confidence });
+				row.Columns.Add(new Field(pool, "Text", "Screws", DataState.Ok) { Confidence = confidence });
+				table.Rows.Add(row);
+			}
+			return table;
+		}
+
 		// The runtime creates the candidates collector; it saves to its collection folder a copy of
 		// each document for which ART found no sample (the default rule), here the second one.
 		[Fact]
