@@ -135,6 +135,34 @@ namespace Enterprise.Tests
 			Assert.Equal(new[] { "Sample 0" }, CollectedNumbers(sitemap, pool, train));
 		}
 
+		// Two documents of one scan are saved within the same second under one name; each keeps
+		// its own file.
+		[Fact]
+		public void CandidatesCollectorKeepsEachDocumentOfOneScan()
+		{
+			string train = TestFiles.NewFolder();
+			string sitemap = Sitemap("CandidatesCollectorTransformer",
+				"<CandidatesCollectorTransformerSettings><CollectionFolder>" + train + "</CollectionFolder></CandidatesCollectorTransformerSettings>");
+			string image = Path.Combine(TestFiles.NewFolder(), "scan.png");
+			using (System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(200, 100))
+				bitmap.Save(image);
+			DataPool pool = new DataPool();
+			ImageSourceInstance scan = new ImageSourceInstance(pool, image);
+			pool.RootNode.SourceInstances.Add(scan);
+			PageInstance page = scan.CreatePageInstance(1);
+			page.Variants.Add(new ImageVariantInstance(pool, page.Id, image, "png", SourceInstance.DefaultVariantName_OcrImage));
+			foreach (string number in new[] { "A", "B" })
+			{
+				Document invoice = new Document(pool, "Invoice");
+				invoice.SetAttribute("Sample", "0");
+				invoice.Fields.Add(new Field(pool, "Number", number));
+				invoice.Sources.Add(page.GetSource());
+				pool.RootNode.Documents.Add(invoice);
+			}
+
+			Assert.Equal(new[] { "A", "B" }, CollectedNumbers(sitemap, pool, train).OrderBy(number => number).ToArray());
+		}
+
 		// The field rule: a voted document goes to training when its listed field (Total, from the
 		// voter) was not read well, unless its vendor is in the value list.
 		[Fact]
