@@ -39,8 +39,8 @@ namespace DrabeTix.ArtClient.Design
         {
             templateDocument = string.Empty;
             // The resource name must match the embedded file exactly, or the type initialiser
-            // throws.
-            Stream stream = Assembly.GetCallingAssembly().GetManifestResourceStream("DrabeTix.ArtClient.Adapters.CandidateInfoAdapter.CandidateInfoAdapter.html");
+            // throws. It is looked up in the assembly that declares this type.
+            Stream stream = typeof(CandidateInfoAdapter).Assembly.GetManifestResourceStream("DrabeTix.ArtClient.Adapters.CandidateInfoAdapter.CandidateInfoAdapter.html");
             if (stream == null)
                 throw new System.Resources.MissingManifestResourceException();
 
