@@ -147,6 +147,22 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void ExportSAPInDesignListsThePartsOfAPortugueseQRCodeEndingInItsSeparator()
+		{
+			DataPool pool = Invoice();
+			pool.RootNode.Documents[0].Fields.Add(new Field(pool, "PortugueseQRCode", "A:123456789*C:PT*"));
+			pool.RootNode.Annotations.Add(new Annotation(pool, "Design", "true"));
+			string result = Path.Combine(Path.GetTempPath(), "result_SAP.xml");
+			File.Delete(result);
+
+			Run("IcExportSAP", pool.XmlDocument);
+
+			XmlDocument fields = new XmlDocument();
+			fields.Load(result);
+			Assert.Equal("PT", fields.SelectSingleNode("//ResultField[@Name='PortugueseQRCode[1].PortugueseQRCode']/@Value").Value);
+		}
+
+		[Fact]
 		public void NormNormsTheSelectedDocumentsAtEachConfiguredStepByTheProfilesRules()
 		{
 			DataPool pool = Invoice();
