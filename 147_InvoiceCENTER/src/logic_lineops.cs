@@ -102,7 +102,7 @@ namespace InvoiceCENTER
                 {
                     foreach (DictionaryEntry entry in AllFields)
                     {
-                        if (((string)(entry.Key)).IndexOf(path) == 0)
+                        if (((string)(entry.Key)).IndexOf(path + "/") == 0)
                         {
                             string subPath = Regex.Replace((string)(entry.Key), "(" + path + child + ")" + childs, "$1");
                             if (!visited.Contains(subPath))
