@@ -242,7 +242,7 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
             {
                 // The root folder itself yields an empty folder name, so its id resolves back to
                 // the input folder.
-                string foldername = pDirectory.FullName != directory.FullName ? pDirectory.FullName.Substring(directory.FullName.Length + 1) : string.Empty;
+                string foldername = pDirectory.FullName != directory.FullName ? pDirectory.FullName.Substring(directory.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length + 1) : string.Empty;
                 DirectoryFileInformation dfi = new DirectoryFileInformation(foldername);
                 if (CollectAndApproveFilesForNFilesToOneDataPool(pDirectory, dfi))
                 {
@@ -264,7 +264,7 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
             string completed = Path.Combine(pDirectory.FullName, configuration.FinishedFileName);
             if (File.Exists(completed) && IsFileAccessApproved(completed))
             {
-                string foldername = pDirectory.FullName != directory.FullName ? pDirectory.FullName.Substring(directory.FullName.Length + 1) : string.Empty;
+                string foldername = pDirectory.FullName != directory.FullName ? pDirectory.FullName.Substring(directory.FullName.TrimEnd(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar).Length + 1) : string.Empty;
                 DirectoryFileInformation dfi = new DirectoryFileInformation(foldername);
                 if (CollectAndApproveFilesForDataPoolImport(pDirectory, dfi))
                 {
