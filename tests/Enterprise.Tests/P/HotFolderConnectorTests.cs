@@ -98,6 +98,23 @@ namespace Enterprise.Tests
 			}
 		}
 
+		[Fact]
+		public void FileSystemConnectorListsAFileOnceUnderItsNameInAFolderGivenWithItsSeparator()
+		{
+			string folder = TestFiles.NewFolder();
+			File.WriteAllText(Path.Combine(folder, "invoice-4713.txt"), "INVOICE 4713");
+			FileSystemConnectorConfiguration config = new FileSystemConnectorConfiguration(Guid.NewGuid());
+			config.Folder = folder + Path.DirectorySeparatorChar;
+			// both patterns take the file
+			config.FilterMask = "*.txt;invoice*";
+			FileSystemConnector connector = new FileSystemConnector();
+			connector.SetConfiguration(config);
+
+			string id = Assert.Single(connector.GetCurrentDocuments());
+			Assert.Equal("invoice-4713.txt", id);
+			Assert.Equal("invoice-4713", ((DataPool)connector.GetDocument(id)).RootNode.Annotations["Name"].Value);
+		}
+
 		/// <summary>Saves and runs a connector instance whose sitemap stamps every document; returns the finished data pool.</summary>
 		private DataPool RunConnector(IConnectorConfiguration config, string name, string pattern)
 		{
