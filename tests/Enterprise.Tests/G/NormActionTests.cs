@@ -135,5 +135,21 @@ namespace Enterprise.Tests
 
 			Assert.Equal("1 locations\n0: Total\n", locate.Normalize("Total42").Value);
 		}
+
+		[Fact]
+		public void LocatePhraseActionPlacesEveryPhraseOfAWordRunAtTheRunsStart()
+		{
+			Normalization norm = new Normalization();
+			PhraseNormAction phrase = new PhraseNormAction(norm, "Phrase");
+			phrase.PhraseValues.Add(new PhraseValue("Rechnung", "Invoice"));
+			phrase.PhraseValues.Add(new PhraseValue("Rechnung Nr", "InvoiceNo"));
+			phrase.PhraseValues.Add(new PhraseValue("Rechnung Nr 5", "Invoice5"));
+			LocatePhraseAction locate = new LocatePhraseAction(norm, "Locate");
+			locate.PhraseBaseNormAction = phrase;
+			locate.LocateWordsOnly = true;
+
+			Assert.Equal(new[] { new TextLocation(0, 8, "Invoice"), new TextLocation(0, 11, "InvoiceNo"), new TextLocation(0, 13, "Invoice5") },
+				locate.Locate("Rechnung Nr 5"));
+		}
 	}
 }
