@@ -18,6 +18,17 @@ namespace Enterprise.Tests
 			lines.add("A", 12, 101, 40, 18);
 			Assert.Equal(new[] { "Row1", "A", "Row2", "B" }, lines.assignFieldsToRows(""));
 		}
+
+		[Fact]
+		public void TableTakesTheFieldsOfItsOwnPathOnly()
+		{
+			var lines = new BrariVio.LineOps();
+			lines.addRow("Row1", "Qty", 10, 100, 50, 20);
+			lines.addRow("Row2", "Qty", 10, 130, 50, 20);
+			lines.addField("/Invoice/Item", "A", 12, 101, 40, 18);
+			lines.addField("/Invoice/Items", "B", 12, 131, 40, 18);
+			Assert.Equal(new[] { "Row1", "A" }, lines.assignTableToTable("/Invoice/Item", ""));
+		}
 	}
 
 	public class SelbeVanTests
