@@ -343,7 +343,7 @@ namespace DrabeTix.SnapMatch.Core
             // Caps the feature so that its last character stays inside the position lists.
             if (start + length - 1 >= this.minimumPositions.Count)
             {
-                length = this.minimumPositions.Count - start - 1;
+                length = this.minimumPositions.Count - start;
             }
             featureStart.Length = (this.maximumPositions[start + length - 1] - featureStart.Start) + 1;
             if (featureStart.Start + featureStart.Length > origContent.Length)
