@@ -24,6 +24,30 @@ namespace Enterprise.Tests
 			Assert.Equal("12.50", new DataPool(written).RootNode.Documents["Invoice"].Fields["Total"].Value);
 		}
 
+		[Fact]
+		public void FileWriterModuleWritesAQuoteInsideAQuotedTextValueDoubled()
+		{
+			string folder = TestFiles.NewFolder();
+			File.WriteAllText(Path.Combine(folder, "schema.xsd"), "<xs:schema xmlns:xs=\"http://www.w3.org/2001/XMLSchema\">" +
+				"<xs:complexType name=\"InvoiceType\"><xs:complexContent><xs:extension base=\"documentType\"><xs:sequence>" +
+				"<xs:element name=\"Customer\" type=\"fieldType\"/></xs:sequence></xs:extension></xs:complexContent></xs:complexType></xs:schema>");
+			string sitemap = ExportSitemap(folder);
+			string text = File.ReadAllText(sitemap)
+				.Replace("<sitemap version='3.0'>", "<sitemap version='3.0' schema='schema.xsd'>")
+				.Replace("</DataSettings>", "</DataSettings><TextSettings><Enabled>true</Enabled><FileSpecification>invoices</FileSpecification><Format>OneFile</Format></TextSettings>");
+			File.WriteAllText(sitemap, text);
+			DataPool pool = new DataPool();
+			Document invoice = new Document(pool, "Invoice");
+			invoice.Fields.Add(new Field(pool, "Customer", "Smith \"Jr\""));
+			pool.RootNode.Documents.Add(invoice);
+			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
+			server.Run(sitemap, pool.XmlDocument);
+			server.Shutdown();
+
+			string[] files = Directory.GetFiles(folder, "invoices*", SearchOption.AllDirectories);
+			Assert.Equal("\"Smith \"\"Jr\"\"\";", File.ReadAllLines(Assert.Single(files))[0]);
+		}
+
 		// A sitemap in the folder whose pipeline hands a batch to a file writer writing its data, one file a document, to folder/out.
 		internal static string ExportSitemap(string folder)
 		{
