@@ -578,7 +578,7 @@ namespace DrabeTix.Act.Core
 
 			ExtFeature.Start = positions[start];
 			if (start + length - 1 >= positions.Count)
-				length = positions.Count - start - 1;
+				length = positions.Count - start;
 
 			ExtFeature.Length = positions[start + length - 1] - ExtFeature.Start + 1;
 
