@@ -33,6 +33,8 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
         // Microsoft App Client ID
         static string clientId = "00000000-0000-0000-0000-000000000000";
         static string tenant = "00000000-0000-0000-0000-000000000000";
+        static string clientAppClientId;
+        static string clientAppAuthority;
         static Microsoft.Identity.Client.IPublicClientApplication clientApp = Microsoft.Identity.Client.PublicClientApplicationBuilder
                                                                                .Create(clientId)
                                                                                .WithAuthority(Microsoft.Identity.Client.AzureCloudInstance.AzurePublic, tenant, true)
@@ -118,7 +120,7 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
             _imap.Settings.SslAllowedVersions = TlsVersion.TLS10 | TlsVersion.TLS11 | TlsVersion.TLS12;
             _imap.Settings.SslAcceptAllCertificates = !checkCert;
             SslMode sslMode = useImplicitSecurity ? SslMode.Implicit : SslMode.Explicit;
-            return _imap.Connect(server, sslMode);
+            return _imap.Connect(server, port, sslMode);
         }
         
         public void Login(string userName, string password, OAuthConfiguration oAuthConfig)
@@ -157,11 +159,16 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
 
             if (!oAuthConfig.AuthorityUrl.Equals(string.Empty) && !oAuthConfig.OAuthClientId.Equals(string.Empty))
             {
-                clientApp = Microsoft.Identity.Client.PublicClientApplicationBuilder
-                                                                                   .Create(oAuthConfig.OAuthClientId)
-                                                                                   .WithAuthority(Microsoft.Identity.Client.AzureCloudInstance.AzurePublic, oAuthConfig.AuthorityUrl, true)
-                                                                                   .WithDefaultRedirectUri()
-                                                                                   .Build();
+                if (oAuthConfig.OAuthClientId != clientAppClientId || oAuthConfig.AuthorityUrl != clientAppAuthority)
+                {
+                    clientApp = Microsoft.Identity.Client.PublicClientApplicationBuilder
+                                                                                       .Create(oAuthConfig.OAuthClientId)
+                                                                                       .WithAuthority(Microsoft.Identity.Client.AzureCloudInstance.AzurePublic, oAuthConfig.AuthorityUrl, true)
+                                                                                       .WithDefaultRedirectUri()
+                                                                                       .Build();
+                    clientAppClientId = oAuthConfig.OAuthClientId;
+                    clientAppAuthority = oAuthConfig.AuthorityUrl;
+                }
             }
             else
             {
