@@ -378,7 +378,7 @@ namespace DalmeVia.Common
         {
             // Paths already present as entry names are skipped, so adding the same file twice does
             // not throw.
-            if (!oStream.EntryFileNames.Contains(path))
+            if (!oStream.ContainsEntry(path))
                 oStream.AddFile(path);
         }
 
