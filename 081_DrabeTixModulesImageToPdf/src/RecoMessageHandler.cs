@@ -78,6 +78,7 @@ namespace DrabeTix.Modules.ImageToPdf
                     {
                         lastErrorMessage = ConvertToString(message);
                         lastErrorMessageId = message.MessageId;
+                        lastMessageCategory = message.Category;
                     }
                     break;
 
@@ -87,6 +88,7 @@ namespace DrabeTix.Modules.ImageToPdf
                     {
                         lastErrorMessage = ConvertToString(message);
                         lastErrorMessageId = message.MessageId;
+                        lastMessageCategory = message.Category;
                     }
                     break;
 

@@ -92,6 +92,7 @@ namespace RsoApi
                     {
                         this.lastErrorMessage = msg;
                         this.lastErrorMessageId = message.MessageId;
+                        this.lastMessageCategory = message.Category;
                     }
                     break;
                 case EMessageCategory.eErrorMessage:
@@ -105,6 +106,7 @@ namespace RsoApi
                     {
                         this.lastErrorMessage = errMsg;
                         this.lastErrorMessageId = message.MessageId;
+                        this.lastMessageCategory = message.Category;
                     }
                     break;
                 case EMessageCategory.eWarningMessage:
