@@ -120,8 +120,10 @@ namespace DrabeTix.Modules.Recognition
                 string filepath = ofd.FileName;
                 // Paths under the base folder are stored relative to it, e.g. base "C:\Proj" and
                 // "C:\Proj\Reco\a.rsp" give ".\Reco\a.rsp". The comparison is case-sensitive, so a
-                // differently cased path stays absolute.
-                if (filepath.StartsWith(basePath))
+                // differently cased path stays absolute, and so does one in a sibling folder such
+                // as "C:\Proj2".
+                if (filepath.Length > basePath.Length && filepath.StartsWith(basePath)
+                    && (filepath[basePath.Length] == '\\' || filepath[basePath.Length] == '/'))
                 {
                     filepath = "." + filepath.Substring(basePath.Length);
                 }
