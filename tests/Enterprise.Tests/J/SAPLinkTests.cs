@@ -110,6 +110,14 @@ namespace Enterprise.Tests
 			Assert.ThrowsAny<Exception>(() => config.Check());
 		}
 
+		[Fact]
+		public void AConnectionStringWithAnUnclosedQuoteIsReadToItsEnd()
+		{
+			System.Threading.Tasks.Task<int> read =
+				System.Threading.Tasks.Task.Run(() => SAPLogonINI.convertConnectionString("PASSWD=\"secret").Count);
+			Assert.True(read.Wait(10000), "reading the connection string does not end");
+		}
+
 		/// <summary>
 		/// The archive's content server for one document: "?info" answers its length, "?get" its bytes.
 		/// </summary>
