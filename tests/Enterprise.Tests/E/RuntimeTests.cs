@@ -2,6 +2,7 @@ using System.IO;
 using System.Xml;
 using DrabeTix.Data.Xml;
 using DrabeTix.Runtime;
+using DrabeTix.Runtime.Configuration;
 using DrabeTix.Runtime.Processor;
 using DrabeTix.Runtime.Sitemap;
 using Xunit;
@@ -48,6 +49,32 @@ namespace Enterprise.Tests
 			Assert.Equal("done", invoice.Fields["Export"].Value);
 			Assert.Equal("Check", invoice.Fields[0].Name);
 		}
+
+		[Fact]
+		public void SettingsReadBackKeepTheKindOfANestedSetting()
+		{
+			XmlConfigurator configurator = new XmlConfigurator(new XmlDocument());
+			configurator.Serialize(new ConnectionSettings { Proxy = new PortProxySettings { Host = "proxy", Port = 8080 } }, "Connection");
+
+			ConnectionSettings read = new ConnectionSettings();
+			configurator.Configure(read, "Connection");
+			Assert.Equal(8080, Assert.IsType<PortProxySettings>(read.Proxy).Port);
+		}
+	}
+
+	public class ProxySettings
+	{
+		public string Host { get; set; }
+	}
+
+	public class PortProxySettings : ProxySettings
+	{
+		public int Port { get; set; }
+	}
+
+	public class ConnectionSettings
+	{
+		public ProxySettings Proxy { get; set; }
 	}
 
 	/// <summary>A matcher module: takes the documents whose first document has the configured name.</summary>
