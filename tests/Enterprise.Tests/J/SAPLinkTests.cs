@@ -118,6 +118,36 @@ namespace Enterprise.Tests
 			Assert.True(read.Wait(10000), "reading the connection string does not end");
 		}
 
+		[Fact]
+		public void AnArchiveThatRefusesTheFirstUploadGetsTheWholeDocumentWithTheSecond()
+		{
+			int port = FreePort();
+			HttpListener listener = new HttpListener();
+			listener.Prefixes.Add("http://localhost:" + port + "/archive/");
+			listener.Start();
+			byte[] stored = null;
+			Thread server = new Thread(() =>
+			{
+				for (int i = 0; i < 2; i++)
+				{
+					HttpListenerContext context = listener.GetContext();
+					MemoryStream body = new MemoryStream();
+					context.Request.InputStream.CopyTo(body);
+					stored = body.ToArray();
+					context.Response.StatusCode = i == 0 ? 500 : 201;
+					context.Response.Close();
+				}
+				listener.Stop();
+			});
+			server.Start();
+
+			byte[] document = System.Text.Encoding.ASCII.GetBytes("%PDF-1.4 invoice");
+			new SAPArchive().CreateDocument(new Uri("http://localhost:" + port + "/archive/?create&pVersion=0045&contRep=A1&docId=D2"),
+				new MemoryStream(document), "application/pdf");
+			Assert.True(server.Join(10000), "the archive got one upload only");
+			Assert.Equal(document, stored);
+		}
+
 		/// <summary>
 		/// The archive's content server for one document: "?info" answers its length, "?get" its bytes.
 		/// </summary>
