@@ -158,7 +158,7 @@ namespace DrabeTix.Transformers
 			if (infoPathTemplate.Length > basePath.Length && infoPathTemplate.StartsWith(basePath)
 				&& (infoPathTemplate[basePath.Length] == '\\' || infoPathTemplate[basePath.Length] == '/'))
 			{
-				infoPathTemplate = "." + infoPathTemplate.Substring(context.Sitemap.BasePath.Length);
+				infoPathTemplate = "." + infoPathTemplate.Substring(basePath.Length);
 			}
 			this.sharepointWriterSettings.InfoPathTemplate = infoPathTemplate;
 		}

@@ -230,13 +230,7 @@ namespace DrabeTix.Runtime.HotFolders.Connectors.FTP
         /// </summary>
         private string GetDocumentName(string documentId)
         {
-            string copyId = documentId;
-            char[] invalids = Path.GetInvalidPathChars();
-            foreach (char c in invalids)
-            {
-                copyId = copyId.Replace(c, '_');
-            }
-            return Path.GetFileNameWithoutExtension(copyId);
+            return Path.GetFileNameWithoutExtension(ReplaceInvalidPathChars(documentId));
         }
 
         private static string ReplaceInvalidPathChars(string documentId)
