@@ -1184,10 +1184,10 @@ namespace InvoiceCENTER.Data
                         discountSum = getRowAmount(dRow);
                         // A discount row is taken as the total when it is 1.16 times a net row,
                         // give or take 0.02.
-                        if (isEqualAbsTol(discountSum * 1.16, possibleNetSum, 0.02))
+                        if (isEqualAbsTol(discountSum, possibleNetSum * 1.16, 0.02))
                         {
                             infoMsg("checkDiscount: installing as total, because "
-                                      + discountSum + " * 1.16 = possibleNetSum: " + possibleNetSum,
+                                      + discountSum + " = 1.16 * possibleNetSum: " + possibleNetSum,
                                       "diagState");
                             setRowState(dRow, "totalRow");
                             return;
