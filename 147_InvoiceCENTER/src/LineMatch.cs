@@ -41,9 +41,6 @@ namespace InvoiceCENTER
 			else 
 			{
 				parameters.UnitPriceTolerance = mappingUnitPriceTolerance;
-				// This assignment overwrites the one just above, so the absolute unit price
-				// tolerance always ends up as zero.
-				parameters.UnitPriceTolerance = 0;
 			}
 			parameters.MapOnlyWithReadPONumbers = mapOnlyWithReadPONumbers;
 
@@ -76,7 +73,6 @@ namespace InvoiceCENTER
 			else 
 			{
 				parametersSnapmap.UnitPriceTolerance = mappingUnitPriceTolerance;
-				parametersSnapmap.UnitPriceTolerance = 0;
 			}
 			parametersSnapmap.MapOnlyWithReadPONumbers = mapOnlyWithReadPONumbers;
 
