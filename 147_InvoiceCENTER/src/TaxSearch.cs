@@ -1046,7 +1046,7 @@ namespace InvoiceCENTER
             // ran on a clone. Any document row that shares such a zone is deleted too.
             foreach (TableRow docRow in invoiceItems.Rows)
             {
-                if (deleteZones.Contains(docRow.Fields["ItemAmount"].Zone))
+                if (docRow.Fields["ItemAmount"] != null && deleteZones.Contains(docRow.Fields["ItemAmount"].Zone))
                 {
                     killRows.Add(docRow);
                     trace.WriteFiner(string.Format("deleteTableItems: deleting row with amount {0}", docRow.Fields["ItemAmount"].Value));
