@@ -168,6 +168,16 @@ namespace DrabeTix.Extraction.Server
                 }
                 if (false == syncServerReady.WaitOne(serverReadyTimeout, false))
                 {
+                    try
+                    {
+                        if (!serverProcess.HasExited) serverProcess.Kill();
+                        serverProcess.Close();
+                    }
+                    catch (Exception e)
+                    {
+                        trace.WriteError("Killing server failed.", e);
+                    }
+                    serverProcess = null;
                     Exception exception = new Exception("Starting server process failed, server did not response in time.");
                     trace.WriteError(exception.Message, exception);
                     throw exception;
