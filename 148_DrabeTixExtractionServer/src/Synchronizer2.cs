@@ -144,6 +144,11 @@ namespace DrabeTix.Extraction.Server
         {
             lock (workItemQueue)
             {
+                foreach (IAsyncResult pending in workItemQueue)
+                {
+                    if (pending != null)
+                        ((ManualResetEvent)pending.AsyncWaitHandle).Set();
+                }
                 workItemQueue.Clear();
                 workItemQueue.Enqueue(null);
                 itemAddedSyncEvent.Set();
