@@ -526,7 +526,7 @@ namespace InvoiceCENTER.Modules.Transformers
 
                         if ( PageIndex > 2 )
                         {
-                            if ( geoDist > W || geoDist > W || geoDist > W || geoDist > W )
+                            if ( geoDist > W || geoDistDev > W || geoDist_e > W || geoDist_e_Dev > W )
                             {
                                 trace.WriteFinest( "CutAtt here Page structure change" + PageIndex.ToString() );
                                 cutNow = true;
