@@ -22,8 +22,12 @@ namespace DrabeTix.Runtime.Design
 
 		public override object EditValue(ITypeDescriptorContext context, System.IServiceProvider provider, object value)
 		{
-			// Non-string values, including null which throws here, are not edited; a non-string
-			// value becomes an empty string.
+			// A null value is edited as an empty string. Other non-string values are not edited;
+			// a non-string value becomes an empty string.
+			if (value == null)
+			{
+				value = string.Empty;
+			}
 			if (value.GetType() != typeof(string))
 			{
 				return string.Empty;
@@ -49,9 +53,10 @@ namespace DrabeTix.Runtime.Design
 				}
 				if (ofDialog.ShowDialog() == DialogResult.OK)
 				{
-					// Removing the folder prefix leaves a leading backslash, for example
-					// "\data\a.xml"; paths outside the folder stay absolute.
-					value = ofDialog.FileName.Replace(localPath, "");
+					// Removing the folder prefix and its leading backslash leaves, for example,
+					// "data\a.xml"; paths outside the folder stay absolute.
+					string relative = ofDialog.FileName.Replace(localPath, "");
+					value = relative == ofDialog.FileName ? relative : relative.TrimStart(Path.DirectorySeparatorChar);
 				}
 			}
 
