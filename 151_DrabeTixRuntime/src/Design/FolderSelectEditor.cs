@@ -23,6 +23,7 @@ namespace DrabeTix.Runtime.Design
 		public override object EditValue(ITypeDescriptorContext context, System.IServiceProvider provider, object value)
 		{
 			// Non-string values are replaced by an empty string instead of opening the dialog.
+			value = value ?? string.Empty;
 			if (value.GetType() != typeof(string))
 			{
 				return string.Empty;
@@ -45,9 +46,10 @@ namespace DrabeTix.Runtime.Design
 
 				if (browser.ShowDialog() == DialogResult.OK)
 				{
-					// String Replace removes every occurrence of the folder text, not only a
-					// leading one, so the result keeps a leading separator.
-					value = browser.SelectedPath.Replace(localPath, "");
+					// Removing the folder prefix and its leading separator leaves a relative path;
+					// folders outside the assembly folder stay absolute.
+					string relative = browser.SelectedPath.Replace(localPath, "");
+					value = relative == browser.SelectedPath ? relative : relative.TrimStart(Path.DirectorySeparatorChar);
 				}
 			}
 
