@@ -46,7 +46,7 @@ namespace DrabeTix.Runtime.Sitemap
 
 				// The name is put directly into the XPath, so a name that contains a single quote
 				// breaks the query.
-				XmlNode test = base.InnerXml.OwnerDocument.SelectSingleNode("sitemap/components/component[@name='"+value+"']");
+				XmlNode test = base.InnerXml != null ? base.InnerXml.OwnerDocument.SelectSingleNode("sitemap/components/component[@name='"+value+"']") : null;
 				if (test != null)
 				{
 					throw new SitemapException ("Cannot rename Module, Module with name '"+value+"' already exists.");
