@@ -128,6 +128,21 @@ namespace DrabeTix.Runtime.Sitemap
 			}
 			return false;
 		}
+		public new int Count
+		{
+			get { return descriptor.InnerXml.ChildNodes.Count; }
+		}
+
+		public new IEnumerator GetEnumerator()
+		{
+			ArrayList output = new ArrayList();
+			foreach (XmlNode node in descriptor.InnerXml.ChildNodes)
+			{
+				output.Add(new Parameter(node));
+			}
+			return output.GetEnumerator();
+		}
+
 		protected override void OnInsert(int index, Object value)
 		{
 		}
