@@ -52,15 +52,15 @@ namespace DrabeTix.Runtime.Sitemap
 		}
 
 		/// <summary>
-		/// The index counts every child node, text and comments included, starting at 0, while
-		/// XPath positions start at 1. For the first child the path ends in "component[0]".
+		/// The index counts only the component elements of the pipeline, starting at 1 like
+		/// XPath positions. For the first component the path ends in "component[1]".
 		/// </summary>
 		public override string Id
 		{
 			get
 			{
 				string pipeName = innerXml.ParentNode.Attributes.GetNamedItem("name").Value;
-				int i = 0;
+				int i = 1;
 				bool found = false;
 				foreach (XmlNode node in innerXml.ParentNode.ChildNodes)
 				{
@@ -69,7 +69,8 @@ namespace DrabeTix.Runtime.Sitemap
 						found = true;
 						break;
 					}
-					i++;
+					if (node.NodeType == XmlNodeType.Element && node.Name == "component")
+						i++;
 				}
 				if (!found) throw new Exception("Internal Error on retrieving Id");
 
