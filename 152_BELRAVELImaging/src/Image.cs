@@ -125,10 +125,11 @@ namespace BELRAVEL.Imaging
             Close();
             ImageFile file = new ImageFile(Stream);
             Image taken = file.GetImage(0);
-            // Unlike Load(string), this does not take over ImageFile, so ImageFile keeps whatever
-            // value it had. Save chooses its path from that value.
+            // Unlike Load(string), this does not take over ImageFile; an earlier one is dropped,
+            // so Save writes the pixel data loaded here.
             Handle = taken.Handle;
             Path = taken.Path;
+            ImageFile = null;
             taken.Handle = IntPtr.Zero;
             taken.Path = null;
         }
