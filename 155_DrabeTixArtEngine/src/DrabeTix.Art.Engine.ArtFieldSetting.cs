@@ -57,7 +57,7 @@ namespace DrabeTix.Art.Engine
             // null, reading source throws.
             FieldSetting source = pinnedField.fieldSetting ?? fieldSetting;
             // A new FieldSetting is built so the two fields never share one setting instance.
-            this.fieldSetting = new FieldSetting()
+            this.FieldSetting = new FieldSetting()
             {
                 KeyBasedEnhancement = source.KeyBasedEnhancement,
                 IsPinned = source.IsPinned,
