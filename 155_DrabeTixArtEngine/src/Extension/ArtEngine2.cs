@@ -51,17 +51,17 @@ namespace DrabeTix.Art.Engine.Extension
       // earlier extraction results that are voted against below.
       DrabeTix.Data.Xml.Document runtimeClone = runtime.Clone() as Document;
 
-      // The cached runtime text from LoadRuntimeDocument is reused across calls and only rebuilt
-      // when missing or empty, so a cache left by a different runtime document is never detected
-      // here.
-      if (this.runtimeText == null || this.runtimeText.Pages.Count == 0)
+      // The runtime text loaded by LoadRuntimeDocument is reused across calls; when none is
+      // loaded, the text is built for this call only, so it never serves another document.
+      OcrText runtimeText = this.runtimeText;
+      if (runtimeText == null || runtimeText.Pages.Count == 0)
       {
-        this.runtimeText = new OcrText(runtimeDocument);
+        runtimeText = new OcrText(runtimeDocument);
       }
 
       OcrText sampleText = new OcrText(sampleDocument);
 
-      this.engine.ExtractBySample(runtime, sampleDocument.Doc, this.runtimeText, sampleText);
+      this.engine.ExtractBySample(runtime, sampleDocument.Doc, runtimeText, sampleText);
       // The extracted document is swapped out of the pool for the clone; the clone then receives
       // the voted fields and is the one left in the returned pool.
       runtime.OwnerDataPool.RootNode.Documents.Remove(runtime);
