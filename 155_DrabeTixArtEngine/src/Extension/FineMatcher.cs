@@ -82,7 +82,7 @@ namespace DrabeTix.Art.Engine.Extension
                         Keys = new string[0]
                     };
 
-                var finea = FineMatch(sampleFieldInformation, samplePage.Words, result);
+                var finea = FineMatch(sampleFieldInformation, runtimeDocText.Pages[pageIndexRuntime].Words, result);
 
                 if (finea.Count > 0)
                 {
@@ -245,7 +245,7 @@ namespace DrabeTix.Art.Engine.Extension
                     {
                         // The first matched word equals the last sample context word, so it is
                         // label text and not part of the value.
-                        if (runTimeWords[matchingWords[0].RuntimeWordIndex].WordValue == prevLineSampleWords[prevLineSampleWords.Length - 1])
+                        if (runTimeWords[matchingWords[0].RuntimeWordIndex].WordValue == prevLineSampleWords[prevLineSampleWords.Length - 2])
                             matchingWords.RemoveAt(0);
                         if (matchingWords.Count == 0)
                             return results;
