@@ -380,7 +380,7 @@ namespace DrabeTix.Art.Engine.Extension
           bool onFirstPageOfSample = OnSamePage(translationCluster, sampleFieldInformation, 0);
           // A pinned field is scored only on the first or last sample page and only when the
           // runtime match is on the same page index.
-          bool onLastPageOfSample = OnSamePage(translationCluster, sampleFieldInformation, sampleField.Sources.Count - 1);
+          bool onLastPageOfSample = OnSamePage(translationCluster, sampleFieldInformation, ((Field)sampleField.ParentDocument).Sources.Count - 1);
 
           if (!onFirstPageOfSample && !onLastPageOfSample)
           {
