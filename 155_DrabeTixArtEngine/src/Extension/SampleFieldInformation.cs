@@ -18,7 +18,7 @@ namespace DrabeTix.Art.Engine.Extension
             {
                 // True when nothing precedes the field on its line, or when the preceding text
                 // ends in a blank, so the field begins a word.
-                return (PrevLineString == "" || PrevLineString[PrevLineString.Length - 1] == ' ');
+                return (string.IsNullOrEmpty(PrevLineString) || PrevLineString[PrevLineString.Length - 1] == ' ');
             }
         }
 
@@ -28,7 +28,7 @@ namespace DrabeTix.Art.Engine.Extension
             {
                 // True when nothing follows the field on its line, or when the following text
                 // starts with a blank, so the field ends a word.
-                return (NextLineString == "" || NextLineString[0] == ' ');
+                return (string.IsNullOrEmpty(NextLineString) || NextLineString[0] == ' ');
             }
         }
         /// <summary>
