@@ -437,6 +437,7 @@ namespace DrabeTix.Art.Engine
 
 
 			// apply TAC on results of kernel
+			XML.Document originalRuntimeDoc = runtimeDocument.Doc;
 			runtimeDocument.Doc = dataPoolFromkernelExtraction.RootNode.Documents[0];
 			if (ieeProcessDegree == IEEProcessDegree.Table)
 			{
@@ -471,6 +472,7 @@ namespace DrabeTix.Art.Engine
 			// GetSampleDocumentId.
 			FinalizeExtraction(runtimeDocument.Doc, sampleCandidate.DocId, outSampleConfidence);
 
+			runtimeDocument.Doc = originalRuntimeDoc;
 			return dataPool;
 		}
 
