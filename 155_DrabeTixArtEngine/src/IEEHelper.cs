@@ -178,7 +178,7 @@ namespace DrabeTix.Art.Engine
 							}
 
 							//set value
-							int ocrValue = MathFunctions.Round( (double)sumConf / (double)numContained );
+							int ocrValue = numContained > 0 ? MathFunctions.Round( (double)sumConf / (double)numContained ) : 0;
 							// The field confidence is fixed at 90. The OCR mean is stored
 							// separately as the OCR confidence.
 							subField.Confidence = 90;
