@@ -363,6 +363,12 @@ namespace DrabeTix.Art.Engine
             // InvalidOperationException.
             int? documentId = ArtDataPoolHelper.GetDocumentId(doc);
             repoEngine.UpdateSample(doc, documentId.Value);
+            // The index entry is built again from the stored sample, as a rebuilt index holds it:
+            // the update keeps the stored images and full texts, which doc need not carry.
+            byte[] compiled;
+            DataPool stored = GetDocument(documentId.Value, out compiled);
+            invertedIndex.RemoveDocument(documentId.Value);
+            invertedIndex.AddDocument(new DocumentData(((Field)stored.RootNode).Documents[0], compiled));
         }
 
         public void ResetUsageCounters()
