@@ -507,11 +507,10 @@ namespace DrabeTix.Art.Engine
                 }
                 else if (AlgorithmicHelper.FieldsMisplaced(refCell, trainCell, docOffsets))
                 {
-                    // A misplaced train cell wins unless its Misplace annotation has a value other
-                    // than Corrector.
+                    // A misplaced train cell wins only when its Misplace annotation is Corrector.
                     if (trainCell.Annotations["Misplace"] == null)
                     {
-                        result = SampleCompareValue.CompIsBetter; // misplace set in a later learning process, but never resolved
+                        result = SampleCompareValue.RefIsBetter; // misplace set in a later learning process, but never resolved
                     }
                     else if (trainCell.Annotations["Misplace"].Value == "Corrector")
                     {
@@ -680,6 +679,7 @@ namespace DrabeTix.Art.Engine
             bool learned = alreadyLearned;
 
             int counter = 0;
+            List<int> refreshedIds = new List<int>();
             foreach (int id in equalSamples)
             {
                 DocumentData outputDoc = artEngine.FetchDocument(id);
@@ -711,9 +711,8 @@ namespace DrabeTix.Art.Engine
 					// replace the document in the repository if input document is better than output doc in list
 					if (refresh)
 					{
-						// The equal sample is removed before the input is learned, and the
-						// learning result is not checked here.
-						artEngine.RemoveDocument(id);
+						// The equal sample is removed only once the input document is learned.
+						refreshedIds.Add(id);
 						counter++;
 					}
 				}
@@ -728,11 +727,19 @@ namespace DrabeTix.Art.Engine
             {
                 // first try to learn the input document
                 int learnedId = trainDocumentOptimizer.LearnOneDocument(inputDocument);
+                if (learnedId < 0)
+                {
+                    return learned;
+                }
                 // sum up learning result
                 string learnresult = String.Format("Learned {0} and replaced {1} samples", learnedId, counter);
                 // add artannotation learning
                 LearnerHelper.AddLearnResultAnnotation(inputDocument.Doc, learnresult, learnerParameters.ArtModuleName);
                 learned = true;
+            }
+            foreach (int id in refreshedIds)
+            {
+                artEngine.RemoveDocument(id);
             }
 
             return learned;
