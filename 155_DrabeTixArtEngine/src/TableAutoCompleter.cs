@@ -61,7 +61,7 @@ namespace DrabeTix.Art.Engine
                     // Both results are computed from the same document.Doc; it is not replaced
                     // here.
                     DataPool tac = CompleteTable(document, tableName);
-                    DataPool postproc = IEEHelper.CompleteTable(document, tableName);
+                    DataPool postproc = IEEHelper.PostprocessTable(document, tableName);
                     TableVoter voter = new TableVoter();
                     result = voter.Vote(tac, postproc);
                     break;
