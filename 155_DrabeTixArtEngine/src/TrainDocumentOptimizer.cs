@@ -151,10 +151,9 @@ namespace DrabeTix.Art.Engine
                             List<int> equalRowIds = DetectObsoleteTemplateRows(learnRowIds, curTable);
                             if (equalRowIds.Count > 0)
                             {
-                                // The assignment overwrites the flag, so an earlier table's true
-                                // result is lost if a later table removes nothing. The return
-                                // value reflects the last table that had candidates.
-                                documentModified = RemoveObsoleteTemplateRows(equalRowIds, curTable, inputDoc);
+                                // The flag is combined, so an earlier table's true result is kept
+                                // even if a later table removes nothing.
+                                documentModified |= RemoveObsoleteTemplateRows(equalRowIds, curTable, inputDoc);
                             }
                         }
                     }
@@ -177,18 +176,17 @@ namespace DrabeTix.Art.Engine
             // reference and as candidate, so each row is recorded at most once.
             for (int i = 0; i < learnRowIds.Count - 1; i++)
             {
-                if (!equalRowIds.Contains(i))
+                if (!equalRowIds.Contains(learnRowIds[i]))
                 {
-                    // Rows are fetched by their position in the id list, not by the value in
-                    // learnRowIds. Positions and row indices line up only when the learn rows come
-                    // first in the table.
-                    TableRow curRow = (TableRow)inputTable.Rows[i];
+                    // Rows are fetched by the row index stored in learnRowIds, and obsolete rows
+                    // are recorded by that row index.
+                    TableRow curRow = (TableRow)inputTable.Rows[learnRowIds[i]];
 
                     for (int j = i + 1; j < learnRowIds.Count; j++)
                     {
-                        if (!equalRowIds.Contains(j))
+                        if (!equalRowIds.Contains(learnRowIds[j]))
                         {
-                            TableRow compRow = (TableRow)inputTable.Rows[j];
+                            TableRow compRow = (TableRow)inputTable.Rows[learnRowIds[j]];
                             SampleCompareValue compare = CompareCells(curRow, compRow);
                             // When the later row carries more valid cells, the reference row is
                             // dropped and the inner loop ends, because a dropped row is not used
@@ -196,7 +194,7 @@ namespace DrabeTix.Art.Engine
                             // the reference stays.
                             if (compare == SampleCompareValue.CompIsBetter)
                             {
-                                equalRowIds.Add(i);
+                                equalRowIds.Add(learnRowIds[i]);
                                 break;
                             }
                             else if (compare == SampleCompareValue.Incomparable)
@@ -205,7 +203,7 @@ namespace DrabeTix.Art.Engine
                             }
                             else
                             {
-                                equalRowIds.Add(j);
+                                equalRowIds.Add(learnRowIds[j]);
                             }
                         }
                     }
@@ -347,6 +345,7 @@ namespace DrabeTix.Art.Engine
             if (inputDocument.Doc.Sources.Count > 2)
             {
                 List<int> usedPages = DetermineUsedPages(inputDocument.Doc);
+                int removedCount = 0;
 
                 // Walks inner pages only, so the first and last page are always kept. After
                 // DeletePage the later pages shift down one index, so i is stepped back to test
@@ -354,9 +353,10 @@ namespace DrabeTix.Art.Engine
                 // page count shrinks.
                 for (int i = 1; i < inputDocument.Doc.Sources.Count - 1; i++) // special case: table only on first or last page
                 {
-                    if (!usedPages.Contains(i))
+                    if (!usedPages.Contains(i + removedCount))
                     {
                         inputDocument.DeletePage(i);
+                        removedCount++;
                         trace.WriteFine("  Removed pure table page " + i + ".");
                         i--;
                     }
@@ -513,10 +513,8 @@ namespace DrabeTix.Art.Engine
         /// <param name="usedPages">list of used pages.</param>
         private static void UpdateUsedPages(Field field, List<int> usedPages)
         {
-            // GetPageIndex is shifted by one so the stored numbers match the page indices the
-            // removal loop compares against. For example, a field reporting index 0 marks page 1
-            // as used.
-            int pageIndex = ArtDataPoolHelper.GetPageIndex(field) + 1;
+            // GetPageIndex counts pages from 0, as the removal loop and DeletePage do.
+            int pageIndex = ArtDataPoolHelper.GetPageIndex(field);
             if (!usedPages.Contains(pageIndex))
             {
                 usedPages.Add(pageIndex);
