@@ -413,15 +413,17 @@ namespace DrabeTix.Art.Engine
 				{
 					resultDocument.Rename("Unknown");
 					resultDocument.FieldsAndDocuments.Clear();
+					resultDocument.Confidence = 0;
 				}
 			}
 			else
 			{
-				foreach (Document alt in resultDocument.Alternatives)
+				for (int i = resultDocument.Alternatives.Count - 1; i >= 0; i--)
 				{
+					Document alt = (Document)resultDocument.Alternatives[i];
 					if (int.Parse(((Document)alt.SelectSingleNode("ART/SampleDocumentId")).Text) == sampleID)
 					{
-						resultDocument.Alternatives.Remove(alt);
+						resultDocument.Alternatives.RemoveAt(i);
 					}
 				}
 			}
@@ -442,7 +444,7 @@ namespace DrabeTix.Art.Engine
 				}
 
 				if (maxTableRow == null)
-					break;
+					continue;
 
 				List<String> expectedFieldNames = new List<string>();
 
