@@ -129,11 +129,12 @@ namespace DrabeTix.Art.Engine
                 List<IField> fieldNodes = new List<IField>();
 
                 // Candidate order is the document's own field and its alternatives, then each
-                // alternative document's.
+                // same-type alternative document's.
                 AddAlternatives(fieldName, doc, fieldNodes);
                 foreach (Document alternative in doc.Alternatives)
                 {
-                    AddAlternatives(fieldName, alternative, fieldNodes);
+                    if (alternative.Name == doc.Name)
+                        AddAlternatives(fieldName, alternative, fieldNodes);
                 }
 
                 // A null result is dropped rather than added.
@@ -373,9 +374,9 @@ namespace DrabeTix.Art.Engine
 
                     //AddARTSampleId
                     (ulField.SelectSingleNode("ART") as DataNode).ChildNodes.Add(sampleIdNode);
-
-                    combinedField.Alternatives.Add(ulField);
                 }
+
+                combinedField.Alternatives.Add(ulField);
             }
 
             return combinedField;
