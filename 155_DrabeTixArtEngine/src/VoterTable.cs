@@ -20,11 +20,13 @@ namespace DrabeTix.Art.Engine
             Rows = new List<VoterRow>();
             InitRows();
             LastPage = -1;
-            // Last() throws when there are no rows, so the table must have at least one row.
-            LastPage = Rows.Last().PageIndex;
+            // Last() throws when there are no rows, so an empty table keeps the -1 defaults.
+            if (Rows.Count > 0)
+                LastPage = Rows.Last().PageIndex;
             TableBottom = -1;
             // The bottom of the last row is taken from the zone VoterRow computed.
-            TableBottom = Rows.Last().Field.Zone.Bottom;
+            if (Rows.Count > 0)
+                TableBottom = Rows.Last().Field.Zone.Bottom;
         }
         #endregion  
 
