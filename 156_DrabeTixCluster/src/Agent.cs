@@ -49,7 +49,7 @@ namespace DrabeTix.Cluster
 		}
 
 		private System.Collections.Hashtable clusterNodes = new System.Collections.Hashtable();
-		private System.Collections.Hashtable shutdownClusterNodes = new System.Collections.Hashtable();
+		private System.Collections.Hashtable shutdownClusterNodes = System.Collections.Hashtable.Synchronized( new System.Collections.Hashtable() );
 			
 		protected Agent() : base()
 		{
@@ -443,7 +443,19 @@ namespace DrabeTix.Cluster
 		private delegate void EndRequestDelegate( IClusterNode innerClusterNode );
 		private void StartupTimeoutOccured( Object o )
 		{
-			Application.TheApplication.BeginInvoke( new EndRequestDelegate( EndRequest ), new Object[]{null} );
+			Application.TheApplication.BeginInvoke( new EndRequestDelegate( EndRequestTimedOut ), new Object[]{null} );
+		}
+
+		private void EndRequestTimedOut( IClusterNode innerClusterNode )
+		{
+			try
+			{
+				EndRequest( innerClusterNode );
+			}
+			catch( Exception error )
+			{
+				trace.WriteError( error.Message, error );
+			}
 		}
 
 		public AutoResetEvent SyncCloseEvent
