@@ -158,6 +158,8 @@ namespace DrabeTix.Cluster
 			{
 				Work ();
 
+				bool startFailed = false;
+
 				foreach (Operation batchedOperation in operations)
 				{
                     try
@@ -167,7 +169,26 @@ namespace DrabeTix.Cluster
                             batchedOperation.Parameters,
                             new BatchCallbackHelper(this));
                     }
-                    catch { }
+                    catch (Exception startException)
+                    {
+                        trace.WriteError (new Exception (
+                            string.Format (
+                            "Batch operation name={0} could not start a child operation.",
+                            name), startException));
+
+                        startFailed = true;
+
+                        // No callback will arrive for this child, so it is counted as ready here.
+                        lock (this)
+                        {
+                            countOperationsReady++;
+
+                            if (countOperationsReady >= operations.Count)
+                            {
+                                syncEvent.Set();
+                            }
+                        }
+                    }
 				}
 
                 // With no children no callback ever arrives, so the event is set here or WaitOne
@@ -179,7 +200,7 @@ namespace DrabeTix.Cluster
 
                 syncEvent.WaitOne();
 
-				result = true;
+				result = !startFailed;
 				foreach (Operation batchedOperation in operations)
 				{
 					if (batchedOperation.HasFailed)
