@@ -91,6 +91,7 @@ namespace DrabeTix.Cluster
 		{
 			lock(this)
 			{
+				this.exception = null;
 				try
 				{
 					if(settings == null)
@@ -149,8 +150,8 @@ namespace DrabeTix.Cluster
 					exception = new ClusterNodeException("Starting ClusterNode failed." + e.Message, e);
 				}
 
-				// The exception field is never cleared here, so an earlier failure stays stored
-				// and is thrown again on later calls.
+				// The exception field is cleared at the start of each call, so only a failure
+				// of this call is thrown.
 				if(this.exception != null)
 				{
 					throw exception;
