@@ -104,6 +104,7 @@ namespace DrabeTix.Cluster
             try
             {
                 Work();
+                object[] invokeArgs = parameters;
                 try
                 {
                     if (serviceProvider == null || serviceProvider.ObjectType == null)
@@ -122,14 +123,14 @@ namespace DrabeTix.Cluster
                             if (pis.Length == parameters.Length)
                             {
                                 bool isMatch = true;
+                                object[] converted = new object[pis.Length];
 
                                 for (int i = 0; i < pis.Length; i++)
                                 {
                                     try
                                     {
-                                        // The converted value is only used to test convertibility;
-                                        // the original parameters are what get passed to Invoke.
-                                        Convert.ChangeType(parameters[i], pis[i].ParameterType);
+                                        // The converted values are what get passed to Invoke.
+                                        converted[i] = Convert.ChangeType(parameters[i], pis[i].ParameterType);
                                     }
                                     catch
                                     {
@@ -139,6 +140,7 @@ namespace DrabeTix.Cluster
                                 if (isMatch)
                                 {
                                     methodInfo = mi;
+                                    invokeArgs = converted;
                                     break;
                                 }
                             }
@@ -170,7 +172,7 @@ namespace DrabeTix.Cluster
                     // earlier operation never reach this one.
                     workDir.Clear();
 
-                    Succeeded(methodInfo.Invoke(obj, parameters));
+                    Succeeded(methodInfo.Invoke(obj, invokeArgs));
                 }
                 catch (OperationException)
                 {
