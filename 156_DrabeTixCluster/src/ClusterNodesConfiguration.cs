@@ -75,7 +75,10 @@ namespace DrabeTix.Cluster
 				catch{}
 				try
 				{
-					ClusterNodeDictionary.ClusterNodesPath = clusterNodesElement.GetAttribute("clusterNodesPath");
+					if(clusterNodesElement.HasAttribute("clusterNodesPath"))
+					{
+						ClusterNodeDictionary.ClusterNodesPath = clusterNodesElement.GetAttribute("clusterNodesPath");
+					}
 				}
 				catch{}
 				try
@@ -170,6 +173,7 @@ namespace DrabeTix.Cluster
 			{
 				if(!File.Exists(configFile))
 				{
+					RequestClusterNodes(ClusterNodeSettings);
 					return;
 				}
 				XmlDocument doc = new XmlDocument();
@@ -178,6 +182,7 @@ namespace DrabeTix.Cluster
 				
 				if(clusterNodesNode == null)
 				{
+					RequestClusterNodes(ClusterNodeSettings);
 					return;
 				}
 				// Delete old stuff
