@@ -267,14 +267,21 @@ namespace DrabeTix.Cluster
             {
                 // The node ID is set before starting, so the inner operation and the controller
                 // can see it; it is cleared again on failure.
-                operation.ClusterNodeID = clusterNodeController.Settings.Name;
-                ((QueuedOperation)operation).StartInnerOperation(clusterNodeController);
-                clusterNodeController.OperationStarted(operation);
-                workingOperations.Add(operation);
-                // The operation moves from pending to working only after both start calls have
-                // succeeded.
-                pendingOperations.Remove(operation);
-                return true;
+                lock (pendingOperations.SyncRoot)
+                {
+                    if (Array.IndexOf(pendingOperations.ToArray(), operation) < 0)
+                    {
+                        return false;
+                    }
+                    operation.ClusterNodeID = clusterNodeController.Settings.Name;
+                    ((QueuedOperation)operation).StartInnerOperation(clusterNodeController);
+                    clusterNodeController.OperationStarted(operation);
+                    workingOperations.Add(operation);
+                    // The operation moves from pending to working only after both start calls have
+                    // succeeded.
+                    pendingOperations.Remove(operation);
+                    return true;
+                }
             }
             catch (Exception ex)
             {
