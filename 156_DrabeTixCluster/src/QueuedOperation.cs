@@ -300,7 +300,7 @@ namespace DrabeTix.Cluster
 				catch(Exception ex)
 				{
 					this.outerOperation.Failed(ex);
-					throw;
+					trace.WriteWarning("Inner operation failed.", ex);
 				}
 			}
 			#endregion
