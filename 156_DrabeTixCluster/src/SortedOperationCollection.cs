@@ -19,6 +19,7 @@ namespace DrabeTix.Cluster
   public void Sort()
   {
    this.InnerList.Sort(comparer);
+   this.InnerList.Reverse();
   }
 
   /// <summary>
