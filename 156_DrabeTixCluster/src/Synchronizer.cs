@@ -169,6 +169,11 @@ namespace DrabeTix.Cluster
    // Pending items are dropped before the sentinel, so they never run.
    lock(workItemQueue)
    {
+    foreach (WorkItem pending in workItemQueue)
+    {
+     if (pending != null)
+      ((ManualResetEvent)((IAsyncResult)pending).AsyncWaitHandle).Set();
+    }
     workItemQueue.Clear();
     workItemQueue.Enqueue(null);
     itemAddedSyncEvent.Set();
