@@ -12,7 +12,7 @@ namespace DrabeTix.Rules.OcrNorm
     public class Currency : NormBase
     {
         /// <summary>
-        /// Null until a culture is set. The rule receives a culture name only from the setter.
+        /// Null until a culture is set. The rule receives a culture name from the setter and in Clone.
         /// </summary>
         private CultureInfo cultureInfo;
 
@@ -70,6 +70,8 @@ namespace DrabeTix.Rules.OcrNorm
             Currency myobj = (Currency)base.Clone();
             // The CultureInfo instance is shared between the original and the clone.
             myobj.cultureInfo = this.cultureInfo;
+            if (myobj.cultureInfo != null)
+                (myobj.rule as OCRFormat.Currency).cultureString = myobj.cultureInfo.Name;
             return myobj;
         }
 
