@@ -74,8 +74,9 @@ namespace DrabeTix.Rules.OcrNorm
         public override object Clone()
         {
             Date myobj = (Date)base.Clone();
-            // The field is copied directly, so the setter's switch does not run for the clone.
-            myobj.dateType = this.dateType;
+            // Set through the property, so the setter's switch gives the clone's rule the formats
+            // of its date type.
+            myobj.DateType = this.dateType;
             return myobj;
         }
         #endregion
