@@ -483,7 +483,7 @@ namespace DrabeTix.Rules.OcrNorm.OCRFormat
 						return("LIT");
 
 					case "LTL":
-						return("LIT");
+						return("LTL");
 
 					case "MYR":
 						return("MYR");
