@@ -140,8 +140,8 @@ public class Date : IOcrFormatRule {
 		// The numeric fields are read in the order of the active format. Pattern 2 only accepts 8
 		// digits whose last four start with 19 or 20; pattern 3 accepts six digits.
 		Patterns[0] = @"^(\d{1,2})[\s./-](\d{1,2})[\s./-](\d{2}|\d{4})$";
-		Patterns[2] = @"^(\d{2}).?(\d{2}).?((19|20)\d{2})$";
-		Patterns[3] = @"^(\d{2}).?(\d{2}).?(\d{2})$";
+		Patterns[2] = @"^(\d{2})\D?(\d{2})\D?((19|20)\d{2})$";
+		Patterns[3] = @"^(\d{2})\D?(\d{2})\D?(\d{2})$";
 
 		inputIsValid = -1;
 		for (int i=0; i<4; i++) {
@@ -159,7 +159,7 @@ public class Date : IOcrFormatRule {
 			pattern = @"^(\d{4})[\s./-](\d{1,2})[\s./-](\d{1,2})$";
 			rgx = new Regex(pattern, RegexOptions.IgnoreCase);
 			m = rgx.Match(sDate);
-			if (m.Groups.Count == 4) {
+			if (m.Success) {
 				year = Int32.Parse(m.Groups[1].Value);
 				month = Int32.Parse(m.Groups[2].Value);
 				day = Int32.Parse(m.Groups[3].Value);
@@ -231,7 +231,7 @@ public class Date : IOcrFormatRule {
 	private bool parseDatePattern(string inDate, string inPattern, rlDateFormat m_DateFormat) {
 		Regex rgx = new Regex(inPattern, RegexOptions.IgnoreCase);
 		Match m = rgx.Match(inDate);
-		if (m.Groups.Count < 4) {
+		if (!m.Success) {
 			return false;
 		}
 
