@@ -82,7 +82,7 @@ namespace DrabeTix.Rules.OcrNorm
         {
             OcrNormAction normAction = (OcrNormAction)base.Clone();
             // The clone gets its own sequence, so rule edits are not shared.
-            normAction.stringRuleSequence = stringRuleSequence.Clone() as StringRuleSequence;
+            normAction.StringRuleSequence = stringRuleSequence.Clone() as StringRuleSequence;
             return normAction;
         }
 
