@@ -17,6 +17,10 @@ namespace DrabeTix.Rules.OcrNorm
     {
         private OCRFormat.Phrase phrase { get { return rule as OCRFormat.Phrase; } }
         private List<PhraseValue> phraseValues = new List<PhraseValue>();
+        /// <summary>
+        /// Content of the list last sent to the rule, so edits made in place are seen.
+        /// </summary>
+        private string phraseValuesContent = "0" + Environment.NewLine;
 
         public Phrase()
         {
@@ -28,9 +32,11 @@ namespace DrabeTix.Rules.OcrNorm
             get { return phraseValues; }
             set
             {
-                // Compares content, not references. Assigning an equal list rebuilds no XML and
-                // raises no change.
-                if(ListPhraseValueContent(value)!= ListPhraseValueContent(phraseValues))
+                // Compares content with the list last sent to the rule, not with the held list,
+                // which the designer edits in place. Assigning an unchanged list rebuilds no XML
+                // and raises no change.
+                string content = ListPhraseValueContent(value);
+                if(content != phraseValuesContent)
                 {
                     // create new xml phrase list
                     XmlDocument xmlDoc=new XmlDocument();
@@ -50,6 +56,7 @@ namespace DrabeTix.Rules.OcrNorm
                     // value="Invoice" /></phraseList>.
                     phrase.PhraseXmlString = xmlDoc.OuterXml;
                     phraseValues = value;
+                    phraseValuesContent = content;
                     OnPropertyChanged("PhraseValues");
                 }
             }
@@ -95,7 +102,7 @@ namespace DrabeTix.Rules.OcrNorm
         {
             get
             {
-                return (int)(phrase.RelSimilarity * 100);
+                return (int)((decimal)phrase.RelSimilarity * 100);
             }
             set
             {
