@@ -440,6 +440,7 @@ namespace DrabeTix.Act.Design.Analysis
     public void ToggleSelectionCursorTotals()
     {
       if(rectangleStates == null) return;
+      if(CursorTotalsRectangle == null) return;
 
       rectangleResults.Selected = false;
       rectangleLastSelected = rectangleStates;
