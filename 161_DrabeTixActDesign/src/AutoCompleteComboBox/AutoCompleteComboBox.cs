@@ -168,11 +168,11 @@ namespace DrabeTix.Act.Design.AutoCompleteComboBox
                 return;
             }
 
-            // Text got shorter than the last match, so earlier-removed items may match again. The
-            // list is rebuilt from allItems.
-            if (lastMatch != null && lastMatch.Length > text.Length)
+            // Text got shorter than the last match or no longer starts with it, so earlier-removed
+            // items may match again. The list is rebuilt from allItems.
+            if (lastMatch != null && (lastMatch.Length > text.Length || !text.StartsWith(lastMatch)))
             {
-                if (doAutoCompletion)
+                if (doAutoCompletion && lastMatch.Length > text.Length)
                 {
                     // Decompletion can shorten the text box, so the prefix is read again.
                     DoAutoDecompletion();
