@@ -621,12 +621,14 @@ namespace DrabeTix.Act.Design
                         classNames.Remove(nce.NewClassName);
                         trace.WriteError("Unauthorized file access to the Classnames file.", ex);
                         MessageBox.Show("Unauthorized file access to the Classnames file.", "DrabeTix ACT");
+                        return;
                     }
                     catch (System.IO.IOException ex)
                     {
                         classNames.Remove(nce.NewClassName);
                         trace.WriteError("IO failed for the classnames file.", ex);
                         MessageBox.Show("IO failed for the classnames file.", "DrabeTix ACT");
+                        return;
                     }
                 }
 
@@ -705,12 +707,14 @@ namespace DrabeTix.Act.Design
                         classNames.Remove(nce.NewClassName);
                         trace.WriteError("Unauthorized file access to the Classnames file.", ex);
                         MessageBox.Show("Unauthorized file access to the Classnames file.", "DrabeTix ACT");
+                        return;
                     }
                     catch (System.IO.IOException ex)
                     {
                         classNames.Remove(nce.NewClassName);
                         trace.WriteError("IO failed for the classnames file.", ex);
                         MessageBox.Show("IO failed for the classnames file.", "DrabeTix ACT");
+                        return;
                     }
                 }
 
