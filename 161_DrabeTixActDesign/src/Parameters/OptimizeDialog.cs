@@ -419,7 +419,8 @@ namespace DrabeTix.Act.Design.Parameters
 		private void backgroundWorker_DoWork(object sender, DoWorkEventArgs e)
 		{
 			BackgroundWorker worker = sender as BackgroundWorker;
-			(this.optimize.ProgressDialog as Progress).BackgroundWorker = worker;
+			if (this.optimize.ProgressDialog != null)
+				(this.optimize.ProgressDialog as Progress).BackgroundWorker = worker;
 
 			for (int i = 0; i < this.optimize.OptimzeTries.Count; i++)
 			{
@@ -529,14 +530,14 @@ namespace DrabeTix.Act.Design.Parameters
 			// controls and sits above them, so without this call it would stay visible over the
 			// progress panel.
 			this.panelProgress.BringToFront();
-			this.buttonCancel.Enabled = this.buttonOK.Enabled = this.buttonDefault.Enabled = this.buttonAdvanced.Enabled = false;
+			this.buttonCancel.Enabled = this.buttonOK.Enabled = this.buttonDefault.Enabled = this.buttonAdvanced.Enabled = this.buttonRun.Enabled = false;
 		}
 
 		private void ChangeUIForButtons()
 		{
 			this.Cursor = System.Windows.Forms.Cursors.Default;
 			this.panelProgress.Visible = false;
-			this.buttonCancel.Enabled = this.buttonOK.Enabled = this.buttonDefault.Enabled = this.buttonAdvanced.Enabled = true;
+			this.buttonCancel.Enabled = this.buttonOK.Enabled = this.buttonDefault.Enabled = this.buttonAdvanced.Enabled = this.buttonRun.Enabled = true;
 		}
 
 		private static readonly DrabeTix.Diagnostics.Tracing.ITrace trace = DrabeTix.Diagnostics.Tracing.TraceManager.GetTracer(typeof(OptimizeDialog));
