@@ -289,7 +289,7 @@ namespace DrabeTix.Act.Design.Parameters
                     float tryThreshold = thresholdIndex * 0.05f;
                     // For each threshold, the distance below the start is tried before the one
                     // above.
-                    for (int j = 1; j < Math.Max(startDistanceIndex, thresholdIndex - startDistanceIndex); j++)
+                    for (int j = 0; j <= Math.Max(startDistanceIndex, thresholdIndex - startDistanceIndex); j++)
                     {
                         for (int distanceFlag = -1; distanceFlag <= 1; distanceFlag += 2)
                         {
