@@ -829,6 +829,8 @@ namespace DrabeTix.Act.Design.Parameters
         {
             this.engine = engine;
             this.parameterSerializer = engine.Parameters;
+            this.thresholdEdit.Thresholds = this.parameterSerializer.Thresholds;
+            SetLoadedThresholds();
 
             this.engine.ParameterChanged += new EventHandler<ParameterEventArgs>(this.ParameterEdit_ParameterChanged);
         }
@@ -1129,7 +1131,8 @@ namespace DrabeTix.Act.Design.Parameters
 
         private void comboBoxClassRoots_SelectedIndexChanged(object sender, EventArgs e)
         {
-            this.parameterSerializer.CurrentClassTreeRoot = this.comboBoxClassRoots.SelectedItem.ToString();
+            if (this.comboBoxClassRoots.SelectedItem != null)
+                this.parameterSerializer.CurrentClassTreeRoot = this.comboBoxClassRoots.SelectedItem.ToString();
             // Merging is not offered for the first root in the list.
             this.buttonMergeClasses.Enabled = this.comboBoxClassRoots.SelectedIndex > 0;
         }
