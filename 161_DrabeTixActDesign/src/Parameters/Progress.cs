@@ -115,7 +115,8 @@ namespace DrabeTix.Act.Design.Parameters
     {
       get
       {
-        return this.value - (this.actualAnalysis * this.documentCountToAnalyze);
+        return this.value - (this.actualAnalysis * (this.documentCountToCompute + this.documentCountToAnalyze))
+          - ((this.analyzing ? 1 : 0) * this.documentCountToCompute);
       }
       set
       {
