@@ -194,9 +194,19 @@ namespace DrabeTix.Act.Design.StartTraining
                     continue;
                 }
 
-                // Only the subfolders' files are read here. GetFiles errors are not caught and
-                // propagate to the caller.
-                string[] files = Directory.GetFiles(dir);
+                // Only the subfolders' files are read here. A subfolder whose files may not be read
+                // is counted and skipped.
+                string[] files;
+                try
+                {
+                    files = Directory.GetFiles(dir);
+                }
+                catch (UnauthorizedAccessException ex)
+                {
+                    unauthorizedDirectoriesCount++;
+                    trace.WriteError("UnauthorizedAccess to directory " + dir + " skipping it.", ex);
+                    continue;
+                }
                 foreach (string file in files)
                 {
                     if (ValidFile(file))
