@@ -33,6 +33,7 @@ namespace DrabeTix.Act.Design.StartTraining
         private string sTempTrainingFolder = "";
 		private List<TrainingItem> currentDocuments = new List<TrainingItem>();
 		private List<int> errorDocuments = new List<int>();
+		private List<TrainingItem> runDocuments = new List<TrainingItem>();
 		/// <summary>
 		/// Extension for the editor to add an extension to the module name.
 		/// </summary>
@@ -472,11 +473,11 @@ namespace DrabeTix.Act.Design.StartTraining
 			// report document errors
 			if (!runCanceled && errorDocuments.Count > 0)
 			{
-				// errorDocuments holds indices into currentDocuments; this relies on the runtime
+				// errorDocuments holds indices into runDocuments; this relies on the runtime
 				// keys being the positions used when the batch was built.
 				for (int i=0; i<errorDocuments.Count; i++)
 				{
-					TrainingItem item = currentDocuments[errorDocuments[i]];
+					TrainingItem item = runDocuments[errorDocuments[i]];
 					trace.WriteWarning(string.Format(CultureInfo.InvariantCulture, "Couldn't train {0} of {1}: {2}", i+1, errorDocuments.Count, item.FileName));
 				}
 				MessageBox.Show(string.Format(CultureInfo.InvariantCulture, "Couldn't train {0} documents. Please train these documents again.", errorDocuments.Count), "DrabeTix ACT");
@@ -718,6 +719,7 @@ namespace DrabeTix.Act.Design.StartTraining
 			resources = new ActTrainResources(engine);
 
 			Hashtable documents = new Hashtable();
+			runDocuments = new List<TrainingItem>();
 			int documentIndex = 0;
 			foreach (TrainingItem ti in currentDocuments)
 			{
@@ -790,6 +792,7 @@ namespace DrabeTix.Act.Design.StartTraining
 				}
 
 				documents.Add(documentIndex.ToString(CultureInfo.InvariantCulture), data);
+				runDocuments.Add(ti);
 				documentIndex++;
             }
 			// Pages in Data Stores are stored with a document name annotation
