@@ -110,7 +110,7 @@ namespace DrabeTix.Act.Design.Training
                 return; //once is sufficient
             }
 
-            ImageSource source = (ImageSource)Value.Sources[page];
+            ImageSource source = Value.Sources.OfType<ImageSource>().ElementAt(page);
             int loadedOrientation = 0;
             try
             {
@@ -312,9 +312,9 @@ namespace DrabeTix.Act.Design.Training
 
         private static string GetOrientationErrorMessage(ImageSource source, int page)
         {
-            var parentInstance = (ImageSourceInstance)source.Instance.ParentInstance;
+            var parentInstance = source.Instance.ParentInstance as ImageSourceInstance;
             return string.Format(CultureInfo.InvariantCulture, "Couldn't read orientation from for image {0} page {1}",
-                             parentInstance.Id, page);
+                             parentInstance != null ? parentInstance.Id : source.Id, page);
         }
     }
 }
