@@ -184,6 +184,8 @@ namespace DrabeTix.Act.Design.Training
             // Drops the resource and blanks the position. MoveSelectedDocument needs
             // SetActResource to have been called again before use.
             actResource = null;
+            this.toolBarButtonPrevious.Enabled = toolBarButtonBeginning.Enabled = false;
+            this.toolBarButtonNext.Enabled = toolBarButtonEnd.Enabled = false;
             labelDocumentPosition.Text = "";
             labelBorder.Text = "No Documents selected";
         }
