@@ -193,6 +193,8 @@ namespace DrabeTix.Ide.Plugins.Workbench
 					ultraDockManager.SuspendLayout();
 					ultraToolbarsManager.BeginUpdate();
 					ultraDockManager.BeginUpdate();
+					try
+					{
 
 					// Clearing drops everything a previous layout or an extension created;
 					// extensions re-add their parts in InitializeLayout further down.
@@ -443,9 +445,9 @@ namespace DrabeTix.Ide.Plugins.Workbench
 					{
 						var sw1 = new Stopwatch();
 						sw1.Start();
-						var extension = manifest.CreateExecutableExtension();
 						try
 						{
+							var extension = manifest.CreateExecutableExtension();
 							((IWorkbenchExtension)extension).InitializeLayout(this);
 						}
 						catch (Exception ex)
@@ -615,6 +617,19 @@ namespace DrabeTix.Ide.Plugins.Workbench
 					}
 
 					SetRedraw(ultraDockManager.HostControl, true, true);
+					}
+					catch
+					{
+						if (layoutLoading)
+						{
+							ultraToolbarsManager.EndUpdate();
+							ultraDockManager.EndUpdate();
+							ultraDockManager.ResumeLayout();
+							layoutLoading = false;
+						}
+						SetRedraw(ultraDockManager.HostControl, true, true);
+						throw;
+					}
 				}
 			}
 			else
