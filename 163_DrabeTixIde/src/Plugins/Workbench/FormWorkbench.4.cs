@@ -206,7 +206,7 @@ namespace DrabeTix.Ide.Plugins.Workbench
 				string visible      = GetSubnodeText(paneNode, "visible");
 				string minimized    = GetSubnodeText(paneNode, "minimized");
 				string pin          = GetSubnodeText(paneNode, "pin");
-				string closeds      = GetSubnodeText(paneNode, "closeds");
+				string closeds      = GetSubnodeText(paneNode, "closed");
 				Infragistics.Win.UltraWinDock.DockablePaneBase newPane = null;
 
 				if ( type == "DockableControlPane" )
@@ -686,8 +686,8 @@ namespace DrabeTix.Ide.Plugins.Workbench
 
 		/// <summary>
 		/// Group panes write their children as nested DockablePaneBase elements, matching the
-		/// recursive LoadPane. The element written here is "closed", while LoadPane reads
-		/// "closeds".
+		/// recursive LoadPane. The element written here is "closed", which LoadPane reads
+		/// back.
 		/// </summary>
 		private void SaveDockablePaneBase( StreamWriter sw, Infragistics.Win.UltraWinDock.DockablePaneBase pane )
 		{
