@@ -792,8 +792,9 @@ namespace DrabeTix.Ide.Plugins.Workbench
 
             if (typeof(ComboBoxTool).IsInstanceOfType(tool))
             {
-                // A combo with no selected value makes Value null and this call throws.
-                return ((ComboBoxTool)tool).Value.ToString();
+                // A combo with no selected value has a null Value and gives an empty string.
+                object value = ((ComboBoxTool)tool).Value;
+                return value == null ? string.Empty : value.ToString();
             }
 
             return string.Empty;
