@@ -609,18 +609,21 @@ namespace DrabeTix.Ide.Plugins.Workbench
 
 					// Removing before adding keeps repeated calls for the same editor from
 					// stacking handlers, so OnMdiClosing runs once per close.
-					form.Closing -= new CancelEventHandler(this.OnMdiClosing);
-					form.Closing += new CancelEventHandler(this.OnMdiClosing);
+					form.FormClosing -= new FormClosingEventHandler(this.OnMdiClosing);
+					form.FormClosing += new FormClosingEventHandler(this.OnMdiClosing);
 				}
 			}
 		}
 
 
-		private void OnMdiClosing(object sender, CancelEventArgs e)
+		private void OnMdiClosing(object sender, FormClosingEventArgs e)
 		{
-			// Every close of a tagged editor is cancelled, including Close from RemoveEditor, so
-			// the form stays alive and can only be hidden.
+			// Closing the main window closes tagged editors; any other close of a tagged editor,
+			// including Close from RemoveEditor, is cancelled and the form is hidden instead.
+			if(e.CloseReason == CloseReason.MdiFormClosing)
+				return;
 			e.Cancel = true;
+			((Form)sender).Hide();
 		}
 
 		/// <summary>
