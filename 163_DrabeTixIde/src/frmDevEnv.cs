@@ -49,9 +49,7 @@ namespace DrabeTix.Ide
 			Icon workBenchIcon = null;
 
 			// parse arguments
-			parseCommandLineArguments(args,PARAMETER_CONFIG);
-
-			string confXML       =  string.Empty;
+			string confXML       =  parseCommandLineArguments(args,PARAMETER_CONFIG);
 			
 			// init plugin system
 
