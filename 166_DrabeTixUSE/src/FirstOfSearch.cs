@@ -26,7 +26,7 @@ namespace DrabeTix.USE {
                     // upright are already converted
                     searchResults = searchField.search(ocrPage, uprightSearchZone, true);
                 } else {
-                    searchResults = searchField.search(ocrPage, searchField.SearchZone, true);
+                    searchResults = searchField.search(ocrPage, ocrPage.transOrg2Upright.transformZone(searchField.SearchZone), true);
                 }
                 if ((searchResults.Count > 0) && (searchResults[0].Value != ""))
                 {
