@@ -219,8 +219,10 @@ namespace DrabeTix.USE
             trace = DrabeTix.Diagnostics.Tracing.TraceManager.GetTracer(GetType());
 
 
-            // Without a transform node in the XML both transformations keep their previous values.
+            // Without a transform node in the XML both transformations keep the identity set here.
             // The character boxes are then mapped with whatever transOrg2Upright already holds.
+            transOrg2Upright = new Transformation(0, 0, 1, 0, 0, 1);
+            transUpright2Org = new Transformation(0, 0, 1, 0, 0, 1);
             if (useTransformation)
                 GetTransFromDOM(DSEFulltext, ref transOrg2Upright, ref transUpright2Org);
             else
@@ -238,11 +240,11 @@ namespace DrabeTix.USE
 
             //Achtung derzeit wird immer das gedrehte Bild als Ocr-Page geholt, da die transOrg2Upright Transformation außerhalb von Ocr ist!
             XmlNode ocrNode = DSEFulltext.SelectSingleNode("/drabetix/result/belravel/ocr");
-            // Without an ocr node the page stays without sons and Update is not called, so Content
-            // stays null.
+            // Without an ocr node the page stays without sons and Update leaves Content empty.
             if (ocrNode == null)
             {
                 trace.WriteWarning("No fulltext is available in the fulltext. Please enable the project setting 'Create Page Data' in your proceeding DrabeTix Extraction project.");
+                Update();
                 return;
             }
 
