@@ -164,7 +164,7 @@ namespace DrabeTix.USE {
             try {
                 string contentFind = content;
                 string phraseFind = phrase;
-                string phraseDist = phrase;
+                string phraseDist = phrase.ToUpper();
 
                 switch (CaseSensivity) {
                     case CS.IgnoreCase:
