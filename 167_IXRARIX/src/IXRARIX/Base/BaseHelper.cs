@@ -90,7 +90,9 @@ namespace IXRARIX.Base
                             // index into the string when the text is one line.
                             int pos = int.Parse(x.Replace(e.Message, "$1").Split(new char[] { ',', ' ', '.' })[2]);
                             if (pos > serialized.Length) throw;
+                            string previous = serialized;
                             RemoveUnknownNode(ref serialized, pos);
+                            if (serialized == previous) throw;
                         }
                         else throw;
                         continue;
@@ -551,7 +553,7 @@ namespace IXRARIX.Base
             int rank = 0;
             //find start tag's tag name
 
-            int i = nodestart.IndexOf(' ');
+            int i = nodestart.IndexOfAny(new char[] { ' ', '\t', '\r', '\n', '/', '>' }, 1);
             string tag = nodestart.Substring(1, i - 1);
 
             for (int k = 0; k < nodestart.Length; k++) {
@@ -567,9 +569,8 @@ namespace IXRARIX.Base
                 }
 
                 // Compares the last tag.Length+3 characters up to k with "</tag>". Before that
-                // many characters have been read, the start index is negative and Substring
-                // throws.
-                if (rank == 0 && nodestart.Substring(k + 1 - (tag.Length + 3), tag.Length + 3) == "</" + tag + ">") {
+                // many characters have been read, the comparison is skipped.
+                if (rank == 0 && k + 1 >= tag.Length + 3 && nodestart.Substring(k + 1 - (tag.Length + 3), tag.Length + 3) == "</" + tag + ">") {
                     //find end tag
                     pos = k;
                     break;
