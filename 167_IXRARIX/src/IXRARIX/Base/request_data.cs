@@ -9,9 +9,13 @@ namespace IXRARIX.Base {
     [DataContract(Namespace = "")]
     public class request_data
     {
+        [DataMember]
         public string profile_id { get; set; }
+        [DataMember]
         public request request { get; set; }
+        [DataMember]
         public basic_conn_data repository_params { get; set; }
+        [DataMember]
         public basic_conn_data callback_params { get; set; }
 
         /// <summary>
