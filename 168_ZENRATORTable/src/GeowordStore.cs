@@ -46,8 +46,9 @@ namespace ZENRATOR.Table {
             if (minY < zoneMargin) zoneMargin = minY;
             if (zoneMargin < 0) zoneMargin = 0;
             // Zone is the word bounding box grown by the margin on every side. With no words, minX
-            // and maxX keep their start values and these sums overflow.
-            Zone = new Rectangle(minX - zoneMargin, minY - zoneMargin, maxX - minX + 2 * zoneMargin, maxY - minY + 2 * zoneMargin);
+            // and maxX keep their start values, so the zone is left empty.
+            if (Geowords.Length == 0) Zone = Rectangle.Empty;
+            else Zone = new Rectangle(minX - zoneMargin, minY - zoneMargin, maxX - minX + 2 * zoneMargin, maxY - minY + 2 * zoneMargin);
         }
 
 
