@@ -141,8 +141,15 @@ namespace ZENRATOR.Table
         /// <returns>True if given rectangles are the same</returns>
         public static bool operator ==(Rectangle left, Rectangle right)
         {
-            // Both operands are dereferenced, so comparing against null throws rather than
-            // returning false.
+            // Two null references are equal; a null and a non-null reference are not.
+            if (ReferenceEquals(left, right))
+            {
+                return true;
+            }
+            if (ReferenceEquals(left, null) || ReferenceEquals(right, null))
+            {
+                return false;
+            }
             return (left.Left == right.Left && left.Top == right.Top && left.Width == right.Width && left.Height == right.Height);
         }
 
@@ -154,7 +161,7 @@ namespace ZENRATOR.Table
         /// <returns>True if given rectangles are not the same</returns>
         public static bool operator !=(Rectangle left, Rectangle right)
         {
-            return (left.Left != right.Left || left.Top != right.Top || left.Width != right.Width || left.Height != right.Height);
+            return !(left == right);
         }
 
         /// <summary>
