@@ -1164,7 +1164,8 @@ namespace ZENRATOR.Table
 				{
 					// Confirmed lines are never picked for removal. If only confirmed lines
 					// overlap, the result stays -1 even though overlaps remain.
-					if (!lines[i].Confirmed && lineCosts[i] > maxVal)
+					if (!lines[i].Confirmed && lineCosts[i] > maxVal &&
+						overlapRegister.Any(x => x.A == i || x.B == i))
 					{
 						result = i;
 						maxVal = lineCosts[i];
