@@ -318,7 +318,7 @@ namespace ZENRATOR.Table
             }
 
             var footer = lines.Last();
-            if (!footer.Confirmed)
+            if (alsoFooter && !footer.Confirmed)
             {
                 for (int i = 0; i < footer.NumCells; i++)
                 {
