@@ -313,7 +313,8 @@ namespace ZENRATOR.Table {
 
         /// <summary>
         /// Scans right to left so a trailing ')' or currency/unit letters are seen before any
-        /// digit. Only the first separator met from the right becomes the decimal point; earlier
+        /// digit. Only the first separator met from the right becomes the decimal point, unless
+        /// the same separator occurs again further left, then all are thousands marks; earlier
         /// ones are dropped as thousands marks, so "1.234,56" gives "1234.56". Returns null for
         /// empty input, input over 20 chars, a trailing separator or any unexpected char.
         /// </summary>
@@ -333,6 +334,10 @@ namespace ZENRATOR.Table {
                         return null;
                     if (isD)
                         continue;
+                    if (value.IndexOf(c) < i) {
+                        isD = true;
+                        continue;
+                    }
                     // A leading separator gets a zero so ",5" yields "0.5", which decimal.TryParse
                     // accepts.
                     if (i == 0)
