@@ -90,6 +90,8 @@ namespace ZENRATOR.Table
         public TableLine ConstructLine(GeowordStore storeThisPage, GeowordStore storeNextPage,
             TableCell[] line, TableModel tableModel, int topLimit, int bottomLimit, TableParams parameters)
         {
+            int pageTopLimit = topLimit;
+            int pageBottomLimit = bottomLimit;
             foreach (int index in DetermineProcessingOrder())
             {
                 ColumnModel colModel = ColumnModels[index];
@@ -124,13 +126,17 @@ namespace ZENRATOR.Table
                             prev, index, parameters, out predicted, out expanded,
                             out stdDevL, out stdDevR, out stdDevD);
                         // A column on the next page has no meaningful limits from this page. Both
-                        // limits are set to their sentinels, meaning unbounded. The parameters
-                        // themselves are reassigned, so the limits stay unbounded for every column
-                        // processed after this one.
+                        // limits are set to their sentinels, meaning unbounded. Columns on this
+                        // page get the limits passed in by the caller.
                         if (colModel.Description.OnFollowingPage)
                         {
                             topLimit = int.MinValue;
                             bottomLimit = int.MaxValue;
+                        }
+                        else
+                        {
+                            topLimit = pageTopLimit;
+                            bottomLimit = pageBottomLimit;
                         }
                         // int.MinValue and int.MaxValue act as "no limit". The predicted zone is
                         // only clipped when the expanded zone crosses the limit, because predicted
