@@ -675,9 +675,9 @@ namespace ZENRATOR.Table
 				{
 					cell.ColumnDescription.OnFollowingPage = false;
 				}
-				// Top and Bottom are not recomputed after the move, so they still reflect the
-				// flags from before the change.
+				// Top and Bottom are recomputed after the move from the cleared flags.
 				tl.PageNumber++;
+				tl.Init();
 			}
 			return tl;
 		}
