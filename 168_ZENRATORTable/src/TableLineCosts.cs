@@ -98,15 +98,12 @@ namespace ZENRATOR.Table
 		public int CompareTo(ITableLineCosts comp)
 		{
 			TableLineCosts comp2 = (TableLineCosts)comp;
-			int cmp = 0;
-            for (int i = 0; i < this.FeatureCosts.Length; i++)
+			int cmp = this.CostsTotal.CompareTo(comp2.CostsTotal);
+            for (int i = 0; cmp == 0 && i < this.FeatureCosts.Length; i++)
 			{
-				// Sums per-component signs rather than comparing values, so the result can be any
-				// integer, and it need not be consistent for sorting. For example, (1,5) against
-				// (2,3) gives -1 + 1 plus the sign of the total comparison.
-				cmp += this.FeatureCosts[i].CompareTo(comp2.FeatureCosts[i]);
+				// Equal totals are ordered by the first differing component.
+				cmp = this.FeatureCosts[i].CompareTo(comp2.FeatureCosts[i]);
 			}
-			cmp += this.CostsTotal.CompareTo(comp2.CostsTotal);
 			return cmp;
 		}
 
