@@ -73,9 +73,14 @@ namespace ZENRATOR.Table
 
             if (separatorsSoFar.Any())
             {
-                // BinarySearch needs the separator list sorted ascending. An exact hit leaves the
-                // distance at int.MaxValue, so no bonus is given.
+                // BinarySearch needs the separator list sorted ascending. An exact hit gives a
+                // distance of zero.
                 int index = separatorsSoFar.BinarySearch(position);
+                if (index >= 0)
+                {
+                    this.DistanceToNextGap = 0;
+                }
+
                 if (index < 0)
                 {
                     // no separatro found at 'position'
