@@ -162,10 +162,9 @@ namespace CaptureEngines.IEE.DirectStorage
                 {
                     updating.model_data = keyVal.Value;
 
-                    // A null value clears the data but keeps the previous model_size. Later
-                    // size-based filtering then still treats the model as non-empty.
-                    if (keyVal.Value != null)
-                        updating.model_size = keyVal.Value.Length;
+                    // A null value clears the data and resets model_size to 0, so later
+                    // size-based filtering treats the model as empty.
+                    updating.model_size = keyVal.Value != null ? keyVal.Value.Length : 0;
                 }
                 else
                 {
