@@ -97,11 +97,13 @@ namespace CaptureEngines.IEE.DirectStorage
                 throw new DataIntegrityException($"profile for {FormatKeyString(subscriptionId, profileId)}' does not exist in db", null);
             }
 
+            var unchanged = (recordChange.profile_data == data) ||
+                (recordChange.profile_data != null && data != null && recordChange.profile_data.SequenceEqual(data));
             recordChange.profile_data = data;
 
-            // The check expects exactly one changed row. Setting identical data may count as no
-            // change and throw.
-            if (ctx.SaveChanges() != 1)
+            // The check expects exactly one changed row, or none when the data is identical.
+            var saved = ctx.SaveChanges();
+            if (saved != 1 && !(unchanged && saved == 0))
             {
                 throw new DataIntegrityException($"Unable to update profile for {FormatKeyString(subscriptionId, profileId)}' ", null);
             }
