@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.Linq;
 
 namespace CaptureEngines.IEE.DirectStorage
@@ -73,9 +74,9 @@ namespace CaptureEngines.IEE.DirectStorage
                 entity.last_accessed = data.LastAccessed.Ticks;
                 entity.usage_count = data.UsageCount; 
             }
-            int expected = fromDb.Count;
-            // Compares against the loaded row count; an entity whose values did not change may not
-            // count as affected, and that fails the check.
+            int expected = fromDb.Count(x => ctx.Entry(x).State != EntityState.Unchanged);
+            // Compares against the loaded rows that the context sees as changed; an entity whose
+            // values did not change is not saved and not counted.
             if (ctx.SaveChanges() != expected)
             {
                 List<string> missing = ModelService.FindIdsInModels(modelIds, fromDb, true);
