@@ -37,13 +37,20 @@ namespace CaptureEngines.IEE.DirectStorage
         {
             foreach (KeyValuePair<string, byte[]> keyValue in keyValues)
             {
-                // A non-empty value is always inserted, never updated, so an existing key makes
-                // SaveChanges fail.
+                // A non-empty value updates the stored element, or is inserted when none is stored.
                 if (keyValue.Value != null && keyValue.Value.Length > 0)
                 {
-                    ElementEntity entity = new ElementEntity()
-                    { subscription_id = subscriptionId, session_id = sessionId, element_id = keyValue.Key, element_data = keyValue.Value, };
-                    ctx.element.Add(entity);
+                    ElementEntity existing = GetTempData(ctx, subscriptionId, sessionId, keyValue.Key);
+                    if (existing != null)
+                    {
+                        existing.element_data = keyValue.Value;
+                    }
+                    else
+                    {
+                        ElementEntity entity = new ElementEntity()
+                        { subscription_id = subscriptionId, session_id = sessionId, element_id = keyValue.Key, element_data = keyValue.Value, };
+                        ctx.element.Add(entity);
+                    }
                 }
                 else
                 {
