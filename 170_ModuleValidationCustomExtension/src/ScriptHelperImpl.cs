@@ -81,6 +81,8 @@ namespace Module.Validation.CustomExtension
                 else
                 {
                     bfield.IsVisible = visible;
+                    if (bfield.Document == null)
+                        return;
                     // A field counts as shown when it is in the document's field list; index -1
                     // means hidden.
                     int index = bfield.Document.Fields.IndexOf(bfield);
