@@ -31,10 +31,16 @@ namespace Module.Validation.CustomExtension
         private void InitScripting()
         {
             ProjectDescriptor pd = ProjectManager.Instance.CurrentProject;
-            // Without a current project no hosts are created, and every event override below would
-            // then throw NullReferenceException.
+            // Without a current project the hosts get empty scripts, which run nothing, so every
+            // event override below can still call them.
             if (pd == null)
+            {
+                hostFieldChanged = new ScriptHost(new Script());
+                hostFieldDeactivated = new ScriptHost(new Script());
+                hostDocumentLoaded = new ScriptHost(new Script());
+                hostDatapoolClosing = new ScriptHost(new Script());
                 return;
+            }
             hostFieldChanged = new ScriptHost();
             Script scriptFieldChanged = pd.Project.ScriptingManager.GetScript(
                 "Validation_FieldChanged");
