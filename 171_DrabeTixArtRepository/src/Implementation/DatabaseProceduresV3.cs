@@ -1728,7 +1728,7 @@ namespace DrabeTix.Art.Repository.Implementation
                 cmd.CommandText = "SELECT Mandants.MandantID FROM Mandants WHERE Mandants.MandantName = @MandantName";
                 // Parameters pile up on this command, so the category query below still carries
                 // @MandantName. It ignores it.
-                cmd.Parameters.AddWithValue("@MandantName", document.MandantName);
+                cmd.Parameters.AddWithValue("@MandantName", document.MandantName ?? string.Empty);
 
                 object oMandantId = cmd.ExecuteScalar();
                 if (oMandantId == null)
@@ -1741,7 +1741,7 @@ namespace DrabeTix.Art.Repository.Implementation
                 }
 
                 cmd.CommandText = "SELECT Categories.CategoryID FROM Categories WHERE Categories.CategoryName = @CategoryName";
-                cmd.Parameters.AddWithValue("@CategoryName", document.CategoryName);
+                cmd.Parameters.AddWithValue("@CategoryName", document.CategoryName ?? string.Empty);
 
                 oMandantId = cmd.ExecuteScalar();
                 if (oMandantId == null)
@@ -2783,6 +2783,8 @@ UPDATE [Applications]
             // Standard output is read to the end before WaitForExit. Otherwise bcp could block on
             // a full output pipe while this thread waits for it to exit.
             process.Start();
+            // Standard error is drained in the background so bcp cannot block on that pipe either.
+            process.BeginErrorReadLine();
             result = process.StandardOutput.ReadToEnd();
             process.WaitForExit();
             // A nonzero exit code is reported together with everything bcp wrote to standard
