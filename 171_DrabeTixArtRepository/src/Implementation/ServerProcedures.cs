@@ -153,9 +153,9 @@ namespace DrabeTix.Art.Repository.Implementation
 
 						//calculate
 						double sizeMB = (double)iSize * 8 / 1024;
-						bool isPercentGrowth = ((status & 0x40) == 0);
+						bool isPercentGrowth = ((status & 0x100000) != 0);
 						bool isGrowing = (growth > 0);
-						bool isPageGrowth = (growth <= 100);
+						bool isPageGrowth = !isPercentGrowth;
 						int growthRaw = growth;
 						double growthMB = (double)growth * 8 / 1024;
 						bool maxSizeUnlimited = (maxsize == -1);
