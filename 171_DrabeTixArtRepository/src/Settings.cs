@@ -36,9 +36,14 @@ namespace DrabeTix.Art.Repository {
 			if (sourceSettings == null)
 				throw new ArgumentNullException("sourceSettings");
 
-			// This copy leaves instanceName and repositoryName out, so instanceName keeps "ART"
-			// and repositoryName stays null.
+			// Every value is copied from the source settings; ISettings_2 has no instance or
+			// repository name, so those two come from a source that is a Settings.
 			this.computerName = sourceSettings.ComputerName;
+			Settings source = sourceSettings as Settings;
+			if (source != null) {
+				this.instanceName = source.instanceName;
+				this.repositoryName = source.repositoryName;
+			}
 			this.databaseName = sourceSettings.DatabaseName;
 			this.loginUser = sourceSettings.LoginUser;
 			this.loginPassword = sourceSettings.LoginPassword;
