@@ -25,7 +25,7 @@ namespace CymeVio
 		/// <param name="costList"></param>
 		public void Sublist(string subList, float[] costList){
 			// subList holds two-character pairs of "from" and "to" characters; only a pair found
-			// at an even index is used, and it then takes costList[0].
+			// at an even index is used, and it then takes the cost at its pair position in costList.
 			subs = subList;
 			cost = costList;
 		}
@@ -134,14 +134,14 @@ namespace CymeVio
 						testsubs = s.Substring(i - 1, 1) + t.Substring(j - 1, 1);
 						if (testsubs != string.Empty)
 						{
-							// IndexOf returns -1 when the pair is missing, and -1 % 2 is -1, so a
+							// IndexOf returns -1 when the pair is missing, so a
 							// missing pair keeps the default cost of 1.
-							hilf = subs.IndexOf(testsubs) % 2;
-							if ((hilf>= 0 )&&( hilf== 0))
+							hilf = subs.IndexOf(testsubs);
+							if ((hilf>= 0 )&&( hilf % 2 == 0))
 							{
-								// hilf is always 0 here, so only costList[0] is ever read,
-								// whatever the pair.
-								cost = costList[hilf];
+								// Each pair takes the cost at its own pair position;
+								// a shorter cost list falls back to its last entry.
+								cost = costList[Math.Min(hilf / 2, costList.Length - 1)];
 							}
 						}
 
