@@ -93,7 +93,14 @@ namespace CymeVio
                     pattern = "[^\\\\]\\" + delimiter;
                     if (Regex.IsMatch(body, pattern))
                     {
-                        NormCultures[dataType].Add(new CultureInfo(culture));
+                        try
+                        {
+                            NormCultures[dataType].Add(new CultureInfo(culture));
+                        }
+                        catch (Exception)
+                        {
+                            trace.WriteWarning(string.Format("culture '{0}' ignored as not available", culture));
+                        }
                     }
                 }
                 else
@@ -145,16 +152,19 @@ namespace CymeVio
             {
                 trace.WriteFine("normalizeFormat cultures: " + cultures);
                 List<CultureInfo> normCulturesBackup;
-                // The indexer throws KeyNotFoundException if no culture list was ever set for this
-                // datatype. setCultureList must run for it first.
-                normCulturesBackup = NormCultures[DataType];
+                // If no culture list was ever set for this datatype, the backup stays null and the
+                // entry is removed again afterwards.
+                NormCultures.TryGetValue(DataType, out normCulturesBackup);
                 setCultureList(DataType, cultures);
 
                 ds = normalizeForm(DataType, ToNormString, ref NormedString, format, outCult, out usedCultureInfo);
                 // The per-call cultures replace the configured list only for this one call. If
                 // normalizeForm throws, the restore is skipped and the temporary list stays in
                 // place.
-                NormCultures[DataType] = normCulturesBackup; // restore setting of cultures for given datatype
+                if (normCulturesBackup != null)
+                    NormCultures[DataType] = normCulturesBackup; // restore setting of cultures for given datatype
+                else
+                    NormCultures.Remove(DataType);
             }
             else
             {
@@ -204,13 +214,15 @@ namespace CymeVio
                 trace.WriteFine("normalize2 cultures: " + cultures);
                 
                 List <CultureInfo> normCulturesBackup;
-                // Same precondition and temporary swap as in normalizeFormat: cultures must
-                // already be configured for DataType.
-                normCulturesBackup = NormCultures[DataType];
+                // Same temporary swap as in normalizeFormat.
+                NormCultures.TryGetValue(DataType, out normCulturesBackup);
                 setCultureList(DataType, cultures);
 
                 ds = normalizeForm(DataType, ToNormString, ref NormedString, "", null, out usedCultureInfo);
-                NormCultures[DataType] = normCulturesBackup; // restore setting of cultures for given datatype
+                if (normCulturesBackup != null)
+                    NormCultures[DataType] = normCulturesBackup; // restore setting of cultures for given datatype
+                else
+                    NormCultures.Remove(DataType);
             }
             else
             {
@@ -882,9 +894,10 @@ namespace CymeVio
         public int dbContainsApprox(string dbPath, string Key, out string foundKey)
         {
             string dummy;
-            // Searches with a fresh, unconfigured LookupFile and does not use the dbApprox set up
+            // Searches dbPath with a fresh LookupFile and does not use the dbApprox set up
             // by setupDbApprox.
             LookupFile loo = new LookupFile("", "", false);
+            loo.DbPath = dbPath;
             return loo.searchFile(Key, out foundKey, out dummy);
         }
 
@@ -1187,7 +1200,7 @@ namespace CymeVio
         /// <returns></returns>
         public string NextIndexSetColStr(int[] Index, int n)
         {
-            return NextIndexSetCol(Index, n).ToString();
+            return string.Join(",", NextIndexSetCol(Index, n));
         }
         /// <summary>
         /// Enumerates index triples grouped by their maximum value m. At least three elements are
