@@ -70,9 +70,9 @@ namespace CymeVio
 			while((args = it.next())!=null){
 				al.Add(args);                
 			}
-			// exComp is set by the subclass; with the base class alone it is null and ArrayList
-			// falls back to the rows' own comparison.
-			al.Sort(exComp);
+			// exComp is set by the subclass; with the base class alone it is null and the rows
+			// keep the reader's order.
+			if (exComp != null) al.Sort(exComp);
 			// Until buildTable has run, table is null and TableSize reports -1.
 			table = al.ToArray(typeof(string[]));
 		}
