@@ -46,6 +46,7 @@ namespace XTransform
 			catch(Exception ex)
 			{
 				Console.WriteLine(ex.ToString());
+				return;
 			}
 
 			XsltArgumentList extraParam = new XsltArgumentList();
