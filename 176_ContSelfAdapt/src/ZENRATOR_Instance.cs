@@ -139,7 +139,10 @@ namespace ContSelfAdapt
     }
 
     public override int GetHashCode() {
-      return base.GetHashCode();
+      unchecked
+      {
+        return ((InstanceName == null ? 0 : InstanceName.GetHashCode()) * 397) ^ (TableName == null ? 0 : TableName.GetHashCode());
+      }
     }
 
     #endregion System.Object handling
