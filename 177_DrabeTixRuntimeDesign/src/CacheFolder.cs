@@ -262,10 +262,11 @@ namespace DrabeTix.Runtime.Design
 			{
 				try
 				{
+					string target = System.IO.Path.Combine(sink, System.IO.Path.GetFileName(file));
 					DataPool dataPool = new DataPool();
-					dataPool.Load(file);
+					dataPool.Load(target);
 					DataPoolHelper.AdaptImageReferences( dataPool, sink);
-					dataPool.Save(file);
+					dataPool.Save(target);
 				}
 				catch
 				{
