@@ -446,17 +446,26 @@ namespace DrabeTix.Runtime.Design
 				
 				if(!this.showImage)
 				{
-					// Removes the image panel width plus a 5 px gap.
-					this.Size = new Size(this.Size.Width - this.panelImage.Width-5, this.Size.Height);
+					// Removes the image panel width plus a 5 px gap, unless the constructor already did.
+					if(this.panelImage.Visible)
+						this.Size = new Size(this.Size.Width - this.panelImage.Width-5, this.Size.Height);
 					this.panelImage.Visible = false;
 					this.panelInfos.Location = new Point(10 , this.panelInfos.Location.Y);
 				}
 
 				//Form Position
 				RECT rcWin;
-				if(Application.OpenForms.Count>0)
+				Form mdiForm = null;
+				foreach(Form openForm in Application.OpenForms)
 				{
-					Form mdiForm = Application.OpenForms[0];
+					if(openForm != this)
+					{
+						mdiForm = openForm;
+						break;
+					}
+				}
+				if(mdiForm != null)
+				{
 					Rectangle rect = new Rectangle(mdiForm.Location, mdiForm.Size);
 					rcWin.left = rect.Left;
 					rcWin.top = rect.Top;
@@ -465,8 +474,21 @@ namespace DrabeTix.Runtime.Design
 				}
 				else
 				{
-					// TopLevelWindow falls back to the process main window, or to a zero handle.
-					GetWindowRect(ProgressDialog.Win32Window.TopLevelWindow.Handle, out rcWin);
+					// TopLevelWindow falls back to the process main window, or to a zero handle;
+					// without a window other than the dialog it centers on the screen.
+					IntPtr topHandle = ProgressDialog.Win32Window.TopLevelWindow.Handle;
+					if(topHandle != this.Handle && topHandle != IntPtr.Zero)
+					{
+						GetWindowRect(topHandle, out rcWin);
+					}
+					else
+					{
+						Rectangle area = Screen.PrimaryScreen.WorkingArea;
+						rcWin.left = area.Left;
+						rcWin.top = area.Top;
+						rcWin.bottom = area.Bottom;
+						rcWin.right = area.Right;
+					}
 				}
 				
 
