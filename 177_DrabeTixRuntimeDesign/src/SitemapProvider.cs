@@ -259,13 +259,14 @@ namespace DrabeTix.Runtime.Design
 
                 o = new DataPool(result);
 
-                item.OutputItem.ProcessingTime = processor.TimePerJob.Ticks;
+                if (processor != null)
+                    item.OutputItem.ProcessingTime = processor.TimePerJob.Ticks;
 
                 // With a cache, its folder is copied into "<base path>\Cache" when
                 // CopyCacheIntoProject is set, and the output item points to the copy; otherwise
                 // it points to the processor's own cache directory. Without a cache, the output
                 // item is reset.
-                if (processor.Cache != null)
+                if (processor != null && processor.Cache != null)
                 {
                     // Copy entire directory into project file
                     string newHref = Path.Combine(this.sitemap.BasePath,
@@ -301,7 +302,7 @@ namespace DrabeTix.Runtime.Design
                 {
                     // Erstelle ein OutputItem, damit ggf. Hinweise 
                     // auf Fehlerursachen angezeigt werden
-                    if (processor.Cache != null)
+                    if (processor != null && processor.Cache != null)
                     {
                         // Copy entire directory into project file
                         string newHref = Path.Combine(this.sitemap.BasePath,
