@@ -51,8 +51,11 @@ namespace DrabeTix.Runtime.Design
 				string srcFile = 
 					Directory.GetFiles(destination, "*.sitemap")[0];
 
-				File.Copy(srcFile, newSitemapFilename, true);
-				File.Delete(srcFile);
+				if (!string.Equals(Path.GetFullPath(srcFile), Path.GetFullPath(newSitemapFilename), StringComparison.OrdinalIgnoreCase))
+				{
+					File.Copy(srcFile, newSitemapFilename, true);
+					File.Delete(srcFile);
+				}
 			}
 			else
 			{
