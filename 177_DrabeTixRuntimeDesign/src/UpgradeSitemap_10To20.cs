@@ -79,6 +79,8 @@ namespace DrabeTix.Runtime.Design
                 }
                 ClearConfiguration(descriptor);
                 CreateNewEnty(descriptor, "Project", project);
+                CreateNewEnty(descriptor, "IdsInfo", idsInfo);
+                CreateNewEnty(descriptor, "Timeout", timeout);
                 if (pcd != null)
                 {
                     CreateNewEnty(descriptor, "TestDirectory", testDir);
