@@ -245,7 +245,6 @@ namespace Bob
             {
                 bobAppStrategy.PrevArchiveDocumentTypes.Add(archDocType.Clone() as ArchiveDocumentType);
             }
-            bobAppStrategy.PrevArchiveDocumentTypes.AddRange(bobAppStrategy.ArchiveDocumentTypes);
 
             trace.WriteFinest((i++).ToString());
             project = ProjectManager.Instance.CurrentProject.Project;
@@ -1067,10 +1066,10 @@ namespace Bob
                     {
                         if (fullpath.Length == 1)
                         {
-                            // From index 9 on, an item is shown only when its Name is in
+                            // From index 14 on, an item is shown only when its Name is in
                             // legalFunctions, or always when legalFunctions is null. This applies
                             // only on the bare "Fields" node.
-                            for (int i = 9; i < this.contextMenuStrip1.Items.Count; ++i)
+                            for (int i = 14; i < this.contextMenuStrip1.Items.Count; ++i)
                             {
                                 contextMenuStrip1.Items[i].Visible = legalFunctions == null || legalFunctions.Contains(contextMenuStrip1.Items[i].Name);
                             }
@@ -1233,6 +1232,12 @@ namespace Bob
                         // WordTranslationControl stored under that table name in wtclist.
                         if (nodes.Length >= 3)
                         {
+                            if (!this.wtclist.ContainsKey(nodes[2]))
+                            {
+                                WordTranslationControl wtc = new WordTranslationControl(NormFields);
+                                wtc.loadTranslationList(nodes[2]);
+                                this.wtclist.Add(nodes[2], wtc);
+                            }
                             DBTransformControl dbtControl = new DBTransformControl(this.NormFields, nodes[2], this.wtclist[nodes[2]]);
                             this.splitContainer2.Panel2.Controls.Add(dbtControl);
                             dbtControl.Dock = DockStyle.Fill;
@@ -1469,7 +1474,7 @@ namespace Bob
             // and hu-HU, where index 1 is checked instead. Yes moves the matching entry to that
             // index, or inserts a new one if it is absent. No keeps the list as it is. Cancel or
             // closing the box aborts the save.
-            if (this.DisplayCulture != ((CountryDisplayItem)this.lstParseCultureList.Items[idxPosAndAndPlus]).CountryCulture)
+            if (this.lstParseCultureList.Items.Count <= idxPosAndAndPlus || this.DisplayCulture != ((CountryDisplayItem)this.lstParseCultureList.Items[idxPosAndAndPlus]).CountryCulture)
             {
                 MenuTreeNodeSelect("Validation");
                 this.lstParseCultureList.Focus();
@@ -1483,14 +1488,14 @@ namespace Bob
                             {
                                 CountryDisplayItem cdi = (CountryDisplayItem)this.lstParseCultureList.Items[i];
                                 lstParseCultureList.Items.RemoveAt(i);
-                                lstParseCultureList.Items.Insert(idxPosAndAndPlus, cdi);
+                                lstParseCultureList.Items.Insert(Math.Min(idxPosAndAndPlus, lstParseCultureList.Items.Count), cdi);
                                 break;
                             }
                         }
                         if (i == this.lstParseCultureList.Items.Count)
                         {
                             CountryDisplayItem cdi = new CountryDisplayItem(new System.Globalization.CultureInfo(this.DisplayCulture).EnglishName, this.DisplayCulture);
-                            lstParseCultureList.Items.Insert(idxPosAndAndPlus, cdi);
+                            lstParseCultureList.Items.Insert(Math.Min(idxPosAndAndPlus, lstParseCultureList.Items.Count), cdi);
                         }
                         break;
                     case DialogResult.No:
@@ -2408,10 +2413,12 @@ namespace Bob
                 {
                     nf.Remove(key);
                 }
+                this.channelfields.Remove(key);
             }
 
             this.functionControl.CurrentField = getChannelField(tn.Text);
             this.RemoveField();
+            this.channelfields.Remove(tn.Text);
             this.menuTree.SelectedNode = tn.Parent;
             tn.Remove();
 
@@ -3232,7 +3239,7 @@ namespace Bob
             string s = tn.Parent.FullPath;
             string[] path = tn.FullPath.Split('\\');
 
-            NormField nf = NormFields.GetNormFieldByDescription(path[3]);
+            NormField nf = NormFields.GetNormFieldByDescription(path[3]).Clone();
 
             // The exported rules carry no field attachments.
             nf.ClearFieldNames();
@@ -3254,7 +3261,7 @@ namespace Bob
                 List<NormField> lnf=new List<NormField>();
                 foreach (string ds in r.RuleList.SelectedItems)
                 {
-                    NormField nf = this.NormFields.GetNormFieldByDescription(ds);
+                    NormField nf = this.NormFields.GetNormFieldByDescription(ds).Clone();
                     nf.ClearFieldNames();
                     lnf.Add(nf);
 
