@@ -231,9 +231,9 @@ namespace Bob
 
 		protected override string GetStartIpj()
 		{
-			// Both branches switch off performAllDseOperators before a start project is chosen;
-			// the constructor sets it to true, so it is only true until this method has run.
-			this.internalPerformAllDSEOperators = false;
+			// The Inspector branch keeps performAllDseOperators on; only the default branch
+			// switches it off before the base start project is chosen.
+			this.internalPerformAllDSEOperators = true;
 
 			if (this.BobOcrClassifier == BobOcrClassifierType.Inspector)
 			{
@@ -1171,11 +1171,11 @@ namespace Bob
 						// InvoiceCode
 						if (invCode != null)
 						{
-							results.Remove(invCode);
-							// The code is removed in any case and only put back when the QR field
-							// is all digits, so a non-numeric field leaves no InvoiceCode result.
+							// The code is only replaced when the QR field is all digits; a
+							// non-numeric field keeps the recognised InvoiceCode result.
 							if (taxInvValue[2].All(char.IsDigit))
 							{
+								results.Remove(invCode);
 								var newInvCode = new BobStringResult("InvoiceCode")
 								{
 									Zone = taxInv.Zone,
