@@ -287,8 +287,8 @@ namespace GarviRio
     public bool ReadFirstPagesCountIsSet { get { return ReadFirstPagesCount > 0; } }
     public bool ReadLastPagesCountIsSet { get { return ReadLastPagesCount > 0; } }
     /// <summary>
-    /// Vote is the default mode and counts as unset, so ToXml never writes it; a profile whose XML
-    /// names Vote after a different mode was saved keeps the old node.
+    /// Vote is the default mode and counts as unset, so ToXml never writes it and removes any
+    /// existing mode node instead.
     /// </summary>
     public bool ETextModeIsSet { get { return ETextMode != ETextProcessingMode.Vote; } }
 
@@ -320,10 +320,12 @@ namespace GarviRio
 
     private void SetReadFirstPagesCountInXml(XmlNode parametersNode)
     {
-      // Zero or negative counts mean "not set" and are not written, and an existing node is never
-      // removed, so lowering a count to 0 leaves the previous value in the XML.
+      // Zero or negative counts mean "not set" and are not written, and an existing node is
+      // removed, so lowering a count to 0 clears the previous value from the XML.
       if (ReadFirstPagesCountIsSet)
         SetParameterInXml("read_first_n_pages", ReadFirstPagesCount.ToString(), parametersNode);
+      else if (parametersNode.SelectSingleNode("read_first_n_pages") != null)
+        parametersNode.RemoveChild(parametersNode.SelectSingleNode("read_first_n_pages"));
     }
 
     private void GetReadLastPagesCountFromXml(XmlNode parametersNode)
@@ -351,6 +353,8 @@ namespace GarviRio
       if (ETextModeIsSet)
         SetParameterInXml("etext_processing_mode", ETextMode.ToString(),
                           parametersNode);
+      else if (parametersNode.SelectSingleNode("etext_processing_mode") != null)
+        parametersNode.RemoveChild(parametersNode.SelectSingleNode("etext_processing_mode"));
     }
 
     private void SetParameterInXml(string parameterNodeName, string parameterValue,
