@@ -16,15 +16,24 @@ namespace IXRARIX.Runtime
     public class IESConfiguration
     {
         private static ITrace trace = TraceManager.GetTracer(typeof(IESConfiguration));
+        private static readonly object resolveLock = new object();
+        private static bool resolveRegistered;
 
         public IESConfiguration()
         {
-            // Each new instance adds one more AssemblyResolve handler to the AppDomain, and
-            // CheckProfileParams creates an instance on every call.
-            AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
+            // The AssemblyResolve handler is added to the AppDomain only once, however many
+            // instances are created.
+            lock (resolveLock)
+            {
+                if (!resolveRegistered)
+                {
+                    AppDomain.CurrentDomain.AssemblyResolve += CurrentDomain_AssemblyResolve;
+                    resolveRegistered = true;
+                }
+            }
         }
 
-        private Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
+        private static Assembly CurrentDomain_AssemblyResolve(object sender, ResolveEventArgs args)
         {
             // Only the simple name is kept, so version, culture and token are ignored and any DLL
             // with a matching file name is loaded.
