@@ -62,14 +62,13 @@ namespace IXRARIX.Runtime {
     }
 
     /// <summary>
-    /// The image is returned after its stream is disposed; GDI+ may need that stream for later
-    /// reads, which is why callers copy it into a new Bitmap straight away.
+    /// The stream is left open because GDI+ may need it for later reads of the image; callers
+    /// still copy it into a new Bitmap straight away.
     /// </summary>
     private Image byteArrayToImage(byte[] bytesArr) {
-      using(MemoryStream ms = new MemoryStream(bytesArr)) {
-        var image = Image.FromStream((Stream)ms);
-        return image;
-      }
+      MemoryStream ms = new MemoryStream(bytesArr);
+      var image = Image.FromStream((Stream)ms);
+      return image;
     }
 
     /// <summary>
@@ -266,15 +265,17 @@ namespace IXRARIX.Runtime {
       if(imageInfo.Width == imageInfo.Height)
         newWidth = newHeight = Math.Min(newWidth, newHeight);
 
-      // Fits the longer side to its limit and scales the other by the same factor. Example:
+      // Fits both sides within their limits and scales them by the same factor. Example:
       // 2000x1000 in 200x200 gives factor 10, so 200x100.
       if(imageInfo.Width > imageInfo.Height) {
-        var scaleFactor = (float)imageInfo.Width / newWidth;
-        // Min also caps the short side when its own limit is smaller than the ratio allows.
+        var scaleFactor = Math.Max((float)imageInfo.Width / newWidth, (float)imageInfo.Height / newHeight);
+        // The factor also covers the short side's limit, so the ratio is kept.
+        newWidth = (int)(imageInfo.Width / scaleFactor);
         newHeight = Math.Min((int)(imageInfo.Height / scaleFactor), newHeight);
       }
       else {
-        var scaleFactor = (float)imageInfo.Height / newHeight;
+        var scaleFactor = Math.Max((float)imageInfo.Height / newHeight, (float)imageInfo.Width / newWidth);
+        newHeight = (int)(imageInfo.Height / scaleFactor);
         newWidth = Math.Min((int)(imageInfo.Width / scaleFactor), newWidth);
       }
 
