@@ -28,6 +28,7 @@ namespace IXRARIX.Runtime {
         private static readonly Lazy<InformationExtractionEngineLocal> lazy = 
             new Lazy<InformationExtractionEngineLocal>(() => new InformationExtractionEngineLocal());
 
+        [ThreadStatic]
         private static Repository.IRepo myRepo;
 
         /// <param name="repo">To restrict to repo for op's the repo must be opend and 
@@ -35,9 +36,9 @@ namespace IXRARIX.Runtime {
         ///    after the engine operation completed.</param>
         public static InformationExtractionEngineLocal GetInstance(Repository.IRepo repo) {
             InformationExtractionEngineLocal engine = lazy.Value;
-            // The repository is held in a static field and replaced on every call, so all callers
-            // share the engine and each operation uses whichever repository was passed last. The
-            // caller opens the repository before the operation and closes it afterwards.
+            // The repository is held in a thread-static field and replaced on every call, so all
+            // callers share the engine and each operation uses the repository last passed on its
+            // own thread. The caller opens the repository before the operation and closes it afterwards.
             myRepo = repo;
             return engine;
         }
