@@ -146,6 +146,7 @@ namespace InvoiceCENTER.Data
                     else
                     {
                         RefNr.State = DrabeTix.Data.Xml.DataState.Ok;
+                        Betrag.State = DrabeTix.Data.Xml.DataState.Absent;
                         P1.String = "";
                         P1.State = DrabeTix.Data.Xml.DataState.Absent;
                     }
@@ -172,9 +173,14 @@ namespace InvoiceCENTER.Data
             {
                 if (this.field.Value.Length > 0)
                 {
-                    // The first character of the whole line picks the currency: '2' or '3' gives
-                    // EUR, anything else CHF.
-                    switch(String[0])
+                    // The first character of the type code picks the currency: '2' or '3' gives
+                    // EUR, anything else (or no type code) CHF.
+                    string Art = r.Groups["ArtBtr"].Value;
+                    if (TnNr_5_stellig && Art.Length > 4)
+                    {
+                        Art = Art.Substring(4);
+                    }
+                    switch(Art.Length > 0 ? Art[0] : ' ')
                     {
                         case '2':
                         case '3':
