@@ -69,6 +69,8 @@ namespace InvoiceCENTER.Data
 		/// <returns>the element value</returns>
 		protected string readXMLelementValue(XmlDocument doc, string path) 
 		{ 	
+			if (doc == null)
+				return "";
 			// A missing node reads as an empty string, so a missing setting and an empty one look
 			// the same.
 			XmlNode knode = doc.SelectSingleNode(path);
@@ -221,8 +223,8 @@ namespace InvoiceCENTER.Data
 		/// </summary>
 		public string CountryLegal
 		{
-			// A missing conf document throws here when reading. The setter ignores a missing
-			// document instead.
+			// A missing conf document reads as an empty string here. The setter ignores a missing
+			// document.
 			get { return readXMLelementValue(conf, CountryLegalPath); }
 			set { writeXMLelementValue(conf, value, CountryLegalPath); }
 		}
