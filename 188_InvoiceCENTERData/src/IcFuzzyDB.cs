@@ -93,7 +93,7 @@ namespace InvoiceCENTER.Data {
 
             // Distinct keeps the first index of each group whose display-field values match, so
             // the earliest pair of duplicates survives.
-            foreach (int index in indexes1.Distinct(new VendorComparer(ID, field, colNamesID)))
+            foreach (int index in indexes1.Where(i => ((Field)field.Rows[i].Fields["COMPANYCODE"]).Value == CompanyCode && ((Field)field.Rows[i].Fields["SYSTEM"]).Value == System).Distinct(new VendorComparer(ID, field, colNamesID)))
             {
                 newTab.Rows.Add((TableRow)field.Rows[index].Clone());
                 newTab.Rows.Add((TableRow)field.Rows[index + 1].Clone());
