@@ -68,7 +68,7 @@ namespace InvoiceCENTER.Data {
         public void InserFieldsAsColumn(IcTable Tab, string ColName)
         {
             // Collects every element named like the table anywhere below it.
-            IcFld[] ColFields = IcFld.Create((Field)Tab, "//*[name()='" + Tab.Name + "']");
+            IcFld[] ColFields = IcFld.Create((Field)Tab, ".//*[name()='" + Tab.Name + "']");
             InsertColumn((Table)field, ColFields, ColName);
         }
         #endregion
