@@ -131,7 +131,7 @@ namespace InvoiceCENTER.Data {
         private static readonly ITrace trace = TraceManager.GetTracer(typeof(IcPOlist));
 
         private static Regex isNumeric = new Regex(@"^[0-9]+$", RegexOptions.Compiled);
-        private static Regex leftWord = new Regex(@"(\w*)\W*", RegexOptions.Compiled);
+        private static Regex leftWord = new Regex(@"\W*(\w*)", RegexOptions.Compiled);
         /// <summary>
         /// holds the action sequence for the extraction (preHandling, filtering, postHandling)
         /// </summary>
@@ -185,7 +185,7 @@ namespace InvoiceCENTER.Data {
             if (actSeq.interpreteActionSequence(cf, out ocf) && ocf.Value.Length > 3 && ocf.State == DataState.filled)
             {
                 // extract only the leftmost numeric sequence in order to support things like "D81CO4511 BLACHF"
-                ocf.Value = leftWord.Replace(ocf.Value, "$1");
+                ocf.Value = leftWord.Match(ocf.Value).Groups[1].Value;
                 // prepend with 10 zeros!
                 if (isNumeric.IsMatch(ocf.Value))
                 {
@@ -290,7 +290,7 @@ namespace InvoiceCENTER.Data {
             // value to lookup
             SqlCommand myCommand = prepSQLcommand(DBconnection, Table, par);
             //strip away:  after whitespace, some suffix (e.g. D81CO4511 BLACHF) like
-            myCommand.Parameters.AddWithValue("@CV1", Regex.Replace(Num.Value, @"(\w*)\W*", "$1"));
+            myCommand.Parameters.AddWithValue("@CV1", leftWord.Match(Num.Value).Groups[1].Value);
             execSQLcommand(par, FieldName, NumbersAndValues, Num, Annot, myCommand);
         }
 
