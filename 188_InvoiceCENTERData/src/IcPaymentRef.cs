@@ -246,6 +246,7 @@ namespace InvoiceCENTER.Data
 					}
 					if (!checkDigitIsOk(x1))
 					{
+						x1 = new Field(ownerDataPool, "x1", "");
 						continue;
 					}
 					result = true;
