@@ -94,16 +94,16 @@ namespace InvoiceCENTER.Data
 	                CheckResult = new char[reqCH.Length];
 	                break;
 	            case "en-GB":
-	                checkList = reqBE;
-	                CheckResult = new char[reqBE.Length];
+	                checkList = reqGB;
+	                CheckResult = new char[reqGB.Length];
 	                break;
 	            case "fr-BE":
 	                checkList = reqBE;
 	                CheckResult = new char[reqBE.Length];
 	                break;
 	            case "nl-NL":
-	                checkList = reqBE;
-	                CheckResult = new char[reqBE.Length];
+	                checkList = reqNL;
+	                CheckResult = new char[reqNL.Length];
 	                break;
 	            case "fr-FR":
 	                checkList = reqFR;
@@ -436,7 +436,8 @@ namespace InvoiceCENTER.Data
                         {
                             // All three revert parts must have confidence 100. The result is then
                             // combined with the plain vendor check.
-                            b = ((Field)(icv).getRevert("COMPANY")).Confidence == 100 &&
+                            b = icv != null &&
+                                ((Field)(icv).getRevert("COMPANY")).Confidence == 100 &&
                                 ((Field)(icv).getRevert("ZIP")).Confidence == 100 &&
                                 ((Field)(icv).getRevert("CITYNAME")).Confidence == 100;
                         }
