@@ -303,7 +303,7 @@ namespace InvoiceCENTER.Data
       else if (hasOrderVendor == 0 && hasDvendor == 1 && hasAvendor == 0)
         return dvendorNumber;
       else if ((hasOrderVendor == 0 && hasAvendor == 1) || // Vendor Number only in the document and no order found
-             (hasOrderVendor == 1 && hasDvendor == 1 && hasAvendor == 1 && // All three entries have values
+             (hasOrderVendor > 0 && hasDvendor == 1 && hasAvendor == 1 && // All three entries have values
               orderVendorNumber != dvendorNumber && orderVendorNumber != avendorNumber))
         return avendorNumber;
       else
