@@ -1504,9 +1504,8 @@ namespace InvoiceCENTER.Modules.Validation
                     }
                 }
             }
-            // Only visible fields get an error message and lose their confirmation; pp is not
-            // checked for null here, unlike above.
-            if (field.State != DataState.Ok && pp.Visible == true)
+            // Only visible fields get an error message and lose their confirmation.
+            if (field.State != DataState.Ok && pp != null && pp.Visible == true)
             {
                 if (xFld != null)
                 {
@@ -1704,9 +1703,8 @@ namespace InvoiceCENTER.Modules.Validation
                 foreach (XmlNode xn in xnl)
                 {
                     string _field = xn.Attributes["name"].Value;
-                    // The path starts with "//", so it searches the whole document, not just this
-                    // component, and always finds the first CheckColumnSum.
-                    XmlNode megaSum = xn.SelectSingleNode("//setting/NormField/CheckColumnSum");
+                    // The path is relative, so it finds the CheckColumnSum of this component.
+                    XmlNode megaSum = xn.SelectSingleNode("setting/NormField/CheckColumnSum");
                     XmlAttribute tableAttr = megaSum.Attributes["table"];
                     string tablename = "";
                     if (tableAttr != null) tablename = tableAttr.Value + "!";
@@ -1738,9 +1736,8 @@ namespace InvoiceCENTER.Modules.Validation
                     String parentField = xn.Attributes["name"].Value;
                     if (!String.IsNullOrEmpty(parentField))
                     {
-                        // The path starts with "//", so the first Function in the whole
-                        // configuration is read for every component.
-                        String formula = xn.SelectSingleNode("//setting/NormField/Function").Attributes["function"].Value;
+                        // The path is relative, so the Function of this component is read.
+                        String formula = xn.SelectSingleNode("setting/NormField/Function").Attributes["function"].Value;
                         formula = formula.Replace("<", "");
                         formula = formula.Replace(">", "");
                         // The formula is split on brackets, "=" and arithmetic signs after "<" and
