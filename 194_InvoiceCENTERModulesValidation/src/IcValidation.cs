@@ -235,15 +235,14 @@ namespace InvoiceCENTER.Modules.Validation
                     if (pi != null)
                     {
 
-                        // The values are read from Automation.Practice rather than from p. When p
-                        // came from the data source field, Automation.Practice may be null or a
-                        // different type from the properties found on p.
-                        Boolean lowerRelative = (Boolean)(pi.GetValue(Automation.Practice, null));
-                        Boolean upperRelative = (Boolean)(typ.GetProperty("UpperRelative").GetValue(Automation.Practice, null));
-                        Int32 daysLowerLimit = (Int32)(typ.GetProperty("DaysLowerLimit").GetValue(Automation.Practice, null));
-                        Int32 daysUpperLimit = (Int32)(typ.GetProperty("DaysUpperLimit").GetValue(Automation.Practice, null));
-                        DateTime dateLowerLimit = (DateTime)(typ.GetProperty("DateLowerLimit").GetValue(Automation.Practice, null));
-                        DateTime dateUpperLimit = (DateTime)(typ.GetProperty("DateUpperLimit").GetValue(Automation.Practice, null));
+                        // The values are read from p, which may have come from the data source
+                        // field when the field has no practice of its own.
+                        Boolean lowerRelative = (Boolean)(pi.GetValue(p, null));
+                        Boolean upperRelative = (Boolean)(typ.GetProperty("UpperRelative").GetValue(p, null));
+                        Int32 daysLowerLimit = (Int32)(typ.GetProperty("DaysLowerLimit").GetValue(p, null));
+                        Int32 daysUpperLimit = (Int32)(typ.GetProperty("DaysUpperLimit").GetValue(p, null));
+                        DateTime dateLowerLimit = (DateTime)(typ.GetProperty("DateLowerLimit").GetValue(p, null));
+                        DateTime dateUpperLimit = (DateTime)(typ.GetProperty("DateUpperLimit").GetValue(p, null));
 
                         if (IsFieldExtCustMI(tableName + field.Name))
                         {
