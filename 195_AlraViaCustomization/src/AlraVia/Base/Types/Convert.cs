@@ -146,7 +146,10 @@ namespace AlraVia.Base.Types
             MemoryStream resstream=null;
             int read=0;
             try {
-                read=stream.Read(buffer, 0, (int) secondbufferlen);
+                int n;
+                while (read<secondbufferlen && (n=stream.Read(buffer, read, (int) secondbufferlen-read))>0) {
+                    read+=n;
+                }
             } catch (ObjectDisposedException) {}
             if (read<secondbufferlen) {
                 resstream=new MemoryStream(buffer, 0, read);
@@ -157,7 +160,10 @@ namespace AlraVia.Base.Types
                 while (read>=secondbufferlen) {
                     read=0;
                     try {
-                        read=stream.Read(buffer, 0, (int) secondbufferlen);
+                        int n;
+                        while (read<secondbufferlen && (n=stream.Read(buffer, read, (int) secondbufferlen-read))>0) {
+                            read+=n;
+                        }
                     } catch (ObjectDisposedException) {}
                     if (read>0) {
                         resstream.Write(buffer, 0, read);
@@ -237,8 +243,8 @@ namespace AlraVia.Base.Types
 				memStreamIn = ToMemoryStream(stream);
 			}
 
-			// The length is the whole stream, but reading starts at the current position, so a
-			// stream not at zero leaves trailing zero bytes.
+			// The whole stream is read, starting from position zero.
+			memStreamIn.Position=0;
 			byte[] inbytes = new byte[memStreamIn.Length];
 			memStreamIn.Read(inbytes, 0, inbytes.Length);
 			MemoryStream outStream=new MemoryStream(inbytes.Length);
