@@ -8,6 +8,7 @@ using AlraVia.Cafe.Model.Impl;
 using System.Xml;
 using AlraVia.Customization.Model.Req;
 using System.Text;
+using System.Security;
 
 namespace AlraVia.adc.ido.util {
 	/// <summary>
@@ -195,7 +196,9 @@ namespace AlraVia.adc.ido.util {
 		public static object objectFromString(string objectString, string className, string formatString) {
 			if (className == null) {
 				DataType dataType = DataTypeUtil.dataTypeForFormat(formatString);
-				className = DataTypeUtil.classNameForDataType(dataType);
+				// The data type's own name selects the branch below; the C# class name of a date
+				// and a timestamp is the same, System.DateTime.
+				className = dataType.ToString();
 			}
 			object obj = null;
 
@@ -382,7 +385,7 @@ namespace AlraVia.adc.ido.util {
 				result = ((bool) obj).ToString().ToLower();
 			}
 			else if (obj != null) {
-				result = obj.ToString();
+				result = System.Convert.ToString(obj, CultureInfo.InvariantCulture);
 			}
 			else {
 				result = null;
@@ -446,7 +449,7 @@ namespace AlraVia.adc.ido.util {
 				buffer = new StringBuilder();
 			}
 			buffer.Append("<literal value=\"");
-			buffer.Append(DataTypeUtil.stringForObject(obj));
+			buffer.Append(SecurityElement.Escape(DataTypeUtil.stringForObject(obj)));
 			buffer.Append("\"");
 			String className = obj.GetType().FullName;
 			DataType dt = dataTypeForClassName(className);
