@@ -34,7 +34,7 @@ namespace AlraVia.adc.ido.util {
 						if (typeof(Enum).IsAssignableFrom(fields[i].FieldType)) {
 							Enum value = (Enum) fields[i].GetValue(null);
 							string fieldName = fields[i].Name;
-							string valueName = value.ToString();
+							string valueName = fieldName;
 
 							valuesForClass.Add(valueName, value);
 
