@@ -133,13 +133,12 @@ namespace AlraVia.adc.ido.util
 			{
 				attributes = propertyNode.Attributes;
 				if (className == null) {
-					// With no class name, the node's Value is returned as is; for an element this
-					// is null.
-					newObj = propertyNode.Value;
+					// With no class name, the node's text is returned as is.
+					newObj = propertyNode.InnerText;
 				} else if (className.EndsWith(".LocalizedString")) {
 					newObj = LocalizedStringUtil.parseDOM(propertyNode);
 				} else {
-					newObj = DataTypeUtil.objectFromString(propertyNode.Value, className, null);
+					newObj = DataTypeUtil.objectFromString(propertyNode.InnerText, className, null);
 				}
 			}
 
@@ -196,7 +195,13 @@ namespace AlraVia.adc.ido.util
 						newNode = doc.CreateTextNode(DataTypeUtil.stringForObject(property));
 					}
 
-					if (oldElement != null && newNode != null) {
+					if (oldElement == null && key != null && newNode is XmlText) {
+						oldElement = doc.CreateElement(key);
+					}
+					if (oldElement != null && newNode is XmlText) {
+						// The text replaces the keyed element's old text rather than joining it.
+						oldElement.InnerText = newNode.Value;
+					} else if (oldElement != null && newNode != null) {
 						// An existing keyed child keeps only the newest node of that name, so
 						// repeated writes replace rather than accumulate.
 						XmlUtil.RemoveChildElement(oldElement, newNode.Name);
