@@ -69,6 +69,8 @@ namespace AlraVia.Customization.Lib.Profile
 		/// </summary>
 		public NumberFormatter(bool showGroupingSeperator, bool fillToPrecision) : base(ToString(showGroupingSeperator, fillToPrecision))
 		{
+			ShowGroupingSeperator = showGroupingSeperator;
+			FillToPrecision = fillToPrecision;
 		}
 
 		public override string Format {
