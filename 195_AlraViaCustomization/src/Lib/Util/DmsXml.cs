@@ -831,8 +831,9 @@ namespace AlraVia.Customization.Lib.Util
             if (xmlPropertyElement != null)
             {
                 ICollection childValues = GetChildElements(xmlPropertyElement, XmlTagValue);
-                foreach (XmlElement xmlValue in childValues)
-                    xmlPropertyElement.RemoveChild(xmlValue);
+                if (childValues != null)
+                    foreach (XmlElement xmlValue in childValues)
+                        xmlPropertyElement.RemoveChild(xmlValue);
             }
             if (attributeValues != null)
             {
@@ -1055,6 +1056,14 @@ namespace AlraVia.Customization.Lib.Util
                                     result = true;
                                 }
                             }
+                            else if (newVal == null)
+                            {
+                                if (childValue.ParentNode != null)
+                                {
+                                    xmlPropertyElement.RemoveChild(childValue);
+                                }
+                                result = true;
+                            }
                             else
                             {
                                 // den Text updaten!
@@ -1146,11 +1155,17 @@ namespace AlraVia.Customization.Lib.Util
         }
 
         /// <summary>
-        /// When there is no Version element, versionNode is null and the calls below receive null.
+        /// When there is no Version element, both outputs are set to null.
         /// </summary>
         public void GetVersionInfo(XmlNode xmlRoot, ref string writerVersion, ref string[] readerVersions)
         {
             XmlNode versionNode = GetChildElement(xmlRoot, XmlTagVersion);
+            if (versionNode == null)
+            {
+                writerVersion = null;
+                readerVersions = null;
+                return;
+            }
             writerVersion = GetProperty(versionNode, XmlAttWriter);
             readerVersions = GetListValues(versionNode, XmlAttReader);
         }
