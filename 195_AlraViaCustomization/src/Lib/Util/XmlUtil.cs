@@ -63,16 +63,22 @@ namespace AlraVia.Customization.Lib.Util
 				return att.Value;
 			}
 			
-			if (defaultValue is System.Enum)
+			try
 			{
-				// Enum names are matched ignoring case; a value that names no constant throws
-				// instead of returning the default.
-				return Enum.Parse(defaultValue.GetType(),att.Value,true);
+				if (defaultValue is System.Enum)
+				{
+					// Enum names are matched ignoring case; a value that names no constant
+					// returns the default.
+					return Enum.Parse(defaultValue.GetType(),att.Value,true);
+				}
+				
+				// Uses the current culture; an unconvertible value falls back to the default.
+				return Convert.ChangeType(att.Value,defaultValue.GetType());         
 			}
-			
-			// Uses the current culture and throws FormatException or InvalidCastException on an
-			// unconvertible value rather than falling back to the default.
-			return Convert.ChangeType(att.Value,defaultValue.GetType());         
+			catch (Exception)
+			{
+				return defaultValue;
+			}
 		} // method
 
 		/// <summary>
@@ -603,7 +609,7 @@ namespace AlraVia.Customization.Lib.Util
 			// A new element is appended only when exactly index existing children were counted,
 			// e.g. index 3 with children 0..2 present; for a larger gap nothing is created and
 			// null is returned.
-			if (0 <= count && count+1==index)
+			if (count+1==index)
 			{
 				xmlChild = CreateChildElement(xmlParent,elementName,
 					(string)null,(string)null,(XmlNode)null);
