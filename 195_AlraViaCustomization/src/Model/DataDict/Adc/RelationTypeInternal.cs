@@ -412,7 +412,7 @@ namespace AlraVia.Customization.Model.DataDict.Adc
 				RelationTypeInternal other = (RelationTypeInternal)toWhat;
                 // Only the destination is compared beyond the base check; the source and mappings
                 // do not affect equality.
-                equal &= (equal ? other._destination.Equals(this._destination) : equal);
+                equal &= (equal ? object.Equals(other._destination, this._destination) : equal);
 			}
 			return equal;		
 		}
