@@ -103,6 +103,12 @@ namespace AlraVia.Customization.Model.Project.Adc
       PropertyHandler.DeregisterPropertyChangedHandler(this.ObjectChangedHandler, (TypeInternal)_qualifierType);
       // register with the new one
       PropertyHandler.RegisterPropertyChangedHandler(this.ObjectChangedHandler, (TypeInternal)qt);
+      // drop the reference of the old one unless it belongs to a list entry
+      XmlNode node = GetXmlNode();
+      if (null != node && null != _qualifierType && qt != _qualifierType && null == GetQualifierType(_qualifierType.getIdentifier()))
+      {
+        XmlUtil.RemoveChildElement(node, ImplConstants.XmlTagQualifierTypeRef, ImplConstants.XmlAttIdentifier, _qualifierType.getIdentifier());
+      }
       // now assign it
       _qualifierType = qt;
       updateQualifierTypeRef();
@@ -115,14 +121,13 @@ namespace AlraVia.Customization.Model.Project.Adc
       {
         if (null != _qualifierType)
         {
-          XmlNode child = XmlUtil.GetCreateChildElement(element, ImplConstants.XmlTagQualifierTypeRef);
-          // Only one QualifierTypeRef element is assumed here. Its identifier is overwritten in
-          // place.
-          XmlUtil.SetAttributeValue(child, ImplConstants.XmlAttIdentifier, _qualifierType.getIdentifier());
+          // The QualifierTypeRef element with this identifier is looked up or created, so the
+          // elements of the list entries are left untouched.
+          XmlUtil.GetCreateChildElement(element, ImplConstants.XmlTagQualifierTypeRef, ImplConstants.XmlAttIdentifier, _qualifierType.getIdentifier());
         }
         else
         {
-          XmlUtil.RemoveChildElement(element, ImplConstants.XmlTagQualifierTypeRef);
+          // The reference of the previous qualifier type is removed in setQualifierType.
         }
       }
       // The modified flag is set even when there is no XML node yet.
@@ -138,6 +143,13 @@ namespace AlraVia.Customization.Model.Project.Adc
         // Only an identifier change affects the stored XML reference.
         if ("ixos.dms:Id" == propName)
         {
+          // The element of the old identifier takes the new one, so no stale reference stays.
+          XmlNode element = GetXmlNode();
+          XmlElement child = (null != element && oldValue is string) ? XmlUtil.GetChildElement(element, ImplConstants.XmlTagQualifierTypeRef, ImplConstants.XmlAttIdentifier, (string)oldValue) : null;
+          if (null != child)
+          {
+            XmlUtil.SetAttributeValue(child, ImplConstants.XmlAttIdentifier, _qualifierType.getIdentifier());
+          }
           updateQualifierTypeRef();
         }
       }
