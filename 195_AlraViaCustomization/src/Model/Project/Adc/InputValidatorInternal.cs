@@ -59,9 +59,9 @@ namespace AlraVia.Customization.Model.Project.Adc
                 id = value;
     
                 // Renamed is raised after the new id is stored and passes the previous id, so
-                // handlers can re-key by the old value. With no subscriber this throws a
-                // NullReferenceException.
-                Renamed(this, oldId);
+                // handlers can re-key by the old value. With no subscriber nothing is
+                // raised.
+                if (Renamed != null) Renamed(this, oldId);
 			}
 		}
 		#endregion
@@ -79,8 +79,8 @@ namespace AlraVia.Customization.Model.Project.Adc
                 description = value;   
  
 			    // Changed is raised after the field is updated and carries the current id. With no
-			    // subscriber this throws a NullReferenceException.
-			    Changed(this, id);
+			    // subscriber nothing is raised.
+			    if (Changed != null) Changed(this, id);
             }
         }
       
@@ -94,7 +94,7 @@ namespace AlraVia.Customization.Model.Project.Adc
 			{
 				body = value;
 				
-				Changed(this, id);
+				if (Changed != null) Changed(this, id);
 			}
 		}
 
@@ -108,7 +108,7 @@ namespace AlraVia.Customization.Model.Project.Adc
 			{
 				language = value;
 				
-				Changed(this, id);
+				if (Changed != null) Changed(this, id);
 			}
         }
 	
