@@ -176,6 +176,11 @@ namespace AlraVia.Customization.Model.Project.Adc {
     /// </summary>
     private IDictionary<string, ICollection<IEntity>> entitiesMap = null;
 
+    /// <summary>
+    /// True once the part entities of the project have been added to entitiesMap.
+    /// </summary>
+    private bool projectPartsCached = false;
+
     private CustomizationContextInternal theContext;
 
     private System.Xml.XmlNode xmlTemplate;
@@ -1042,8 +1047,10 @@ namespace AlraVia.Customization.Model.Project.Adc {
       // Returns null for a type that has no entry in the map. Callers that iterate the result
       // depend on the type being one of the listed ones.
       ICollection<IEntity> foundEntities = null;
-      if (entitiesMap == null) {
+      if (entitiesMap == null || !projectPartsCached) {
+        entitiesMap = null;
         CacheProjectRecords(true);
+        projectPartsCached = true;
       }
       entitiesMap.TryGetValue(entityTypeIdentifier, out foundEntities);
       return foundEntities;
@@ -2376,10 +2383,10 @@ namespace AlraVia.Customization.Model.Project.Adc {
 
       foreach (KeyValuePair<string, IDictionary<string, IProjectPart>> p in projectObjectMaps) {
         IDictionary<string, IProjectPart> projectObjectMap = p.Value;
-        foreach (IProjectPart projectObject in projectObjectMap.Values) {
+        foreach (IProjectPart projectObject in new List<IProjectPart>(projectObjectMap.Values)) {
           if (projectObject is IEntityProjectObject) {
             EntityProjectPart ep = projectObject as EntityProjectPart;
-            ep.isMarkedForDisposal();
+            ep.dispose();
           }
         }
       }
@@ -2546,9 +2553,9 @@ namespace AlraVia.Customization.Model.Project.Adc {
       ProjectModelInternal projectModel = (ProjectModelInternal)MakeProjectObjectImpl(ImplConstants.DmsEtProject, null);
       IUserInfo userInfo = CustomizationContext.CustomizationModel.UserInfo;
       long userId = userInfo.UserId;
-      // The project owner always passes, whatever the ACL says. The cast throws if the owner
-      // property is missing.
-      if (userId == (long)projectModel.getProperty("nordaza.dms:OwnerId")) {
+      // The project owner always passes, whatever the ACL says. Without an owner id the ACL
+      // decides.
+      if (projectModel.getProperty("nordaza.dms:OwnerId") is long ownerId && userId == ownerId) {
         accessGranted = true;
       } else {
         accessGranted = projectModel.Entity.UserHasRight(accessRights);
@@ -3234,8 +3241,8 @@ namespace AlraVia.Customization.Model.Project.Adc {
 
     private object[] IdValuesFromXml(string[] idNames, System.Xml.XmlNode xmlEntity) {
       object[] idValues = null;
-      // Only empty arrays get ids. A null array still dereferences Length and throws.
-      if (idNames != null || idNames.Length > 0) {
+      // Only non-empty arrays get ids. A null or empty array gives none.
+      if (idNames != null && idNames.Length > 0) {
         idValues = new object[idNames.Length];
         new ModelXmlParser();
         for (int i = 0; i < idValues.Length; i++) {
