@@ -1075,8 +1075,8 @@ namespace AlraVia.Customization.Model.Project.Adc
 
             public virtual bool eval(object leftSide, object rightSide)
             {
-                // Gives the same result as isnull: true when the left side is null.
-                bool result = (leftSide == null);
+                // Gives the same result as isnotnull: true when the left side is not null.
+                bool result = (leftSide != null);
                 return result;
             }
 
