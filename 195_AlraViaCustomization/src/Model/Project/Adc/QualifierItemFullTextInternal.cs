@@ -54,8 +54,7 @@ namespace AlraVia.Customization.Model.Project.Adc
         /// </seealso>
         public virtual IList getParameters()
         {
-            // Returns the live list, so callers that change it change this item. It is null after
-            // construction from XML, because that constructor does not create it.
+            // Returns the live list, so callers that change it change this item.
             return _parameterList;
         }
 
@@ -91,8 +90,8 @@ namespace AlraVia.Customization.Model.Project.Adc
         /// </seealso>
         public override System.String ToString()
         {
-            // XmlElement.ToString returns the type name, not the XML text.
-            return toDOM(new XmlDocument()).ToString();
+            // Returns the XML text of the element.
+            return toDOM(new XmlDocument()).OuterXml;
         }
 
         /// <seealso cref="AlraVia.adc.ido.util.XMLSerializable.toDOM(org.w3c.dom.Document)">
@@ -144,6 +143,7 @@ namespace AlraVia.Customization.Model.Project.Adc
 
         public QualifierItemFullTextInternal(XmlNode node)
         {
+            _parameterList = new ArrayList();
             parseDOM(node);
         }
 
