@@ -261,6 +261,7 @@ namespace AlraVia.Customization.Model.Project.Adc
 					path.Add("");
 				}
 
+				_separator = PATH_SEPARATOR;
 				setPropertyPath(path);
 			}
 		}
