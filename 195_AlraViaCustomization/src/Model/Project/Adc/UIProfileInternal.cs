@@ -1555,11 +1555,11 @@ namespace AlraVia.Customization.Model.Project.Adc
                             continue;
                         }
                         // Entity types and containers are listed only while their 'available'
-                        // value is something other than false. Any other type is listed as soon as
+                        // value is something other than false or UNDEFINED. Any other type is listed as soon as
                         // it has any setting.
                         if (availableSetting != null && availableSetting.Equals(keyParts[3]) && val != null)
                         {
-                            if (!false.Equals(val))
+                            if (!false.Equals(val) && val != Value.UNDEFINED)
                             {
                                 resultMap[keyParts[1]] = 1;
                             }
