@@ -263,13 +263,12 @@ namespace AlraVia.Customization.Services.Adc
 
         #region CustomizationContextInternal
         /// <summary>
-        /// Returns null, not the stored project, when one with this display identifier already
-        /// exists.
+        /// Returns the stored project when one with this display identifier already exists.
         /// </summary>
         public IProjectInternal GetCreateProject(IProject projectModelItem)
         {
             IProjectInternal prj = null;
-            if (!projects.ContainsKey(projectModelItem.DisplayIdentifier))
+            if (!projects.TryGetValue(projectModelItem.DisplayIdentifier, out prj))
             {
                 prj = new ProjectInternal(this, customizationModel, projectModelItem.DisplayIdentifier, projectModelItem);
                 // Keyed by the new project's Identifier, while the presence check used
