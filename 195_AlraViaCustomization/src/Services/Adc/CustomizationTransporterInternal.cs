@@ -915,13 +915,13 @@ namespace AlraVia.Customization.Services.Adc
 
 			public override void WritePropertiesXml(IEntity entity, XmlNode xmlNode)
 			{
-				IEntityType entityType = entity.EntityType;
-				// The item written is the entity's EntityType, not the entity itself.
+				IEntityType entityType = entity as IEntityType;
+				// The item written is the entity itself, taken as an entity type.
 				base.WritePropertiesXml(entityType, xmlNode);
 
 				WritePropertyValueXml("nordaza.dms:AnnotationRendition", DataType.Integer, false, entityType.AnnotationRendition, xmlNode);
 				WritePropertyValueXml("nordaza.dms:DefaultDelivery", DataType.Integer, false, entityType.DefaultDelivery, xmlNode);
-				WritePropertyValueXml("nordaza.dms:SuperEntityType", DataType.String, false, entityType.SuperEntityType.Identifier, xmlNode);
+				WritePropertyValueXml("nordaza.dms:SuperEntityType", DataType.String, false, entityType.SuperEntityType != null ? entityType.SuperEntityType.Identifier : null, xmlNode);
 
 				IModelItemCollection primitiveDescriptors = entityType.PrimitiveDescriptors;
 				if (primitiveDescriptors != null && 0 < primitiveDescriptors.Count)
