@@ -266,13 +266,13 @@ namespace AlraVia.Customization.Services.Adc
                         value = ModelXmlParser.ParsePropertyValueXml("nordaza.dms:PropertyTypeId", (DataType)DataType.String, false, typeof(string), node);
                         // This check resolves the type through DataDictionary, whereas parsing
                         // uses EditContext. If the identifier is unknown, propType is null here,
-                        // and dereferencing it at the DefaultValue comparison would throw.
+                        // and the descriptor is reported below without comparing its values.
                         IPropertyType propType = customizationModel.DataDictionary.GetPrimitiveTypeByIdentifier((string)value);
                         IPrimitiveDescriptor primitiveDescriptor = (IPrimitiveDescriptor)entityType.PrimitiveDescriptors.GetItemByIdentifier((string)value);
 
-                        // A descriptor that is missing from the model is reported as a whole. Its
-                        // individual values are not compared.
-                        if (null == primitiveDescriptor)
+                        // A descriptor that is missing from the model, or whose property type is
+                        // unknown, is reported as a whole. Its individual values are not compared.
+                        if (null == primitiveDescriptor || null == propType)
                         {
                             if (null != previewList)
                             {
