@@ -174,7 +174,7 @@ namespace AlraVia.Cafe.Actions
 						// than being lost.
 						case ActionMainMenuOrder.Custom:
 							// add to custom menu (if specified)
-							ActionCollection appropriateCollection = customActionCollections[action.CustomMainMenuOrderId] as ActionCollection;
+							ActionCollection appropriateCollection = action.CustomMainMenuOrderId == null ? null : customActionCollections[action.CustomMainMenuOrderId] as ActionCollection;
 							if (appropriateCollection != null)
 							{
 								appropriateCollection.Add(action);
@@ -397,9 +397,9 @@ namespace AlraVia.Cafe.Actions
 							ActionMenuCommand cmd = CreateMenuCommand(action);
 							if (cmd != null)
 							{
-								// Non-container actions with duplicate text reach this Add and
-								// make Hashtable throw.
-								keyMenuMap.Add(action.Text, cmd);
+								// Non-container actions with duplicate text replace the earlier
+								// entry in the map.
+								keyMenuMap[action.Text] = cmd;
 								menus.Add(cmd);
 							}
 						}
