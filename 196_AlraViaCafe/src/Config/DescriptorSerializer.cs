@@ -149,12 +149,25 @@ namespace AlraVia.Cafe.Config
 
 			if (docmodelerNode.ChildNodes.Count > 0)
 			{
-				// One slot per child node, and comments and whitespace count as child nodes too;
-				// any child that no type can read makes the whole result null.
-				descriptors = new ItemDescriptor[docmodelerNode.ChildNodes.Count];
+				// One slot per element child; comments and other non-element nodes are skipped,
+				// and any element that no type can read makes the whole result null.
+				int elementCount = 0;
+				foreach (System.Xml.XmlNode child in docmodelerNode.ChildNodes)
+				{
+					if (child.NodeType == System.Xml.XmlNodeType.Element)
+					{
+						elementCount++;
+					}
+				}
+				descriptors = new ItemDescriptor[elementCount];
+				int descriptorIndex = 0;
 				for (int descriptorCount = 0; descriptorCount < docmodelerNode.ChildNodes.Count; descriptorCount++)
 				{
 					System.Xml.XmlNode node =  docmodelerNode.ChildNodes[descriptorCount];
+					if (node.NodeType != System.Xml.XmlNodeType.Element)
+					{
+						continue;
+					}
 					bool properFormatedFile = false;
 					// The first type in the array whose root element matches wins, so the order of
 					// types decides ambiguous cases.
@@ -165,7 +178,7 @@ namespace AlraVia.Cafe.Config
 						
 						if (ser.CanDeserialize( r) ) 
 						{
-							descriptors[descriptorCount] = (ItemDescriptor)ser.Deserialize(r);
+							descriptors[descriptorIndex++] = (ItemDescriptor)ser.Deserialize(r);
 							properFormatedFile = true;
 							break;
 						} 
@@ -233,11 +246,11 @@ namespace AlraVia.Cafe.Config
 				throw new CafeException("Configuration file must have version '" + requiredXmlVersion + "'");
 			}
 
-			// Only the first child node is read, and the result is null when it does not match
+			// Only the first element child is read, and the result is null when it does not match
 			// this serializer's type.
-			if (docmodelerNode.ChildNodes.Count > 0)
+			if (docmodelerNode.ChildNodes.Count > 0 && docmodelerNode.SelectSingleNode("*") != null)
 			{
-				System.Xml.XmlReader r = new System.Xml.XmlNodeReader( docmodelerNode.ChildNodes[0] );
+				System.Xml.XmlReader r = new System.Xml.XmlNodeReader( docmodelerNode.SelectSingleNode("*") );
 				if (CanDeserialize( r ))
 				{
 					descriptor = (ItemDescriptor)base.Deserialize( r );
