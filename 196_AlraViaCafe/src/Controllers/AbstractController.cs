@@ -784,7 +784,7 @@ namespace AlraVia.Cafe.Controllers
 					{
 						// Error details are offered only on non-embedded controllers. An embedded
 						// controller's actions are merged into its parent's menu.
-						if ((validateErrorType != ValidateErrorType.None) && (descriptor.ActionType != ControllerActionType.Embedded))
+						if ((validateErrorType != ValidateErrorType.None) && ((descriptor == null) || (descriptor.ActionType != ControllerActionType.Embedded)))
 						{
 							menuActions.Add(new ShowInternalErrorsAction(this));
 						}
