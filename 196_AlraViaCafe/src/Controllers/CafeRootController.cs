@@ -291,14 +291,14 @@ namespace AlraVia.Cafe.Controllers
 				
 					// Send a failed message to the recipient controller if specified, else to the 
 					// sender, in order to display this message to the user.
-					ControllerPath controllerPath = commandEvent.Command.ControllerPath;
+					ControllerPath controllerPath = command.ControllerPath;
 					if( controllerPath.Controller != null )
 					{
 						controllerPath.Controller.ProcessAppEvent(failureEvent);
 					}
 
 					// update the command state
-					commandEvent.Command.State = CommandState.Failed; 
+					command.State = CommandState.Failed; 
                     exception = e;
 				}
 				finally
