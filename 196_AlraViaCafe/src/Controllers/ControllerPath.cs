@@ -44,9 +44,13 @@ namespace AlraVia.Cafe.Controllers
 				ControllerCollection controllers = CreatePath();
 				if (controllers != null && controllers.Count > 0)
 				{
-					// The last element is the target. An empty path returns null even though it
-					// denotes the root.
+					// The last element is the target. An empty path denotes the root, which is
+					// returned below.
 					ret = controllers[controllers.Count - 1];
+				}
+				else if (controllers != null)
+				{
+					ret = rootController;
 				}
 				return ret;
 			}
