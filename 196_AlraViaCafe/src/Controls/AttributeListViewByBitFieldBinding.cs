@@ -65,7 +65,7 @@ namespace AlraVia.Cafe.Controls
             if ( ( 0 <= this.listViewItemIndex ) && ( this.listViewItemIndex < this.listView.Items.Count ) )
             {
                 // Starts from the item's current value so bits outside the mask are kept.
-                Int64 longvalue = (Int64)e.ItemValue;
+                Int64 longvalue = ( e.ItemValue != null ) ? (Int64)e.ItemValue : 0;
                 AttributeControlBindingListViewItem item = GetListViewItem( this.listViewItemIndex );
                 if ( item.Enabled && ( item.CheckState != CheckState.Indeterminate ) )
                 {
