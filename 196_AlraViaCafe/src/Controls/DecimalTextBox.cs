@@ -57,14 +57,14 @@ namespace AlraVia.Cafe.Controls
                 catch (Exception) //step on the message "Input string was not in a correct format"
                 {
                     // On unparsable text, the last valid value is put back and the caret moves
-                    // back one place to where the rejected character was.
+                    // back one place, unless already at the start, to where the rejected character was.
                     value = currentValue;
 
                     int selectionStart = this.SelectionStart;
                     // Setting Text raises TextChanged again inside this handler; the restored text
                     // parses, so this second pass ends there.
                     this.Text = value.ToString();
-                    this.SelectionStart = selectionStart - 1;
+                    this.SelectionStart = Math.Max(0, selectionStart - 1);
                 }
                 currentValue = value;
             }
