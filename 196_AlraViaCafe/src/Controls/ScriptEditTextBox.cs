@@ -109,9 +109,10 @@ namespace AlraVia.Cafe.Controls
 			}
 			set
 			{
-				// Only stores the value; the syntax reader created in the constructor keeps the
-				// language it was built with.
+				// Stores the value and rebuilds the syntax reader for that language.
 				scriptLanguage = value;
+				syntaxReader = new ScriptSyntaxReader(scriptLanguage);
+				isHighlighted = false;
 			}
 		}
 
@@ -141,17 +142,17 @@ namespace AlraVia.Cafe.Controls
 		{
             // The header must be the first tokens after any line feeds, e.g. "function f(a, b)"
             // gives header "function", name "f" and parameters {"a", "b"}.
-            ParseLine (Text);
+            int tokens = ParseLine (Text);
 
 			// Current token index
 			int count = 0;
 
 			// Please provide beginning at firts charakter, leading line feeds are abandoned.
-            while(buffer[count].Word == "\n")
+            while(count < tokens && buffer[count].Word == "\n")
 				count++;
 
 			// Header, name, "(" and ")" need at least four tokens.
-			if ( buffer.Length - count < 4 )
+			if ( tokens - count < 4 )
 				return false;
 
 			// Either Function or Sub
@@ -177,7 +178,7 @@ namespace AlraVia.Cafe.Controls
                     ar.Add(buffer[count++].Word);
 
 					// Check if already at end
-					if (buffer.Length <= count)
+					if (tokens <= count)
 					{
 						// End reached before closing bracked
 						bad = true;
@@ -199,7 +200,7 @@ namespace AlraVia.Cafe.Controls
 						break;
 					}
 
-				} while ( !bad && buffer.Length > count );
+				} while ( !bad && tokens > count );
 			}
 
 			// Check if everything stood well
@@ -523,7 +524,7 @@ namespace AlraVia.Cafe.Controls
 					Select(wStruct.Position, wStruct.Length);
 					SelectionColor = colorComment;
 				}
-				else if(wStruct.Word == "/" && lastWord == "/")
+				else if(inQuote == false && wStruct.Word == "/" && lastWord == "/")
 				{
 					// Comment beginnings at last "/"
 					int commentBegins	= wStruct.Position-1;
@@ -559,7 +560,7 @@ namespace AlraVia.Cafe.Controls
 				}
 
 				// Set back quote when it was not the beginning of the string
-				if(checkQuote == false && inQuote == false && syntaxReader.IsQuote(wStruct.Word))
+				if(checkQuote == false && inQuote == false && inBlockComment == false && syntaxReader.IsQuote(wStruct.Word))
 				{	
 					inQuote = true;
 				}
