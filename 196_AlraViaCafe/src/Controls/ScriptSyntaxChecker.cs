@@ -79,7 +79,7 @@ namespace AlraVia.Cafe.Controls
 			int posLine		= errorText.IndexOf("line");
 			int posChar		= errorText.IndexOf("character");
 			int posEndLine	= errorText.IndexOf(":");
-			int posEndDesc	= errorText.IndexOf("\n");
+			int posEndDesc	= errorText.IndexOf("\n", posEndLine+1);
 
 			// All four markers must be present, or an error with line 0, char 0 and empty texts is
 			// returned. E.g. "line 3 character 5: Missing ';'\n x = 1" gives 3, 5, " Missing ';'"
