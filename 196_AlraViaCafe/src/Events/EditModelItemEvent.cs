@@ -199,7 +199,10 @@ namespace AlraVia.Cafe.Events {
 		/// the caller are left alone.
 		/// </summary>
 		~EditModelItemEvent() {
-			// Assumes Init ran; a constructor that threw before Init would leave this null.
+			// A constructor that threw before Init leaves this null, so there is nothing to clean up.
+			if (controllerCollection == null) {
+				return;
+			}
 			foreach (IController controller in controllerCollection) {
 				if (controller is EditContextController) {
 					controller.CleanUp();
