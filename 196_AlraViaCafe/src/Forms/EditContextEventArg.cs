@@ -23,7 +23,11 @@ namespace AlraVia.Cafe.Forms
         {
             //check to see if attribute is array.
             //if it is then clone it so that it does not get changed unexpectedly.
-            if( itemValue is System.Collections.IList )
+            if( itemValue is System.Array )
+            {
+                this.ItemValue = ((System.Array)itemValue).Clone();
+            }
+            else if( itemValue is System.Collections.IList )
             {
                 // Lists are copied into a new instance of the same type, filled item by item, so
                 // later adds or removes on the caller's list do not show here. The items
