@@ -215,6 +215,11 @@ namespace AlraVia.Cafe.Forms
 		{
             //Create the view here.
             view = CreateView(viewDescriptor);
+            if (view == null)
+            {
+                buttonOK.Enabled = false;
+                return;
+            }
             
             //Adjust control for some stuff
             if (viewDescriptor.XmlAttributes != null)
@@ -466,13 +471,16 @@ namespace AlraVia.Cafe.Forms
         /// </summary>
         private void GenericDialogForm_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            view.LastControlTabPressed -= viewLastControlTabPressed;
-            view.FirstControlShiftTabPressed -= viewFirstControlShiftTabPressed;
-            view.LeaveAllowedChanged -= viewLeaveAllowedChanged;
+            if (view != null)
+            {
+                view.LastControlTabPressed -= viewLastControlTabPressed;
+                view.FirstControlShiftTabPressed -= viewFirstControlShiftTabPressed;
+                view.LeaveAllowedChanged -= viewLeaveAllowedChanged;
 
-            view.Close();
-            view.CleanUp();
-            view = null;
+                view.Close();
+                view.CleanUp();
+                view = null;
+            }
 
             controller = null;
             controllerCollection = null;
@@ -500,7 +508,8 @@ namespace AlraVia.Cafe.Forms
             // form to fit the view, so it takes precedence over that sizing.
             UserSettings.SetControlClientRectFromRect(this, clientRect);
 
-            view.OnWizardPageEnter();
+            if (view != null)
+                view.OnWizardPageEnter();
         }
 
 #endregion
