@@ -173,9 +173,12 @@ namespace AlraVia.Cafe.Forms
                 wizardPages[i].SubTitle = viewDescriptor.Description;
                 wizardPages[i].FullPage = false;
                 views[i] = CreateView(viewDescriptor);
-                views[i].Visible = true;
-                views[i].LastControlTabPressed += viewLastControlTabPressed;
-                views[i].FirstControlShiftTabPressed += viewFirstControlShiftTabPressed;
+                if (null != views[i])
+                {
+                    views[i].Visible = true;
+                    views[i].LastControlTabPressed += viewLastControlTabPressed;
+                    views[i].FirstControlShiftTabPressed += viewFirstControlShiftTabPressed;
+                }
             }
             this.SuspendLayout();
             // 
