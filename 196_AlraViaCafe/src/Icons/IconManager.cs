@@ -630,14 +630,14 @@ namespace AlraVia.Cafe.Icons
                 }
                 if (bAlpha) break;
             }
-            bmp.UnlockBits(bmData);
-
             Bitmap resultBitmap = null;
             if (bAlpha)
             {
                 resultBitmap = new Bitmap(dstBitmap);
             }
-            else
+            bmp.UnlockBits(bmData);
+
+            if (!bAlpha)
             {
                 // No need to convert it as it seems it is not an alpha-supporting 32-bit bitmap.
                 resultBitmap = new Bitmap(ico.ToBitmap());
