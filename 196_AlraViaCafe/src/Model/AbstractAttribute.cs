@@ -191,7 +191,7 @@ namespace AlraVia.Cafe.Model
 			{
 				// The parent decides only when no accessibility rule forces read-only. Readable
 				// with a connection, Initializable once saved, Inaccessible, or the model flag all
-				// give true. If none applies, ParentItem must be non-null, or this throws.
+				// give true. If none applies, the parent decides; without a parent it gives false.
 				if ((accessibility != Accessibility.Readable
                         || (!this.Connected && !this.OriginalConnected))
 						&&
@@ -201,7 +201,7 @@ namespace AlraVia.Cafe.Model
 						(accessibility != Accessibility.Inaccessible
 						&& !ReadOnlyInModel))
 				{
-					return ParentItem.ReadOnly;
+					return ParentItem != null && ParentItem.ReadOnly;
 				}
 				return true;
 			}
@@ -242,7 +242,7 @@ namespace AlraVia.Cafe.Model
                         || !IsSaved))
                     if (!ReadOnlyInModel)
                     {
-                        return ParentItem.ReadOnlyUI;
+                        return ParentItem != null && ParentItem.ReadOnlyUI;
                     }
                 return true;
             }
