@@ -197,6 +197,7 @@ namespace AlraVia.Cafe.Model
         private ValidateError lastValidateError = null;
         private ValidateError lastValidateAttributeError = null;
         private ValidateMode validatedByMode = ValidateMode.Unknown;
+        private bool clearingValidated = false;
         private object sourceObject;
         private object disconnectedSourceObject;
         private object originalSourceObject;
@@ -1065,6 +1066,11 @@ namespace AlraVia.Cafe.Model
                 // The item's own validation state is cleared first. Then owned sub items and
                 // by-reference sub items are cleared in two separate passes.
                 ClearValidated(false);
+                if (clearingValidated)
+                    return;
+                clearingValidated = true;
+                try
+                {
                 // call ClearValidated(true) on our subitems
                 IEnumerable enumerator = GetSubItems(EnumerationMode.ExcludeByReference | EnumerationMode.IncludeAll | EnumerationMode.ExcludeNoValidate);
                 foreach (IModelItem item in enumerator)
@@ -1077,6 +1083,11 @@ namespace AlraVia.Cafe.Model
                 foreach (IModelItem item in enumerator)
                 {
                     item.ClearValidated(recursive);
+                }
+                }
+                finally
+                {
+                    clearingValidated = false;
                 }
             }
         }
@@ -2164,13 +2175,13 @@ namespace AlraVia.Cafe.Model
         /// <param name="parentModelItem">parent model item</param>
         public virtual void Connect(IModelItem parentModelItem)
         {
-            // Connected depends on SourceObject, so these calls act only by the source object's
-            // presence. The connected field they set is not read here.
+            // Connected depends on SourceObject, so the flag update acts only by the source
+            // object's presence. The connected field it sets is not read here.
             if (!Connected)
             {
                 connected = true;
-                RegisterReferencedModelItemChangedEvent();
             }
+            RegisterReferencedModelItemChangedEvent();
         }
 
         /// <summary>
