@@ -296,6 +296,15 @@ namespace AlraVia.Cafe.Model.Designer
 
 		private void valuesListView_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
+			// sync the textbox value to the selection
+			ListViewItem selectedItem = SelectedListViewItem;
+			if (null != selectedItem)
+			{
+				// When this changes the text, it raises TextChanged and runs UpdateControls.
+				// The text then matches the selection, so Set stays disabled until the user edits
+				// it.
+				addValueTextBox.Text = selectedItem.Text;
+			}
 			UpdateControls();
 		}
 
@@ -320,15 +329,6 @@ namespace AlraVia.Cafe.Model.Designer
 
 			// Something has been typed in, otherwise, there's nothing to add
 			addButton.Enabled = (valueText != "");
-
-			// sync the textbox value to the selection
-			if (null != selectedItem)
-			{
-				// When this changes the text, it raises TextChanged and runs this method again.
-				// The text then matches the selection, so Set stays disabled until the user edits
-				// it.
-				addValueTextBox.Text = selectedItem.Text;
-			}
 		}
 
 		private void setButton_Click(object sender, System.EventArgs e)
