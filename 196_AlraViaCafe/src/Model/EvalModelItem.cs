@@ -88,7 +88,7 @@ namespace AlraVia.Cafe.Model
 				// Taking the first ')' means the parameter list ends at the first closing
 				// parenthesis in the string.
 				string parmString = method.Substring(parenStart+1, parenEnd-parenStart-1); // can't use lastIndexOf since the upper bound str might come with prev case.
-				string[] subParms = parmString.Split(new char[]{','});
+				string[] subParms = parmString.Split(new char[]{','}, StringSplitOptions.RemoveEmptyEntries);
 				object[] methodParms = new object[subParms.Length];
 				for (int i=0; i < subParms.Length; i++)
 				{
@@ -352,12 +352,17 @@ namespace AlraVia.Cafe.Model
 			
 			if (prevModelItem != null)
 			{
-				// A segment such as "[Current]" loses its first and last character; one that only
-				// starts or only ends with a bracket still loses both edge characters.
-				if (method.StartsWith("[") || method.EndsWith("]"))
+				// A segment such as "[Current]" loses its first and last character; a name with
+				// an index, such as "Duration[Current]", loses its brackets, as in
+				// GetObjectPropertyFromItem.
+				if (method.StartsWith("[") && method.EndsWith("]"))
 				{
 					// Remove edge brackets.
 					method = method.Substring(1, method.Length - 2);
+				}
+				else
+				{
+					method = method.Replace("[", "").Replace("]", "");
 				}
 				return EvalModelItem.GetModelItemAttribute(prevModelItem, method);
 			}
