@@ -48,7 +48,7 @@ namespace DrabeTix.Runtime.Sitemap
 				}
 				// The new name goes directly into the XPath, so a single quote in it breaks the
 				// query.
-				XmlNode test = base.InnerXml.OwnerDocument.SelectSingleNode("sitemap/pipelines/pipeline[@name='"+value+"']");
+				XmlNode test = base.InnerXml != null ? base.InnerXml.OwnerDocument.SelectSingleNode("sitemap/pipelines/pipeline[@name='"+value+"']") : null;
 				if (test != null)
 				{
 					throw new SitemapException ("Cannot rename Pipeline. Pipeline with name '"+value+"' already exists.");
