@@ -51,6 +51,26 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void RemovingAPipelineComponentRemovesItsOwnNode()
+		{
+			string file = Path.Combine(TestFiles.NewFolder(), "orders.sitemap");
+			File.WriteAllText(file,
+				"<sitemap><components>" +
+				"<component name='Check' src='Enterprise.Tests.StampTransformer' assembly='Enterprise.Tests.dll' />" +
+				"<component name='Export' src='Enterprise.Tests.StampTransformer' assembly='Enterprise.Tests.dll' />" +
+				"</components><pipelines><pipeline name='Orders' src='DrabeTix.Runtime.Processor.Pipeline' assembly='DrabeTix.Runtime.dll'>" +
+				"<component type='Check'><configure /></component><component type='Export'><configure /></component>" +
+				"</pipeline></pipelines></sitemap>");
+			Sitemap sitemap = new Sitemap(file);
+			IPipelineDescriptor orders = sitemap.getPipelineDescriptor("Orders");
+
+			orders.removePipelineComponent(orders.PipelineComponents[0]);
+			XmlNodeList left = sitemap.InnerXml.SelectNodes("sitemap/pipelines/pipeline/component");
+			Assert.Equal(1, left.Count);
+			Assert.Equal("Export", left[0].Attributes["type"].Value);
+		}
+
+		[Fact]
 		public void SettingsReadBackKeepTheKindOfANestedSetting()
 		{
 			XmlConfigurator configurator = new XmlConfigurator(new XmlDocument());
