@@ -44,6 +44,27 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void TaxSearchTakesTheTaxRowsOutOfATableWithATextRow()
+		{
+			DataPool pool = new DataPool();
+			Document invoice = new Document(pool, "Invoice");
+			pool.RootNode.Documents.Add(invoice);
+			Table items = Items(pool, invoice, "1000.00", "125.00", "1125.00");
+			((TableRow)items.Rows[0]).Fields.Add(new Field(pool, "ItemInTaxQual", "Assessable"));
+			TableRow text = new TableRow(pool);
+			text.Fields.Add(new Field(pool, "ItemDescription", "Thank you"));
+			items.Rows.Add(text);
+			foreach (TableRow row in items.Rows)
+				if (row.Fields["ItemAmount"] != null)
+					row.Fields["ItemAmount"].State = DataState.Ok;
+
+			TaxSearch search = new TaxSearch(new List<List<decimal>> { new List<decimal> { 12.5m }, new List<decimal>(), new List<decimal>(), new List<decimal>(), new List<decimal>() });
+			search.fillResults(invoice, search.find(items));
+			Assert.Equal("125.00", invoice.Fields["InvoiceVatAmount"].Value);
+			Assert.Equal(1, items.Rows.Count);
+		}
+
+		[Fact]
 		public void CurrencySearchFindsThePhraseNearTheItemAmountsOnTheOcrPage()
 		{
 			// The page's full text as the extraction writes it beside the image: one line "Rs. 30.50".
