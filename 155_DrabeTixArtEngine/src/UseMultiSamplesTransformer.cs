@@ -160,7 +160,7 @@ namespace DrabeTix.Art.Engine
                 foreach (Field alt in doc.Alternatives)
                 {
                     IField alternative = alt.Fields[tableName];
-                    if (alternative != null)
+                    if (alternative != null && alt.Name == doc.Name)
                     {
                         double conf;
 
