@@ -47,5 +47,31 @@ namespace Enterprise.Tests
 				Assert.Equal("R-5000", extended.RootNode.Documents[0].Fields["Number"].Value);
 			}
 		}
+
+		// Learning drops the inner pages that hold no field: of four pages with fields on the
+		// first and the third, the empty second goes and the third stays.
+		[Fact]
+		public void LearningRemovesOnlyTheInnerPagesWithoutFields()
+		{
+			DataPool pool = new DataPool();
+			ImageSourceInstance image = new ImageSourceInstance(pool, "scan.tif");
+			pool.RootNode.SourceInstances.Add(image);
+			Document doc = new Document(pool, "Invoice");
+			pool.RootNode.Documents.Add(doc);
+			for (int page = 1; page <= 4; page++)
+				doc.Sources.Add(image.CreatePageInstance(page).GetSource());
+			foreach (int page in new[] { 0, 2 })
+			{
+				Field field = new Field(pool, "Field" + page, "x", new Rectangle(10, 10, 50, 20));
+				field.Sources.Add((ImageSource)doc.Sources[page].Clone());
+				doc.Fields.Add(field);
+			}
+			System.Guid third = doc.Sources[2].Guid;
+
+			new TrainDocumentOptimizer(null).TryRemovePureTablePages(new DocumentData(doc));
+
+			Assert.Equal(3, doc.Sources.Count);
+			Assert.Equal(third, doc.Sources[1].Guid);
+		}
 	}
 }
