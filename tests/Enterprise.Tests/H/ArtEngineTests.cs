@@ -48,6 +48,25 @@ namespace Enterprise.Tests
 			}
 		}
 
+		// The table vote keeps the ART rows of a table that the IEE reading found no rows of.
+		[Fact]
+		public void VotingKeepsTheRowsOfATableTheOtherReadingFoundEmpty()
+		{
+			Document doc = ArtKernelTests.NewDocument("Invoice", "Item", 20, 100);
+			Table art = new Table(doc.OwnerDataPool, "Items");
+			doc.Fields.Add(art);
+			TableRow row = new TableRow(doc.OwnerDataPool);
+			row.Zone = new Rectangle(20, 100, 60, 20);
+			art.Rows.Add(row);
+			Field cell = new Field(doc.OwnerDataPool, "Name", "Item", new Rectangle(20, 100, 60, 20));
+			cell.Sources.Add((ImageSource)doc.Sources[0].Clone());
+			row.Fields.Add(cell);
+
+			Table voted = new TableVoter().Vote(art, new Table(doc.OwnerDataPool, "Items"));
+
+			Assert.Equal("Item", ((TableRow)Assert.Single(voted.Rows)).Fields["Name"].Value);
+		}
+
 		// Learning drops the inner pages that hold no field: of four pages with fields on the
 		// first and the third, the empty second goes and the third stays.
 		[Fact]
