@@ -77,9 +77,10 @@ namespace DrabeTix.Rules.OcrNorm
         }
         public override object Clone()
         {
-            // The field is copied directly, so the setter's switch does not run for the clone.
+            // Set through the property, so the setter's switch gives the clone's rule the formats
+            // of its date type.
             DateNormAction myobj = (DateNormAction)(object)base.Clone();
-            myobj.dateType = dateType;
+            myobj.DateType = dateType;
             return myobj;
         }
     }
