@@ -11,7 +11,7 @@ namespace DrabeTix.Rules.OcrNorm
     {
         private OCRFormat.Currency rule = new OCRFormat.Currency();
         /// <summary>
-        /// The rule receives a culture name only through the CultureInfo setter.
+        /// The rule receives a culture name through the CultureInfo setter and in Clone.
         /// </summary>
         private CultureInfo cultureInfo = System.Globalization.CultureInfo.CurrentCulture;
 
@@ -87,6 +87,7 @@ namespace DrabeTix.Rules.OcrNorm
             CurrencyNormAction myobj = (CurrencyNormAction)(object)base.Clone();
             // The CultureInfo instance is shared between the original and the clone.
             myobj.cultureInfo = this.cultureInfo;
+            myobj.rule.cultureString = rule.cultureString;
             return myobj;
         }
     }
