@@ -59,6 +59,7 @@ namespace Enterprise.Tests
 		[InlineData("amount", "1.234,50", true, "1234.50")]
 		[InlineData("amount", "abc", false, "abc")]
 		[InlineData("date", "31-12-2024", true, "31.12.2024")]
+		[InlineData("date", "20201231", true, "31.12.2020")]
 		[InlineData("date", "xx", false, "xx")]
 		[InlineData("currency", "€", true, "EUR")]
 		[InlineData("phrase", "Rechnunq", true, "Invoice")]
@@ -76,6 +77,13 @@ namespace Enterprise.Tests
 			NormResult result = Create(kind).Normalize(input);
 			Assert.Equal(succeeded, result.Succeeded);
 			Assert.Equal(expected, result.Value);
+		}
+
+		[Fact]
+		public void ClonedDateActionReadsDatesAsItsOriginal()
+		{
+			NormAction clone = (NormAction)Create("date").Clone();
+			Assert.Equal("31.12.2024", clone.Normalize("31-12-2024").Value);
 		}
 	
 		[Fact]
