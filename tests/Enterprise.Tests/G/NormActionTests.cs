@@ -85,6 +85,16 @@ namespace Enterprise.Tests
 			NormAction clone = (NormAction)Create("date").Clone();
 			Assert.Equal("31.12.2024", clone.Normalize("31-12-2024").Value);
 		}
+
+		/// <summary>As the phrase designer does: its grid edits the held list, then a copy is assigned.</summary>
+		[Fact]
+		public void PhraseRuleTakesPhrasesAddedToItsListInPlace()
+		{
+			Phrase phrase = new Phrase();
+			phrase.PhraseValues.Add(new PhraseValue("Rechnung", "Invoice"));
+			phrase.PhraseValues = new List<PhraseValue>(phrase.PhraseValues);
+			Assert.Equal("Invoice", phrase.Norm("Rechnung"));
+		}
 	
 		[Fact]
 		public void LocateSequencesFindValuesInString()
