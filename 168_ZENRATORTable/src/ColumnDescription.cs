@@ -186,6 +186,10 @@ namespace ZENRATOR.Table {
                     if (i == value.Length - 1) { // If '.' or ',' is in the last position, it's no valid Decimal value
                         return null;
                     }
+                    if (GotDecimalSeparator == false && value.IndexOf(ch) < i) {
+                        GotDecimalSeparator = true; // the same separator further left: all are thousands marks
+                        continue;
+                    }
                     if (GotDecimalSeparator == false) {
                         if (i == 0) {
                             result = "0." + result;
