@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Data.Entity;
 using System.Linq;
 
 namespace CaptureEngines.IEE.DirectStorage
@@ -172,9 +173,10 @@ namespace CaptureEngines.IEE.DirectStorage
                 }
             }
 
-            // SaveChanges counts only rows EF saw as modified. Writing back identical bytes can
-            // yield fewer than rec.Count and raise this error.
-            if (ctx.SaveChanges() != rec.Count)
+            // SaveChanges counts only rows EF saw as modified, so a row written back unchanged is
+            // left out of the expected count.
+            int expected = rec.Count(x => ctx.Entry(x).State != EntityState.Unchanged);
+            if (ctx.SaveChanges() != expected)
             {
                 var txt = ModelService.FormatModelIdsAsString( ModelService.FindIdsInModels(keys, rec, true));
                 throw new DataIntegrityException($"Model(s) not updated, key: {FormatKeyString(subscriptionId, profileId, txt)} ", null);
