@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Data.SqlClient;
 using CaptureEngines.IEE.DirectStorage;
 using Xunit;
@@ -24,6 +25,11 @@ namespace Enterprise.Tests
 				Assert.Equal(new byte[] { 1, 2, 3 }, storage.GetProfileData("S1", "Invoices"));
 				Assert.Equal(new[] { "Invoices" }, storage.GetAllProfileIDs("S1"));
 				Assert.Throws<DirectStorageException>(() => storage.GetProfileData("S2", "Invoices"));
+
+				// A second value for an element of the session replaces the first.
+				storage.SetTempData("S1", "Session", new KeyValues { { "page", new byte[] { 4 } } });
+				storage.SetTempData("S1", "Session", new KeyValues { { "page", new byte[] { 5 } } });
+				Assert.Equal(new byte[] { 5 }, storage.GetTempData("S1", "Session", new List<string> { "page" })["page"]);
 			}
 		}
 	}
