@@ -90,6 +90,11 @@ namespace Enterprise.Tests
 
 			invoice.Fields.Remove(currency);
 			Assert.False(new CurrencySearch(new List<string> { "EUR" }).find(invoice, ".xml"));
+
+			// A full text without the image's transform is read in the page's own coordinates.
+			string text = File.ReadAllText(Path.Combine(folder, "page1.xml"));
+			File.WriteAllText(Path.Combine(folder, "page1.xml"), text.Remove(text.IndexOf("<transform>"), text.IndexOf("</image>") - text.IndexOf("<transform>")));
+			Assert.True(new CurrencySearch(new List<string> { "Rs." }).find(invoice, ".xml"));
 		}
 
 		[Fact]
