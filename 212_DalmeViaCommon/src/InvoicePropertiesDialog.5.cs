@@ -542,10 +542,16 @@ namespace DalmeVia.Common
                     default:
                         if (path.StartsWith("Fields\\Rules\\Translation tables"))
                         {
-                            // The table name is the fourth path part. wtclist must hold an entry
-                            // for every table shown, or the indexer throws.
+                            // The table name is the fourth path part. A table added or renamed
+                            // since the dialog opened gets its control here.
                             if (nds.Length > 3)
                             {
+                                if (!wtclist.ContainsKey(nds[3]))
+                                {
+                                    var control = new WordTranslationControl(normFields);
+                                    control.loadTranslationList(nds[3]);
+                                    wtclist.Add(nds[3], control);
+                                }
                                 DBTransformControl c = new DBTransformControl(normFields, nds[3], wtclist[nds[3]]);
                                 this.splitContainer2.Panel2.Controls.Add(c);
                                 c.Dock = DockStyle.Fill;
