@@ -217,7 +217,7 @@ namespace DalmeVia.Common {
 
       // The fifth path segment holds the rule description, so this needs a node at least five
       // levels deep.
-      NormField nf = normFields.GetNormFieldByDescription(parts[4]);
+      NormField nf = normFields.GetNormFieldByDescription(parts[4]).Clone();
 
       nf.ClearFieldNames();
 
@@ -239,7 +239,7 @@ namespace DalmeVia.Common {
         List<NormField> nfist = new List<NormField>();
 
         foreach (String nfname in formSelection.RuleList.SelectedItems) {
-          NormField nf = normFields.GetNormFieldByDescription(nfname);
+          NormField nf = normFields.GetNormFieldByDescription(nfname).Clone();
           nf.ClearFieldNames();
           nfist.Add(nf);
         }
