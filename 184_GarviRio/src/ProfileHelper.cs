@@ -339,6 +339,8 @@ namespace GarviRio
     {
       if (ReadLastPagesCountIsSet)
         SetParameterInXml("read_last_n_pages", ReadLastPagesCount.ToString(), parametersNode);
+      else if (parametersNode.SelectSingleNode("read_last_n_pages") != null)
+        parametersNode.RemoveChild(parametersNode.SelectSingleNode("read_last_n_pages"));
     }
 
     private void GetETextModeFromXml(XmlNode parametersNode)
