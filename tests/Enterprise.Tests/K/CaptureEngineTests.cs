@@ -67,6 +67,9 @@ namespace Enterprise.Tests
 			Assert.Equal(DataState.dsDone, norm.normalize(norm.AmountType, "1.234,50", ref normed));
 			Assert.Equal("1234.50", normed);
 			Assert.Equal(DataState.dsDirty, norm.normalize(norm.AmountType, "abc", ref normed));
+			// Cultures passed with the call serve a datatype that has none configured yet.
+			Assert.Equal(DataState.dsDone, new NormOps().normalize2(norm.AmountType, "2.000,25", ref normed, "de-DE", out _));
+			Assert.Equal("2000.25", normed);
 		}
 
 		[Fact]
