@@ -46,6 +46,19 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void AStylesheetThatFailsToCompileIsReportedAndLeavesTheOutputFile()
+		{
+			string dir = TestFiles.NewFolder();
+			string input = Path.Combine(dir, "in.xml"), xsl = Path.Combine(dir, "t.xsl"), output = Path.Combine(dir, "out.txt");
+			File.WriteAllText(input, "<orders/>");
+			File.WriteAllText(xsl, "<xsl:stylesheet version=\"1.0\" xmlns:xsl=\"http://www.w3.org/1999/XSL/Transform\"><xsl:template match=\"/\"><xsl:value-of/></xsl:template></xsl:stylesheet>");
+			File.WriteAllText(output, "List=A");
+
+			Assert.Contains("Exception", Run(input, xsl, output));
+			Assert.Equal("List=A", File.ReadAllText(output));
+		}
+
+		[Fact]
 		public void ShowsUsageAndMissingFiles()
 		{
 			Assert.StartsWith("usage: XTransform <InFile> <transform.xsl> <OutFile>", Run("a", "b"));
