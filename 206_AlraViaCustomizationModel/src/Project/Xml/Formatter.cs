@@ -170,12 +170,14 @@ namespace AlraVia.Customization.Model.Project.Xml
         }
 
         /// <summary>
-        /// The base constructor receives the text but does not set the flags; they are assigned
-        /// here only through the Format getter, so both stay false.
+        /// The base constructor only stores the text in the unused field, so the flags are
+        /// set here.
         /// </summary>
         public NumberFormatter(bool showGroupingSeperator, bool fillToPrecision)
             : base(ToString(showGroupingSeperator, fillToPrecision))
         {
+            ShowGroupingSeperator = showGroupingSeperator;
+            FillToPrecision = fillToPrecision;
         }
 
         private static string ToString(bool showGroupingSeperator, bool fillToPrecision)
