@@ -496,9 +496,9 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
 
             public virtual bool eval(object leftSide, object rightSide)
             {
-                // Returns true when the left side is null, the same result as the "isnull"
+                // Returns true when the left side is not null, the same result as the "isnotnull"
                 // operator.
-                bool retval = (null == leftSide);
+                bool retval = (null != leftSide);
                 return retval;
             }
 
