@@ -478,8 +478,8 @@ public class QualifierItemCompareXmlSerializer: AlraVia.Cafe.Model.Serialize.Abs
         }
 
         public virtual bool eval(System.Object leftSide, System.Object rightSide) {
-            // Returns true when the left side is null, the same result as _Null.
-            bool result = (leftSide == null);
+            // Returns true when the left side is not null, the same result as _NotNull.
+            bool result = (leftSide != null);
             return result;
         }
 
