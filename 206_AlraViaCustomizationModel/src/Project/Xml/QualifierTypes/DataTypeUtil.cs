@@ -208,7 +208,9 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
             if (className == null) 
             {
                 DataType type = dataTypeForFormat(formatString);
-                className = classNameForDataType(type);
+                // The data type's own name selects the branch below; the C# class name of a date
+                // and a timestamp is the same, System.DateTime.
+                className = type.ToString();
             }
 
             Object obj = null;
@@ -423,7 +425,7 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
             }
             else if (obj != null)
             {
-                str = obj.ToString();
+                str = System.Convert.ToString(obj, CultureInfo.InvariantCulture);
             }
             else 
             {
@@ -490,7 +492,7 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
             }
 
             buffer.Append("<literal value=\"");
-            buffer.Append(stringForObject(obj));
+            buffer.Append(System.Security.SecurityElement.Escape(stringForObject(obj)));
             buffer.Append("\"");
 
             DataType type = dataTypeForClassName(obj.GetType().FullName);
