@@ -141,9 +141,8 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
 				attributes = propNode.Attributes;
 				if (className == null)
 				{
-					// For an element, Value is null, so without a className only attribute values
-					// come back as text.
-					resultObj = propNode.Value;
+					// Without a className, the node's text is returned as is.
+					resultObj = propNode.InnerText;
 				}
 				else if (className.EndsWith(".LocalizedString"))
 				{
@@ -151,7 +150,7 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
 				}
 				else
 				{
-					resultObj = DataTypeUtil.objectFromString(propNode.Value, className, null);
+					resultObj = DataTypeUtil.objectFromString(propNode.InnerText, className, null);
 				}
 			}
 			return resultObj;
@@ -212,9 +211,18 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
 				child = doc.CreateTextNode(DataTypeUtil.stringForObject(property));
 			}
 
+			if (prev == null && key != null && child is XmlText)
+			{
+				prev = doc.CreateElement(key);
+			}
+			if (prev != null && child is XmlText)
+			{
+				// The text replaces the keyed element's old text rather than joining it.
+				prev.InnerText = child.Value;
+			}
 			// An existing child with the same name is removed before appending, so each key keeps
 			// a single child and repeated calls do not create duplicates.
-			if (prev != null && child != null)
+			else if (prev != null && child != null)
 			{
 				prev.RemoveChildElement(child.Name);
 				prev.AppendChild(child);
