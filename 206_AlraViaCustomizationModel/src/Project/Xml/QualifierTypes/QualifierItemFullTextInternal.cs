@@ -81,8 +81,8 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
 
         public override String ToString()
         {
-            // XmlElement.ToString returns the type name rather than the markup.
-            return this.toDOM(new XmlDocument()).ToString();
+            // Returns the markup of the element.
+            return this.toDOM(new XmlDocument()).OuterXml;
         }
 
         public virtual XmlElement toDOM(XmlDocument document)
@@ -125,6 +125,7 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
 
         public QualifierItemFullTextInternal(XmlNode node)
         {
+            _parameterList = new ArrayList();
             parseDOM(node);
         }
 
