@@ -159,6 +159,7 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
 				{
 					path.Add("");
 				}
+				_separator = PATH_SEPARATOR;
 				setPropertyPath(path);
 			}
 		}
