@@ -83,26 +83,30 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
 			// to TypeInternal, so the argument must be a TypeInternal or null.
 			PropertyHandler.DeregisterPropertyChangedHandler(new PropertyChangedHandler(ObjectChangedHandler), (TypeInternal) _qualifierType);
 			PropertyHandler.RegisterPropertyChangedHandler(new PropertyChangedHandler(ObjectChangedHandler), (TypeInternal) qt);
+			// The reference of the old one is dropped unless it belongs to a list entry.
+			XmlNode xe = GetXmlNode();
+			if (xe != null && _qualifierType != null && qt != _qualifierType && GetQualifierType(_qualifierType.getIdentifier()) == null) {
+				XmlUtil.RemoveChildElement(xe, ImplConstants.XmlTagQualifierTypeRef, ImplConstants.XmlAttIdentifier, _qualifierType.getIdentifier());
+			}
 			_qualifierType = qt;
 			updateQualifierTypeRef();
 		}
 		
 		/// <summary>
-		/// Keeps the qualifier-type reference element in step with _qualifierType: it is created or
-		/// updated when one is set and removed when it is null. Without an XML node only the
-		/// modified flag is set.
+		/// Keeps the qualifier-type reference element in step with _qualifierType: the element with
+		/// its identifier is looked up or created, so the elements of the list entries are left
+		/// untouched. Without an XML node only the modified flag is set.
 		/// </summary>
 		private void updateQualifierTypeRef()
 		{
 			XmlNode xe = GetXmlNode();
 			if (xe != null) {
 				if (_qualifierType != null) {
-					XmlNode xen = XmlUtil.GetCreateChildElement(xe, ImplConstants.XmlTagQualifierTypeRef);
-					XmlUtil.SetAttributeValue(xen,
-					                            ImplConstants.XmlAttIdentifier,
-					                            _qualifierType.getIdentifier());
+					XmlUtil.GetCreateChildElement(xe, ImplConstants.XmlTagQualifierTypeRef,
+					                              ImplConstants.XmlAttIdentifier,
+					                              _qualifierType.getIdentifier());
 				} else {
-					XmlUtil.RemoveChildElement(xe, ImplConstants.XmlTagQualifierTypeRef);
+					// The reference of the previous qualifier type is removed in setQualifierType.
 				}
 			}
 
@@ -115,6 +119,12 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
 			// reference, so the XML identifier follows a rename; other property changes and other
 			// objects are ignored.
 			if (ReferenceEquals(propertySet, _qualifierType) && "ixos.dms:Id" == propName) {
+				// The element of the old identifier takes the new one, so no stale reference stays.
+				XmlNode xe = GetXmlNode();
+				XmlElement xen = (xe != null && oldValue is string) ? XmlUtil.GetChildElement(xe, ImplConstants.XmlTagQualifierTypeRef, ImplConstants.XmlAttIdentifier, (string)oldValue) : null;
+				if (xen != null) {
+					XmlUtil.SetAttributeValue(xen, ImplConstants.XmlAttIdentifier, _qualifierType.getIdentifier());
+				}
 				updateQualifierTypeRef();
 			}
 		}
