@@ -156,7 +156,9 @@ namespace AlraVia.Customization.Model.Project.Xml
 			if ( className == null )
 			{
 				DataType dataType = dataTypeForFormat( formatString );
-				className = classNameForDataType( dataType );
+				// The data type's own name selects the branch below; the C# class name of a date
+				// and a timestamp is the same, System.DateTime.
+				className = dataType.ToString();
 			}
 			Object outObj = null;
 			try
