@@ -415,7 +415,7 @@ namespace AlraVia.Cafe.Controls
 				}
 
 				// Check for comment
-				if(wStruct.Word == "/" && lastWord == "/")
+				if(inQuote == false && wStruct.Word == "/" && lastWord == "/")
 				{
 					// Comment beginnings at last "/"
 					int commentBegins		= wStruct.Position-1;
