@@ -330,7 +330,7 @@ namespace AlraVia.Cafe.Forms
                 views[wizardControl.SelectedIndex].UpdateModelItemCollection();
                 for (int i = 0; i < views.Length; i++)
                 {
-                    if (views[i].Available)
+                    if (null != views[i] && views[i].Available)
                     {
                         ViewResult viewResult = views[i].ValidateViewAfterUpdateModelItemCollection();
                         if (views[i].ValidateErrorType != ValidateErrorType.None &&
@@ -397,7 +397,8 @@ namespace AlraVia.Cafe.Forms
             {
                 for (int i = 0; i < views.Length; i++)
                 {
-                    views[i].OnWizardFinish();
+                    if (null != views[i])
+                        views[i].OnWizardFinish();
                 }
                 this.DialogResult = DialogResult.OK;
                 Close();
@@ -475,7 +476,8 @@ namespace AlraVia.Cafe.Forms
             
             BasePropertyView view = views[wc.WizardPages.IndexOf(wp)];
 
-            view.OnWizardPageEnter();
+            if (null != view)
+                view.OnWizardPageEnter();
        }
 
         /// <summary>
@@ -575,6 +577,8 @@ namespace AlraVia.Cafe.Forms
             // Close all Views
             for (int i = 0; i < views.Length; i++)
             {
+                if (null == views[i])
+                    continue;
                 views[i].LastControlTabPressed -= viewLastControlTabPressed;
                 views[i].FirstControlShiftTabPressed -= viewFirstControlShiftTabPressed;
                 views[i].LeaveAllowedChanged -= viewLeaveAllowedChanged;
@@ -723,7 +727,8 @@ namespace AlraVia.Cafe.Forms
             {
                 BasePropertyView view = views[wizardControl.SelectedIndex];
 
-                view.OnWizardPageEnter();
+                if (null != view)
+                    view.OnWizardPageEnter();
             }
          }
     }
