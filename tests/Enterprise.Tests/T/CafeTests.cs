@@ -251,6 +251,23 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void ConfigurationWithACommentBeforeTheRootDescriptorLoads()
+		{
+			string config = CafeTestApplication.WriteConfig(TestFiles.NewFolder(), "<library name='City'/>");
+			System.IO.File.WriteAllText(config, System.IO.File.ReadAllText(config).Replace("<DocModeler version='16.1.0'>", "<DocModeler version='16.1.0'><!-- the library -->"));
+			ControllerDescriptor root = new DescriptorSerializer(typeof(ControllerDescriptor)).Deserialize(config, false) as ControllerDescriptor;
+			Assert.NotNull(root);
+			Assert.Equal("root", root.ClassName);
+		}
+
+		[Fact]
+		public void EvalCallsAMethodWithEmptyParentheses()
+		{
+			IModelItem b1 = books.ModelItemCollection[0];
+			Assert.Equal(b1.ToString(), EvalModelItem.GetObjectPropertyFromItem(b1, "ToString()"));
+		}
+
+		[Fact]
 		public void AreaMenuCommandHidesAndShowsTheArea()
 		{
 			HelpAreaView assistance = Find<HelpAreaView>(app.MainForm);
