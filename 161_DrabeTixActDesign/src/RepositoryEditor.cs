@@ -341,8 +341,8 @@ namespace DrabeTix.Act.Design
                                 names.AddIfNotExists(classEditor.NewClassName);
                                 try
                                 {
-                                    // The reclassification below runs in every outcome of this
-                                    // save: success, false, or one of the two caught exceptions.
+                                    // The reclassification below runs after a success or a false
+                                    // result of this save; a caught exception ends the command.
                                     if (names.Save() == false)
                                     {
                                         MessageBox.Show("The contents of the class list has been modified outside of your session." + Environment.NewLine +
@@ -359,12 +359,14 @@ namespace DrabeTix.Act.Design
                                     names.Remove(classEditor.NewClassName);
                                     trace.WriteError("Unauthorized file access to the Classnames file.", ex);
                                     MessageBox.Show("Unauthorized file access to the Classnames file.", "DrabeTix ACT");
+                                    return;
                                 }
                                 catch (System.IO.IOException ex)
                                 {
                                     names.Remove(classEditor.NewClassName);
                                     trace.WriteError("IO failed for the classnames file.", ex);
                                     MessageBox.Show("IO failed for the classnames file.", "DrabeTix ACT");
+                                    return;
                                 }
                             }
 
