@@ -136,7 +136,7 @@ namespace DrabeTix.Act.Design.Training
 
         public override System.IO.Stream GetImageStream()
         {
-            var source = (ImageSource)Value.Sources[Page];
+            var source = Value.Sources.OfType<ImageSource>().ElementAt(Page);
             var src = new Act.Engine.Source();
             src.Image = GetImageStream(source);
             // The stream is opened before the orientation lookup, so a missing image file throws
