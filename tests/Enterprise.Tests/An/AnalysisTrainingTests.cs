@@ -142,6 +142,28 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// The optimize dialog's progress in the analyze phase of a run: an increment moves the bar
+		/// on by one document (compute documents first, then the analyzed ones).
+		/// </summary>
+		[Fact]
+		public void OptimizeProgressIncrementMovesOnByOneDocument()
+		{
+			Type type = typeof(ActManager).Assembly.GetType("DrabeTix.Act.Design.Parameters.Progress");
+			var progress = (IProgressDialog)Activator.CreateInstance(type, 2);
+			var worker = new System.ComponentModel.BackgroundWorker { WorkerReportsProgress = true };
+			var values = new List<object>();
+			worker.ProgressChanged += (sender, e) => values.Add(e.UserState.GetType().GetProperty("Value").GetValue(e.UserState));
+			type.GetProperty("BackgroundWorker").SetValue(progress, worker);
+			progress.SetLabel("Analyze Classifier");
+			progress.Maximum = 10;
+			progress.Value = 3;
+
+			progress.Increment();
+
+			Assert.Equal(new object[] { null, 13, 14 }, values);
+		}
+
+		/// <summary>
 		/// The training run hands the documents to train to the Load Manager, whose nodes run
 		/// them through the sitemap; each result is saved in the training folder and reported.
 		/// </summary>
