@@ -143,7 +143,7 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
                 tracer.WriteInfo("Trying login with OAuth");
                 if (!(oAuthConfig.AuthorityUrl.Equals(string.Empty) || oAuthConfig.OAuthClientId.Equals(string.Empty)))
                 {
-                    if (clientApp == null || oAuthConfig.OAuthClientId != clientAppClientId || oAuthConfig.AuthorityUrl != clientAppAuthority)
+                    if (oAuthConfig.OAuthClientId != clientAppClientId || oAuthConfig.AuthorityUrl != clientAppAuthority)
                     {
                         clientApp = PublicClientApplicationBuilder.Create(oAuthConfig.OAuthClientId)
                                                         .WithAuthority(AzureCloudInstance.AzurePublic, oAuthConfig.AuthorityUrl, validateAuthority: true)

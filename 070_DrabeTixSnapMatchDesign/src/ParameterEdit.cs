@@ -270,10 +270,7 @@ namespace DrabeTix.SnapMatch.Design
 			// Any earlier binding is removed first, so the control follows the current instance; a
 			// second Binding on the same "Value" property would be rejected by Windows Forms.
 			this.numericUpDownMaxResultCount.DataBindings.Clear();
-			if(this.numericUpDownMaxResultCount.DataBindings.Count == 0)
-			{
-				this.numericUpDownMaxResultCount.DataBindings.Add(new System.Windows.Forms.Binding("Value", this.Parameters.RuntimeParameters, "MaximumResultCount"));
-			}
+			this.numericUpDownMaxResultCount.DataBindings.Add(new System.Windows.Forms.Binding("Value", this.Parameters.RuntimeParameters, "MaximumResultCount"));
 		}
 
 		private void UpdateForm( Parameters parameters )

@@ -59,19 +59,6 @@ namespace InvoiceCENTER.Modules.Transformers
             }
         }
 
-        string Repad(string base64String)
-        {
-            string retVal = base64String;
-            // Base64 text must be a multiple of four characters long. For example, length 10 gives
-            // mod4 2, so "==" is appended and the length becomes 12.
-            int mod4 = retVal.Length % 4;
-            if (mod4 > 0)
-            {
-                retVal += new string('=', 4 - mod4);
-            }
-            return retVal;
-        }
-
         /// <summary>
         /// adds Annotation to all rows of the InvoiceItems table
         /// who's field ItemType has the value of the Annotation

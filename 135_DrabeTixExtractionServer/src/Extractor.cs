@@ -206,12 +206,11 @@ namespace DrabeTix.Extraction.Server
             return Extract(image, 0, waf);
         }
 
-        private delegate byte[] ExtractBytesDelegate(byte[] image, string waf);
-        private delegate byte[] ExtractBytesPageDelegate(byte[] image, int pageNo, string waf);
+        private delegate byte[] ExtractBytesDelegate(byte[] image, int pageNo, string waf);
         public byte[] Extract(byte[] image, int pageNo, string waf)
         {
             if (synchronizer != null && synchronizer.InvokeRequired == true)
-                return (byte[])synchronizer.Invoke(new ExtractBytesPageDelegate(ExtractSynchronized), new object[] { image, pageNo, waf });
+                return (byte[])synchronizer.Invoke(new ExtractBytesDelegate(ExtractSynchronized), new object[] { image, pageNo, waf });
 
             return ExtractSynchronized(image, pageNo, waf);
         }

@@ -219,19 +219,13 @@ namespace DrabeTix.USE
             trace = DrabeTix.Diagnostics.Tracing.TraceManager.GetTracer(GetType());
 
 
-            // Without a transform node in the XML both transformations keep the identity set here.
-            // The character boxes are then mapped with whatever transOrg2Upright already holds.
+            // Identity: offsets 0, steps 1 on the diagonal and 0 across, so the boxes keep
+            // their original coordinates. Without useTransformation or a transform node in the
+            // XML both transformations keep it.
             transOrg2Upright = new Transformation(0, 0, 1, 0, 0, 1);
             transUpright2Org = new Transformation(0, 0, 1, 0, 0, 1);
             if (useTransformation)
                 GetTransFromDOM(DSEFulltext, ref transOrg2Upright, ref transUpright2Org);
-            else
-            {
-                // Identity: offsets 0, steps 1 on the diagonal and 0 across, so the boxes keep
-                // their original coordinates.
-                transOrg2Upright = new Transformation(0, 0, 1, 0, 0, 1);
-                transUpright2Org = new Transformation(0, 0, 1, 0, 0, 1);
-            }
 
             // Absent orientation leaves Orientation at 0.
             XmlNode node = DSEFulltext.SelectSingleNode(NODE_IMAGE_ORIENTATION);

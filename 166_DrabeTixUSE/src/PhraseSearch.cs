@@ -169,7 +169,6 @@ namespace DrabeTix.USE {
                 switch (CaseSensivity) {
                     case CS.IgnoreCase:
                         phraseFind = phrase.ToUpper();
-                        phraseDist = phrase.ToUpper();
                         contentFind = contentToUpper;
                         break;
                     case CS.IgnoreCaseForLongWords:
@@ -177,7 +176,6 @@ namespace DrabeTix.USE {
                         // sensitive, "ABCD" does not.
                         if (phrase.Replace(" ", "").Length > 3) {
                             phraseFind = phrase.ToUpper();
-                            phraseDist = phrase.ToUpper();
                             contentFind = contentToUpper;
                         }
 

@@ -446,9 +446,7 @@ namespace DrabeTix.Runtime.Design
 				
 				if(!this.showImage)
 				{
-					// Removes the image panel width plus a 5 px gap, unless the constructor already did.
-					if(this.panelImage.Visible)
-						this.Size = new Size(this.Size.Width - this.panelImage.Width-5, this.Size.Height);
+					// The constructor already removed the image panel width.
 					this.panelImage.Visible = false;
 					this.panelInfos.Location = new Point(10 , this.panelInfos.Location.Y);
 				}

@@ -484,7 +484,7 @@ namespace Infragistics.Win
 	using Infragistics.Win.UltraWinTree;
 
 	[Flags]
-	public enum DrawPhase { None = 0, BeforeDrawElement = 1, AfterDrawElement = 2, BeforeDrawForeground = 4 }
+	public enum DrawPhase { None = 0, BeforeDrawElement = 1, BeforeDrawForeground = 4 }
 
 	/// <summary>A part of a control's display: its bounds, parent and child parts and what it shows.</summary>
 	public class UIElement

@@ -316,7 +316,6 @@ namespace AlraVia.Cafe.Model.Designer
 		private void UpdateControls()
 		{
 			string valueText = addValueTextBox.Text.Trim();
-			ListViewItem selectedItem = SelectedListViewItem;
 			int selectedItemCount = valuesListView.SelectedItems.Count;
 
 			// Anything selected?

@@ -288,8 +288,8 @@ namespace AlraVia.Customization.Model.Project.Adc {
       this.project = project;
 
       Init((IEntity)project);
-      // false: only the project entity itself is cached now. Part entities are fetched later, when
-      // GetProjectRecords first finds no map.
+      // false: only the project entity itself is cached now. Part entities are fetched on the
+      // first call of GetProjectRecords.
       CacheProjectRecords(false);
     }
 
@@ -1047,7 +1047,7 @@ namespace AlraVia.Customization.Model.Project.Adc {
       // Returns null for a type that has no entry in the map. Callers that iterate the result
       // depend on the type being one of the listed ones.
       ICollection<IEntity> foundEntities = null;
-      if (entitiesMap == null || !projectPartsCached) {
+      if (!projectPartsCached) {
         entitiesMap = null;
         CacheProjectRecords(true);
         projectPartsCached = true;
