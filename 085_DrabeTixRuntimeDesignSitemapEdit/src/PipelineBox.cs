@@ -477,14 +477,10 @@ namespace DrabeTix.Runtime.Design.SitemapEditorGo
 				// one; e.g. moving index 1 to zone 4 inserts at 3, landing it right of the node
 				// that sat before zone 4.
 				index--;
-				this.InsertComponent(index, node);
 			}
-			else
-			{
-				// When the target zone lies at or before the old position, removal does not shift
-				// it, so the zone index is still valid and is used directly on the reduced list.
-				this.InsertComponent(index, node);
-			}
+			// When the target zone lies at or before the old position, removal does not shift
+			// it, so the zone index is still valid and is used directly on the reduced list.
+			this.InsertComponent(index, node);
 
 			this.Refresh();
 		}

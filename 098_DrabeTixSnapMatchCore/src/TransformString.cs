@@ -279,29 +279,18 @@ namespace DrabeTix.SnapMatch.Core
                 if (cur + oldValueLength < this.minimumPositions.Count)
                 {
                     //  if oldValueLength was 0, the inserted characters take the range of the character they precede
-                    if (originalEndPos + oldValueLength >= 0)
+                    int insertAt = (originalEndPos + oldValueLength >= 0) ? originalEndPos + oldValueLength : cur + oldValueLength;
+                    int posmin = this.minimumPositions[insertAt];
+                    int posmax = this.maximumPositions[insertAt];
+
+
+
+                    // Each inserted character copies the range of the character it follows, so
+                    // the new text maps back to the same original span.
+                    for (int i = oldValueLength; i < NewValue.Length; i++)
                     {
-                        int posmin = this.minimumPositions[originalEndPos + oldValueLength];
-                        int posmax = this.maximumPositions[originalEndPos + oldValueLength];
-
-
-
-                        // Each inserted character copies the range of the character it follows, so
-                        // the new text maps back to the same original span.
-                        for (int i = oldValueLength; i < NewValue.Length; i++)
-                        {
-                            this.minimumPositions.Insert(originalEndPos + oldValueLength, posmin);
-                            this.maximumPositions.Insert(originalEndPos + oldValueLength, posmax);
-                        }
-                    }
-                    else {
-                        int posmin = this.minimumPositions[cur + oldValueLength];
-                        int posmax = this.maximumPositions[cur + oldValueLength];
-                        for (int i = oldValueLength; i < NewValue.Length; i++)
-                        {
-                            this.minimumPositions.Insert(cur + oldValueLength, posmin);
-                            this.maximumPositions.Insert(cur + oldValueLength, posmax);
-                        }
+                        this.minimumPositions.Insert(insertAt, posmin);
+                        this.maximumPositions.Insert(insertAt, posmax);
                     }
                 }
                 else

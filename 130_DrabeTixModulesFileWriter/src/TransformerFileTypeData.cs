@@ -391,13 +391,14 @@ namespace DrabeTix.Modules.FileWriter
 			}
 			catch (Exception x)
 			{
-				xWriter.Close();
 				throw new Exception("Cannot execute the xsl transformation '" +
 					xslFilename + "' on file '" + filename + "': " + x.Message + " " +
 					x.InnerException);
 			}
-			// After a successful transformation the writer is closed here.
-			xWriter.Close();
+			finally
+			{
+				xWriter.Close();
+			}
 
 			return true;
 		}

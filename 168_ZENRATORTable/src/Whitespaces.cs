@@ -76,11 +76,6 @@ namespace ZENRATOR.Table
                 // BinarySearch needs the separator list sorted ascending. An exact hit gives a
                 // distance of zero.
                 int index = separatorsSoFar.BinarySearch(position);
-                if (index >= 0)
-                {
-                    this.DistanceToNextGap = 0;
-                }
-
                 if (index < 0)
                 {
                     // no separatro found at 'position'
@@ -101,6 +96,10 @@ namespace ZENRATOR.Table
                         int distAfter = separatorsSoFar[index] - position;
                         this.DistanceToNextGap = (distBefore < distAfter) ? distBefore : distAfter;
                     }
+                }
+                else
+                {
+                    this.DistanceToNextGap = 0;
                 }
             }
         }

@@ -635,13 +635,12 @@ namespace AlraVia.Cafe.Icons
             {
                 resultBitmap = new Bitmap(dstBitmap);
             }
-            bmp.UnlockBits(bmData);
-
-            if (!bAlpha)
+            else
             {
                 // No need to convert it as it seems it is not an alpha-supporting 32-bit bitmap.
                 resultBitmap = new Bitmap(ico.ToBitmap());
             }
+            bmp.UnlockBits(bmData);
             dstBitmap.Dispose();
             return resultBitmap;
         }
