@@ -22,12 +22,7 @@ namespace DrabeTix.Runtime.HotFolders
             if (string.IsNullOrEmpty(siteMapFilter))
                 throw new ArgumentNullException("siteMapFilter");
 
-            // get the service connector:
-            if (Globals.Service == null)
-            {
-                string connectorUrl = String.Format("tcp://{0}:{1}/{2}.rem", Properties.Settings.Default.Server, 23062, typeof(IHotFolderConfigurationService).Name);
-                Globals.Service = (IHotFolderConfigurationService)Activator.GetObject(typeof(IHotFolderConfigurationService), connectorUrl);
-            }
+            ConnectService();
 
             // The instances are copied into a list before the loop, so saving and removing never
             // changes the sequence being iterated.
@@ -52,13 +47,18 @@ namespace DrabeTix.Runtime.HotFolders
 
         public static ErrorDocument[] GetErrorDocument(string instanceGuid)
         {
+            ConnectService();
+            return Globals.Service.GetErrorDocuments(instanceGuid);
+        }
+
+        private static void ConnectService()
+        {
             // get the service connector:
             if (Globals.Service == null)
             {
                 string connectorUrl = String.Format("tcp://{0}:{1}/{2}.rem", Properties.Settings.Default.Server, 23062, typeof(IHotFolderConfigurationService).Name);
                 Globals.Service = (IHotFolderConfigurationService)Activator.GetObject(typeof(IHotFolderConfigurationService), connectorUrl);
             }
-            return Globals.Service.GetErrorDocuments(instanceGuid);
         }
     }
 }

@@ -183,11 +183,7 @@ namespace DrabeTix.Ide.ExplorerBar
         /// </summary>
         public void AddPanelItem( string panel, string key, string name, string tooltip, object image, ItemStyle style, ExplorerEventHandler eventHandler )
         {
-            UltraExplorerBarItem item = AddItem( panel, key, style, name, image, eventHandler );
-            if( item != null )
-            {
-                item.ToolTipText = tooltip;
-            }
+            AddPanelItem( panel, key, name, tooltip, image, style, null, eventHandler );
         }
 
         /// <summary>

@@ -179,15 +179,7 @@ namespace DrabeTix.Cluster
                         startFailed = true;
 
                         // No callback will arrive for this child, so it is counted as ready here.
-                        lock (this)
-                        {
-                            countOperationsReady++;
-
-                            if (countOperationsReady >= operations.Count)
-                            {
-                                syncEvent.Set();
-                            }
-                        }
+                        new BatchCallbackHelper(this).OperationCallback(batchedOperation);
                     }
 				}
 

@@ -269,7 +269,7 @@ namespace DrabeTix.Cluster
                 // can see it; it is cleared again on failure.
                 lock (pendingOperations.SyncRoot)
                 {
-                    if (Array.IndexOf(pendingOperations.ToArray(), operation) < 0)
+                    if (!pendingOperations.Contains(operation))
                     {
                         return false;
                     }

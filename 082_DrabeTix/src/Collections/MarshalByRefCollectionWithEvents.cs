@@ -257,8 +257,9 @@ namespace DrabeTix.Collections
 			if (handlers == null)
 				return;
 			Delegate kept = SafeDelegate.Invoke(handlers, this, args);
+			Delegate[] keptList = kept == null ? new Delegate[0] : kept.GetInvocationList();
 			foreach (Delegate d in handlers.GetInvocationList())
-				if (kept == null || Array.IndexOf(kept.GetInvocationList(), d) < 0)
+				if (Array.IndexOf(keptList, d) < 0)
 					StateChanged -= (CollectionStateChangedEventHandler)d;
 		}
 		#endregion

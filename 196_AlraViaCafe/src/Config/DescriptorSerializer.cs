@@ -151,23 +151,11 @@ namespace AlraVia.Cafe.Config
 			{
 				// One slot per element child; comments and other non-element nodes are skipped,
 				// and any element that no type can read makes the whole result null.
-				int elementCount = 0;
-				foreach (System.Xml.XmlNode child in docmodelerNode.ChildNodes)
+				System.Xml.XmlNodeList elements = docmodelerNode.SelectNodes("*");
+				descriptors = new ItemDescriptor[elements.Count];
+				for (int descriptorCount = 0; descriptorCount < elements.Count; descriptorCount++)
 				{
-					if (child.NodeType == System.Xml.XmlNodeType.Element)
-					{
-						elementCount++;
-					}
-				}
-				descriptors = new ItemDescriptor[elementCount];
-				int descriptorIndex = 0;
-				for (int descriptorCount = 0; descriptorCount < docmodelerNode.ChildNodes.Count; descriptorCount++)
-				{
-					System.Xml.XmlNode node =  docmodelerNode.ChildNodes[descriptorCount];
-					if (node.NodeType != System.Xml.XmlNodeType.Element)
-					{
-						continue;
-					}
+					System.Xml.XmlNode node =  elements[descriptorCount];
 					bool properFormatedFile = false;
 					// The first type in the array whose root element matches wins, so the order of
 					// types decides ambiguous cases.
@@ -178,7 +166,7 @@ namespace AlraVia.Cafe.Config
 						
 						if (ser.CanDeserialize( r) ) 
 						{
-							descriptors[descriptorIndex++] = (ItemDescriptor)ser.Deserialize(r);
+							descriptors[descriptorCount] = (ItemDescriptor)ser.Deserialize(r);
 							properFormatedFile = true;
 							break;
 						} 
@@ -248,9 +236,10 @@ namespace AlraVia.Cafe.Config
 
 			// Only the first element child is read, and the result is null when it does not match
 			// this serializer's type.
-			if (docmodelerNode.ChildNodes.Count > 0 && docmodelerNode.SelectSingleNode("*") != null)
+			System.Xml.XmlNode firstElement = docmodelerNode.SelectSingleNode("*");
+			if (firstElement != null)
 			{
-				System.Xml.XmlReader r = new System.Xml.XmlNodeReader( docmodelerNode.SelectSingleNode("*") );
+				System.Xml.XmlReader r = new System.Xml.XmlNodeReader( firstElement );
 				if (CanDeserialize( r ))
 				{
 					descriptor = (ItemDescriptor)base.Deserialize( r );
