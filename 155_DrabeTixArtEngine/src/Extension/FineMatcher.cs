@@ -49,8 +49,8 @@ namespace DrabeTix.Art.Engine.Extension
                 if (sampleField.Sources.Count == 0)
                     continue;
 
-                // Page text and word indices come from the sample field, so this sample page is
-                // the one searched below.
+                // Page text and word indices come from the sample field; the field's runtime page
+                // is the one searched below.
                 var pageIndex = ArtDataPoolHelper.GetPageIndex(sampleField);
                 var samplePage = sampleDocText.Pages[pageIndex];
                 var wordIndizes = FieldWordIndizes.GetWordIndizesToField(sampleField, samplePage.Words);
@@ -224,7 +224,7 @@ namespace DrabeTix.Art.Engine.Extension
             // Pops runtime words off the far-left end while they equal the sample's preceding
             // words in order, so the remaining sample words are the unmatched context next to the
             // field.
-            var prevLineSampleWords = (sampleFieldInformation.PrevLineString ?? "").Split(' ');
+            var prevLineSampleWords = sampleFieldInformation.PrevLineString.Split(' ');
             while (prevLineSampleWords.Length > 0 && sameLineRuntimeWordIndizes.Count > 0 &&
                 prevLineSampleWords[0] == runTimeWords[sameLineRuntimeWordIndizes[sameLineRuntimeWordIndizes.Count - 1]].WordValue)
             {
@@ -298,7 +298,7 @@ namespace DrabeTix.Art.Engine.Extension
                 sameLineRuntimeWordIndizes.Add(index);
             }
 
-            var nextLineSampleWords = (sampleFieldInformation.NextLineString ?? "").Split(' ');
+            var nextLineSampleWords = sampleFieldInformation.NextLineString.Split(' ');
             // A leading empty token means the sample text after the field starts at a word
             // boundary.
             if (nextLineSampleWords.Length > 0 && nextLineSampleWords[0] == "")

@@ -18,7 +18,7 @@ namespace DrabeTix.Art.Engine.Extension
             {
                 // True when nothing precedes the field on its line, or when the preceding text
                 // ends in a blank, so the field begins a word.
-                return (string.IsNullOrEmpty(PrevLineString) || PrevLineString[PrevLineString.Length - 1] == ' ');
+                return (PrevLineString == "" || PrevLineString[PrevLineString.Length - 1] == ' ');
             }
         }
 
@@ -28,7 +28,7 @@ namespace DrabeTix.Art.Engine.Extension
             {
                 // True when nothing follows the field on its line, or when the following text
                 // starts with a blank, so the field ends a word.
-                return (string.IsNullOrEmpty(NextLineString) || NextLineString[0] == ' ');
+                return (NextLineString == "" || NextLineString[0] == ' ');
             }
         }
         /// <summary>
@@ -50,13 +50,13 @@ namespace DrabeTix.Art.Engine.Extension
 
         /// <summary>
         /// A negative start word index means the field matched no sample word; the result then
-        /// carries only the field, with null strings and zero distances.
+        /// carries only the field, with empty strings and zero distances.
         /// </summary>
         internal static SampleFieldInformation GetSampleFieldInformation(IField sampleField, List<OcrWord> sampleWords, Transform2D sampleTransformation, FieldWordIndizes fieldWordIndizes)
         {
             if (fieldWordIndizes.FieldStartWordIndex < 0)
             {
-                return new SampleFieldInformation { Field = sampleField };
+                return new SampleFieldInformation { Field = sampleField, PrevLineString = "", NextLineString = "" };
             }
             // Neighbour words are tested against the transformed zone, so the sample words and the
             // transformation must share one coordinate space.
