@@ -249,7 +249,7 @@ namespace DrabeTix.SharePoint.Adapter
 		{
 			get
 			{
-				// The schema is fetched once per object and reused on every later access.
+				// The schema is fetched once and reused until GetItemCount clears it for a fresh count.
 				if (schema != null)
 				{
 					return schema;
