@@ -36,13 +36,7 @@ namespace Enterprise.Tests
 				.Replace("<sitemap version='3.0'>", "<sitemap version='3.0' schema='schema.xsd'>")
 				.Replace("</DataSettings>", "</DataSettings><TextSettings><Enabled>true</Enabled><FileSpecification>invoices</FileSpecification><Format>OneFile</Format></TextSettings>");
 			File.WriteAllText(sitemap, text);
-			DataPool pool = new DataPool();
-			Document invoice = new Document(pool, "Invoice");
-			invoice.Fields.Add(new Field(pool, "Customer", "Smith \"Jr\""));
-			pool.RootNode.Documents.Add(invoice);
-			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());
-			server.Run(sitemap, pool.XmlDocument);
-			server.Shutdown();
+			RunInvoiceBatch(sitemap, "Customer", "Smith \"Jr\"");
 
 			string[] files = Directory.GetFiles(folder, "invoices*", SearchOption.AllDirectories);
 			Assert.Equal("\"Smith \"\"Jr\"\"\";", File.ReadAllLines(Assert.Single(files))[0]);
@@ -73,11 +67,11 @@ namespace Enterprise.Tests
 		}
 
 		// Runs a batch with one invoice document through the sitemap's pipeline.
-		internal static void RunInvoiceBatch(string sitemap)
+		internal static void RunInvoiceBatch(string sitemap, string field = "Total", string value = "12.50")
 		{
 			DataPool pool = new DataPool();
 			Document invoice = new Document(pool, "Invoice");
-			invoice.Fields.Add(new Field(pool, "Total", "12.50"));
+			invoice.Fields.Add(new Field(pool, field, value));
 			pool.RootNode.Documents.Add(invoice);
 
 			ServerLocalStrategy server = new ServerLocalStrategy(new SystemConfiguration());

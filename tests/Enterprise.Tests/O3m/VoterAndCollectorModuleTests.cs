@@ -109,7 +109,7 @@ namespace Enterprise.Tests
 			{
 				TableRow row = new TableRow(pool);
 				row.Columns.Add(new Field(pool, "Qty", quantities[i], new System.Drawing.Rectangle(1500, tops[i], 100, 40), DataState.Ok) { Confidence = confidence });
-				row.Columns.Add(new Field(pool, "Text", "Screws", DataState.Ok) { Confidence = confidence });
+				row.Columns.Add(NewField(pool, "Text", "Screws", DataState.Ok, confidence));
 				table.Rows.Add(row);
 			}
 			return table;

@@ -38,7 +38,7 @@ namespace Enterprise.Tests
 		/// shell commands userInput on its display, returns the window tree, runs whileRunning and
 		/// ends the program.
 		/// </summary>
-		internal static string RunApp(string storage, int port, System.Action whileRunning, string userInput = ":")
+		internal static string RunApp(string storage, int port, System.Action whileRunning, string userInput = ":", string home = null)
 		{
 			string exe = Path.Combine(Path.GetDirectoryName(typeof(SC2SAP).Assembly.Location), "Nordaza.Scan.App.exe");
 			string done = Path.Combine(TestFiles.NewFolder(), "done");
@@ -56,6 +56,8 @@ namespace Enterprise.Tests
 				info.UseShellExecute = false;
 				info.RedirectStandardOutput = true;
 				info.EnvironmentVariables["MONO_IOMAP"] = "all";
+				if (home != null)
+					info.EnvironmentVariables["HOME"] = home;
 				using (Process process = Process.Start(info))
 				{
 					string windows = string.Empty;
@@ -104,21 +106,9 @@ namespace Enterprise.Tests
 		{
 			// A user who has set nothing yet: the program runs with a home of its own, whose registry
 			// has no CustomSettings key, so the default storage is used.
-			string exe = Path.Combine(Path.GetDirectoryName(typeof(SC2SAP).Assembly.Location), "Nordaza.Scan.App.exe");
-			Registry.LocalMachine.CreateSubKey(@"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan").Dispose();
-			string script = "mono '" + exe + "' & p=$!; for i in $(seq 120); do xwininfo -root -tree | grep -q 'Pages: ' && break; sleep 0.5; done; xwininfo -root -tree; kill $p";
-			ProcessStartInfo info = new ProcessStartInfo("xvfb-run", "-a -s \"-screen 0 1280x1024x24\" sh -c \"" + script + "\"");
-			info.UseShellExecute = false;
-			info.RedirectStandardOutput = true;
-			info.EnvironmentVariables["MONO_IOMAP"] = "all";
-			info.EnvironmentVariables["HOME"] = TestFiles.NewFolder();
-			using (Process process = Process.Start(info))
-			{
-				string windows = process.StandardOutput.ReadToEnd();
-				process.WaitForExit(30000);
-				Assert.Contains("\"Enterprise Scan\"", windows);
-				Assert.Contains("\"Pages: 0\"", windows);
-			}
+			string windows = RunApp(TestFiles.NewFolder(), FreePort(), delegate { }, home: TestFiles.NewFolder());
+			Assert.Contains("\"Enterprise Scan\"", windows);
+			Assert.Contains("\"Pages: 0\"", windows);
 		}
 	
 		[Fact]
