@@ -100,7 +100,7 @@ namespace AlraVia.Cafe.Model
 			{
 				// A non-null non-string value becomes null through the cast, and Match then throws
 				// on it.
-				if (value != null && (!this.Regex.Match(value as String).Success))
+				if (value != null && this.Regex != null && (!this.Regex.Match(value as String).Success))
 				{
 					errorDescription = this.RegularExpressionMessage;
 					if (errorDescription == null)
