@@ -42,11 +42,11 @@ namespace AlraVia.Cafe.Model
 			ModelItemValue att = base.Clone() as ModelItemValue;
 			if (!IsByReference && val != null) 
 			{
-				val = (val as IModelItem).Clone();
+				att.val = (val as IModelItem).Clone();
 			}
 			if (!IsByReference && initVal != null) 
 			{
-				initVal = (initVal as IModelItem).Clone();
+				att.initVal = (initVal as IModelItem).Clone();
 			}
 			return att;
 		}
