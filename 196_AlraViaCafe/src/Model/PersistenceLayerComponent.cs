@@ -48,7 +48,8 @@ namespace AlraVia.Cafe.Model
 				{
                     // Returns a shallow copy, so edits to it change nothing until the table is
                     // assigned back through the setter.
-                    return new Hashtable(mapComponentTypes[componentTypeName] as Hashtable);
+                    Hashtable comps = mapComponentTypes[componentTypeName] as Hashtable;
+                    return comps == null ? null : new Hashtable(comps);
 				}
 				else
 				{
@@ -73,9 +74,9 @@ namespace AlraVia.Cafe.Model
 
 		protected Hashtable GetComponentsToBeDeleted(string componentTypeName)
 		{
-			// When the type has no entry this gets a null table, and the Hashtable constructor
-			// throws.
-			return new Hashtable(mapComponentsToDelete[componentTypeName] as Hashtable);
+			// When the type has no entry there is no table, and null is returned.
+			Hashtable toDelete = mapComponentsToDelete[componentTypeName] as Hashtable;
+			return toDelete == null ? null : new Hashtable(toDelete);
 		}
 
 		protected void SetComponentsToBeDeleted(string componentTypeName, Hashtable toBeDeleted)
