@@ -48,9 +48,9 @@ namespace AlraVia.Cafe.Model.Serialize
             // The collection's PersistenceObject must already hold an XmlNode, normally set by
             // Load.
             System.Xml.XmlNode collectionNode = collection.PersistenceObject as System.Xml.XmlNode;
-            // RemoveAll drops both the old children and the node's attributes before the current
+            // The old children are removed, keeping the node's attributes, before the current
             // items are appended.
-            collectionNode.RemoveAll();
+            while (collectionNode.HasChildNodes) collectionNode.RemoveChild(collectionNode.FirstChild);
             foreach (IModelItem subItem in collection)
             {
                 System.Xml.XmlNode subNode = subSerializer.Save(subItem, collectionNode) as System.Xml.XmlNode;
