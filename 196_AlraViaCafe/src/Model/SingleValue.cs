@@ -59,11 +59,11 @@ namespace AlraVia.Cafe.Model
             SingleValue cloneAttribute = base.Clone() as SingleValue;
             if (val is System.ICloneable)
             {
-                val = (val as System.ICloneable).Clone();
+                cloneAttribute.val = (val as System.ICloneable).Clone();
             }
             if (initVal is System.ICloneable)
             {
-                initVal = (initVal as System.ICloneable).Clone();
+                cloneAttribute.initVal = (initVal as System.ICloneable).Clone();
             }
             
             return cloneAttribute;
