@@ -102,7 +102,7 @@ namespace AlraVia.Cafe.Model
         {
             ValidateErrorType maxValidateErrorType = validateErrorType2;
 
-            if (-1 != CompareValidateErrorTypes(validateErrorType1, validateErrorType2))
+            if (1 != CompareValidateErrorTypes(validateErrorType1, validateErrorType2))
             {
                 maxValidateErrorType = validateErrorType1;
             }
