@@ -150,7 +150,7 @@ namespace AlraVia.Cafe.Model.Xml
             {
                 if (attributeMode == AttributeMode.XmlNodeModelItem)
                 {
-                    Result = ReadXmlNodeAsModelItem(nodeName, contextNode);
+                    Result = contextNode != null ? ReadXmlNodeAsModelItem(nodeName, contextNode) : null;
                 }
                 else
                 {
@@ -440,9 +440,9 @@ namespace AlraVia.Cafe.Model.Xml
                 }
                 else
                 {
-                    // InnerXml parses the value as markup, so text containing '<' or '&' must be
-                    // well formed XML fragments.
-                    tmp.InnerXml = GetStringAttributeValue(value);
+                    // InnerText escapes the value, so text containing '<' or '&' is stored as
+                    // plain text.
+                    tmp.InnerText = GetStringAttributeValue(value);
                 }
             }
             else
@@ -450,7 +450,7 @@ namespace AlraVia.Cafe.Model.Xml
                 if (value != null)
                 {
                     tmp = contextNode.OwnerDocument.CreateElement(nodeName);
-                    tmp.InnerXml = GetStringAttributeValue(value);
+                    tmp.InnerText = GetStringAttributeValue(value);
                     contextNode.AppendChild(tmp);
                 }
             }
@@ -467,9 +467,20 @@ namespace AlraVia.Cafe.Model.Xml
 
         private void SetXmlModelItemAttribute(string name, object value, XmlNode node)
         {
+            string parentNodePath = "";
+            string nodeName = "";
+            SplitNodePath(name, ref parentNodePath, ref nodeName);
+            if (!parentNodePath.Equals(""))
+            {
+                node = GetFirstXmlChildNodeByName(node, parentNodePath, false);
+                if (node == null)
+                {
+                    return;
+                }
+            }
             foreach (XmlNode subNode in node.ChildNodes)
             {
-                if (subNode.NodeType.Equals(XmlNodeType.Element) && subNode.Name.Equals(name))
+                if (subNode.NodeType.Equals(XmlNodeType.Element) && subNode.Name.Equals(nodeName))
                 {
                     // Null, or a nested item without valid attributes, removes the element; a
                     // non-XmlModelItem value also ends up here and throws on the cast.
