@@ -485,9 +485,12 @@ namespace AlraVia.Cafe.Util
 
             StringBuilder internalLogMessage = new StringBuilder(DateTime.Now.ToString());
             internalLogMessage.Append(": ");
-            // The text is always a format string, so braces in an exception message make
-            // AppendFormat throw here.
-            internalLogMessage.AppendFormat(format, args);
+            // With no arguments the text is taken as is, so braces in an exception message do not
+            // cause a FormatException.
+            if (args != null && args.Length > 0)
+                internalLogMessage.AppendFormat(format, args);
+            else
+                internalLogMessage.Append(format);
             internalLogFileName.WriteLine(internalLogMessage.ToString());
 
             internalLogFileName.Close();
