@@ -5,6 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 
 using AlraVia.Cafe;
 using AlraVia.Cafe.Actions;
@@ -1394,10 +1395,10 @@ namespace AlraVia.Cafe.Views
                             break;
 
                         case "System.Int32":
-                            // Convert.ToInt32 throws if a cell's text is not a number. The same
-                            // applies to the Int64, DateTime and Boolean cases.
-                            firstObject = Convert.ToInt32(listViewItem1.SubItems[cafeListView.SortedColumn].Text);
-                            secondObject = Convert.ToInt32(listViewItem2.SubItems[cafeListView.SortedColumn].Text);
+                            // A cell whose text is not a number is treated as having no value.
+                            // Convert throws on such text in the Int64, DateTime and Boolean cases.
+                            firstObject = ParseInt32(listViewItem1.SubItems[cafeListView.SortedColumn].Text);
+                            secondObject = ParseInt32(listViewItem2.SubItems[cafeListView.SortedColumn].Text);
                             break;
 
                         case "System.Int64":
@@ -1481,6 +1482,15 @@ namespace AlraVia.Cafe.Views
                 else
                     compare = CompareStrings(firstObject.ToString(), secondObject.ToString(), cafeListView.InternalSortOrder);
                 return compare;
+            }
+
+            /// <summary>
+            /// Parses a cell's text as an Int32, returning null when it is not a number.
+            /// </summary>
+            private static object ParseInt32(string text)
+            {
+                int value;
+                return int.TryParse(text, NumberStyles.Any, CultureInfo.CurrentCulture, out value) ? (object)value : null;
             }
 
             /// <summary>
@@ -1770,9 +1780,9 @@ namespace AlraVia.Cafe.Views
         public virtual void CleanUp()
         {
             SaveLayout();
-            // The handler is removed from appState without a null check, but Init subscribes only
-            // when appState is not null.
-            this.appState.SelectChange -= this.appStateSelectChangeHandler;
+            // Init subscribes only when appState is not null.
+            if (this.appState != null)
+                this.appState.SelectChange -= this.appStateSelectChangeHandler;
             UnregisterContextActionCommandClickHandler();
             if (contextMenu != null)
                 contextMenu.ItemClicked -= contextMenuItemClickedHandler;
@@ -1849,7 +1859,7 @@ namespace AlraVia.Cafe.Views
                 controller.Views.Add(cafeListViewItem);
                 if (insertOrder == InsertOrder.Index)
                 {
-                    Items.Insert(index, cafeListViewItem);
+                    Items.Insert(index != -1 ? index : Items.Count, cafeListViewItem);
                 }
                 else if (insertOrder != InsertOrder.Sorted)
                 {
