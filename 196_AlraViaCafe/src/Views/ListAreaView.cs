@@ -309,6 +309,7 @@ namespace AlraVia.Cafe.Views
 					break;
 				}
 			}
+			SetShowHideTabsMode();
 			SetTabStyles();
 		}
 
@@ -322,6 +323,7 @@ namespace AlraVia.Cafe.Views
 				leaf.TabPages.Clear();
 			}
 			viewMap.Clear();
+			SetShowHideTabsMode();
 			SetTabStyles();
 		}
 
