@@ -143,8 +143,10 @@ namespace AlraVia.Cafe.Views
                     if ( ( this.areaMap.Count > 0 ) && this.allowUpdateHints )
 					{
 						// Every WaitBegin here must be matched by the WaitEnd at the end of the
-						// block. An exception in between, such as NavigationException, skips it.
+						// block. The WaitEnd is sent in a finally clause, so an exception in between, such as NavigationException, does not skip it.
 						controller.ProcessAppEvent( new WaitEvent( this, WaitEventType.WaitBegin ) );
+						try
+						{
 						
 						SelectOpenEvent evt = appEvent as SelectOpenEvent;
 
@@ -190,7 +192,11 @@ namespace AlraVia.Cafe.Views
 						// update readOnly property (general data) view
 						InitializeActiveReadOnlyPropertyView( null );
 
-						controller.ProcessAppEvent( new WaitEvent( this, WaitEventType.WaitEnd ) );
+						}
+						finally
+						{
+							controller.ProcessAppEvent( new WaitEvent( this, WaitEventType.WaitEnd ) );
+						}
 					}
 
                     break;
@@ -1426,6 +1432,8 @@ namespace AlraVia.Cafe.Views
 			// read-only view step is skipped. Every path through this method must reach the reset
 			// at the end.
 			this.programmaticalSelection = true;
+			try
+			{
 
 			CommandCollection list = new CommandCollection();
 			if ( command is CompositeCommand )
@@ -1576,7 +1584,11 @@ namespace AlraVia.Cafe.Views
 				}
 			}
 
-			this.programmaticalSelection = false;
+			}
+			finally
+			{
+				this.programmaticalSelection = false;
+			}
 		}
 
 		/// <summary>
@@ -2100,7 +2112,7 @@ namespace AlraVia.Cafe.Views
 					object viewText = null;
 					try
 					{
-						CafeTreeNode.GetText( nodeDesc, evalItem, controller );
+						viewText = CafeTreeNode.GetText( nodeDesc, evalItem, controller );
 					}
 					catch ( Exceptions.CafeException ce )
 					{
