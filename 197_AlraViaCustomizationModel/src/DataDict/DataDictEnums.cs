@@ -99,7 +99,7 @@ namespace AlraVia.Customization.Model.DataDict
         /// Right to execute saveToFile for instances ( DocumentVersions,
         /// DataObject, attachment) see chapter 4.2 Security System Usage
         /// </summary>
-        SaveToFile           = -0x0000000080000000L,
+        SaveToFile           = 0x0000000080000000L,
 
         /// <summary>
         /// Right to execute print for instances ( DocumentVersions,
