@@ -494,10 +494,10 @@ namespace AlraVia.Customization.UserManagement.Forms
 			ArrayList validUserList = new ArrayList();
 
 			int pos = 0;
-			foreach(string userName in this.Users)
+			foreach(string rawUserName in this.Users)
 			{
-				// Each entry is searched in the box exactly as split, surrounding spaces included.
-				userName.Trim();
+				// Each entry is searched in the box with its surrounding spaces removed.
+				string userName = rawUserName.Trim();
 				if(!userName.Equals(""))
 				{
 					Principal valid = Directory.
