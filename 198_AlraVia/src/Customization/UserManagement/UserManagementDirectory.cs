@@ -148,6 +148,10 @@ namespace AlraVia.Customization.UserManagement
         public bool ChangePassword(string domain, string user, string oldPassword, string newPassword)
         {
             RemoteUserManagementService remoteuserservice = this.service as RemoteUserManagementService;
+            if (remoteuserservice == null)
+            {
+                return false;
+            }
             remoteuserservice.service.changePassword(this.clientele, domain, user, oldPassword, newPassword);
             return true;
         }
