@@ -325,8 +325,8 @@ namespace Nordaza.Scan.App
 								   IntPtr                     HWND,
 								   Nordaza.Scan.ScanCore.Operations.IManualOperationCallback  operationCallback)
 		{
-			// The lock covers only the Exporting constructor, which starts its own thread. The
-			// export itself runs without this lock.
+			// The lock here covers the Exporting constructor, which starts its own thread. The
+			// export thread takes the same lock while it saves, so Update waits for it.
 			lock(this)
 			{
 				// start a thread and execute the processing
@@ -395,6 +395,8 @@ namespace Nordaza.Scan.App
 			{
 				try
 				{
+					lock(main_instance)
+					{
 					// create export config
 					ExportLivelinkConfig config = new ExportLivelinkConfig();
 					config.VersionWarning = true;
@@ -543,6 +545,7 @@ namespace Nordaza.Scan.App
 							// the message.
 							break;
 						}
+					}
 					}
 				}
 				finally
