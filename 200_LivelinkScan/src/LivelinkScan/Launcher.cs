@@ -185,7 +185,7 @@ namespace LivelinkScan
       Type type = a_varAttrValue.GetType();
       if (type == typeof(String))
       {
-        this.SetAttrInfo(0L, a_bstrAttrName, "Field.Value = \"" + a_varAttrValue.ToString() + "\";", false);
+        this.SetAttrInfo(0L, a_bstrAttrName, "Field.Value = \"" + a_varAttrValue.ToString().Replace("\\", "\\\\").Replace("\"", "\\\"") + "\";", false);
       }
       else if (type == typeof(Boolean))
       {
