@@ -139,7 +139,7 @@ namespace LivelinkScan
         if (authHashSplit[0] == "Basic")
         { // Basic Authentification
           ASCIIEncoding encoder = new ASCIIEncoding();
-          String[] authSplit = encoder.GetString(Convert.FromBase64String(authHashSplit[1])).Split(':');
+          String[] authSplit = encoder.GetString(Convert.FromBase64String(authHashSplit[1])).Split(new char[] { ':' }, 2);
           username = authSplit[0];
           password = authSplit[1] != null ? SecureStringHelper.CreateSecureString(authSplit[1].ToCharArray()) : null;
         }
@@ -205,7 +205,7 @@ namespace LivelinkScan
         if (authHashSplit[0] == "Basic")
         { // Basic Authentification
           ASCIIEncoding encoder = new ASCIIEncoding();
-          String[] authSplit = encoder.GetString(Convert.FromBase64String(authHashSplit[1])).Split(':');
+          String[] authSplit = encoder.GetString(Convert.FromBase64String(authHashSplit[1])).Split(new char[] { ':' }, 2);
           username = authSplit[0];
           password = authSplit[1] != null ? SecureStringHelper.CreateSecureString(authSplit[1].ToCharArray()) : null;
         }
