@@ -49,10 +49,10 @@ namespace AlraVia.Utility
 			const int BufferSize = 64 * 1024;
 			byte[] buffer = new byte[BufferSize];
 			long length = 0;
-			// maximumLength is never reduced, so the loop is bounded only by the break on a
-			// zero-byte read. count is the number of bytes still allowed, and each read asks for
+			// The loop ends once maximumLength bytes were copied, or on a zero-byte read.
+			// count is the number of bytes still allowed, and each read asks for
 			// at most one buffer of them.
-			while (maximumLength > 0)
+			while (length < maximumLength)
 			{
 				long count = maximumLength - length;
 				// The cast to int is safe because the value passed is never more than the 64 KB
