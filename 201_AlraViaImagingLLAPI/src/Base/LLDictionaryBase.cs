@@ -139,7 +139,9 @@ namespace AlraVia.Imaging.LLAPI.Base {
 			// A null wrapped collection hashes to 0, matching the null branch of Equals.
 			if (m_value == null)
 				return 0;
-			return m_value.GetHashCode();
+			// Equals requires equal entry counts, so the count is a hash that stays consistent
+			// with it.
+			return InternalDictionary.Count;
 		}
 		#endregion
 
