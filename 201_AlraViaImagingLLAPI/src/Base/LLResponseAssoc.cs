@@ -23,7 +23,7 @@ namespace AlraVia.Imaging.LLAPI.Base
 		public const long STATUS_INVALID_USER_OR_PASSWORD_SPECIFIED = -2147482645;
        
 		private const string OK_STRING = "OK";
-		private const string TIME_LOGIN_FORMAT = "dd MM yy hhmmss";
+		private const string TIME_LOGIN_FORMAT = "dd MM yy HHmmss";
 		private const string ERROR_MESSAGE_FORMAT = "Livelink error. Status: {0}. Message: {1}";
 		private const string API_ERROR_FORMAT = "API error: {0}";
 		private const string ERROR_MSG_FORMAT = "Error message: {0}";
@@ -177,8 +177,8 @@ namespace AlraVia.Imaging.LLAPI.Base
 				var timeLoginString = (string)GetValue<LLString>(TIME_LOGIN_KEY);
 				if (timeLoginString != null)
 				{
-					// Format "dd MM yy hhmmss" uses a 12-hour hour with no AM/PM marker, so "05 03
-					// 24 013000" parses as 01:30:00; an hour of 13 or more throws FormatException.
+					// Format "dd MM yy HHmmss" uses a 24-hour hour, so "05 03 24 013000" parses as
+					// 01:30:00 and "05 03 24 133000" parses as 13:30:00.
 					DateTime timeLogin = DateTime.ParseExact(timeLoginString, TIME_LOGIN_FORMAT, CultureInfo.CurrentCulture);
 					return timeLogin;
 				}
