@@ -126,7 +126,14 @@ namespace AlraVia.Imaging.LLAPI.Base
         /// <param name="result">An <see cref="IAsyncResult"/> instance representing the running connection.</param>
         protected virtual void ConnectionCompleted( IAsyncResult result )
         {
-            ( (EventWaitHandle) result.AsyncState ).Set();
+            try
+            {
+                ( (EventWaitHandle) result.AsyncState ).Set();
+            }
+            catch ( ObjectDisposedException )
+            {
+                // The connection attempt timed out and the wait handle was already released.
+            }
         }
 
         /// <summary>
