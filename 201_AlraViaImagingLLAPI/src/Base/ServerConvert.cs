@@ -22,7 +22,7 @@ namespace AlraVia.Imaging.LLAPI.Base
 		    // Only DateTime targets get time zone handling; every other type goes straight to
 		    // Convert.ChangeType.
 		    if(conversionType == typeof(DateTime))
-			    value = EnsureCorrectTimeZone(value, timeZoneConverter);
+			    value = EnsureCorrectTimeZone(value, null, timeZoneConverter);
 
             return Convert.ChangeType(value, conversionType);
 		}
@@ -36,7 +36,7 @@ namespace AlraVia.Imaging.LLAPI.Base
 		public static object ChangeType(object value, Type conversionType, IFormatProvider formatProvider, ServerTimeZoneConverter timeZoneConverter)
 		{
 		    if(conversionType == typeof(DateTime))
-			    value = EnsureCorrectTimeZone(value, timeZoneConverter);
+			    value = EnsureCorrectTimeZone(value, formatProvider, timeZoneConverter);
 
             return Convert.ChangeType(value, conversionType, formatProvider);
 		}
@@ -50,7 +50,7 @@ namespace AlraVia.Imaging.LLAPI.Base
 		public static object ChangeType(object value, TypeCode typeCode, ServerTimeZoneConverter timeZoneConverter)
 		{
             if (typeCode == TypeCode.DateTime)
-			    value = EnsureCorrectTimeZone(value, timeZoneConverter);
+			    value = EnsureCorrectTimeZone(value, null, timeZoneConverter);
 			
             return Convert.ChangeType(value, typeCode);
 		}
@@ -64,7 +64,7 @@ namespace AlraVia.Imaging.LLAPI.Base
 		public static object ChangeType(object value, TypeCode typeCode, IFormatProvider formatProvider, ServerTimeZoneConverter timeZoneConverter)
 		{
             if (typeCode == TypeCode.DateTime)
-			    value = EnsureCorrectTimeZone(value, timeZoneConverter);
+			    value = EnsureCorrectTimeZone(value, formatProvider, timeZoneConverter);
 
             return Convert.ChangeType(value, typeCode, formatProvider);
 		}
@@ -73,7 +73,7 @@ namespace AlraVia.Imaging.LLAPI.Base
         /// A missing converter throws even when the value is not text, so DateTime conversions
         /// always need one.
         /// </summary>
-        private static object EnsureCorrectTimeZone(object value, ServerTimeZoneConverter timeZoneConverter)
+        private static object EnsureCorrectTimeZone(object value, IFormatProvider formatProvider, ServerTimeZoneConverter timeZoneConverter)
         {
             if (null == timeZoneConverter)
                 throw new ArgumentNullException("timeZoneConverter");
@@ -85,9 +85,9 @@ namespace AlraVia.Imaging.LLAPI.Base
 			if(null == stringValue)
 				return value;
 
-            // The text is parsed with the current culture and then treated as server time
-            // converted to local time.
-            return timeZoneConverter.FromServerTimeZone(Convert.ToDateTime(value));
+            // The text is parsed with the given format provider (the current culture when null)
+            // and then treated as server time converted to local time.
+            return timeZoneConverter.FromServerTimeZone(Convert.ToDateTime(value, formatProvider));
         }
 	}
 }
