@@ -171,10 +171,10 @@ namespace AlraVia.Imaging.LLAPI
                 request.AuthenticationLevel = System.Net.Security.AuthenticationLevel.MutualAuthRequested;
                 request.Credentials = CredentialCache.DefaultCredentials;
                 HttpWebResponse resp = (HttpWebResponse)request.GetResponse();
-                // GetValues returns null when the header is absent, so .Length then throws and the
-                // catch returns empty.
+                // GetValues returns null when the header is absent, and the resource ID then stays
+                // empty.
                 var values = resp.Headers.GetValues("ResourceID");
-                if (values.Length > 0)
+                if (values != null && values.Length > 0)
                 {
                     resourceId = values[0];
                     Trace.WriteLine("DALMEMEX ResourceID: " + resourceId);
@@ -208,10 +208,9 @@ namespace AlraVia.Imaging.LLAPI
                 request.AuthenticationLevel = System.Net.Security.AuthenticationLevel.MutualAuthRequested;
                 request.Credentials = CredentialCache.DefaultCredentials;
                 HttpWebResponse resp = (HttpWebResponse)request.GetResponse();
-                // As with the resource ID, a missing OTDSURL header throws from .Length and yields
-                // empty.
+                // As with the resource ID, a missing OTDSURL header leaves the URL empty.
                 var values = resp.Headers.GetValues("OTDSURL");
-                if (values.Length > 0)
+                if (values != null && values.Length > 0)
                 {
                     url = values[0];
                     Trace.WriteLine("DALMEMEX Url: " + url);
