@@ -63,14 +63,13 @@ namespace AlraVia.Imaging.LLAPI
 		/// </summary>
 		public long LongValue
 		{
-			// Throws an invalid cast when the stored value is a boxed int, because unboxing
-			// requires the exact type; SafeLongValue works for both.
+			// Unboxing requires the exact type, so a boxed int is unboxed as int and widened.
 			get
 			{
 				if (null == m_value)
 					throw new LapiException("Error.LLValueNotSet");
                 else
-                    return (long)m_value;
+                    return IsLong ? (long)m_value : (int)m_value;
 			}
 			set
 			{
