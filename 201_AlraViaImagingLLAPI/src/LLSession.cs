@@ -752,6 +752,8 @@ namespace AlraVia.Imaging.LLAPI
 
 		public virtual void SessionAlloc()
 		{
+			LapiRequest request = null;
+
 			try
 			{
 				LLAssoc fileArguments = CreateParameters("SessionAlloc");
@@ -763,7 +765,7 @@ namespace AlraVia.Imaging.LLAPI
 
 				// Uses DefaultEncoding and not Encoding, because the server's encoding is only
 				// known after a ServerInfo call.
-				LapiRequest request = CreateLapiRequest(fileArguments, DefaultEncoding, TimeZoneConverter);
+				request = CreateLapiRequest(fileArguments, DefaultEncoding, TimeZoneConverter);
 				LLResponseAssoc responseAssoc;
 				using (new ServerCallLimiter())
 				{
@@ -801,6 +803,10 @@ namespace AlraVia.Imaging.LLAPI
 					throw ex;
 				}
 			}
+			finally
+			{
+				if(request != null) request.Close();
+			}
 		}
 
 		public virtual void SessionFree()
@@ -813,13 +819,20 @@ namespace AlraVia.Imaging.LLAPI
 
 			LapiRequest request = CreateLapiRequest(fileArguments, DefaultEncoding, TimeZoneConverter);
 			LLResponseAssoc responseAssoc;
-			using (new ServerCallLimiter())
+			try
 			{
-				request.ConnectionTimeout = ConnectionTimeout;
-				request.SendAndReceiveTimeout = SendAndReceiveTimeout;
+				using (new ServerCallLimiter())
+				{
+					request.ConnectionTimeout = ConnectionTimeout;
+					request.SendAndReceiveTimeout = SendAndReceiveTimeout;
 
-				request.Send();
-				responseAssoc = request.GetResponseAssoc();
+					request.Send();
+					responseAssoc = request.GetResponseAssoc();
+				}
+			}
+			finally
+			{
+				request.Close();
 			}
 		}
 
@@ -840,6 +853,8 @@ namespace AlraVia.Imaging.LLAPI
 		/// </summary>
 		public virtual LLAssoc GetServerInfo()
 		{
+			LapiRequest request = null;
+
 			try
 			{
 				LLAssoc fileArguments = CreateServerInfoParameters();
@@ -848,7 +863,7 @@ namespace AlraVia.Imaging.LLAPI
 
 				// DefaultEncoding must be used here, because Encoding itself depends on ServerInfo
 				// and would recurse.
-				LapiRequest request = CreateLapiRequest(fileArguments, DefaultEncoding, TimeZoneConverter);
+				request = CreateLapiRequest(fileArguments, DefaultEncoding, TimeZoneConverter);
 				LLResponseAssoc responseAssoc;
 				using (new ServerCallLimiter())
 				{
@@ -885,6 +900,10 @@ namespace AlraVia.Imaging.LLAPI
 				{
                     throw ex;
 				}
+			}
+			finally
+			{
+				if(request != null) request.Close();
 			}
 		}
 
