@@ -162,9 +162,10 @@ namespace AlraVia.Imaging.LLAPI
 
         public LLAssoc AccessEnterpriseWSEx(string domainName)
         {
-            // domainName is not sent to the server, so this returns the same ENTINFO as
-            // AccessEnterpriseWS.
-            var results = Session.Execute("AccessEnterpriseWSEx");
+            // domainName is sent to the server, so this returns the ENTINFO of that domain.
+            var results = Session.Execute(
+                "AccessEnterpriseWSEx",
+                LLDictionaryBase.CreateKeyValuePair("DomainName", domainName));
             return (LLAssoc)results[ENTINFO_KEY];
         }
 
@@ -576,14 +577,15 @@ namespace AlraVia.Imaging.LLAPI
         public int GetNumberOfReferences(int volumeId, int nodeId, int refOption)
             => GetNumberOfReferences((long)volumeId, (long)nodeId, refOption);
         /// <summary>
-        /// refOption is not sent; only the volume and node IDs reach the server.
+        /// refOption is sent together with the volume and node IDs.
         /// </summary>
         public int GetNumberOfReferences(long volumeId, long nodeId, int refOption)
         {
             var results = Session.Execute(
                 "GetNumberOfReferences",
                 LLDictionaryBase.CreateKeyValuePair("VolumeID", new LLInteger(volumeId)),
-                LLDictionaryBase.CreateKeyValuePair("NodeID", new LLInteger(nodeId)));
+                LLDictionaryBase.CreateKeyValuePair("NodeID", new LLInteger(nodeId)),
+                LLDictionaryBase.CreateKeyValuePair("RefOption", refOption));
             return (int)(LLInteger)results["NREFERENCES"];
         }
 
