@@ -106,7 +106,7 @@ namespace AlraVia.Imaging.LLAPI
 		/// <param name="resourceKey">Message's Resource Key</param>
 		/// <param name="innerException">Exception's inner exception</param>
 		public LapiDeserializationException(Exception innerException, string resourceKey) 
-			: base(innerException, resourceKey, (object[])null)
+			: base(innerException, resourceKey)
 		{}
 
 		/// <summary>
