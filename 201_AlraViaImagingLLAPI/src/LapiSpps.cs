@@ -1645,8 +1645,8 @@ namespace AlraVia.Imaging.LLAPI
         {
             // ParentVolumeId and ParentNodeId are always sent, so with a symbolic parent they go
             // out as 0 unless set. A null CreationInfo becomes an empty assoc.
-            var response =
-                Session.Execute("SPSCreateFolderEx",
+            var parameters = new List<KeyValuePair<LLValue, LLValue>>
+            {
                     LLDictionaryBase.CreateKeyValuePair("ParentVolumeID", new LLInteger(input.ParentVolumeId)),
                     LLDictionaryBase.CreateKeyValuePair("ParentID", new LLInteger(input.ParentNodeId)), 
                     LLDictionaryBase.CreateKeyValuePair("ObjType", input.ObjectType),
@@ -1654,9 +1654,11 @@ namespace AlraVia.Imaging.LLAPI
                     LLDictionaryBase.CreateKeyValuePair("Name", input.Name),
                     LLDictionaryBase.CreateKeyValuePair("createInfo", input.CreationInfo ?? new LLAssoc()),
                     LLDictionaryBase.CreateKeyValuePair("inheritOwner", input.InheritOwner)
-                );
+            };
 
-            if (input.ParentSymbolicName != null) response.Add("ParentSymbolicName", new LLString(input.ParentSymbolicName));
+            if (input.ParentSymbolicName != null) parameters.Add(LLDictionaryBase.CreateKeyValuePair("ParentSymbolicName", input.ParentSymbolicName));
+
+            var response = Session.Execute("SPSCreateFolderEx", parameters.ToArray());
 
             // The result keys are matched in mixed case here ("PathInfos", "CreatedObjs"). This
             // differs from the upper-case keys used elsewhere.
