@@ -101,11 +101,10 @@ namespace AlraVia.Imaging.LLAPI
         /// <param name="toName">Name of the group</param>
         public void AddDomainToGroup(string name, int toType, string toName)
         {
-            // The command sent is "listQueryResults" rather than a command named after this
-            // method, so the server receives that command with the Name, ToType and ToName
-            // arguments given here.
+            // The command sent is named after this method, so the server receives that command
+            // with the Name, ToType and ToName arguments given here.
             Session.Execute(
-                "listQueryResults",
+                "AddDomainToGroup",
                 LLDictionaryBase.CreateKeyValuePair("Name", name),
                 LLDictionaryBase.CreateKeyValuePair("ToType", toType),
                 LLDictionaryBase.CreateKeyValuePair("ToName", toName));
@@ -349,12 +348,14 @@ namespace AlraVia.Imaging.LLAPI
                 LLDictionaryBase.CreateKeyValuePair("FromName", fromName));
         }
         /// <summary>
-        /// The DomainAccess argument is never sent; the command runs with no arguments whatever
+        /// The DomainAccess argument is sent with the command, so the server receives the
         /// value the caller passes.
         /// </summary>
         public void EnableDomainAccess(int DomainAccess)
         {
-            Session.Execute("EnableDomainAccess");
+            Session.Execute(
+                "EnableDomainAccess",
+                LLDictionaryBase.CreateKeyValuePair("DomainAccess", DomainAccess));
         }
 
         /// <summary>
