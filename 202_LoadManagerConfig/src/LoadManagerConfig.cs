@@ -18,9 +18,20 @@ namespace LoadManagerConfig
             IApplication app = null;
             for (int retry = 0; retry < 10; retry++)
             {
-                //We have to call GetObject() until it returns an object, because there is no
+                //We have to call the remoting object until a call succeeds, because there is no
                 //other way to find out when the remoting object has started
                 app = (IApplication)Activator.GetObject(appType, "tcp://localhost:23000/DrabeTix.Cluster.Application");
+                try
+                {
+                    if (app != null)
+                    {
+                        object probe = app.ClusterNodeSettings;
+                    }
+                }
+                catch (Exception)
+                {
+                    app = null;
+                }
                 if (app != null)
                     break;
                 //The service is not yet up, wait for a second and retry
@@ -40,9 +51,9 @@ namespace LoadManagerConfig
                             session.Log("Method \"Clone\" (DrabeTix.Cluster.dll) does not exist.");
                         throw new Exception("Method \"Clone\" (DrabeTix.Cluster.dll) does not exist.");
                     }
-                    object dict1 = Activator.CreateInstance(dictType);
+                    object dict1 = app.ClusterNodeSettings;
 
-                    // Settings come from Clone on a freshly created dictionary; this copy is what
+                    // Settings come from Clone on the service's current dictionary; this copy is what
                     // gets edited and written back.
                     ClusterNodeDictionary settings = (ClusterNodeDictionary)cloneMethodInfo.Invoke(dict1, null);
 
