@@ -234,6 +234,8 @@ namespace FENVABEX
 			if (!File.Exists(drabeTixExtractionFileName))
 			{
 				trace.WriteWarning("Expected DrabeTix Extraction result file " + drabeTixExtractionFileName + " didn't exist.");
+				restrictedPages = new List<OcrPage>();
+				XDoc = new XmlDocument();
 				return;
 			}
 			XmlDocument xdoc = new XmlDocument();
