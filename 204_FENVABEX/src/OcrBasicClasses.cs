@@ -403,7 +403,7 @@ namespace FENVABEX {
         /// with its own box.
         /// </summary>
         public override string RestrictedContent(Rectangle restrictedZone, ref Rectangle restrictedBox, out int ocrQuality, bool withBlanks = false) {
-            ocrQuality = 100;
+            ocrQuality = OcrQuality;
             restrictedBox = Zone;
             return Content;
         }
