@@ -83,6 +83,7 @@ namespace AlraVia.WSService {
                 if (et.WSPropDescsMap.TryGetValue(identifier, out propertyDescriptor))
                 {
                     primitiveDescriptor = propertyDescriptor as WSPrimitiveDescriptor;
+                    break;
                 }
                 else
                 {
