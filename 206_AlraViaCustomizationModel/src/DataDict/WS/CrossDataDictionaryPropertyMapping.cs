@@ -153,7 +153,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
                     primitiveDescriptor = primitiveDescriptors.GetItemByIdentifier(primitiveType.Identifier) as IPrimitiveDescriptor;
                     val = primitiveDescriptor == null ? null : primitiveDescriptor.PropertyType;
                     break;
-                case("ixos.dms:CaseInsensitiveSearchable"):
+                case("IsCaseInsensitiveSearchable"):
                     val = PropertyMappingInternal.IsCaseInsensitiveSearchable;
                     break;
                 default:
@@ -176,7 +176,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
                 throw new ModelException("The source property type can't be set on a connected property mapping.");
             else if (modelItemAttribute.SourceName.Equals("TargetPropertyType"))
                 throw new ModelException("The target property type can't be set on a connected property mapping.");
-            else if (modelItemAttribute.SourceName.Equals("ixos.dms:CaseInsensitiveSearchable"))
+            else if (modelItemAttribute.SourceName.Equals("IsCaseInsensitiveSearchable"))
             {
                 // Convert.ToBoolean turns null into false, so an unset value clears the flag.
                 bool isCaseInsensitiveSearchable = System.Convert.ToBoolean(value);
