@@ -85,10 +85,18 @@ namespace AlraVia.Customization.Model.DataDict.WS
             entityComponent.DisplayName = displayName;
 
             IModelItemAttribute attr = entityComponent.Attributes["ComponentNumber"];
-            // The new number is the current count plus one, e.g. three components give number 4;
-            // this matches the next free number only while numbers run from 1 without gaps.
+            // The new number is the highest current number plus one, e.g. numbers 1, 2 and 5 give number 6;
+            // with no components the number is 1.
             if (attr != null)
-                attr.Value = (long)(Components.Count + 1);
+            {
+                long maxComponentNumber = 0;
+                foreach (IEntityComponent component in Components)
+                {
+                    if (component.ComponentNumber > maxComponentNumber)
+                        maxComponentNumber = component.ComponentNumber;
+                }
+                attr.Value = (long)(maxComponentNumber + 1);
+            }
 
             return entityComponent;
         }
