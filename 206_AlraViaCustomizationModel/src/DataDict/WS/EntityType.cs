@@ -1554,7 +1554,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
         /// <param name="wsPropertyDescriptorsModifiedMap">A Hashtable that is filled with the WSPropertyDescriptors for modified property descriptors</param>
         private void FillWSPropertyDescriptorsModifiedMap(IModelItemCollection propertyDescriptors,
             IDictionary<String, WSPropertyDescriptor> wsPropertyDescriptorsModifiedMap,
-            Type wsPropertyDescriptorType)
+            System.Type wsPropertyDescriptorType)
         {
             // The map is rebuilt from scratch on every write, so entries from an earlier write
             // never linger.
