@@ -163,7 +163,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
                 // with the internal prefix. Otherwise the name is shown unchanged, including null.
                 if (WSAbstractModelItem.MaskNordazaInIdentifiers && id != null && id.StartsWith("nordaza."))
                 {
-                    id = "alravia." + id.Substring(5); 
+                    id = "alravia." + id.Substring(8); 
                 }
                 return id;
             }
@@ -173,11 +173,11 @@ namespace AlraVia.Customization.Model.DataDict.WS
                 string newValue = value;
                 // Maps a displayed name back to the internal prefix only when the stored name
                 // already had the internal prefix. For example, "alravia.abc" becomes "nordaza."
-                // plus "abc", because Substring(9) drops the nine characters of "alravia.". A new
+                // plus "abc", because Substring(8) drops the eight characters of "alravia.". A new
                 // name typed with the display prefix is stored as typed.
                 if (WSAbstractModelItem.MaskNordazaInIdentifiers && !String.IsNullOrEmpty(oldValue) && !string.IsNullOrEmpty(newValue) && oldValue.StartsWith("nordaza.") && newValue.StartsWith("alravia."))
                 {
-                    newValue = "nordaza." + newValue.Substring(9);
+                    newValue = "nordaza." + newValue.Substring(8);
                 }
                 NameOfConfiguration = newValue;
             }
