@@ -46,7 +46,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
                     {
                         // The filter itself is skipped by RuntimeId. Only the first clash is
                         // reported, and its order is included in the message.
-                        if (existingFilter.RuntimeId != filter.RuntimeId && existingFilter.Order == filter.Order)
+                        if (existingFilter.RuntimeId != filter.RuntimeId && existingFilter.Order == val)
                         {
                             errorResult = new ValidateError(
                                 ValidateErrorType.ValidationFailure, "Order", DorraTecWS.FormatString("FilterOrderValidator.FilterWithOrderExists", existingFilter.Order)
