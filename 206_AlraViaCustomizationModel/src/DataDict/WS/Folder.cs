@@ -367,6 +367,10 @@ namespace AlraVia.Customization.Model.DataDict.WS
                             {
                                 childFolder = new Folder(childEntity);
                             }
+                            else
+                            {
+                                childFolder = childEntity.modelItem as Folder;
+                            }
                             modelItemCollection.Add(childFolder);
                         }
                     }
