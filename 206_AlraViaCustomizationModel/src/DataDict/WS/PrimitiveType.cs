@@ -180,9 +180,9 @@ namespace AlraVia.Customization.Model.DataDict.WS
             att.IsSystemType = true;
             att.InitialValue = DataType.Text;
             att.Type = typeof(DataType);
-            // Data type validation is switched off here even though a validator is attached, so
-            // DataType.None is not rejected through this attribute as configured.
-            att.EnableValidation = false;
+            // Data type validation is switched on with the attached validator, so
+            // DataType.None is rejected through this attribute.
+            att.EnableValidation = true;
             att.Validator = new PrimitiveTypeDataTypeValidator();
             att.EnableWriteThrough = false;
 
