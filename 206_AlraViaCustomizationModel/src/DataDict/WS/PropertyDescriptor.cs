@@ -103,11 +103,11 @@ namespace AlraVia.Customization.Model.DataDict.WS
                     if (!string.IsNullOrEmpty(ident) && !string.IsNullOrEmpty(val))
                     {
                         // Reverses the getter's masking, but only when the real identifier starts
-                        // with "ixos.". Substring(9) drops "alravia.", so "alravia.dms:Name"
+                        // with "ixos.". Substring(8) drops "alravia.", so "alravia.dms:Name"
                         // becomes "ixos.dms:Name" again.
                         if (ident.StartsWith("ixos.") && val.StartsWith("alravia."))
                         {
-                            val = "ixos." + val.Substring(9);
+                            val = "ixos." + val.Substring(8);
                         }
                     }
                 }
