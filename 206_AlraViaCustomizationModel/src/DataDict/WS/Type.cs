@@ -77,7 +77,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
                 {
                     if ((displayIdentifier != null) && displayIdentifier.StartsWith("nordaza."))
                     {
-                        displayIdentifier = "alravia." + displayIdentifier.Substring(5);
+                        displayIdentifier = "alravia." + displayIdentifier.Substring("nordaza.".Length);
                     }
                 }
 
@@ -987,9 +987,9 @@ namespace AlraVia.Customization.Model.DataDict.WS
                         if (wslocalizedStringMap.TryGetValue(language, out wsLocalizedString))
                         {
                             // A delete on a language that is already in the map reuses that entry.
-                            // Its action becomes DELETE even if another property of the same
-                            // language was being updated.
-                            this.UpdateWSLocalizedString(wsLocalizedString, null, sourceName, WSActionEnum.DELETE);
+                            // The property is added with a null value and the entry is sent as an
+                            // UPDATE, so other properties of the same language are kept.
+                            this.UpdateWSLocalizedString(wsLocalizedString, null, sourceName, WSActionEnum.UPDATE);
                         }
                         else
                         {
