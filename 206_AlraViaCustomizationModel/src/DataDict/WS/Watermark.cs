@@ -53,17 +53,6 @@ namespace AlraVia.Customization.Model.DataDict.WS
 			xmlDoc.XmlResolver = null;
 		}
 
-		/// <summary>
-		/// The finalizer reads Font through the attribute collection and disposes whatever Font it
-		/// gets back.
-		/// </summary>
-		~Watermark()
-		{
-			if (this.Font != null)
-			{
-				this.Font.Dispose();
-			}
-		}
 		#region IWatermark implementation
 		public string Text
 		{
@@ -212,8 +201,12 @@ namespace AlraVia.Customization.Model.DataDict.WS
 					{
 						return null;
 					}
-					// A placement element without these attributes causes a null-reference
-					// exception; there is no default per attribute.
+					// A placement element without these attributes yields null, so the initial
+					// value applies.
+					if (nodeChild.Attributes[attrPositionX] == null || nodeChild.Attributes[attrPositionY] == null)
+					{
+						return null;
+					}
 					int x = Convert.ToInt32 (nodeChild.Attributes[attrPositionX].Value);
 					int y = Convert.ToInt32 (nodeChild.Attributes[attrPositionY].Value);
 					Point position = new Point(x, y);
@@ -223,6 +216,10 @@ namespace AlraVia.Customization.Model.DataDict.WS
 				case "Angle":
 					nodeChild = FindChildNode(nodeWatermark, elementPlacement);
 					if (nodeChild == null)
+					{
+						return null;
+					}
+					if (nodeChild.Attributes[attrAngle] == null)
 					{
 						return null;
 					}
@@ -293,8 +290,12 @@ namespace AlraVia.Customization.Model.DataDict.WS
 		{
 			object sourceValue = value;
 
-			// Writing works on the document left by the last load or write; the root is created
+			// Writing starts from the stored XML string when there is one; the root is created
 			// only when absent, with the version attribute and the XML declaration in front of it.
+			if (XmlString != null && XmlString.Length > 0)
+			{
+				xmlDoc.LoadXml(XmlString);
+			}
 			XmlNode nodeWatermark = FindChildNode(xmlDoc, elementWatermark);
 			if (nodeWatermark == null)
 			{	// no xml-definition available -> create now
