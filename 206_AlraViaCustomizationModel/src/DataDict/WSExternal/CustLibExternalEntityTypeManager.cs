@@ -102,11 +102,11 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
 		{
 			foreach (IEntityType entityType in dataDictionary.EntityTypes)
 			{
-				// Only remove an entity type if the identifier exists.
-				if (entityTypesMap.ContainsKey(entityType.Identifier))
+				// Only remove an entity type if it is the one kept for its identifier.
+				if (entityTypesMap[entityType.Identifier] == entityType)
 				{
-					// The check is by identifier only, so a type that was skipped as a duplicate
-					// in Add can still remove and unsubscribe the type that was kept.
+					// A type that was skipped as a duplicate in Add is left alone, so the type
+					// that was kept stays tracked.
 					entityTypes.Remove(entityType);
 					entityTypesMap.Remove(entityType.Identifier);
 					entityType.IdentifierChanged -= externalEntityTypeIdentifierChangedHandler;
@@ -145,17 +145,18 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
 			switch (changeMode)
 			{
 				case ChangeMode.Inserted:
-					// Unlike Add, there is no duplicate check here. Hashtable.Add throws if the
-					// identifier is already mapped, and by then the type is already in
-					// entityTypes.
-					entityTypes.Add(modelItem as IEntityType);
-					entityTypesMap.Add(modelItem.Identifier, modelItem);
-					modelItem.IdentifierChanged += externalEntityTypeIdentifierChangedHandler;
+					// As in Add, a type whose identifier is already mapped is ignored.
+					if (!entityTypesMap.ContainsKey(modelItem.Identifier))
+					{
+						entityTypes.Add(modelItem as IEntityType);
+						entityTypesMap.Add(modelItem.Identifier, modelItem);
+						modelItem.IdentifierChanged += externalEntityTypeIdentifierChangedHandler;
+					}
 					break;
 
 				case ChangeMode.Deleted:
-					// Deleting an identifier that is not tracked does nothing.
-					if (entityTypesMap.ContainsKey(modelItem.Identifier))
+					// Deleting a type that is not tracked does nothing.
+					if (entityTypesMap[modelItem.Identifier] == modelItem)
 					{
 						entityTypes.Remove(modelItem as IEntityType);
 						entityTypesMap.Remove(modelItem.Identifier);
@@ -174,9 +175,17 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
 			if (entityTypesMap.ContainsKey(identifierOld))
 			{
 				entityTypesMap.Remove(identifierOld);
-				// Hashtable.Add throws if the new identifier already belongs to another tracked
-				// type, and by then the old key has already been removed.
-				entityTypesMap.Add(modelItem.Identifier, modelItem);
+				// If the new identifier already belongs to another tracked type, that type wins
+				// as in Add and the renamed type is no longer tracked.
+				if (entityTypesMap.ContainsKey(modelItem.Identifier))
+				{
+					entityTypes.Remove(modelItem as IEntityType);
+					modelItem.IdentifierChanged -= externalEntityTypeIdentifierChangedHandler;
+				}
+				else
+				{
+					entityTypesMap.Add(modelItem.Identifier, modelItem);
+				}
 			}
 		}
 		#endregion Event handling
