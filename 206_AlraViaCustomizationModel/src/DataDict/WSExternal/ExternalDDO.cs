@@ -260,7 +260,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                 // "10.0.1" from matching "10.0.10".
                 return DocModelerVersion == "" ||
                     DocModelerVersion == docModVersionCurrent ||
-                    dataDictOldVersionsReadAllowed.Contains(DocModelerVersion + ",") ||
+                    docModelerOldVersionsReadAllowed.Contains(DocModelerVersion + ",") ||
                     DocModelerOldVersionsReadAllowed.Contains(docModVersionCurrent + ",");
             }
         }
@@ -273,7 +273,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                 // readable by the DDO list yet not writable by it.
                 return DocModelerVersion == "" ||
                     DocModelerVersion == docModVersionCurrent ||
-                    dataDictOldVersionsWriteAllowed.Contains(DocModelerVersion + ",") ||
+                    docModelerOldVersionsWriteAllowed.Contains(DocModelerVersion + ",") ||
                     DocModelerOldVersionsWriteAllowed.Contains(docModVersionCurrent + ",");
             }
         }
