@@ -943,7 +943,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
 				IEntityType targetEntityType = relationType.TargetEntityType;
 
 				//Skip the current entity type - no need to serialize into the same XML file.
-				if (targetEntityType.RuntimeId != this.RuntimeId)
+				if (targetEntityType != null && targetEntityType.RuntimeId != this.RuntimeId)
 				{
 					// The identifier check stops endless recursion through cyclic relations, since
 					// each target entity type is visited only once.
