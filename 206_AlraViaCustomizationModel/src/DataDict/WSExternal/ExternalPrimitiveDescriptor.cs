@@ -236,7 +236,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
 
         /// <summary>
         /// Turns a typed value into text. localFormat true is for display in the current culture.
-        /// false gives invariant text for storage, and DateTime values are shifted to UTC first.
+        /// false gives invariant text for storage, and local DateTime values are shifted to UTC first.
         /// Null gives null. The casts throw if the value's type does not match the DataType.
         /// </summary>
         public static string ConvertToString(object value, IPrimitiveType primitiveType, bool localFormat)
@@ -282,7 +282,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                         else
                         {
                             // Format with invariant culture in UTC time.
-                            DateTime dateTime = ((DateTime)value).ToUniversalTime();
+                            DateTime dateTime = ((DateTime)value).Kind == DateTimeKind.Local ? ((DateTime)value).ToUniversalTime() : (DateTime)value;
                             valueString = dateTime.ToString("yyyy/MM/dd HH:mm:ss", DateTimeFormatInfo.InvariantInfo);
                         }
                         break;
