@@ -26,7 +26,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
             : base("RelationType")
         {
             // set the source entity type
-            SetAttributeValue("SourceEntityType", sourceEntityType);
+            SourceEntityType = sourceEntityType;
         }
 
         /// <summary>
