@@ -52,9 +52,9 @@ namespace AlraVia.Customization.Model.DataTypes
         private static object ToBooleanTechnicalDataType(object value, TechnicalDataType sourceTechnicalDataType, TechnicalDataType targetTechnicalDataType)
         {
             object returnValue = null;
-            // Between two non-native forms the conversion goes through the native value: first
+            // Between two different non-native forms the conversion goes through the native value: first
             // parse, then format.
-            if (sourceTechnicalDataType != TechnicalDataType.Native && targetTechnicalDataType != TechnicalDataType.Native)
+            if (sourceTechnicalDataType != TechnicalDataType.Native && targetTechnicalDataType != TechnicalDataType.Native && sourceTechnicalDataType != targetTechnicalDataType)
                 {
                 object nativeValue = ToBooleanTechnicalDataType(value, sourceTechnicalDataType, TechnicalDataType.Native);
                 // The "as string" means that a native-to-target result that is not a string
@@ -105,7 +105,7 @@ namespace AlraVia.Customization.Model.DataTypes
         private static object ToDateTimeTechnicalDataType(object value, TechnicalDataType sourceTechnicalDataType, TechnicalDataType targetTechnicalDataType, object defaultValue)
         {
             object returnValue = null;
-            if (sourceTechnicalDataType != TechnicalDataType.Native && targetTechnicalDataType != TechnicalDataType.Native)
+            if (sourceTechnicalDataType != TechnicalDataType.Native && targetTechnicalDataType != TechnicalDataType.Native && sourceTechnicalDataType != targetTechnicalDataType)
             {
                 object nativeValue = ToDateTimeTechnicalDataType(value, sourceTechnicalDataType, TechnicalDataType.Native, null);
                 returnValue = ToDateTimeTechnicalDataType(nativeValue, TechnicalDataType.Native, targetTechnicalDataType, null) as string;
@@ -161,7 +161,7 @@ namespace AlraVia.Customization.Model.DataTypes
         private static object ToTimeTechnicalDataType(object value, TechnicalDataType sourceTechnicalDataType, TechnicalDataType targetTechnicalDataType, object defaultValue)
         {
             object returnValue = null;
-            if (sourceTechnicalDataType != TechnicalDataType.Native && targetTechnicalDataType != TechnicalDataType.Native)
+            if (sourceTechnicalDataType != TechnicalDataType.Native && targetTechnicalDataType != TechnicalDataType.Native && sourceTechnicalDataType != targetTechnicalDataType)
             {
                 object nativeValue = ToTimeTechnicalDataType(value, sourceTechnicalDataType, TechnicalDataType.Native, null);
                 returnValue = ToTimeTechnicalDataType(nativeValue, TechnicalDataType.Native, targetTechnicalDataType, null) as string;
@@ -215,7 +215,7 @@ namespace AlraVia.Customization.Model.DataTypes
         private static object ToDateTechnicalDataType(object value, TechnicalDataType sourceTechnicalDataType, TechnicalDataType targetTechnicalDataType, object defaultValue)
         {
             object returnValue = null;
-            if (sourceTechnicalDataType != TechnicalDataType.Native && targetTechnicalDataType != TechnicalDataType.Native)
+            if (sourceTechnicalDataType != TechnicalDataType.Native && targetTechnicalDataType != TechnicalDataType.Native && sourceTechnicalDataType != targetTechnicalDataType)
             {
                 object nativeValue = ToDateTechnicalDataType(value, sourceTechnicalDataType, TechnicalDataType.Native, null);
                 returnValue = ToDateTechnicalDataType(nativeValue, TechnicalDataType.Native, targetTechnicalDataType, null) as string;
@@ -267,7 +267,7 @@ namespace AlraVia.Customization.Model.DataTypes
         private static object ToDecimalTechnicalDataType(object value, TechnicalDataType sourceTechnicalDataType, TechnicalDataType targetTechnicalDataType, object defaultValue)
         {
             object returnValue = null;
-            if (sourceTechnicalDataType != TechnicalDataType.Native && targetTechnicalDataType != TechnicalDataType.Native)
+            if (sourceTechnicalDataType != TechnicalDataType.Native && targetTechnicalDataType != TechnicalDataType.Native && sourceTechnicalDataType != targetTechnicalDataType)
             {
                 object nativeValue = ToDecimalTechnicalDataType(value, sourceTechnicalDataType, TechnicalDataType.Native, null);
                 returnValue = ToDecimalTechnicalDataType(nativeValue, TechnicalDataType.Native, targetTechnicalDataType, null) as string;
@@ -318,7 +318,7 @@ namespace AlraVia.Customization.Model.DataTypes
         private static object ToIntegerTechnicalDataType(object value, TechnicalDataType sourceTechnicalDataType, TechnicalDataType targetTechnicalDataType, object defaultValue)
         {
             object returnValue = null;
-            if (sourceTechnicalDataType != TechnicalDataType.Native && targetTechnicalDataType != TechnicalDataType.Native)
+            if (sourceTechnicalDataType != TechnicalDataType.Native && targetTechnicalDataType != TechnicalDataType.Native && sourceTechnicalDataType != targetTechnicalDataType)
             {
                 object nativeValue = ToIntegerTechnicalDataType(value, sourceTechnicalDataType, TechnicalDataType.Native, null);
                 returnValue = ToIntegerTechnicalDataType(nativeValue, TechnicalDataType.Native, targetTechnicalDataType, null) as string;
