@@ -84,7 +84,7 @@ namespace AlraVia.Customization.Model.Project
       {
          base.OnInitAttributes( attributeCollection );
          AddAttribute( attributeCollection, "AdministrationRights", "nordaza.Customization:AdministrationRights", false, false, typeof( long ), null, true, Accessibility.Protected, false, false, false, null, true, true );
-         AddAttribute( attributeCollection, "UserGroupId", ModelConstants.DocModeler.DmsPtUserGroupId, false, false, typeof( string ), null, true, Accessibility.Protected, false, false, false, null, true, true );
+         AddAttribute( attributeCollection, "UserGroupId", ModelConstants.DocModeler.DmsPtUserGroupId, false, false, typeof( long ), null, true, Accessibility.Protected, false, false, false, null, true, true );
          AddDerivedAttribute( attributeCollection, "FullAccess", typeof( bool ), null, false, false, null );
          AddDerivedAttribute( attributeCollection, "ReadAccess", typeof( bool ), null, false, false, null );
          AddDerivedAttribute( attributeCollection, "ModifyGUIProfiles", typeof( bool ), null, false, false, null );
