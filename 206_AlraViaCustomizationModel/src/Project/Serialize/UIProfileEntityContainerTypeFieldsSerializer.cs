@@ -149,7 +149,8 @@ namespace AlraVia.Customization.Model.Project.Serialize
                                             // qualifiers resolve to it.
                                             foreach (IField field in modelItemCollection)
                                             {
-                                                if (field.FieldType == FieldType.QualifierParameter &&
+                                                if (field != null &&
+                                                    field.FieldType == FieldType.QualifierParameter &&
                                                     field.Identifier == qualifierParam.Identifier)
                                                 {
                                                     found = true;
