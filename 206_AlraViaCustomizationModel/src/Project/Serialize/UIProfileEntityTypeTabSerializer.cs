@@ -43,17 +43,17 @@ namespace AlraVia.Customization.Model.Project.Serialize
             IDictionary<String, Object> formFieldSettings = uiProfile.FormFieldSettings;
 
             // NewRecord Visibility
-            propVal = GetFormSetting(formFieldSettings, entityTypeIdentifier, EntityTypeDialogType.NewRecord, DialogSetting.visible);
+            propVal = GetFormSetting(formFieldSettings, entityTypeIdentifier, UIProfileEntityTypeFormType.NewRecord, UIProfileFormSetting.useVisibility);
             // Only a stored true counts as custom visibility. A missing value (UNDEFINED) or any
             // other value means the tab uses the default visibility.
             entityTypeTab.SetUseDefaultVisibility(FormType.NewRecord, !(true.Equals(propVal)));
 
             // Edit Visibility
-            propVal = GetFormSetting(formFieldSettings, entityTypeIdentifier, EntityTypeDialogType.Edit, DialogSetting.visible);
+            propVal = GetFormSetting(formFieldSettings, entityTypeIdentifier, UIProfileEntityTypeFormType.Edit, UIProfileFormSetting.useVisibility);
             entityTypeTab.SetUseDefaultVisibility(FormType.Edit, !(true.Equals(propVal)));
 
             // Inspect Visibility
-            propVal = GetFormSetting(formFieldSettings, entityTypeIdentifier, EntityTypeDialogType.Inspect, DialogSetting.visible);
+            propVal = GetFormSetting(formFieldSettings, entityTypeIdentifier, UIProfileEntityTypeFormType.Inspect, UIProfileFormSetting.useVisibility);
             entityTypeTab.SetUseDefaultVisibility(FormType.Inspect, !(true.Equals(propVal)));
 
             entityTypeTab.StateLocked = oldLocked;
@@ -73,9 +73,8 @@ namespace AlraVia.Customization.Model.Project.Serialize
             serializer.Save(tab.Fields, persistenceObject);
 
             // The stored flag is the inverse of the tab's use-default-visibility setting, matching
-            // the negation in Load. Load reads DialogSetting.visible while Save writes
-            // UIProfileFormSetting.useVisibility, so both enums must map to the same key text for
-            // the round trip to hold.
+            // the negation in Load. Load reads the same UIProfileFormSetting.useVisibility key
+            // that Save writes, so the round trip holds.
             SetFormSetting(formFieldSettings, tab.Identifier, UIProfileEntityTypeFormType.NewRecord, UIProfileFormSetting.useVisibility, !tab.GetUseDefaultVisibility(FormType.NewRecord));
             SetFormSetting(formFieldSettings, tab.Identifier, UIProfileEntityTypeFormType.Edit, UIProfileFormSetting.useVisibility, !tab.GetUseDefaultVisibility(FormType.Edit));
             SetFormSetting(formFieldSettings, tab.Identifier, UIProfileEntityTypeFormType.Inspect, UIProfileFormSetting.useVisibility, !tab.GetUseDefaultVisibility(FormType.Inspect));
@@ -134,6 +133,13 @@ namespace AlraVia.Customization.Model.Project.Serialize
                                                                     Object value)
         {
             SetFormSettingGeneric(formFieldSettings, UIProfileTabSerializer.TypeNameEntityType , entityTypeIdentifier, formType.ToString(), setting.ToString(), value);
+        }
+
+        private object GetFormSetting(IDictionary<String, Object> formFieldSettings, String entityTypeIdentifier,
+                                                                    UIProfileEntityTypeFormType formType,
+                                                                    UIProfileFormSetting setting)
+        {
+            return SaveClone(GetFormSettingGeneric(formFieldSettings, UIProfileTabSerializer.TypeNameEntityType, entityTypeIdentifier, formType.ToString(), setting.ToString()));
         }
     }
 } // namespace AlraVia.Customization.Model.Project.Serialize
