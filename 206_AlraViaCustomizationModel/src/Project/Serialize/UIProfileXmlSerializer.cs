@@ -195,24 +195,27 @@ namespace AlraVia.Customization.Model.Project.Serialize
                 if (dateTimeFormatters != null)
                     foreach (DateFormatter format in dateTimeFormatters)
                         uiProfile.DateFormats.Add(format.Format);
-                DateFormatter dateTimeFormatter = GetProfileSetting(profileSettings, "", NLSSetting.DateFormatter) as DateFormatter;
-                uiProfile.SelectedDateFormat = dateTimeFormatter != null ? dateTimeFormatter.Format : null;
+                Object selectedDateFormat = GetProfileSetting(profileSettings, "", NLSSetting.DateFormatter);
+                DateFormatter dateTimeFormatter = selectedDateFormat as DateFormatter;
+                uiProfile.SelectedDateFormat = dateTimeFormatter != null ? dateTimeFormatter.Format : selectedDateFormat as String;
 
                 var timeFormatters = GetProfileSetting(profileSettings, "", NLSSetting.TimeFormatters) as IList;
                 uiProfile.TimeFormats.Clear();
                 if (timeFormatters != null)
                     foreach (TimeFormatter format in timeFormatters)
                     uiProfile.TimeFormats.Add(format.Format);
-                TimeFormatter timeFormatter = GetProfileSetting(profileSettings, "", NLSSetting.TimeFormatter) as TimeFormatter;
-                uiProfile.SelectedTimeFormat = timeFormatter != null ? timeFormatter.Format : null;
+                Object selectedTimeFormat = GetProfileSetting(profileSettings, "", NLSSetting.TimeFormatter);
+                TimeFormatter timeFormatter = selectedTimeFormat as TimeFormatter;
+                uiProfile.SelectedTimeFormat = timeFormatter != null ? timeFormatter.Format : selectedTimeFormat as String;
 
                 var dateTimeFormatters2 = GetProfileSetting(profileSettings, "", NLSSetting.DateTimeFormatters) as IList;
                 uiProfile.DateTimeFormats.Clear();
                 if (dateTimeFormatters2 != null)
                     foreach (DateTimeFormatter format in dateTimeFormatters2)
                         uiProfile.DateTimeFormats.Add(format.Format);
-                DateTimeFormatter dateTimeFormatter2 = GetProfileSetting(profileSettings, "", NLSSetting.DateTimeFormatter) as DateTimeFormatter;
-                uiProfile.SelectedDateTimeFormat = dateTimeFormatter2 != null ? dateTimeFormatter2.Format : null;
+                Object selectedDateTimeFormat = GetProfileSetting(profileSettings, "", NLSSetting.DateTimeFormatter);
+                DateTimeFormatter dateTimeFormatter2 = selectedDateTimeFormat as DateTimeFormatter;
+                uiProfile.SelectedDateTimeFormat = dateTimeFormatter2 != null ? dateTimeFormatter2.Format : selectedDateTimeFormat as String;
 
                 DecimalFormatter decimalFormatter = GetProfileSetting(profileSettings, "", NLSSetting.DecimalFormatter) as DecimalFormatter;
                 uiProfile.ShowGroupingSeparatorDecimal = decimalFormatter != null ? decimalFormatter.ShowGroupingSeperator : false;
