@@ -61,16 +61,19 @@ namespace AlraVia.Customization.Model.Project.WS
                 ValidateError retVal = null;
 
                 AbstractDocuLinkNode docuLinkFolder = modelItemAttribute.ParentItem as AbstractDocuLinkNode;
-                // The raw option value is used here without the "default" mapping that
+                // The option value gets the same "default" mapping that
                 // GetCurrentLanguageName applies, so a language set to
-                // LocalizedString.DefaultLanguageString is compared as that string, not as
-                // "default".
+                // LocalizedString.DefaultLanguageString is compared as "default".
                 string currLang = "";
                 // get current language
                 IOption option = AlraVia.Cafe.IXCafe.OptionManager.GetOption("ConfigLanguageOption");
                 if (option != null && option.Value != null)
                 {
                     currLang = option.Value as string;
+                }
+                if (currLang == null || currLang == "" || currLang == LocalizedString.DefaultLanguageString)
+                {
+                    currLang = "default";
                 }
 
                 // Starts as true, so a value that is neither a string nor a collection, or a
