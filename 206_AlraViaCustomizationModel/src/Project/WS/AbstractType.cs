@@ -81,7 +81,7 @@ namespace AlraVia.Customization.Model.Project.WS
                     result = DescriptionEx.GetString(LocalizedString.GetCurrentLanguageName());
                     break;
                 default:
-                    result = base.OnGetDynamicReferenceAttributeValue(modelItemAttribute);
+                    result = base.OnGetDerivedAttributeValue(modelItemAttribute);
                     break;
             }
 
