@@ -225,16 +225,16 @@ namespace AlraVia.Customization.Model.Project.WS
 					break;
 				
 				case "AccessRight":
-                    // The four permission flags are written from the AccessRight property before
-                    // the base stores the value, so they follow the value already held; the base
-                    // call still takes place when there is no permission.
+                    // The four permission flags are written from the new value before the base
+                    // stores it; the base call still takes place when there is no permission.
                     AlraVia.Cafe.Model.IProjectAdminPermission permission = ProjectAdminPermission;
                     if (permission != null)
                     {
-                        permission.FullAccess = ((AccessRight & AccessRights.FullControl) != 0);
-                        permission.ReadAccess = ((AccessRight & AccessRights.ReadControl) != 0);
-                        permission.ModifyGUIProfiles = ((AccessRight & AccessRights.ModifyGuiProfile) != 0);
-                        permission.ManageUserGroups = ((AccessRight & AccessRights.ManageUsers) != 0);
+                        AccessRights newRights = (AccessRights)value;
+                        permission.FullAccess = ((newRights & AccessRights.FullControl) != 0);
+                        permission.ReadAccess = ((newRights & AccessRights.ReadControl) != 0);
+                        permission.ModifyGUIProfiles = ((newRights & AccessRights.ModifyGuiProfile) != 0);
+                        permission.ManageUserGroups = ((newRights & AccessRights.ManageUsers) != 0);
                     }
 					
 					base.OnSetDerivedAttributeValue(modelItemAttribute, value);
