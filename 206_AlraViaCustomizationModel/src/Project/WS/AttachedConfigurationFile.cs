@@ -145,12 +145,13 @@ namespace AlraVia.Customization.Model.Project.WS
             {
                 // The content is copied into a fresh MemoryStream positioned at zero and sent
                 // together with the current MIME type and file name, which is why those two
-                // attributes are not written on their own. Reading starts at the stream's current
-                // position, so a stream not at its start yields fewer bytes than its length.
+                // attributes are not written on their own. Reading starts at the stream's beginning,
+                // whatever its current position, so all of its bytes are copied.
                 if (modelItemAttribute.SourceName.Equals(AttrNameContent))
                 {
                     Stream content = value as Stream;
                     byte[] buffer = new byte[content.Length];
+                    content.Position = 0;
                     content.Read(buffer, 0, (int)content.Length);
                     MemoryStream stream = new MemoryStream();
                     stream.Write(buffer, 0, (int)content.Length);
