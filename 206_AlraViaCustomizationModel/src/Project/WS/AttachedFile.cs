@@ -168,7 +168,11 @@ namespace AlraVia.Customization.Model.Project.WS
                     stream.Write(buffer, 0, (int)content.Length);
                     stream.Position = 0;
 
-                    this.Component.Content = stream;
+                    IEntityComponent component = this.Component;
+                    if (null != component)
+                    {
+                        component.Content = stream;
+                    }
                     break;
                 default:
                     base.OnWriteAttributeValueToSource(modelItemAttribute, value);
