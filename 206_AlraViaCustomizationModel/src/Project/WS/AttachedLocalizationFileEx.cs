@@ -117,10 +117,10 @@ namespace AlraVia.Customization.Model.Project.WS
         // The sibling files are taken from the hint's parent collection, not from the file itself.
         foreach(IAttachedLocalizationFile locFile in collection)
         {
-          // The file skips itself by RuntimeId. The comparison uses the code stored on the file,
-          // not the value argument. String equality is ordinal and case-sensitive, so "en" and
+          // The file skips itself by RuntimeId. The comparison uses the value argument, not the
+          // code stored on the file. String equality is ordinal and case-sensitive, so "en" and
           // "EN" do not clash.
-          if(locFile.RuntimeId != attLocFile.RuntimeId && locFile.LanguageCode == attLocFile.LanguageCode)
+          if(locFile.RuntimeId != attLocFile.RuntimeId && locFile.LanguageCode == (value as string))
           {
             validateError = new ValidateError(ValidateErrorType.Fatal, "LanguageCode",
               DorraTecWS.GetString("AttachedLocalizationFile.ValidationError.DuplicateLanguageCode"));
