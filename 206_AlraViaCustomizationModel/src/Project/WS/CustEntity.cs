@@ -394,8 +394,7 @@ namespace AlraVia.Customization.Model.Project.WS
 		}
 
 		/// <summary>
-		/// True when a current or original server object exists, unless the item is in the Updated
-		/// state.
+		/// True when a current or original server object exists.
 		/// </summary>
 		public override bool ConnectedAndPersisted
 		{
@@ -406,7 +405,7 @@ namespace AlraVia.Customization.Model.Project.WS
 					dms = DmsObject as IEntityInternal;
 				else if (OriginalDmsObject != null)
 					dms = OriginalDmsObject as IEntityInternal;
-				return (dms != null && State != ModelItemState.Updated);
+				return (dms != null);
 			}
 		}
 	}
