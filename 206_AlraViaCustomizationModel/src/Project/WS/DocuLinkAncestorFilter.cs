@@ -80,17 +80,19 @@ namespace AlraVia.Customization.Model.Project.WS
                     {
                         // When a reference is missing, a placeholder text is used instead. The
                         // result reads, for example, "prop = [folderX].[propY]".
-                        // DocuLinkFolderPropertyType itself must not be null.
+                        // A missing DocuLinkFolderPropertyType also gets the property placeholder.
                         string folderId = AncestorDocuLinkFolder == null ? DorraTecWS.GetString("DocuLinkAncestorFilter.UnknownFolder") : AncestorDocuLinkFolder.Identifier;
                         string propertyId = AncestorDocuLinkFolderPropertyType == null ? DorraTecWS.GetString("DocuLinkAncestorFilter.UnknownProperty") : AncestorDocuLinkFolderPropertyType.Identifier;
-                        attributevalue = this.DocuLinkFolderPropertyType.Identifier + " = [" + folderId + "].[" + propertyId + "]";
+                        string ownPropertyId = this.DocuLinkFolderPropertyType == null ? DorraTecWS.GetString("DocuLinkAncestorFilter.UnknownProperty") : this.DocuLinkFolderPropertyType.Identifier;
+                        attributevalue = ownPropertyId + " = [" + folderId + "].[" + propertyId + "]";
                         break;
                     }
                 case "DisplayIdentifier":
                     {
                         string folderId = AncestorDocuLinkFolder == null ? DorraTecWS.GetString("DocuLinkAncestorFilter.UnknownFolder") : AncestorDocuLinkFolder.DisplayIdentifier;
                         string propertyId = AncestorDocuLinkFolderPropertyType == null ? DorraTecWS.GetString("DocuLinkAncestorFilter.UnknownProperty") : AncestorDocuLinkFolderPropertyType.DisplayIdentifier;
-                        attributevalue = this.DocuLinkFolderPropertyType.DisplayIdentifier + " = [" + folderId + "].[" + propertyId + "]";
+                        string ownPropertyId = this.DocuLinkFolderPropertyType == null ? DorraTecWS.GetString("DocuLinkAncestorFilter.UnknownProperty") : this.DocuLinkFolderPropertyType.DisplayIdentifier;
+                        attributevalue = ownPropertyId + " = [" + folderId + "].[" + propertyId + "]";
                         break;
                     }
                 default:
