@@ -304,7 +304,7 @@ namespace AlraVia.Customization.Model.Project.WS
                 switch(docuLinkDataType)
                 {
                     // No parse failure reaches the caller in this switch. Each case falls back to
-                    // a default value instead: true for Boolean, today for Date, now for DateTime
+                    // a default value instead: false for Boolean, today for Date, now for DateTime
                     // and Time, zero for numbers, and an empty string for String. A caller cannot
                     // tell a fallback from a real value.
                     case DocuLinkDataType.Boolean:
@@ -312,12 +312,12 @@ namespace AlraVia.Customization.Model.Project.WS
                         {
                             // Convert.ToBoolean accepts only "True" or "False", in any case, with
                             // surrounding whitespace. Any other text, "1" included, ends up as
-                            // true.
+                            // false.
                             returnValue = Convert.ToBoolean(value);
                         }
                         catch
                         {
-                            returnValue = true;
+                            returnValue = false;
                             break;
                         }
                         break;
