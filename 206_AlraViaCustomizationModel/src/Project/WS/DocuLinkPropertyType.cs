@@ -79,9 +79,9 @@ namespace AlraVia.Customization.Model.Project.WS {
             attr.Type = typeof(DocuLinkDataType);
             attr.Accessibility = Accessibility.ReadWriteIgnoreCopy;
             attr.IsPersistent = true;
-            // The initial value is a Type object, not a DocuLinkDataType, so the DocuLinkDataType
-            // getter's cast fails until a real value has been set or loaded.
-            attr.InitialValue = typeof(object);
+            // The initial value is STRING, the same fallback used for non-primitive types, until a
+            // real value has been set or loaded.
+            attr.InitialValue = DocuLinkDataType.STRING;
 
             attr = this.AddXmlAttribute(attributeCollection, "isKeyProperty", "isKeyProperty");
             attr.Type = typeof(bool);
