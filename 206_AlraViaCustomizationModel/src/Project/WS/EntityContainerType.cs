@@ -371,8 +371,8 @@ namespace AlraVia.Customization.Model.Project.WS
       base.DisconnectDmsSubItem(subModelItem);
 
       // If the project no longer knows the type, the item itself (or its repository object) is
-      // removed instead. Unlike connecting, this runs whether or not the container is connected.
-      if (subModelItem is IEntityType)
+      // removed instead. Unlike connecting, this does not test Connected, only that a repository object exists.
+      if (subModelItem is IEntityType && EntityContainerTypeInternal != null)
       {
         string identifier = subModelItem.Identifier;
         IEntityType entityType = ((Project)Project).ProjectInternal.GetEntityType(identifier);
@@ -385,7 +385,7 @@ namespace AlraVia.Customization.Model.Project.WS
           EntityContainerTypeInternal.removeEntityType(subModelItem as DataDict.WS.EntityType);
         }
       }
-      if (subModelItem is IQualifierType)
+      if (subModelItem is IQualifierType && DynamicEntityContainerTypeInternal != null)
       {
         string identifier = subModelItem.Identifier;
         IQualifierTypeInternal queryQualifierType = ((Project)Project).ProjectInternal.GetQualifierType(identifier);
@@ -835,12 +835,12 @@ namespace AlraVia.Customization.Model.Project.WS
         {
           newIdentifier = value;
         }
-        // This reverses the masking in the getter: "alravia." (9 characters) goes back to
+        // This reverses the masking in the getter: "alravia." (8 characters) goes back to
         // "ixos.", but only when the current identifier already starts with "ixos.". For example,
         // "alravia.ido:X" becomes "ixos.ido:X".
         if (WSAbstractModelItem.MaskIxosInIdentifiers && !string.IsNullOrEmpty(identifier) && !string.IsNullOrEmpty(newIdentifier) && identifier.StartsWith("ixos.") && newIdentifier.StartsWith("alravia."))
         {
-          newIdentifier = "ixos." + newIdentifier.Substring(9);
+          newIdentifier = "ixos." + newIdentifier.Substring(8);
         }
         Identifier = newIdentifier;
       }
