@@ -615,7 +615,7 @@ namespace AlraVia.Customization.Model.Project.WS
                 // A flattened field keys its profile settings by the closing primitive's
                 // identifier, not by the full path. It therefore shares its format settings with
                 // any field for that same primitive.
-                if (this.FieldType == Model.DataDict.FieldType.FlattenedProperty)
+                if (this.FieldType == Model.DataDict.FieldType.FlattenedProperty && this.PropertyType != null)
                 {
                     fieldName = this.PropertyType.Identifier;
                 }
@@ -751,8 +751,8 @@ namespace AlraVia.Customization.Model.Project.WS
 
             string fieldName;
             // Qualifier fields have no property type, so isPrimitiveType stays false and none of
-            // the format cases below write anything for them. For the three property kinds,
-            // PropertyType must not be null here.
+            // the format cases below write anything for them. For the three property kinds, a
+            // null PropertyType falls back to the field's own identifier.
             if (this.FieldType == Model.DataDict.FieldType.Property || this.FieldType == Model.DataDict.FieldType.FlattenedProperty || this.FieldType == Model.DataDict.FieldType.DCProperty)
             {
                 primitiveType = this.PropertyType as IPrimitiveType;
@@ -762,7 +762,7 @@ namespace AlraVia.Customization.Model.Project.WS
                     dataType = primitiveType.DataType;
                 }
 
-                fieldName = this.PropertyType.Identifier;
+                fieldName = this.PropertyType != null ? this.PropertyType.Identifier : this.Identifier;
             }
             else
             {
