@@ -143,7 +143,7 @@ namespace AlraVia.Customization.Model.Project.WS
 
 				if (Identifier != otherField.Identifier ||
 					PropertyType != otherField.PropertyType ||
-					FlattenedPropertyTypeList != otherField.FlattenedPropertyTypeList ||
+					!SamePropertyTypes(FlattenedPropertyTypeList, otherField.FlattenedPropertyTypeList) ||
 					Tab.Identifier != otherField.Tab.Identifier ||
 					FieldType != otherField.FieldType ||
 					TabType != otherField.TabType)
@@ -151,6 +151,20 @@ namespace AlraVia.Customization.Model.Project.WS
 			}
 
 			return retVal;
+		}
+
+		private static bool SamePropertyTypes(IModelItemCollection<IPropertyType> a, IModelItemCollection<IPropertyType> b)
+		{
+			if (a == null || b == null)
+				return a == b;
+			if (a.Count != b.Count)
+				return false;
+			for (int i = 0; i < a.Count; i++)
+			{
+				if (a[i] != b[i])
+					return false;
+			}
+			return true;
 		}
 
 		protected override object OnReadAttributeValueFromSource(IModelItemAttribute modelItemAttribute, IModelItemCollection modelItemCollection,
@@ -852,9 +866,9 @@ namespace AlraVia.Customization.Model.Project.WS
 			IList tokens = ProfileHelper.SplitPropertyPath(flattenedPropertyPath);
 
 			// A path needs at least a relation and one more token; a single-token or empty path
-			// yields null rather than an empty list.
+			// yields an empty list.
 			if (tokens.Count < 2)
-				return null;
+				return flattenedPropertyTypeList;
 
 			string firstIdentifier = tokens[0] as string;
 			IRelationDescriptor rd = null;
@@ -886,10 +900,10 @@ namespace AlraVia.Customization.Model.Project.WS
 				}
 			}
 
-			// No entity type owns the first relation, so the path cannot be resolved and null is
-			// returned.
+			// No entity type owns the first relation, so the path cannot be resolved and an empty
+			// list is returned.
 			if (entityType == null)
-				return null;
+				return flattenedPropertyTypeList;
 
 			// Each token must be a relation except the last, which may be a primitive. Any
 			// primitive before the end, or any unknown token, clears the whole list, so a partly
