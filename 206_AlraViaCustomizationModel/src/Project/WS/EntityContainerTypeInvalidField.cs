@@ -181,8 +181,8 @@ namespace AlraVia.Customization.Model.Project.WS
 				}
 				if (WSAbstractModelItem.MaskNordazaInIdentifiers && displayIdentifier != null && displayIdentifier.StartsWith("nordaza."))
 				{
-					// Substring(5) keeps the dot and everything after the first five characters.
-					displayIdentifier = "alravia." + displayIdentifier.Substring(5);
+					// The whole prefix, dot included, is cut before the replacement is prepended.
+					displayIdentifier = "alravia." + displayIdentifier.Substring("nordaza.".Length);
 				}
 
 				return displayIdentifier;
