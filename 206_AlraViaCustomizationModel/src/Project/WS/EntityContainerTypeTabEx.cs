@@ -182,6 +182,7 @@ namespace AlraVia.Customization.Model.Project.WS
                 EntityContainerTypeTabEx subtab = amodelItem as EntityContainerTypeTabEx;
                 subtab.WriteAttributeValuesToSource();
                 subtab.RegisterReferencedModelItemChangedEvent();
+                subtab.Connect(this);
 
                 foreach (IField field in subtab.Fields)
                 {
@@ -228,6 +229,7 @@ namespace AlraVia.Customization.Model.Project.WS
                 // flag.
                 EntityContainerTypeTabEx subtab = amodelItem as EntityContainerTypeTabEx;
                 subtab.UnregisterReferencedModelItemChangedEvent();
+                subtab.Disconnect(this);
                 foreach (IField field in subtab.Fields)
                 {
                     subtab.DisconnectSubItem(field, reversible);
