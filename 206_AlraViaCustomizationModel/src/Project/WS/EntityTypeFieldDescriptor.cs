@@ -190,9 +190,9 @@ namespace AlraVia.Customization.Model.Project.WS {
         #region IModelItem overrides
         public override string HashKey {
             get {
-                // The key joins the dialog identifier and the field type, so the same field gets
+                // The key joins the dialog identifier and the field identifier, so the same field gets
                 // one descriptor per dialog mode.
-                return Identifier + Field.FieldType.ToString();
+                return Identifier + Field.Identifier;
             }
         }
 
