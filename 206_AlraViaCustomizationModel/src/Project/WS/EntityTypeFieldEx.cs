@@ -315,6 +315,13 @@ namespace AlraVia.Customization.Model.Project.WS
 						uiProfilePropertyTypeFTPI.FillToPrecisionInteger = (TriState)value;
 					break;
 
+				case "PrimitiveTypeToDisplay":
+					IUIProfile profilePTTD = this.UIProfile;
+					IUIProfilePropertyType uiProfilePropertyTypePTTD = profilePTTD.UIProfilePropertyTypes[this.Identifier];
+					if (uiProfilePropertyTypePTTD != null)
+						uiProfilePropertyTypePTTD.PrimitiveTypeIdentifierToDisplay = value as string;
+					break;
+
 				default:
 					base.OnSetDerivedAttributeValue(modelItemAttribute, value);
 					break;
@@ -557,7 +564,8 @@ namespace AlraVia.Customization.Model.Project.WS
 		{
 			get
 			{
-				return PropertyDescriptor.PropertyType;
+				IPropertyDescriptor propertyDescriptor = PropertyDescriptor;
+				return propertyDescriptor != null ? propertyDescriptor.PropertyType : null;
 			}
 		}
 
