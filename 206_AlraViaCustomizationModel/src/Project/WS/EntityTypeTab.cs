@@ -325,6 +325,7 @@ namespace AlraVia.Customization.Model.Project.WS
 
 				default:
                     rc = base.OnReadAttributeValueFromSource(modelItemAttribute, modelItemCollection, readAttributeValueMode);
+                    sourceValue = rc;
                     break;
             }
             return rc;
