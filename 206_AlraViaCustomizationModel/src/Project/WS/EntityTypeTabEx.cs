@@ -68,7 +68,7 @@ namespace AlraVia.Customization.Model.Project.WS
     /// <param name="uiProfile">The UIProfile.</param>
     /// <param name="entityType">The referenced EntityType.</param>
     public EntityTypeTabEx(IUIProfile uiProfile, IEntityType entityType)
-      : base(entityType != null ? entityType.Identifier : null)
+      : base(entityType != null ? entityType.Identifier : null, uiProfile)
     {
       Init(entityType != null ? entityType.Identifier : null);
     }
