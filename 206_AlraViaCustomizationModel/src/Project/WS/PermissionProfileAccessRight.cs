@@ -141,7 +141,7 @@ namespace AlraVia.Customization.Model.Project.WS
                         IQualifierType qualifierTypeRef = Project.QualifierTypes.GetItemByIdentifier(qualifierType.getIdentifier()) as IQualifierType;
                         // A qualifier type whose source is Custom counts as a function. Every
                         // other source type counts as an expression.
-                        if (qualifierTypeRef.SourceType.Equals(SourceType.Custom))
+                        if (qualifierTypeRef != null && qualifierTypeRef.SourceType.Equals(SourceType.Custom))
                         {
                             value = PermissionProfileAccessRightType.AttributeFunction;
                         }
