@@ -50,7 +50,7 @@ namespace AlraVia.Customization.Model.Project.WS
                 case Visibility.HIDDEN:
                     return false;
                 default:
-                    return null;
+                    return Lib.Constants.Profile.Value.UNDEFINED;
             }
         }
 
