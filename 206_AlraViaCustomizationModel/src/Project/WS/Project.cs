@@ -510,7 +510,7 @@ namespace AlraVia.Customization.Model.Project.WS
                             ReloadInputValidators();
                         }
                         IncreaseChangeCounter();
-
+                        bResult = true;
                         break;
 
                     default:
