@@ -72,9 +72,9 @@ namespace AlraVia.Customization.Model.Project.WS
                 // other identifiers, and a null result, are returned unchanged.
                 if (WSAbstractModelItem.MaskNordazaInIdentifiers && eid != null && eid.StartsWith("nordaza."))
                 {
-                    // Substring(5) keeps the text from the first dot on, so "nordaza.Foo" becomes
+                    // Substring(8) keeps the text after the prefix, so "nordaza.Foo" becomes
                     // "alravia.Foo".
-                    eid = "alravia." + eid.Substring(5);
+                    eid = "alravia." + eid.Substring(8);
                 }
                 return eid;
             }
