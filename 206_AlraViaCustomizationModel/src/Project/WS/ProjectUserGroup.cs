@@ -268,7 +268,8 @@ namespace AlraVia.Customization.Model.Project.WS
 
                 #region old profil
 
-                if (!String.IsNullOrEmpty(sourceObjectIdentifier))
+                if (!String.IsNullOrEmpty(sourceObjectIdentifier)
+                    && ((WS.EditContext)this.Model.EditContext).GetEntityFromCache(sourceObjectIdentifier) != null)
                 {
                     //recreate at
                     WS.EditContext context = this.Model.EditContext as WS.EditContext;
