@@ -1134,7 +1134,7 @@ namespace AlraVia.Customization.Model.Project.WS
                     {
                         // The first character must be a digit or sign, which rejects for example
                         // leading spaces before int.Parse is called. Values beyond the int range
-                        // make int.Parse throw OverflowException, which is not caught here.
+                        // make int.Parse throw OverflowException, which is reported as not Integer.
                         if (literal.Length > 0 && (Char.IsDigit (literal[0]) || literal[0] == '-' || literal[0] == '+'))
                         {
                             int.Parse (literal);
@@ -1146,6 +1146,11 @@ namespace AlraVia.Customization.Model.Project.WS
                         }
                     }
                     catch (FormatException)
+                    {
+                        lastError = ServicesWS.DorraTecWS.FormatString ("QualifierParser.ErrorText.InvalidLiteralOfType", "Integer");
+                        result = false;
+                    }
+                    catch (OverflowException)
                     {
                         lastError = ServicesWS.DorraTecWS.FormatString ("QualifierParser.ErrorText.InvalidLiteralOfType", "Integer");
                         result = false;
