@@ -586,7 +586,7 @@ namespace AlraVia.Customization.Model.Project.WS
 					returnValue=Identifier=="nordaza.biz.classification:AssignableClassification";
 					break;
 				default:
-					returnValue = base.OnGetDynamicReferenceAttributeValue(modelItemAttribute);
+					returnValue = base.OnGetDerivedAttributeValue(modelItemAttribute);
 					break;
 			}
 			return returnValue;
