@@ -418,12 +418,12 @@ namespace AlraVia.Customization.Model.Project.WS
 			uiProfileInternal.SetProfileSetting(string.Empty, APPSetting.NLS_ENTITY_CONTAINER_TYPE, new ArrayList());
 
 			// connect sub items
+			foreach (ITab tab in Tabs)
+			{
+				ConnectDmsSubItem(tab);
+			}
 			if (string.IsNullOrEmpty(sourceObjectId))
 			{
-				foreach (ITab tab in Tabs)
-				{
-					ConnectDmsSubItem(tab);
-				}
 				foreach (IUIProfilePropertyType profilePropertyType in UIProfilePropertyTypes)
 				{
 					ConnectDmsSubItem(profilePropertyType);
@@ -1332,10 +1332,10 @@ namespace AlraVia.Customization.Model.Project.WS
 		public void RenamePropertyType(IField field, string identifierOld, string identifierNew)
 		{
 			// Only fields whose identifier begins with the old type name plus the separator are
-			// renamed; Replace swaps every occurrence of the old name in that identifier.
+			// renamed; only that leading old name is swapped for the new one.
 			if (field.Identifier.StartsWith(identifierOld + ExternalDataDictionariesUtil.PropertyTypeNameSeparator))
 			{
-				string identifierNew2 = field.Identifier.Replace(identifierOld, identifierNew);
+				string identifierNew2 = identifierNew + field.Identifier.Substring(identifierOld.Length);
 				UIProfileInternal.RenameDialogField(field.Identifier, identifierNew2);
 			}
 		}
