@@ -426,7 +426,7 @@ namespace AlraVia.Customization.Model.Project.WS
 				upt.PrimitiveTypeIdentifierToDisplay = "/PSDB/dbo$BPM_Principal§sName";
 				break;
 			case "/PSDB/dbo$BPM_WorkItem§WorkItemLastUser":
-				upt.PrimitiveTypeIdentifierToDisplay = "/PSDB/dbo$BPM_ProcessInstance§sId";
+				upt.PrimitiveTypeIdentifierToDisplay = "/PSDB/dbo$BPM_Principal§sName";
 				break;
 			default:
 				break;
