@@ -393,6 +393,7 @@ namespace AlraVia.Customization.Model.Project.Xml
 					foreach (object item in sourcePropertySets)
 					{
 						AlraVia.Customization.Model.Project.Xml.QualifierTypes.XmlPropertySet xmlPropertySet = (AlraVia.Customization.Model.Project.Xml.QualifierTypes.XmlPropertySet)item;
+						InitProjectObjectImpl(objectType, null, xmlPropertySet);
 					}
 				}
 				else
