@@ -452,13 +452,15 @@ namespace AlraVia.Customization.Model.Project.Xml
 			}
 			else if (poin.EntityTypeName != null)
 			{
-				// GetProjectRecords can return null when the entity type has no records. The
-				// foreach below throws in that case, and LoadProjectObjectImpls then removes the
-				// map.
+				// GetProjectRecords can return null when the entity type has no records. The map
+				// then stays empty.
 				ICollection<IEntity> logicalObjects = GetProjectRecords (poin.EntityTypeName);
-				foreach (IEntity logicalObject in logicalObjects)
+				if (logicalObjects != null)
 				{
-					InitProjectObjectImpl (objectType, null, logicalObject);
+					foreach (IEntity logicalObject in logicalObjects)
+					{
+						InitProjectObjectImpl (objectType, null, logicalObject);
+					}
 				}
 			}
 			return new List<IProjectPart> (projectObjectMaps[objectType].Values);
