@@ -34,9 +34,8 @@ public class QualifierItemBooleanXmlSerializer: AlraVia.Cafe.Model.Serialize.Abs
             qualifierItem.ParentItem = parentItem as AlraVia.Cafe.Model.IModelItem;
         }
 
-        // Every item loaded here is marked as a Compare item, the same as items loaded by the
-        // compare serializer.
-        qualifierItem.QualifierItemType = AlraVia.Customization.Model.Project.WS.QualifierItemType.Compare;
+        // Every item loaded here is marked as a Boolean item, so the boolean form survives a reload.
+        qualifierItem.QualifierItemType = AlraVia.Customization.Model.Project.WS.QualifierItemType.Boolean;
         
         System.Xml.XmlNode qualifierNode;
         qualifierNode = persistenceObject as System.Xml.XmlNode;

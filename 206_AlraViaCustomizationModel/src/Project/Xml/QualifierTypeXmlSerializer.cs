@@ -164,6 +164,9 @@ namespace AlraVia.Customization.Model.Project.Xml
 			case QualifierItemType.Compare:
 				result = new QualifierItemCompareXmlSerializer();
 				break;
+			case QualifierItemType.Boolean:
+				result = new QualifierItemBooleanXmlSerializer();
+				break;
 			}
 			return result;
 		}
