@@ -659,10 +659,10 @@ public class QualifierItemCompareXmlSerializer: AlraVia.Cafe.Model.Serialize.Abs
                     // For IN and With, the right side is the list of every operand after the
                     // first. With operands A, B and C, the right side is [B, C].
                     _rightSide = new System.Collections.ArrayList(tempList.GetRange(1, tempList.Count - 1));
-                } else if (tempList.Count > 1) {
+                } else {
                     // For other operators only the last operand is kept. With a single operand,
-                    // the right side stays at its previous value.
-                    _rightSide = tempList[tempList.Count - 1];
+                    // there is no right side.
+                    _rightSide = tempList.Count > 1 ? tempList[tempList.Count - 1] : null;
                 }
             }
             if (_operator == AlraVia.Customization.Model.Project.WS.QualifierItemOperator.IsA) {
