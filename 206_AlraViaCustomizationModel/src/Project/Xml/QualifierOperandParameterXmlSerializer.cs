@@ -121,8 +121,16 @@ namespace AlraVia.Customization.Model.Project.Xml
 			// _identifier comes from an earlier parseDOM on this instance; on a fresh instance it
 			// is null.
 			newXmlNode.SetAttribute( "name", _identifier );
-			// The property attribute is written only when no property was parsed.
-			if ( _property == null && qualifierArgument.PropertyType != null )
+			// A parsed nested property is written as a child element; otherwise the property attribute is written.
+			if ( _property != null && _property != qualifierArgument )
+			{
+				XmlNode propertyElement = new QualifierOperandPropertyXmlSerializer().Save( _property, newXmlNode ) as XmlNode;
+				if ( propertyElement != null && propertyElement.ParentNode == null )
+				{
+					newXmlNode.AppendChild( propertyElement );
+				}
+			}
+			else if ( qualifierArgument.PropertyType != null )
 			{
 				newXmlNode.SetAttribute("property", qualifierArgument.PropertyType.Identifier );
 			}
