@@ -236,9 +236,9 @@ namespace AlraVia.Customization.Model.Project.Xml
 			XmlElement xmlElement = base.toDOM(document, qualifierType);
 			XmlElement xmlElement2 = document.CreateElement("query");
 			xmlElement.AppendChild(xmlElement2);
-			// Whether "where" is written depends on the cached field, while the content written
-			// comes from qualifierType.QualifierItem.
-			if (_qualifierItem != null)
+			// Whether "where" is written and the content written both come from
+			// qualifierType.QualifierItem.
+			if (qualifierType.QualifierItem != null)
 			{
 				XmlElement xmlElement3 = document.CreateElement("where");
 				xmlElement2.AppendChild(xmlElement3);
