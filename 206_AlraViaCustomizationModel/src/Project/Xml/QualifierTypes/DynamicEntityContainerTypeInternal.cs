@@ -140,16 +140,16 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
 
 			/* Build xml value for Fulltext Qualifier */
 			XmlNode xe = GetXmlNode();
-			if (_ftQualifierItem != null) {
+			if (xe != null && _ftQualifierItem != null) {
 				// The existing fulltext element is removed before the new one is appended, so the
-				// hints element holds at most one fulltext entry. Unlike updateQualifierTypeRef,
-				// this path does not check for a missing XML node.
+				// hints element holds at most one fulltext entry. As in updateQualifierTypeRef,
+				// without an XML node only the modified flag is set.
 				XmlNode xen = XmlUtil.GetCreateChildElement(xe, ImplConstants.XmlTagHints);
 				XmlUtil.RemoveChildElement(xen, ImplConstants.XmlTagFulltext);
 				XmlDocument document = xe.OwnerDocument;
 				XmlNode node = _ftQualifierItem.toDOM(document);
 				xen.AppendChild(node);
-			} else {
+			} else if (xe != null) {
 				/* remove the fulltext node */
 				XmlNode xen = XmlUtil.GetChildElement(xe, ImplConstants.XmlTagHints);
 				if (xen != null) {
