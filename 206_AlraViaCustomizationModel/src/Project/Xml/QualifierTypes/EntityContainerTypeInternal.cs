@@ -105,6 +105,10 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
 		public  void setEntityTypes(IList<IEntityType> entityTypes)
 		{
 			bool modified = false;
+			if (entityTypes != null)
+			{
+				entityTypes = new List<IEntityType>(entityTypes);
+			}
 			while (0 < this.entityTypes.Count)
 			{
 				internalRemove(this.entityTypes[0], this.entityTypes[0].Identifier);
