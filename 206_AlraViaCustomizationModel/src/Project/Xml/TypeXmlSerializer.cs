@@ -30,8 +30,8 @@ namespace AlraVia.Customization.Model.Project.Xml
         }
 
         /// <summary>
-        /// Only the identifier is guarded by the null check on item; the display names and
-        /// description are still written through item.
+        /// The null check on item guards the identifier, the display names and the
+        /// description.
         /// </summary>
         public virtual void parseDOM(XmlNode node, IType item)
         {
@@ -50,19 +50,19 @@ namespace AlraVia.Customization.Model.Project.Xml
 
             obj = XMLFactory.extractPropertyFromNode("ShortDisplayName", node,
                 typeof(LocalizedString).FullName);
-            if(null != obj)
+            if(null != obj && null != item)
             {
                 item.ShortDisplayNameEx = obj as LocalizedString;
             }
             obj = XMLFactory.extractPropertyFromNode("LongDisplayName", node,
                 typeof(LocalizedString).FullName);
-            if (null != obj)
+            if (null != obj && null != item)
             {
                 item.LongDisplayNameEx = obj as LocalizedString;
             }
             obj = XMLFactory.extractPropertyFromNode("Description", node,
                 typeof(LocalizedString).FullName);
-            if(null != obj)
+            if(null != obj && null != item)
             {
                 item.DescriptionEx = obj as LocalizedString;
             }
