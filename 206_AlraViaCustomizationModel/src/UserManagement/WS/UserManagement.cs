@@ -258,7 +258,9 @@ namespace AlraVia.Customization.Model.UserManagement.WS
 			if (!mi.Connected)
 				return;
 
-			SourceObject = null;
+			Principal principal = mi as Principal;
+			if (principal != null)
+				principal.SourceObject = null;
 		}
 
 		protected override object OnReadAttributeValueFromSource(AlraVia.Cafe.Model.IModelItemAttribute modelItemAttribute, AlraVia.Cafe.Model.IModelItemCollection modelItemCollection, AlraVia.Cafe.Model.ReadAttributeValueMode readAttributeValueMode)
