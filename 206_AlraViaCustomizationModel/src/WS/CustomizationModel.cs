@@ -278,6 +278,7 @@ namespace AlraVia.Customization.Model.WS
             isInSave = true;
 
             bool saveSucceeded = false;
+            CafeException reloadException = null;
 
             // When a caller already ran ProcessBeforeSave itself, the before/after hooks are
             // skipped here so they do not run twice around one commit.
@@ -372,7 +373,9 @@ namespace AlraVia.Customization.Model.WS
 
                         String message = DorraTecWS.GetString("CustomizationMode.ErrorText.ReloadFailed");
 
-                        throw CreateExceptionForUI(message, exception, true);
+                        // The commit already succeeded, so the after-save work still runs and the
+                        // reload error is reported at the end of Save.
+                        reloadException = CreateExceptionForUI(message, exception, true);
                     }
 
                     if (wsEntitiesAfterCommit != null) {
@@ -426,6 +429,10 @@ namespace AlraVia.Customization.Model.WS
             }
 
             isInSave = false;
+
+            if (reloadException != null) {
+                throw reloadException;
+            }
 
         }
 
