@@ -518,11 +518,12 @@ namespace AlraVia.Customization.Model.WS
                 IDictionary<string, WSEntity> cache = pair.Value;
                 if (cache != null && cache.ContainsKey(indentifierOld))
                 {
+                    // The entity found in the general cache is used, or the special cache's own
+                    // entry when the identifier was only in a special cache.
+                    WSEntity cachedEntity = wsEntity ?? cache[indentifierOld];
                     cache.Remove(indentifierOld);
-                    // wsEntity here is the one found in the general cache, or null when the
-                    // identifier was only in a special cache.
-                    cache[identifierNew] = wsEntity;
-                    wsEntity.identifier = identifierNew;
+                    cache[identifierNew] = cachedEntity;
+                    cachedEntity.identifier = identifierNew;
                 }
             }
             // wsTypesMap must be filled before a rename, or this throws.
