@@ -209,7 +209,7 @@ namespace AlraVia.Customization.Model.WS
 
 				WSEntity wsEntity = WSObject as WSEntity;
 
-                if ( wsEntity != null )
+                if ( wsEntity != null && wsEntity.wsProperties != null )
 				{
 					foreach ( AlraVia.WSService.WSProperty wsProperty in wsEntity.wsProperties )
 					{
@@ -250,17 +250,22 @@ namespace AlraVia.Customization.Model.WS
 					StateLocked = true;
 				}
 
-				// This is the actual read. The lock set above is restored only if this call
-				// returns normally.
-				result = OnReadAttributeValueFromSource( modelItemAttribute, modelItemCollection, readAttributeValueMode );
-
-				if ( modelItemCollection != null )
+				// This is the actual read. The lock set above is restored even if this call
+				// throws.
+				try
 				{
-					modelItemCollection.StateLocked = isModelItemCollectionStateLockedOld;
+					result = OnReadAttributeValueFromSource( modelItemAttribute, modelItemCollection, readAttributeValueMode );
 				}
-				else
+				finally
 				{
-					StateLocked = isModelItemCollectionStateLockedOld;
+					if ( modelItemCollection != null )
+					{
+						modelItemCollection.StateLocked = isModelItemCollectionStateLockedOld;
+					}
+					else
+					{
+						StateLocked = isModelItemCollectionStateLockedOld;
+					}
 				}
 			}
 			catch ( Exception )
@@ -1056,7 +1061,7 @@ namespace AlraVia.Customization.Model.WS
 
 				WSEntity wsEntity = WSObject as WSEntity;
 
-				if ( wsEntity != null )
+				if ( wsEntity != null && wsEntity.wsProperties != null )
 				{
 					foreach ( AlraVia.WSService.WSProperty wsProperty in wsEntity.wsProperties )
 					{
@@ -1113,7 +1118,7 @@ namespace AlraVia.Customization.Model.WS
 			// "nordaza."; null and other identifiers pass through unchanged.
 			if ( MaskNordazaInIdentifiers && identifier != null && identifier.StartsWith( "nordaza." ) )
 			{
-				identifier = "alravia." + identifier.Substring( 5 );
+				identifier = "alravia." + identifier.Substring( 8 );
 			}
 
 			return identifier;
@@ -1131,10 +1136,10 @@ namespace AlraVia.Customization.Model.WS
 			// convert the new identifier to start with nordaza.
 			if ( MaskNordazaInIdentifiers && !string.IsNullOrEmpty( identifierOld ) && !string.IsNullOrEmpty( identifierNew ) && identifierOld.StartsWith( "nordaza." ) && identifierNew.StartsWith( "alravia." ) )
 			{
-				// Nine characters are "alravia.", so "alravia.dms:Name" with an old
+				// Eight characters are "alravia.", so "alravia.dms:Name" with an old
 				// "nordaza.dms:Id" becomes "nordaza.dms:Name". The new identifier is reverted only
 				// when the old one carried the nordaza prefix.
-				convertedIdentifierNew = "nordaza." + identifierNew.Substring( 9 );
+				convertedIdentifierNew = "nordaza." + identifierNew.Substring( 8 );
 			}
 
 			return convertedIdentifierNew;
