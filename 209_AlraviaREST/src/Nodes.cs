@@ -845,7 +845,7 @@ namespace Alravia.REST
             const string resource = "search?actions=browse&location_id1={0}&where={1}&limit=20";
             string uri = Resource.Generate(RestVersion.V2, resource);
 
-            RestResult result = Session.Execute(string.Format(uri, nodeId, searchText), HttpVerbs.GET, null);
+            RestResult result = Session.Execute(string.Format(uri, nodeId, Uri.EscapeDataString(searchText ?? string.Empty)), HttpVerbs.GET, null);
 
             return result.Result;
         }
