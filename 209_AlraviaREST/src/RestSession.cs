@@ -731,6 +731,7 @@ namespace Alravia.REST
                     {
                         _impersonateUserTicket = string.Empty;
                         Trace.WriteLine(string.Format("Error in getting impersonate user token: {0}", ex.Message), "2.LOGSEV");
+                        throw;
                     }
                 }
             }
@@ -989,7 +990,6 @@ namespace Alravia.REST
                         return "";
                     }
 
-                    _authorizationCode = urlParameters["code"];
                     var state = urlParameters["state"];
 
                     if (state != _state)
@@ -997,6 +997,8 @@ namespace Alravia.REST
                         Trace.WriteLine(string.Format("Received request with invalid state ({0})", state), "2.LOGSEV");
                         return "";
                     }
+
+                    _authorizationCode = urlParameters["code"];
                 }
             }
             catch(Exception ex)
