@@ -298,7 +298,7 @@ namespace Dalmemex.Client.CSharp
             // statusReturned is replaced only when the caller passes in a non-null value, so
             // passing null opts out of status reporting. It also stays unchanged when the failure
             // reason has no separator after position 0.
-            if (null != statusReturned)
+            if (null != statusReturned && null != response._failureReason)
             {
                 int indexOfKeyword = response._failureReason.IndexOf(DalmemexAsGlobals.OTDSAS_SEPARATOR);
                 if (indexOfKeyword > 0)
@@ -365,7 +365,7 @@ namespace Dalmemex.Client.CSharp
                 throw new DalmemexException(message);
             }
 
-            if (null != statusReturned)
+            if (null != statusReturned && null != response._failureReason)
             {
                 int indexOfKeyword = response._failureReason.IndexOf(DalmemexAsGlobals.OTDSAS_SEPARATOR);
                 if (indexOfKeyword > 0)
@@ -428,7 +428,7 @@ namespace Dalmemex.Client.CSharp
                 throw new DalmemexException(message);
             }
 
-            if (null != statusReturned)
+            if (null != statusReturned && null != response._failureReason)
             {
                 int indexOfKeyword = response._failureReason.IndexOf(DalmemexAsGlobals.OTDSAS_SEPARATOR);
                 if (indexOfKeyword > 0)
@@ -526,7 +526,7 @@ namespace Dalmemex.Client.CSharp
                 throw new DalmemexException(message);
             }
 
-            if (null != statusReturned)
+            if (null != statusReturned && null != response._failureReason)
             {
                 int indexOfKeyword = response._failureReason.IndexOf(DalmemexAsGlobals.OTDSAS_SEPARATOR);
                 if (indexOfKeyword > 0)
@@ -628,7 +628,7 @@ namespace Dalmemex.Client.CSharp
             DalmemexAuthenticationServiceV2.responseProcessResource response = _dalmemexWebSvc.getResourceByID(ref authentication, resourceId);
             CheckWebServiceResponseV2(response);
 
-            List<DalmemexAuthenticationServiceV2.dalmemexResource> wsResources = new List<DalmemexAuthenticationServiceV2.dalmemexResource>(response.resourceList);
+            List<DalmemexAuthenticationServiceV2.dalmemexResource> wsResources = null == response.resourceList ? null : new List<DalmemexAuthenticationServiceV2.dalmemexResource>(response.resourceList);
             if (wsResources != null && wsResources.Count != 0)
             {
                 // Only the first resource is converted, because the loop returns on its first
