@@ -1212,7 +1212,7 @@ namespace Dalmemex.Client.CSharp
             }
 
             // remote call completed successfully: check the resulting ticket
-            if (!response.Continuation)
+            if (!response.Continuation && string.IsNullOrEmpty(response.Ticket))
             {
                 if (logger.IsErrorEnabled)
                     logger.ErrorFormat("DalmemexResourceClient::AuthenticateToken: No ticket is returned");
