@@ -101,12 +101,12 @@ namespace Dalmemex.Client.CSharp
             PaddingMode padding = PaddingMode.PKCS7;
 
             /* create IV */
-            byte[] iv = new byte[KeyLength / 8];
+            byte[] iv = new byte[16];
             RNGCryptoServiceProvider csp = new RNGCryptoServiceProvider();
             csp.GetBytes(iv);
             SHA1Managed hash = new SHA1Managed();
-            // Hashing the random bytes keeps the IV at the same length. With KeyLength 128, 16
-            // random bytes go in, SHA-1 gives 20 bytes, and the first 16 are kept.
+            // Hashing keeps the IV at the AES block size, whatever the key length: 16 random
+            // bytes go in, SHA-1 gives 20 bytes, and the first 16 are kept.
             iv = hash.ComputeHash(iv).Take(iv.Length).ToArray();
 
             /* encrypt */
@@ -193,7 +193,7 @@ namespace Dalmemex.Client.CSharp
             byte[] actualMAC = hmac.ComputeHash(macData);
             // The MAC is checked before any decryption, so tampered data is rejected with
             // DALMEMEX_INVALID_MAC and never reaches the cipher.
-            bool validMac = actualMAC.SequenceEqual(mac);
+            bool validMac = FixedTimeEquals(actualMAC, mac);
             if (!validMac)
             {
                 throw new DalmemexException("Invalid MAC on encrypted byte array", DalmemexAsGlobals.DALMEMEX_INVALID_MAC);
@@ -204,6 +204,14 @@ namespace Dalmemex.Client.CSharp
             PaddingMode padding = PaddingMode.PKCS7;
 
             return DalmemexUtils.Decrypt(encryptedData, encryptionKey.SecretKey, iv, KeyLength, mode, padding, 0, encryptedData.Length);
+        }
+
+        private static bool FixedTimeEquals(byte[] a, byte[] b)
+        {
+            if (a.Length != b.Length) return false;
+            int diff = 0;
+            for (int i = 0; i < a.Length; i++) diff |= a[i] ^ b[i];
+            return diff == 0;
         }
 
         private static DalmemexSecretKey GenerateKey(int keySize)
