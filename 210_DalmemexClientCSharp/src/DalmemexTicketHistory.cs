@@ -88,6 +88,9 @@ namespace Dalmemex.Client.CSharp
 
                 DalmemexRepeatPattern rp = (DalmemexRepeatPattern)obj;
 
+                if (RepeatCount != rp.RepeatCount)
+                    return false;
+
                 // A null list and an empty list count as equal patterns, so either form can stand
                 // for "no entries".
                 if (RepeatingEntries == null || RepeatingEntries.Count() == 0)
@@ -124,7 +127,10 @@ namespace Dalmemex.Client.CSharp
 
                 if (RepeatingEntries != null)
                 {
-                    hashCode ^= RepeatingEntries.GetHashCode();
+                    foreach (DalmemexHistoryEntry entry in RepeatingEntries)
+                    {
+                        hashCode = unchecked(hashCode * 31 + (entry == null ? 0 : entry.GetHashCode()));
+                    }
                 }
 
                 return hashCode;
@@ -201,13 +207,13 @@ namespace Dalmemex.Client.CSharp
             public override int GetHashCode()
             {
                 // UserId is never null here because the constructor rejects null values.
-                int hashCode = UserId.GetHashCode();
+                int hashCode = StringComparer.CurrentCultureIgnoreCase.GetHashCode(UserId);
 
                 if (ResourceId != null)
-                    hashCode ^= ResourceId.GetHashCode();
+                    hashCode ^= StringComparer.CurrentCultureIgnoreCase.GetHashCode(ResourceId);
 
                 if (UserName != null)
-                    hashCode ^= UserName.GetHashCode();
+                    hashCode ^= StringComparer.CurrentCultureIgnoreCase.GetHashCode(UserName);
 
                 return hashCode;
             }
