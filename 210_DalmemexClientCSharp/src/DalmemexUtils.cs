@@ -47,6 +47,7 @@ namespace Dalmemex.Client.CSharp
                             ok = httpWebRes.StatusCode == HttpStatusCode.OK;
                             httpWebRes.Close();
                         }
+                        return ok;
                     }
                 }
                 catch (Exception e)
