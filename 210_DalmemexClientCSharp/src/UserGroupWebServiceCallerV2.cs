@@ -1470,6 +1470,7 @@ namespace Dalmemex.Client.CSharp
                 attributeMapping userAttributeMapping = new attributeMapping();
                 List<string> sourceAttrs =  userAttributeMapping.sourceAttr == null ? new List<string>() : userAttributeMapping.sourceAttr.ToList<string>();
                 sourceAttrs.Add(authenticationPrincipalAttribute);
+                userAttributeMapping.sourceAttr = sourceAttrs.ToArray();
                 userAttributeMapping.destAttr = DalmemexAsGlobals.CONNECTOR_SPECIAL_NAME_ATTRIBUTE_NAME;
                 userAttributeMapping.mappingFormat = "%s";
                 userAttributeMappings.Add(userAttributeMapping);
@@ -1479,9 +1480,13 @@ namespace Dalmemex.Client.CSharp
                 attributeMapping groupAttributeMapping = new attributeMapping();
                 sourceAttrs = groupAttributeMapping.sourceAttr == null ? new List<string>() : groupAttributeMapping.sourceAttr.ToList<string>();
                 sourceAttrs.Add(authenticationPrincipalAttribute);
+                groupAttributeMapping.sourceAttr = sourceAttrs.ToArray();
                 groupAttributeMapping.destAttr = DalmemexAsGlobals.CN_NAME;
                 groupAttributeMapping.mappingFormat = "%s";
                 groupAttributeMappings.Add(groupAttributeMapping);
+
+                resourceConfigParam.groupAttributeMapping = groupAttributeMappings.ToArray();
+                resourceConfigParam.userAttributeMapping = userAttributeMappings.ToArray();
 
                 resourceConfigResponse = _dalmemexWebSvc.createResource(ref otAuthentication, resourceConfigParam);
 
