@@ -88,6 +88,7 @@ namespace DalmeVia.Common.Analysis.Training
                 var key = de.Key.ToString();
                 var resultXmlDocument = server.Run(sitemapName, dataPool.RootNode.InnerXmlNode.OwnerDocument);
                 ProcessResultDocument(key, resultXmlDocument);
+                ids.Remove(key);
                 count++;
 
                 // Integer percentage: the third of 4 documents gives 3*100/4 = 75. An empty table
@@ -102,6 +103,15 @@ namespace DalmeVia.Common.Analysis.Training
         /// </summary>
         void backGroundworker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            if (e.Error != null)
+            {
+                // The documents the worker did not finish are reported as failed.
+                trace.WriteError("Job failed", e.Error);
+                Hashtable failed = new Hashtable();
+                foreach (string id in ids)
+                    failed.Add(id, null);
+                OnSingleRunFinished(failed, true);
+            }
             progressDialog.Hide();
             IsRunning = false;
             OnRunFinished();
