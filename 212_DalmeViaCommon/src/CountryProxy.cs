@@ -29,10 +29,16 @@ namespace DalmeVia.Common
                 return "Unknown";
 
             // GetCultureInfo throws on an unknown culture name rather than returning null, so the
-            // last return is reached only if it does return null.
-            System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.GetCultureInfo(this.Country.Windows);
-            if (culture != null)
-                return culture.DisplayName;
+            // exception is caught and the raw name is returned instead.
+            try
+            {
+                System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.GetCultureInfo(this.Country.Windows);
+                if (culture != null)
+                    return culture.DisplayName;
+            }
+            catch (System.ArgumentException)
+            {
+            }
 
             return (this.Country.Windows);
         }
