@@ -300,10 +300,10 @@ namespace DalmeVia.Common
             setDisplayName(channel, "InvoiceRecipientName2", "Destinatario de la factura 2");
             setDisplayName(channel, "InvoiceRecipientVatID", "ID del IVA del destinatario de la factura");
             setDisplayName(channel, "InvoiceVendorBankAccount", "Número de cuenta bancaria del proveedor");
-            setDisplayName(channel, "InvoiceVendorBankName", "Nombre de cuenta bancaria del proveedor");
+            setDisplayName(channel, "InvoiceVendorBankName", "Nombre del banco del proveedor");
             // InvoiceVendorBankNumber and InvoiceVendorBankName carry different Spanish texts.
             // Keep each label with its own key when editing.
-            setDisplayName(channel, "InvoiceVendorBankNumber", "Nombre del banco del proveedor");
+            setDisplayName(channel, "InvoiceVendorBankNumber", "Código bancario del proveedor");
             setDisplayName(channel, "InvoiceVendorCity", "Ciudad del proveedor");
             setDisplayName(channel, "InvoiceVendorIBAN", "IBAN del proveedor");
             setDisplayName(channel, "InvoiceVendorName2", "Nombre de proveedor 2");
