@@ -32,10 +32,11 @@ namespace DalmeVia.Common
                     {
                         if (instance == null)
                         {
-                            instance = new DataSourceTypeManager();
-                            // Init runs inside the lock, but the instance is assigned first, so
-                            // another thread can read it while its list is still being filled.
-                            instance.Init();
+                            DataSourceTypeManager manager = new DataSourceTypeManager();
+                            // Init runs inside the lock, and the instance is assigned only after
+                            // its list is filled.
+                            manager.Init();
+                            instance = manager;
                         }
                     }
                 }
