@@ -224,7 +224,8 @@ namespace DalmeVia.Common
 		{
 			var databaseSize = new DatabaseSize();
 			// This command is never enlisted in Transaction.
-			var reader = new SqlCommand("sp_spaceused", DbConnection.SqlConnection){CommandType = CommandType.StoredProcedure}.ExecuteReader();
+			using (var cmd = new SqlCommand("sp_spaceused", DbConnection.SqlConnection){CommandType = CommandType.StoredProcedure})
+			using (var reader = cmd.ExecuteReader())
 			if (reader.HasRows)
 			{
 				while (reader.Read())
@@ -237,10 +238,10 @@ namespace DalmeVia.Common
 						var unallocatedSpace = (string)reader["unallocated space"];
 
 
-						// A value such as "12.50 MB" becomes 12.5. Double.Parse uses the current
-						// culture, so the decimal separator must match it.
-						databaseSize.size = Double.Parse(size.Replace(" MB", ""));
-						databaseSize.unallocatedSpace = Double.Parse(unallocatedSpace.Replace(" MB", ""));
+						// A value such as "12.50 MB" becomes 12.5. The server always sends a period
+						// separator, so the invariant culture is used.
+						databaseSize.size = Double.Parse(size.Replace(" MB", ""), System.Globalization.CultureInfo.InvariantCulture);
+						databaseSize.unallocatedSpace = Double.Parse(unallocatedSpace.Replace(" MB", ""), System.Globalization.CultureInfo.InvariantCulture);
 					}
 				}
 			}
