@@ -39,10 +39,11 @@ namespace DalmeVia.Common
 					{
 						if (instance == null)
 						{
-							// Assigned before Init, which fills the package table by scanning the
+							// Assigned after Init, which fills the package table by scanning the
 							// application directory.
-							instance = new GuidanceManager();
-							instance.Init();
+							GuidanceManager manager = new GuidanceManager();
+							manager.Init();
+							instance = manager;
 						}
 					}
 				}
