@@ -37,15 +37,15 @@ namespace DalmeVia.Common
 
 		/// <summary>
 		/// Exports a project to a zip chosen by the user. With a null descriptor the project and
-		/// its components are picked in a dialog; the checks below read components, which is only
-		/// set on that path.
+		/// its components are picked in a dialog; otherwise the profile's application is exported,
+		/// the component that dialog starts with.
 		/// </summary>
 		public void ExportProjectToFile(ProjectDescriptor projectDescriptor)
 		{
 			SetProgressDialogPercentage progressDelegate;
 
 			trace.WriteFinest("Export to file started");
-			ProjectImportExportComponents components = null;
+			ProjectImportExportComponents components = new ProjectImportExportComponents { Application = true };
 			if (projectDescriptor == null)
 			{
 				SelectProject dlg = new SelectProject(true);
