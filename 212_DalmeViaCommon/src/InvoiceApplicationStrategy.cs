@@ -241,13 +241,13 @@ namespace DalmeVia.Common {
         }
 
         /// <summary>
-        /// The lookup matches on the Tag value only, not on the instance name. This method always
-        /// queries the service on localhost.
+        /// The lookup matches on the Tag value only, not on the instance name. This method queries
+        /// the service on the info-services host.
         /// </summary>
         protected bool HotspotExists(string hotspotName) 
         {
             bool hotspotExists = false;
-            string uri = String.Format(@"tcp://{0}:{1}/{2}.rem", "localhost", 23062, typeof(DrabeTix.Runtime.HotFolders.IHotFolderConfigurationService).Name);
+            string uri = String.Format(@"tcp://{0}:{1}/{2}.rem", DispatchHelper.GetInfoServicesHost(), 23062, typeof(DrabeTix.Runtime.HotFolders.IHotFolderConfigurationService).Name);
             DrabeTix.Runtime.HotFolders.IHotFolderConfigurationService hotSpotService = (DrabeTix.Runtime.HotFolders.IHotFolderConfigurationService)Activator.GetObject(typeof(DrabeTix.Runtime.HotFolders.IHotFolderConfigurationService), uri);
             List<DrabeTix.Runtime.HotFolders.InstanceInfo> connectorInstances = new List<DrabeTix.Runtime.HotFolders.InstanceInfo>(hotSpotService.GetConnectorInstances());
             foreach (DrabeTix.Runtime.HotFolders.InstanceInfo connectorInfo in connectorInstances) 
@@ -270,7 +270,7 @@ namespace DalmeVia.Common {
             {
                 return;
             }
-            string uri = String.Format(@"tcp://{0}:{1}/{2}.rem", "localhost", 23062, typeof(DrabeTix.Runtime.HotFolders.IHotFolderConfigurationService).Name);
+            string uri = String.Format(@"tcp://{0}:{1}/{2}.rem", DispatchHelper.GetInfoServicesHost(), 23062, typeof(DrabeTix.Runtime.HotFolders.IHotFolderConfigurationService).Name);
             DrabeTix.Runtime.HotFolders.IHotFolderConfigurationService hotSpotService = (DrabeTix.Runtime.HotFolders.IHotFolderConfigurationService)Activator.GetObject(typeof(DrabeTix.Runtime.HotFolders.IHotFolderConfigurationService), uri);
             List<DrabeTix.Runtime.HotFolders.InstanceInfo> connectorInstances = new List<DrabeTix.Runtime.HotFolders.InstanceInfo>(hotSpotService.GetConnectorInstances());
             foreach (DrabeTix.Runtime.HotFolders.InstanceInfo connectorInfo in connectorInstances) 
