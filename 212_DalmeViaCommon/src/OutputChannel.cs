@@ -371,8 +371,8 @@ namespace DalmeVia.Common
         }
        
         // Finds the plugin type by its full name and creates it as an OutputGroup. Throws when no
-        // installed plugin matches. The Strategy is cast to BobDocument for its NormFieldManager,
-        // so a Strategy of any other type leaves that cast null.
+        // installed plugin matches. The Strategy is cast to BobDocument for its NormFieldManager;
+        // a Strategy of any other type uses the project-wide NormFieldManager instead.
         public OutputGroup CreateBobFunction(string functionName, DataSourceField ds)
         {
             Type bobFunc = null;
@@ -389,7 +389,7 @@ namespace DalmeVia.Common
                 throw new Exception("Solution will use " + functionName + ". But a plugin with function is not installed");
 
             BobFunction bobfunction = null;
-            NormFieldManager normFieldManager = (this.Strategy as BobDocument).NormFieldManager;
+            NormFieldManager normFieldManager = (this.Strategy as BobDocument)?.NormFieldManager ?? ProjectManager.Instance.NormFieldManager;
             AutomationProperties automationProperties = (AutomationProperties)this.GetProperty(ds.Id, typeof(AutomationProperties));
             CommonProperties commonProperties = (CommonProperties)this.GetProperty(ds.Id, typeof(CommonProperties));
             PresentationProperties presentationProperties = (PresentationProperties)this.GetProperty(ds.Id, typeof(PresentationProperties));
