@@ -869,6 +869,7 @@ namespace DalmeVia.Common
                 if (currentField is OutputGroup)
                 {
                     Helper.ShowWarning(Properties.Resources.AGroupCannotBeAddedToAGroup);
+                    return;
                 }
                 else
                 {
@@ -884,6 +885,7 @@ namespace DalmeVia.Common
             }
             else if (currentField != null && currentField.Parent != null && currentField.Parent != null)
             {
+                groupPrefix = ((OutputField)currentField.Parent).Name;
                 dsf = eds.AddField(((OutputField)currentField.Parent).DataSourceField);
             }
             else
@@ -910,6 +912,10 @@ namespace DalmeVia.Common
         /// </summary>
         internal void RemoveField()
         {
+            if (currentField == null)
+            {
+                return;
+            }
             if (currentField.AutomationProperties.Practice != null && currentField.AutomationProperties.Practice.CanBeDeleted == false)
             {
                 Helper.ShowWarning(String.Format("field '{0}': cannot be deleted", currentField.Name));
@@ -1052,7 +1058,7 @@ namespace DalmeVia.Common
             {
                 groupPrefix = ((OutputField)currentField.Parent).Name;
             }
-            if (OutputChannel[groupPrefix + tb.Text] != null)
+            if (OutputChannel[groupPrefix + tb.Text] != null && (currentField == null || OutputChannel[groupPrefix + tb.Text].DataSourceField != currentField.DataSourceField))
             {
                 if (MessageBox.Show("Field name already exist!" +
                     "\n" + "Press \"Ok\" to change the name." + "\n" +
