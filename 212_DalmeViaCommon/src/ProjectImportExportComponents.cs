@@ -122,12 +122,17 @@ public class ProjectImportExportComponents
         str += "|";
       str += "databases";
     }
-    // ProfileXml is never written, so reading this string back drops that flag.
     if (FeedbackData)
     {
       if (str.Length > 0)
         str += "|";
       str += "feedback";
+    }
+    if (ProfileXml)
+    {
+      if (str.Length > 0)
+        str += "|";
+      str += "profilexml";
     }
     return str;
   }
