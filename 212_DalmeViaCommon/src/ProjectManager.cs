@@ -1738,7 +1738,7 @@ namespace DalmeVia.Common
     /// </summary>
     public void LoadPlugins(string pluginFolder)
     {
-      if (AppDomain.CurrentDomain.FriendlyName != "Lorvidex.DalmeVia.Advanced.exe")
+      if (AppDomain.CurrentDomain.FriendlyName == "Lorvidex.DalmeVia.Advanced.exe")
       {
         ExtractionMode = true;
       }
@@ -1802,6 +1802,7 @@ namespace DalmeVia.Common
         catch (Exception ex)
         {
           Helper.ShowError(ex);
+          throw;
         }
       }
       else
