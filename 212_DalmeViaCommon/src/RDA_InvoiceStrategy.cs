@@ -84,8 +84,8 @@ namespace DalmeVia.Common
 
         /// <summary>
         /// The panel is created once and reused, so all later property reads and writes go through
-        /// it. Only the country is pushed in here, so a SupervisedLearning value set before the
-        /// first call is not shown in the new panel.
+        /// it. The stored country and SupervisedLearning values are pushed in here when the panel
+        /// is created.
         /// </summary>
         public override Control GetUi()
         {
@@ -93,6 +93,7 @@ namespace DalmeVia.Common
             {
                 control = new InvoiceStrategyControl();
                 control.Country = country;
+                control.SupervisedLearning = base.SupervisedLearning;
             }
             return control;
         }
