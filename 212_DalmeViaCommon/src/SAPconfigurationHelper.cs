@@ -41,6 +41,11 @@ namespace DalmeVia.Common
         {
             dialog.Stop();
             dialog.Close();
+            if (e.Error != null)
+            {
+                trace.WriteError(e.Error);
+                MessageBox.Show(e.Error.Message, Application.ProductName, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
         }
 
         #region UI
