@@ -10,9 +10,9 @@ namespace DalmeVia.Common
         public SE_InvoiceStrategy()
         {
             this.Country = Country.GetCountry("sv-SE");
-            // de-DE is listed before sv-SE here, while the Norwegian and US lists start with their
+            // sv-SE is listed first here, as the Norwegian and US lists start with their
             // own culture; changing this order changes which culture is preferred first.
-            Cultures = "de-DE sv-SE nb-NO nn-NO da-DK de-AT fr-BE de-CH es-ES fi-FI fr-FR en-GB it-IT nl-NL nl-BE en-US ja-JP";
+            Cultures = "sv-SE de-DE nb-NO nn-NO da-DK de-AT fr-BE de-CH es-ES fi-FI fr-FR en-GB it-IT nl-NL nl-BE en-US ja-JP";
         }
 
 
