@@ -241,7 +241,10 @@ namespace DalmeVia.Common
         {
             // Columns are matched by index, so both grids must keep the same column order for the
             // widths to line up.
-            dataGridView3.Columns[e.Column.Index].Width = e.Column.Width;
+            if (e.Column.Index < dataGridView3.Columns.Count)
+            {
+                dataGridView3.Columns[e.Column.Index].Width = e.Column.Width;
+            }
         }
 
         /// <summary>
@@ -441,6 +444,7 @@ namespace DalmeVia.Common
                     // A missing file is replaced by an empty Translation root, so the loader below
                     // starts with no file entries.
                     doc.LoadXml("<?xml version=\"1.0\" encoding=\"UTF-8\"?><Translation></Translation>");
+                    doc.DocumentElement.SetAttribute("name", transformRef);
                 }
             }
             // A fixed culture keeps the dispatch independent of the current UI culture, e.g. of
@@ -667,11 +671,10 @@ namespace DalmeVia.Common
                 for (int n = 0; n < this.Table.RowCount; n++)
                 {
                     XmlAttribute fa = doc.CreateAttribute("From");
-                    // Both cells of every row must hold a value here, because each is converted
-                    // with ToString.
-                    fa.Value = this.Table.Rows[n].Cells[0].Value.ToString();
+                    // Empty cells are written as empty strings.
+                    fa.Value = Convert.ToString(this.Table.Rows[n].Cells[0].Value);
                     XmlAttribute ta = doc.CreateAttribute("To");
-                    ta.Value = this.Table.Rows[n].Cells[1].Value.ToString();
+                    ta.Value = Convert.ToString(this.Table.Rows[n].Cells[1].Value);
                     XmlNode change = doc.CreateElement("Translate");
                     change.Attributes.Append(fa);
                     change.Attributes.Append(ta);
