@@ -160,7 +160,7 @@ public class WordTranslationDialog : Form
 		ml = mlX;
 		// Rows that come from the built-in currency list cannot be deleted. Items[2] is "Delete
 		// currency line", and rows beyond ecl.Count are lines added in the dialog.
-		if (ml.RowIndex < ecl.Count && ecl[ml.RowIndex].inDS)
+		if (ecl != null && ml.RowIndex >= 0 && ml.RowIndex < ecl.Count && ecl[ml.RowIndex].inDS)
 		{
 			contextMenuStrip2.Items[2].Enabled = false;
 		}
@@ -652,6 +652,10 @@ public class WordTranslationDialog : Form
 
 	private void moveUpToolStripMenuItem_Click(object sender, EventArgs e)
 	{
+		if (ml.RowIndex <= 0)
+		{
+			return;
+		}
 		DataGridViewRow dataGridViewRow = CloneRow(ml.RowIndex);
 		Table.Rows.RemoveAt(ml.RowIndex);
 		Table.Rows.Insert(ml.RowIndex - 1, dataGridViewRow);
@@ -659,6 +663,10 @@ public class WordTranslationDialog : Form
 
 	private void moveDownToolStripMenuItem_Click(object sender, EventArgs e)
 	{
+		if (ml.RowIndex < 0 || ml.RowIndex >= Table.RowCount - 1)
+		{
+			return;
+		}
 		DataGridViewRow dataGridViewRow = CloneRow(ml.RowIndex);
 		Table.Rows.RemoveAt(ml.RowIndex);
 		// After removal, index+1 is one past the original place. For example, moving B down in
