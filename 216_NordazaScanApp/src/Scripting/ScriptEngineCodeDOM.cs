@@ -19,7 +19,7 @@ namespace Nordaza.Scan.App.Scripting
         internal Dictionary<string, object> m_GlobalItems;
         /// <summary>
         /// Static, so every constructor replaces this list for all instances, and the static
-        /// resolve handler always searches the list set last. After any instance is disposed it is
+        /// resolve handler always searches the list set last. After the last instance is disposed it is
         /// null until the next engine is constructed.
         /// </summary>
         private static List<string> m_References;
@@ -229,7 +229,8 @@ namespace Nordaza.Scan.App.Scripting
                 this.UnlinkGlobalObjects();
                 this.m_GlobalItems = null;
                 // Let the GC handle the unloading of these
-                m_References = null;
+                if (s_ResolveHandlers == 0)
+                    m_References = null;
                 m_CompiledAssemby = null;
             }
         }
