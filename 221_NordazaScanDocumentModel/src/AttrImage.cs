@@ -341,8 +341,8 @@ namespace Nordaza.Scan.DocumentModel
         byte[] bytes = value.InternalData;
 
         // Otherwise the pending main stream bytes are replaced only by a smaller buffer;
-        // m_Stream1Bytes must already be set or this throws.
-        if (m_Stream1Bytes.Length > bytes.Length)
+        // nothing is replaced when no bytes are pending.
+        if (m_Stream1Bytes != null && m_Stream1Bytes.Length > bytes.Length)
         {
           m_Stream1Bytes = bytes;
         }
