@@ -812,7 +812,7 @@ namespace Nordaza.Scan.DocumentModel
 		protected override bool InternalIsLoaded()
 		{
 			// Always false, so the item never counts as loaded; GetRawBytes reads the stream each
-			// time.
+			// time no unwritten bytes are held in memory.
 			return false;	// items read stream are not unloaded
 		}
 
@@ -954,6 +954,9 @@ namespace Nordaza.Scan.DocumentModel
 		{
 			getStreamException = null;
 			readStreamException = null;
+
+			if (m_RawBytes != null)
+				return m_RawBytes;
 
 			try
 			{
