@@ -200,7 +200,10 @@ namespace Nordaza.Scan.DocumentModel
 					}
 
 					if (fireEvent)
+					{
 						FireSelectionChanged();
+						FireDocSelectionChanged();
+					}
 
 					return;
 				}
@@ -621,6 +624,9 @@ namespace Nordaza.Scan.DocumentModel
 			if (bSelChanged == true)
 			{
 				FireSelectionChanged();
+
+				if (bRestEvent == true)
+					FireDocSelectionChanged();
 			}
 
 			m_FirstUnselDoc				=	null;
