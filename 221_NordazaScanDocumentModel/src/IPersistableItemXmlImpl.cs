@@ -23,8 +23,8 @@ namespace Nordaza.Scan.DocumentModel
 		#region Serialize\Deserialize
 
 		/// <summary>
-		/// Errors are traced and not rethrown, so a failed write can leave a partial stream while
-		/// the caller still marks the item saved.
+		/// Errors are traced and rethrown, so a failed write is not reported to the caller as
+		/// saved.
 		/// </summary>
 		protected override void InternalSerialize ( Stream stream ) 
 		{
@@ -38,6 +38,7 @@ namespace Nordaza.Scan.DocumentModel
 			catch ( Exception ex )
 			{
 				Trace.WriteLine ( "Serialize PersistableItem: " + ex.Message, "2.LOGSEV" ) ;
+				throw ;
 			}
 			finally { if ( writer != null ) writer.Close () ; }
 		} // InternalSerialize
