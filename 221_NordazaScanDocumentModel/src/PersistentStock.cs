@@ -968,8 +968,8 @@ namespace Nordaza.Scan.DocumentModel
     /// <summary>
     /// Saves every dirty item, then commits each storage once. Storages are gathered both from the
     /// saved items and from Undo, with the dictionary acting as a set. Failures are counted rather
-    /// than thrown, and any failure rolls back the whole transaction. With no dirty objects nothing
-    /// is written and m_uncommittedStorage is left as it is.
+    /// than thrown, and any failure rolls back the whole transaction. With no dirty objects and no
+    /// storage recorded by Undo nothing is written.
     /// </summary>
     private bool Commit()
     {
@@ -977,7 +977,7 @@ namespace Nordaza.Scan.DocumentModel
 
       Dictionary<IPhysicalStorage, bool> storages = null;
 
-      if (m_DirtyObjects.Count > 0)
+      if (m_DirtyObjects.Count > 0 || m_uncommittedStorage.Count > 0)
       {
         storages = new Dictionary<IPhysicalStorage, bool>();
         foreach (IPersistableItemImpl item in m_DirtyObjects.Values)
