@@ -350,11 +350,14 @@ namespace Nordaza.Scan.DocumentModel
 
 		public void FillBuffer( IAttributeBuffer buffer)
 		{
-			foreach(DictionaryEntry entry in m_items)
+			using (new ItemActivatorRead(this))
 			{
-				string name = entry.Key as string;
+				foreach(DictionaryEntry entry in m_items)
+				{
+					string name = entry.Key as string;
 
-				buffer.SetAttribute( name, entry.Value);
+					buffer.SetAttribute( name, entry.Value);
+				}
 			}
 		}
 

@@ -634,7 +634,8 @@ namespace Nordaza.Scan.Indexing {
 					buffer = !value.Equals("false", StringComparison.InvariantCultureIgnoreCase);
 			} catch { }
 			if(buffer)
-				m_CommonScriptContext.StockProxy.SetStock();
+				using(new StockReadLock(m_Selection.PersistentStock))
+					m_CommonScriptContext.StockProxy.SetStock();
 		}
 
 		/// <summary>
