@@ -186,11 +186,11 @@ namespace Nordaza.Scan.DocumentModel
 					// restore: remove "undo" from the steam name, that was already prepended
 					foreach (KeyValuePair<StorageId, Action> innerPair in m_Actions)
 					{
-						if (innerPair.Equals(pair.Key))
+						if (innerPair.Key.Equals(pair.Key))
 						{
 							break;
 						}
-						innerPair.Key.RenameStream(newName, oldName);
+						innerPair.Key.RenameStream(innerPair.Key.GetUndoStreamName(transactionId), innerPair.Key.GetStreamName());
 					}
 					return false;
 				}
@@ -220,7 +220,7 @@ namespace Nordaza.Scan.DocumentModel
 						}
 						try
 						{
-							innerPair.Key.RenameStream(oldName, newName);
+							innerPair.Key.RenameStream(innerPair.Key.GetStreamName(), innerPair.Key.GetUndoStreamName(transactionId));
 						}
 						catch (Exception)
 						{
