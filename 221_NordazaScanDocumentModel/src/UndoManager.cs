@@ -225,6 +225,7 @@ namespace Nordaza.Scan.DocumentModel
 			// If there is a stream then move it to the undo level. So we could restore it in case of roll back.
 			if (KeepAsUndoStream(newId) && (action == Action.Create))
 			{
+				transaction.Add(newId, Action.Delete);
 				throw new Exception("Cannot create an existing item (B)");
 			}
 
@@ -385,7 +386,7 @@ namespace Nordaza.Scan.DocumentModel
 		{
 			while (m_RedoLevelCount > 0)
 			{
-				ClearLevel(m_TransactionID + m_RedoLevelCount);
+				ClearLevel(m_TransactionID + m_RedoLevelCount - 1);
 				m_RedoLevelCount--;
 			}
 		}
