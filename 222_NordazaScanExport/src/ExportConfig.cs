@@ -74,7 +74,24 @@ namespace Nordaza.Scan.Export
 
 		public object Clone()
 		{
-			return MemberwiseClone();
+			ExportConfig clone = (ExportConfig)MemberwiseClone();
+			ExportConfiguration source = m_configuration;
+			clone.m_configuration = new ExportConfiguration
+			{
+				Multipage = source.Multipage,
+				OutputFormat = source.OutputFormat,
+				CompressionColor = source.CompressionColor,
+				TiffCompressionStyle = source.TiffCompressionStyle,
+				OCROutputFormat = source.OCROutputFormat,
+				UseOCROptions = source.UseOCROptions,
+				OcrLanguage = source.OcrLanguage,
+				OcrLanguageExtension = source.OcrLanguageExtension,
+				OcrTargetSearchable = source.OcrTargetSearchable,
+				OcrTargetPDFA = source.OcrTargetPDFA,
+				OcrSourceType = source.OcrSourceType,
+				OcrDestinationType = source.OcrDestinationType
+			};
+			return clone;
 		}
 
 		#endregion
