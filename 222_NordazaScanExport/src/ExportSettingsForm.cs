@@ -105,8 +105,8 @@ namespace Nordaza.Scan.Export
 			RadioButton radio = null;
 			// Every RadioButton in groupBoxFormat must carry an EOutputFormat Tag, or the unboxing
 			// cast throws. This is why the constructor sets the tags before SetValues. Checking a
-			// radio here runs its CheckedChanged handler, which sets the group enables; the image
-			// formats also write UseOCROptions "no" into m_ExportConfig at once.
+			// radio here runs its CheckedChanged handler, which sets the group enables; the OCR
+			// options reach m_ExportConfig only on OK.
 			foreach (Control c in this.groupBoxFormat.Controls)
 			{
 				radio = c as RadioButton;
@@ -665,7 +665,6 @@ namespace Nordaza.Scan.Export
 			this.groupBoxOcrOptions.Enabled = false;
 			this.radioButtonPDFText.Checked = false;
 			this.radioButtonPDFAText.Checked = false;
-			m_ExportConfig.UseOCROptions = "no";
 		}
 
 		//ocr
@@ -674,7 +673,6 @@ namespace Nordaza.Scan.Export
 			this.groupBoxOcrOptions.Enabled = false;
 			this.radioButtonPDFText.Checked = false;
 			this.radioButtonPDFAText.Checked = false;
-			m_ExportConfig.UseOCROptions = "no";
 			this.radioButtonPDFText.Enabled = false;
 			this.radioButtonPDFAText.Enabled = false;
 
