@@ -116,6 +116,12 @@ namespace Nordaza.Scan.Export
 		{
 			try
 			{
+				// No multipage file exists when Init ignored an imaging error; the page is skipped.
+				if (m_MPTiff == null)
+				{
+					Trace.WriteLine("tiff export skipped - no multipage file", "3.LOGSEV");
+					return;
+				}
 				DateTime tNow = DateTime.Now;
 				// The temporary name is built from the date and tick count; digits are appended
 				// while that name exists.
@@ -167,9 +173,13 @@ namespace Nordaza.Scan.Export
 		public override long Done()
 		{
 			// The return value of Close is reported as the size of the finished file.
-			long lSize = m_MPTiff.Close();
-			m_MPTiff.Dispose();
-			m_MPTiff = null;
+			long lSize = -1;
+			if (m_MPTiff != null)
+			{
+				lSize = m_MPTiff.Close();
+				m_MPTiff.Dispose();
+				m_MPTiff = null;
+			}
 
 			// Temporary page files are removed only after the multipage file is closed.
 			m_Collection.Delete();
