@@ -178,14 +178,14 @@ namespace Nordaza.Scan.Export
 		/// <returns>size of the file</returns>
 		public override long Done()
 		{
-			// Here the returned value is the number of images in the storage, not a file size in
-			// bytes.
-			long lSize = m_PdfaStorage.Images.Count;
+			// The returned value is the size of the written file in bytes.
+			long lImageCount = m_PdfaStorage.Images.Count;
 			m_PdfaStorage.CloseFile();
 			m_PdfaStorage.Dispose();
 			m_PdfaStorage = null;
+			long lSize = new System.IO.FileInfo(FilenameGenerator.FileName).Length;
 
-			Trace.WriteLine("export creation completed - PDFA: imageCount=" + lSize.ToString() + "; pageCount=" + m_nPageCount.ToString(), "7.LOGSEV");
+			Trace.WriteLine("export creation completed - PDFA: imageCount=" + lImageCount.ToString() + "; pageCount=" + m_nPageCount.ToString(), "7.LOGSEV");
 
 			return lSize;
 		}
