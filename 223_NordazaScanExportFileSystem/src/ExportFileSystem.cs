@@ -532,10 +532,10 @@ namespace Nordaza.Scan.ExportFileSystem
                     if (nFieldValueType == EIndexingValueType.EIVTStringTableKeyLookup)
                     {
                         // Dropdown values carry a "|ID=" suffix that is cut off here. For
-                        // "Red|ID=4" the result is "Red". An index of 0 or 1 leaves the value
+                        // "Red|ID=4" the result is "Red". An index of 0 leaves the value
                         // whole, so "|ID=" at the very start is kept.
                         int idx = fieldValue.IndexOf("|ID=");
-                        if (idx > 1)
+                        if (idx > 0)
                             // Handle Dropdown, remove trailing
                             fieldValue = fieldValue.Substring(0, idx);
                     }
