@@ -202,6 +202,7 @@ namespace Nordaza.Scan.ExportFileSystem
 			m_ExportFileSystemConfig.OverWriteExistingFiles = chbOverwriteFiles.Checked;
 
 			// close form
+			this.DialogResult = DialogResult.OK;
 			this.Close();
 		}
 
