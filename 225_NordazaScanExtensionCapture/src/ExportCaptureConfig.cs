@@ -63,7 +63,7 @@ namespace Nordaza.Scan.Extension.Capture
                     }
                 }
                 // log warning about not supported field types
-                if (!CheckGlobalFieldTypes(values)) return E_EXPORT_FAIL;
+                if (values != null && !CheckGlobalFieldTypes(values)) return E_EXPORT_FAIL;
                 
                 m_BatchExport = CreateBatchExport();
                 return S_OK;
