@@ -230,6 +230,9 @@ namespace Nordaza.Scan.Extension.Custom {
 				try {
 					if (AskCancel("AskSave")) {
 						Save_COMMANDS();
+						if (m_IsDirty) {
+							return false;
+						}
 					}
 					else {
 						m_IsDirty = false;
@@ -323,9 +326,9 @@ namespace Nordaza.Scan.Extension.Custom {
 			if (m_LibItemIndex == libItemIndex) {
 				return;
 			}
-			// Close_COMMANDS returns false only when the save prompt was cancelled; the combo box
-			// is then put back on the previous entry so the list view and the selection stay in
-			// step.
+			// Close_COMMANDS returns false when the save prompt or the save was cancelled, or the
+			// save failed; the combo box is then put back on the previous entry so the list view
+			// and the selection stay in step.
 			if (!Close_COMMANDS()) {
 				comboBoxLibrary.SelectedIndex = m_LibItemIndex;
 				return;
@@ -338,7 +341,7 @@ namespace Nordaza.Scan.Extension.Custom {
 			}
 			// Index 0 stands for the in-memory configuration only while m_Config is non-null; then
 			// it has no file name, so Save falls through to Save As.
-			if (m_LibItemIndex == 0) {
+			if (m_LibItemIndex == 0 && m_Config != null) {
 				Set_COMMANDS_FileName(string.Empty);
 				m_Commands.SetCommands(m_Config.Commands);
 				ShowCommands();
@@ -361,7 +364,7 @@ namespace Nordaza.Scan.Extension.Custom {
 				buttonDelete.Enabled = false;
 				return;
 			}
-			if (m_LibItemIndex == 0) {
+			if (m_LibItemIndex == 0 && m_Config != null) {
 				buttonDelete.Enabled = false;
 				return;
 			}
@@ -794,7 +797,9 @@ namespace Nordaza.Scan.Extension.Custom {
 		}
 
 		private void buttonAdvanced_Click(object sender, EventArgs e) {
-			m_Config.ExportConfig.ConfigureExportWithParent(this.Handle, false);
+			if (m_Config != null) {
+				m_Config.ExportConfig.ConfigureExportWithParent(this.Handle, false);
+			}
 		}
 
 		private void buttonHelp_Click(object sender, EventArgs e) {
