@@ -1395,15 +1395,11 @@ namespace AlraVia.Cafe.Views
                             break;
 
                         case "System.Int32":
-                            // A cell whose text is not a number is treated as having no value.
-                            // Convert throws on such text in the Int64, DateTime and Boolean cases.
-                            firstObject = ParseInt32(listViewItem1.SubItems[cafeListView.SortedColumn].Text);
-                            secondObject = ParseInt32(listViewItem2.SubItems[cafeListView.SortedColumn].Text);
-                            break;
-
                         case "System.Int64":
-                            firstObject = Convert.ToInt64(listViewItem1.SubItems[cafeListView.SortedColumn].Text);
-                            secondObject = Convert.ToInt64(listViewItem2.SubItems[cafeListView.SortedColumn].Text);
+                            // A cell whose text is not a number is treated as having no value.
+                            // Convert throws on such text in the DateTime and Boolean cases.
+                            firstObject = ParseInt64(listViewItem1.SubItems[cafeListView.SortedColumn].Text);
+                            secondObject = ParseInt64(listViewItem2.SubItems[cafeListView.SortedColumn].Text);
                             break;
 
                         case "System.DateTime":
@@ -1485,12 +1481,12 @@ namespace AlraVia.Cafe.Views
             }
 
             /// <summary>
-            /// Parses a cell's text as an Int32, returning null when it is not a number.
+            /// Parses a cell's text as an Int64, returning null when it is not a number.
             /// </summary>
-            private static object ParseInt32(string text)
+            private static object ParseInt64(string text)
             {
-                int value;
-                return int.TryParse(text, NumberStyles.Any, CultureInfo.CurrentCulture, out value) ? (object)value : null;
+                long value;
+                return long.TryParse(text, NumberStyles.Any, CultureInfo.CurrentCulture, out value) ? (object)value : null;
             }
 
             /// <summary>
