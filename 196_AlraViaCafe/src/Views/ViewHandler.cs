@@ -205,6 +205,8 @@ namespace AlraVia.Cafe.Views
 					if ( ( this.areaMap.Count > 0 ) && this.allowUpdateHints )
 					{
 						controller.ProcessAppEvent( new WaitEvent( this, WaitEventType.WaitBegin ) );
+						try
+						{
 						
 						SelectEvent evt = appEvent as SelectEvent;
 						bool updateView = true;
@@ -246,7 +248,11 @@ namespace AlraVia.Cafe.Views
 						// update readOnly property (general data) view
 						InitializeActiveReadOnlyPropertyView( null );
 
-						controller.ProcessAppEvent( new WaitEvent( this, WaitEventType.WaitEnd ) );
+						}
+						finally
+						{
+							controller.ProcessAppEvent( new WaitEvent( this, WaitEventType.WaitEnd ) );
+						}
 					}
 
                     break;
