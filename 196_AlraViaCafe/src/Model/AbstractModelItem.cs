@@ -721,14 +721,14 @@ namespace AlraVia.Cafe.Model
                 ValidateError result = null;
                 // Integrity and attribute errors are kept apart. The getter returns the more
                 // severe of the two. It picks the attribute error only when
-                // CompareValidateErrorTypes returns -1.
+                // CompareValidateErrorTypes returns 1.
                 if (lastValidateAttributeError == null)
                     result = lastValidateError;
                 else if (lastValidateError == null)
                     result = lastValidateAttributeError;
                 else
                     result = (ValidateError.CompareValidateErrorTypes(lastValidateError.ValidateErrorType,
-                                                                      lastValidateAttributeError.ValidateErrorType) == -1) ?
+                                                                      lastValidateAttributeError.ValidateErrorType) == 1) ?
                              lastValidateAttributeError :
                              lastValidateError;
                 return result;
