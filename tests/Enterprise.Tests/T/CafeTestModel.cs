@@ -41,8 +41,12 @@ namespace Enterprise.Tests
 			base.OnInitAttributes(attributeCollection);
 			AddXmlAttribute(attributeCollection, "Identifier", "name");
 			AddXmlAttribute(attributeCollection, "Title", "title");
+			AddXmlAttribute(attributeCollection, "Note", "note", false);
 		}
 
 		public string Title { get { return GetAttributeValue("Title") as string; } set { SetAttributeValue("Title", value); } }
+
+		/// <summary>A text kept in a child element rather than in an xml attribute.</summary>
+		public string Note { get { return GetAttributeValue("Note") as string; } set { SetAttributeValue("Note", value); } }
 	}
 }

@@ -217,6 +217,15 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void ANoteWithAnAmpersandIsStoredAsText()
+		{
+			CafeTestBook book = (CafeTestBook)CafeTestLibrary.Load("<library name='L'><book name='b1'/></library>").Books[0];
+			book.Note = "Tom & Jerry <2>";
+			Assert.Equal("Tom & Jerry <2>", book.XmlNode["note"].InnerText);
+			Assert.Equal("Tom & Jerry <2>", book.Note);
+		}
+
+		[Fact]
 		public void UndoMenuCommandRunsItsHandler()
 		{
 			Run(new DeleteModelItemCommand(books, books.ModelItemCollection, books.ModelItemCollection[0]));
