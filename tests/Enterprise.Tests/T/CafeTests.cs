@@ -226,6 +226,24 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void AnInvalidBookMarksItsCollectionAndStopsTheSave()
+		{
+			AbstractController book = (AbstractController)books.Children[1];
+			book.ValidateErrorType = ValidateErrorType.Invalid;
+			try
+			{
+				((AbstractController)books).RefreshErrorState();
+				Assert.Equal(ValidateErrorType.Invalid, books.ValidateErrorType);
+				Assert.False(((AbstractAppController)app.AppControllers[0]).CanSave);
+			}
+			finally
+			{
+				book.ValidateErrorType = ValidateErrorType.None;
+				((AbstractController)books).RefreshErrorState();
+			}
+		}
+
+		[Fact]
 		public void UndoMenuCommandRunsItsHandler()
 		{
 			Run(new DeleteModelItemCommand(books, books.ModelItemCollection, books.ModelItemCollection[0]));
