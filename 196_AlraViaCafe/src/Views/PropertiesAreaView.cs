@@ -258,9 +258,9 @@ namespace AlraVia.Cafe.Views
 		// local cleanup for removing views from the display list.
 		private void ClearViews()
 		{
-			// Unlike RemoveView, this does not refresh the tab visibility mode.
 			tabControl.TabPages.Clear();
 			viewMap.Clear();
+			SetShowHideTabsMode();
 		}
 
 		public bool Sort(ViewCollection viewCollection)
