@@ -1214,7 +1214,7 @@ namespace Alravia.REST
 
                 HttpWebResponse resp = (HttpWebResponse)request.GetResponse();
                 string[] dalmemexUrlArray = resp.Headers.GetValues("OTDSURL");
-                if (dalmemexUrlArray.Length > 0)
+                if (dalmemexUrlArray != null && dalmemexUrlArray.Length > 0)
                 {
                     _DALMEMEXUrl = dalmemexUrlArray[0].Replace("localhost", new Uri(_baseRestUrl).Host);
                     Trace.WriteLine("DALMEMEX Url: " + _DALMEMEXUrl);
@@ -1252,7 +1252,7 @@ namespace Alravia.REST
 
                 HttpWebResponse resp = (HttpWebResponse)request.GetResponse();
                 string[] loginUrlArray = resp.Headers.GetValues("LoginURL");
-                if (loginUrlArray.Length > 0)
+                if (loginUrlArray != null && loginUrlArray.Length > 0)
                 {
                     loginUrl = loginUrlArray[0].Replace("localhost", new Uri(_baseRestUrl).Host);
                     Trace.WriteLine("DALMEMEX Login Url: " + loginUrl);
@@ -1286,7 +1286,7 @@ namespace Alravia.REST
 
                 HttpWebResponse resp = (HttpWebResponse)request.GetResponse();
                 string[] resourceIdArray = resp.Headers.GetValues("ResourceID");
-                if (resourceIdArray.Length > 0)
+                if (resourceIdArray != null && resourceIdArray.Length > 0)
                 {
                     resourceId = resourceIdArray[0];
                     Trace.WriteLine("DALMEMEX ResourceID: " + resourceId);
