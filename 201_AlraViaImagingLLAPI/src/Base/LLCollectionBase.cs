@@ -120,7 +120,8 @@ namespace AlraVia.Imaging.LLAPI.Base {
 		public override int GetHashCode() {
 			if (m_value == null)
 				return 0;
-			return m_value.GetHashCode();
+			// Equals compares the elements, so two equal collections have the same count.
+			return ((ICollection)m_value).Count;
 		}
 		#endregion
 
