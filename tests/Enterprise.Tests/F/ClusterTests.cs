@@ -121,6 +121,21 @@ namespace Enterprise.Tests
 			Assert.DoesNotContain(monitor.History.List, m => m.TraceType == TraceType.Error);
 		}
 
+		/// <summary>
+		/// The installer's custom action lowers the running Load Manager's reset cycle and keeps
+		/// its configured cluster nodes.
+		/// </summary>
+		[Fact]
+		public void InstallerActionLowersTheResetCycleAndKeepsTheClusterNodes()
+		{
+			new LoadManagerConfig.LoadManagerConfig().ChangeLoadManagerConfig(null, AppDomain.CurrentDomain.BaseDirectory);
+
+			Assert.Equal(100, (int)loadManager.LoadManager.ClusterNodeSettings.Settings["resetCycle"]);
+			ClusterProperties monitor = loadManager.Monitor();
+			Assert.Equal(2, monitor.ClusterNodes.List.Count);
+			Assert.DoesNotContain(monitor.ClusterNodes.List, n => n.State == ClusterNodeState.Closing || n.State == ClusterNodeState.End);
+		}
+
 		private static TraceMessage Message(string text)
 		{
 			return new TraceMessage(TraceType.Warning, DateTime.Now, "DrabeTix.Cluster.Operation", text, null);
