@@ -177,5 +177,16 @@ namespace Enterprise.Tests
 			Exception error = Assert.ThrowsAny<Exception>(() => new LivelinkScan.Launcher().ExecuteXML(file));
 			Assert.Equal("The launch file is empty.", error.Message);
 		}
+
+		[Fact]
+		public void ABasicLogOnHandsOnThePasswordWithItsColons()
+		{
+			var receiver = new LivelinkScan.Receiver();
+			string password = null;
+			receiver.ExecuteEventHandler += (LivelinkScan.ExecuteEventArgs e, ref IntPtr handle) => password = new string(SecureStringHelper.ReadSecureString(e.httpPassword));
+			string auth = "Basic " + Convert.ToBase64String(Encoding.ASCII.GetBytes("jdoe:pa:ss"));
+			receiver.ExecuteHTTP("127.0.0.1", 80, "/livelink/livelink.exe", "", "", 2000, -2000, "", auth, new LivelinkScan.Attributes());
+			Assert.Equal("pa:ss", password);
+		}
 	}
 }
