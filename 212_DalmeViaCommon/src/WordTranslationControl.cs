@@ -936,6 +936,10 @@ namespace DalmeVia.Common
         /// </summary>
         private void moveUpToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
+            if (this.ml.RowIndex <= 0)
+            {
+                return;
+            }
             // The row is copied before removal so its values survive the move.
             DataGridViewRow r = this.CloneRow(this.ml.RowIndex);
             this.Table.Rows.RemoveAt(this.ml.RowIndex);
@@ -947,6 +951,10 @@ namespace DalmeVia.Common
         /// </summary>
         private void moveDownToolStripMenuItem_Click(object sender, System.EventArgs e)
         {
+            if (this.ml.RowIndex < 0 || this.ml.RowIndex >= this.Table.RowCount - 1)
+            {
+                return;
+            }
             DataGridViewRow r = this.CloneRow(this.ml.RowIndex);
             this.Table.Rows.RemoveAt(this.ml.RowIndex);
             this.Table.Rows.Insert(this.ml.RowIndex + 1, r);
