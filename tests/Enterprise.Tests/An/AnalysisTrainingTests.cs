@@ -194,5 +194,27 @@ namespace Enterprise.Tests
 			Assert.Equal(new[] { "invoice.data", "order.data" }, Directory.GetFiles(training, "*.data", SearchOption.AllDirectories).Select(Path.GetFileName).OrderBy(f => f));
 			Assert.Equal(new[] { "Invoice_0000.xml", "Order_0000.xml" }, Directory.GetFiles(Path.Combine(folder, "out")).Select(Path.GetFileName).OrderBy(f => f));
 		}
+
+		/// <summary>
+		/// A document whose result cannot be kept (it names no training folder) ends the run: it is
+		/// reported as failed, so the training dialog counts it among the documents to train again.
+		/// </summary>
+		[Fact]
+		public void TrainingRunReportsADocumentItCouldNotFinishAsFailed()
+		{
+			string folder = TestFiles.NewFolder();
+			DataPool pool = new DataPool();
+			pool.RootNode.Documents.Add(new Document(pool, "Invoice"));
+			var failed = new List<string>();
+			using (var synchronizer = new Control())
+			{
+				var runTime = new RunTime(ClusterTests.ExportSitemap(folder), synchronizer);
+				runTime.SingleRunFinished += delegate(object sender, RunEventArgs e) { if (e.ContainsError) failed.AddRange(e.RuntimeDocuments.Keys.Cast<string>()); };
+
+				runTime.RunSync(new Hashtable { { "0", pool } });
+			}
+
+			Assert.Equal(new[] { "0" }, failed);
+		}
 	}
 }
