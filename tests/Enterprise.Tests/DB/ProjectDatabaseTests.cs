@@ -1,5 +1,7 @@
 using System.Data.SqlClient;
+using System.Globalization;
 using System.Net;
+using System.Threading;
 using DalmeVia.Common;
 using Xunit;
 
@@ -60,6 +62,43 @@ namespace Enterprise.Tests
 				}
 				finally
 				{
+					PM2ProjectManagerTests.ForgetHome();
+				}
+			}
+		}
+
+		/// <summary>
+		/// The size the server sends ("0.01 MB") is read with its period under a German culture too,
+		/// and the reader is closed, so the shared connection takes the next command.
+		/// </summary>
+		[Fact]
+		public void TheDatabaseSizeIsReadUnderAGermanCultureAndFreesTheConnection()
+		{
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				using (var connection = new SqlConnection(server.ConnectionString()))
+				{
+					connection.Open();
+					new SqlCommand("CREATE DATABASE [RdaDb10]", connection).ExecuteNonQuery();
+					connection.ChangeDatabase("RdaDb10");
+					new SqlCommand("CREATE TABLE [P1_Vendors] ([VENDORID] nvarchar(20) NOT NULL)", connection).ExecuteNonQuery();
+				}
+				PM2ProjectManagerTests.NewHome();
+				CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+				try
+				{
+					Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+					ProjectManager manager = ProjectManager.Instance;
+					manager.Role = Role.Admin;
+					UseDatabase(manager, server);
+					DatabaseManager database = manager.DatabaseManager;
+
+					Assert.InRange(database.GetDatabaseSize().size, 0.005, 0.5);
+					Assert.Equal(0, database.GetNumRows("P1_Vendors"));
+				}
+				finally
+				{
+					Thread.CurrentThread.CurrentCulture = culture;
 					PM2ProjectManagerTests.ForgetHome();
 				}
 			}
