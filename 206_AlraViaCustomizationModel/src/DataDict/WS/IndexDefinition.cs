@@ -45,7 +45,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
                 // with the internal prefix. Null or other identifiers are returned unchanged.
                 if (MaskNordazaInIdentifiers && identifier != null && identifier.StartsWith("nordaza."))
                 {
-                    identifier = "alravia." + identifier.Substring(5);
+                    identifier = "alravia." + identifier.Substring(8);
                 }
                 return identifier;
             }
@@ -56,11 +56,11 @@ namespace AlraVia.Customization.Model.DataDict.WS
                 // The stored identifier keeps the internal prefix even when it is shown under the
                 // other one. Only a value typed with the display prefix is mapped back, and only
                 // if the stored name already uses the internal prefix. For example, "alravia.Foo"
-                // becomes "nordaza.Foo" because Substring(9) drops the nine characters of
+                // becomes "nordaza.Foo" because Substring(8) drops the eight characters of
                 // "alravia.".
                 if (MaskNordazaInIdentifiers && !string.IsNullOrEmpty(scriptName) && !string.IsNullOrEmpty(identifier) && scriptName.StartsWith("nordaza.") && identifier.StartsWith("alravia."))
                 {
-                    identifier = "nordaza." + identifier.Substring(9);
+                    identifier = "nordaza." + identifier.Substring(8);
                 }
                 base.DisplayIdentifier = identifier;
             }
