@@ -1537,7 +1537,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
                 {
                     IRelationType relationType = relationDescriptor.PropertyType as IRelationType;
                     IEntityType targetEntity = relationType.TargetEntityType;
-                    if (targetEntity.RuntimeId != this.RuntimeId &&
+                    if (targetEntity != null && targetEntity.RuntimeId != this.RuntimeId &&
                         !targetEntityTypes.Contains(targetEntity.Identifier))
                     {
                         targetEntityTypes.Add(targetEntity.Identifier, targetEntity);
