@@ -660,7 +660,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
 		/// <summary>
 		/// Returns null for any type other than the four interfaces handled.
 		/// </summary>
-		public IErrorItem CreateErrorType(string identifier, Type type, ErrorItemErrorType errorType)
+		public IErrorItem CreateErrorType(string identifier, System.Type type, ErrorItemErrorType errorType)
 		{
 			IErrorItem errorItem = null;
 
