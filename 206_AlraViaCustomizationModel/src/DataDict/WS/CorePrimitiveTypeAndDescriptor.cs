@@ -379,7 +379,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
 			get {return true;}
 		}
 
-		public Type Type
+		public System.Type Type
 		{
 			// The CLR type is derived from DataType on every read, so it follows any change to
 			// DataType.
@@ -418,7 +418,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
 
 		#endregion
 
-		public override bool IsCompatible(Type type)
+		public override bool IsCompatible(System.Type type)
 		{
 			// Reports every CLR type as compatible, so callers cannot use this to reject a value.
 			return true;
