@@ -116,7 +116,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
         /// Gets the type this property.
         /// </summary>
         /// <value>The Type.</value>
-        public virtual Type Type
+        public virtual System.Type Type
         {
             get
             {
