@@ -548,7 +548,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
         /// and Text both give string, and unlisted values give object. Throws when DataType cannot
         /// be read.
         /// </summary>
-        public Type Type
+        public System.Type Type
         {
             get
             {
