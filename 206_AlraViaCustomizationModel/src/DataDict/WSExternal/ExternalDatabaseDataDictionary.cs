@@ -303,7 +303,7 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
 				return CustomizationModel.GetModel().DataDictionary.CorePrimitiveTypeDescriptors;
 			}
 		}
-		public IErrorItem CreateErrorType(string identifier, Type type, ErrorItemErrorType errorType)
+		public IErrorItem CreateErrorType(string identifier, System.Type type, ErrorItemErrorType errorType)
 		{
 			return null; // not supported
 		}
