@@ -26,12 +26,6 @@ namespace AlraVia.Customization.Model.Project.WS
         private const string s_sourcePropertyType = "SourcePropertyType";
         private const string s_targetPropertyType = "TargetPropertyType";
         private const string s_isCaseInsensitiveSearchable = "IsCaseInsensitiveSearchable";
-        /// <summary>
-        /// This is the source name under which the case-insensitive flag is read from and written
-        /// to the connected mapping. It differs from the attribute name, so the read and write
-        /// overrides must switch on this value and not on s_isCaseInsensitiveSearchable.
-        /// </summary>
-        private const string s_nordazaDms_IsCaseInsensitiveSearchable = "nordaza.dms:CaseInsensitiveSearchable";
 
         /// <summary>
         /// Creates a new instance of CrossDataDictionaryPropertyMappingEx.
@@ -158,7 +152,7 @@ namespace AlraVia.Customization.Model.Project.WS
                         attrValue = primitiveDescr != null ? primitiveDescr.PropertyType : null;
                         break;
                     }
-                case s_nordazaDms_IsCaseInsensitiveSearchable:
+                case s_isCaseInsensitiveSearchable:
                     attrValue = PropertyMappingInternal.IsCaseInsensitiveSearchable;
                     break;
                 default:
@@ -183,7 +177,7 @@ namespace AlraVia.Customization.Model.Project.WS
             {
                 throw new ModelException("The target property type can't be set on a connected property mapping.", CafeExceptionOptions.None);
             }
-            if (modelItemAttribute.SourceName.Equals(s_nordazaDms_IsCaseInsensitiveSearchable))
+            if (modelItemAttribute.SourceName.Equals(s_isCaseInsensitiveSearchable))
             {
                 bool caseinsensitiveSearchable = Convert.ToBoolean(value);
                 this.PropertyMappingInternal.IsCaseInsensitiveSearchable = caseinsensitiveSearchable;
