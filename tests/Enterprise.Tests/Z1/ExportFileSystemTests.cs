@@ -1,7 +1,9 @@
 using System.Drawing;
 using System.IO;
 using Nordaza.Scan.DocumentModel;
+using Nordaza.Scan.Export;
 using Nordaza.Scan.ExportFileSystem;
+using Nordaza.Scan.ScanProcessing;
 using Xunit;
 using XImaging;
 
@@ -71,6 +73,56 @@ namespace Enterprise.Tests
 				config.BaseFolder = Path.Combine(dir, "missing");
 				Assert.Equal(FSArchivalResult.ARCHIVE_ABORT, export.Archive(config, documents[0], stock, null, out b, out message));
 			}
+		}
+
+		static FSArchivalResult ArchiveOneDocument(ExportFileSystemConfig config, IIndexingValues values, out int bytes)
+		{
+			string storage = Path.Combine(TestFiles.NewFolder(), "stock");
+			using (PersistentStock stock = new PersistentStock())
+			{
+				stock.OpenDirectory(ref storage, true);
+				IDocument document = null;
+				using (new StockWriteLock(stock))
+				{
+					AddDocument(stock, "", 2);
+					foreach (IDocument each in stock.Stock.Documents)
+						document = each;
+					foreach (string id in values == null ? new string[0] : values.FieldIDs)
+					{
+						string value;
+						EIndexingValueType type;
+						values.GetValue(id, out value, out type);
+						document[id] = value;
+					}
+				}
+				string error;
+				return new ExportFileSystem().Archive(config, document, stock, values, out bytes, out error);
+			}
+		}
+
+		[Fact]
+		public void DropdownValueOfOneCharacterNamesTheDocumentWithoutItsId()
+		{
+			ExportFileSystemConfig config = new ExportFileSystemConfig();
+			config.BaseFolder = TestFiles.NewFolder();
+			config.DocumentName = "<Color>";
+			IndexingValues values = new IndexingValues(null, null);
+			values.SetValue("Color", "R|ID=4", EIndexingValueType.EIVTStringTableKeyLookup);
+			int bytes;
+			Assert.Equal(FSArchivalResult.OK, ArchiveOneDocument(config, values, out bytes));
+			Assert.Single(Directory.GetFiles(config.BaseFolder, "R.*"));
+		}
+
+		[Fact]
+		public void PdfaDocumentReportsTheSizeOfItsFile()
+		{
+			ExportFileSystemConfig config = new ExportFileSystemConfig();
+			config.BaseFolder = TestFiles.NewFolder();
+			config.DocumentName = "doc";
+			config.FSConfig.OutputFormat = EOutputFormat.OutputFormatPdfAImage;
+			int bytes;
+			Assert.Equal(FSArchivalResult.OK, ArchiveOneDocument(config, null, out bytes));
+			Assert.Equal(new FileInfo(Path.Combine(config.BaseFolder, "doc.pdf")).Length, bytes);
 		}
 	}
 }
