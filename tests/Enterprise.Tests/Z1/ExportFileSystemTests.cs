@@ -1,5 +1,7 @@
 using System.Drawing;
 using System.IO;
+using System.Linq;
+using System.Windows.Forms;
 using Nordaza.Scan.DocumentModel;
 using Nordaza.Scan.Export;
 using Nordaza.Scan.ExportFileSystem;
@@ -123,6 +125,29 @@ namespace Enterprise.Tests
 			int bytes;
 			Assert.Equal(FSArchivalResult.OK, ArchiveOneDocument(config, null, out bytes));
 			Assert.Equal(new FileInfo(Path.Combine(config.BaseFolder, "doc.pdf")).Length, bytes);
+		}
+
+		[Fact]
+		public void SettingsSavedWithOkAreReportedAsOk()
+		{
+			NormDesignerTests.EnsureDisplay();
+			ExportFileSystemConfig config = new ExportFileSystemConfig();
+			config.BaseFolder = TestFiles.NewFolder();
+			config.DocumentName = "doc_<INDEX>";
+			using (Timer timer = new Timer { Interval = 200 })
+			{
+				timer.Tick += delegate
+				{
+					Form form = Application.OpenForms.OfType<ExportFileSystemConfigForm>().FirstOrDefault();
+					if (form != null)
+					{
+						timer.Stop();
+						((Button)form.Controls.Find("btnOK", true)[0]).PerformClick();
+					}
+				};
+				timer.Start();
+				Assert.Equal(DialogResult.OK, config.Configure(new string[0]));
+			}
 		}
 	}
 }
