@@ -1109,7 +1109,7 @@ namespace AlraVia.Customization.Model.Project.WS
 						if(WSAbstractModelItem.MaskNordazaInIdentifiers && 
 							item.text != null && item.text.StartsWith("nordaza."))
 						{
-							item.text = "alravia." + item.text.Substring(5);
+							item.text = "alravia." + item.text.Substring(8);
 						}
 					}
 					result += item.text;
@@ -1201,9 +1201,9 @@ namespace AlraVia.Customization.Model.Project.WS
 							!string.IsNullOrEmpty(item.text) &&
 							item.text.StartsWith("alravia."))
 						{
-							// 9 is the length of "alravia.". The prefix is swapped back only when
+							// 8 is the length of "alravia.". The prefix is swapped back only when
 							// a type with the resulting identifier exists in the edit context.
-							string otherIdentifier = "nordaza." + item.text.Substring(9);
+							string otherIdentifier = "nordaza." + item.text.Substring(8);
 							IType type = Model.EditContext.GetTypeByIdentifier(otherIdentifier);
 							if(type != null)
 							{
