@@ -368,13 +368,13 @@ namespace AlraVia.Customization.Model.Project.WS
 					IProjectInternal projectInternal = project.ProjectInternal;
 					string identifier = this.SourceObjectIdentifier;
 					// A saved profile has a SourceObjectIdentifier, so its cached entity is reused
-					// and the profile is recreated around it; a new profile gets a fresh entity
-					// and fresh identifier from CreateRecordAccessRightProfile.
-					if (!String.IsNullOrEmpty(identifier))
+					// and the profile is recreated around it; a new profile, or one whose entity is
+					// no longer in the edit context cache, gets a fresh entity and fresh identifier
+					// from CreateRecordAccessRightProfile.
+					if (!String.IsNullOrEmpty(identifier)
+						&& ((EditContext)this.Model.EditContext).GetEntityFromCache(identifier) != null)
 					{
 						EditContext editContext = this.Model.EditContext as EditContext;
-						// This assumes the identifier is in the edit context cache; a miss gives a
-						// null wsEntity and the next line throws.
 						wsEntity = editContext.GetEntityFromCache(identifier);
 						entity = wsEntity.modelItem as GenericEntity;
 						projectEntityTypePermissionProfile = projectInternal.RecreateRecordAccessRightProfile(this.Identifier, entity);
