@@ -389,6 +389,11 @@ namespace AlraVia.Customization.Model.Project.WS
 
 			string identifier = Identifier;
 			string sourceObjectId = SourceObjectIdentifier;
+			// A profile whose source entity is no longer in the edit context cache is created anew.
+			if (!string.IsNullOrEmpty(sourceObjectId) && (Model.EditContext as EditContext).GetEntityFromCache(sourceObjectId) == null)
+			{
+				sourceObjectId = null;
+			}
 			// With a source object id the profile already exists in the edit context cache and is
 			// recreated from its entity; without one a new profile is created and tied to this
 			// project's identifier.
