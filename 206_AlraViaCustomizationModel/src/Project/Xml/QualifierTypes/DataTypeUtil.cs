@@ -126,7 +126,7 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
             }
             else if (format.Equals("yyyy.MM.dd HH:mm:ss zzz"))
             {
-                dataType = DataType.TIME;
+                dataType = DataType.TIMESTAMP;
             }
             else if (format.Equals("LONG_STRING"))
             {
