@@ -127,7 +127,7 @@ namespace AlraVia.adc.ido.util {
 				dataType = DataType.DTTimeStamp;
 			}
 			else if (format.Equals("yyyy.MM.dd HH:mm:ss zzz")) {
-				dataType = DataType.DTTime;
+				dataType = DataType.DTTimeStamp;
 			}
 			else if (format.Equals("LONG_STRING")) {
 				dataType = DataType.DTNSData;
