@@ -88,8 +88,7 @@ namespace AlraVia.Customization.Model.Project.Xml
 			}
 			else if ( format.Equals( "yyyy.MM.dd HH:mm:ss zzz" ) )
 			{
-				// This timestamp pattern with zzz maps to DT_TIME, not DT_TIMESTAMP.
-				outDataType = DataType.DT_TIME;
+				outDataType = DataType.DT_TIMESTAMP;
 			}
 			else if ( format.Equals( "LONG_STRING" ) )
 			{
