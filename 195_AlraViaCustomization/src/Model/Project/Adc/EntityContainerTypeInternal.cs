@@ -157,6 +157,10 @@ namespace AlraVia.Customization.Model.Project.Adc
       // Stays false only when the old list was empty and null was passed. In that case no event
       // fires and the flag is not set.
       bool somethingChanged = false;
+      if (entityTypes != null)
+      {
+        entityTypes = new List<IEntityType>(entityTypes);
+      }
 
       // if we have something in our old list ...
       if (0 < this.entityTypes.Count)
