@@ -414,7 +414,7 @@ namespace AlraVia.Customization.Model.Project.Xml
 			else if (projectObjectInfo.EntityTypeName != null)
 			{
 				ICollection<IEntity> projectRecords = GetProjectRecords(projectObjectInfo.EntityTypeName);
-				foreach (IEntity item4 in projectRecords)
+				foreach (IEntity item4 in projectRecords ?? new List<IEntity>())
 				{
 					InitProjectObjectImpl(objectType, null, item4);
 				}
