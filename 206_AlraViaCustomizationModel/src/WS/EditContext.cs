@@ -1105,7 +1105,7 @@ namespace AlraVia.Customization.Model.WS
             return modelItem;
         }
 
-        private IModelItem FireBeforeModelItemCreateEvent(object sourceObject, string entityTypeIdentifier, Type modelItemClass)
+        private IModelItem FireBeforeModelItemCreateEvent(object sourceObject, string entityTypeIdentifier, System.Type modelItemClass)
         {
             IModelItem modelItem = null;
             BeforeModelItemCreateEventHandler handler = BeforeModelItemCreate;

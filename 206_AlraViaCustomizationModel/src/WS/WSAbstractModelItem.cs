@@ -687,7 +687,7 @@ namespace AlraVia.Customization.Model.WS
 			base.CleanUp();
 		}
 
-		protected AbstractAttribute AddAttribute( AttributeCollection attributeCollection, string name, string dmsName, bool isByReference = false, bool isSystemType = false, Type type = null, object initialValue = null, bool isPersistent = true, Accessibility accessibility = Accessibility.Output, bool isMandatory = false, bool enableWriteThrough = true, bool valueTransportable = false, IModelItemAttributeValidator validator = null, bool browsable = true, bool enableValidation = true )
+		protected AbstractAttribute AddAttribute( AttributeCollection attributeCollection, string name, string dmsName, bool isByReference = false, bool isSystemType = false, System.Type type = null, object initialValue = null, bool isPersistent = true, Accessibility accessibility = Accessibility.Output, bool isMandatory = false, bool enableWriteThrough = true, bool valueTransportable = false, IModelItemAttributeValidator validator = null, bool browsable = true, bool enableValidation = true )
 		{
 			AbstractAttribute attribute = null;
 
