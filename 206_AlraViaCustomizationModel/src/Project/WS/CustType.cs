@@ -198,7 +198,7 @@ namespace AlraVia.Customization.Model.Project.WS
 				if (WSAbstractModelItem.MaskNordazaInIdentifiers)
 					if (displayIdentifier != null)
 						if (displayIdentifier.StartsWith("nordaza."))
-							displayIdentifier = "alravia." + displayIdentifier.Substring(5);
+							displayIdentifier = "alravia." + displayIdentifier.Substring(8);
 
 				return displayIdentifier; 
 			}
@@ -212,7 +212,7 @@ namespace AlraVia.Customization.Model.Project.WS
 				if (WSAbstractModelItem.MaskNordazaInIdentifiers)
 					if (!String.IsNullOrEmpty(identifier) && !String.IsNullOrEmpty(displayIdentifier))
 						if (identifier.StartsWith("nordaza.") && displayIdentifier.StartsWith("alravia.")) 
-							displayIdentifier = "nordaza." + displayIdentifier.Substring(9);
+							displayIdentifier = "nordaza." + displayIdentifier.Substring(8);
 
 				base.DisplayIdentifier = displayIdentifier;
 			}

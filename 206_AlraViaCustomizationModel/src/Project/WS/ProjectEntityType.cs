@@ -127,7 +127,7 @@ namespace AlraVia.Customization.Model.Project.WS
                     if (displayIdentifier != null && displayIdentifier.StartsWith("nordaza."))
                     {
                         displayIdentifier = "alravia." +
-                                displayIdentifier.Substring(5);
+                                displayIdentifier.Substring(8);
                     }
                 }
                 return displayIdentifier;

@@ -952,7 +952,7 @@ namespace AlraVia.Customization.Model.Project.WS
   
                             if (WSAbstractModelItem.MaskNordazaInIdentifiers && qcItem.text != null && qcItem.text.StartsWith("nordaza."))  
                             {  
-                                qcItem.text = "alravia." + qcItem.text.Substring(5);  
+                                qcItem.text = "alravia." + qcItem.text.Substring(8);  
                             }  
                         }  
                         // Brackets and plain text are appended unchanged; only parameters are
@@ -1057,11 +1057,11 @@ namespace AlraVia.Customization.Model.Project.WS
                             if (WSAbstractModelItem.MaskNordazaInIdentifiers && !string.IsNullOrEmpty(qcItem.text)  
                                     && qcItem.text.StartsWith("alravia."))  
                             {  
-                                // "alravia." has 9 characters, so for example "alravia.doc"
+                                // "alravia." has 8 characters, so for example "alravia.doc"
                                 // becomes "nordaza.doc". The text is replaced only when a type
                                 // with that identifier exists in the edit context; otherwise the
                                 // typed text is kept.
-                                string id = "nordaza." + qcItem.text.Substring(9);  
+                                string id = "nordaza." + qcItem.text.Substring(8);  
                                 CustomizationModel m = CustomizationModel.GetModel();  
                                 IType typ = m.EditContext.GetTypeByIdentifier(id);  
                                 if (null != typ )  
