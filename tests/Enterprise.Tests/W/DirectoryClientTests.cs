@@ -1,6 +1,7 @@
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
+using System.Text;
 using Dalmemex.Client.CSharp;
 using Xunit;
 
@@ -54,6 +55,35 @@ namespace Enterprise.Tests
 
 				Assert.Equal("Invalid user name or password", error.Message);
 				Assert.Equal(1, error.ErrorCode);
+			}
+		}
+
+		[Fact]
+		public void AUserLogsOnWithAStatusToFill()
+		{
+			using (var server = StartServer())
+			{
+				var client = WithBindings(new DalmemexRichClient(server.Url));
+				var status = new StatusReturned(Severity.INFO, Reason.NONE);
+
+				Assert.True(client.LoginWithPassword("jdoe", "Secret!1", null, ref status));
+				Assert.Equal(Reason.NONE, status.Reason);
+			}
+		}
+
+		[Fact]
+		public void AnAuthenticatorIsSealedWithTheKeyLengthOfTheServer()
+		{
+			using (var server = StartServer())
+			{
+				var client = WithBindings(new DalmemexRichClient(server.Url));
+				Assert.True(client.LoginWithPassword("jdoe", "Secret!1"));
+				var key = new DalmemexSecretKey(new byte[client.KeyLength / 8]);
+
+				byte[] encoded = new DalmemexAuthenticator("scan-resource", key).GetEncoded();
+
+				byte[][] parts = DalmemexUtils.SplitByteArray(DalmemexSecurityProvider.Instance.Decrypt(encoded, key));
+				Assert.Equal("scan-resource", Encoding.UTF8.GetString(parts[0]));
 			}
 		}
 	}
