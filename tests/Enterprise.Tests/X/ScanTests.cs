@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Drawing;
 using System.IO;
 using Nordaza.Scan.DocumentModel;
@@ -200,6 +201,36 @@ namespace Enterprise.Tests
 				Assert.Equal("INV-2024-0815", index.Index);
 				Assert.True(index.IsValid);
 				Assert.False(index.IsRecognizedByRecognitor);
+			}
+		}
+
+		/// <summary>
+		/// An attribute buffer as the indexing mask fills it from the batch.
+		/// </summary>
+		class AttributeBuffer : Hashtable, IAttributeBuffer
+		{
+			public object GetAttributeNames() { return Keys; }
+			public object GetAttribute(string name) { return this[name]; }
+			public void SetAttribute(string name, object value) { this[name] = value; }
+		}
+
+		[Fact]
+		public void BatchAttributesAreReadAgainAfterAWriteIsRolledBack()
+		{
+			using (PersistentStock stock = OpenStock(TestFiles.NewFolder()))
+			{
+				using (new StockWriteLock(stock))
+					stock.Stock["Operator"] = "jdoe";
+				using (new StockWriteLock(stock))
+				{
+					stock.Stock["Operator"] = "mmax";
+					stock.MarkForRollback();
+				}
+
+				AttributeBuffer buffer = new AttributeBuffer();
+				using (new StockReadLock(stock))
+					stock.Stock.FillBuffer(buffer);
+				Assert.Equal("jdoe", buffer.GetAttribute("Operator"));
 			}
 		}
 	}
