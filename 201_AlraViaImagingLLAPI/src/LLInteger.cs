@@ -63,13 +63,9 @@ namespace AlraVia.Imaging.LLAPI
 		/// </summary>
 		public long LongValue
 		{
-			// Unboxing requires the exact type, so a boxed int is unboxed as int and widened.
 			get
 			{
-				if (null == m_value)
-					throw new LapiException("Error.LLValueNotSet");
-                else
-                    return IsLong ? (long)m_value : (int)m_value;
+				return SafeLongValue;
 			}
 			set
 			{

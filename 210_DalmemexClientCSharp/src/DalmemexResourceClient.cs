@@ -1211,16 +1211,6 @@ namespace Dalmemex.Client.CSharp
                     DalmemexAsGlobals.DALMEMEX_EMPTY_TICKET);
             }
 
-            // remote call completed successfully: check the resulting ticket
-            if (!response.Continuation && string.IsNullOrEmpty(response.Ticket))
-            {
-                if (logger.IsErrorEnabled)
-                    logger.ErrorFormat("DalmemexResourceClient::AuthenticateToken: No ticket is returned");
-
-                throw new DalmemexException("AuthenticateToken: No ticket is returned",
-                    DalmemexAsGlobals.DALMEMEX_EMPTY_TICKET);
-            }
-
 			return GetTicketFromResponseTicket(response.Ticket);
         }
 

@@ -1058,7 +1058,8 @@ namespace DalmeVia.Common
             {
                 groupPrefix = ((OutputField)currentField.Parent).Name;
             }
-            if (OutputChannel[groupPrefix + tb.Text] != null && (currentField == null || OutputChannel[groupPrefix + tb.Text].DataSourceField != currentField.DataSourceField))
+            OutputField existing = OutputChannel[groupPrefix + tb.Text];
+            if (existing != null && (currentField == null || existing.DataSourceField != currentField.DataSourceField))
             {
                 if (MessageBox.Show("Field name already exist!" +
                     "\n" + "Press \"Ok\" to change the name." + "\n" +

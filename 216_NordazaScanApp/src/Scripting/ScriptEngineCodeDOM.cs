@@ -223,14 +223,13 @@ namespace Nordaza.Scan.App.Scripting
                 if (s_ResolveHandlers == 0)
                 {
                     Trace.WriteLine("All ScriptResolveEventHandler are de-registered", "6.LOGSEV");
+                    m_References = null;
                 }
                 // Must run before m_GlobalItems and the assembly are cleared, because it needs
                 // both to reach the generated ScriptExecutor.
                 this.UnlinkGlobalObjects();
                 this.m_GlobalItems = null;
                 // Let the GC handle the unloading of these
-                if (s_ResolveHandlers == 0)
-                    m_References = null;
                 m_CompiledAssemby = null;
             }
         }
