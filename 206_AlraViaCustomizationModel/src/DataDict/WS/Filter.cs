@@ -158,28 +158,12 @@ namespace AlraVia.Customization.Model.DataDict.WS
         {
             get
             {
-                string id = NameOfConfiguration;
-                // Masking applies only when the global switch is on and the stored name starts
-                // with the internal prefix. Otherwise the name is shown unchanged, including null.
-                if (WSAbstractModelItem.MaskNordazaInIdentifiers && id != null && id.StartsWith("nordaza."))
-                {
-                    id = "alravia." + id.Substring(8); 
-                }
-                return id;
+                return WSAbstractModelItem.MaskNordazaInIdentifier(NameOfConfiguration);
             }
             set
             {
-                string oldValue = NameOfConfiguration;
-                string newValue = value;
-                // Maps a displayed name back to the internal prefix only when the stored name
-                // already had the internal prefix. For example, "alravia.abc" becomes "nordaza."
-                // plus "abc", because Substring(8) drops the eight characters of "alravia.". A new
-                // name typed with the display prefix is stored as typed.
-                if (WSAbstractModelItem.MaskNordazaInIdentifiers && !String.IsNullOrEmpty(oldValue) && !string.IsNullOrEmpty(newValue) && oldValue.StartsWith("nordaza.") && newValue.StartsWith("alravia."))
-                {
-                    newValue = "nordaza." + newValue.Substring(8);
-                }
-                NameOfConfiguration = newValue;
+                // A new name typed with the display prefix is stored as typed.
+                NameOfConfiguration = WSAbstractModelItem.UnmaskNordazaInIdentifier(NameOfConfiguration, value);
             }
         }
 

@@ -40,29 +40,13 @@ namespace AlraVia.Customization.Model.DataDict.WS
         {
             get
             {
-                string identifier = base.DisplayIdentifier;
-                // The display prefix is applied only when masking is on and the identifier starts
-                // with the internal prefix. Null or other identifiers are returned unchanged.
-                if (MaskNordazaInIdentifiers && identifier != null && identifier.StartsWith("nordaza."))
-                {
-                    identifier = "alravia." + identifier.Substring(8);
-                }
-                return identifier;
+                return MaskNordazaInIdentifier(base.DisplayIdentifier);
             }
             set
             {
-                string scriptName = Identifier;
-                string identifier = value;
                 // The stored identifier keeps the internal prefix even when it is shown under the
-                // other one. Only a value typed with the display prefix is mapped back, and only
-                // if the stored name already uses the internal prefix. For example, "alravia.Foo"
-                // becomes "nordaza.Foo" because Substring(8) drops the eight characters of
-                // "alravia.".
-                if (MaskNordazaInIdentifiers && !string.IsNullOrEmpty(scriptName) && !string.IsNullOrEmpty(identifier) && scriptName.StartsWith("nordaza.") && identifier.StartsWith("alravia."))
-                {
-                    identifier = "nordaza." + identifier.Substring(8);
-                }
-                base.DisplayIdentifier = identifier;
+                // other one.
+                base.DisplayIdentifier = UnmaskNordazaInIdentifier(Identifier, value);
             }
         }
 

@@ -72,16 +72,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
             // including null.
             get
             {
-                string displayIdentifier = base.DisplayIdentifier;
-                if (WSAbstractModelItem.MaskNordazaInIdentifiers)
-                {
-                    if ((displayIdentifier != null) && displayIdentifier.StartsWith("nordaza."))
-                    {
-                        displayIdentifier = "alravia." + displayIdentifier.Substring("nordaza.".Length);
-                    }
-                }
-
-                return displayIdentifier;
+                return WSAbstractModelItem.MaskNordazaInIdentifier(base.DisplayIdentifier);
             }
 
             set

@@ -195,10 +195,7 @@ namespace AlraVia.Customization.Model.Project.WS
 				string displayIdentifier = base.DisplayIdentifier;
 
 				// For display, map "nordaza..." to "alravia..."
-				if (WSAbstractModelItem.MaskNordazaInIdentifiers)
-					if (displayIdentifier != null)
-						if (displayIdentifier.StartsWith("nordaza."))
-							displayIdentifier = "alravia." + displayIdentifier.Substring(8);
+				displayIdentifier = WSAbstractModelItem.MaskNordazaInIdentifier(displayIdentifier);
 
 				return displayIdentifier; 
 			}
@@ -209,10 +206,7 @@ namespace AlraVia.Customization.Model.Project.WS
 				string displayIdentifier = value;
 
 				// For display, map "alravia..." to "nordaza..."
-				if (WSAbstractModelItem.MaskNordazaInIdentifiers)
-					if (!String.IsNullOrEmpty(identifier) && !String.IsNullOrEmpty(displayIdentifier))
-						if (identifier.StartsWith("nordaza.") && displayIdentifier.StartsWith("alravia.")) 
-							displayIdentifier = "nordaza." + displayIdentifier.Substring(8);
+				displayIdentifier = WSAbstractModelItem.UnmaskNordazaInIdentifier(identifier, displayIdentifier);
 
 				base.DisplayIdentifier = displayIdentifier;
 			}

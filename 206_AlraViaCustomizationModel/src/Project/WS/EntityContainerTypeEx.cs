@@ -142,15 +142,8 @@ namespace AlraVia.Customization.Model.Project.WS
                     identifier = ExternalDataDictionariesUtil.ExtractExternalEntityTypeDisplayIdentifier(identifier);
                 }
 
-                if (WSAbstractModelItem.MaskNordazaInIdentifiers && identifier != null && identifier.StartsWith("nordaza."))
-                {
-                    // Swaps the "nordaza." prefix for "alravia.": Substring(8) keeps the
-                    // remaining "biz.x", so "nordaza.biz.x" becomes "alravia.biz.x". The setter
-                    // reverses this so masked names don't leak into the stored identifier.
-                    identifier = "alravia." + identifier.Substring(8);
-                }
-
-                return identifier;
+                // The setter reverses this so masked names don't leak into the stored identifier.
+                return WSAbstractModelItem.MaskNordazaInIdentifier(identifier);
             }
             set
             {
@@ -187,15 +180,9 @@ namespace AlraVia.Customization.Model.Project.WS
                 }
 
                 // Restores the stored prefix only when the item already had an "nordaza."
-                // identifier and the value arrives masked. Substring(8) drops "alravia." so
-                // "alravia.biz.x" becomes "nordaza.biz.x". Identifiers that are new or were never
+                // identifier and the value arrives masked. Identifiers that are new or were never
                 // "nordaza." keep the value as given.
-                if (WSAbstractModelItem.MaskNordazaInIdentifiers && !string.IsNullOrEmpty(oldIdentifier) && !string.IsNullOrEmpty(identifier) && oldIdentifier.StartsWith("nordaza.") && identifier.StartsWith("alravia."))
-                {
-                    identifier = "nordaza." + identifier.Substring(8);
-                }
-
-                Identifier = identifier;
+                Identifier = WSAbstractModelItem.UnmaskNordazaInIdentifier(oldIdentifier, identifier);
             }
         }
 

@@ -179,13 +179,7 @@ namespace AlraVia.Customization.Model.Project.WS
 
 					displayIdentifier = sb.ToString();
 				}
-				if (WSAbstractModelItem.MaskNordazaInIdentifiers && displayIdentifier != null && displayIdentifier.StartsWith("nordaza."))
-				{
-					// The whole prefix, dot included, is cut before the replacement is prepended.
-					displayIdentifier = "alravia." + displayIdentifier.Substring("nordaza.".Length);
-				}
-
-				return displayIdentifier;
+				return WSAbstractModelItem.MaskNordazaInIdentifier(displayIdentifier);
 			}
 		}
 		#endregion

@@ -122,15 +122,7 @@ namespace AlraVia.Customization.Model.Project.WS
                 string displayIdentifier =
                     ExternalDataDictionariesUtil.ExtractExternalEntityTypeDisplayIdentifier(Identifier);
 
-                if (WSAbstractModelItem.MaskNordazaInIdentifiers)
-                {
-                    if (displayIdentifier != null && displayIdentifier.StartsWith("nordaza."))
-                    {
-                        displayIdentifier = "alravia." +
-                                displayIdentifier.Substring(8);
-                    }
-                }
-                return displayIdentifier;
+                return WSAbstractModelItem.MaskNordazaInIdentifier(displayIdentifier);
             }
         }
         public override SourceType SourceType

@@ -68,15 +68,7 @@ namespace AlraVia.Customization.Model.Project.WS
             get
             {
                 string eid = ExternalDataDictionariesUtil.ExtractExternalEntityTypeDisplayIdentifier(Identifier);
-                // Masking applies only to display identifiers that start with "nordaza."; all
-                // other identifiers, and a null result, are returned unchanged.
-                if (WSAbstractModelItem.MaskNordazaInIdentifiers && eid != null && eid.StartsWith("nordaza."))
-                {
-                    // Substring(8) keeps the text after the prefix, so "nordaza.Foo" becomes
-                    // "alravia.Foo".
-                    eid = "alravia." + eid.Substring(8);
-                }
-                return eid;
+                return WSAbstractModelItem.MaskNordazaInIdentifier(eid);
             }
         }
 

@@ -1106,11 +1106,7 @@ namespace AlraVia.Customization.Model.Project.WS
 						}
 
 						// convert property/entity type identifiers from nordaza to alravia.
-						if(WSAbstractModelItem.MaskNordazaInIdentifiers && 
-							item.text != null && item.text.StartsWith("nordaza."))
-						{
-							item.text = "alravia." + item.text.Substring(8);
-						}
+						item.text = WSAbstractModelItem.MaskNordazaInIdentifier(item.text);
 					}
 					result += item.text;
 				}

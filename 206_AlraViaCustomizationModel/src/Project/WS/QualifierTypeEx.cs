@@ -950,10 +950,7 @@ namespace AlraVia.Customization.Model.Project.WS
                                 qcItem.text = ExternalDataDictionariesUtil.ExtractPropertyTypeDisplayIdentifier(qcItem.text);  
                             }  
   
-                            if (WSAbstractModelItem.MaskNordazaInIdentifiers && qcItem.text != null && qcItem.text.StartsWith("nordaza."))  
-                            {  
-                                qcItem.text = "alravia." + qcItem.text.Substring(8);  
-                            }  
+                            qcItem.text = WSAbstractModelItem.MaskNordazaInIdentifier(qcItem.text);  
                         }  
                         // Brackets and plain text are appended unchanged; only parameters are
                         // rewritten.
