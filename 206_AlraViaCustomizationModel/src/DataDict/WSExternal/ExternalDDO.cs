@@ -473,8 +473,6 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
         /// </summary>
         private static string docModelerOldVersionsReadAllowed = "10.0.0,10.0.1,10.2.0,10.2.1,10.5.0,16.1.0,";
         private static string docModelerOldVersionsWriteAllowed = "10.2.0,10.2.1,10.5.0,16.1.0,";
-        private static string dataDictOldVersionsReadAllowed = "9.7.0,10.0.0,10.0.1,10.2.0,10.2.1,10.5.0,16.1.0,";
-        private static string dataDictOldVersionsWriteAllowed = "9.7.0,10.0.0,10.0.1,10.2.0,10.2.1,10.5.0,16.1.0,";
 
         #region ExternalDDOIdentifierValidator
         /// <summary>

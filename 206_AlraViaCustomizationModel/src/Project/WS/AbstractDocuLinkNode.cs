@@ -61,20 +61,8 @@ namespace AlraVia.Customization.Model.Project.WS
                 ValidateError retVal = null;
 
                 AbstractDocuLinkNode docuLinkFolder = modelItemAttribute.ParentItem as AbstractDocuLinkNode;
-                // The option value gets the same "default" mapping that
-                // GetCurrentLanguageName applies, so a language set to
-                // LocalizedString.DefaultLanguageString is compared as "default".
-                string currLang = "";
                 // get current language
-                IOption option = AlraVia.Cafe.IXCafe.OptionManager.GetOption("ConfigLanguageOption");
-                if (option != null && option.Value != null)
-                {
-                    currLang = option.Value as string;
-                }
-                if (currLang == null || currLang == "" || currLang == LocalizedString.DefaultLanguageString)
-                {
-                    currLang = "default";
-                }
+                string currLang = GetCurrentLanguageName();
 
                 // Starts as true, so a value that is neither a string nor a collection, or a
                 // collection with no entry for the current language, is reported as empty.
@@ -375,7 +363,7 @@ namespace AlraVia.Customization.Model.Project.WS
 		/// Gets the current language or default if none is set / set to default
 		/// </summary>
 		/// <returns></returns>
-		private string GetCurrentLanguageName()
+		private static string GetCurrentLanguageName()
 		{
 			IOption option = AlraVia.Cafe.IXCafe.OptionManager.GetOption("ConfigLanguageOption");
 			if (option != null && option.Value != null)

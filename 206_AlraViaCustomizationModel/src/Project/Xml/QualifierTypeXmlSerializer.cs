@@ -29,7 +29,6 @@ namespace AlraVia.Customization.Model.Project.Xml
 				AddConstructorInfo("equal", typeof(QualifierItemCompareXmlSerializer));
 				AddConstructorInfo("property", typeof(QualifierOperandPropertyXmlSerializer));
 			}
-			_qualifierItem = null;
 			_ftQualifierItem = null;
 		}
 
@@ -89,10 +88,6 @@ namespace AlraVia.Customization.Model.Project.Xml
 						qualifierType.ExternalEntityTypeIdentifier = AlraVia.Customization.Lib.Util.XmlUtil.GetAttributeValue(xmlNode, ImplConstants.XmlAttIdentifier);
 					}
 				}
-			}
-			if (qualifierItem != null)
-			{
-				_qualifierItem = qualifierItem;
 			}
 			if (value != null)
 			{
@@ -264,8 +259,6 @@ namespace AlraVia.Customization.Model.Project.Xml
 		/// Tag lookup ignores case, so "AND" and "and" are the same key.
 		/// </summary>
 		private static IDictionary<string, ConstructorInfo> constructorInfoMap = new Dictionary<string, ConstructorInfo>(StringComparer.InvariantCultureIgnoreCase);
-
-		private IQualifierItem _qualifierItem;
 
 		private AlraVia.Customization.Model.Project.Xml.QualifierTypes.QualifierItemFullTextInternal _ftQualifierItem;
 	}
