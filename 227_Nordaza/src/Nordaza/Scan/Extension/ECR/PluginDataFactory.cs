@@ -102,7 +102,14 @@ namespace Nordaza.Scan.Extension.ECR
 				nX.AppendChild(nRoot);
 			}
 			else
-				nRoot = this.xmlDoc.FirstChild["PDMS"];
+			{
+				nRoot = this.xmlDoc.DocumentElement["PDMS"];
+				if (nRoot==null)
+				{
+					nRoot = xmlDoc.CreateElement("PDMS");
+					this.xmlDoc.DocumentElement.AppendChild(nRoot);
+				}
+			}
 
 			foreach (object k in this.pluginData.Keys)
 			{
