@@ -184,7 +184,7 @@ namespace Nordaza.Scan.Extension.Livelink
             string bpmProcessSubject = m_BpmProcessSubject;
             EBpmProcessAttachment bpmAttachment = m_BpmProcessAttachment;
             bool dpc = m_bDPConfig;
-            ExportLivelinkConfigForm form = new ExportLivelinkConfigForm(this, new ArrayList(attributeIDs), showExtendedSettings, DPConfig);
+            ExportLivelinkConfigForm form = new ExportLivelinkConfigForm(this, attributeIDs == null ? new ArrayList() : new ArrayList(attributeIDs), showExtendedSettings, DPConfig);
             form.CanDisableAdvancedOption = DisableAdvancedOption;
             form.CanDisableOCROption = DisableOCROption;
             // Any dialog result other than OK writes back the values captured before the form
@@ -193,6 +193,7 @@ namespace Nordaza.Scan.Extension.Livelink
             if (form.ShowDialog(new WindowWrapper(parent)) != System.Windows.Forms.DialogResult.OK)
             {
                 m_Folders = folders;
+                m_Workflow = workflow;
                 m_DocumentName = documentName;
                 m_ExportConfig = exportConfig;
                 m_DynamicFolder = dynamicFolder;
