@@ -518,6 +518,7 @@ namespace Nordaza.Scan.Extension.Livelink
 		
 		private void buttonSearch_Click(object sender, System.EventArgs e)
 		{
+			if (treeViewFolders.SelectedNode==null) return;
 			Item ret=(Item)treeViewFolders.SelectedNode.Tag;
 			FolderSearchForm searchFolder=new FolderSearchForm(ret.Id,g_TypePairsForFolderBrowsing);
 
