@@ -145,6 +145,9 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
                         case EAttributeType.IntPopup:
                             m_PopupValues.Add(((LLInteger)valList[n]).ToString());
                             break;
+                        case EAttributeType.RealPopup:
+                            m_PopupValues.Add(((LLDouble)valList[n]).ToString());
+                            break;
                         case EAttributeType.StrPopup:
                             m_PopupValues.Add((LLString)valList[n]);
                             break;
