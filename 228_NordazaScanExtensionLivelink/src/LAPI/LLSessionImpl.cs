@@ -1475,10 +1475,10 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
                             {
                                 String tempReal = j.Value[iIndex].Key;
                                 Double real;
-                                // The parse uses the current culture, and only a decimal point is
-                                // allowed, so a sign or thousands separator fails and 0 is
-                                // written.
-                                bRet = double.TryParse(tempReal, System.Globalization.NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture, out real);
+                                // The parse uses the current culture, and only a decimal point and
+                                // a leading sign are allowed, so a thousands separator fails and 0
+                                // is written.
+                                bRet = double.TryParse(tempReal, System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowLeadingSign, CultureInfo.CurrentCulture, out real);
 
                                 attrValues.Add(new LLDouble(real));
                                 LapiAttributes.AttrSetValues(cCategory, AttrName, 0, cAttrPath, attrValues);
