@@ -65,6 +65,8 @@ namespace Nordaza.Scan.Extension.Livelink {
             // it and so the outer handler can roll back. Zero means nothing to roll back.
             long intermediateVolume = 0;
             long intermediateNodeId = 0;
+            // Set once a new version or release was added to a node that already existed.
+            bool versionCreated = false;
 
             var config = a_config as ExportLivelinkConfig;
 
@@ -163,6 +165,10 @@ namespace Nordaza.Scan.Extension.Livelink {
                                         // The read lock is released by hand before this early
                                         // return, because the outer catch handles only exceptions.
                                         transaction.ReadUnlock();
+                                        if (config.StartWorkflow && config.WorkflowAttachment == EWorkflowAttachment.Only && (!config.LinkByBarcode) && session.workId != -1) {
+                                            session.StopWorkflow(session.workId);
+                                            session.DeleteWorkflow(session.workId);
+                                        }
                                         // No maps to USER_CANCEL and Cancel maps to CANCEL, and in
                                         // both cases nothing is written.
                                         return (warningResult == DialogResult.No) ? EResult.USER_CANCEL : EResult.CANCEL;
@@ -226,6 +232,7 @@ namespace Nordaza.Scan.Extension.Livelink {
                                     // created together with its content.
                                     if (IntermediateObjectCreated) {
                                         session.CreateVersion(targetObject.volumeId, targetObject.nodeId, tmpFile, contentType);
+                                        versionCreated = true;
                                     }
                                     else {
                                         targetObject = session.CreateObject(folderManager.VolID, folderManager.ID, EObjectType.Document, objName, config.StrictArchiveMode, indexingValues, out IntermediateObjectCreated, tmpFile, document);
@@ -260,6 +267,7 @@ namespace Nordaza.Scan.Extension.Livelink {
                                         // An existing compound document gets a new release before
                                         // its pages are added.
                                         session.CreateRelease(targetObject.volumeId, targetObject.nodeId, objName);
+                                        versionCreated = true;
                                     }
                                 }
                                 else {
@@ -305,7 +313,7 @@ namespace Nordaza.Scan.Extension.Livelink {
                                         // extension, for example the third TIFF page becomes
                                         // "3.tif".
                                         string pageName = String.Format("{0}.{1}", i + 1, filemanager.Extension);
-                                        targetObject = session.CreateObject(intermediateVolume, intermediateNodeId, EObjectType.Document, pageName, config.StrictArchiveMode, indexingValues, out pageCreated, tmpFile, document);
+                                        session.CreateObject(intermediateVolume, intermediateNodeId, EObjectType.Document, pageName, config.StrictArchiveMode, indexingValues, out pageCreated, tmpFile, document);
 
                                         try { File.Delete(tmpFile); }
                                         catch (Exception e) {
@@ -322,7 +330,7 @@ namespace Nordaza.Scan.Extension.Livelink {
                         }
                         catch {
                             // Inner rollback: a newly created node is deleted, and for a node that
-                            // already existed only the version is removed. Clearing
+                            // already existed only a version this call added is removed. Clearing
                             // intermediateNodeId stops the outer handler from rolling back a
                             // second time.
                             if ((targetObject != null) && (targetObject.nodeId > 0)) {
@@ -332,7 +340,8 @@ namespace Nordaza.Scan.Extension.Livelink {
                                     intermediateNodeId = 0;
                                 }
                                 else {
-                                    session.DeleteVersion(targetObject.volumeId, targetObject.nodeId, 0);
+                                    if (versionCreated)
+                                        session.DeleteVersion(targetObject.volumeId, targetObject.nodeId, 0);
                                     intermediateNodeId = 0;
                                 }
                             }
