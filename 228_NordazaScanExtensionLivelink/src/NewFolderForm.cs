@@ -884,6 +884,7 @@ namespace Nordaza.Scan.Extension.Livelink {
                                 break;
                         }
 
+                        Codes = new ArrayList();
                         switch (rmField.Label)
                         {
                             case "Status":                                
@@ -892,7 +893,8 @@ namespace Nordaza.Scan.Extension.Livelink {
                                          Codes.Add(statusCode.Status);
                                      }
                                 break;
-                            case "Essentials":                                
+                            case "Essential":                                
+                                 if (rmcodes.RMEssCode != null)
                                  foreach (Nordaza.Scan.Extension.Livelink.LLRM.RMEssCode essCode in rmcodes.RMEssCode)
                                     {
                                         Codes.Add(essCode.Essential);                                                                                                                                                                        
