@@ -25,10 +25,9 @@ namespace Nordaza.Scan.Extension.Livelink
 			int iType = attrDefination["type"];
 
 			var valid_values = attrInfo.ContainsKey("valid_values") ? attrInfo["valid_values"] : null;
-			// A present but empty list returns before the type is set, so m_Type keeps its default
-			// and popupValues stays null.
+			// A present but empty list is treated the same as no list.
 			if (valid_values != null && valid_values.Count == 0)
-				return;
+				valid_values = null;
 
 			// Type codes not listed here leave m_Type at its default.
 			switch (iType)
