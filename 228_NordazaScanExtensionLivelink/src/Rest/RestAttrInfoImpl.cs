@@ -129,7 +129,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                 // A null or missing max_length is stored as -1.
                 m_lLength = (attrinfo.ContainsKey("max_length") && attrinfo["max_length"] != null) ? attrinfo["max_length"] : -1;
 
-                // Only DatePopup, IntPopup and StrPopup fill the list. Other types keep it empty
+                // Only DatePopup, IntPopup, RealPopup and StrPopup fill the list. Other types keep it empty
                 // even when valid_values is present.
                 m_PopupValues.Clear();
                 for (int i = 0; i < valuesCount; i++)
@@ -147,6 +147,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                                 m_PopupValues.Add(dt.ToShortDateString());
                             break;
                         case EAttributeType.IntPopup:
+                        case EAttributeType.RealPopup:
                             m_PopupValues.Add(Convert.ToString(validValues[i]));
                             break;
                         case EAttributeType.StrPopup:
