@@ -85,7 +85,10 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                         objInfo = new RestObjectInfoImpl(m_OutParameter.results.data.properties, this);
                     }
                     else
+                    {
                         alreadyCreated = true;
+                        objInfo = objectInfo;
+                    }
                 }
             }
             catch (Exception)
