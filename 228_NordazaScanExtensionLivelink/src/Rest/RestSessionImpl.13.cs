@@ -129,8 +129,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
 
             dynamic findMemberResult = m_usrs.FindMembers(MemberType.User, loginName);
             var users = new List<ILapiUserInfo>();
-            // Only the first result page is read, so a login name whose user appears on a later
-            // page yields -1.
+            // Read the first result page; any further pages are read below.
             foreach (var user in findMemberResult.results)
             {
                 // Evaluate properties response group for current user entry
@@ -138,6 +137,15 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
 
                 // Add new user info
                 users.Add(new RestUserInfoImpl(uinfo, m_usrs));
+            }
+
+            // Fetch the remaining result pages, if any
+            int pageTotal = findMemberResult.collection.paging.page_total;
+            for (int page = 2; page <= pageTotal; page++)
+            {
+                findMemberResult = m_usrs.FindMembersByPage(MemberType.User, loginName, page);
+                foreach (var user in findMemberResult.results)
+                    users.Add(new RestUserInfoImpl(user["data"]["properties"], m_usrs));
             }
 
             // Search for user matching the given loginName
