@@ -35,7 +35,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
         /// </summary>
         /// <param name="workflowName">The short name of the selected export
         /// workflow.</param>
-        /// <param name="attachment">Array of the document ID. Only the first
+        /// <param name="attachment">Array of the document ID. Every
         /// entry will be used.</param>
         /// <param name="workflow_id">The ID of the Livelink workflow (e.g. 2462)</param>
 
@@ -82,7 +82,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                     for (int i = 0; i < attachment.Length; i++)
                     {
                         var data = new Dictionary<string, object>();
-                        data["original_id"] = attachment[0];
+                        data["original_id"] = attachment[i];
                         data["parent_id"] = m_nAttachmentFolder;
 
                         var text = jSearializer.Serialize(data);
@@ -124,7 +124,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
         /// </summary>
         /// <param name="workflowName">The short name of the selected export
         /// workflow.</param>
-        /// <param name="attachment">Array of the document ID. Only the first
+        /// <param name="attachment">Array of the document ID. Every
         /// entry will be used.</param>
         /// <param name="nodeId">The DTreeID of the TRansport node to be used</param>
         /// <param name="indexingValues">The current scan indexing values; this
@@ -189,7 +189,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                     for (int i = 0; i < attachment.Length; i++)
                     {
                         var data = new Dictionary<string, object>();
-                        data["original_id"] = attachment[0];
+                        data["original_id"] = attachment[i];
                         data["parent_id"] = m_nAttachmentFolder;
 
                         var text = jSearializer.Serialize(data);
