@@ -67,9 +67,12 @@ namespace Nordaza.Scan.Extension.Livelink.Rest {
                 var categorySet = categoryAttributeMap[new KeyValuePair<long, long>(1L, 0)];
                 var attr = categorySet.GetEnumerator();
                 while(attr.MoveNext()) {
-                    // Each attribute name must match a data request name, because the value is
-                    // stored under that request's key.
-                    var attrName = DRs[attr.Current.Key];
+                    // An attribute whose name matches no data request name is skipped, because the
+                    // value is stored under that request's key.
+                    string attrName;
+                    if(!DRs.TryGetValue(attr.Current.Key, out attrName)) {
+                        continue;
+                    }
                     PopulateCatObject(attrName, ref attr, ref attrs, DRs_valid_values_selected);
                 }
             }
