@@ -239,9 +239,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                 if (categoryID == 1)
                 {
                     RestParameters restParams = new RestParameters();
-                    // workFlowID is still -1 here unless the cache already held this workflow,
-                    // since the branch above only ever assigns it from GetCategory.
-                    restParams.Add("workflow_id", workFlowID.ToString());
+                    restParams.Add("workflow_id", workflowID.ToString());
 
                     // A draft process is created for the workflow because its allowed values are
                     // requested in the context of a draft process id.
@@ -277,7 +275,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                             }
                         }
                     }
-                    strArrayList = GetAttrAllowableValues(workFlowID, -1, id, strArray, attrExistingValues);
+                    strArrayList = GetAttrAllowableValues(categoryID, -1, id, strArray, attrExistingValues);
                 }
             }
             if (m_AllowedValuesCache != null)
