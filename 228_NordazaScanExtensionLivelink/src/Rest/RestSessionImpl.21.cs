@@ -19,8 +19,8 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
             if (categoryID == 1)
             {
                 restParameters.Add("id", Convert.ToString(wfDraftID));
-                // The referer path carries categoryID, which is always 1 here, not the draft ID.
-                restParameters.Add("HTTP_referer", string.Format("{0}/api/V2/draftprocesses/{1}", Cgi, categoryID));
+                // The referer path carries the draft ID.
+                restParameters.Add("HTTP_referer", string.Format("{0}/api/V2/draftprocesses/{1}", Cgi, wfDraftID));
             }
             else
             {
@@ -73,8 +73,12 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                     if (m_AllowedValuesCache != null)
                     {
                         m_AllowedValuesCache.AddCategory(wfmapId, GetWFAttrExtKeyFieldsList(wfmapId));
+                        valuesList = m_AllowedValuesCache.GetAttrKeyFields(wfmapId);
                     }
-                    valuesList = m_AllowedValuesCache.GetAttrKeyFields(wfmapId);
+                    else
+                    {
+                        valuesList = GetWFAttrExtKeyFieldsList(wfmapId);
+                    }
 
                 }
             }
@@ -90,8 +94,12 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                     if (m_AllowedValuesCache != null)
                     {
                         m_AllowedValuesCache.AddCategory(categoryID, GetAttrExtKeyFieldsList(categoryID));
+                        valuesList = m_AllowedValuesCache.GetAttrKeyFields(categoryID);
                     }
-                    valuesList = m_AllowedValuesCache.GetAttrKeyFields(categoryID);
+                    else
+                    {
+                        valuesList = GetAttrExtKeyFieldsList(categoryID);
+                    }
 
                 }
             }
