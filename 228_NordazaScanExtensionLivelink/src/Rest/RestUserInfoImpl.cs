@@ -16,7 +16,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
             m_sUserName = aUser.ContainsKey("name") && aUser["name"] != null ? aUser["name"] : "";
             Trace.WriteLine(string.Format("Creating LLUserInfoImpl instance: UserName = {0}", m_sUserName), "7.LOGSEV");
             m_nUserId = aUser.ContainsKey("id") && aUser["id"] != null ? aUser["id"] : 0;
-            m_sGroupName = aUser.ContainsKey("group_name") && aUser["group_name"] != null ? aUser["gname"] : "";
+            m_sGroupName = aUser.ContainsKey("group_name") && aUser["group_name"] != null ? aUser["group_name"] : "";
             m_nGroupId = aUser.ContainsKey("group_id") && aUser["group_id"] != null ? aUser["group_id"] : 0;
             m_sEMail = aUser.ContainsKey("business_email") && aUser["business_email"] != null ? aUser["business_email"] : "";
             // A blank group name triggers a member lookup by group id, so the constructor may make
