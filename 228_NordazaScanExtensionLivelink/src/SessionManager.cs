@@ -323,7 +323,9 @@ namespace Nordaza.Scan.Extension.Livelink
                 // cookie are passed. Otherwise the LAPI session's credentials are reused. With no
                 // LAPI session, Connect runs instead, which in legacy mode also builds the RM
                 // session when the RM service is on.
-                if (config.UseWindowsCredentials == true)
+                if (m_RMManager == null)
+                    m_RMSession = (m_Session ?? Instance.Connect(config, m_Parent)) as IRMSession;
+                else if (config.UseWindowsCredentials == true)
                     m_RMSession = m_RMManager.GetSession(
                     window,
                     null,
