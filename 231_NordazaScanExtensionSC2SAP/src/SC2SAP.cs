@@ -271,7 +271,7 @@ namespace Nordaza.Scan.Extension.SC2SAP
 						{
 							IImageExport imageExport;
 							imageExport = ImageExportFactory.Instance.GetImageExport(null, doc, 
-															new ExportConfig(this.Config.ExportConfig));
+															new ExportConfig(cfg.ExportConfig));
 							docType = imageExport.DocType;
 						}
 						catch(Exception ex)
@@ -769,7 +769,7 @@ namespace Nordaza.Scan.Extension.SC2SAP
 
 				(this.Instance.Server as Control).Invoke
 					(new SaveActiveDelegate(this.SaveActiveDocInternal), 
-					new object[] {a_bRemove, cfg, SaveActive.Document});
+					new object[] {a_bRemove, cfg.ExportConfiguration, SaveActive.Document});
 				
 				WaitForInvoke();
 			}
@@ -789,7 +789,7 @@ namespace Nordaza.Scan.Extension.SC2SAP
 
 				(this.Instance.Server as Control).Invoke
 					(new SaveActiveDelegate(this.SaveActiveDocInternal), 
-					new object[] {a_bRemove, cfg, SaveActive.Page});
+					new object[] {a_bRemove, cfg.ExportConfiguration, SaveActive.Page});
 				
 				WaitForInvoke();
 			}
