@@ -199,7 +199,9 @@ namespace Nordaza.Scan.Indexing
 					return;
 				}
 				else if ( ( char.IsNumber(keychar) && ( SelectionStart > Text.IndexOf( NumberFormatInfo.CurrentInfo.NegativeSign ) ) ) 
-					&& ( ( Text.IndexOf( NumberFormatInfo.CurrentInfo.NumberDecimalSeparator ) == -1 ) || ( SelectionStart <= ( Text.IndexOf( NumberFormatInfo.CurrentInfo.NumberDecimalSeparator ) + DecimalScale ) ) ) )
+					&& ( ( Text.IndexOf( NumberFormatInfo.CurrentInfo.NumberDecimalSeparator ) == -1 ) || ( SelectionStart <= Text.IndexOf( NumberFormatInfo.CurrentInfo.NumberDecimalSeparator ) )
+					|| ( ( SelectionStart <= ( Text.IndexOf( NumberFormatInfo.CurrentInfo.NumberDecimalSeparator ) + DecimalScale ) )
+					&& ( Text.Length - SelectionLength - Text.IndexOf( NumberFormatInfo.CurrentInfo.NumberDecimalSeparator ) - NumberFormatInfo.CurrentInfo.NumberDecimalSeparator.Length < DecimalScale ) ) ) )
 				{
 					base.WndProc( ref m );
 					return;
