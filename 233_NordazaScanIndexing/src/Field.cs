@@ -1096,10 +1096,9 @@ namespace Nordaza.Scan.Indexing
                     // remove children
                     for( int ii = count; ii < oldChildrenCount; ii++ )
                     {
-                        // After each removal the later items shift left while ii keeps rising, so
-                        // the loop removes every second child from count onward rather than a
-                        // straight tail.
-                        this.Children.RemoveAt( ii );
+                        // After each removal the later items shift left, so removing at count
+                        // each time drops the tail from count onward.
+                        this.Children.RemoveAt( count );
                     }
                 }
             }
