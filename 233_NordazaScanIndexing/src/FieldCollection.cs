@@ -168,6 +168,10 @@ namespace Nordaza.Scan.Indexing
             {
                 IConfigNode in1 = node.GetSubNode(Convert.ToString(i));
                 int count = in1.GetSubNodeNames().Length;
+                if ((count == 0) && (i == m_fields.Count))
+                {
+                    m_fields.Add(new List<Field>());
+                }
                 for (int j = 0; j < count; j++)
                 {
                     Add(i, new Field(in1.GetSubNode("Field" + Convert.ToString(j))));
