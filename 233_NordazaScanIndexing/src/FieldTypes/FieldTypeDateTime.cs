@@ -90,7 +90,7 @@ namespace Nordaza.Scan.Indexing.FieldTypes
 						}
 						catch (Exception)
 						{
-							picker.Text = string.Empty;
+							ClearValue( picker );
 						}
 					}
 				}
