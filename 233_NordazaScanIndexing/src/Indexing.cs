@@ -145,7 +145,18 @@ namespace Nordaza.Scan.Indexing {
 				InitializeScriptContext(field);
 				if((field.FieldType as FieldTypeSet) != null) {
 					for(int i = 0; i < field.Children.Count; ++i) {
-						InitializeScriptContext(field.Children[i]);
+						InitializeChildScriptContexts(field.Children[i]);
+					}
+				}
+			}
+		}
+
+		private void InitializeChildScriptContexts(IList fields) {
+			foreach(Field field in fields) {
+				InitializeScriptContext(field);
+				if((field.FieldType as FieldTypeSet) != null) {
+					for(int i = 0; i < field.Children.Count; ++i) {
+						InitializeChildScriptContexts(field.Children[i]);
 					}
 				}
 			}
@@ -183,6 +194,9 @@ namespace Nordaza.Scan.Indexing {
 		/// </summary>
 		protected virtual void Dispose(bool disposing) {
 			if(disposing) {
+				if(this.m_ResizeHandler != null && m_Parent != null) {
+					m_Parent.Resize -= this.m_ResizeHandler;
+				}
 				// SetParent(null) unhooks FormClosing and disposes the mask.
 				SetParent(null);
 				if(m_Selection != null) {
@@ -191,9 +205,6 @@ namespace Nordaza.Scan.Indexing {
 					m_Selection.PersistentStock.StockChange -= new StockChangeEventHandler(this.PersistentStock_StockChange);
 					m_Selection.DocPropertyChange -= new DocPropertyChangeEventhandler(this.m_Selection_DocPropertyChange);
 					m_Selection = null;
-				}
-				if(this.m_ResizeHandler != null && m_Parent != null) {
-					m_Parent.Resize -= this.m_ResizeHandler;
 				}
 				DisposeScriptContexts();
 				DisposeMask();
