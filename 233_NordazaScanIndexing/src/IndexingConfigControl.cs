@@ -916,6 +916,11 @@ namespace Nordaza.Scan.Indexing
                     if(!hasChildren)
                     {
                         m_Cfg.Fields.Remove(setField);
+                        ListViewItem setItem = listViewFields.Items.Cast<ListViewItem>().FirstOrDefault(x => ReferenceEquals(x.Tag, setField));
+                        if (setItem != null)
+                        {
+                            listViewFields.Items.Remove(setItem);
+                        }
                     }
                 }
             }
