@@ -452,7 +452,7 @@ namespace Nordaza.Scan.Indexing
         {
             // Closed, locked documents are not written back. Their buffer is also not marked
             // clean.
-            if (m_Document.DocState == DocState.ClosedLocked)
+            if (m_Document != null && m_Document.DocState == DocState.ClosedLocked)
                 return;
             base.FlushBuffer();
         }
