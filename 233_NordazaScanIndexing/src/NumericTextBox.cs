@@ -93,11 +93,13 @@ namespace Nordaza.Scan.Indexing
 				// das einzufügende sübbele ich um alle Stellen, die keine Zahlen oder das NegativeSymbol
 				// sind
 				base.WndProc(ref m);
-				// The paste is applied first and the whole text is cleaned afterwards. \D also
-				// strips any decimal separator, so a pasted "-1.5" becomes "-15", even in Decimal
-				// mode.
+				// The paste is applied first and the whole text is cleaned afterwards. In Decimal
+				// mode the first decimal separator is kept, so a pasted "-1.5" stays "-1.5".
 				Regex re = new Regex("\\D");
 				string tempStr = re.Replace(this.Text, "");
+				int decPos = this.Text.IndexOf(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator);
+				if (m_numericType == Numeric.Decimal && decPos != -1)
+					tempStr = re.Replace(this.Text.Substring(0, decPos), "") + NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + re.Replace(this.Text.Substring(decPos), "");
 				string sign = "";
 				// A sign found anywhere in the text is moved to the front, so "12-3" becomes
 				// "-123".
