@@ -32,8 +32,8 @@ namespace Nordaza.Scan.Indexing.Import.ECR
                     t = typeof(FieldTypeDecimal);
                     break;
                 case DataType.Double:
-                    // Double maps to the long field type, not a decimal one.
-                    t = isRelation ? typeof(FieldTypeLongPopup) : typeof(FieldTypeLong);
+                    // Double maps to the float field type so fractional values are kept.
+                    t = isRelation ? typeof(FieldTypeLongPopup) : typeof(FieldTypeFloat);
                     break;
                 case DataType.String:
                     t = isRelation ? typeof(FieldTypeStringPopup) : typeof(FieldTypeString);
