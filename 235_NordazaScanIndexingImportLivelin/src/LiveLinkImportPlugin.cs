@@ -82,7 +82,7 @@ namespace Nordaza.Scan.Indexing.Import.Livelink
                         if (rmSession.GetAttributes() != null)
                         {
                             // This may set fields to null on failure, and the Count check below
-                            // then throws into the catch, which returns true.
+                            // then throws into the catch, which returns false.
                             fields = importer.GetRMAttributes(rmSession.RMattributes, ref fields);    
                         }
                     }
@@ -106,8 +106,9 @@ namespace Nordaza.Scan.Indexing.Import.Livelink
             {
                 System.Windows.Forms.MessageBox.Show(ex.Message);
                 System.Windows.Forms.Cursor.Current = System.Windows.Forms.Cursors.Default;
+                return false;
             }
-            // Reached after the empty-import warning or after an exception, so the import is still
+            // Reached after the empty-import warning, so the import is still
             // reported as applicable.
             return true;
         }
