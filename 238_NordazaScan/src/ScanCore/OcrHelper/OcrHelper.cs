@@ -23,9 +23,11 @@ namespace Nordaza.Scan.ScanCore.OcrHelper
         /// </summary>
         public byte[] ConvertBmp2UncompressedTiff(byte[] imgData)
         {
-          MemoryStream ms = new MemoryStream(imgData);
-          Image img = Image.FromStream(ms);
-          return ConvertBmp2UncompressedTiff(img);
+          using (MemoryStream ms = new MemoryStream(imgData))
+          using (Image img = Image.FromStream(ms))
+          {
+            return ConvertBmp2UncompressedTiff(img);
+          }
         }
 
         private byte[] ConvertBmp2UncompressedTiff(Image img)
