@@ -252,9 +252,9 @@ namespace Nordaza.Scan.ScanCore.Operations
 				{
 					if(m_form != null)
 					{
-						// Closing the dialog makes ShowDialog return in Start; it is called from
-						// the worker thread, not the form's thread.
-						m_form.Close();
+						// Closing the dialog makes ShowDialog return in Start; it is posted to
+						// the form's thread from the worker thread.
+						m_form.BeginInvoke(new System.Windows.Forms.MethodInvoker(m_form.Close));
 					}
 				}
 			}
