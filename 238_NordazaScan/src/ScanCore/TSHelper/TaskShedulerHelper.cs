@@ -271,9 +271,28 @@ namespace Nordaza.Scan.ScanCore.TSHelper
                 if (task != null)
                 {
                     Trace.WriteLine("Registered task found: Running..", LogLevel.LOGDEBUG);
-                    // Run passes cmdargs as parameters to the existing definition. The exePath of
-                    // the stored action is not updated.
-                    task.Run(cmdargs);
+                    // The stored action is replaced with the current exePath and cmdargs and the
+                    // definition is updated; its registration trigger starts it again on update.
+                    ITaskDefinition existingDef = task.Definition;
+                    existingDef.Actions.Clear();
+                    IExecAction updatedAction = existingDef.Actions.Create(_TASK_ACTION_TYPE.TASK_ACTION_EXEC) as IExecAction;
+                    if (updatedAction == null)
+                        throw new Exception("IExecAction execAction is null");
+                    updatedAction.Path = exePath;
+                    updatedAction.Arguments = cmdargs;
+                    ITaskFolder existingFolder = GetorCreateTaskFolder();
+                    if (existingFolder == null)
+                    {
+                        return false;
+                    }
+                    existingFolder.RegisterTaskDefinition(taskName,
+                        existingDef,
+                        6, //create or update
+                        null, //user id
+                        null, //password
+                        _TASK_LOGON_TYPE.TASK_LOGON_INTERACTIVE_TOKEN,
+                        null //sddl
+                        );
                     return false; // its running
                 }
 
