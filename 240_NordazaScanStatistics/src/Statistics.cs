@@ -149,7 +149,7 @@ namespace Nordaza.Scan.Statistics
       }
 
       /// <summary>
-      /// Stops autosaving only; no save is made here.
+      /// Stops autosaving and saves any changes not yet written.
       /// </summary>
       public void Dispose()
       {
@@ -157,6 +157,7 @@ namespace Nordaza.Scan.Statistics
          {
             m_timer.Dispose();
             m_timer = null;
+            Save(null);
          }
       }
 
