@@ -582,7 +582,7 @@ namespace Nordaza.Scan.View {
                     m_scrollEventHandler(sender, scroll);
                     e.Handled = true;
                 }
-            } else if (m_unifiedScrollBehaviour && e.Alt) {
+            } else if (!m_unifiedScrollBehaviour && e.Alt) {
                 ScrollCommand cmd = Key2ScrollCommand(e);
                 if (cmd != ScrollCommand.None) {
                     HandleScrollCommand(cmd, m_selection, e.Shift);
