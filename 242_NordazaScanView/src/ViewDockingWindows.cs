@@ -227,10 +227,18 @@ namespace Nordaza.Scan.View
 		{
 			string [] childNodes = node.GetSubNodeNames();
 			int childCount = 0;
-			while ( Array.IndexOf(childNodes, "Leaf" + childCount.ToString()) >= 0 ) ++childCount;
+			List<int> leafIndices = new List<int>();
+			foreach ( string childName in childNodes )
+			{
+				int leafIndex;
+				if ( childName.StartsWith("Leaf") && int.TryParse(childName.Substring(4), NumberStyles.None, CultureInfo.InvariantCulture, out leafIndex) )
+					leafIndices.Add(leafIndex);
+			}
+			leafIndices.Sort();
+			childCount = leafIndices.Count;
 			for ( int i = 0; i < childCount; ++i )
 			{
-				IConfigNode subNode = node.GetSubNode ("Leaf" + i.ToString());
+				IConfigNode subNode = node.GetSubNode ("Leaf" + leafIndices[i].ToString());
 				string viewType = subNode.GetString ("ViewType");
 				IViewWindow view = manager.CreateViewWindow (viewType, initParams, subNode.GetSubNode ("ViewConfig"));
                 Control temp = view as Control;
@@ -1211,7 +1219,7 @@ namespace Nordaza.Scan.View
                     else
                     {
                         space = 0;
-                        if (childNodes.Length > 1)
+                        if (childNodes.Length > 1 && !IsLeafNode(childNodes))
                         {
                             subNode.SetString("Type", "Sequence");
                         }
