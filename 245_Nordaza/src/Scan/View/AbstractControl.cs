@@ -39,11 +39,11 @@ namespace Nordaza.Scan.View {
 			InitializeComponent();
             
             // setup defaults
-            Document = a_document;
-            CurrentPage = a_page;
             m_enumScale = EScale.DoNotFit;
             m_doubleScale = 1.0;
             m_Angle = 0;
+            Document = a_document;
+            CurrentPage = a_page;
 		}
 
 		protected override void Dispose(bool disposing) {
@@ -428,14 +428,6 @@ namespace Nordaza.Scan.View {
                 case EScale.FitToWidth:
                     realsize = this.Size;
                     double horizFitFactor = (double)realsize.Width / (double)picWidth;
-                    // The fit factor is relative to the control's pixel width; multiplying by DpiX
-                    // over the device DpiX turns it into the stored scale, which is 1:1 when both
-                    // come from the same screen.
-                    m_doubleScale = horizFitFactor * (DpiX / (double)g.DpiX);
-
-                    // recalculate resulting size (in pixels) of document
-                    AutoScrollMinSize = new Size((int)(m_doubleScale * (g.DpiX / DpiX) * picWidth)-1, (int)(m_doubleScale * (g.DpiY / DpiY) * picHeight)-1);
-
                     int newwidth = 0;
                     // need to display a vertical scrollbar?
                     if (horizFitFactor * picHeight > Size.Height) {
@@ -449,6 +441,13 @@ namespace Nordaza.Scan.View {
                        newwidth = realsize.Width;
                        this.VScroll = false;
                     }
+                    // The fit factor is relative to the control's pixel width; multiplying by DpiX
+                    // over the device DpiX turns it into the stored scale, which is 1:1 when both
+                    // come from the same screen.
+                    m_doubleScale = horizFitFactor * (DpiX / (double)g.DpiX);
+
+                    // recalculate resulting size (in pixels) of document
+                    AutoScrollMinSize = new Size((int)(m_doubleScale * (g.DpiX / DpiX) * picWidth)-1, (int)(m_doubleScale * (g.DpiY / DpiY) * picHeight)-1);
                     
                     this.HScroll = false;
                     break;
