@@ -1174,7 +1174,7 @@ namespace Nordaza.Scan.View
                     }
                     else
                     {
-                        SetSelectAreaMode(true);
+                        SetSelectAreaMode(false);
                         if (m_handopen != null)
                         {
                             SetCursor(m_handopen);
