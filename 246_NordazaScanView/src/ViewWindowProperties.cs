@@ -567,7 +567,7 @@ namespace Nordaza.Scan.View
             // keeps focus navigation inside the property grid.
             if ((m.Msg == WM_KEYDOWN && m.WParam == (IntPtr)VK_TAB) || (m.Msg == WM_KEYUP && m.WParam == (IntPtr)VK_RETURN))
             {
-                if (PropertygridKeyNavigation())
+                if (PropertygridKeyNavigation(m.Msg == WM_KEYDOWN))
                 {
                     // Returning true marks the message as handled, so the parent form does not
                     // move focus away.
@@ -578,10 +578,11 @@ namespace Nordaza.Scan.View
         }
 
         /// <summary>
-        /// Reselects the currently selected grid item, returns false if there is none
+        /// Selects the grid item after the current one (next) or reselects the current one,
+        /// returns false if there is none selected
         /// </summary>
         /// <returns></returns>
-        private bool PropertygridKeyNavigation()
+        private bool PropertygridKeyNavigation(bool next)
         {
             GridItem item = propertyGrid.SelectedGridItem;
             if (item == null)
@@ -589,8 +590,21 @@ namespace Nordaza.Scan.View
                 return false;
             }
 
-            // Assigning the current item back to the grid re-activates it, which keeps keyboard
-            // focus in the grid.
+            // Moving to the next visible property row, wrapping to the first, or assigning the
+            // current item back to the grid re-activates a row, which keeps keyboard focus in
+            // the grid.
+            GridItem root = item;
+            while (root.Parent != null)
+            {
+                root = root.Parent;
+            }
+            List<GridItem> gridItems = new List<GridItem>();
+            FindItems(root, gridItems);
+            if (next && gridItems.Count > 0)
+            {
+                int index = gridItems.IndexOf(item);
+                item = gridItems[(index + 1) % gridItems.Count];
+            }
             propertyGrid.SelectedGridItem = item;
             return true;
         }
