@@ -927,7 +927,7 @@ namespace Nordaza.Scan.View
                                     if ((iPage == -1) || (i > iPage))
                                     {
                                         IPage page = doc.PageAt(i - 1);
-                                        AddPage(doc, page, iDoc, i, true);
+                                        AddPage(doc, page, m_selection.PersistentStock.Stock.DocumentIndexOf(doc) + 1, i, true);
                                     }
                                 }
 
@@ -2260,6 +2260,7 @@ namespace Nordaza.Scan.View
                     DoDragDrop(m_selection.Clone(), DragDropEffects.Move);
                 }
             }
+            m_itemDrag = false;
         }
 
         private void ClearDropTargetMarker ()
