@@ -179,6 +179,15 @@ namespace BELRAVEL.Adapters
         /// </summary>
         public void Dispose()
         {
+            if (imagecontrol != null)
+                imagecontrol.PaintAfterImage -= new ImageControlPaintHandler(imagecontrol_PaintAfterImage);
+
+            if (brushDataType != null) brushDataType.Dispose();
+            if (brushSelected != null) brushSelected.Dispose();
+            if (brushSelect != null) brushSelect.Dispose();
+            brushDataType = null;
+            brushSelected = null;
+            brushSelect = null;
         }
 
         /// <summary>
