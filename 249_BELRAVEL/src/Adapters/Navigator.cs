@@ -154,7 +154,7 @@ namespace BELRAVEL.Adapters
 			point.Offset(distance.Width, distance.Height);
 
 			// calculate a smart bounds on mouse point
-			Rectangle window = SystemInformation.WorkingArea;
+			Rectangle window = Screen.FromPoint(Control.MousePosition).WorkingArea;
 
 			// Make sure are inside this screen.
 			if (point.X+this.Width > window.Right)
