@@ -195,7 +195,7 @@ namespace BELRAVEL.Adapters
 					return;
 				}
 
-				text = value;
+				text = value == null ? string.Empty : value;
 				size = CalcSize();
 				Refresh ();
 
