@@ -1862,7 +1862,10 @@ namespace BELRAVEL.Adapters
 
         // The stroke is drawn straight onto the control surface and disappears at the next
         // repaint; ending or cancelling the gesture invalidates the control.
-        this.control.CreateGraphics().DrawLine(gesturePen, pointGestureMouseActual, new Point((int)point.X, (int)point.Y));
+        using (Graphics graphics = this.control.CreateGraphics())
+        {
+          graphics.DrawLine(gesturePen, pointGestureMouseActual, new Point((int)point.X, (int)point.Y));
+        }
         pointGestureMouseActual = new System.Drawing.Point((int)point.X, (int)point.Y);
 
         if (gestureDiff.IsDiff(point, 5))
