@@ -88,7 +88,7 @@ namespace BELRAVEL.Data.Paragraphs.DataTypes
           {
             Word prevWord = line.Words[line.Words.Count - 1];
             Word actualWord = actualLine.Words[0];
-            int spaceBetween = GetSpaceBetween(prevWord, actualWord);
+            int spaceBetween = (prevWord.Characters.Any() && actualWord.Characters.Any()) ? GetSpaceBetween(prevWord, actualWord) : 0;
 
             for (int i = 0; i < spaceBetween; i++)
             {
