@@ -104,9 +104,8 @@ namespace BELRAVEL.Runtime
 				string pathToAssembly = this.assembly;
 
 				// A lib path relative to the manifest folder wins. Otherwise the path is passed to
-				// LoadFrom as written. This branch needs Directory to be set, because Path.Combine
-				// rejects null.
-				if(System.IO.File.Exists(Path.Combine(this.Directory, this.assembly)))
+				// LoadFrom as written. Without a Directory, the path is also passed as written.
+				if(this.Directory != null && System.IO.File.Exists(Path.Combine(this.Directory, this.assembly)))
 					pathToAssembly = Path.Combine(this.Directory, this.assembly);
 
 				Assembly newAssembly = System.Reflection.Assembly.LoadFrom(pathToAssembly);
