@@ -29,9 +29,9 @@ namespace BELRAVEL.Data.Mime.Recognition
 			if ((b1 == 0x49 && b2 == 0x49 && b3 == 0x2A && b4 == 0x00) ||
 				(b1 == 0x4D && b2 == 0x4D && b3 == 0x00 && b4 == 0x2A))
 				return TiffMimeType;
-			// Only the JPEG header ending in 0xE0 is matched, so JPEG files with another marker in
-			// the fourth byte return null here.
-			if (b1 == 0xFF && b2 == 0xD8 && b3 == 0xFF && b4 == 0xE0)
+			// JPEG headers ending in 0xE0 (JFIF) or 0xE1 (EXIF) are matched, so JPEG files with another
+			// marker in the fourth byte return null here.
+			if (b1 == 0xFF && b2 == 0xD8 && b3 == 0xFF && (b4 == 0xE0 || b4 == 0xE1))
 				return JpegMimeType;
 			return null;
 		}
