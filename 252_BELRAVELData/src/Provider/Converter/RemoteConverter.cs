@@ -27,7 +27,10 @@ using System.Reflection;
 
 			public ClientChannel()
 			{
-				this.channel = new TcpChannel(0);
+				IDictionary properties = new Hashtable();
+				properties["name"] = Guid.NewGuid().ToString();
+				properties["port"] = 0;
+				this.channel = new TcpChannel(properties, null, null);
 				ChannelServices.RegisterChannel(this.channel, false);
 				AppDomain.CurrentDomain.AssemblyResolve += this.CurrentDomain_AssemblyResolve;
 			}
