@@ -230,6 +230,8 @@ namespace BELRAVEL.Data.Provider
 			Hashtable susp = new Hashtable();
 			foreach (IExtension extension in Platform.Instance.PluginRegistry.GetExtensionsFor(CreateDocument.PluginName, CreateDocument.IConvertDocumentExtensionName))
 			{
+				if (extension.Configuration == null)
+					continue;
 				if (!IsAvailable(extension))
 					continue;
 				if (!IsConversionPossible(extension, defaults))
