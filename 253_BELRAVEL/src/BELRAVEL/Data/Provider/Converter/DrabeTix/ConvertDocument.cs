@@ -106,35 +106,38 @@ namespace BELRAVEL.Data.Provider.Converter.DrabeTix
         extraction = server;
       }
 
-      //If you use a different project at the time of autorotate by using autorotate off,
-      //reset the project for each conversion.
-      //However, it is OFF by the argument OFF.
-      if (!string.IsNullOrEmpty(projectNoAutoRotate))
+      lock (this)
       {
-        // The default is true, so with no provider, no AutoRotate service, or a non-bool value,
-        // the main project is used.
-        bool autoRotate = true;
-
-        IProvider provider = dic.Contains(CreateDocument.ProviderEntry) ? dic[CreateDocument.ProviderEntry] as IProvider : null;
-        if (provider != null)
+        //If you use a different project at the time of autorotate by using autorotate off,
+        //reset the project for each conversion.
+        //However, it is OFF by the argument OFF.
+        if (!string.IsNullOrEmpty(projectNoAutoRotate))
         {
-          object value = provider.Services.Get("AutoRotate");
-          if (value is bool)
+          // The default is true, so with no provider, no AutoRotate service, or a non-bool value,
+          // the main project is used.
+          bool autoRotate = true;
+
+          IProvider provider = dic.Contains(CreateDocument.ProviderEntry) ? dic[CreateDocument.ProviderEntry] as IProvider : null;
+          if (provider != null)
           {
-            autoRotate = (bool)value;
+            object value = provider.Services.Get("AutoRotate");
+            if (value is bool)
+            {
+              autoRotate = (bool)value;
+            }
           }
+
+          // This local hides the project field. The field itself never changes, so every call picks
+          // again between the two paths.
+          string project = autoRotate ? this.project : this.projectNoAutoRotate;
+          // The project is loaded again on every call, even when the choice is the same as last
+          // time. This happens inside the same lock as the conversion that uses it.
+          extraction.LoadProject(project, dependencies);
         }
 
-        // This local hides the project field. The field itself never changes, so every call picks
-        // again between the two paths.
-        string project = autoRotate ? this.project : this.projectNoAutoRotate;
-        // The project is loaded again on every call, even when the choice is the same as last
-        // time. This happens outside the lock that CreateResult takes.
-        extraction.LoadProject(project, dependencies);
+        //Create a transformation result.
+        outputData = CreateResult(imageData, dic);
       }
-
-      //Create a transformation result.
-      outputData = CreateResult(imageData, dic);
 
       return new object[] { outputData };
     }
