@@ -98,7 +98,14 @@ namespace BELRAVEL.Data.Provider.Converter.DrabeTix
 		
 		~ExtractionServer()
 		{
-			Dispose();
+			try
+			{
+				Dispose();
+			}
+			catch (Exception)
+			{
+				// Errors cannot be reported from the finalizer thread.
+			}
 		}
 		
 		public void Dispose()
