@@ -88,6 +88,8 @@ namespace BELRAVEL.Data.Xml.Configuration.DataType
 
 			base.CopyTo (datatype);
 
+			((Composite) datatype).FirstOf = this.FirstOf;
+
 			((Composite) datatype).DataTypes.XmlElement.InnerElement.InnerXml = this.DataTypes.XmlElement.InnerElement.InnerXml;
 		}
 
