@@ -93,6 +93,8 @@ namespace BELRAVEL.Data.Xml.Configuration.DataType
 								collectConfigurations(path, path, config);
 						}
 					mergedConfigurations = config;
+					config = new Configuration();
+					config.LoadXml(mergedConfigurations.Xml);
 				}
 				return config;
 			}
