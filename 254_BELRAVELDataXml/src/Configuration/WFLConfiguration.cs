@@ -219,9 +219,12 @@ namespace BELRAVEL.Data.Xml.Configuration
 		{
 			// Use the OnValidate to enforce the requirement that both the
 			// key and the new value must be of a specified data type. 
-			OnValidate(key, oldValue); 
-			// Both the old and the new value must be strings, so replacing a value also checks the
-			// one being replaced.
+			if (oldValue != null)
+			{
+				OnValidate(key, oldValue); 
+			}
+			// An existing old value and the new value must be strings, so replacing a value also
+			// checks the one being replaced.
 			OnValidate(key, newValue); 
 		}
 
