@@ -247,13 +247,14 @@ namespace BELRAVEL.Data.Xml
 			}
 			int index = 0;
 
-			// Counting preceding siblings gives the zero-based position; an element with two
-			// siblings before it yields 2.
-			current = (System.Xml.XmlElement) current.PreviousSibling;
-			while (current != null)
+			// Counting preceding element siblings gives the zero-based position; an element with two
+			// element siblings before it yields 2.
+			System.Xml.XmlNode sibling = current.PreviousSibling;
+			while (sibling != null)
 			{
-				index++;
-				current = (System.Xml.XmlElement) current.PreviousSibling;
+				if (sibling is System.Xml.XmlElement)
+					index++;
+				sibling = sibling.PreviousSibling;
 			}
 
 			return index;
