@@ -449,7 +449,7 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
                         if (a_Info.popupValues.Length != 0)
                         {
                             Double temp = 0;
-                            bRet = double.TryParse(a_Info.popupValues[0], System.Globalization.NumberStyles.AllowDecimalPoint, CultureInfo.CurrentCulture, out temp);
+                            bRet = double.TryParse(a_Info.popupValues[0], System.Globalization.NumberStyles.AllowDecimalPoint | System.Globalization.NumberStyles.AllowLeadingSign, CultureInfo.CurrentCulture, out temp);
                             cAttrValues.Add(new LLDouble(temp));//get first value
                         }
                         break;
