@@ -1,7 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using Nordaza.Clients.ConfigManager;
 using Microsoft.Win32;
 using Nordaza.Scan.DocumentModel;
@@ -126,6 +130,58 @@ namespace Enterprise.Tests
 				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(settings))
 					key.DeleteValue("B:UseREST", false);
 			}
+		}
+
+		/// <summary>
+		/// An interface whose calls are recorded and answered by the given function, or with the
+		/// return type's default where it gives null.
+		/// </summary>
+		class Answering : RealProxy
+		{
+			public readonly List<string> Calls = new List<string>();
+			private readonly Func<IMethodCallMessage, IMessage> m_answer;
+
+			public Answering(Type type, Func<IMethodCallMessage, IMessage> answer) : base(type) { m_answer = answer; }
+
+			public override IMessage Invoke(IMessage msg)
+			{
+				var call = (IMethodCallMessage)msg;
+				Calls.Add(call.MethodName);
+				Type type = ((MethodInfo)call.MethodBase).ReturnType;
+				return m_answer(call) ?? new ReturnMessage(type.IsValueType && type != typeof(void) ? Activator.CreateInstance(type) : null, null, 0, null, call);
+			}
+		}
+
+		/// <summary>
+		/// The REST export into a document that already exists: when the upload of the new version
+		/// fails, the rollback deletes no version, so the document keeps the versions it had.
+		/// </summary>
+		[Fact]
+		public void FailedUploadOfANewVersionKeepsTheVersionsOfTheExistingDocument()
+		{
+			var node = new Answering(typeof(ILapiObjectInfo), call => call.MethodName == "get_nodeId" ? new ReturnMessage(5L, null, 0, null, call) : null);
+			var session = new Answering(typeof(ILapiSession), call =>
+				call.MethodName == "CheckNodeExists" ? new ReturnMessage(true, new object[] { call.Args[0], call.Args[1], node.GetTransparentProxy() }, 3, null, call)
+				: call.MethodName == "CreateVersion" ? new ReturnMessage(new IOException("upload failed"), call) : null);
+			ExportLivelinkConfig config = new ExportLivelinkConfig();
+			config.FolderID = 2000;
+			config.DocumentName = "invoices";
+			config.AlreadyExists = true;
+			string dir = TestFiles.NewFolder();
+			using (PersistentStock stock = new PersistentStock())
+			{
+				stock.OpenDirectory(ref dir, true);
+				using (new StockWriteLock(stock))
+					AddDocument(stock, "invoices", 1);
+				IDocument document;
+				using (new StockReadLock(stock))
+					document = stock.Stock.DocumentAt(0);
+				int size;
+				string message;
+				Assert.Equal(EResult.ARCHIVE_ERROR, new LivelinkExport().SaveUsingRestImpl((ILapiSession)session.GetTransparentProxy(), config, document, stock, null, out size, out message));
+				Assert.Equal("upload failed", message);
+			}
+			Assert.DoesNotContain("DeleteVersion", session.Calls);
 		}
 	}
 }
