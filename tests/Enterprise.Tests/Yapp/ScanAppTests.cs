@@ -139,5 +139,27 @@ namespace Enterprise.Tests
 			using (Image image = Image.FromFile(saved))
 				Assert.Equal(3, image.GetFrameCount(FrameDimension.Page));
 		}
+
+		[Fact]
+		public void TheLeadingApplicationHasTheBatchSavedWithTheStoredExportConfiguration()
+		{
+			// SaveActiveDocCfg with no config object saves with the stored export configuration.
+			string storage = TestFiles.NewFolder();
+			ScanIndexingTests.StockOfDocuments(storage, 2, 1).Dispose();
+			int port = FreePort();
+			if (ChannelServices.GetChannel("http client") == null)
+				ChannelServices.RegisterChannel(new HttpClientChannel(), false);
+			string saved = null;
+
+			RunApp(storage, port, delegate
+			{
+				SC2SAP app = (SC2SAP)Activator.GetObject(typeof(SC2SAP), "http://127.0.0.1:" + port + "/" + Params.Url);
+				app.SaveActiveDocCfg(false, null);
+				saved = app.DocPathName;
+			});
+
+			using (Image image = Image.FromFile(saved))
+				Assert.Equal(3, image.GetFrameCount(FrameDimension.Page));
+		}
 	}
 }
