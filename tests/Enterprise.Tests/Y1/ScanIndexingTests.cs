@@ -112,6 +112,20 @@ namespace Enterprise.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void ASetShrinksToTheRowsItKeeps()
+		{
+			Field set = new Field("Lines", "Lines", new FieldTypeSet(), false);
+			for (int i = 0; i < 4; i++)
+				set.Children.Add(i, new Field("Amount" + i, "Amount", new FieldTypeString(), false));
+
+			set.UpdateChildrenCount(1);
+
+			Assert.Equal(1, set.Children.Count);
+			Assert.Equal("Amount0", set.Children[0].Single().Name);
+		}
+
 		static void DroppedOn(object sender, DragEventArgs e, IDocument target, int index)
 		{
 		}
