@@ -126,6 +126,22 @@ namespace Enterprise.Tests
 			Assert.Equal("Amount0", set.Children[0].Single().Name);
 		}
 
+		[Fact]
+		public void ASetReadBackKeepsTheRowsAfterAnEmptyRow()
+		{
+			// The saved rows of a set whose first row has no fields left.
+			MemoryConfigNode node = new MemoryConfigNode();
+			node.GetSubNode("0");
+			node.GetSubNode("1").GetSubNode("Field0").SetString("FieldType", typeof(FieldTypeString).FullName);
+
+			FieldCollection rows = new FieldCollection();
+			rows.Deserialize(node);
+
+			Assert.Equal(2, rows.Count);
+			Assert.Empty(rows[0]);
+			Assert.Single(rows[1]);
+		}
+
 		static void DroppedOn(object sender, DragEventArgs e, IDocument target, int index)
 		{
 		}
