@@ -142,6 +142,22 @@ namespace Enterprise.Tests
 			Assert.Single(rows[1]);
 		}
 
+		[Fact]
+		public void PastingADecimalNumberIntoAFloatFieldKeepsItsSeparator()
+		{
+			CafeTestApplication.EnsureDisplay();
+			FieldTypeFloat type = new FieldTypeFloat();
+			using (TextBox box = (TextBox)type.CreateIndexingControl(null))
+			{
+				// the text after the paste; WM_PASTE then cleans the whole text
+				box.Text = "-1" + System.Globalization.NumberFormatInfo.CurrentInfo.NumberDecimalSeparator + "5";
+				box.SelectionStart = box.Text.Length;
+				object[] paste = { Message.Create(box.Handle, 0x0302, IntPtr.Zero, IntPtr.Zero) };
+				typeof(NumericTextBox).GetMethod("WndProc", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(box, paste);
+				Assert.Equal(-1.5f, type.ReadIndexingValue(box));
+			}
+		}
+
 		static void DroppedOn(object sender, DragEventArgs e, IDocument target, int index)
 		{
 		}
