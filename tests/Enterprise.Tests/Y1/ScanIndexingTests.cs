@@ -158,6 +158,23 @@ namespace Enterprise.Tests
 			}
 		}
 
+		[Fact]
+		public void ResizingTheFormerParentOfADisposedIndexingDoesNotRenderItsMaskAgain()
+		{
+			CafeTestApplication.EnsureDisplay();
+			using (PersistentStock stock = StockOfDocuments(TestFiles.NewFolder(), 1))
+			using (UserControl parent = new UserControl { Width = 30 })
+			{
+				IndexingMaskConfig config = new IndexingMaskConfig();
+				config.Fields.Add(new Field("Amount", "Amount", new FieldTypeLong(), true));
+				Indexing indexing = new Indexing(config, SelectAll(stock));
+				// too narrow for the label and its box: the mask is rebuilt on each resize
+				indexing.SetParent(parent);
+				indexing.Dispose();
+				parent.Width = 400;
+			}
+		}
+
 		static void DroppedOn(object sender, DragEventArgs e, IDocument target, int index)
 		{
 		}
