@@ -101,5 +101,23 @@ namespace Enterprise.Tests
 				((System.IDisposable)statistics).Dispose();
 			}
 		}
+
+		[Fact]
+		public void StatisticsSavesTheCountsWhenDisposed()
+		{
+			string dir = TestFiles.NewFolder();
+			string storage = Path.Combine(dir, "stock");
+			using (PersistentStock stock = new PersistentStock())
+			{
+				stock.OpenDirectory(ref storage, true);
+				IStatistics statistics = new ComStatistics().CreateStatistics(stock, Path.Combine(dir, "report"));
+				statistics.PageArchived(3);
+				((System.IDisposable)statistics).Dispose();
+
+				XmlDocument doc = new XmlDocument();
+				doc.Load(Path.Combine(dir, "report", "Statistics_ScanClient_" + System.DateTime.Now.ToString("yyyy") + ".xml"));
+				Assert.Equal("3", doc.SelectSingleNode("/statistics/session/ArchivedPages").InnerText);
+			}
+		}
 	}
 }
