@@ -97,6 +97,9 @@ namespace Enterprise.Tests
 						image.DrawToBitmap(shown, new Rectangle(Point.Empty, shown.Size));
 						Assert.Equal(Color.Red.ToArgb(), shown.GetPixel(20, 20).ToArgb());
 					}
+					// a page larger than the view is panned by a left drag, not selected in
+					image.ScaleFactor = 4;
+					Assert.False(image.SelectAreaMode);
 				}
 			}
 		}
