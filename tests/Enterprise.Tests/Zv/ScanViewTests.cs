@@ -202,5 +202,34 @@ namespace Enterprise.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void DockFrameUpgradesALegacyLeafThatHoldsThePageViewAmongItsTabs()
+		{
+			using (PersistentStock stock = ScanIndexingTests.StockOfDocuments(TestFiles.NewFolder(), 1))
+			{
+				MemoryConfigNode layout = new MemoryConfigNode();
+				IConfigNode leaf = layout.GetSubNode("Sequence0");
+				leaf.SetString("Type", "Leaf");
+				leaf.SetString("Space", "100");
+				string[] views = { typeof(ViewWindowTree).ToString(), typeof(ViewWindowPage).ToString(), typeof(ViewWindowDocuments).ToString() };
+				for (int i = 0; i < views.Length; i++)
+					leaf.GetSubNode("Leaf" + i).SetString("ViewType", views[i]);
+
+				CafeTestApplication.EnsureDisplay();
+				IViewWindow frame = ((IViewManager)new ViewManager()).CreateViewWindow(typeof(ViewDockingWindows).ToString(), Params(ScanIndexingTests.SelectAll(stock)), layout);
+				using (Form form = new Form { Size = new Size(800, 600) })
+				{
+					((Control)frame).Dock = DockStyle.Fill;
+					form.Controls.Add((Control)frame);
+					form.Show();
+					ScanIndexingTests.Pump();
+
+					TabGroupLeaf first = ScanIndexingTests.All(form).OfType<TabbedGroups>().Single().FirstLeaf();
+					Assert.Equal(new[] { typeof(ViewWindowTree), typeof(ViewWindowDocuments) }, first.TabPages.Cast<Crownwood.DotNetMagic.Controls.TabPage>().Select(page => page.Control.GetType()));
+					Assert.Single(ScanIndexingTests.All(form).OfType<ViewWindowPage>());
+				}
+			}
+		}
 	}
 }
