@@ -231,5 +231,27 @@ namespace Enterprise.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void AltWithANavigationKeyMovesTheFocusWhenScrollingIsNotUnified()
+		{
+			using (PersistentStock stock = ScanIndexingTests.StockOfDocuments(TestFiles.NewFolder(), 1, 1))
+			{
+				IDocumentSelection selection = ScanIndexingTests.SelectAll(stock);
+				using (new StockReadLock(stock))
+					selection.SetFocus(stock.Stock.DocumentAt(0), stock.Stock.DocumentAt(0).PageAt(0));
+				KeyboardHandler.UnifiedScrollBehaviour = false;
+				try
+				{
+					new KeyboardHandler(selection).KeyDownHandlerWithModifier(this, new KeyEventArgs(Keys.Down | Keys.Alt));
+				}
+				finally
+				{
+					KeyboardHandler.UnifiedScrollBehaviour = true;
+				}
+				using (new StockReadLock(stock))
+					Assert.Same(stock.Stock.DocumentAt(1), selection.FocusedDocument);
+			}
+		}
 	}
 }
