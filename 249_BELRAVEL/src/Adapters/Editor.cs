@@ -112,8 +112,8 @@ namespace BELRAVEL.Adapters
 
             pp.Offset(ds.Width, ds.Height);
 
-            // Find out the appropriate monitor to use by using the SystemInformation.WorkingArea
-            Rectangle dsp = SystemInformation.WorkingArea;
+            // Find out the appropriate monitor to use by using the working area of the screen under the cursor
+            Rectangle dsp = Screen.FromPoint(Control.MousePosition).WorkingArea;
 
             // Check if we are right of the max working area limit and adjust if necessary
             if (pp.X + this.Width > dsp.Right)
