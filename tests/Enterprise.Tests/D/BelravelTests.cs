@@ -167,6 +167,15 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void ManifestWithoutAFolderCreatesItsPluginFromTheLibPath()
+		{
+			System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+			xml.LoadXml("<plugin name=\"BELRAVEL.Data.Provider.Converter.MultiToSingleConverter\" lib=\"" + typeof(MultiToSingleConverter).Assembly.Location + "\" version=\"22.4\" caption=\"Split\" />");
+
+			Assert.IsType<MultiToSingleConverter>(new BELRAVEL.Runtime.Manifest(xml).CreateExecutableExtension());
+		}
+
+		[Fact]
 		public void ImageFileReadsPagesAndRotatesThem()
 		{
 			string file = Path.Combine(TestFiles.NewFolder(), "two.tif");
