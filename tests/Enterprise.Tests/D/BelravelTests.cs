@@ -176,6 +176,19 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void NavigatorLabelTakesANullText()
+		{
+			NormDesignerTests.EnsureDisplay();
+			using (BELRAVEL.Adapters.Navigator navigator = new BELRAVEL.Adapters.Navigator())
+			{
+				BELRAVEL.INavigatorLabel label = navigator.Labels.ErrorLabel;
+				label.Text = "Wrong date";
+				label.Text = null;
+				Assert.Equal(string.Empty, label.Text);
+			}
+		}
+
+		[Fact]
 		public void ImageFileReadsPagesAndRotatesThem()
 		{
 			string file = Path.Combine(TestFiles.NewFolder(), "two.tif");
