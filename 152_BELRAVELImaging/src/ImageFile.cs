@@ -295,7 +295,7 @@ namespace BELRAVEL.Imaging
                 return ImageTiff;
             }
 
-            if (first == 0xFF && second == 0xD8 && third == 0xFF && fourth == 0xE0)
+            if (first == 0xFF && second == 0xD8 && third == 0xFF && (fourth == 0xE0 || fourth == 0xE1))
             {
                 return "image/jpeg";
             }
