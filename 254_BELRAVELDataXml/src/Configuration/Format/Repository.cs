@@ -90,6 +90,8 @@ namespace BELRAVEL.Data.Xml.Configuration.Format
 					}
 
 				this.mergedConfigurations = mergedConfigurations;
+				mergedConfigurations = new Configuration();
+				mergedConfigurations.LoadXml(this.mergedConfigurations.Xml);
 
 				return mergedConfigurations;
 			}
