@@ -174,7 +174,7 @@ namespace BELRAVEL.Data.Xml
 			System.Xml.XmlElement current = Get(id);
 			if(current != null) { 
 				// Returns null when the element is the last child.
-				return (System.Xml.XmlElement)current.NextSibling;
+				return (System.Xml.XmlElement)current.SelectSingleNode("following-sibling::*[1]");
 			}
 			return null;
 		}
@@ -203,7 +203,7 @@ namespace BELRAVEL.Data.Xml
 			
 			if(current != null) { 
 				// Returns null when the element is the first child.
-				return (System.Xml.XmlElement)current.PreviousSibling;
+				return (System.Xml.XmlElement)current.SelectSingleNode("preceding-sibling::*[1]");
 			}
 
 			return null;
