@@ -70,6 +70,12 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void MimeDatabaseRecognizesACameraJpegWithAnExifHeader()
+		{
+			Assert.Equal("image/jpeg", MimeDatabase.Find(new byte[] { 0xFF, 0xD8, 0xFF, 0xE1, 0x00, 0x10, 0x45, 0x78, 0x69, 0x66, 0x00, 0x00 }).Name);
+		}
+
+		[Fact]
 		public void ConfigurationSavesAndLoadsItsFields()
 		{
 			string file = Path.Combine(TestFiles.NewFolder(), "invoice.xml");
