@@ -76,6 +76,16 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void ConfigurationFieldsStepOverACommentBetweenThem()
+		{
+			Configuration loaded = new Configuration();
+			loaded.LoadXml("<configuration name=\"Invoice\"><fields><field id=\"1\" name=\"Amount\" /><!-- added by hand --><field id=\"2\" name=\"Date\" /></fields></configuration>");
+
+			Assert.Equal(new[] { "Amount", "Date" }, loaded.Fields.Cast<Field>().Select(f => f.Name));
+			Assert.Equal(1, loaded.Fields.IndexOf(loaded.Fields.GetByName("Date")));
+		}
+
+		[Fact]
 		public void ConfigurationSavesAndLoadsItsFields()
 		{
 			string file = Path.Combine(TestFiles.NewFolder(), "invoice.xml");
