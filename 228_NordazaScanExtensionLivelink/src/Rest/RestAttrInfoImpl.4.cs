@@ -199,6 +199,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                             break;
 
                         case EAttributeType.IntPopup:
+                        case EAttributeType.RealPopup:
                             m_PopupValues.Add(Convert.ToString(schemaPropEnumOrItemsEnum[nItemCount]));
                             break;
 
