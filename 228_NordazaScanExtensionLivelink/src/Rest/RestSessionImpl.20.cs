@@ -167,9 +167,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                         }
                     }
                 }
-                // This line runs even when m_AllowedValuesCache is null, so without a cache the
-                // method throws here instead of falling back to a direct lookup.
-                arrayList = m_AllowedValuesCache.GetAttrKeyFields(workflowID);
+                arrayList = m_AllowedValuesCache != null ? m_AllowedValuesCache.GetAttrKeyFields(workflowID) : GetWFAttrExtKeyFieldsList(workflowID);
             }
             else
             {
@@ -193,7 +191,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                         }
                     }
                 }
-                arrayList = m_AllowedValuesCache.GetAttrKeyFields(categoryID);
+                arrayList = m_AllowedValuesCache != null ? m_AllowedValuesCache.GetAttrKeyFields(categoryID) : GetAttrExtKeyFieldsList(categoryID);
             }
 
             List<string> strArrayList = new List<string>();
