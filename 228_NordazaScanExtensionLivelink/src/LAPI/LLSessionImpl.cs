@@ -2101,7 +2101,7 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
                     {
                         m_AllowedValuesCache.AddCategory(categoryID, cCategory);
                     }
-                    attrExtKeyFieldsList = m_AllowedValuesCache.GetAttrKeyFields(categoryID);
+                    attrExtKeyFieldsList = m_AllowedValuesCache != null ? m_AllowedValuesCache.GetAttrKeyFields(categoryID) : GetAttrExtKeyFieldsFromCategory(cCategory);
                 }
             }
 
