@@ -112,8 +112,10 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                     while (item.MoveNext())
                     {
                         // Maps the indexing attribute's name to the form field key built above; a
-                        // name with no matching form title throws KeyNotFoundException.
-                        string test = fieldnametest[item.Current.Key];
+                        // name with no matching form title is skipped.
+                        string test;
+                        if (!fieldnametest.TryGetValue(item.Current.Key, out test))
+                            continue;
                         PopulateCatObject(test, ref item, ref values, workflowFields); 
                     }
                 }
