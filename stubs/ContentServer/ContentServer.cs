@@ -6,8 +6,9 @@
 //    checking _UserName/_UserPassword (or a _Cookie it handed out), in the protocol's text form,
 //    and the document calls of Documents.cs on the nodes it keeps in memory;
 //  - REST: POST <any path>/api/v1/auth (username, password) gives a ticket; GET <any path>/api/v1/members/{id} with the
-//    "otcsticket" header gives the member, GET <any path>/api/v1/serverinfo the character encoding
-//    (UTF-8); a missing or unknown ticket gives 401.
+//    "otcsticket" header gives the member, GET <any path>/api/v2/members?where_type=&query= the users
+//    (0) or groups (1) whose name starts with the query, on one page, GET <any path>/api/v1/serverinfo
+//    the character encoding (UTF-8); a missing or unknown ticket gives 401.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -288,6 +289,20 @@ namespace ContentServer
 					return;
 				}
 				Reply(context, 200, "application/json", serializer.Serialize(new { data = new { id = member.Id, name = member.Name, type = member.IsGroup ? 1 : 0 } }));
+				return;
+			}
+			if (path.Length == 3 && path[2].Equals("members", StringComparison.OrdinalIgnoreCase))
+			{
+				bool groups = context.Request.QueryString["where_type"] == "1";
+				string query = context.Request.QueryString["query"] ?? string.Empty;
+				List<object> results;
+				lock (m_lock)
+					results = Directory.Where(m => m.IsGroup == groups && m.Name.StartsWith(query, StringComparison.OrdinalIgnoreCase)).Select(m =>
+					{
+						Member group = Directory.FirstOrDefault(g => g.IsGroup && g.Members.Contains(m.Name));
+						return (object)new { data = new { properties = new { id = m.Id, name = m.Name, type = m.IsGroup ? 1 : 0, group_id = group?.Id ?? -1, group_name = group?.Name } } };
+					}).ToList();
+				Reply(context, 200, "application/json", serializer.Serialize(new { results, collection = new { paging = new { page_total = 1 } } }));
 				return;
 			}
 			Reply(context, 404, "application/json", serializer.Serialize(new { error = "No such resource" }));

@@ -14,15 +14,17 @@ namespace Enterprise.Tests
 		/// <summary>
 		/// A user field's search: the indexing takes the user system of ScanIndexingImportLivelink
 		/// beside it, which asks the content server (logged on through the extension) for the users
-		/// whose login name starts with the pattern.
+		/// whose login name starts with the pattern, through the low-level API or the REST API.
 		/// </summary>
-		[Fact]
-		public void UserSearchFindsTheContentServerUsersByLoginName()
+		[Theory]
+		[InlineData("false")]
+		[InlineData("true")]
+		public void UserSearchFindsTheContentServerUsersByLoginName(string rest)
 		{
 			string root = @"Software\Enterprise.Tests\" + Guid.NewGuid().ToString("N");
 			const string settings = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\HKLM\ConfigurationSetting";
 			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(settings))
-				key.SetValue("B:UseREST", "false");
+				key.SetValue("B:UseREST", rest);
 			using (ContentServer.ContentServer server = ContentServerStandIn.Start())
 			try
 			{
