@@ -7,8 +7,9 @@
 //    and the document calls of Documents.cs on the nodes it keeps in memory;
 //  - REST: POST <any path>/api/v1/auth (username, password) gives a ticket; GET <any path>/api/v1/members/{id} with the
 //    "otcsticket" header gives the member, GET <any path>/api/v2/members?where_type=&query= the users
-//    (0) or groups (1) whose name starts with the query, on one page, GET <any path>/api/v1/serverinfo
-//    the character encoding (UTF-8); a missing or unknown ticket gives 401.
+//    (0) or groups (1) whose name starts with the query, on one page, POST <any path>/api/v1/validation/nodes
+//    (body: parent_id, names) the children of those names, GET <any path>/api/v1/serverinfo the
+//    character encoding (UTF-8); a missing or unknown ticket gives 401.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -303,6 +304,24 @@ namespace ContentServer
 						return (object)new { data = new { properties = new { id = m.Id, name = m.Name, type = m.IsGroup ? 1 : 0, group_id = group?.Id ?? -1, group_name = group?.Name } } };
 					}).ToList();
 				Reply(context, 200, "application/json", serializer.Serialize(new { results, collection = new { paging = new { page_total = 1 } } }));
+				return;
+			}
+			if (path.Length == 4 && path[2].Equals("validation", StringComparison.OrdinalIgnoreCase) && path[3].Equals("nodes", StringComparison.OrdinalIgnoreCase))
+			{
+				string body;
+				using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+					body = reader.ReadToEnd();
+				var request = serializer.Deserialize<Dictionary<string, object>>(HttpUtility.ParseQueryString(body)["body"]);
+				long parent = Convert.ToInt64(request["parent_id"]);
+				var results = new List<object>();
+				foreach (string name in (System.Collections.IEnumerable)request["names"])
+				{
+					Node node;
+					lock (m_lock)
+						node = Nodes.FirstOrDefault(n => n.ParentId == parent && string.Equals(n.Name, name, StringComparison.OrdinalIgnoreCase));
+					results.Add(node == null ? (object)new { name, id = (long?)null } : new { name, id = node.Id, type = node.SubType, volume_id = node.VolumeId, selectable = true, favorite = false });
+				}
+				Reply(context, 200, "application/json", serializer.Serialize(new { results }));
 				return;
 			}
 			Reply(context, 404, "application/json", serializer.Serialize(new { error = "No such resource" }));

@@ -72,6 +72,38 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// Through the REST API the export enters a dynamic folder that is already there, as it
+		/// does through the low-level API.
+		/// </summary>
+		[Fact]
+		public void AnExistingDynamicFolderIsEnteredThroughTheRestApi()
+		{
+			string root = @"Software\Enterprise.Tests\" + Guid.NewGuid().ToString("N");
+			const string settings = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\HKLM\ConfigurationSetting";
+			using (RegistryKey key = Registry.CurrentUser.CreateSubKey(settings))
+				key.SetValue("B:UseREST", "true");
+			using (ContentServer.ContentServer server = ContentServerStandIn.Start())
+			try
+			{
+				LogOnThroughTheExtension(server, root);
+				server.Nodes.Add(new ContentServer.Node { Id = 2001, VolumeId = -2000, ParentId = 2000, Name = "Scans", SubType = 0 });
+
+				ExportLivelinkConfig config = new ExportLivelinkConfig();
+				config.FolderID = 2000;
+				config.DynamicFolder = "Scans";
+				FolderManager folders = new FolderManager(config, null, null, null);
+				folders.CreateFolder(config, null, null, null);
+				Assert.Equal(2001, folders.ID);
+			}
+			finally
+			{
+				Registry.LocalMachine.DeleteSubKeyTree(root, false);
+				using (RegistryKey key = Registry.CurrentUser.CreateSubKey(settings))
+					key.DeleteValue("B:UseREST", false);
+			}
+		}
+
+		/// <summary>
 		/// The app's way to the content server: the extension manager loads the extension, which
 		/// reads that the installation uses the LAPI implementation and hands the session manager
 		/// its login settings (the server's address is the Url setting); the logon opens the
