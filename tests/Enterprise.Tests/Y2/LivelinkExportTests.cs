@@ -61,6 +61,9 @@ namespace Enterprise.Tests
 			// the session manager is one per process and picks its implementation when created:
 			// another test's extension manager may have made it before the flag was set
 			typeof(SessionManager).GetField("m_SessionManager", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
+			// a REST session keeps its connection in a static field and joins one left there by
+			// another test's session (the app frees it at the next logon)
+			typeof(SessionManager).Assembly.GetType("Nordaza.Scan.Extension.Livelink.Rest.RestSessionImpl").GetField("m_session", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
 			using (ExtensionManager extensions = new ExtensionManager(node.GetSubNode("HKLM"), node.GetSubNode("HKCU_HKLM"), node.GetSubNode("HKCU_HKCU"), null))
 			{
 				Assert.Contains("Livelink Login...", extensions.ToolsMenuCommands.Select(c => c.Name));
