@@ -59,9 +59,7 @@ namespace Nordaza.Scan.Extension.ECR
 			try
 			{
 				this.xmlDoc.LoadXml(data);
-				// The root element must be the first node. With an XML declaration or comment
-				// ahead of it, no PDMS node is found and nothing is loaded.
-				XmlNode n = this.xmlDoc.FirstChild /* "PluginData" */;
+				XmlNode n = this.xmlDoc.DocumentElement /* "PluginData" */;
 			
 				if (n!=null)
 					n = n["PDMS"]; // move on to "PDMS"
