@@ -93,7 +93,6 @@ namespace Interop.TaskScheduler
 	public interface IActionCollection
 	{
 		IAction Create(_TASK_ACTION_TYPE type);
-		void Clear();
 	}
 
 	public class TaskSchedulerClass : ITaskService

@@ -271,33 +271,11 @@ namespace Nordaza.Scan.ScanCore.TSHelper
                 if (task != null)
                 {
                     Trace.WriteLine("Registered task found: Running..", LogLevel.LOGDEBUG);
-                    // The stored action is replaced with the current exePath and cmdargs and the
-                    // definition is updated; its registration trigger starts it again on update.
-                    ITaskDefinition existingDef = task.Definition;
-                    existingDef.Actions.Clear();
-                    IExecAction updatedAction = existingDef.Actions.Create(_TASK_ACTION_TYPE.TASK_ACTION_EXEC) as IExecAction;
-                    if (updatedAction == null)
-                        throw new Exception("IExecAction execAction is null");
-                    updatedAction.Path = exePath;
-                    updatedAction.Arguments = cmdargs;
-                    ITaskFolder existingFolder = GetorCreateTaskFolder();
-                    if (existingFolder == null)
-                    {
-                        return false;
-                    }
-                    existingFolder.RegisterTaskDefinition(taskName,
-                        existingDef,
-                        6, //create or update
-                        null, //user id
-                        null, //password
-                        _TASK_LOGON_TYPE.TASK_LOGON_INTERACTIVE_TOKEN,
-                        null //sddl
-                        );
-                    return false; // its running
                 }
 
-                // Task not found, we will create new task
-
+                // A task that is not found is created. A registered one is updated with a new
+                // definition of the current exePath and cmdargs, so its registration trigger
+                // starts it again with them.
                 ITaskDefinition taskDef = CreateTaskDefinition(taskName, exePath, cmdargs);
                 if (taskDef == null)
                 {
@@ -316,7 +294,7 @@ namespace Nordaza.Scan.ScanCore.TSHelper
                 // interactive token and never stores credentials.
                 task = taskFolder.RegisterTaskDefinition(taskName,
                     taskDef,
-                    0, //creation flags
+                    task == null ? 0 : 6, //creation flags, or create or update
                     null, //user id
                     null, //password
                     _TASK_LOGON_TYPE.TASK_LOGON_INTERACTIVE_TOKEN,
