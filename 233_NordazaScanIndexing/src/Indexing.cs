@@ -141,14 +141,7 @@ namespace Nordaza.Scan.Indexing {
 			Nordaza.Scan.App.Scripting.CompiledAssemblyCache.ClearCache();
 			m_DocumentScriptMode = EScriptMode.Off;
 
-			foreach(Field field in fields) {
-				InitializeScriptContext(field);
-				if((field.FieldType as FieldTypeSet) != null) {
-					for(int i = 0; i < field.Children.Count; ++i) {
-						InitializeChildScriptContexts(field.Children[i]);
-					}
-				}
-			}
+			InitializeChildScriptContexts(fields);
 		}
 
 		private void InitializeChildScriptContexts(IList fields) {
