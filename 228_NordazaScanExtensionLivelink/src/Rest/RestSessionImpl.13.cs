@@ -127,31 +127,10 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
             // culture.
             long id = -1;
 
-            dynamic findMemberResult = m_usrs.FindMembers(MemberType.User, loginName);
-            var users = new List<ILapiUserInfo>();
-            // Read the first result page; any further pages are read below.
-            foreach (var user in findMemberResult.results)
-            {
-                // Evaluate properties response group for current user entry
-                var uinfo = user["data"]["properties"];
-
-                // Add new user info
-                users.Add(new RestUserInfoImpl(uinfo, m_usrs));
-            }
-
-            // Fetch the remaining result pages, if any
-            int pageTotal = findMemberResult.collection.paging.page_total;
-            for (int page = 2; page <= pageTotal; page++)
-            {
-                findMemberResult = m_usrs.FindMembersByPage(MemberType.User, loginName, page);
-                foreach (var user in findMemberResult.results)
-                    users.Add(new RestUserInfoImpl(user["data"]["properties"], m_usrs));
-            }
-
-            // Search for user matching the given loginName
-            var usersResult = users.FindAll((user) => user.s_uiUsername.Equals(loginName, StringComparison.CurrentCultureIgnoreCase));
+            // Search every result page for the user matching the given loginName
+            var usersResult = Array.FindAll(FindUsers(ESearchColumn.Name, loginName), (user) => user.s_uiUsername.Equals(loginName, StringComparison.CurrentCultureIgnoreCase));
             // With several exact matches the first one in server order wins.
-            if (usersResult.Count > 0)
+            if (usersResult.Length > 0)
                 id = usersResult[0].i_uiUserId;
 
             return id;
