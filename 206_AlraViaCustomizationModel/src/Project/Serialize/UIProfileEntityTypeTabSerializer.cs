@@ -117,16 +117,6 @@ namespace AlraVia.Customization.Model.Project.Serialize
             return propVal;
         }
 
-        public virtual object GetFormSetting(IDictionary<String, Object> formFieldSettings, String entityTypeIdentifier,
-                                                            EntityTypeDialogType dialogType,
-                                                            DialogSetting propId)
-        {
-            // The setting-type segment is the enum type name with the dialog-type tag removed.
-            // Values that implement ICloneable are cloned so callers cannot change the stored
-            // value.
-            return SaveClone(GetFormSettingGeneric(formFieldSettings, dialogType.GetType().Name.Replace(ImplConstants.XmlTagDialogType, ""), entityTypeIdentifier, dialogType.ToString(), propId.ToString()));
-        }
-
         private void SetFormSetting(IDictionary<String, Object> formFieldSettings, String entityTypeIdentifier,
                                                                     UIProfileEntityTypeFormType formType, 
                                                                     UIProfileFormSetting setting, 
