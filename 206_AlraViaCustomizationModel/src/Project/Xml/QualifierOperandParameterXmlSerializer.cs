@@ -125,7 +125,7 @@ namespace AlraVia.Customization.Model.Project.Xml
 			if ( _property != null && _property != qualifierArgument )
 			{
 				XmlNode propertyElement = new QualifierOperandPropertyXmlSerializer().Save( _property, newXmlNode ) as XmlNode;
-				if ( propertyElement != null && propertyElement.ParentNode == null )
+				if ( propertyElement != null )
 				{
 					newXmlNode.AppendChild( propertyElement );
 				}
