@@ -224,7 +224,7 @@ namespace Nordaza.Scan.DocumentModel
 						}
 						catch (Exception)
 						{
-							Trace.WriteLine("undo failed for stream "+oldName, "2.LOGSEV");
+							Trace.WriteLine("undo failed for stream "+innerPair.Key.GetStreamName(), "2.LOGSEV");
 						}
 					}
 					return false;
