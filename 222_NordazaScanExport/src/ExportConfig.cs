@@ -40,6 +40,11 @@ namespace Nordaza.Scan.Export
 		public string		OcrTargetPDFA = "off";
 		public string		OcrSourceType = "multipage/tiff";
 		public string		OcrDestinationType = "application/pdf";
+
+		public ExportConfiguration Clone()
+		{
+			return (ExportConfiguration)MemberwiseClone();
+		}
 	}
 
 	[Guid("B8418C67-F2A1-3D6D-AA96-AA7FBD1C0C22"), ComVisible(true)]
@@ -75,22 +80,7 @@ namespace Nordaza.Scan.Export
 		public object Clone()
 		{
 			ExportConfig clone = (ExportConfig)MemberwiseClone();
-			ExportConfiguration source = m_configuration;
-			clone.m_configuration = new ExportConfiguration
-			{
-				Multipage = source.Multipage,
-				OutputFormat = source.OutputFormat,
-				CompressionColor = source.CompressionColor,
-				TiffCompressionStyle = source.TiffCompressionStyle,
-				OCROutputFormat = source.OCROutputFormat,
-				UseOCROptions = source.UseOCROptions,
-				OcrLanguage = source.OcrLanguage,
-				OcrLanguageExtension = source.OcrLanguageExtension,
-				OcrTargetSearchable = source.OcrTargetSearchable,
-				OcrTargetPDFA = source.OcrTargetPDFA,
-				OcrSourceType = source.OcrSourceType,
-				OcrDestinationType = source.OcrDestinationType
-			};
+			clone.m_configuration = m_configuration.Clone();
 			return clone;
 		}
 
