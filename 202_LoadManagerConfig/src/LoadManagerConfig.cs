@@ -16,6 +16,7 @@ namespace LoadManagerConfig
             Assembly clusterAssembly = Assembly.LoadFrom(System.IO.Path.Combine(installdir, "DrabeTix.Cluster.dll"));
             Type appType = clusterAssembly.GetType("DrabeTix.Cluster.IApplication");
             IApplication app = null;
+            object dict1 = null;
             for (int retry = 0; retry < 10; retry++)
             {
                 //We have to call the remoting object until a call succeeds, because there is no
@@ -25,7 +26,7 @@ namespace LoadManagerConfig
                 {
                     if (app != null)
                     {
-                        object probe = app.ClusterNodeSettings;
+                        dict1 = app.ClusterNodeSettings;
                     }
                 }
                 catch (Exception)
@@ -51,7 +52,6 @@ namespace LoadManagerConfig
                             session.Log("Method \"Clone\" (DrabeTix.Cluster.dll) does not exist.");
                         throw new Exception("Method \"Clone\" (DrabeTix.Cluster.dll) does not exist.");
                     }
-                    object dict1 = app.ClusterNodeSettings;
 
                     // Settings come from Clone on the service's current dictionary; this copy is what
                     // gets edited and written back.
