@@ -215,7 +215,7 @@ namespace AlraVia.Imaging.LLAPI
 				Port,
 				m_livelinkCgi,
 				m_httpUserName,
-				(m_httpUserPassword != null && m_httpUserPassword.Length > 0) ? new string(SecureStringHelper.ReadSecureString(m_httpUserPassword)) : string.Empty,
+				new string(SecureStringHelper.ReadSecureString(m_httpUserPassword)),
 				m_https,
 				m_verifyServer,
 				parameters,
