@@ -77,7 +77,7 @@ namespace AlraVia.WSService {
             WSPrimitiveDescriptor primitiveDescriptor = null;
             WSEntityType et = this;
 
-            while (et != null && primitiveDescriptor == null)
+            while (et != null)
             {
                 WSPropertyDescriptor propertyDescriptor = null;
                 if (et.WSPropDescsMap.TryGetValue(identifier, out propertyDescriptor))
