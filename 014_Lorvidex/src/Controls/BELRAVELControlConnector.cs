@@ -195,12 +195,12 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 			if (field != null && !field.outputField.PresentationProperties.ReadOnly && !(field is LookupAddressBusinessField))
 			{
 				INormalizeValue val = field as INormalizeValue;
-				string text = val?.Normalize(e.Value);
-				if (text == null)
+				string normalizedText = val?.Normalize(e.Value);
+				if (normalizedText == null)
 				{
-					text = e.Value;
+					normalizedText = e.Value;
 				}
-				ValueVerifyResult valueVerifyResult = field.OnVerifyValue(text);
+				ValueVerifyResult valueVerifyResult = field.OnVerifyValue(normalizedText);
 				// The value is stored only when verification succeeds or the field accepts values
 				// with errors. Image and zone are set before the value.
 				if (valueVerifyResult != null && (valueVerifyResult.Success || val.TransferValueWithErrors))
@@ -212,7 +212,7 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 						field.Zone = new System.Windows.Rect(enveloping.Left, enveloping.Top, enveloping.Width, enveloping.Height);
 					}
 					field.Belravel = true;
-					field.Value = text;
+					field.Value = normalizedText;
 				}
 				// List and list-group fields keep the focus after input instead of advancing.
 				if (field is LookupListGroupBusinessField || field is ListBoxBusinessField)
@@ -264,25 +264,25 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 		}
 		showAllFieldZones = Field.Document.ShowAllFieldZones;
 		Color color = Color.Transparent;
-		bool flag = false;
-		bool flag2 = false;
+		bool isInvoiceItem = false;
+		bool isDataGrid = false;
 		string name = Field.GetType().Name;
 		if (name == "InvoiceItemBusinessField")
 		{
-			flag = true;
+			isInvoiceItem = true;
 		}
 		if (name == "BusinessDataGrid")
 		{
-			flag2 = true;
+			isDataGrid = true;
 		}
 		foreach (BusinessField field in Field.Document.Fields)
 		{
 			// Other fields are painted when all zones are shown, or when they share the active
 			// field's group and the active field is not an invoice item. The active field only
 			// records its colour here and is painted last, over the others.
-			if (showAllFieldZones || (field.BusinessFieldGroup == Field.BusinessFieldGroup && !flag))
+			if (showAllFieldZones || (field.BusinessFieldGroup == Field.BusinessFieldGroup && !isInvoiceItem))
 			{
-				Color color2 = field.BusinessFieldGroup switch
+				Color groupColor = field.BusinessFieldGroup switch
 				{
 					BusinessFieldGroup.Key => ProjectManager.Instance.GroupColors[BusinessFieldGroup.Key], 
 					BusinessFieldGroup.Data => ProjectManager.Instance.GroupColors[BusinessFieldGroup.Data], 
@@ -294,17 +294,17 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 				};
 				if (field != Field)
 				{
-					paintField(field, color2, selectionScopeConnector, paintGraphics, control, withCache: true);
+					paintField(field, groupColor, selectionScopeConnector, paintGraphics, control, withCache: true);
 				}
 				else
 				{
-					color = color2;
+					color = groupColor;
 				}
 			}
 		}
 		// The table branches are exclusive. When this grid branch runs, invoice table rows are not
 		// painted.
-		if ((showAllFieldZones || flag2) && Field.Document.DataGridFields.Count > 0)
+		if ((showAllFieldZones || isDataGrid) && Field.Document.DataGridFields.Count > 0)
 		{
 			int pageNumber = ((Source)((BusinessImage)SelectionScopeConnector.ImageScope.SelectedItem).ImageSource).PageNumber;
 			foreach (BusinessDataGrid dataGridField in Field.Document.DataGridFields)
@@ -324,7 +324,7 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 				{
 					continue;
 				}
-				bool flag3 = false;
+				bool darkenRow = false;
 				foreach (FieldRow row in dataGridField.rows)
 				{
 					if (row.hasFirstSource && row.FirstSourcePage == pageNumber)
@@ -335,17 +335,17 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 						}
 						else
 						{
-							Color color3 = ProjectManager.Instance.GroupColors[BusinessFieldGroup.SourceFirst];
-							if (flag3)
+							Color rowColor = ProjectManager.Instance.GroupColors[BusinessFieldGroup.SourceFirst];
+							if (darkenRow)
 							{
 								// Every other painted row is darkened to 75 percent per channel,
 								// so a red of 200 becomes 150. The toggle only flips for rows
 								// drawn on this page.
-								color3 = Color.FromArgb(color3.A, (byte)((float)(int)color3.R * 0.75f), (byte)((float)(int)color3.G * 0.75f), (byte)((float)(int)color3.B * 0.75f));
+								rowColor = Color.FromArgb(rowColor.A, (byte)((float)(int)rowColor.R * 0.75f), (byte)((float)(int)rowColor.G * 0.75f), (byte)((float)(int)rowColor.B * 0.75f));
 							}
-							paintOneField(control, paintGraphics, null, row.FirstSourceZone, color3, null, withCache: true);
+							paintOneField(control, paintGraphics, null, row.FirstSourceZone, rowColor, null, withCache: true);
 						}
-						flag3 = !flag3;
+						darkenRow = !darkenRow;
 					}
 					else
 					{
@@ -359,14 +359,14 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 						}
 						else
 						{
-							Color color4 = ProjectManager.Instance.GroupColors[BusinessFieldGroup.SourceFirst];
-							if (flag3)
+							Color rowColor = ProjectManager.Instance.GroupColors[BusinessFieldGroup.SourceFirst];
+							if (darkenRow)
 							{
-								color4 = Color.FromArgb(color4.A, (byte)((float)(int)color4.R * 0.75f), (byte)((float)(int)color4.G * 0.75f), (byte)((float)(int)color4.B * 0.75f));
+								rowColor = Color.FromArgb(rowColor.A, (byte)((float)(int)rowColor.R * 0.75f), (byte)((float)(int)rowColor.G * 0.75f), (byte)((float)(int)rowColor.B * 0.75f));
 							}
-							paintOneField(control, paintGraphics, null, row.SecondSourceZone, color4, null, withCache: true);
+							paintOneField(control, paintGraphics, null, row.SecondSourceZone, rowColor, null, withCache: true);
 						}
-						flag3 = !flag3;
+						darkenRow = !darkenRow;
 					}
 				}
 				// When zones are not all shown and the current cell's first source lies on this
@@ -376,16 +376,16 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 				{
 					continue;
 				}
-				Color color5 = ProjectManager.Instance.GroupColors[BusinessFieldGroup.MainData];
+				Color cellColor = ProjectManager.Instance.GroupColors[BusinessFieldGroup.MainData];
 				if (currentFieldCell.Field.State == DataState.Proposed)
 				{
-					color5 = ProjectManager.Instance.GroupColors[BusinessFieldGroup.HighlightedProposal];
+					cellColor = ProjectManager.Instance.GroupColors[BusinessFieldGroup.HighlightedProposal];
 				}
-				paintOneField(control, paintGraphics, null, currentFieldCell.Zone, color5, null, withCache: false);
+				paintOneField(control, paintGraphics, null, currentFieldCell.Zone, cellColor, null, withCache: false);
 				return;
 			}
 		}
-		else if ((showAllFieldZones || flag) && Field.Document.InvoiceTableFields.Count > 0)
+		else if ((showAllFieldZones || isInvoiceItem) && Field.Document.InvoiceTableFields.Count > 0)
 		{
 			foreach (InvoiceTableBusinessField invoiceTableField in Field.Document.InvoiceTableFields)
 			{
@@ -395,23 +395,23 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 				{
 					continue;
 				}
-				bool flag4 = false;
+				bool darkenRow = false;
 				foreach (InvoiceTableRow invoiceTableRow in invoiceTableField.InvoiceTableRows)
 				{
-					if (flag && invoiceTableRow == Field.ParentField)
+					if (isInvoiceItem && invoiceTableRow == Field.ParentField)
 					{
 						paintField(invoiceTableRow, ProjectManager.Instance.GroupColors[BusinessFieldGroup.Selected], selectionScopeConnector, paintGraphics, control, withCache: true);
 					}
 					else
 					{
-						Color color6 = ProjectManager.Instance.GroupColors[BusinessFieldGroup.SourceFirst];
-						if (flag4)
+						Color rowColor = ProjectManager.Instance.GroupColors[BusinessFieldGroup.SourceFirst];
+						if (darkenRow)
 						{
-							color6 = Color.FromArgb(color6.A, (byte)((float)(int)color6.R * 0.75f), (byte)((float)(int)color6.G * 0.75f), (byte)((float)(int)color6.B * 0.75f));
+							rowColor = Color.FromArgb(rowColor.A, (byte)((float)(int)rowColor.R * 0.75f), (byte)((float)(int)rowColor.G * 0.75f), (byte)((float)(int)rowColor.B * 0.75f));
 						}
-						paintField(invoiceTableRow, color6, selectionScopeConnector, paintGraphics, control, withCache: true);
+						paintField(invoiceTableRow, rowColor, selectionScopeConnector, paintGraphics, control, withCache: true);
 					}
-					flag4 = !flag4;
+					darkenRow = !darkenRow;
 				}
 			}
 		}
@@ -484,20 +484,20 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 	private void paintAlternativeZones(ImageControl control, Graphics paintGraphics, XmlBusinessField xFld, Color color, bool withCache)
 	{
 		ListBoxBusinessField listBoxField = xFld as ListBoxBusinessField;
-		bool flag = listBoxField != null;
+		bool isListBox = listBoxField != null;
 		for (int j = 0; j < xFld.AlternativeImageZones.Count; j++)
 		{
 			ImageZone imageZone = xFld.AlternativeImageZones[j];
-			bool flag2 = false;
-			Color color2 = color;
-			if (flag)
+			bool isChosenAlternative = false;
+			Color zoneColor = color;
+			if (isListBox)
 			{
-				color2 = ProjectManager.Instance.GroupColors[BusinessFieldGroup.ListboxAlternative];
+				zoneColor = ProjectManager.Instance.GroupColors[BusinessFieldGroup.ListboxAlternative];
 				// Index j pairs each alternative zone with the model alternative at the same
 				// position.
 				if (listBoxField.SelectedFields.Contains(xFld.Model.Alternatives[j]))
 				{
-					flag2 = true;
+					isChosenAlternative = true;
 				}
 			}
 			// Only zones on the currently selected image are painted.
@@ -508,9 +508,9 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 			// Alternatives get the passed colour unless the field is selected and is either not a
 			// list box or a list box whose matching alternative is chosen. In those cases the
 			// colour follows the zone state.
-			if ((!xFld.IsSelected || flag) && (!xFld.IsSelected || !flag || !flag2))
+			if ((!xFld.IsSelected || isListBox) && (!xFld.IsSelected || !isListBox || !isChosenAlternative))
 			{
-				paintOneField(control, paintGraphics, xFld, imageZone.Zone, color2, imageZone.Image, withCache);
+				paintOneField(control, paintGraphics, xFld, imageZone.Zone, zoneColor, imageZone.Image, withCache);
 			}
 			else if (imageZone.State == DataState.Ok)
 			{
@@ -527,8 +527,8 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 	{
 		// Zones taller than a quarter of the image height, or with no width or height, are
 		// skipped. For an image 3300 high the limit is 825.
-		int num = this.control.ImageControl.Image.Height / 4;
-		if (fieldzone.Height > (double)num || fieldzone.Width <= 0.0 || fieldzone.Height <= 0.0)
+		int maxZoneHeight = this.control.ImageControl.Image.Height / 4;
+		if (fieldzone.Height > (double)maxZoneHeight || fieldzone.Width <= 0.0 || fieldzone.Height <= 0.0)
 		{
 			return;
 		}
@@ -554,24 +554,24 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 
 	public void CenterField(Rectangle zone)
 	{
-		Rectangle zone2 = DrawRectTransformer.MetricToImagePixel(zone);
-		if (zone2.Width == 0 || zone2.Height == 0)
+		Rectangle pixelZone = DrawRectTransformer.MetricToImagePixel(zone);
+		if (pixelZone.Width == 0 || pixelZone.Height == 0)
 		{
 			return;
 		}
-		zone2 = DrawRectTransformer.ImagePixelToWindowPixel(zone2);
-		if (zone2.Width == 0 || zone2.Height == 0 || IsRectVisible(zone2))
+		pixelZone = DrawRectTransformer.ImagePixelToWindowPixel(pixelZone);
+		if (pixelZone.Width == 0 || pixelZone.Height == 0 || IsRectVisible(pixelZone))
 		{
 			return;
 		}
 		// Scrolls so the zone's centre lands at the client centre. In an 800 by 600 client, a zone
 		// at 1000,900 sized 200 by 100 has its centre at 1100,950, giving 700,650 as the new
 		// top-left.
-		int num = ((Control)control.ImageControl).ClientRectangle.Height / 2;
-		int num2 = ((Control)control.ImageControl).ClientRectangle.Width / 2;
-		int num3 = zone2.Top + zone2.Height / 2 - num;
-		int num4 = zone2.Left + zone2.Width / 2 - num2;
-		System.Drawing.Point p = DrawRectTransformer.WindowPixelToImagePixel(new System.Drawing.Point(num4, num3));
+		int halfHeight = ((Control)control.ImageControl).ClientRectangle.Height / 2;
+		int halfWidth = ((Control)control.ImageControl).ClientRectangle.Width / 2;
+		int top = pixelZone.Top + pixelZone.Height / 2 - halfHeight;
+		int left = pixelZone.Left + pixelZone.Width / 2 - halfWidth;
+		System.Drawing.Point p = DrawRectTransformer.WindowPixelToImagePixel(new System.Drawing.Point(left, top));
 		((ScrollableControl)control.ImageControl).AutoScrollPosition = DrawRectTransformer.ImagePixelToScrollPosition(p);
 	}
 
@@ -605,21 +605,21 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 		Field field = new Field("Name");
 		string name = activeField.Name;
 		Proposal proposal = new Proposal(Guid.NewGuid().ToString());
-		string name2 = activeField.Name;
+		string title = activeField.Name;
 		System.Windows.Rect zone = activeField.Zone;
 		string value = activeField.Value;
 		// For a grid, the title is the current cell's column header and the text is the cell
 		// value. The row zone stands in when the cell has no sources or an empty zone. A column
 		// index out of range clears the title.
-		if (activeField is BusinessDataGrid original)
+		if (activeField is BusinessDataGrid dataGrid)
 		{
-			FieldCell currentFieldCell = original.GetCurrentFieldCell();
+			FieldCell currentFieldCell = dataGrid.GetCurrentFieldCell();
 			if (currentFieldCell != null && currentFieldCell.Field != null)
 			{
-				int num = currentFieldCell.FieldRow.cells.IndexOf(currentFieldCell);
-				if (num >= 0 && num < currentFieldCell.BusinessTable.mygrid.Columns.Count)
+				int columnIndex = currentFieldCell.FieldRow.cells.IndexOf(currentFieldCell);
+				if (columnIndex >= 0 && columnIndex < currentFieldCell.BusinessTable.mygrid.Columns.Count)
 				{
-					name2 = currentFieldCell.BusinessTable.mygrid.Columns[num].Header.ToString();
+					title = currentFieldCell.BusinessTable.mygrid.Columns[columnIndex].Header.ToString();
 					value = currentFieldCell.MyValue;
 					Rectangle rectangle = currentFieldCell.Field.Zone;
 					if (currentFieldCell.Field.Sources.Count == 0 || currentFieldCell.Zone == System.Windows.Rect.Empty)
@@ -630,7 +630,7 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 				}
 				else
 				{
-					name2 = "";
+					title = "";
 				}
 			}
 		}
@@ -651,7 +651,7 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 		control.Controller.ActiveField = null;
 		control.Controller.FirstField();
 		control.Controller.RefreshField();
-		control.Navigator.Labels.TitleLabel.Text = name2;
+		control.Navigator.Labels.TitleLabel.Text = title;
 		// Long values are cut to 16 characters plus " ...", so a 20-character value shows as 20
 		// characters, the last four being " ...".
 		if (value.Length > 16)
@@ -727,9 +727,9 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 			// A field under a grandparent stays active when the next focusable field has a
 			// different grandparent, so moving forward never leaves that group. Top-level fields
 			// have an empty name here and skip the check.
-			string text = ((field.ParentField != null && field.ParentField.ParentField != null) ? field.ParentField.ParentField.Name : "");
-			string text2 = ((nextFocusableField != null && nextFocusableField.ParentField != null && nextFocusableField.ParentField.ParentField != null) ? nextFocusableField.ParentField.ParentField.Name : "");
-			if (text.Length > 0 && text != text2)
+			string groupName = ((field.ParentField != null && field.ParentField.ParentField != null) ? field.ParentField.ParentField.Name : "");
+			string nextGroupName = ((nextFocusableField != null && nextFocusableField.ParentField != null && nextFocusableField.ParentField.ParentField != null) ? nextFocusableField.ParentField.ParentField.Name : "");
+			if (groupName.Length > 0 && groupName != nextGroupName)
 			{
 				nextFocusableField = field;
 			}
@@ -918,20 +918,20 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 		{
 			if (Field != null)
 			{
-				string text = Field.Value;
+				string previewText = Field.Value;
 				if (Field is BusinessDataGrid businessDataGrid)
 				{
 					FieldCell currentFieldCell = businessDataGrid.GetCurrentFieldCell();
 					if (currentFieldCell != null)
 					{
-						text = currentFieldCell.MyValue;
+						previewText = currentFieldCell.MyValue;
 					}
 				}
-				if (text.Length > 16)
+				if (previewText.Length > 16)
 				{
-					text = text.Substring(0, 16) + " ...";
+					previewText = previewText.Substring(0, 16) + " ...";
 				}
-				control.Navigator.Labels.TextLabel.AlternativeText = text;
+				control.Navigator.Labels.TextLabel.AlternativeText = previewText;
 				control.ImageControl.RefreshImage(true);
 			}
 		}
@@ -940,10 +940,10 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 			// A property name of the form "Zone,X,Y,W,H" carries a rectangle to centre;
 			// "Zone,100,200,50,20" centres a 50 by 20 zone at 100,200. Any other number of parts
 			// is ignored.
-			string[] array = e.PropertyName.Split(',');
-			if (array.Length == 5)
+			string[] zoneParts = e.PropertyName.Split(',');
+			if (zoneParts.Length == 5)
 			{
-				CenterField(new Rectangle(int.Parse(array[1]), int.Parse(array[2]), int.Parse(array[3]), int.Parse(array[4])));
+				CenterField(new Rectangle(int.Parse(zoneParts[1]), int.Parse(zoneParts[2]), int.Parse(zoneParts[3]), int.Parse(zoneParts[4])));
 			}
 		}
 	}
@@ -961,13 +961,13 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 		{
 			return;
 		}
-		string text = val.Normalize(sender.Text);
-		if (text != null)
+		string normalizedText = val.Normalize(sender.Text);
+		if (normalizedText != null)
 		{
 			try
 			{
 				locker = true;
-				sender.Text = text;
+				sender.Text = normalizedText;
 			}
 			finally
 			{
@@ -976,8 +976,8 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 		}
 		if (control != null && control.Navigator != null && control.Navigator.Labels.ErrorLabel != null)
 		{
-			string text2 = ((text != null) ? text : sender.Text);
-			ValueVerifyResult valueVerifyResult = Field.OnVerifyValue(text2);
+			string verifiedText = ((normalizedText != null) ? normalizedText : sender.Text);
+			ValueVerifyResult valueVerifyResult = Field.OnVerifyValue(verifiedText);
 			INavigatorLabel errorLabel = control.Navigator.Labels.ErrorLabel;
 			// The error label is cleared when verification returns nothing or succeeds.
 			if (valueVerifyResult == null || valueVerifyResult.Success)
