@@ -638,8 +638,7 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 		// they run from "::Total_1" to "::Total_20".
 		for (int j = 1; j < 21; j++)
 		{
-			string item = $"::{name}_{j}";
-			proposal.Names.Add(item);
+			proposal.Names.Add($"::{name}_{j}");
 		}
 		configuration.DataTypes.Add(proposal);
 		field.DataTypes.Add(proposal);
