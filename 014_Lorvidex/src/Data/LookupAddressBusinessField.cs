@@ -238,15 +238,15 @@ namespace Lorvidex.Data
             // Highlight zones start from the first table row.
             this.PrepareHighlightZones((TableRow)table.Rows[0]);
 
-            var flag = false;
+            var isEntryRow = false;
             var count = 0;
             foreach (TableRow row in table.Rows)
             {
                 count++;
                 // The flag toggles on every row, so only rows 1, 3, 5 and so on create entries.
                 // The `count` index then points at the row that follows, which is the OCR partner.
-                flag = !flag;
-                if (!flag)
+                isEntryRow = !isEntryRow;
+                if (!isEntryRow)
                 {
                     continue;
                 }
@@ -706,39 +706,39 @@ namespace Lorvidex.Data
         /// </summary>
         private bool CheckTargetValue(string t1, string t2)
         {
-            var flag = false;
+            var matches = false;
             if (t1 != t2)
             {
                 if (t1.EndsWith(t2) && t2.Length > 0)
                 {
-                    flag = this.checkforleadingzeros(t1, t1.LastIndexOf(t2));
+                    matches = this.checkforleadingzeros(t1, t1.LastIndexOf(t2));
                 }
                 else if (t2.EndsWith(t1) && t1.Length > 0)
                 {
-                    flag = this.checkforleadingzeros(t2, t2.LastIndexOf(t1));
+                    matches = this.checkforleadingzeros(t2, t2.LastIndexOf(t1));
                 }
             }
             else
             {
-                flag = true;
+                matches = true;
             }
 
-            return flag;
+            return matches;
         }
 
         private bool checkforleadingzeros(string t1, int endpos)
         {
-            var flag = true;
+            var allZeros = true;
             // An empty prefix, where endpos is 0, counts as all zeros.
             for (var i = 0; i < endpos; i++)
             {
                 if (t1[i] != '0')
                 {
-                    flag = false;
+                    allZeros = false;
                     break;
                 }
             }
-            return flag;
+            return allZeros;
         }
 
         public override void OnDeselected()
@@ -781,7 +781,7 @@ namespace Lorvidex.Data
 
         public bool GetRefreshFieldfromBaseFlag(String fname)
         {
-            bool flag = true;
+            bool refreshFromBase = true;
             foreach (BusinessField bf in this.AssociatedFieldList)
             {
                 XmlBusinessField xbf = bf as XmlBusinessField;
@@ -790,11 +790,11 @@ namespace Lorvidex.Data
                     ICCDatabaseColumnPractice practice = xbf.OutputField.AutomationProperties.Practice as ICCDatabaseColumnPractice;
                     if (practice == null)
                         break;
-                    flag = practice.RefreshFromBaseField;
+                    refreshFromBase = practice.RefreshFromBaseField;
                     break;
                 }
             }
-            return flag;
+            return refreshFromBase;
         }
     }
 
