@@ -944,13 +944,13 @@ namespace Lorvidex.Data
         }
         private string CreateDocumentDirectory(string docNo)
         {
-            string text = this.GetDocumentDirectory(docNo);
-            Trace.WriteFine("Create document directory: " + text);
-            if (!Directory.Exists(text))
+            string documentDirectory = this.GetDocumentDirectory(docNo);
+            Trace.WriteFine("Create document directory: " + documentDirectory);
+            if (!Directory.Exists(documentDirectory))
             {
-                Directory.CreateDirectory(text);
+                Directory.CreateDirectory(documentDirectory);
             }
-            return text;
+            return documentDirectory;
         }
         public void DeleteDocumentDirectory(string docNo)
         {
@@ -1278,9 +1278,9 @@ namespace Lorvidex.Data
                     // through that link.
                     CheckDocAliveApi = CheckDocumentAliveFunction();
                 }
-                catch (Exception ex2)
+                catch (Exception ex)
                 {
-                    MessageBox.Show(Lorvidex.Data.Properties.Resources.CannotEstablishSAPConnection + ex2.Message, Lorvidex.Data.Properties.Resources.SAPLogin, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    MessageBox.Show(Lorvidex.Data.Properties.Resources.CannotEstablishSAPConnection + ex.Message, Lorvidex.Data.Properties.Resources.SAPLogin, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 }
             }
             return dchanged;
@@ -1337,9 +1337,9 @@ namespace Lorvidex.Data
                                 Trace.WriteInfo("Check Heart-Beat Api on login :" + CheckDocAliveApi);
                                 return true;
                             }
-                            catch (Exception ex2)
+                            catch (Exception ex)
                             {
-                                MessageBox.Show(Lorvidex.Data.Properties.Resources.CannotEstablishSAPConnection + ex2.Message, Lorvidex.Data.Properties.Resources.SAPLogin, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                                MessageBox.Show(Lorvidex.Data.Properties.Resources.CannotEstablishSAPConnection + ex.Message, Lorvidex.Data.Properties.Resources.SAPLogin, MessageBoxButtons.OK, MessageBoxIcon.Error);
                             }
                         }
                     }
@@ -1364,9 +1364,9 @@ namespace Lorvidex.Data
                         Trace.WriteInfo("Check Heart-Beat Api on login :" + CheckDocAliveApi);
                         return true;
                     }
-                    catch (Exception ex2)
+                    catch (Exception ex)
                     {
-                        MessageBox.Show(Lorvidex.Data.Properties.Resources.CannotEstablishSAPConnection + ex2.Message, Lorvidex.Data.Properties.Resources.SAPLogin, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                        MessageBox.Show(Lorvidex.Data.Properties.Resources.CannotEstablishSAPConnection + ex.Message, Lorvidex.Data.Properties.Resources.SAPLogin, MessageBoxButtons.OK, MessageBoxIcon.Error);
                         return false;
                     }
                 }
