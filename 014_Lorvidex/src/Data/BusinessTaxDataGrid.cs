@@ -307,10 +307,10 @@ namespace Lorvidex.Data
             foreach (FieldRow frow in rows)
             {
                 string numstr = regex.Replace(frow.cells[0].Field.Name, "$1");
-                int num = -1;
-                if (int.TryParse(numstr, out num) && !alreadyconnected.Contains(num))
+                int groupNumber = -1;
+                if (int.TryParse(numstr, out groupNumber) && !alreadyconnected.Contains(groupNumber))
                 {
-                    alreadyconnected.Add(num);
+                    alreadyconnected.Add(groupNumber);
                 }
             }
             for (int i = 1; i <= 4; i++)

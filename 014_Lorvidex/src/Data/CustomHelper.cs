@@ -376,9 +376,9 @@ namespace Lorvidex.Data
                         if (table.Rows.Count > 0)
                         {
                             var row = table.Rows[0];
-                            foreach (Field field02 in row.Fields)
+                            foreach (Field rowField in row.Fields)
                             {
-                                if (field02.Name == field.Name)
+                                if (rowField.Name == field.Name)
                                 {
                                     return BusinessDataGrids;
                                 }
