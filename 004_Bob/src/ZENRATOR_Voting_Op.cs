@@ -132,7 +132,7 @@ namespace Bob
         /// </summary>
         private void SaveVariableDict(Dictionary<string, VoterCount> VariableDict, string Relation)
         {
-            string str;
+            string charModel;
             DataContractSerializer mySerializer = new DataContractSerializer(typeof(Dictionary<string, VoterCount>));
 
             using (MemoryStream ms = new MemoryStream())
@@ -140,9 +140,9 @@ namespace Bob
             {
                 mySerializer.WriteObject(ms, VariableDict);
                 ms.Position = 0;
-                str = sr.ReadToEnd();
+                charModel = sr.ReadToEnd();
             }
-            SetCharModel(str, Relation);
+            SetCharModel(charModel, Relation);
         }
 
         private Dictionary<string, VoterCount> GetVariableDict(string relation)

@@ -226,10 +226,10 @@ namespace Bob {
                 Rectangle rect;
                 // A negative number means the row has no single page, so no source is copied and
                 // the row keeps an empty zone.
-                int num = item.ComputeZone(out rect);
+                int pageNumber = item.ComputeZone(out rect);
                 row.Zone = rect;
-                if (num >= 0) {
-                    row.Sources.Add((Source) doc.Sources[num].Clone());
+                if (pageNumber >= 0) {
+                    row.Sources.Add((Source) doc.Sources[pageNumber].Clone());
                 }
                 foreach (var cell in item.Cells) {
                     // Only the first field each cell yields is taken as its column.

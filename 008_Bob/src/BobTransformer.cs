@@ -193,15 +193,15 @@ namespace Bob
                 }
                 catch (Exception ex)
                 {
-                    string str = ex.Message;
+                    string message = ex.Message;
                     // Only the first inner exception is added here, unlike the full chain written
                     // in transform.
                     if (ex.InnerException != null)
                     {
-                        str = str + " (" + ex.InnerException.Message + ")";
+                        message = message + " (" + ex.InnerException.Message + ")";
                     }
 
-                    trace.WriteError(str);
+                    trace.WriteError(message);
                     trace.WriteFine("End processing: transform");
                 }
             }
@@ -283,13 +283,13 @@ namespace Bob
             }
             catch (Exception ex)
             {
-                string str = ex.Message;
+                string message = ex.Message;
                 Exception exc = ex;
                 // The whole inner-exception chain is joined into one message, so "A (B) (C)" lists
                 // every level from outermost to innermost.
                 while (exc.InnerException != null)
                 {
-                    str = str + " (" + exc.InnerException.Message + ")";
+                    message = message + " (" + exc.InnerException.Message + ")";
                     exc = exc.InnerException;
                 }
 
@@ -303,7 +303,7 @@ namespace Bob
                     throw; // exception shall be bubbled up in design mode or out of memory
                 }
 
-                trace.WriteError(str);
+                trace.WriteError(message);
 
                 // add error annotation for downstream usage
                 Annotation errorAnno = new Annotation(pool, "IcError");
