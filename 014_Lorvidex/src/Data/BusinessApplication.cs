@@ -2342,7 +2342,7 @@ namespace Lorvidex.Data
                 if (this.DataContext.Model.Reject(dlg.Reason, dlg.UserReason))
                 {
                     //save reject reasons        
-                    if (rejectReasonFromDb || dlg.UserReason == 6)
+                    if (rejectReasonFromDb || dlg.UserReason == Lorvidex.Controls.RejectReasonDialog.OwnReason)
                     {
                         SaveRejectReasons(dlg.Reasons);
                     }
@@ -2408,7 +2408,7 @@ namespace Lorvidex.Data
 
             // Reasons are read from keys DataEntry.RejectReason0 to DataEntry.RejectReason5;
             // reading stops at the first empty value, so any reason after a gap is not loaded.
-            for (int i = 0; i < 6; i++)
+            for (int i = 0; i < MAX_REASON_COUNT; i++)
             {
                 string reason = conf.GetValue<string>("DataEntry.RejectReason" + i.ToString(), "");
                 if (reason == "")
@@ -2434,7 +2434,7 @@ namespace Lorvidex.Data
             {
                 // At most six reasons are written, matching the six keys read by
                 // LoadRejectReasons; extra entries are ignored.
-                if (i >= 6)
+                if (i >= MAX_REASON_COUNT)
                 {
                     break;
                 }
