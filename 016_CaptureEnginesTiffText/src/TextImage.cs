@@ -144,8 +144,8 @@ namespace CaptureEngines.TiffText
 		/// </summary>
 		static Bitmap CreateBitmap(TiffFormat tifFormat)
 		{
-			int   pixHorSize = MmToPixel(210);// A4
-			int	  pixVerSize = MmToPixel(297); //A4
+			int   pixHorSize = MmToPixel(A4SmallSizeMm);// A4
+			int	  pixVerSize = MmToPixel(A4BigSizeMm); //A4
 			int   pixVerSizeDin3 = pixVerSize; // A3
 			int   pixHorSizeDin3 = 2 * pixHorSize; // A3
 			int	  pixHor = pixHorSize;
