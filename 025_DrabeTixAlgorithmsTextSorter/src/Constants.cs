@@ -1,7 +1,7 @@
 namespace DrabeTix.Algorithms.TextSorter {
     /// <summary>
-    /// Several of these values are also written as literals in TextSorter, so a change here alone
-    /// does not change the sorting.
+    /// The despeckling and line-merging values that TextSorter and TextSegment read;
+    /// OcrConsiderationFactor is read by neither.
     /// </summary>
     public static class Constants {
         // constants for the despeckling

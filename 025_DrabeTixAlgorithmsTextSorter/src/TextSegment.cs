@@ -275,7 +275,7 @@ namespace DrabeTix.Algorithms.TextSorter
                 double heightRatio = (double)boxLeg.Height / (double)normHeight - 1.0;
                 if (heightRatio < 0)
                     heightRatio = 0;
-                heightRatio *= 14.0;
+                heightRatio *= Constants.DespeckleHeightCriterionFactor;
 
                 int distAboveUpper = normTop - boxLeg.Top;
                 int distBeloveLower = (boxLeg.Top + boxLeg.Height) - (normTop + normHeight);
@@ -286,16 +286,16 @@ namespace DrabeTix.Algorithms.TextSorter
                 // normHeight 0 makes these ratios infinite, which flags any character with
                 // geometry.
                 double outsideRatio = (double)outSideLine / (double)normHeight;
-                outsideRatio *= 30.0;
+                outsideRatio *= Constants.DespecklePositionCriterionFactor;
 
                 // Example: confidence 40 gives 0.6 * 2.9 = 1.74.
                 double probWrong = 1.0 - (legCharPos.Conf / 100.0);
                 MathFunctions.Limitate(ref probWrong, 0.0, 1.0);
-                probWrong *= 2.9;
+                probWrong *= Constants.DespeckleOcrCriterionFactor;
 
                 // and make an average of these criterions
                 double criterion1 = (stretch + heightRatio + outsideRatio + probWrong) / 4.0;
-                double threshHeight = (onMargin ? 1.5 : 6.6);
+                double threshHeight = (onMargin ? Constants.DespeckleThreshold1 : Constants.DespeckleThreshold2);
 
                 if (criterion1 > threshHeight)
                     return true;
@@ -310,7 +310,7 @@ namespace DrabeTix.Algorithms.TextSorter
         public void ComputeInclination()
         {
             bool ok = false;
-            if (chars.Count >= 3)
+            if (chars.Count >= Constants.MinCharsForInclinationDetermination)
             {
                 double sumx = 0, sumy = 0, sumxx = 0, sumxy = 0;
                 int count = 0;

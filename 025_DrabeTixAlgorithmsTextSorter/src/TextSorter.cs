@@ -295,7 +295,7 @@ namespace DrabeTix.Algorithms.TextSorter {
                     // Determine the similarity of these Textzeilen
                     // Merging is accepted if they have a similarity of more than 62%
                     double probSameLine = GetSameLineProbability(textLine1, textLine2);
-                    if (probSameLine <= 0.62) // Constants.LineProbThreshold
+                    if (probSameLine <= Constants.LineProbThreshold)
                         continue;
 
                     // we found that textline1 and textline2 are likely to be in the same line
@@ -318,12 +318,12 @@ namespace DrabeTix.Algorithms.TextSorter {
 
                         // Determine the vertical relation between TextLine1 and TextLine_k ...
                         double verticalRelation = box1.GetVerticalRelation(testBox, true);
-                        if (Math.Abs(verticalRelation) > 0.45) // Constants.TextlineCompareParam2
+                        if (Math.Abs(verticalRelation) > Constants.TextlineCompareParam2)
                             continue;
 
                         // ... between 'testLine' and 'textLine2' ...
                         double verticalRelation2 = box2.GetVerticalRelation(testBox, true);
-                        if (Math.Abs(verticalRelation2) > 0.45) // Constants.TextlineCompareParam2
+                        if (Math.Abs(verticalRelation2) > Constants.TextlineCompareParam2)
                             continue;
 
                         // ... and the horizontal position of the TextLines
@@ -395,12 +395,11 @@ namespace DrabeTix.Algorithms.TextSorter {
         }
 
         private DubiousSegmentType DetermineDubiousType(TextSegment segm) {
-            if (Math.Abs(segm.Inclination) > 0.1 && segm.GetNumValidChars() > 5)
-                // Constants.StampInclinationThreshold
+            if (Math.Abs(segm.Inclination) > Constants.StampInclinationThreshold && segm.GetNumValidChars() > 5)
                 return DubiousSegmentType.Stamp;
 
             double probSpeckle = GetSpeckleConf(segm);
-            if (probSpeckle > 0.29)
+            if (probSpeckle > Constants.SpeckleConfThreshold)
                 return DubiousSegmentType.Speckle;
 
             return DubiousSegmentType.None;
@@ -433,9 +432,9 @@ namespace DrabeTix.Algorithms.TextSorter {
             double distOfBorders = Math.Min(distOld, borderDist);
             // Fuzzy-Bewertung zwischen 0 und 0.07
             double fuzzyDistOfBorders = MathFunctions.FuzzyThresh(distOfBorders,
-                FuzzyType.Small, 0, 0.07); // Constants.SpeckleSingleSegmentThreshold
-            double form = 0.16; // Constants.SpeckleFormFactor
-            double borderDistFactor = 10; // Constants.SpeckleBorderFactor
+                FuzzyType.Small, 0, Constants.SpeckleSingleSegmentThreshold);
+            double form = Constants.SpeckleFormFactor;
+            double borderDistFactor = Constants.SpeckleBorderFactor;
             // Weighted blend: a speck right at a border scores maxFuzzy itself; a speck well inside
             // scores maxFuzzy * 0.16 / 10.16, about 1.6% of it.
             double val = maxFuzzy * (form + borderDistFactor * fuzzyDistOfBorders) / (form + borderDistFactor);
@@ -459,7 +458,7 @@ namespace DrabeTix.Algorithms.TextSorter {
                 return 0;
 
             diffAngle = Math.Abs(a.Inclination - b.Inclination);
-            if (diffAngle > 0.22) // Constants.MaxTextlineInclinationDiff
+            if (diffAngle > Constants.MaxTextlineInclinationDiff)
                 return 0;
 
             verticalProb = GetSameVerticalPositionProb(a, b);
@@ -477,11 +476,11 @@ namespace DrabeTix.Algorithms.TextSorter {
                 numHeights = (double) b.NormHeight / (double) a.NormHeight;
             // Squaring the height ratio penalises height differences: heights 20 and 25 give 0.8,
             // squared to 0.64.
-            numHeights = Math.Pow(numHeights, 2); // Constants.TextlineExponent
+            numHeights = Math.Pow(numHeights, Constants.TextlineExponent);
 
             // The fuzzy value falls as the horizontal gap grows, so nearer lines score higher.
             maxWidth = MathFunctions.FuzzyThresh(diffX, FuzzyType.Small, 0, docInfo.MaxRightBorder);
-            maxWidth = Math.Pow(maxWidth, 0.52); // Constants.TextlineHorposExponent
+            maxWidth = Math.Pow(maxWidth, Constants.TextlineHorposExponent);
 
             // higher values are good, 1.0 is optimal
             return (verticalProb * numHeights * maxWidth);
