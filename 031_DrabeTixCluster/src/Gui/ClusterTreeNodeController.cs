@@ -85,7 +85,7 @@ namespace DrabeTix.Cluster.Gui
 		private void menuItemAddComputer_Click( object sender, EventArgs e)
 		{
 			string computer = "localhost";
-			int port = 23000;
+			int port = OperationProxy.DefaultLoadManagerTcpPort;
 			try
 			{
 				computer = System.Net.Dns.GetHostName();

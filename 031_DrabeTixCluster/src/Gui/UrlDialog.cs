@@ -51,7 +51,7 @@ namespace DrabeTix.Cluster.Gui
 			checkBoxStandardPort.DataBindings.Add("Checked",urlData,"UseStandardTcpPort");
 			labelUrl.DataBindings.Add("Text",urlData,"Url");
 			// After binding, a port already equal to 23000 switches the standard-port option on.
-			if(urlData.TcpPort == 23000)
+			if(urlData.TcpPort == OperationProxy.DefaultLoadManagerTcpPort)
 				urlData.UseStandardTcpPort = true;
 		}
 
@@ -236,7 +236,7 @@ namespace DrabeTix.Cluster.Gui
 						// Only checking forces 23000; unchecking keeps the current port.
 						OnPropertyChanged("UseStandardTcpPort");
 						if(useStandardTcpPort)
-							TcpPort = 23000;
+							TcpPort = OperationProxy.DefaultLoadManagerTcpPort;
 					}
 				}
 			}
