@@ -94,7 +94,7 @@ namespace DrabeTix.Data.Xml
 
 		public static Double operator+(Double d1, double d2)
 		{
-			return new Double(d1.dataPool, d1.Name, (double) d1 + (double) d2);
+			return new Double(d1.dataPool, d1.Name, (double) d1 + d2);
 		}
 
 		public static Double operator-(Double d1, Double d2)
@@ -104,7 +104,7 @@ namespace DrabeTix.Data.Xml
 
 		public static Double operator-(Double d1, double d2)
 		{
-			return new Double(d1.dataPool, d1.Name, (double) d1 - (double) d2);
+			return new Double(d1.dataPool, d1.Name, (double) d1 - d2);
 		}
 
 		public static Double operator*(Double d1, Double d2)
@@ -114,7 +114,7 @@ namespace DrabeTix.Data.Xml
 
 		public static Double operator*(Double d1, double d2)
 		{
-			return new Double(d1.dataPool, d1.name, (double) d1 * (double) d2);
+			return new Double(d1.dataPool, d1.name, (double) d1 * d2);
 		}
 
 		public static Double operator/(Double d1, Double d2)
@@ -125,7 +125,7 @@ namespace DrabeTix.Data.Xml
 
 		public static Double operator/(Double d1, double d2)
 		{
-			return new Double(d1.dataPool, d1.name, (double) d1 / (double) d2);
+			return new Double(d1.dataPool, d1.name, (double) d1 / d2);
 		}
 
 		#endregion

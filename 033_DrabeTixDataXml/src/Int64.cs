@@ -88,7 +88,7 @@ namespace DrabeTix.Data.Xml
 
 		public static Int64 operator+(Int64 i1, long i2)
 		{
-			return new Int64(i1.dataPool, i1.Name, (long) i1 + (long) i2);
+			return new Int64(i1.dataPool, i1.Name, (long) i1 + i2);
 		}
 
 		public static Int64 operator-(Int64 i1, Int64 i2)
@@ -98,7 +98,7 @@ namespace DrabeTix.Data.Xml
 
 		public static Int64 operator-(Int64 i1, long i2)
 		{
-			return new Int64(i1.dataPool, i1.Name, (long) i1 - (long) i2);
+			return new Int64(i1.dataPool, i1.Name, (long) i1 - i2);
 		}
 
 		public static Int64 operator*(Int64 i1, Int64 i2)
@@ -109,7 +109,7 @@ namespace DrabeTix.Data.Xml
 
 		public static Int64 operator*(Int64 i1, long i2)
 		{
-			return new Int64(i1.dataPool, i1.name, (long) i1 * ((long) i2));
+			return new Int64(i1.dataPool, i1.name, (long) i1 * i2);
 		}
 
 		public static Int64 operator/(Int64 i1, Int64 i2)
@@ -121,7 +121,7 @@ namespace DrabeTix.Data.Xml
 
 		public static Int64 operator/(Int64 i1, long i2)
 		{
-			return new Int64(i1.dataPool, i1.name, (long) i1 / (long) i2);
+			return new Int64(i1.dataPool, i1.name, (long) i1 / i2);
 		}
 
 		public static Int64 operator ++(Int64 i)
