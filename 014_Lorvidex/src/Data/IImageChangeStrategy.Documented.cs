@@ -10,7 +10,7 @@ namespace Lorvidex.Data
         /// <summary>
         /// Inserts the given images into the document, starting at the given position.
         /// </summary>
-        void Insert(BusinessDocument businessDocument, BusinessImage[] businessImage, int position);
+        void Insert(BusinessDocument businessDocument, BusinessImage[] businessImages, int position);
 
         /// <summary>
         /// Removes the given images from the document.
