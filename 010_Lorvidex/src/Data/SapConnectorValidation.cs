@@ -1489,7 +1489,7 @@ namespace Lorvidex.Data
                 zrow["OCR_PROFILE_ID"] = result["OCR_PROFILE_ID"];
                 crest.Rows.Add(zrow);
             }
-            bool flag = true;
+            bool done = true;
             try
             {
                 activity.ReturnCloudResult(activity.regid, crest, checkerror, null, checkresults);
@@ -1500,13 +1500,13 @@ namespace Lorvidex.Data
                 // dialog.
                 if (checkBeforeSubmit == 1)
                 {
-                    flag = true;
+                    done = true;
                 }
                 else
                 {
                     // The return value is true only when the user dismisses the error dialog with
                     // Cancel. OK yields false.
-                    flag = MessageBox.Show(Lorvidex.Data.Properties.Resources.SubmitErrorReturn + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
+                    done = MessageBox.Show(Lorvidex.Data.Properties.Resources.SubmitErrorReturn + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
                 }
 
             }
@@ -1514,19 +1514,19 @@ namespace Lorvidex.Data
             {
                 if (checkBeforeSubmit == 1)
                 {
-                    flag = true;
+                    done = true;
                 }
                 else
                 {
-                    flag = MessageBox.Show(Lorvidex.Data.Properties.Resources.SubmitError + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
+                    done = MessageBox.Show(Lorvidex.Data.Properties.Resources.SubmitError + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
                 }
             }
-            return flag;
+            return done;
         }
 
         public bool Submit(IValidationActivity activity)
         {
-            bool flag = true;
+            bool done = true;
 
             ProjectDescriptor pd = getProjectDescriptor();
             if (pd == null)
@@ -1565,14 +1565,14 @@ namespace Lorvidex.Data
             {
                 // Returns false when the user confirms the error with OK, and true when they
                 // choose Cancel.
-                flag = MessageBox.Show(Lorvidex.Data.Properties.Resources.SubmitError + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
+                done = MessageBox.Show(Lorvidex.Data.Properties.Resources.SubmitError + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
                 Trace.WriteError("Cannot export to SAP: " + ex.Message);
             }
-            return flag;
+            return done;
         }
         public bool Cancel(IValidationCloudActivity activity)
         {
-            bool flag = true;
+            bool done = true;
             try
             {
                 // Status 2 is the cancel code of ReturnCloudResult. No data or reason is sent.
@@ -1580,17 +1580,17 @@ namespace Lorvidex.Data
             }
             catch (SAPReturnException ex)
             {
-                flag = MessageBox.Show(Lorvidex.Data.Properties.Resources.CancelErrorReturn + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
+                done = MessageBox.Show(Lorvidex.Data.Properties.Resources.CancelErrorReturn + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
             }
             catch (Exception ex)
             {
-                flag = MessageBox.Show(Lorvidex.Data.Properties.Resources.CancelError + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
+                done = MessageBox.Show(Lorvidex.Data.Properties.Resources.CancelError + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
             }
-            return flag;
+            return done;
         }
         public bool Cancel(IValidationActivity activity)
         {
-            bool flag = true;
+            bool done = true;
             ProjectDescriptor pd = getProjectDescriptor();
             if (pd == null)
             {
@@ -1614,14 +1614,14 @@ namespace Lorvidex.Data
             }
             catch (Exception ex)
             {
-                flag = false;
+                done = false;
                 Trace.WriteError("Cannot export to SAP: " + ex.Message);
             }
-            return flag;
+            return done;
         }
         public bool Error(IValidationCloudActivity activity, string message, int code)
         {
-            bool flag = true;
+            bool done = true;
             RejectReason reason = new RejectReason();
             reason.Reason = code;
             reason.Details = message;
@@ -1634,18 +1634,18 @@ namespace Lorvidex.Data
                 }
                 else
                 {
-                    flag = false;
+                    done = false;
                 }
             }
             catch (SAPReturnException ex)
             {
-                flag = MessageBox.Show(Lorvidex.Data.Properties.Resources.RejectErrorReturn + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
+                done = MessageBox.Show(Lorvidex.Data.Properties.Resources.RejectErrorReturn + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
             }
             catch (Exception ex)
             {
-                flag = MessageBox.Show(Lorvidex.Data.Properties.Resources.RejectError + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
+                done = MessageBox.Show(Lorvidex.Data.Properties.Resources.RejectError + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
             }
-            return flag;
+            return done;
         }
         public bool Error(IValidationActivity activity, string message, int code)
         {
@@ -1662,7 +1662,7 @@ namespace Lorvidex.Data
             {
                 bobApp = true;
             }
-            bool flag = true;
+            bool done = true;
             try
             {
                 Trace.WriteFine("Export / Error");
@@ -1677,13 +1677,13 @@ namespace Lorvidex.Data
             catch (Exception ex)
             {
                 Trace.WriteError("Cannot export to SAP: " + ex.Message);
-                flag = false;
+                done = false;
             }
-            return flag;
+            return done;
         }
         public bool Reject(IValidationCloudActivity activity, string message, int code)
         {
-            bool flag = true;
+            bool done = true;
             RejectReason reason = new RejectReason();
             reason.Reason = code;
             reason.Details = message;
@@ -1696,18 +1696,18 @@ namespace Lorvidex.Data
                 }
                 else
                 {
-                    flag = false;
+                    done = false;
                 }
             }
             catch (SAPReturnException ex)
             {
-                flag = MessageBox.Show(Lorvidex.Data.Properties.Resources.RejectErrorReturn + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
+                done = MessageBox.Show(Lorvidex.Data.Properties.Resources.RejectErrorReturn + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
             }
             catch (Exception ex)
             {
-                flag = MessageBox.Show(Lorvidex.Data.Properties.Resources.RejectError + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
+                done = MessageBox.Show(Lorvidex.Data.Properties.Resources.RejectError + ex.Message, Lorvidex.Data.Properties.Resources.SubmitErrorCaption, MessageBoxButtons.OKCancel, MessageBoxIcon.Exclamation) != DialogResult.OK;
             }
-            return flag;
+            return done;
         }
         public bool Reject(IValidationActivity activity, string message, int code)
         {
@@ -1724,7 +1724,7 @@ namespace Lorvidex.Data
             {
                 bobApp = true;
             }
-            bool flag = true;
+            bool done = true;
             try
             {
                 Trace.WriteFine("Export / Reject");
@@ -1737,9 +1737,9 @@ namespace Lorvidex.Data
             catch (Exception ex)
             {
                 Trace.WriteError("Cannot export to SAP: " + ex.Message);
-                flag = false;
+                done = false;
             }
-            return flag;
+            return done;
         }
 
         /// <summary>
