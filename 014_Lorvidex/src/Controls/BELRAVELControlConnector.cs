@@ -851,23 +851,23 @@ public class BELRAVELControlConnector : INotifyPropertyChanged
 		{
 			return null;
 		}
-		System.Windows.FrameworkElement frameworkElement = Items.Find((System.Windows.FrameworkElement el) => el != null && el.DataContext == field);
-		if (frameworkElement == null)
+		System.Windows.FrameworkElement fieldElement = Items.Find((System.Windows.FrameworkElement el) => el != null && el.DataContext == field);
+		if (fieldElement == null)
 		{
 			return null;
 		}
 		// Out-of-range positions yield null, so the first and last items have no neighbour on
 		// their outer side.
-		System.Windows.FrameworkElement frameworkElement2 = Items.ElementAtOrDefault(Items.IndexOf(frameworkElement) + distance);
-		if (frameworkElement2 == null)
+		System.Windows.FrameworkElement brotherElement = Items.ElementAtOrDefault(Items.IndexOf(fieldElement) + distance);
+		if (brotherElement == null)
 		{
 			return null;
 		}
-		BusinessField businessField = frameworkElement2.DataContext as BusinessField;
+		BusinessField businessField = brotherElement.DataContext as BusinessField;
 		return new FieldContext
 		{
 			BusinessField = businessField,
-			FrameworkElement = frameworkElement2
+			FrameworkElement = brotherElement
 		};
 	}
 
