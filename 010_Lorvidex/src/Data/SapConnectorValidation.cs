@@ -134,7 +134,7 @@ namespace Lorvidex.Data
         private void ResultToPool(DataPool pool, BobApplicationBase app, IValidationCloudActivity activity)
         {
             var cp = ProjectManager.Instance.CurrentProject.Project.CloudProfiledata;
-            BobApplicationBase app2 = null;
+            BobApplicationBase profileApplication = null;
 
             int cnt = 1;
             bool izipped = app.isResultZipped;
@@ -146,22 +146,22 @@ namespace Lorvidex.Data
             {
                 cp = ((CloudLinkActivity)activity.CustomActivity).CloudProfileData;
                 DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project.CloudProfiledata = cp;
-                app2 = ProjectManager.Instance.GetBobApplication(cp.ApplicationInfo.ScenarioID, cp, 0, 0, cp.ApplicationInfo.ProfileID);
+                profileApplication = ProjectManager.Instance.GetBobApplication(cp.ApplicationInfo.ScenarioID, cp, 0, 0, cp.ApplicationInfo.ProfileID);
                 // An extra step is added only when more than one result row will be turned into
                 // separate applications.
                 if (activity.Result.Rows.Count > 1)
                 {
-                    DalmeVia.Common.ProjectManager.Instance.AddAdditionalStep(app2, cp);
+                    DalmeVia.Common.ProjectManager.Instance.AddAdditionalStep(profileApplication, cp);
                 }
-                app.OutputChannelName = app2.OutputChannelName;
-                app.outputChannel = app2.outputChannel;
+                app.OutputChannelName = profileApplication.OutputChannelName;
+                app.outputChannel = profileApplication.outputChannel;
 
                 DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project.OutputChannels.Clear();
                 DalmeVia.Common.ProjectManager.Instance.CurrentProject.Project.OutputChannels.Add(app.outputChannel);
 
-                app.CopyAdhocFunctions(app2);
+                app.CopyAdhocFunctions(profileApplication);
 
-                izipped = app2.isResultZipped;
+                izipped = profileApplication.isResultZipped;
             }
 
             var doc = new Document(pool, app.outputChannel.Id);
