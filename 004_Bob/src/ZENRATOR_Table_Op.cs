@@ -125,34 +125,34 @@ namespace Bob
 
     public void Learn(TableLinePair[] associatedLinesZenrator, TableLinePair[] associatedLinesTop, TableLinePair[] associatedLinesGlobal, FulltextContainer pages, string layout)
     {
-      ZENRATOR.Table.TableParams params0 = null;
+      ZENRATOR.Table.TableParams learnParams = null;
       string model = null;
 
       if (layout != null && layout.Length > 0)
       {
         // The layout model serves both the zenrator and layout engines, so learning keeps only those
         // flags.
-        params0 = this.EngineParams.Clone(this.EngineParams.Algorithm & (ZENRATOR.Table.TableParams.AlgorithmEnum.Traditional | ZENRATOR.Table.TableParams.AlgorithmEnum.TopDown));
-        if (params0.Algorithm != ZENRATOR.Table.TableParams.AlgorithmEnum.nothing)
+        learnParams = this.EngineParams.Clone(this.EngineParams.Algorithm & (ZENRATOR.Table.TableParams.AlgorithmEnum.Traditional | ZENRATOR.Table.TableParams.AlgorithmEnum.TopDown));
+        if (learnParams.Algorithm != ZENRATOR.Table.TableParams.AlgorithmEnum.nothing)
         {
           // When zenrator is enabled, its line pairs train the layout model; otherwise the topdown
           // pairs do.
           TableLinePair[] associatedLinesLayout = (this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.Traditional) != 0 ? associatedLinesZenrator : associatedLinesTop;
 
           model = GetModel(layout);
-          model = TableWrapper.Learn(associatedLinesLayout, pages, model, params0);
+          model = TableWrapper.Learn(associatedLinesLayout, pages, model, learnParams);
           this.SetCharModel(model, layout);
 
           this.trace.WriteFine("Updated table model in database");
         }
       }
 
-      params0 = this.EngineParams.Clone(this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.Global);
-      if (params0.Algorithm != ZENRATOR.Table.TableParams.AlgorithmEnum.nothing)
+      learnParams = this.EngineParams.Clone(this.EngineParams.Algorithm & ZENRATOR.Table.TableParams.AlgorithmEnum.Global);
+      if (learnParams.Algorithm != ZENRATOR.Table.TableParams.AlgorithmEnum.nothing)
       {
         model = GetModel(global);
 
-        model = TableWrapper.Learn(associatedLinesGlobal, pages, model, params0);
+        model = TableWrapper.Learn(associatedLinesGlobal, pages, model, learnParams);
         this.SetCharModel(model, global);
       }
     }
