@@ -92,26 +92,26 @@ namespace DrabeTix.Cluster
           // "x".
           matchString = matchString.Trim(new char[] { ';' });
           matchString = matchString.Trim();
-          object parameter2 = matchString;
+          object parameterValue = matchString;
           // Surrounding quotes are removed, and a quoted value always stays a string even if it
           // looks typed.
           if (matchString.Length >= 2 
             && matchString[0] == '\'' 
             && matchString[matchString.Length-1] == '\'') 
           {
-            parameter2 = matchString.Substring(1,matchString.Length-2 );
+            parameterValue = matchString.Substring(1,matchString.Length-2 );
           }
-          else if (Regex.IsMatch(parameter2 as string, @"^\w+\.\w+:\w+$") ) {
+          else if (Regex.IsMatch(parameterValue as string, @"^\w+\.\w+:\w+$") ) {
             int pos = matchString.IndexOf(':');
             if (pos>0) {
-              parameter2 = matchString.Substring(pos+1, matchString.Length-pos-1);
+              parameterValue = matchString.Substring(pos+1, matchString.Length-pos-1);
               string type = matchString.Substring(0,pos);
               // The type name is matched case-insensitively, and an unknown name throws.
               Type t = Type.GetType(type, true, true);
-              parameter2 = Convert.ChangeType(parameter2, t);
+              parameterValue = Convert.ChangeType(parameterValue, t);
             }
           }
-          parameters[i] = parameter2;
+          parameters[i] = parameterValue;
         }
       }
 

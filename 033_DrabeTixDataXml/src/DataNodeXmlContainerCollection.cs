@@ -284,10 +284,10 @@ namespace DrabeTix.Data.Xml
             }
             // Same reference match as Contains. The result is a child position, or -1 when there
             // is no container or no match.
-            XmlNode element2 = ((IDataNode)element).InnerXmlNode;
+            XmlNode elementNode = ((IDataNode)element).InnerXmlNode;
             for (int i = 0; i < this.xmlContainerNode.ChildNodes.Count; i++)
             {
-                if ((object)this.xmlContainerNode.ChildNodes[i] == element2)
+                if ((object)this.xmlContainerNode.ChildNodes[i] == elementNode)
                 {
                     return i;
                 }
