@@ -81,14 +81,14 @@ namespace Nordaza.Scan.Extension.Capture
 
     private void InitComboBoxOCCProtocol()
     {
-      this.comboBoxProtocol.Items.AddRange((object[]) ExportCaptureCsConfigForm.occProtocols);
+      this.comboBoxProtocol.Items.AddRange(ExportCaptureCsConfigForm.occProtocols);
       // Selects "net.tcp secure" if the switch below finds no match.
       int index = 1;
       string serverProtocol = this.m_Config.ServerProtocol;
       OCCRegistrySettings.OCCProtocol result = OCCRegistrySettings.OCCProtocol.netTcpSecure;
       // TryParse also accepts numeric strings, so IsDefined is needed to reject numbers outside
       // the enum. A null or empty stored value also lands here.
-      if (!Enum.TryParse<OCCRegistrySettings.OCCProtocol>(serverProtocol, out result) || !Enum.IsDefined(typeof (OCCRegistrySettings.OCCProtocol), (object) result))
+      if (!Enum.TryParse<OCCRegistrySettings.OCCProtocol>(serverProtocol, out result) || !Enum.IsDefined(typeof (OCCRegistrySettings.OCCProtocol), result))
       {
         Trace.WriteLine("Invalid occ server protocol value " + serverProtocol, "4.LOGSEV");
         result = OCCRegistrySettings.OCCProtocol.netTcpSecure;
@@ -109,16 +109,16 @@ namespace Nordaza.Scan.Extension.Capture
       switch (result)
       {
         case OCCRegistrySettings.OCCProtocol.netTcp:
-          index = this.comboBoxProtocol.Items.IndexOf((object) "net.tcp");
+          index = this.comboBoxProtocol.Items.IndexOf("net.tcp");
           break;
         case OCCRegistrySettings.OCCProtocol.netTcpSecure:
-          index = this.comboBoxProtocol.Items.IndexOf((object) "net.tcp secure");
+          index = this.comboBoxProtocol.Items.IndexOf("net.tcp secure");
           break;
         case OCCRegistrySettings.OCCProtocol.http:
-          index = this.comboBoxProtocol.Items.IndexOf((object) "http");
+          index = this.comboBoxProtocol.Items.IndexOf("http");
           break;
         case OCCRegistrySettings.OCCProtocol.https:
-          index = this.comboBoxProtocol.Items.IndexOf((object) "https");
+          index = this.comboBoxProtocol.Items.IndexOf("https");
           break;
         default:
           Trace.WriteLine("Unsupported occ server protocol value " + result.ToString());
@@ -134,7 +134,7 @@ namespace Nordaza.Scan.Extension.Capture
       if (this.DialogResult != DialogResult.OK)
         return;
       // Stored as "server:port:profile", e.g. "host1:19284:Invoices".
-      this.m_Config.ConnectionString = string.Format("{0}:{1}:{2}", (object) this.textBoxServer.Text, (object) this.textBoxPort.Text, (object) this.comboBoxProfile.Text);
+      this.m_Config.ConnectionString = string.Format("{0}:{1}:{2}", this.textBoxServer.Text, this.textBoxPort.Text, this.comboBoxProfile.Text);
       this.m_Config.LoosePages = this.checkBoxLoosePages.Checked;
       this.SetOccProtocolProperty();
     }
@@ -204,7 +204,7 @@ namespace Nordaza.Scan.Extension.Capture
         if (this.attributes != null)
         {
           foreach (string attribute in this.attributes)
-            this.comboBoxProfile.Items.Add((object) DynamicServerProfile.MaskAttribute(attribute));
+            this.comboBoxProfile.Items.Add(DynamicServerProfile.MaskAttribute(attribute));
         }
       }
       catch (Exception ex)
@@ -277,9 +277,9 @@ namespace Nordaza.Scan.Extension.Capture
       this.toolTip1 = new ToolTip(this.components);
       this.groupBox1.SuspendLayout();
       this.SuspendLayout();
-      componentResourceManager.ApplyResources((object) this.labelProfile, "labelProfile");
+      componentResourceManager.ApplyResources(this.labelProfile, "labelProfile");
       this.labelProfile.Name = "labelProfile";
-      componentResourceManager.ApplyResources((object) this.groupBox1, "groupBox1");
+      componentResourceManager.ApplyResources(this.groupBox1, "groupBox1");
       this.groupBox1.Controls.Add((Control) this.comboBoxProtocol);
       this.groupBox1.Controls.Add((Control) this.labelProtocol);
       this.groupBox1.Controls.Add((Control) this.groupBoxSeparator1);
@@ -291,38 +291,38 @@ namespace Nordaza.Scan.Extension.Capture
       this.groupBox1.Controls.Add((Control) this.labelServer);
       this.groupBox1.Name = "groupBox1";
       this.groupBox1.TabStop = false;
-      componentResourceManager.ApplyResources((object) this.comboBoxProtocol, "comboBoxProtocol");
+      componentResourceManager.ApplyResources(this.comboBoxProtocol, "comboBoxProtocol");
       this.comboBoxProtocol.FormattingEnabled = true;
       this.comboBoxProtocol.Name = "comboBoxProtocol";
       this.comboBoxProtocol.SelectedIndexChanged += new EventHandler(this.comboBoxProtocol_SelectedIndexChanged);
-      componentResourceManager.ApplyResources((object) this.labelProtocol, "labelProtocol");
+      componentResourceManager.ApplyResources(this.labelProtocol, "labelProtocol");
       this.labelProtocol.Name = "labelProtocol";
-      componentResourceManager.ApplyResources((object) this.groupBoxSeparator1, "groupBoxSeparator1");
+      componentResourceManager.ApplyResources(this.groupBoxSeparator1, "groupBoxSeparator1");
       this.groupBoxSeparator1.Name = "groupBoxSeparator1";
       this.groupBoxSeparator1.TabStop = false;
-      componentResourceManager.ApplyResources((object) this.checkBoxLoosePages, "checkBoxLoosePages");
+      componentResourceManager.ApplyResources(this.checkBoxLoosePages, "checkBoxLoosePages");
       this.checkBoxLoosePages.Name = "checkBoxLoosePages";
       this.checkBoxLoosePages.UseVisualStyleBackColor = true;
-      componentResourceManager.ApplyResources((object) this.textBoxServer, "textBoxServer");
+      componentResourceManager.ApplyResources(this.textBoxServer, "textBoxServer");
       this.textBoxServer.Name = "textBoxServer";
-      componentResourceManager.ApplyResources((object) this.comboBoxProfile, "comboBoxProfile");
+      componentResourceManager.ApplyResources(this.comboBoxProfile, "comboBoxProfile");
       this.comboBoxProfile.FormattingEnabled = true;
       this.comboBoxProfile.Name = "comboBoxProfile";
       this.toolTip1.SetToolTip((Control) this.comboBoxProfile, componentResourceManager.GetString("comboBoxProfile.ToolTip"));
       this.comboBoxProfile.DropDown += new EventHandler(this.comboBoxProfile_DropDown);
-      componentResourceManager.ApplyResources((object) this.labelPort, "labelPort");
+      componentResourceManager.ApplyResources(this.labelPort, "labelPort");
       this.labelPort.Name = "labelPort";
-      componentResourceManager.ApplyResources((object) this.labelServer, "labelServer");
+      componentResourceManager.ApplyResources(this.labelServer, "labelServer");
       this.labelServer.Name = "labelServer";
-      componentResourceManager.ApplyResources((object) this.buttonHelp, "buttonHelp");
+      componentResourceManager.ApplyResources(this.buttonHelp, "buttonHelp");
       this.buttonHelp.Name = "buttonHelp";
       this.buttonHelp.UseVisualStyleBackColor = true;
       this.buttonHelp.Click += new EventHandler(this.buttonHelp_Click);
-      componentResourceManager.ApplyResources((object) this.buttonCancel, "buttonCancel");
+      componentResourceManager.ApplyResources(this.buttonCancel, "buttonCancel");
       this.buttonCancel.DialogResult = DialogResult.Cancel;
       this.buttonCancel.Name = "buttonCancel";
       this.buttonCancel.UseVisualStyleBackColor = true;
-      componentResourceManager.ApplyResources((object) this.buttonOK, "buttonOK");
+      componentResourceManager.ApplyResources(this.buttonOK, "buttonOK");
       this.buttonOK.DialogResult = DialogResult.OK;
       this.buttonOK.Name = "buttonOK";
       this.buttonOK.UseVisualStyleBackColor = true;
@@ -330,7 +330,7 @@ namespace Nordaza.Scan.Extension.Capture
       this.toolTip1.InitialDelay = 500;
       this.toolTip1.ReshowDelay = 100;
       this.AcceptButton = (IButtonControl) this.buttonOK;
-      componentResourceManager.ApplyResources((object) this, "$this");
+      componentResourceManager.ApplyResources(this, "$this");
       this.AutoScaleMode = AutoScaleMode.Font;
       this.CancelButton = (IButtonControl) this.buttonCancel;
       this.Controls.Add((Control) this.buttonHelp);
