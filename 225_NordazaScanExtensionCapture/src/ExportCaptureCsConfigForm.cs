@@ -141,8 +141,7 @@ namespace Nordaza.Scan.Extension.Capture
 
     private void SetOccProtocolProperty()
     {
-      OCCRegistrySettings.OCCProtocol dropDown = this.GetSelectedProtocolFromDropDown();
-      this.m_Config.ServerProtocol = dropDown.ToString();
+      this.m_Config.ServerProtocol = this.GetSelectedProtocolFromDropDown().ToString();
     }
 
     private OCCRegistrySettings.OCCProtocol GetSelectedProtocolFromDropDown()
@@ -190,16 +189,12 @@ namespace Nordaza.Scan.Extension.Capture
           // Only server profiles are sorted. Placeholders and masked attributes follow in their
           // given order.
           Array.Sort<string>(profileNames);
-          ComboBox.ObjectCollection items1 = this.comboBoxProfile.Items;
-          object[] objArray = (object[]) profileNames;
-          items1.AddRange(objArray);
+          this.comboBoxProfile.Items.AddRange(profileNames);
         }
         string[] documentPlaceholders = DynamicServerProfile.DocumentPlaceholders;
         if (documentPlaceholders != null)
         {
-          ComboBox.ObjectCollection items1 = this.comboBoxProfile.Items;
-          object[] objArray = (object[]) documentPlaceholders;
-          items1.AddRange(objArray);
+          this.comboBoxProfile.Items.AddRange(documentPlaceholders);
         }
         if (this.attributes != null)
         {
