@@ -182,8 +182,8 @@ namespace Nordaza.Scan.Extension.Capture
       try
       {
         Cursor.Current = Cursors.WaitCursor;
-        OCCRegistrySettings.OCCProtocol dropDown = this.GetSelectedProtocolFromDropDown();
-        string[] profileNames = ExportCaptureConfigClientServer.GetProfileNames(this.textBoxServer.Text, this.textBoxPort.Text, dropDown);
+        OCCRegistrySettings.OCCProtocol protocol = this.GetSelectedProtocolFromDropDown();
+        string[] profileNames = ExportCaptureConfigClientServer.GetProfileNames(this.textBoxServer.Text, this.textBoxPort.Text, protocol);
         if (profileNames != null && profileNames.Length != 0)
         {
           // Only server profiles are sorted. Placeholders and masked attributes follow in their
