@@ -197,17 +197,17 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
             List<string> strArrayList = new List<string>();
             if (arrayList != null && arrayList.Count > 0)
             {
-                string[] strArray;
-                string[] strArray1;
+                string[] existingIds;
+                string[] existingSetKeys;
                 if (attrExistingNames.Count() > 0)
                 {
-                    strArray = new string[attrExistingNames.Count()];
-                    strArray1 = new string[attrExistingNames.Count()];
+                    existingIds = new string[attrExistingNames.Count()];
+                    existingSetKeys = new string[attrExistingNames.Count()];
                     for (int i = 0; i < attrExistingNames.Count(); i++)
                     {
                         // Each existing attribute is matched on both name and trimmed set name,
                         // with null treated as empty. An existing name with no match leaves a null
-                        // slot in strArray.
+                        // slot in existingIds.
                         foreach (AttrExtKeyFields item in arrayList)
                         {
                             // attrKeySetNames is indexed in step with attrExistingNames, so it
@@ -216,8 +216,8 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                             string keyFieldSetName = item.SetName == null ? string.Empty : item.SetName.Trim();
                             if (item.Name == attrExistingNames[i] && currentKeySetName == keyFieldSetName)
                             {
-                                strArray[i] = item.Id;
-                                strArray1[i] = item.SetKey;
+                                existingIds[i] = item.Id;
+                                existingSetKeys[i] = item.SetKey;
                                 break;
                             }
                         }
@@ -225,8 +225,8 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                 }
                 else
                 {
-                    strArray = new string[0];
-                    strArray1 = new string[0];
+                    existingIds = new string[0];
+                    existingSetKeys = new string[0];
                 }
                 // SingleOrDefault throws if two key fields share the name and set. It returns null
                 // if none match, and the next line then throws. setName is compared untrimmed,
@@ -250,7 +250,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
 
                     m_draftProcesses.GetDraftProcessInfo(restParams);
 
-                    strArrayList = GetAttrAllowableValues(categoryID, processId, id, strArray, attrExistingValues);
+                    strArrayList = GetAttrAllowableValues(categoryID, processId, id, existingIds, attrExistingValues);
                 }
                 else
                 {
@@ -260,20 +260,20 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                         // "12" become "5_12".
                         id = string.Concat(setKey, "_", id);
                     }
-                    if (strArray.Length > 0)
+                    if (existingIds.Length > 0)
                     {
-                        for (int j = 0; j < strArray.Length; j++)
+                        for (int j = 0; j < existingIds.Length; j++)
                         {
                             // An id is prefixed only when it already contains its set key, which
-                            // avoids prefixing a plain attribute. A null strArray[j] paired with a
+                            // avoids prefixing a plain attribute. A null existingIds[j] paired with a
                             // non-blank key throws NullReferenceException here.
-                            if (!string.IsNullOrWhiteSpace(strArray1[j]) && strArray[j].Contains(strArray1[j]))
+                            if (!string.IsNullOrWhiteSpace(existingSetKeys[j]) && existingIds[j].Contains(existingSetKeys[j]))
                             {
-                                strArray[j] = string.Concat(strArray1[j], "_", strArray[j]);
+                                existingIds[j] = string.Concat(existingSetKeys[j], "_", existingIds[j]);
                             }
                         }
                     }
-                    strArrayList = GetAttrAllowableValues(categoryID, -1, id, strArray, attrExistingValues);
+                    strArrayList = GetAttrAllowableValues(categoryID, -1, id, existingIds, attrExistingValues);
                 }
             }
             if (m_AllowedValuesCache != null)
