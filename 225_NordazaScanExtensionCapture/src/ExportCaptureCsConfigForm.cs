@@ -73,10 +73,10 @@ namespace Nordaza.Scan.Extension.Capture
       if (!string.IsNullOrEmpty(this.comboBoxProfile.Text))
         return;
       if (string.IsNullOrEmpty(this.textBoxServer.Text))
-        this.textBoxServer.Text = new OCCRegistrySettings(2).OCCServerName;
+        this.textBoxServer.Text = new OCCRegistrySettings(RegistrySettingsScope.Export).OCCServerName;
       if (!string.IsNullOrEmpty(this.textBoxPort.Text))
         return;
-      this.textBoxPort.Text = new OCCRegistrySettings(2).OCCServerPort;
+      this.textBoxPort.Text = new OCCRegistrySettings(RegistrySettingsScope.Export).OCCServerPort;
     }
 
     private void InitComboBoxOCCProtocol()
@@ -97,7 +97,7 @@ namespace Nordaza.Scan.Extension.Capture
       // Default too.
       if (result == OCCRegistrySettings.OCCProtocol.Default)
       {
-        OCCRegistrySettings.OCCProtocol occServerProtocol = new OCCRegistrySettings(2).OCCServerProtocol;
+        OCCRegistrySettings.OCCProtocol occServerProtocol = new OCCRegistrySettings(RegistrySettingsScope.Export).OCCServerProtocol;
         if (occServerProtocol != OCCRegistrySettings.OCCProtocol.Default)
           result = occServerProtocol;
       }

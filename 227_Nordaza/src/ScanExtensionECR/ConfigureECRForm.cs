@@ -86,7 +86,7 @@ namespace ScanExtensionECR
 		private Button btPingDocumentPipeline;
         private Scan.Configuration.OCCRegistrySettings m_OCC_machine = new Scan.Configuration.OCCRegistrySettings(0);
         private Scan.Configuration.OCCRegistrySettings m_OCC_user = new Scan.Configuration.OCCRegistrySettings(1);
-        private Scan.Configuration.OCCRegistrySettings m_OCC_reading = new Scan.Configuration.OCCRegistrySettings(2);
+        private Scan.Configuration.OCCRegistrySettings m_OCC_reading = new Scan.Configuration.OCCRegistrySettings(Scan.Configuration.RegistrySettingsScope.Export);
         /// <summary>
         /// The order of this array sets the machine combo's indices, which the default index 1 in
         /// InitComboBoxOCCProtocol depends on. The same display strings are matched in
