@@ -24,7 +24,7 @@ namespace Nordaza.Scan.Extension.Capture
       set
       {
         // Repaints only when a different connection object is set.
-        if ((object) this.m_Connection == (object) value)
+        if (this.m_Connection == value)
           return;
         this.m_Connection = value;
         this.Invalidate();
@@ -55,7 +55,7 @@ namespace Nordaza.Scan.Extension.Capture
       base.OnPaint(e);
       if (this.m_Connection == null)
         return;
-      Image image = (Image) null;
+      Image image = null;
       switch (this.m_Connection.State)
       {
         case OccConnection.EState.Unused:
