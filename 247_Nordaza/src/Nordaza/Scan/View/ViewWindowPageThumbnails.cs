@@ -1234,7 +1234,7 @@ namespace Nordaza.Scan.View
                 {
                     // here we have to check whether documents were changed in the selection or not. Whether we need to refresh the view, if so we are doing it and nothing more here
                     bool bNeedRefresh = false;
-                    int num = 0;
+                    int selectedDocumentCount = 0;
                     foreach (Nordaza.Scan.DocumentModel.IDocument doc in selection)
                     {
                         if (!m_activeDocuments.Contains(doc))
@@ -1242,11 +1242,11 @@ namespace Nordaza.Scan.View
                             bNeedRefresh = true;
                             break;
                         }
-                        num++;
+                        selectedDocumentCount++;
                     }
                     // The shown document set no longer matches, so the list is rebuilt, which also
                     // restores the page selection.
-                    if (bNeedRefresh || num != m_activeDocuments.Count)
+                    if (bNeedRefresh || selectedDocumentCount != m_activeDocuments.Count)
                     {
                         UpdateView(false, true);
                         return;
@@ -1773,7 +1773,7 @@ namespace Nordaza.Scan.View
                 if (bScanViewThumbnialActive == false)
                 {
                     bool bNeedRefresh = false;
-                    int num = 0;
+                    int selectedDocumentCount = 0;
                     foreach (Nordaza.Scan.DocumentModel.IDocument doc in newSel)
                     {
                         if (!m_activeDocuments.Contains(doc))
@@ -1781,11 +1781,11 @@ namespace Nordaza.Scan.View
                             bNeedRefresh = true;
                             break;
                         }
-                        num++;
+                        selectedDocumentCount++;
                     }
                     // Selecting pages in the list may change which documents are selected, so the
                     // shown set is checked again.
-                    if (bNeedRefresh || num != m_activeDocuments.Count)
+                    if (bNeedRefresh || selectedDocumentCount != m_activeDocuments.Count)
                     {
                         UpdateView(false, true);
                     }
