@@ -47,7 +47,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
                             {
                                 // 1 - indicates that the content server supports the UTF-8 encoding for e.g. the tcs_unicode Livelink INI file setting
                                 // 0 - indicates that the content server does not support the UTF-8 encoding for e.g. the tcs_unicode Livelink INI file setting
-                                EncodingUTF8 = (characterEncoding == 1);
+                                EncodingUTF8 = (characterEncoding == LL_CHARACTER_ENCODING_UTF8);
                             }
                         }
                     }
