@@ -124,7 +124,7 @@ namespace Nordaza.Scan.Statistics
          }
 
          // Init safe timer
-         m_timer = new System.Threading.Timer(new TimerCallback(Save), null, (int)1 * 60 * 30 * 1000, (int)1 * 60 * 30 * 1000);
+         m_timer = new System.Threading.Timer(new TimerCallback(Save), null, 1 * 60 * 30 * 1000, 1 * 60 * 30 * 1000);
       }
 
       /// <summary>
