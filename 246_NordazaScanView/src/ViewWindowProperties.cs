@@ -136,7 +136,7 @@ namespace Nordaza.Scan.View
             {
                 // Squared Euclidean distance in millimetres, with no square root, because only the
                 // ordering matters. A 212 x 300 page against A4 (210 x 297) gives 3*3 + 2*2 = 13.
-                return Math.Pow(height - Height, (double)2) + Math.Pow(width - Width, (double)2);
+                return Math.Pow(height - Height, 2) + Math.Pow(width - Width, 2);
             }
 
 
