@@ -272,14 +272,14 @@ namespace ScanExtensionECR
       // "unknown".
       m_iLocalDpStatus = 0;// = negative result
       string filePath = "";
-      var pipeline1 = Environment.GetEnvironmentVariable("ECM_DOCUMENT_PIPELINE_CONF");
-      if (String.IsNullOrEmpty(pipeline1))
+      var pipelineConfFolder = Environment.GetEnvironmentVariable("ECM_DOCUMENT_PIPELINE_CONF");
+      if (String.IsNullOrEmpty(pipelineConfFolder))
       {
         Trace.WriteLine("no local document pipeline found in environment", "7.LOGSEV");
         return;
       }
 
-      filePath = Path.Combine(pipeline1, "config", "setup", "COMMON.Setup");
+      filePath = Path.Combine(pipelineConfFolder, "config", "setup", "COMMON.Setup");
       Trace.WriteLine("checking for: " + filePath, "7.LOGSEV");
       if (!File.Exists(filePath))
       {
