@@ -37,7 +37,7 @@ namespace Nordaza.Scan.Indexing.Import.SAP
 
             // Returned only after an exception, so the caller gets an empty list rather than null
             // once a category was chosen.
-            var fields2 = new ArrayList();
+            var emptyFields = new ArrayList();
 
             if (category != null)
             {
@@ -66,7 +66,7 @@ namespace Nordaza.Scan.Indexing.Import.SAP
                 // A null category gives null, unlike the empty list returned on error.
                 return null;
             }
-            return fields2; // if any error occured return empty 
+            return emptyFields; // if any error occured return empty 
         }
 
         public SAPImport(RfcDestination rfcDestination)
