@@ -2503,10 +2503,10 @@ namespace Nordaza.Scan.Indexing {
 			{
 				try
 				{
-					string sValue1 = (string)pKey.GetValue(sValue);
-					if (!string.IsNullOrEmpty(sValue1))
+					string sData = (string)pKey.GetValue(sValue);
+					if (!string.IsNullOrEmpty(sData))
 					{
-						iData = int.Parse(sValue1);
+						iData = int.Parse(sData);
 						return true;
 					}
 				}
