@@ -45,14 +45,14 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
         {
           foreach (object attributeId in parentsArray)
           {
-            string fieldAttrIDKey = string.Empty, fieldAttIdKey1 = string.Empty;
+            string fieldAttrIDKey = string.Empty, rowAttrIDKey = string.Empty;
             string fieldAttrID = Convert.ToString(attributeId);
 
             // A parent id that already contains the category id is used as-is for both lookup
             // keys; the check is a substring match, so any id merely containing those digits also
             // takes this path.
             if (fieldAttrID?.Contains(categoryID.ToString()) == true)
-              fieldAttIdKey1 = fieldAttrIDKey = fieldAttrID;
+              rowAttrIDKey = fieldAttrIDKey = fieldAttrID;
             else
             {
               // Otherwise two candidate keys are built: category-prefixed, and the set row key
@@ -61,7 +61,7 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
               fieldAttrIDKey = categoryID + "_" + attributeId;
               // A row key without "_" makes LastIndexOf return -1 and Substring throw.
               if (tklSetPropertyItem.Key != null)
-                fieldAttIdKey1 = tklSetPropertyItem.Key.Substring(0, tklSetPropertyItem.Key.LastIndexOf('_')) + "_" + attributeId;
+                rowAttrIDKey = tklSetPropertyItem.Key.Substring(0, tklSetPropertyItem.Key.LastIndexOf('_')) + "_" + attributeId;
               else
                 Trace.WriteLine("RestSessionImpl.GetKeyFieldsForSetAttributes_NullReferenceError: Invalid setItem.Key value.", "3.LOGSEV");
             }
@@ -73,10 +73,10 @@ namespace Nordaza.Scan.Extension.Livelink.Rest
               // so each parent adds at most one field name.
               attrExtKeyFields.KeyFields.Add(attributeIDsAndFieldNames[fieldAttrIDKey]);
             }
-            // Add using fieldAttIdKey1
-            else if (attributeIDsAndFieldNames.ContainsKey(fieldAttIdKey1))
+            // Add using rowAttrIDKey
+            else if (attributeIDsAndFieldNames.ContainsKey(rowAttrIDKey))
             {
-              attrExtKeyFields.KeyFields.Add(attributeIDsAndFieldNames[fieldAttIdKey1]);
+              attrExtKeyFields.KeyFields.Add(attributeIDsAndFieldNames[rowAttrIDKey]);
             }
           }
         }
