@@ -1064,8 +1064,8 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
                             pathInfo = path;
                             LLList subvalue = LapiAttributes.AttrGetValues(versionInfo, subname, 0, pathInfo);
 
-                            int type2 = (subinfo.TryGetValue("TYPE", out t) && t != null) ? (LLInteger)t : -1;
-                            list.Add(new LLAttrInfoImpl(m_usrs, subname, name, k, type2, version, subinfo, subvalue));
+                            int subAttrType = (subinfo.TryGetValue("TYPE", out t) && t != null) ? (LLInteger)t : -1;
+                            list.Add(new LLAttrInfoImpl(m_usrs, subname, name, k, subAttrType, version, subinfo, subvalue));
                         }
                     }
                 }
@@ -1132,8 +1132,8 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
                             pathInfo = path;
                             LLList subvalue = LapiAttributes.AttrGetValues(attrInfo, subname, 0, pathInfo);
 
-                            int type2 = (subinfo.TryGetValue("TYPE", out t) && t != null) ? (LLInteger)t : -1;
-                            retVal.Add(new LLAttrInfoImpl(m_usrs, subname, name, k, type2, version, subinfo, subvalue));
+                            int subAttrType = (subinfo.TryGetValue("TYPE", out t) && t != null) ? (LLInteger)t : -1;
+                            retVal.Add(new LLAttrInfoImpl(m_usrs, subname, name, k, subAttrType, version, subinfo, subvalue));
                         }
                     }
                 }
@@ -1374,11 +1374,11 @@ namespace Nordaza.Scan.Extension.Livelink.LAPI
                             string substr = attrName.Substring(0, len); //selectedAttributeName
                             attrName = attrName.Substring(len + 1);
 
-                            int len1 = attrName.IndexOf(':');
-                            if (len1 != -1)
+                            int secondColon = attrName.IndexOf(':');
+                            if (secondColon != -1)
                             {
-                                int index = Int32.Parse(attrName.Substring(0, len1));
-                                attrName = attrName.Substring(len1 + 1);
+                                int index = Int32.Parse(attrName.Substring(0, secondColon));
+                                attrName = attrName.Substring(secondColon + 1);
 
                                 LLList attrInfo = new LLList();
 
