@@ -116,7 +116,7 @@ namespace Nordaza.Scan.Indexing {
             // 
             resources.ApplyResources(this.buttonReferences, "buttonReferences");
             this.buttonReferences.Name = "buttonReferences";
-            this.buttonReferences.Click += new System.EventHandler(this.button1_Click);
+            this.buttonReferences.Click += new System.EventHandler(this.buttonReferences_Click);
             // 
             // buttonCompile
             // 
@@ -128,7 +128,7 @@ namespace Nordaza.Scan.Indexing {
             // 
             resources.ApplyResources(this.buttonLoad, "buttonLoad");
             this.buttonLoad.Name = "buttonLoad";
-            this.buttonLoad.Click += new System.EventHandler(this.button1_Click_1);
+            this.buttonLoad.Click += new System.EventHandler(this.buttonLoad_Click);
             // 
             // button2
             // 
@@ -190,7 +190,7 @@ namespace Nordaza.Scan.Indexing {
             }
         }
 
-        private void button1_Click(object sender, EventArgs e) {
+        private void buttonReferences_Click(object sender, EventArgs e) {
             FormReferences refs = new FormReferences(m_references);
             // The reference list changes only if the references dialog is confirmed.
             if(refs.ShowDialog(this) == DialogResult.OK) {
@@ -299,7 +299,7 @@ namespace Nordaza.Scan.Indexing {
             }
         }
 
-        private void button1_Click_1(object sender, EventArgs e) {
+        private void buttonLoad_Click(object sender, EventArgs e) {
             // Appends the loaded script to the existing text instead of replacing it.
             textBoxScript.Text += FormConfigureField.LoadScript(this);
         }
