@@ -200,7 +200,7 @@ namespace Nordaza.Scan.View
 			resources.ApplyResources(this.m_thumbnailsWrap, "m_thumbnailsWrap");
 			this.m_thumbnailsWrap.Name = "m_thumbnailsWrap";
 			this.m_thumbnailsWrap.UseVisualStyleBackColor = true;
-			this.m_thumbnailsWrap.CheckedChanged += new System.EventHandler(this.checkBox1_CheckedChanged);
+			this.m_thumbnailsWrap.CheckedChanged += new System.EventHandler(this.m_thumbnailsWrap_CheckedChanged);
 			// 
 			// PageThumbnailsConfigForm
 			// 
@@ -259,7 +259,7 @@ namespace Nordaza.Scan.View
 
 		#endregion PageThumbnailConfigForm Method Groups
 
-		private void checkBox1_CheckedChanged(object sender, EventArgs e)
+		private void m_thumbnailsWrap_CheckedChanged(object sender, EventArgs e)
 		{
 
 		}
