@@ -982,7 +982,7 @@ namespace ScanExtensionECR
             resources.ApplyResources(this.m_labelDPHost_User, "m_labelDPHost_User");
             this.m_labelDPHost_User.BackColor = System.Drawing.Color.Transparent;
             this.m_labelDPHost_User.Name = "m_labelDPHost_User";
-            this.m_labelDPHost_User.Click += new System.EventHandler(this.label5_Click);
+            this.m_labelDPHost_User.Click += new System.EventHandler(this.m_labelDPHost_User_Click);
             // 
             // m_textBoxDPHost_User
             // 
@@ -1625,7 +1625,7 @@ namespace ScanExtensionECR
 
         }
 
-        private void label5_Click(object sender, EventArgs e)
+        private void m_labelDPHost_User_Click(object sender, EventArgs e)
         {
 
         }
