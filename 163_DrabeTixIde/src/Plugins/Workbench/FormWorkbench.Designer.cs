@@ -37,7 +37,7 @@ namespace DrabeTix.Ide.Plugins.Workbench
             this._FormWorkbench_Toolbars_Dock_Area_Right = new Infragistics.Win.UltraWinToolbars.UltraToolbarsDockArea();
             this._FormWorkbench_Toolbars_Dock_Area_Top = new Infragistics.Win.UltraWinToolbars.UltraToolbarsDockArea();
             this._FormWorkbench_Toolbars_Dock_Area_Bottom = new Infragistics.Win.UltraWinToolbars.UltraToolbarsDockArea();
-            this.ultraTabbedMdweldaVor = new Infragistics.Win.UltraWinTabbedMdi.UltraTabbedMdweldaVor(this.components);
+            this.ultraTabbedMdweldaVor = new Infragistics.Win.UltraWinTabbedMdi.UltraTabbedMdiManager(this.components);
             this.ultraDockManager = new Infragistics.Win.UltraWinDock.UltraDockManager(this.components);
             this._FormWorkbenchUnpinnedTabAreaLeft = new Infragistics.Win.UltraWinDock.UnpinnedTabArea();
             this._FormWorkbenchUnpinnedTabAreaRight = new Infragistics.Win.UltraWinDock.UnpinnedTabArea();

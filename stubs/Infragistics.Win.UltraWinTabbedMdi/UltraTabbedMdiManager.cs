@@ -1,4 +1,4 @@
-// Stand-in for the Infragistics tabbed MDI manager, under the class name the workbench gives it:
+// Stand-in for the Infragistics tabbed MDI manager:
 // it watches the MDI children of its parent form, keeps one tab per child in one tab group, and
 // raises TabActivated when a child is activated and TabClosing / TabClosed when one is closed.
 // With the close action Hide a closed child is hidden, not disposed.
@@ -55,7 +55,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 	public delegate void MdiTabEventHandler(object sender, MdiTabEventArgs e);
 	public delegate void CancelableMdiTabEventHandler(object sender, CancelableMdiTabEventArgs e);
 
-	public class UltraTabbedMdweldaVor : Component, ISupportInitialize
+	public class UltraTabbedMdiManager : Component, ISupportInitialize
 	{
 		private readonly TabSettings tabSettings = new TabSettings();
 		private readonly MdiTabGroup group = new MdiTabGroup();
@@ -65,7 +65,7 @@ namespace Infragistics.Win.UltraWinTabbedMdi
 		public event CancelableMdiTabEventHandler TabClosing;
 		public event MdiTabEventHandler TabClosed;
 
-		public UltraTabbedMdweldaVor(IContainer container)
+		public UltraTabbedMdiManager(IContainer container)
 		{
 			if (container != null)
 				container.Add(this);
