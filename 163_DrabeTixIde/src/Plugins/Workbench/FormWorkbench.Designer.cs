@@ -37,7 +37,7 @@ namespace DrabeTix.Ide.Plugins.Workbench
             this._FormWorkbench_Toolbars_Dock_Area_Right = new Infragistics.Win.UltraWinToolbars.UltraToolbarsDockArea();
             this._FormWorkbench_Toolbars_Dock_Area_Top = new Infragistics.Win.UltraWinToolbars.UltraToolbarsDockArea();
             this._FormWorkbench_Toolbars_Dock_Area_Bottom = new Infragistics.Win.UltraWinToolbars.UltraToolbarsDockArea();
-            this.ultraTabbedMdweldaVor = new Infragistics.Win.UltraWinTabbedMdi.UltraTabbedMdiManager(this.components);
+            this.ultraTabbedMdiManager = new Infragistics.Win.UltraWinTabbedMdi.UltraTabbedMdiManager(this.components);
             this.ultraDockManager = new Infragistics.Win.UltraWinDock.UltraDockManager(this.components);
             this._FormWorkbenchUnpinnedTabAreaLeft = new Infragistics.Win.UltraWinDock.UnpinnedTabArea();
             this._FormWorkbenchUnpinnedTabAreaRight = new Infragistics.Win.UltraWinDock.UnpinnedTabArea();
@@ -46,7 +46,7 @@ namespace DrabeTix.Ide.Plugins.Workbench
             this._FormWorkbenchAutoHideControl = new Infragistics.Win.UltraWinDock.AutoHideControl();
             this.ultraStatusBar = new Infragistics.Win.UltraWinStatusBar.UltraStatusBar();
             ((System.ComponentModel.ISupportInitialize)(this.ultraToolbarsManager)).BeginInit();
-            ((System.ComponentModel.ISupportInitialize)(this.ultraTabbedMdweldaVor)).BeginInit();
+            ((System.ComponentModel.ISupportInitialize)(this.ultraTabbedMdiManager)).BeginInit();
             ((System.ComponentModel.ISupportInitialize)(this.ultraDockManager)).BeginInit();
             this.SuspendLayout();
             // 
@@ -182,23 +182,23 @@ namespace DrabeTix.Ide.Plugins.Workbench
             this._FormWorkbench_Toolbars_Dock_Area_Bottom.Size = new System.Drawing.Size(792, 0);
             this._FormWorkbench_Toolbars_Dock_Area_Bottom.ToolbarsManager = this.ultraToolbarsManager;
             // 
-            // ultraTabbedMdweldaVor
+            // ultraTabbedMdiManager
             // 
-            this.ultraTabbedMdweldaVor.MdiParent = this;
+            this.ultraTabbedMdiManager.MdiParent = this;
             appearance3.FontData.BoldAsString = "True";
-            this.ultraTabbedMdweldaVor.TabSettings.ActiveTabAppearance = appearance3;
-            this.ultraTabbedMdweldaVor.TabSettings.AllowClose = Infragistics.Win.DefaultableBoolean.True;
-            this.ultraTabbedMdweldaVor.TabSettings.AllowDrag = Infragistics.Win.UltraWinTabbedMdi.MdiTabDragStyle.WithinAndAcrossGroups;
-            this.ultraTabbedMdweldaVor.TabSettings.DisplayFormIcon = Infragistics.Win.DefaultableBoolean.True;
-            this.ultraTabbedMdweldaVor.TabSettings.HotTrack = Infragistics.Win.DefaultableBoolean.True;
+            this.ultraTabbedMdiManager.TabSettings.ActiveTabAppearance = appearance3;
+            this.ultraTabbedMdiManager.TabSettings.AllowClose = Infragistics.Win.DefaultableBoolean.True;
+            this.ultraTabbedMdiManager.TabSettings.AllowDrag = Infragistics.Win.UltraWinTabbedMdi.MdiTabDragStyle.WithinAndAcrossGroups;
+            this.ultraTabbedMdiManager.TabSettings.DisplayFormIcon = Infragistics.Win.DefaultableBoolean.True;
+            this.ultraTabbedMdiManager.TabSettings.HotTrack = Infragistics.Win.DefaultableBoolean.True;
             appearance4.BackColor = System.Drawing.SystemColors.ControlLight;
             appearance4.BackColor2 = System.Drawing.SystemColors.InactiveCaptionText;
-            this.ultraTabbedMdweldaVor.TabSettings.SelectedTabAppearance = appearance4;
-            this.ultraTabbedMdweldaVor.TabSettings.TabCloseAction = Infragistics.Win.UltraWinTabbedMdi.MdiTabCloseAction.Hide;
-            this.ultraTabbedMdweldaVor.ViewStyle = Infragistics.Win.UltraWinTabbedMdi.ViewStyle.Standard;
-            this.ultraTabbedMdweldaVor.TabActivated += new Infragistics.Win.UltraWinTabbedMdi.MdiTabEventHandler(this.ultraTabbedMdweldaVor_TabActivated);
-            this.ultraTabbedMdweldaVor.TabClosing += new Infragistics.Win.UltraWinTabbedMdi.CancelableMdiTabEventHandler(this.ultraTabbedMdweldaVor_TabClosing);
-            this.ultraTabbedMdweldaVor.TabClosed += new Infragistics.Win.UltraWinTabbedMdi.MdiTabEventHandler(this.ultraTabbedMdweldaVor_TabClosed);
+            this.ultraTabbedMdiManager.TabSettings.SelectedTabAppearance = appearance4;
+            this.ultraTabbedMdiManager.TabSettings.TabCloseAction = Infragistics.Win.UltraWinTabbedMdi.MdiTabCloseAction.Hide;
+            this.ultraTabbedMdiManager.ViewStyle = Infragistics.Win.UltraWinTabbedMdi.ViewStyle.Standard;
+            this.ultraTabbedMdiManager.TabActivated += new Infragistics.Win.UltraWinTabbedMdi.MdiTabEventHandler(this.ultraTabbedMdiManager_TabActivated);
+            this.ultraTabbedMdiManager.TabClosing += new Infragistics.Win.UltraWinTabbedMdi.CancelableMdiTabEventHandler(this.ultraTabbedMdiManager_TabClosing);
+            this.ultraTabbedMdiManager.TabClosed += new Infragistics.Win.UltraWinTabbedMdi.MdiTabEventHandler(this.ultraTabbedMdiManager_TabClosed);
             // 
             // ultraDockManager
             // 
@@ -312,7 +312,7 @@ namespace DrabeTix.Ide.Plugins.Workbench
             this.MdiChildActivate += new System.EventHandler(this.FormWorkbench_MdiChildActivate);
             this.Closing += new System.ComponentModel.CancelEventHandler(this.FormWorkbench_Closing);
             ((System.ComponentModel.ISupportInitialize)(this.ultraToolbarsManager)).EndInit();
-            ((System.ComponentModel.ISupportInitialize)(this.ultraTabbedMdweldaVor)).EndInit();
+            ((System.ComponentModel.ISupportInitialize)(this.ultraTabbedMdiManager)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.ultraDockManager)).EndInit();
             this.ResumeLayout(false);
 

@@ -24,7 +24,7 @@ namespace DrabeTix.Ide.Plugins.Workbench
 		private Infragistics.Win.UltraWinToolbars.UltraToolbarsDockArea _FormWorkbench_Toolbars_Dock_Area_Top;
 		private Infragistics.Win.UltraWinToolbars.UltraToolbarsDockArea _FormWorkbench_Toolbars_Dock_Area_Bottom;
 		
-		private Infragistics.Win.UltraWinTabbedMdi.UltraTabbedMdiManager ultraTabbedMdweldaVor;
+		private Infragistics.Win.UltraWinTabbedMdi.UltraTabbedMdiManager ultraTabbedMdiManager;
 		
 		private Infragistics.Win.UltraWinDock.UltraDockManager ultraDockManager;
 		private Infragistics.Win.UltraWinDock.UnpinnedTabArea _FormWorkbenchUnpinnedTabAreaLeft;

@@ -427,7 +427,7 @@ namespace DrabeTix.Ide.Plugins.Workbench
 			}
 		}
 
-		private void ultraTabbedMdweldaVor_TabActivated(object sender, MdiTabEventArgs e)
+		private void ultraTabbedMdiManager_TabActivated(object sender, MdiTabEventArgs e)
 		{
 			if (e.Tab.Tag != null)
 			{
@@ -471,7 +471,7 @@ namespace DrabeTix.Ide.Plugins.Workbench
 		
 		private string GetEditorName (string key)
 		{
-			foreach (MdiTabGroup tg in ultraTabbedMdweldaVor.TabGroups)
+			foreach (MdiTabGroup tg in ultraTabbedMdiManager.TabGroups)
 			{
 				foreach (MdiTab mt in tg.Tabs)
 				{
@@ -571,7 +571,7 @@ namespace DrabeTix.Ide.Plugins.Workbench
 		}
 		
 
-		private void ultraTabbedMdweldaVor_TabClosing(object sender, CancelableMdiTabEventArgs e)
+		private void ultraTabbedMdiManager_TabClosing(object sender, CancelableMdiTabEventArgs e)
 		{    
 			if ((e.Tab != null) && (e.Tab.Form != null) && (e.Tab.Form.Tag != null))
 			{
@@ -730,13 +730,13 @@ namespace DrabeTix.Ide.Plugins.Workbench
 			}
 		}
 		
-		private void ultraTabbedMdweldaVor_TabClosed(object sender, MdiTabEventArgs e)
+		private void ultraTabbedMdiManager_TabClosed(object sender, MdiTabEventArgs e)
 		{
 		}
 		
 		public void SetEditorName (string key, string name)
 		{
-			foreach (MdiTabGroup tg in ultraTabbedMdweldaVor.TabGroups)
+			foreach (MdiTabGroup tg in ultraTabbedMdiManager.TabGroups)
 			{
 				foreach (MdiTab mt in tg.Tabs)
 				{
@@ -770,7 +770,7 @@ namespace DrabeTix.Ide.Plugins.Workbench
 			{
 				throw new ArgumentNullException("icon");
 			}
-			foreach (MdiTabGroup tg in ultraTabbedMdweldaVor.TabGroups)
+			foreach (MdiTabGroup tg in ultraTabbedMdiManager.TabGroups)
 			{
 				foreach (MdiTab mt in tg.Tabs)
 				{
