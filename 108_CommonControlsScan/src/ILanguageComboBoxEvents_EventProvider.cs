@@ -34,11 +34,11 @@ namespace CommonControls_Scan
             add
             {
                 ILanguageComboBoxEvents_SinkHelper helper;
-                int num;
-                bool flag = false;
+                int cookie;
+                bool lockTaken = false;
                 try
                 {
-                    Monitor.Enter(this, ref flag);
+                    Monitor.Enter(this, ref lockTaken);
                     // This is null before the first add and again after the last remove, so
                     // subscribing after everything was removed connects anew.
                     if (this.m_ConnectionPoint == null)
@@ -46,17 +46,17 @@ namespace CommonControls_Scan
                         this.Init();
                     }
                     helper = new ILanguageComboBoxEvents_SinkHelper();
-                    num = 0;
+                    cookie = 0;
                     // Advise runs before the helper is stored, so if it throws, the list never
                     // holds a helper without a cookie.
-                    this.m_ConnectionPoint.Advise(helper, out num);
-                    helper.m_dwCookie = num;
+                    this.m_ConnectionPoint.Advise(helper, out cookie);
+                    helper.m_dwCookie = cookie;
                     helper.m_SelectionChangedDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }
                 finally
                 {
-                    if (flag)
+                    if (lockTaken)
                     {
                         Monitor.Exit(this);
                     }
@@ -64,32 +64,32 @@ namespace CommonControls_Scan
             }
             remove
             {
-                int num;
-                int num2;
+                int helperCount;
+                int index;
                 ILanguageComboBoxEvents_SinkHelper helper;
-                bool flag = false;
+                bool lockTaken = false;
                 try
                 {
-                    Monitor.Enter(this, ref flag);
+                    Monitor.Enter(this, ref lockTaken);
                     if (this.m_aEventSinkHelpers != null)
                     {
-                        num = this.m_aEventSinkHelpers.Count;
-                        num2 = 0;
-                        if (0 < num)
+                        helperCount = this.m_aEventSinkHelpers.Count;
+                        index = 0;
+                        if (0 < helperCount)
                         {
                             while (true)
                             {
-                                helper = (ILanguageComboBoxEvents_SinkHelper) this.m_aEventSinkHelpers[num2];
+                                helper = (ILanguageComboBoxEvents_SinkHelper) this.m_aEventSinkHelpers[index];
                                 // Only the first helper whose delegate equals value is removed. A
                                 // handler added twice needs two removes, and an unknown handler
                                 // changes nothing.
                                 if ((helper.m_SelectionChangedDelegate != null) && helper.m_SelectionChangedDelegate.Equals(value))
                                 {
-                                    this.m_aEventSinkHelpers.RemoveAt(num2);
+                                    this.m_aEventSinkHelpers.RemoveAt(index);
                                     this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                    // num is the count from before RemoveAt, so 1 means the list
+                                    // helperCount is the count from before RemoveAt, so 1 means the list
                                     // has just become empty.
-                                    if (num <= 1)
+                                    if (helperCount <= 1)
                                     {
                                         Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                         this.m_ConnectionPoint = null;
@@ -97,8 +97,8 @@ namespace CommonControls_Scan
                                     }
                                     break;
                                 }
-                                num2++;
-                                if (num2 >= num)
+                                index++;
+                                if (index >= helperCount)
                                 {
                                     break;
                                 }
@@ -108,7 +108,7 @@ namespace CommonControls_Scan
                 }
                 finally
                 {
-                    if (flag)
+                    if (lockTaken)
                     {
                         Monitor.Exit(this);
                     }

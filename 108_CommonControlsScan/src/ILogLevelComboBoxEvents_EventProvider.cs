@@ -34,29 +34,29 @@ namespace CommonControls_Scan
             add
             {
                 ILogLevelComboBoxEvents_SinkHelper helper;
-                int num;
-                bool flag = false;
+                int cookie;
+                bool lockTaken = false;
                 try
                 {
                     // add and remove lock the same object, so the helper list and the connection
                     // point always change together.
-                    Monitor.Enter(this, ref flag);
+                    Monitor.Enter(this, ref lockTaken);
                     if (this.m_ConnectionPoint == null)
                     {
                         this.Init();
                     }
                     helper = new ILogLevelComboBoxEvents_SinkHelper();
-                    num = 0;
+                    cookie = 0;
                     // The cookie from Advise is kept on the helper because Unadvise needs it to
                     // disconnect exactly this sink.
-                    this.m_ConnectionPoint.Advise(helper, out num);
-                    helper.m_dwCookie = num;
+                    this.m_ConnectionPoint.Advise(helper, out cookie);
+                    helper.m_dwCookie = cookie;
                     helper.m_SelectionChangedDelegate = value;
                     this.m_aEventSinkHelpers.Add(helper);
                 }
                 finally
                 {
-                    if (flag)
+                    if (lockTaken)
                     {
                         Monitor.Exit(this);
                     }
@@ -64,31 +64,31 @@ namespace CommonControls_Scan
             }
             remove
             {
-                int num;
-                int num2;
+                int helperCount;
+                int index;
                 ILogLevelComboBoxEvents_SinkHelper helper;
-                bool flag = false;
+                bool lockTaken = false;
                 try
                 {
-                    Monitor.Enter(this, ref flag);
+                    Monitor.Enter(this, ref lockTaken);
                     // Null means no handler is connected, so a remove does nothing.
                     if (this.m_aEventSinkHelpers != null)
                     {
-                        num = this.m_aEventSinkHelpers.Count;
-                        num2 = 0;
-                        if (0 < num)
+                        helperCount = this.m_aEventSinkHelpers.Count;
+                        index = 0;
+                        if (0 < helperCount)
                         {
                             while (true)
                             {
-                                helper = (ILogLevelComboBoxEvents_SinkHelper) this.m_aEventSinkHelpers[num2];
+                                helper = (ILogLevelComboBoxEvents_SinkHelper) this.m_aEventSinkHelpers[index];
                                 if ((helper.m_SelectionChangedDelegate != null) && helper.m_SelectionChangedDelegate.Equals(value))
                                 {
-                                    this.m_aEventSinkHelpers.RemoveAt(num2);
+                                    this.m_aEventSinkHelpers.RemoveAt(index);
                                     this.m_ConnectionPoint.Unadvise(helper.m_dwCookie);
-                                    // num was read before RemoveAt, so a value of 1 means no
+                                    // helperCount was read before RemoveAt, so a value of 1 means no
                                     // helper is left. The connection point is released, and the
                                     // next add calls Init again.
-                                    if (num <= 1)
+                                    if (helperCount <= 1)
                                     {
                                         Marshal.ReleaseComObject(this.m_ConnectionPoint);
                                         this.m_ConnectionPoint = null;
@@ -96,8 +96,8 @@ namespace CommonControls_Scan
                                     }
                                     break;
                                 }
-                                num2++;
-                                if (num2 >= num)
+                                index++;
+                                if (index >= helperCount)
                                 {
                                     break;
                                 }
@@ -107,7 +107,7 @@ namespace CommonControls_Scan
                 }
                 finally
                 {
-                    if (flag)
+                    if (lockTaken)
                     {
                         Monitor.Exit(this);
                     }
