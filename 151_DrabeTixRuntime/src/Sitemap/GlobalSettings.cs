@@ -60,44 +60,44 @@ namespace DrabeTix.Runtime.Sitemap
 
 		public List<Object> GetGlobalSettings(string key)
 		{
-			List<Object> list1 = new List<Object>();
-			foreach (GlobalSetting obj1 in list)
+			List<Object> values = new List<Object>();
+			foreach (GlobalSetting setting in list)
 			{
-				if (obj1.Key == key)
-					list1.Add(obj1.Value);
+				if (setting.Key == key)
+					values.Add(setting.Value);
 			}
 
-			return list1;
+			return values;
 
 		}
 
 		public List<Object> GetGlobalSettings(Type type)
 		{
-			List<Object> list1 = new List<Object>();
-			foreach (GlobalSetting obj1 in list)
+			List<Object> values = new List<Object>();
+			foreach (GlobalSetting setting in list)
 			{
 				// Types are compared by full name, so exact type matches only; subclasses and
 				// interfaces do not match. A null Value throws here.
-				if (type.ToString() == obj1.Value.GetType().ToString())
-					list1.Add(obj1.Value);
+				if (type.ToString() == setting.Value.GetType().ToString())
+					values.Add(setting.Value);
 			}
 
-			return list1;
+			return values;
 
 		}
 
 		public List<Object> GetGlobalSettings(string key, Type type)
 		{
-			List<Object> list1 = new List<Object>();
-			foreach (GlobalSetting obj1 in list)
+			List<Object> values = new List<Object>();
+			foreach (GlobalSetting setting in list)
 			{
-				if (obj1.Key == key && type.ToString() == obj1.Value.GetType().ToString())
+				if (setting.Key == key && type.ToString() == setting.Value.GetType().ToString())
 				{
-					list1.Add(obj1.Value);
+					values.Add(setting.Value);
 				}
 			}
 
-			return list1;
+			return values;
 
 		}
 
