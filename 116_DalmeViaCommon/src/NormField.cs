@@ -437,9 +437,9 @@ namespace DalmeVia.Common
                 {
                     fieldNode.InnerXml = xml;
                 }
-                catch (XmlException ex2)
+                catch (XmlException xmlException)
                 {
-                    ex = ex2;
+                    ex = xmlException;
                     if (pos < 0) // not even the & replacement would do it - just give the exception back.
                     {
                         throw; 
@@ -447,9 +447,9 @@ namespace DalmeVia.Common
                     // escape the character at the error position
                     if (triedReplacement)
                     {
-                        string pre1 = xml.Substring(0, ex2.LinePosition - 1);
-                        string post = xml.Substring(ex2.LinePosition);
-                        xml = pre1 + "&#" + ((int)(xml[ex2.LinePosition-1])) + ";" + post;
+                        string pre1 = xml.Substring(0, xmlException.LinePosition - 1);
+                        string post = xml.Substring(xmlException.LinePosition);
+                        xml = pre1 + "&#" + ((int)(xml[xmlException.LinePosition-1])) + ";" + post;
                     }
                     else
                     {

@@ -229,9 +229,9 @@ namespace InvoiceCENTER
                 {
                     streamWriter.WriteLine(item.ToSVGString("fill: none; stroke: black;", ""));
                 }
-                foreach (myFieldSet item2 in rows)
+                foreach (myFieldSet row in rows)
                 {
-                    streamWriter.WriteLine(item2.ToSVGString("fill: none; stroke: red;", ""));
+                    streamWriter.WriteLine(row.ToSVGString("fill: none; stroke: red;", ""));
                 }
                 if (TableRows.Contains("#ExcludeHeader"))
                 {
@@ -242,23 +242,23 @@ namespace InvoiceCENTER
                 }
                 if (TableRows.Contains("#ExcludeFooter"))
                 {
-                    foreach (myField field2 in ((myFieldSet)(TableRows["#ExcludeFooter"])).Fields)
+                    foreach (myField field in ((myFieldSet)(TableRows["#ExcludeFooter"])).Fields)
                     {
-                        streamWriter.WriteLine(field2.ToSVGString("fill: none; stroke: green;", "ExcludeFooter"));
+                        streamWriter.WriteLine(field.ToSVGString("fill: none; stroke: green;", "ExcludeFooter"));
                     }
                 }
                 if (TableRows.Contains("#CheckHeader"))
                 {
-                    foreach (myField field3 in ((myFieldSet)(TableRows["#CheckHeader"])).Fields)
+                    foreach (myField field in ((myFieldSet)(TableRows["#CheckHeader"])).Fields)
                     {
-                        streamWriter.WriteLine(field3.ToSVGString("fill: none; stroke: blue;", "CheckHeader"));
+                        streamWriter.WriteLine(field.ToSVGString("fill: none; stroke: blue;", "CheckHeader"));
                     }
                 }
                 if (TableRows.Contains("#FieldsInFirstRow"))
                 {
-                    foreach (myField field4 in ((myFieldSet)(TableRows["#FieldsInFirstRow"])).Fields)
+                    foreach (myField field in ((myFieldSet)(TableRows["#FieldsInFirstRow"])).Fields)
                     {
-                        streamWriter.WriteLine(field4.ToSVGString("fill: none; stroke: yellow;", "FieldsInFirstRow"));
+                        streamWriter.WriteLine(field.ToSVGString("fill: none; stroke: yellow;", "FieldsInFirstRow"));
                     }
                 }
                 streamWriter.WriteLine("</g>");
