@@ -134,7 +134,7 @@ namespace DrabeTix.Extraction.Result {
 			// round trip may differ by one.
 			set {
 				int inch01Tmm = 0;
-				inch01Tmm = Convert.ToInt32((int)value / 254.0d * XResolution);
+				inch01Tmm = Convert.ToInt32(value / 254.0d * XResolution);
 				Width = inch01Tmm;
 			}
 		}
@@ -145,7 +145,7 @@ namespace DrabeTix.Extraction.Result {
 			}
 			set {
 				int inch01Tmm = 0;
-				inch01Tmm = Convert.ToInt32((int)value / 254.0d * YResolution);
+				inch01Tmm = Convert.ToInt32(value / 254.0d * YResolution);
 				Height = inch01Tmm;
 			}
 		}

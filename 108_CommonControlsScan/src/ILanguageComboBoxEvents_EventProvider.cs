@@ -25,7 +25,7 @@ namespace CommonControls_Scan
             IConnectionPoint connectionPoint = null;
             Guid eventsId = new Guid(new byte[] { 0x84, 240, 0xe9, 0xb1, 0xc6, 0x3b, 0x81, 0x4b, 0xab, 0x5d, 90, 0xe9, 0x18, 8, 0xd6, 0x31 });
             ((IConnectionPointContainer) this.m_wkConnectionPointContainer.Target).FindConnectionPoint(ref eventsId, out connectionPoint);
-           this.m_ConnectionPoint = (IConnectionPoint) connectionPoint;
+           this.m_ConnectionPoint = connectionPoint;
            this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 

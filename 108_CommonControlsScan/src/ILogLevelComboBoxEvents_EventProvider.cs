@@ -25,7 +25,7 @@ namespace CommonControls_Scan
             IConnectionPoint p = null;
             Guid riid = new Guid(new byte[] { 0x29, 0xee, 0xd5, 0xd1, 0x30, 0x48, 0x22, 0x47, 0x99, 0x81, 0xe5, 0x69, 0xe9, 0xb5, 0x2e, 0xd0 });
             ((IConnectionPointContainer) this.m_wkConnectionPointContainer.Target).FindConnectionPoint(ref riid, out p);
-           this.m_ConnectionPoint = (IConnectionPoint) p;
+           this.m_ConnectionPoint = p;
            this.m_aEventSinkHelpers = new System.Collections.ArrayList();
         }
 

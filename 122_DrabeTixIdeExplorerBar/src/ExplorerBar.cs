@@ -173,7 +173,7 @@ namespace DrabeTix.Ide.ExplorerBar
             {
                 // Click registrations are dropped by panel key before the group goes, so no
                 // handler stays bound to that group's items.
-                itemEvents.Remove( (string) group.Key );
+                itemEvents.Remove( group.Key );
                 ultraExplorerBar.Groups.Remove( group );
             }
         }

@@ -126,7 +126,7 @@ namespace DrabeTix.Act.Core {
 			using(Stream stream = fileAccessHelper.GetInputStream(fileName, ref objOriginalFile)){
 				loadedFileName = fileName;
 				BinaryFormatter formatter = new BinaryFormatter();
-				classifier = (object)formatter.Deserialize(stream);
+				classifier = formatter.Deserialize(stream);
 			}
 			return bret;
 		}
@@ -156,7 +156,7 @@ namespace DrabeTix.Act.Core {
 			using(Stream stream = fileAccessHelper.GetInputStream(fileName, ref objOriginalFile)){
 					loadedFileName = fileName;
 				BinaryFormatter formatter = new BinaryFormatter();
-				readHeader = (object)formatter.Deserialize(stream);
+				readHeader = formatter.Deserialize(stream);
 				
 				if( readHeader.Equals( header ) ) {
 					try{
@@ -165,7 +165,7 @@ namespace DrabeTix.Act.Core {
 							iWaitDialog.Show();
 							iWaitDialog.Refresh();
 						}
-						classifier = (object)formatter.Deserialize(stream);
+						classifier = formatter.Deserialize(stream);
 					}
 					finally{
 						if(iWaitDialog != null){
@@ -215,7 +215,7 @@ namespace DrabeTix.Act.Core {
 			using (MemoryStream stream = new MemoryStream(invertedIndex))
 			{
 				BinaryFormatter formatter = new BinaryFormatter();
-				this.classifier = (object)formatter.Deserialize(stream);
+				this.classifier = formatter.Deserialize(stream);
 			}
 
 		}

@@ -71,7 +71,7 @@ namespace DrabeTix.Modules.Transformers
             {
                 // The data root and page-level nodes also carry the document base type, so they
                 // are skipped and never use up a slot.
-                if ((string)doc.Name == "DrabeTix.Data" || (string)doc.GetAttribute("class") == "pageType")
+                if (doc.Name == "DrabeTix.Data" || doc.GetAttribute("class") == "pageType")
                     continue;
                 if (iMaxCounter > 0)
                 {

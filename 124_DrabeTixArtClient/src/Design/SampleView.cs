@@ -101,8 +101,8 @@ namespace DrabeTix.ArtClient.Design {
             // A count of zero or less yields a document with no pages.
             for (int i = 0; i<pageCount; i++) {
                 Pages pages = (Pages)(object)document.Pages;
-                Page page = ((Pages)pages).Create();
-                ((Pages)pages).Append(page);
+                Page page = pages.Create();
+                pages.Append(page);
             }
             return document;
         }
