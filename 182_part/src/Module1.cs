@@ -527,31 +527,26 @@ internal unsafe partial class Module1
 	/// </summary>
 	unsafe internal static void CopyEscapingQuotes(char* lpDest, uint destSizeInChars, char* lp)
 	{
-		bool flag = destSizeInChars != 0u;
-		if (flag)
+		if (destSizeInChars != 0u)
 		{
 			uint count = 0u;
-			bool flag2 = 0u < destSizeInChars - 1u;
-			if (flag2)
+			if (0u < destSizeInChars - 1u)
 			{
 				for (; ; )
 				{
 					ushort ch = *(ushort*)lp;
-					bool flag3 = ch == 0;
-					if (flag3)
+					if (ch == 0)
 					{
 						break;
 					}
 					*(ushort*)lpDest = ch;
 					lpDest = (char*)((nint)lpDest + 2);
-					bool flag4 = *(ushort*)lp == 39;
-					if (flag4)
+					if (*(ushort*)lp == 39)
 					{
 						count += 1u;
 						// Both quote characters count toward the limit. At the boundary, a quote
 						// may be written without its double.
-						bool flag5 = count < destSizeInChars - 1u;
-						if (flag5)
+						if (count < destSizeInChars - 1u)
 						{
 							*(short*)lpDest = 39;
 							lpDest = (char*)((nint)lpDest + 2);
@@ -559,8 +554,7 @@ internal unsafe partial class Module1
 					}
 					lp = (char*)((nint)lp + 2);
 					count += 1u;
-					bool flag6 = count >= destSizeInChars - 1u;
-					if (flag6)
+					if (count >= destSizeInChars - 1u)
 					{
 						break;
 					}
@@ -624,8 +618,7 @@ internal unsafe partial class Module1
 			*(char***)self = keys;
 			ATL.wx* valuesField = (ATL.wx*)((nint)self + 4);
 			char** values = (char**)_recalloc(*(int*)valuesField, (uint)(*(int*)count + 1), 4u);
-			bool flag2 = values == null;
-			if (flag2)
+			if (values == null)
 			{
 				result = 0;
 			}
@@ -640,8 +633,7 @@ internal unsafe partial class Module1
 				bool constructed = false;
 				try
 				{
-					bool flag3 = keySlot == null;
-					if (!flag3)
+					if (keySlot != null)
 					{
 						*(int*)keySlot = *(int*)key;
 					}
@@ -649,8 +641,7 @@ internal unsafe partial class Module1
 				}
 				finally
 				{
-					bool flag3 = !constructed;
-					if (flag3)
+					if (!constructed)
 					{
 						PlacementDelete(keySlot, (char**)(*(int*)self + index * 4));
 					}
@@ -659,8 +650,7 @@ internal unsafe partial class Module1
 				bool constructed2 = false;
 				try
 				{
-					bool flag4 = valueSlot == null;
-					if (!flag4)
+					if (valueSlot != null)
 					{
 						*(int*)valueSlot = *(int*)val;
 					}
@@ -668,8 +658,7 @@ internal unsafe partial class Module1
 				}
 				finally
 				{
-					bool flag4 = !constructed2;
-					if (flag4)
+					if (!constructed2)
 					{
 						PlacementDelete(valueSlot, (char**)(*(int*)((nint)self + 4) + index * 4));
 					}
@@ -688,8 +677,7 @@ internal unsafe partial class Module1
 	{
 		// A pointer equal to self + 4 refers to the inline storage after the pointer and must not
 		// be freed. Only heap buffers are released.
-		bool flag = *(int*)self != (nint)self + 4;
-		if (flag)
+		if (*(int*)self != (nint)self + 4)
 		{
 			FreeHeapBuffer(self);
 		}
@@ -697,8 +685,7 @@ internal unsafe partial class Module1
 	unsafe internal static void AllocateHeapBuffer(ATL.xb* self, uint nBytes)
 	{
 		char* buffer = (char*)malloc(nBytes);
-		bool flag = buffer == null;
-		if (flag)
+		if (buffer == null)
 		{
 			cli(-2147024882);
 		}
@@ -711,8 +698,7 @@ internal unsafe partial class Module1
 	{
 		uint error = GetLastError();
 		int result;
-		bool flag = (int)error <= 0;
-		if (flag)
+		if ((int)error <= 0)
 		{
 			result = (int)error;
 		}
@@ -728,8 +714,7 @@ internal unsafe partial class Module1
 		// smaller size.
 		ulong size = (ulong)nCount * nSize;
 		uint bytes;
-		bool flag = size <= (ulong)uint.MaxValue;
-		if (flag)
+		if (size <= (ulong)uint.MaxValue)
 		{
 			bytes = (uint)size;
 		}
@@ -750,8 +735,7 @@ internal unsafe partial class Module1
 		*(int*)((nint)self + 4) = nInitial;
 		void* buffer = TaskMemCalloc((uint)nInitial, 2u);
 		*(void**)((nint)self + 8) = buffer;
-		bool flag = buffer != null;
-		if (flag)
+		if (buffer != null)
 		{
 			*(short*)buffer = 0;
 		}
@@ -765,8 +749,7 @@ internal unsafe partial class Module1
 	{
 		ulong size = (ulong)nCount * nSize;
 		uint bytes;
-		bool flag = size <= (ulong)uint.MaxValue;
-		if (flag)
+		if (size <= (ulong)uint.MaxValue)
 		{
 			bytes = (uint)size;
 		}
@@ -782,8 +765,7 @@ internal unsafe partial class Module1
 	}
 	unsafe internal static void ReleaseHeapBuffer(ATL.xe* self)
 	{
-		bool flag = *(int*)self != (nint)self + 4;
-		if (flag)
+		if (*(int*)self != (nint)self + 4)
 		{
 			FreeHeapBuffer(self);
 		}
@@ -791,8 +773,7 @@ internal unsafe partial class Module1
 	unsafe internal static void AllocateHeapBuffer(ATL.xe* self, uint nBytes)
 	{
 		char* buffer = (char*)malloc(nBytes);
-		bool flag = buffer == null;
-		if (flag)
+		if (buffer == null)
 		{
 			cli(-2147024882);
 		}
@@ -814,8 +795,7 @@ internal unsafe partial class Module1
 			do
 			{
 				char* end = current;
-				bool flag = *(short*)current != 0;
-				if (flag)
+				if (*(short*)current != 0)
 				{
 					do
 					{
@@ -843,8 +823,7 @@ internal unsafe partial class Module1
 	}
 	unsafe internal static void ReleaseHeapBuffer(ATL.xg* self)
 	{
-		bool flag = *(int*)self != (nint)self + 4;
-		if (flag)
+		if (*(int*)self != (nint)self + 4)
 		{
 			FreeHeapBuffer(self);
 		}
@@ -852,8 +831,7 @@ internal unsafe partial class Module1
 	unsafe internal static void AllocateHeapBuffer(ATL.xg* self, uint nBytes)
 	{
 		byte* buffer = (byte*)malloc(nBytes);
-		bool flag = buffer == null;
-		if (flag)
+		if (buffer == null)
 		{
 			cli(-2147024882);
 		}
@@ -867,8 +845,7 @@ internal unsafe partial class Module1
 	{
 		ulong product = (ulong)tLeft * tRight;
 		uint result;
-		bool flag = product <= (ulong)uint.MaxValue;
-		if (flag)
+		if (product <= (ulong)uint.MaxValue)
 		{
 			result = (uint)product;
 		}
@@ -905,8 +882,7 @@ internal unsafe partial class Module1
 	internal static int HResultFromWin32(uint nError)
 	{
 		int result;
-		bool flag = (int)nError <= 0;
-		if (flag)
+		if ((int)nError <= 0)
 		{
 			result = (int)nError;
 		}
@@ -961,8 +937,7 @@ internal unsafe partial class Module1
 		std._Fac_node* registered;
 		try
 		{
-			bool flag = node != null;
-			if (flag)
+			if (node != null)
 			{
 				*(std._Fac_node**)node = cfd;
 				*(std._Facet_base**)((nint)node + 4) = _This;
@@ -977,8 +952,7 @@ internal unsafe partial class Module1
 		}
 		finally
 		{
-			bool flag = !done;
-			if (flag)
+			if (!done)
 			{
 				@delete((void*)node, 8u);
 			}
@@ -1023,8 +997,7 @@ internal unsafe partial class Module1
 	{
 		// The first reference creates the lock object and resets the count. RemoveLockReference
 		// calls fkq when the count returns to 0.
-		bool flag = !IsLockInitialized();
-		if (flag)
+		if (!IsLockInitialized())
 		{
 			SetLockObject(new object());
 			cfh = 0;
@@ -1036,8 +1009,7 @@ internal unsafe partial class Module1
 	internal static void RemoveLockReference()
 	{
 		cfh--;
-		bool flag = cfh == 0;
-		if (flag)
+		if (cfh == 0)
 		{
 			fkq();
 		}
@@ -1061,8 +1033,7 @@ internal unsafe partial class Module1
 	{
 		// Returns false without blocking when no lock exists, so callers skip the protected work.
 		bool result = false;
-		bool flag = IsLockInitialized();
-		if (flag)
+		if (IsLockInitialized())
 		{
 			EnterLock();
 			result = true;
@@ -1075,8 +1046,7 @@ internal unsafe partial class Module1
 	internal static bool TryExitLock()
 	{
 		bool result = false;
-		bool flag = IsLockInitialized();
-		if (flag)
+		if (IsLockInitialized())
 		{
 			ExitLock();
 			result = true;
@@ -1108,8 +1078,7 @@ internal unsafe partial class Module1
 			return -1;
 		}
 		// If no lock exists, nothing is registered and the result is -1.
-		bool flag = TryEnterLock() == expected;
-		if (flag)
+		if (TryEnterLock() == expected)
 		{
 			try
 			{
@@ -1124,8 +1093,7 @@ internal unsafe partial class Module1
 					// The list is full once the count of used slots, usedBytes / 4, exceeds size -
 					// 1. Example: size 32 with 128 bytes used gives 31 < 32, so it grows before
 					// storing.
-					bool flag2 = lastIndex < ((uint)usedBytes >> 2);
-					if (flag2)
+					if (lastIndex < ((uint)usedBytes >> 2))
 					{
 						try
 						{
@@ -1184,8 +1152,7 @@ internal unsafe partial class Module1
 	{
 		bool const_true = true;
 		int result = 0;
-		bool flag = InitializeLock() == const_true;
-		if (flag)
+		if (InitializeLock() == const_true)
 		{
 			// 128 bytes holds 32 four-byte slots, which matches the size of 32 set below.
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
@@ -1202,8 +1169,7 @@ internal unsafe partial class Module1
 	{
 		// Unlike _initatexit_m, this returns 1 even when the lock could not be set up.
 		bool const_true = true;
-		bool flag = InitializeLock() == const_true;
-		if (flag)
+		if (InitializeLock() == const_true)
 		{
 			IntPtr intPtr = Marshal.AllocHGlobal(128);
 			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
