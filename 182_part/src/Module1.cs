@@ -630,35 +630,35 @@ internal unsafe partial class Module1
 				int index = *(int*)count;
 				int offset = index * 4;
 				ATL.wx.wy* keySlot = (ATL.wx.wy*)(offset + *(int*)self);
-				bool constructed = false;
+				bool keyConstructed = false;
 				try
 				{
 					if (keySlot != null)
 					{
 						*(int*)keySlot = *(int*)key;
 					}
-					constructed = true;
+					keyConstructed = true;
 				}
 				finally
 				{
-					if (!constructed)
+					if (!keyConstructed)
 					{
 						PlacementDelete(keySlot, (char**)(*(int*)self + index * 4));
 					}
 				}
 				ATL.wx.wy* valueSlot = (ATL.wx.wy*)(*(int*)valuesField + offset);
-				bool constructed2 = false;
+				bool valueConstructed = false;
 				try
 				{
 					if (valueSlot != null)
 					{
 						*(int*)valueSlot = *(int*)val;
 					}
-					constructed2 = true;
+					valueConstructed = true;
 				}
 				finally
 				{
-					if (!constructed2)
+					if (!valueConstructed)
 					{
 						PlacementDelete(valueSlot, (char**)(*(int*)((nint)self + 4) + index * 4));
 					}
