@@ -1155,8 +1155,8 @@ internal unsafe partial class Module1
 		if (InitializeLock() == const_true)
 		{
 			// 128 bytes holds 32 four-byte slots, which matches the size of 32 set below.
-			IntPtr intPtr = Marshal.AllocHGlobal(128);
-			cfe = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+			IntPtr exitListBuffer = Marshal.AllocHGlobal(128);
+			cfe = (delegate*<void>*)EncodePointer(exitListBuffer.ToPointer());
 			cfi = cfe;
 			cff = 32u;
 			result = 1;
@@ -1171,8 +1171,8 @@ internal unsafe partial class Module1
 		bool const_true = true;
 		if (InitializeLock() == const_true)
 		{
-			IntPtr intPtr = Marshal.AllocHGlobal(128);
-			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+			IntPtr exitListBuffer = Marshal.AllocHGlobal(128);
+			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(exitListBuffer.ToPointer());
 			__onexitend_app_domain = __onexitbegin_app_domain;
 			__exit_list_size_app_domain = 32u;
 		}
