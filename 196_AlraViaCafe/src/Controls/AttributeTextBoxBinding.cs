@@ -70,7 +70,7 @@ namespace AlraVia.Cafe.Controls
                     break;
 
                 case "System.Int32":
-                    defaultValue = (int)0;
+                    defaultValue = 0;
                     break;
 
                 case "System.Int64":
@@ -167,7 +167,7 @@ namespace AlraVia.Cafe.Controls
                         // if we are in range of negative numbers and just typed a minus
                         // set to zero, else convert to int32
                         if (newValue.Equals("-"))
-                            e.ItemValue = (int)0;
+                            e.ItemValue = 0;
                         else
                         {
                             // Only if new value is not an empty string will we
