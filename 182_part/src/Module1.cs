@@ -583,7 +583,7 @@ internal unsafe partial class Module1
 				}
 				while (*(short*)end != 0);
 			}
-			length = (int)((int)end - (int)src >> 1);
+			length = (int)end - (int)src >> 1;
 		}
 		// Sizes go to fio in bytes. maxSize << 1 converts chars to bytes, and length * 2 + 2
 		// includes the terminator. Example: "abc" needs 8 bytes. Overflow throws. Returns true
