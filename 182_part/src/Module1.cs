@@ -607,9 +607,8 @@ internal unsafe partial class Module1
 	{
 		ATL.wx* count = (ATL.wx*)((nint)self + 8);
 		char** keys = (char**)_recalloc(*(int*)self, (uint)(*(int*)count + 1), 4u);
-		bool flag = keys == null;
 		int result;
-		if (flag)
+		if (keys == null)
 		{
 			result = 0;
 		}
@@ -908,9 +907,8 @@ internal unsafe partial class Module1
 		// Only records whose code equals -529697949 are handled. Any other code returns 0, so the
 		// search continues past this filter.
 		EHExceptionRecord* record = *(EHExceptionRecord**)pExPtrs;
-		bool flag = *(int*)record != -529697949;
 		int result;
-		if (flag)
+		if (*(int*)record != -529697949)
 		{
 			result = 0;
 		}
@@ -964,9 +962,8 @@ internal unsafe partial class Module1
 	unsafe internal static ValueType GetLockHandle()
 	{
 		// Returns null while cfg is null. Otherwise it rebuilds the GCHandle stored in cfg.
-		bool flag = cfg != null;
 		ValueType result;
-		if (flag)
+		if (cfg != null)
 		{
 			IntPtr handle = new IntPtr(cfg);
 			result = (ValueType)GCHandle.FromIntPtr(handle);
