@@ -1147,9 +1147,8 @@ internal unsafe partial class Module1
 	[System.Diagnostics.DebuggerStepThrough]
 	unsafe internal static int _initatexit_m()
 	{
-		bool const_true = true;
 		int result = 0;
-		if (InitializeLock() == const_true)
+		if (InitializeLock())
 		{
 			// 128 bytes holds 32 four-byte slots, which matches the size of 32 set below.
 			IntPtr exitListBuffer = Marshal.AllocHGlobal(128);
@@ -1165,8 +1164,7 @@ internal unsafe partial class Module1
 	unsafe internal static int _initatexit_app_domain()
 	{
 		// Unlike _initatexit_m, this returns 1 even when the lock could not be set up.
-		bool const_true = true;
-		if (InitializeLock() == const_true)
+		if (InitializeLock())
 		{
 			IntPtr exitListBuffer = Marshal.AllocHGlobal(128);
 			__onexitbegin_app_domain = (delegate*<void>*)EncodePointer(exitListBuffer.ToPointer());
