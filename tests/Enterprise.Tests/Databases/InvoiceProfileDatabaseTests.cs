@@ -34,7 +34,7 @@ namespace Enterprise.Tests
 				new SqlCommand("CREATE DATABASE [RdaDb10]", connection).ExecuteNonQuery();
 			}
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			ProjectManager manager = ProjectManager.Instance;
 			ProjectDatabaseTests.UseDatabase(manager, server);
 			ProjectDescriptor profile = manager.CreateProject(new InvoiceApplicationStrategy(), "Invoices", false);
@@ -95,7 +95,7 @@ namespace Enterprise.Tests
 				}
 				finally
 				{
-					PM2ProjectManagerTests.ForgetHome();
+					ProjectManagerTests.ForgetHome();
 				}
 			}
 		}
@@ -242,7 +242,7 @@ namespace Enterprise.Tests
 				}
 				finally
 				{
-					PM2ProjectManagerTests.ForgetHome();
+					ProjectManagerTests.ForgetHome();
 				}
 			}
 		}
@@ -271,7 +271,7 @@ namespace Enterprise.Tests
 				}
 				finally
 				{
-					PM2ProjectManagerTests.ForgetHome();
+					ProjectManagerTests.ForgetHome();
 				}
 			}
 		}
@@ -321,7 +321,7 @@ namespace Enterprise.Tests
 				}
 				finally
 				{
-					PM2ProjectManagerTests.ForgetHome();
+					ProjectManagerTests.ForgetHome();
 				}
 			}
 		}

@@ -40,7 +40,7 @@ namespace Enterprise.Tests
 					connection.ChangeDatabase("RdaDb10");
 					new SqlCommand("CREATE TABLE [P1_Vendors] ([VENDORID] nvarchar(20) NOT NULL, [NAME] nvarchar(100) NULL); INSERT INTO [P1_Vendors] VALUES (N'4711', N'Acme'), (N'4712', N'Bolt')", connection).ExecuteNonQuery();
 				}
-				PM2ProjectManagerTests.NewHome();
+				ProjectManagerTests.NewHome();
 				try
 				{
 					ProjectManager manager = ProjectManager.Instance;
@@ -62,7 +62,7 @@ namespace Enterprise.Tests
 				}
 				finally
 				{
-					PM2ProjectManagerTests.ForgetHome();
+					ProjectManagerTests.ForgetHome();
 				}
 			}
 		}
@@ -83,7 +83,7 @@ namespace Enterprise.Tests
 					connection.ChangeDatabase("RdaDb10");
 					new SqlCommand("CREATE TABLE [P1_Vendors] ([VENDORID] nvarchar(20) NOT NULL)", connection).ExecuteNonQuery();
 				}
-				PM2ProjectManagerTests.NewHome();
+				ProjectManagerTests.NewHome();
 				CultureInfo culture = Thread.CurrentThread.CurrentCulture;
 				try
 				{
@@ -99,7 +99,7 @@ namespace Enterprise.Tests
 				finally
 				{
 					Thread.CurrentThread.CurrentCulture = culture;
-					PM2ProjectManagerTests.ForgetHome();
+					ProjectManagerTests.ForgetHome();
 				}
 			}
 		}

@@ -21,7 +21,7 @@ namespace Enterprise.Tests
 		public void TheExportPackageBuildsTheMainAndChannelExportPipelinesOfAProfile()
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			try
 			{
 				ProjectDescriptor profile = ProjectManager.Instance.CreateProject(new GenericApplicationStrategy(new CountryDisplayItem("United Kingdom", "en-GB")), "Letters");
@@ -60,7 +60,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 

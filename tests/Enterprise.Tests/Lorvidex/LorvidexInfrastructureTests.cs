@@ -34,7 +34,7 @@ namespace Enterprise.Tests
 		public void TheRoleServiceAnswersWithTheProjectManagersUserRole()
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			try
 			{
 				IUnityContainer services = new UnityContainer();
@@ -60,7 +60,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 
@@ -83,7 +83,7 @@ namespace Enterprise.Tests
 		public void TheInfrastructureModuleRegistersTheManagersAndLoadsTheControlStyles()
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			try
 			{
 				IUnityContainer services = new UnityContainer();
@@ -100,7 +100,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 	}

@@ -100,7 +100,7 @@ namespace Enterprise.Tests
 		public void TheColourPageShowsTheProjectManagersGroupColours()
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			try
 			{
 				ProjectManager.Instance.SetDefaultFieldGroupColor(false);
@@ -124,7 +124,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 
@@ -136,7 +136,7 @@ namespace Enterprise.Tests
 		public void TheSettingsDialogShowsTheRolesOptions()
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			try
 			{
 				using (ShellSettingsDialog dialog = new ShellSettingsDialog())
@@ -166,7 +166,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 	}

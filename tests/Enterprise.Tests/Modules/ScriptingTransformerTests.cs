@@ -20,7 +20,7 @@ namespace Enterprise.Tests
 		public void TheModuleRunsTheProfilesScriptOnTheDocument()
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			try
 			{
 				ProjectDescriptor profile = ProjectManager.Instance.CreateProject(new GenericApplicationStrategy(new CountryDisplayItem("United Kingdom", "en-GB")), "Letters");
@@ -46,7 +46,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 

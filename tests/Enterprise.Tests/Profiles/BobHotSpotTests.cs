@@ -40,7 +40,7 @@ namespace Enterprise.Tests
 		{
 			Assert.Equal("Hot spot service started on port 23062. Press Enter to stop.", service.StartLine);
 			NormDesignerTests.EnsureDisplay();
-			string projects = PM2ProjectManagerTests.NewHome();
+			string projects = ProjectManagerTests.NewHome();
 			try
 			{
 				new ServerConfig("127.0.0.1") { RepositoryLocation = Path.GetDirectoryName(projects) }.WriteToXml(Path.Combine(Path.GetDirectoryName(projects), "ServerConfig.dcf"), ServerConfig.Namespace);
@@ -78,7 +78,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 	}

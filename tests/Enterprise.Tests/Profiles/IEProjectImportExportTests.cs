@@ -16,7 +16,7 @@ namespace Enterprise.Tests
 		public void ExportedProfileIsImportedUnderANewName()
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			try
 			{
 				ProjectManager manager = ProjectManager.Instance;
@@ -42,7 +42,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 	}

@@ -27,7 +27,7 @@ namespace Enterprise.Tests
 		internal static XmlDocument Run(string transformer, XmlDocument data, string settings = "", string stylesheet = null)
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			try
 			{
 				ProjectManager.Instance.DatabaseConnectionNoCheck.Server = string.Empty;
@@ -36,7 +36,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 

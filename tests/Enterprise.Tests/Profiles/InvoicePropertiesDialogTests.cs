@@ -22,7 +22,7 @@ namespace Enterprise.Tests
 		static ProjectDescriptor GermanProfile()
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			ProjectManager manager = ProjectManager.Instance;
 			manager.DatabaseConnectionNoCheck.Server = string.Empty;
 			ProjectDescriptor profile = manager.CreateProject(new DE_InvoiceApplicationStrategy(), "Rechnungen", false);
@@ -150,7 +150,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 
@@ -170,7 +170,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 	}

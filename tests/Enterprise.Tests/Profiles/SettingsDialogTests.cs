@@ -25,7 +25,7 @@ namespace Enterprise.Tests
 		public void DocumentSettingsDialogOpensFromTheProfileAndSavesAChangedSetting()
 		{
 			NormDesignerTests.EnsureDisplay();
-			string projects = PM2ProjectManagerTests.NewHome();
+			string projects = ProjectManagerTests.NewHome();
 			try
 			{
 				// after OK the dialog saves the profile's hot spot again on the hot spot service of the info services host
@@ -87,7 +87,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 

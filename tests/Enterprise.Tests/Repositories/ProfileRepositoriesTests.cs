@@ -24,7 +24,7 @@ namespace Enterprise.Tests
 						new SqlCommand("CREATE DATABASE [RdaDb10]", connection).ExecuteNonQuery();
 					}
 					NormDesignerTests.EnsureDisplay();
-					PM2ProjectManagerTests.NewHome();
+					ProjectManagerTests.NewHome();
 					ProjectManager manager = ProjectManager.Instance;
 					ProjectDatabaseTests.UseDatabase(manager, server);
 					ProjectDescriptor profile = manager.CreateProject(new InvoiceApplicationStrategy(), "Invoices", false);
@@ -47,7 +47,7 @@ namespace Enterprise.Tests
 				}
 				finally
 				{
-					PM2ProjectManagerTests.ForgetHome();
+					ProjectManagerTests.ForgetHome();
 				}
 			}
 		}

@@ -24,7 +24,7 @@ namespace Enterprise.Tests
 		public void RejectReturnsTheRejectStatusAndTheSapCodeOfTheErrorToTheValidationActivity()
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			try
 			{
 				ProjectManager manager = ProjectManager.Instance;
@@ -63,7 +63,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 	}

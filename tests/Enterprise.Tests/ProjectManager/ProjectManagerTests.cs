@@ -8,7 +8,7 @@ namespace Enterprise.Tests
 {
 	// The project manager is one per process: the tests that point it at their own home run one after the other.
 	[Collection("ProjectManager")]
-	public class PM2ProjectManagerTests
+	public class ProjectManagerTests
 	{
 		/// <summary>
 		/// Points the dispatch home (the client configuration the registry names) at a fresh

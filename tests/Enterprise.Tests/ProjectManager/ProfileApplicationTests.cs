@@ -11,7 +11,7 @@ using Xunit;
 namespace Enterprise.Tests
 {
 	[Collection("ProjectManager")]
-	public class PM2ApplicationTests
+	public class ProfileApplicationTests
 	{
 		/// <summary>
 		/// The application of a scenario as the project manager makes it: the plug-in of that name,
@@ -27,7 +27,7 @@ namespace Enterprise.Tests
 		public void CustomApplicationConfiguredOnAProfileReadsTheBarcodeOfItsPage()
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			try
 			{
 				var application = (GenericBOBApplication)Plugin("GenericBOBApplication");
@@ -53,7 +53,7 @@ namespace Enterprise.Tests
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 

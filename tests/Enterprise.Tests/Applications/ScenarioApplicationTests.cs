@@ -11,7 +11,7 @@ using Xunit;
 namespace Enterprise.Tests
 {
 	[Collection("ProjectManager")]
-	public class Apps2ApplicationTests
+	public class ScenarioApplicationTests
 	{
 		static readonly (int X, string Heading)[] Columns = { (100, "Pos"), (300, "Material"), (700, "Qty"), (900, "Unit") };
 
@@ -57,14 +57,14 @@ namespace Enterprise.Tests
 		static void InNewHome(Action test)
 		{
 			NormDesignerTests.EnsureDisplay();
-			PM2ProjectManagerTests.NewHome();
+			ProjectManagerTests.NewHome();
 			try
 			{
 				test();
 			}
 			finally
 			{
-				PM2ProjectManagerTests.ForgetHome();
+				ProjectManagerTests.ForgetHome();
 			}
 		}
 
