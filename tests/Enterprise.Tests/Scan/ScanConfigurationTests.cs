@@ -18,7 +18,7 @@ namespace Enterprise.Tests
 		public void ConfigurationGoesToAFileAndBackIntoTheCurrentAndTheGroupConfiguration()
 		{
 			string file = Path.Combine(TestFiles.NewFolder(), "config.xml");
-			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CurrentConfigKey + @"\Z1Test"))
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CurrentConfigKey + @"\ExportedSettings"))
 			{
 				key.SetValue("S:Profile", "invoices");
 				key.SetValue("L:Pages", "3");
@@ -27,22 +27,22 @@ namespace Enterprise.Tests
 
 			// The current configuration changes; the import from the file puts it back and keeps
 			// a copy under the configuration group.
-			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CurrentConfigKey + @"\Z1Test"))
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CurrentConfigKey + @"\ExportedSettings"))
 				key.SetValue("S:Profile", "letters");
-			Assert.True(ConfigurationManagement.ImportConfigurationFromFile(file, "Z1Group"));
+			Assert.True(ConfigurationManagement.ImportConfigurationFromFile(file, "ImportGroup"));
 
-			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(CurrentConfigKey + @"\Z1Test"))
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(CurrentConfigKey + @"\ExportedSettings"))
 			{
 				Assert.Equal("invoices", key.GetValue("S:Profile"));
 				Assert.Equal("3", key.GetValue("L:Pages"));
 			}
-			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(GroupConfigKey + @"\Z1Group\HKLM\Z1Test"))
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(GroupConfigKey + @"\ImportGroup\HKLM\ExportedSettings"))
 				Assert.Equal("invoices", key.GetValue("S:Profile"));
 
 			// A file that holds no configuration leaves the current one as it is.
 			File.WriteAllText(file, "<other/>");
 			Assert.False(ConfigurationManagement.ImportConfigurationFromFile(file, null));
-			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(CurrentConfigKey + @"\Z1Test"))
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(CurrentConfigKey + @"\ExportedSettings"))
 				Assert.Equal("invoices", key.GetValue("S:Profile"));
 		}
 
@@ -53,20 +53,20 @@ namespace Enterprise.Tests
 			CaptureServer.Program.Start(port, TestFiles.NewFolder());
 			string serverUri = LinkConfigurationHandler.GetUri("127.0.0.1", port.ToString());
 
-			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CurrentConfigKey + @"\Z1Upload"))
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CurrentConfigKey + @"\UploadedSettings"))
 				key.SetValue("S:Profile", "invoices");
-			Assert.True(ESProfileManagement.UpdateESProfile(serverUri, "Z1Server", "first", ""));
-			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CurrentConfigKey + @"\Z1Upload"))
+			Assert.True(ESProfileManagement.UpdateESProfile(serverUri, "UploadedProfile", "first", ""));
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(CurrentConfigKey + @"\UploadedSettings"))
 				key.SetValue("S:Profile", "letters");
 
-			Assert.Equal(1, ESProfileManagement.GetESProfileInfo(serverUri, "Z1Server").ProfileVersionNr);
-			Assert.True(ConfigurationManagement.DownloadConfiguration(serverUri, "Z1Server", true, true));
-			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(CurrentConfigKey + @"\Z1Upload"))
+			Assert.Equal(1, ESProfileManagement.GetESProfileInfo(serverUri, "UploadedProfile").ProfileVersionNr);
+			Assert.True(ConfigurationManagement.DownloadConfiguration(serverUri, "UploadedProfile", true, true));
+			using (RegistryKey key = Registry.LocalMachine.OpenSubKey(CurrentConfigKey + @"\UploadedSettings"))
 				Assert.Equal("invoices", key.GetValue("S:Profile"));
-			Assert.Equal("Z1Server", OCCRegistrySettings.ProfileTempName);
+			Assert.Equal("UploadedProfile", OCCRegistrySettings.ProfileTempName);
 
 			// A configuration the server does not hold is not downloaded.
-			Assert.False(ConfigurationManagement.DownloadConfiguration(serverUri, "Z1Missing", false, true));
+			Assert.False(ConfigurationManagement.DownloadConfiguration(serverUri, "MissingProfile", false, true));
 		}
 
 		[Fact]

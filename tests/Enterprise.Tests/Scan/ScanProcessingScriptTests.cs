@@ -69,19 +69,19 @@ namespace Enterprise.Tests
 			try
 			{
 				string status;
-				Assert.True(Import("<node name=\"node\"><node name=\"Profiles\"><node name=\"Z239Profile\">" +
-					"<value name=\"Name\" type=\"string\">Z239 Profile</value><value name=\"InputID\" type=\"string\">Z239In</value>" +
+				Assert.True(Import("<node name=\"node\"><node name=\"Profiles\"><node name=\"ScriptedProfile\">" +
+					"<value name=\"Name\" type=\"string\">Scripted Profile</value><value name=\"InputID\" type=\"string\">ScriptedInput</value>" +
 					"</node></node></node>", out status));
 				Assert.Equal(string.Empty, status);
-				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(ScanHklm + @"\Profiles\Z239Profile"))
+				using (RegistryKey key = Registry.CurrentUser.OpenSubKey(ScanHklm + @"\Profiles\ScriptedProfile"))
 				{
-					Assert.Equal("Z239 Profile", key.GetValue("S:Name"));
-					Assert.Equal("Z239In", key.GetValue("S:InputID"));
+					Assert.Equal("Scripted Profile", key.GetValue("S:Name"));
+					Assert.Equal("ScriptedInput", key.GetValue("S:InputID"));
 				}
 			}
 			finally
 			{
-				Registry.CurrentUser.DeleteSubKeyTree(ScanHklm + @"\Profiles\Z239Profile", false);
+				Registry.CurrentUser.DeleteSubKeyTree(ScanHklm + @"\Profiles\ScriptedProfile", false);
 			}
 		}
 

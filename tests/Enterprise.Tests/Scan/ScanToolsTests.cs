@@ -51,19 +51,19 @@ namespace Enterprise.Tests
 			// The new browse state that the import puts on top fills the profile and tool bars
 			// ("Profiles" is the profile bar's text) without a restart.
 			string file = Path.Combine(TestFiles.NewFolder(), "import.xml");
-			File.WriteAllText(file, "<node name=\"node\"><node name=\"Profiles\"><node name=\"SC2Letters\">" +
-				"<value name=\"Name\" type=\"string\">SC2 Letters</value></node></node></node>");
+			File.WriteAllText(file, "<node name=\"node\"><node name=\"Profiles\"><node name=\"ImportedLetters\">" +
+				"<value name=\"Name\" type=\"string\">Imported Letters</value></node></node></node>");
 			try
 			{
 				string windows = ScanAppTests.RunApp(TestFiles.NewFolder(), ScanAppTests.FreePort(), delegate { },
 					Tools(210, "Open") + "xdotool type '" + file + "'; xdotool key Return; sleep 4");
 				Assert.DoesNotContain("\"Open\"", windows);
 				Assert.Contains("\"Profiles\"", windows);
-				Assert.Equal("SC2 Letters", new RegistryConfigNode(RegistryRoot.CurrentUser, ScanHklm + @"\Profiles\SC2Letters").GetString("Name"));
+				Assert.Equal("Imported Letters", new RegistryConfigNode(RegistryRoot.CurrentUser, ScanHklm + @"\Profiles\ImportedLetters").GetString("Name"));
 			}
 			finally
 			{
-				Registry.CurrentUser.DeleteSubKeyTree(ScanHklm + @"\Profiles\SC2Letters", false);
+				Registry.CurrentUser.DeleteSubKeyTree(ScanHklm + @"\Profiles\ImportedLetters", false);
 			}
 		}
 
