@@ -28,9 +28,9 @@ namespace Nordaza.Scan.App
 			{
 				Trace.WriteLine("CustomSettings StoragePath is not set", "7.LOGSEV");
 			}
-			catch (Exception value)
+			catch (Exception ex)
 			{
-				Trace.WriteLine(value, "7.LOGSEV");
+				Trace.WriteLine(ex, "7.LOGSEV");
 			}
 			m_stock = new PersistentStock();
 			try
@@ -41,10 +41,10 @@ namespace Nordaza.Scan.App
 				// storage.
 				m_stock.OpenDirectory(ref text);
 			}
-			catch (Exception value2)
+			catch (Exception ex)
 			{
 				Trace.WriteLine("Failed to access storage in path: " + text, "1.LOGSEV");
-				Trace.WriteLine(value2, "4.LOGSEV");
+				Trace.WriteLine(ex, "4.LOGSEV");
 				throw;
 			}
 			IUndoable iUndoable = m_stock;
@@ -100,9 +100,9 @@ namespace Nordaza.Scan.App
 			catch (MissingValueException)
 			{
 			}
-			catch (Exception value)
+			catch (Exception ex)
 			{
-				Trace.WriteLine(value, "2.LOGSEV");
+				Trace.WriteLine(ex, "2.LOGSEV");
 			}
 			// Every failure in undo clearing or compaction is logged and swallowed, so shutdown
 			// never throws from here.
@@ -131,9 +131,9 @@ namespace Nordaza.Scan.App
 					m_stock.CheckAndCompactStorage(path, false);
 				}
 			}
-			catch (Exception value2)
+			catch (Exception ex)
 			{
-				Trace.WriteLine(value2, "2.LOGSEV");
+				Trace.WriteLine(ex, "2.LOGSEV");
 			}
 		}
 
