@@ -53,7 +53,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal unsafe static int ExportSourceConfigBeginExport(ExportSourceConfig* e, IExportContext* A_0)
+    internal unsafe static int ExportSourceConfigBeginExport(ExportSourceConfig* e, IExportContext* context)
     {
         return 0;
     }
@@ -63,12 +63,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal unsafe static int ExportSourceConfigExport(ExportSourceConfig* e, IMainFrameCallback* A_0, ScanDocumentModel.ITransaction* A_1, IExportSource* A_2, IExportContext* A_3)
+    internal unsafe static int ExportSourceConfigExport(ExportSourceConfig* e, IMainFrameCallback* callback, ScanDocumentModel.ITransaction* transaction, IExportSource* source, IExportContext* context)
     {
         return 0;
     }
 
-    internal unsafe static int HashRecordValidate(HashRecord* e, CAttrContainer* A_0, CCRMessageSink* A_1)
+    internal unsafe static int HashRecordValidate(HashRecord* e, CAttrContainer* attributes, CCRMessageSink* sink)
     {
         // Always returns the same failure code, so validation of this record never succeeds. The
         // other record Validate methods return the same code.
@@ -121,7 +121,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal unsafe static int ContextSourceBeginExport(le* e, IExportContext* A_0)
+    internal unsafe static int ContextSourceBeginExport(le* e, IExportContext* context)
     {
         return 0;
     }
@@ -131,12 +131,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal unsafe static int ContextSourceExport(le* e, IMainFrameCallback* A_0, ScanDocumentModel.ITransaction* A_1, IExportSource* A_2, IExportContext* A_3)
+    internal unsafe static int ContextSourceExport(le* e, IMainFrameCallback* callback, ScanDocumentModel.ITransaction* transaction, IExportSource* source, IExportContext* context)
     {
         return 0;
     }
 
-    internal unsafe static int DataRecordValidate(DataRecord* e, CAttrContainer* A_0, CCRMessageSink* A_1)
+    internal unsafe static int DataRecordValidate(DataRecord* e, CAttrContainer* attributes, CCRMessageSink* sink)
     {
         return -2147467263;
     }
@@ -185,7 +185,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal unsafe static int ExportSourceConfigBBeginExport(ExportSourceConfigB* e, IExportContext* A_0)
+    internal unsafe static int ExportSourceConfigBBeginExport(ExportSourceConfigB* e, IExportContext* context)
     {
         return 0;
     }
@@ -195,12 +195,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal unsafe static int ExportSourceConfigBExport(ExportSourceConfigB* e, IMainFrameCallback* A_0, ScanDocumentModel.ITransaction* A_1, IExportSource* A_2, IExportContext* A_3)
+    internal unsafe static int ExportSourceConfigBExport(ExportSourceConfigB* e, IMainFrameCallback* callback, ScanDocumentModel.ITransaction* transaction, IExportSource* source, IExportContext* context)
     {
         return 0;
     }
 
-    internal unsafe static int BlockRecordValidate(BlockRecord* e, CAttrContainer* A_0, CCRMessageSink* A_1)
+    internal unsafe static int BlockRecordValidate(BlockRecord* e, CAttrContainer* attributes, CCRMessageSink* sink)
     {
         return -2147467263;
     }
@@ -248,7 +248,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal unsafe static int ExportSourceConfigCBeginExport(ExportSourceConfigC* e, IExportContext* A_0)
+    internal unsafe static int ExportSourceConfigCBeginExport(ExportSourceConfigC* e, IExportContext* context)
     {
         return 0;
     }
@@ -258,12 +258,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal unsafe static int ExportSourceConfigCExport(ExportSourceConfigC* e, IMainFrameCallback* A_0, ScanDocumentModel.ITransaction* A_1, IExportSource* A_2, IExportContext* A_3)
+    internal unsafe static int ExportSourceConfigCExport(ExportSourceConfigC* e, IMainFrameCallback* callback, ScanDocumentModel.ITransaction* transaction, IExportSource* source, IExportContext* context)
     {
         return 0;
     }
 
-    internal unsafe static int KeyZoneRecordValidate(KeyZoneRecord* e, CAttrContainer* A_0, CCRMessageSink* A_1)
+    internal unsafe static int KeyZoneRecordValidate(KeyZoneRecord* e, CAttrContainer* attributes, CCRMessageSink* sink)
     {
         return -2147467263;
     }
@@ -311,7 +311,7 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal unsafe static int ExportSourceConfigDBeginExport(ExportSourceConfigD* e, IExportContext* A_0)
+    internal unsafe static int ExportSourceConfigDBeginExport(ExportSourceConfigD* e, IExportContext* context)
     {
         return 0;
     }
@@ -321,12 +321,12 @@ internal unsafe partial class Module1
         return 0;
     }
 
-    internal unsafe static int ExportSourceConfigDExport(ExportSourceConfigD* e, IMainFrameCallback* A_0, ScanDocumentModel.ITransaction* A_1, IExportSource* A_2, IExportContext* A_3)
+    internal unsafe static int ExportSourceConfigDExport(ExportSourceConfigD* e, IMainFrameCallback* callback, ScanDocumentModel.ITransaction* transaction, IExportSource* source, IExportContext* context)
     {
         return 0;
     }
 
-    internal unsafe static int ExtentRecordValidate(ExtentRecord* e, CAttrContainer* A_0, CCRMessageSink* A_1)
+    internal unsafe static int ExtentRecordValidate(ExtentRecord* e, CAttrContainer* attributes, CCRMessageSink* sink)
     {
         return -2147467263;
     }
@@ -518,7 +518,7 @@ internal unsafe partial class Module1
     {
     }
 
-    internal unsafe static int ExternalStorageOnHelpInfo(CExternalStorageConfiguration* e, tagHELPINFO* A_0)
+    internal unsafe static int ExternalStorageOnHelpInfo(CExternalStorageConfiguration* e, tagHELPINFO* pHelpInfo)
     {
         fdt(e);
         return 1;
@@ -672,7 +672,7 @@ internal unsafe partial class Module1
         return 3019;
     }
 
-    internal unsafe static int DocumentPipelineDlgOnHelpInfo(CDocumentPipelineConfigurationDlg* e, tagHELPINFO* A_0)
+    internal unsafe static int DocumentPipelineDlgOnHelpInfo(CDocumentPipelineConfigurationDlg* e, tagHELPINFO* pHelpInfo)
     {
         flu(e);
         return 1;
@@ -1045,7 +1045,7 @@ internal unsafe partial class Module1
         return gav();
     }
 
-    internal unsafe static int LivelinkDlgOnHelpInfo(CDPLivelinkCfgDlg* e, tagHELPINFO* A_0)
+    internal unsafe static int LivelinkDlgOnHelpInfo(CDPLivelinkCfgDlg* e, tagHELPINFO* pHelpInfo)
     {
         gaz(e);
         return 1;
