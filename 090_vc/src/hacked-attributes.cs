@@ -20,7 +20,7 @@ namespace vc
 					/// strings are accepted, and only the metadata written into the assembly keeps
 					/// the value.
 					/// </summary>
-					public CppInlineNamespaceAttribute(string A_0)
+					public CppInlineNamespaceAttribute(string name)
 					{
 					}
 				}
@@ -34,7 +34,7 @@ namespace vc
 				[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
 				class CppInlineNamespaceAttribute : Attribute
 				{
-					public CppInlineNamespaceAttribute(string A_0)
+					public CppInlineNamespaceAttribute(string name)
 					{
 					}
 				}
@@ -44,7 +44,7 @@ namespace vc
 				[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
 				class CppInlineNamespaceAttribute : Attribute
 				{
-					public CppInlineNamespaceAttribute(string A_0)
+					public CppInlineNamespaceAttribute(string name)
 					{
 					}
 				}
@@ -54,7 +54,7 @@ namespace vc
 				[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
 				class CppInlineNamespaceAttribute : Attribute
 				{
-					public CppInlineNamespaceAttribute(string A_0)
+					public CppInlineNamespaceAttribute(string name)
 					{
 					}
 				}
@@ -64,7 +64,7 @@ namespace vc
 				[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
 				class CppInlineNamespaceAttribute : Attribute
 				{
-					public CppInlineNamespaceAttribute(string A_0)
+					public CppInlineNamespaceAttribute(string name)
 					{
 					}
 				}
@@ -74,7 +74,7 @@ namespace vc
 				[AttributeUsage(AttributeTargets.Assembly, AllowMultiple = true)]
 				class CppInlineNamespaceAttribute : Attribute
 				{
-					public CppInlineNamespaceAttribute(string A_0)
+					public CppInlineNamespaceAttribute(string name)
 					{
 					}
 				}
