@@ -13,18 +13,18 @@ namespace DrabeTix.IdsKernel {
         }
         public BarcodeTypesBase([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool initValue) {
             this.dictionary = new System.Collections.Generic.Dictionary<DrabeTix.IdsKernel.BarcodeType, bool>();
-            int val0 = 0;
+            int index = 0;
             // Seeding every declared member means the getter never throws for a declared
             // BarcodeType.
-            DrabeTix.IdsKernel.BarcodeType[] val1 = ((DrabeTix.IdsKernel.BarcodeType[])(System.Enum.GetValues(typeof(DrabeTix.IdsKernel.BarcodeType))));
-            if ((0 < val1.Length)) {
+            DrabeTix.IdsKernel.BarcodeType[] barcodeTypes = ((DrabeTix.IdsKernel.BarcodeType[])(System.Enum.GetValues(typeof(DrabeTix.IdsKernel.BarcodeType))));
+            if ((0 < barcodeTypes.Length)) {
                 do {
                     // Dictionary.Add throws ArgumentException on a repeated key. Two enum members
                     // sharing one value would therefore make this constructor throw.
-                    this.dictionary.Add(val1[val0], initValue);
-                    val0 = (val0 + 1);
+                    this.dictionary.Add(barcodeTypes[index], initValue);
+                    index = (index + 1);
                 }
-                while ((val0 < val1.Length));
+                while ((index < barcodeTypes.Length));
             }
         }
         public bool this[DrabeTix.IdsKernel.BarcodeType key] {

@@ -13,18 +13,18 @@ namespace DrabeTix.IdsKernel {
         }
         public PatchcodeTypesBase([System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] bool initValue) {
             this.dictionary = new System.Collections.Generic.Dictionary<DrabeTix.IdsKernel.PatchcodeType, bool>();
-            int val0 = 0;
+            int index = 0;
             // Seeding every declared member means the getter never throws for a declared
             // PatchcodeType.
-            DrabeTix.IdsKernel.PatchcodeType[] val1 = ((DrabeTix.IdsKernel.PatchcodeType[])(System.Enum.GetValues(typeof(DrabeTix.IdsKernel.PatchcodeType))));
-            if ((0 < val1.Length)) {
+            DrabeTix.IdsKernel.PatchcodeType[] patchcodeTypes = ((DrabeTix.IdsKernel.PatchcodeType[])(System.Enum.GetValues(typeof(DrabeTix.IdsKernel.PatchcodeType))));
+            if ((0 < patchcodeTypes.Length)) {
                 do {
                     // Dictionary.Add throws ArgumentException on a repeated key. Two enum members
                     // sharing one value would therefore make this constructor throw.
-                    this.dictionary.Add(val1[val0], initValue);
-                    val0 = (val0 + 1);
+                    this.dictionary.Add(patchcodeTypes[index], initValue);
+                    index = (index + 1);
                 }
-                while ((val0 < val1.Length));
+                while ((index < patchcodeTypes.Length));
             }
         }
         public bool this[DrabeTix.IdsKernel.PatchcodeType key] {
