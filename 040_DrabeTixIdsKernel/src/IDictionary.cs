@@ -16,19 +16,19 @@ namespace DrabeTix.IdsKernel
             {
                 // Copies the kernel vector into a new array, so editing the returned array does
                 // not change the kernel list; assign the property to write back.
-                IStringVector value = ((IStrings)Params.At(5611u)).Value;
-                int num = 0;
+                IStringVector words = ((IStrings)Params.At(5611u)).Value;
+                int index = 0;
                 // checked makes a count that does not fit an int throw OverflowException instead
                 // of wrapping.
-                string[] array = new string[checked((int)value.Count)];
-                System.Collections.IEnumerator enumerator = value.GetEnumerator();
+                string[] array = new string[checked((int)words.Count)];
+                System.Collections.IEnumerator enumerator = words.GetEnumerator();
                 try
                 {
                     while (enumerator.MoveNext())
                     {
                         string s = (string)enumerator.Current;
-                        array[num] = s;
-                        num = checked(num + 1);
+                        array[index] = s;
+                        index = checked(index + 1);
                     }
                 }
                 finally
@@ -41,19 +41,19 @@ namespace DrabeTix.IdsKernel
             }
             set
             {
-                IStringVector value2 = ((IStrings)Params.At(5611u)).Value;
+                IStringVector words = ((IStrings)Params.At(5611u)).Value;
                 // Clearing first makes the setter replace the whole list, and an empty array
                 // leaves it empty. A null array throws only after the clear has already run.
-                value2.clear();
-                int num = 0;
+                words.clear();
+                int index = 0;
                 if (checked(0 < value.Length))
                 {
                     do
                     {
-                        value2.add(value[num]);
-                        num = checked(num + 1);
+                        words.add(value[index]);
+                        index = checked(index + 1);
                     }
-                    while (checked(num < value.Length));
+                    while (checked(index < value.Length));
                 }
             }
         }
