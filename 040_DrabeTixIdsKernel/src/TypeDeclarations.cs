@@ -997,8 +997,8 @@ namespace DrabeTix.IdsKernel
 			get
 			{
 				double pReturn;
-				idskernel.Raster* ptr2;
-				pReturn = Module1.eyf(ptr2 = Module1.ees(this));
+				idskernel.Raster* ptr;
+				pReturn = Module1.eyf(ptr = Module1.ees(this));
 				GC.KeepAlive(this);
 				return pReturn;
 			}
@@ -1009,8 +1009,8 @@ namespace DrabeTix.IdsKernel
 			get
 			{
 				double pReturn;
-				idskernel.Raster* ptr3;
-				pReturn = Module1.eye(ptr3 = Module1.ees(this));
+				idskernel.Raster* ptr;
+				pReturn = Module1.eye(ptr = Module1.ees(this));
 				GC.KeepAlive(this);
 				return pReturn;
 			}
@@ -1022,8 +1022,8 @@ namespace DrabeTix.IdsKernel
 			get
 			{
 				bool boolTmp;
-				idskernel.Raster* ptr4;
-				boolTmp = Module1.eyg(ptr4 = Module1.ees(this));
+				idskernel.Raster* ptr;
+				boolTmp = Module1.eyg(ptr = Module1.ees(this));
 				GC.KeepAlive(this);
 				return boolTmp;
 			}
