@@ -362,23 +362,23 @@ internal partial class Module1
 	/// </summary>
 	internal unsafe static void* AllocateAlignedBytes(uint _Bytes)
 	{
-		uint num = _Bytes + 35;
+		uint paddedSize = _Bytes + 35;
 		// The sum only wraps when _Bytes is within 35 of the uint maximum, so a result that is not
 		// larger means overflow.
-		if (num <= _Bytes)
+		if (paddedSize <= _Bytes)
 		{
 			adc();
 		}
-		uint num2 = (uint)@new(num);
-		if (num2 == 0U)
+		uint rawBlock = (uint)@new(paddedSize);
+		if (rawBlock == 0U)
 		{
 			_invalid_parameter_noinfo_noreturn();
 			return null;
 		}
 		// The raw block address is kept just below the aligned result so the block can be found
 		// again on release. Callers must not write before the returned pointer.
-		void* result = (void*)(num2 + 35U & 4294967264U);
-		*(int*)((byte*)result - 4) = (int)num2;
+		void* result = (void*)(rawBlock + 35U & 4294967264U);
+		*(int*)((byte*)result - 4) = (int)rawBlock;
 		return result;
 	}
 
@@ -888,15 +888,15 @@ internal partial class Module1
 		// Each element is 24 bytes, and 178956970 is the largest count whose byte size fits in a
 		// uint. The check rejects a capacity whose 1.5x growth would pass that limit before the
 		// addition can overflow.
-		uint num = (uint)((*(int*)((byte*)c + 8) - *(int*)c) / 24);
-		if (num > 178956970 - (num >> 1))
+		uint capacity = (uint)((*(int*)((byte*)c + 8) - *(int*)c) / 24);
+		if (capacity > 178956970 - (capacity >> 1))
 		{
 			return 178956970u;
 		}
 		// Grows by half. A capacity of 10 becomes 15, unless the requested _Newsize is larger, for
 		// example 20, in which case 20 is returned.
-		uint num2 = (num >> 1) + num;
-		return (num2 >= _Newsize) ? num2 : _Newsize;
+		uint grown = (capacity >> 1) + capacity;
+		return (grown >= _Newsize) ? grown : _Newsize;
 	}
 
 	internal static unsafe void TransferWideStrings(std.le* c, std.ei* _First, std.ei* _Last, std.ei* _Dest)
