@@ -215,20 +215,20 @@ internal partial class Module1
         // The extra 35 bytes are 31 for rounding up to a 32-byte boundary plus 4 for the stored
         // original pointer. If the addition wraps, the sum is not larger than the request, and csv
         // is called instead of allocating too little.
-        uint num = (uint)((ulong)_Bytes + 35uL);
-        if (num <= _Bytes)
+        uint paddedSize = (uint)((ulong)_Bytes + 35uL);
+        if (paddedSize <= _Bytes)
         {
             csv();
         }
-        void* ptr = @new(num);
-        if (((void*)ptr != (void*)null))
+        void* rawBlock = @new(paddedSize);
+        if (((void*)rawBlock != (void*)null))
         {
             // This rounds up to a 32-byte boundary while always leaving at least 4 bytes in front.
-            // For example, with ptr 0x1000, adding 35 gives 0x1023, masking gives 0x1020, and the
+            // For example, with rawBlock 0x1000, adding 35 gives 0x1023, masking gives 0x1020, and the
             // original pointer is saved at 0x101C. Pointers are handled as 32-bit values here.
-            void* ptr2 = (void*)((uint)((byte*)ptr + 35) & 0xffffffe0u);
-            *(int*)((byte*)ptr2 - 4) = (int)ptr;
-            return (void*)ptr2;
+            void* result = (void*)((uint)((byte*)rawBlock + 35) & 0xffffffe0u);
+            *(int*)((byte*)result - 4) = (int)rawBlock;
+            return result;
         }
         // A null result from the allocation is routed to the runtime's invalid-parameter handler
         // rather than returned.
