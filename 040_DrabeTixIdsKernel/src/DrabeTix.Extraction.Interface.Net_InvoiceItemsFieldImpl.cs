@@ -16,33 +16,33 @@ namespace DrabeTix.IdsKernel {
         /// </summary>
         public virtual double[] ParamVatRates {
             get {
-                List<double> val0 = new List<double>();
-                System.Collections.IEnumerator val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6020))))).Value.GetEnumerator();
+                List<double> rates = new List<double>();
+                System.Collections.IEnumerator enumerator = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6020))))).Value.GetEnumerator();
                 try {
-                    while (val1.MoveNext()) {
-                        string val2 = ((string)(val1.Current));
-                        val0.Add(double.Parse(val2, CultureInfo.InvariantCulture));
+                    while (enumerator.MoveNext()) {
+                        string entry = ((string)(enumerator.Current));
+                        rates.Add(double.Parse(entry, CultureInfo.InvariantCulture));
                     }
                 }
                 finally {
-                    System.IDisposable val3 = (val1 as System.IDisposable);
-                    if ((val3 != null)) {
-                        val3.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
-                return val0.ToArray();
+                return rates.ToArray();
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IStringVector val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6020))))).Value;
+                int index = 0;
+                DrabeTix.IdsKernel.IStringVector vector = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6020))))).Value;
                 // Replaces the whole rate list. An empty array clears it.
-                val1.clear();
+                vector.clear();
                 if ((0 < value.Length)) {
                     do {
-                        val1.add(value[val0].ToString(CultureInfo.InvariantCulture));
-                        val0 = (val0 + 1);
+                        vector.add(value[index].ToString(CultureInfo.InvariantCulture));
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }

@@ -17,37 +17,37 @@ namespace DrabeTix.IdsKernel {
         /// </summary>
         public virtual double[] ParamGSTRates {
             get {
-                List<double> val0 = new List<double>();
-                System.Collections.IEnumerator val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6154))))).Value.GetEnumerator();
+                List<double> rates = new List<double>();
+                System.Collections.IEnumerator enumerator = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6154))))).Value.GetEnumerator();
                 try {
-                    while (val1.MoveNext()) {
-                        string val2 = ((string)(val1.Current));
+                    while (enumerator.MoveNext()) {
+                        string entry = ((string)(enumerator.Current));
                         // A stored entry that is not an invariant-format number makes the getter
                         // throw FormatException. No partial array is returned.
-                        val0.Add(double.Parse(val2, CultureInfo.InvariantCulture));
+                        rates.Add(double.Parse(entry, CultureInfo.InvariantCulture));
                     }
                 }
                 finally {
-                    System.IDisposable val3 = (val1 as System.IDisposable);
-                    if ((val3 != null)) {
-                        val3.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
-                return val0.ToArray();
+                return rates.ToArray();
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IStringVector val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6154))))).Value;
+                int index = 0;
+                DrabeTix.IdsKernel.IStringVector vector = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6154))))).Value;
                 // Replaces the whole list. An empty array stores no rates.
-                val1.clear();
+                vector.clear();
                 if ((0 < value.Length)) {
                     do {
                         // On .NET Framework, ToString keeps 15 significant digits. For example,
                         // 0.1 + 0.2 is written as "0.3" and reads back as 0.3.
-                        val1.add(value[val0].ToString(CultureInfo.InvariantCulture));
-                        val0 = (val0 + 1);
+                        vector.add(value[index].ToString(CultureInfo.InvariantCulture));
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }
@@ -56,32 +56,32 @@ namespace DrabeTix.IdsKernel {
         /// </summary>
         public virtual double[] ParamPSTRates {
             get {
-                List<double> val0 = new List<double>();
-                System.Collections.IEnumerator val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6155))))).Value.GetEnumerator();
+                List<double> rates = new List<double>();
+                System.Collections.IEnumerator enumerator = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6155))))).Value.GetEnumerator();
                 try {
-                    while (val1.MoveNext()) {
-                        string val2 = ((string)(val1.Current));
-                        val0.Add(double.Parse(val2, CultureInfo.InvariantCulture));
+                    while (enumerator.MoveNext()) {
+                        string entry = ((string)(enumerator.Current));
+                        rates.Add(double.Parse(entry, CultureInfo.InvariantCulture));
                     }
                 }
                 finally {
-                    System.IDisposable val3 = (val1 as System.IDisposable);
-                    if ((val3 != null)) {
-                        val3.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
-                return val0.ToArray();
+                return rates.ToArray();
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IStringVector val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6155))))).Value;
-                val1.clear();
+                int index = 0;
+                DrabeTix.IdsKernel.IStringVector vector = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6155))))).Value;
+                vector.clear();
                 if ((0 < value.Length)) {
                     do {
-                        val1.add(value[val0].ToString(CultureInfo.InvariantCulture));
-                        val0 = (val0 + 1);
+                        vector.add(value[index].ToString(CultureInfo.InvariantCulture));
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }
@@ -90,32 +90,32 @@ namespace DrabeTix.IdsKernel {
         /// </summary>
         public virtual double[] ParamQSTRates {
             get {
-                List<double> val0 = new List<double>();
-                System.Collections.IEnumerator val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6156))))).Value.GetEnumerator();
+                List<double> rates = new List<double>();
+                System.Collections.IEnumerator enumerator = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6156))))).Value.GetEnumerator();
                 try {
-                    while (val1.MoveNext()) {
-                        string val2 = ((string)(val1.Current));
-                        val0.Add(double.Parse(val2, CultureInfo.InvariantCulture));
+                    while (enumerator.MoveNext()) {
+                        string entry = ((string)(enumerator.Current));
+                        rates.Add(double.Parse(entry, CultureInfo.InvariantCulture));
                     }
                 }
                 finally {
-                    System.IDisposable val3 = (val1 as System.IDisposable);
-                    if ((val3 != null)) {
-                        val3.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
-                return val0.ToArray();
+                return rates.ToArray();
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IStringVector val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6156))))).Value;
-                val1.clear();
+                int index = 0;
+                DrabeTix.IdsKernel.IStringVector vector = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6156))))).Value;
+                vector.clear();
                 if ((0 < value.Length)) {
                     do {
-                        val1.add(value[val0].ToString(CultureInfo.InvariantCulture));
-                        val0 = (val0 + 1);
+                        vector.add(value[index].ToString(CultureInfo.InvariantCulture));
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }
@@ -124,32 +124,32 @@ namespace DrabeTix.IdsKernel {
         /// </summary>
         public virtual double[] ParamHSTRates {
             get {
-                List<double> val0 = new List<double>();
-                System.Collections.IEnumerator val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6158))))).Value.GetEnumerator();
+                List<double> rates = new List<double>();
+                System.Collections.IEnumerator enumerator = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6158))))).Value.GetEnumerator();
                 try {
-                    while (val1.MoveNext()) {
-                        string val2 = ((string)(val1.Current));
-                        val0.Add(double.Parse(val2, CultureInfo.InvariantCulture));
+                    while (enumerator.MoveNext()) {
+                        string entry = ((string)(enumerator.Current));
+                        rates.Add(double.Parse(entry, CultureInfo.InvariantCulture));
                     }
                 }
                 finally {
-                    System.IDisposable val3 = (val1 as System.IDisposable);
-                    if ((val3 != null)) {
-                        val3.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
-                return val0.ToArray();
+                return rates.ToArray();
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IStringVector val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6158))))).Value;
-                val1.clear();
+                int index = 0;
+                DrabeTix.IdsKernel.IStringVector vector = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6158))))).Value;
+                vector.clear();
                 if ((0 < value.Length)) {
                     do {
-                        val1.add(value[val0].ToString(CultureInfo.InvariantCulture));
-                        val0 = (val0 + 1);
+                        vector.add(value[index].ToString(CultureInfo.InvariantCulture));
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }
@@ -158,32 +158,32 @@ namespace DrabeTix.IdsKernel {
         /// </summary>
         public virtual double[] ParamCGSTRates {
             get {
-                List<double> val0 = new List<double>();
-                System.Collections.IEnumerator val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6159))))).Value.GetEnumerator();
+                List<double> rates = new List<double>();
+                System.Collections.IEnumerator enumerator = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6159))))).Value.GetEnumerator();
                 try {
-                    while (val1.MoveNext()) {
-                        string val2 = ((string)(val1.Current));
-                        val0.Add(double.Parse(val2, CultureInfo.InvariantCulture));
+                    while (enumerator.MoveNext()) {
+                        string entry = ((string)(enumerator.Current));
+                        rates.Add(double.Parse(entry, CultureInfo.InvariantCulture));
                     }
                 }
                 finally {
-                    System.IDisposable val3 = (val1 as System.IDisposable);
-                    if ((val3 != null)) {
-                        val3.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
-                return val0.ToArray();
+                return rates.ToArray();
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IStringVector val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6159))))).Value;
-                val1.clear();
+                int index = 0;
+                DrabeTix.IdsKernel.IStringVector vector = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6159))))).Value;
+                vector.clear();
                 if ((0 < value.Length)) {
                     do {
-                        val1.add(value[val0].ToString(CultureInfo.InvariantCulture));
-                        val0 = (val0 + 1);
+                        vector.add(value[index].ToString(CultureInfo.InvariantCulture));
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }
@@ -192,32 +192,32 @@ namespace DrabeTix.IdsKernel {
         /// </summary>
         public virtual double[] ParamSGSTRates {
             get {
-                List<double> val0 = new List<double>();
-                System.Collections.IEnumerator val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6160))))).Value.GetEnumerator();
+                List<double> rates = new List<double>();
+                System.Collections.IEnumerator enumerator = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6160))))).Value.GetEnumerator();
                 try {
-                    while (val1.MoveNext()) {
-                        string val2 = ((string)(val1.Current));
-                        val0.Add(double.Parse(val2, CultureInfo.InvariantCulture));
+                    while (enumerator.MoveNext()) {
+                        string entry = ((string)(enumerator.Current));
+                        rates.Add(double.Parse(entry, CultureInfo.InvariantCulture));
                     }
                 }
                 finally {
-                    System.IDisposable val3 = (val1 as System.IDisposable);
-                    if ((val3 != null)) {
-                        val3.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
-                return val0.ToArray();
+                return rates.ToArray();
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IStringVector val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6160))))).Value;
-                val1.clear();
+                int index = 0;
+                DrabeTix.IdsKernel.IStringVector vector = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6160))))).Value;
+                vector.clear();
                 if ((0 < value.Length)) {
                     do {
-                        val1.add(value[val0].ToString(CultureInfo.InvariantCulture));
-                        val0 = (val0 + 1);
+                        vector.add(value[index].ToString(CultureInfo.InvariantCulture));
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }
@@ -226,32 +226,32 @@ namespace DrabeTix.IdsKernel {
         /// </summary>
         public virtual double[] ParamIGSTRates {
             get {
-                List<double> val0 = new List<double>();
-                System.Collections.IEnumerator val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6161))))).Value.GetEnumerator();
+                List<double> rates = new List<double>();
+                System.Collections.IEnumerator enumerator = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6161))))).Value.GetEnumerator();
                 try {
-                    while (val1.MoveNext()) {
-                        string val2 = ((string)(val1.Current));
-                        val0.Add(double.Parse(val2, CultureInfo.InvariantCulture));
+                    while (enumerator.MoveNext()) {
+                        string entry = ((string)(enumerator.Current));
+                        rates.Add(double.Parse(entry, CultureInfo.InvariantCulture));
                     }
                 }
                 finally {
-                    System.IDisposable val3 = (val1 as System.IDisposable);
-                    if ((val3 != null)) {
-                        val3.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
-                return val0.ToArray();
+                return rates.ToArray();
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IStringVector val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6161))))).Value;
-                val1.clear();
+                int index = 0;
+                DrabeTix.IdsKernel.IStringVector vector = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6161))))).Value;
+                vector.clear();
                 if ((0 < value.Length)) {
                     do {
-                        val1.add(value[val0].ToString(CultureInfo.InvariantCulture));
-                        val0 = (val0 + 1);
+                        vector.add(value[index].ToString(CultureInfo.InvariantCulture));
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }
@@ -260,32 +260,32 @@ namespace DrabeTix.IdsKernel {
         /// </summary>
         public virtual double[] ParamTCSRates {
             get {
-                List<double> val0 = new List<double>();
-                System.Collections.IEnumerator val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6162))))).Value.GetEnumerator();
+                List<double> rates = new List<double>();
+                System.Collections.IEnumerator enumerator = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6162))))).Value.GetEnumerator();
                 try {
-                    while (val1.MoveNext()) {
-                        string val2 = ((string)(val1.Current));
-                        val0.Add(double.Parse(val2, CultureInfo.InvariantCulture));
+                    while (enumerator.MoveNext()) {
+                        string entry = ((string)(enumerator.Current));
+                        rates.Add(double.Parse(entry, CultureInfo.InvariantCulture));
                     }
                 }
                 finally {
-                    System.IDisposable val3 = (val1 as System.IDisposable);
-                    if ((val3 != null)) {
-                        val3.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
-                return val0.ToArray();
+                return rates.ToArray();
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IStringVector val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6162))))).Value;
-                val1.clear();
+                int index = 0;
+                DrabeTix.IdsKernel.IStringVector vector = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(6162))))).Value;
+                vector.clear();
                 if ((0 < value.Length)) {
                     do {
-                        val1.add(value[val0].ToString(CultureInfo.InvariantCulture));
-                        val0 = (val0 + 1);
+                        vector.add(value[index].ToString(CultureInfo.InvariantCulture));
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }
