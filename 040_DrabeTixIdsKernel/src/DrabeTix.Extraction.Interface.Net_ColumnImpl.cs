@@ -33,36 +33,36 @@ namespace DrabeTix.IdsKernel {
             get {
                 // The header phrases are copied out in their stored order into an array sized from
                 // Count.
-                DrabeTix.IdsKernel.IStringVector val0 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(5463))))).Value;
-                string[] ret = new string[((int)(val0.Count))];
-                int val1 = 0;
-                System.Collections.IEnumerator val2 = val0.GetEnumerator();
+                DrabeTix.IdsKernel.IStringVector phrases = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(5463))))).Value;
+                string[] ret = new string[((int)(phrases.Count))];
+                int index = 0;
+                System.Collections.IEnumerator enumerator = phrases.GetEnumerator();
                 try {
-                    while (val2.MoveNext()) {
-                        string val3 = ((string)(val2.Current));
-                        ret[val1] = val3;
-                        val1 = (val1 + 1);
+                    while (enumerator.MoveNext()) {
+                        string phrase = ((string)(enumerator.Current));
+                        ret[index] = phrase;
+                        index = (index + 1);
                     }
                 }
                 finally {
-                    System.IDisposable val4 = (val2 as System.IDisposable);
-                    if ((val4 != null)) {
-                        val4.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
                 return ret;
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IStringVector val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(5463))))).Value;
+                int index = 0;
+                DrabeTix.IdsKernel.IStringVector phrases = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(5463))))).Value;
                 // Replaces the whole phrase list. An empty array clears it.
-                val1.clear();
+                phrases.clear();
                 if ((0 < value.Length)) {
                     do {
-                        val1.add(value[val0]);
-                        val0 = (val0 + 1);
+                        phrases.add(value[index]);
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }

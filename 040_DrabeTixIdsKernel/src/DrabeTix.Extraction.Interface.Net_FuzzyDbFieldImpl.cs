@@ -25,18 +25,18 @@ namespace DrabeTix.IdsKernel {
             get {
                 // The engine holds this setting as a string. The comparisons below are exact and
                 // case-sensitive.
-                string val0 = ((DrabeTix.IdsKernel.IString)(this.Params.At(((uint)(5657))))).Value;
-                if ((val0 == "byInit")) {
+                string loadMode = ((DrabeTix.IdsKernel.IString)(this.Params.At(((uint)(5657))))).Value;
+                if ((loadMode == "byInit")) {
                     return DrabeTix.IdsKernel.DbLoadMode.ByInit;
                 }
                 else {
-                    if ((val0 == "bySigFile")) {
+                    if ((loadMode == "bySigFile")) {
                         return DrabeTix.IdsKernel.DbLoadMode.BySigFile;
                     }
                     else {
                         // Both "noCheck" and "byWAF" read as ByWAF. Reading a stored "noCheck" and
                         // writing it back therefore stores "byWAF".
-                        if ((val0 == "noCheck") || (val0 == "byWAF")) {
+                        if ((loadMode == "noCheck") || (loadMode == "byWAF")) {
                             return DrabeTix.IdsKernel.DbLoadMode.ByWAF;
                         }
                         else {
@@ -48,18 +48,18 @@ namespace DrabeTix.IdsKernel {
                 }
             }
             set {
-                DrabeTix.IdsKernel.IString val0 = ((DrabeTix.IdsKernel.IString)(this.Params.At(((uint)(5657)))));
+                DrabeTix.IdsKernel.IString loadModeParam = ((DrabeTix.IdsKernel.IString)(this.Params.At(((uint)(5657)))));
                 // An enum value outside these three cases writes nothing, so the stored string
                 // stays as it was.
                 switch (value) {
                     case DrabeTix.IdsKernel.DbLoadMode.ByInit:
-                        val0.Value = "byInit";
+                        loadModeParam.Value = "byInit";
                         break;
                     case DrabeTix.IdsKernel.DbLoadMode.BySigFile:
-                        val0.Value = "bySigFile";
+                        loadModeParam.Value = "bySigFile";
                         break;
                     case DrabeTix.IdsKernel.DbLoadMode.ByWAF:
-                        val0.Value = "byWAF";
+                        loadModeParam.Value = "byWAF";
                         break;
                 }
             }
@@ -80,108 +80,108 @@ namespace DrabeTix.IdsKernel {
         /// </summary>
         public virtual bool[] ParamDbOutputColumns {
             get {
-                DrabeTix.IdsKernel.IBoolVector val0 = ((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(5660))))).Value;
-                List<bool> val1 = new List<bool>();
-                System.Collections.IEnumerator val2 = val0.GetEnumerator();
+                DrabeTix.IdsKernel.IBoolVector columns = ((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(5660))))).Value;
+                List<bool> flags = new List<bool>();
+                System.Collections.IEnumerator enumerator = columns.GetEnumerator();
                 try {
-                    while (val2.MoveNext()) {
-                        DrabeTix.IdsKernel.BoolPair val3 = ((DrabeTix.IdsKernel.BoolPair)(val2.Current));
-                        val1.Add(val3.Value);
+                    while (enumerator.MoveNext()) {
+                        DrabeTix.IdsKernel.BoolPair pair = ((DrabeTix.IdsKernel.BoolPair)(enumerator.Current));
+                        flags.Add(pair.Value);
                     }
                 }
                 finally {
                     // The enumerator is disposed when it supports IDisposable, as foreach would
                     // do.
-                    System.IDisposable val4 = (val2 as System.IDisposable);
-                    if ((val4 != null)) {
-                        val4.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
-                return val1.ToArray();
+                return flags.ToArray();
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IBoolVector val1 = ((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(5660))))).Value;
+                int index = 0;
+                DrabeTix.IdsKernel.IBoolVector columns = ((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(5660))))).Value;
                 // Clearing first makes the setter replace the whole vector instead of appending to
                 // it. An empty array leaves the vector empty.
-                val1.clear();
+                columns.clear();
                 if ((0 < value.Length)) {
                     do {
                         // Each flag is keyed by its array index. For example, {true, false} is
                         // stored as (0, true), (1, false).
-                        val1.add(((uint)(val0)), value[val0]);
-                        val0 = (val0 + 1);
+                        columns.add(((uint)(index)), value[index]);
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }
         public virtual bool[] ParamDbRevertReadingColumns {
             get {
-                DrabeTix.IdsKernel.IBoolVector val0 = ((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(5661))))).Value;
-                List<bool> val1 = new List<bool>();
-                System.Collections.IEnumerator val2 = val0.GetEnumerator();
+                DrabeTix.IdsKernel.IBoolVector columns = ((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(5661))))).Value;
+                List<bool> flags = new List<bool>();
+                System.Collections.IEnumerator enumerator = columns.GetEnumerator();
                 try {
-                    while (val2.MoveNext()) {
-                        DrabeTix.IdsKernel.BoolPair val3 = ((DrabeTix.IdsKernel.BoolPair)(val2.Current));
-                        val1.Add(val3.Value);
+                    while (enumerator.MoveNext()) {
+                        DrabeTix.IdsKernel.BoolPair pair = ((DrabeTix.IdsKernel.BoolPair)(enumerator.Current));
+                        flags.Add(pair.Value);
                     }
                 }
                 finally {
-                    System.IDisposable val4 = (val2 as System.IDisposable);
-                    if ((val4 != null)) {
-                        val4.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
-                return val1.ToArray();
+                return flags.ToArray();
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IBoolVector val1 = ((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(5661))))).Value;
-                val1.clear();
+                int index = 0;
+                DrabeTix.IdsKernel.IBoolVector columns = ((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(5661))))).Value;
+                columns.clear();
                 if ((0 < value.Length)) {
                     do {
-                        val1.add(((uint)(val0)), value[val0]);
-                        val0 = (val0 + 1);
+                        columns.add(((uint)(index)), value[index]);
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }
         public virtual string[] ParamExclusionVendors {
             get {
-                DrabeTix.IdsKernel.IStringVector val0 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(11284))))).Value;
+                DrabeTix.IdsKernel.IStringVector vendors = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(11284))))).Value;
                 // The result array is sized from Count before enumerating, and the strings are
                 // copied in their stored order.
-                string[] ret = new string[((int)(val0.Count))];
-                int val1 = 0;
-                System.Collections.IEnumerator val2 = val0.GetEnumerator();
+                string[] ret = new string[((int)(vendors.Count))];
+                int index = 0;
+                System.Collections.IEnumerator enumerator = vendors.GetEnumerator();
                 try {
-                    while (val2.MoveNext()) {
-                        string val3 = ((string)(val2.Current));
-                        ret[val1] = val3;
-                        val1 = (val1 + 1);
+                    while (enumerator.MoveNext()) {
+                        string vendor = ((string)(enumerator.Current));
+                        ret[index] = vendor;
+                        index = (index + 1);
                     }
                 }
                 finally {
-                    System.IDisposable val4 = (val2 as System.IDisposable);
-                    if ((val4 != null)) {
-                        val4.Dispose();
+                    System.IDisposable disposable = (enumerator as System.IDisposable);
+                    if ((disposable != null)) {
+                        disposable.Dispose();
                     }
                 }
                 return ret;
             }
             set {
-                int val0 = 0;
-                DrabeTix.IdsKernel.IStringVector val1 = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(11284))))).Value;
+                int index = 0;
+                DrabeTix.IdsKernel.IStringVector vendors = ((DrabeTix.IdsKernel.IStrings)(this.Params.At(((uint)(11284))))).Value;
                 // Replaces the whole list. An empty array clears it.
-                val1.clear();
+                vendors.clear();
                 if ((0 < value.Length)) {
                     do {
-                        val1.add(value[val0]);
-                        val0 = (val0 + 1);
+                        vendors.add(value[index]);
+                        index = (index + 1);
                     }
-                    while ((val0 < value.Length));
+                    while ((index < value.Length));
                 }
             }
         }

@@ -29,16 +29,16 @@ namespace DrabeTix.IdsKernel {
         public virtual bool ParamAddKeyOnlyResults {
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get {
-                sbyte val0;
+                sbyte result;
                 // The engine stores this flag as an int. Zero reads as false and any other value
                 // reads as true, so a stored 2 reads back as true.
                 if ((((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5325))))).Value == 0)) {
-                    val0 = ((sbyte)(0));
+                    result = ((sbyte)(0));
                 }
                 else {
-                    val0 = ((sbyte)(1));
+                    result = ((sbyte)(1));
                 }
-                return ((byte)(val0)) != 0;
+                return ((byte)(result)) != 0;
             }
             [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set {
@@ -51,23 +51,23 @@ namespace DrabeTix.IdsKernel {
                 else {
                     num = 1;
                 }
-                int val0 = ((int)(num));
-                ((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5325))))).Value = val0;
+                int result = ((int)(num));
+                ((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5325))))).Value = result;
             }
         }
         public virtual bool ParamUseKeyHeight {
             [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             get {
-                sbyte val0;
+                sbyte result;
                 // Same int-backed flag as ParamAddKeyOnlyResults: zero is false and any other
                 // value is true.
                 if ((((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5326))))).Value == 0)) {
-                    val0 = ((sbyte)(0));
+                    result = ((sbyte)(0));
                 }
                 else {
-                    val0 = ((sbyte)(1));
+                    result = ((sbyte)(1));
                 }
-                return ((byte)(val0)) != 0;
+                return ((byte)(result)) != 0;
             }
             [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set {
@@ -79,8 +79,8 @@ namespace DrabeTix.IdsKernel {
                 else {
                     num = 1;
                 }
-                int val0 = ((int)(num));
-                ((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5326))))).Value = val0;
+                int result = ((int)(num));
+                ((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5326))))).Value = result;
             }
         }
         public virtual int ParamValueHeightOffset {

@@ -29,16 +29,16 @@ namespace DrabeTix.IdsKernel {
             get {
                 // The engine stores the shape as a string. The comparisons are exact and
                 // case-sensitive.
-                string val0 = ((DrabeTix.IdsKernel.IString)(this.Params.At(((uint)(5618))))).Value;
-                if ((val0 == "block")) {
+                string shape = ((DrabeTix.IdsKernel.IString)(this.Params.At(((uint)(5618))))).Value;
+                if ((shape == "block")) {
                     return DrabeTix.IdsKernel.AddressFieldShape.Block;
                 }
                 else {
-                    if ((val0 == "flat")) {
+                    if ((shape == "flat")) {
                         return DrabeTix.IdsKernel.AddressFieldShape.Flat;
                     }
                     else {
-                        if ((val0 == "blockAndFlat")) {
+                        if ((shape == "blockAndFlat")) {
                             return DrabeTix.IdsKernel.AddressFieldShape.BlockAndFlat;
                         }
                         else {
@@ -50,18 +50,18 @@ namespace DrabeTix.IdsKernel {
                 }
             }
             set {
-                DrabeTix.IdsKernel.IString val0 = ((DrabeTix.IdsKernel.IString)(this.Params.At(((uint)(5618)))));
+                DrabeTix.IdsKernel.IString shapeParam = ((DrabeTix.IdsKernel.IString)(this.Params.At(((uint)(5618)))));
                 // An enum value outside these three cases writes nothing, so the stored string
                 // stays as it was.
                 switch (value) {
                     case DrabeTix.IdsKernel.AddressFieldShape.Block:
-                        val0.Value = "block";
+                        shapeParam.Value = "block";
                         break;
                     case DrabeTix.IdsKernel.AddressFieldShape.Flat:
-                        val0.Value = "flat";
+                        shapeParam.Value = "flat";
                         break;
                     case DrabeTix.IdsKernel.AddressFieldShape.BlockAndFlat:
-                        val0.Value = "blockAndFlat";
+                        shapeParam.Value = "blockAndFlat";
                         break;
                 }
             }
