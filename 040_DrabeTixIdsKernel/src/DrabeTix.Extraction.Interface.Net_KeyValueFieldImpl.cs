@@ -51,8 +51,7 @@ namespace DrabeTix.IdsKernel {
                 else {
                     num = 1;
                 }
-                int result = ((int)(num));
-                ((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5325))))).Value = result;
+                ((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5325))))).Value = num;
             }
         }
         public virtual bool ParamUseKeyHeight {
@@ -79,8 +78,7 @@ namespace DrabeTix.IdsKernel {
                 else {
                     num = 1;
                 }
-                int result = ((int)(num));
-                ((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5326))))).Value = result;
+                ((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5326))))).Value = num;
             }
         }
         public virtual int ParamValueHeightOffset {
