@@ -113,19 +113,19 @@ namespace DrabeTix.IdsKernel
         /// With no subscribers nothing is called. Handlers run in subscription order, and an
         /// exception from one stops the rest.
         /// </summary>
-        protected virtual void raise_OnEvent( IItem value0, IEvent value1 ) { if( OnEvent != null ) OnEvent.Invoke( value0, value1 ); }
-        public unsafe void raiseOnEvent( idskernel.Item* pSender, idskernel.Event* arg1 )
+        protected virtual void raise_OnEvent( IItem Item, IEvent Event ) { if( OnEvent != null ) OnEvent.Invoke( Item, Event ); }
+        public unsafe void raiseOnEvent( idskernel.Item* pSender, idskernel.Event* pEvent )
         {
             // The sender and event are wrapped in new objects on each notification. The ItemImpl
             // passed to handlers is therefore never this instance, even when the native sender is
             // this item.
-            raise_OnEvent(new ItemImpl(new IntPtr(pSender)), new EventImpl(new IntPtr(arg1)));
+            raise_OnEvent(new ItemImpl(new IntPtr(pSender)), new EventImpl(new IntPtr(pEvent)));
         }
         #endregion
 
         #region OnRename ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnRename OnRename;
-        protected virtual void raise_OnRename( IItem value0 ) { if( OnRename != null ) OnRename.Invoke( value0 ); }
+        protected virtual void raise_OnRename( IItem Item ) { if( OnRename != null ) OnRename.Invoke( Item ); }
         public unsafe void raiseOnRename( idskernel.Item* pSender )
         {
             raise_OnRename(new ItemImpl(new IntPtr(pSender)));
@@ -134,7 +134,7 @@ namespace DrabeTix.IdsKernel
 
         #region OnRemove ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnRemove OnRemove;
-        protected virtual void raise_OnRemove( IItem value0 ) { if( OnRemove != null ) OnRemove.Invoke( value0 ); }
+        protected virtual void raise_OnRemove( IItem Item ) { if( OnRemove != null ) OnRemove.Invoke( Item ); }
         public unsafe void raiseOnRemove( idskernel.Item* pSender )
         {
             raise_OnRemove(new ItemImpl(new IntPtr(pSender)));
@@ -143,7 +143,7 @@ namespace DrabeTix.IdsKernel
 
         #region OnInsert ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnInsert OnInsert;
-        protected virtual void raise_OnInsert( IItem value0 ) { if( OnInsert != null ) OnInsert.Invoke( value0 ); }
+        protected virtual void raise_OnInsert( IItem Item ) { if( OnInsert != null ) OnInsert.Invoke( Item ); }
         public unsafe void raiseOnInsert( idskernel.Item* pSender )
         {
             raise_OnInsert(new ItemImpl(new IntPtr(pSender)));
@@ -152,7 +152,7 @@ namespace DrabeTix.IdsKernel
 
         #region OnSelect ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnSelect OnSelect;
-        protected virtual void raise_OnSelect( IItem value0 ) { if( OnSelect != null ) OnSelect.Invoke( value0 ); }
+        protected virtual void raise_OnSelect( IItem Item ) { if( OnSelect != null ) OnSelect.Invoke( Item ); }
         public unsafe void raiseOnSelect( idskernel.Item* pSender )
         {
             raise_OnSelect(new ItemImpl(new IntPtr(pSender)));
@@ -161,7 +161,7 @@ namespace DrabeTix.IdsKernel
 
         #region OnReadonly ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnReadonly OnReadonly;
-        protected virtual void raise_OnReadonly( IItem value0 ) { if( OnReadonly != null ) OnReadonly.Invoke( value0 ); }
+        protected virtual void raise_OnReadonly( IItem Item ) { if( OnReadonly != null ) OnReadonly.Invoke( Item ); }
         public unsafe void raiseOnReadonly( idskernel.Item* pSender )
         {
             raise_OnReadonly(new ItemImpl(new IntPtr(pSender)));
@@ -170,7 +170,7 @@ namespace DrabeTix.IdsKernel
 
         #region OnVisible ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnVisible OnVisible;
-        protected virtual void raise_OnVisible( IItem value0 ) { if( OnVisible != null ) OnVisible.Invoke( value0 ); }
+        protected virtual void raise_OnVisible( IItem Item ) { if( OnVisible != null ) OnVisible.Invoke( Item ); }
         public unsafe void raiseOnVisible( idskernel.Item* pSender )
         {
             raise_OnVisible(new ItemImpl(new IntPtr(pSender)));
@@ -179,7 +179,7 @@ namespace DrabeTix.IdsKernel
 
         #region OnValueChange ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnValueChange OnValueChange;
-        protected virtual void raise_OnValueChange( IParam value0 ) { if( OnValueChange != null ) OnValueChange.Invoke( value0 ); }
+        protected virtual void raise_OnValueChange( IParam Param ) { if( OnValueChange != null ) OnValueChange.Invoke( Param ); }
         /// <summary>
         /// The sender is a parameter, not an item, so the handler receives a ParamImpl wrapper.
         /// </summary>
@@ -228,7 +228,7 @@ namespace DrabeTix.IdsKernel
         /// command was not handled.
         /// </summary>
         [return: MarshalAs( UnmanagedType.U1 )]
-        protected virtual bool raise_OnCommand( IItem value0, int value1, IQueryHint value2 ) { if( OnCommand != null ) return OnCommand.Invoke( value0, value1, value2 ); else return false; }
+        protected virtual bool raise_OnCommand( IItem Item, int Id, IQueryHint Hint ) { if( OnCommand != null ) return OnCommand.Invoke( Item, Id, Hint ); else return false; }
         #endregion
 
         #region OnCommandUpdate ...
@@ -241,12 +241,12 @@ namespace DrabeTix.IdsKernel
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnCommandUpdate OnCommandUpdate { add { EventHandlersOnCommandUpdate.Add( value ); } remove { EventHandlersOnCommandUpdate.Remove( value ); } }
         /// <summary>true indicates command supported</summary>
         [return: MarshalAs( UnmanagedType.U1 )]
-        public virtual bool raise_OnCommandUpdate( IItem Item, ICmdUI arg1, IQueryHint arg2 )
+        public virtual bool raise_OnCommandUpdate( IItem Item, ICmdUI CmdUI, IQueryHint Hint )
         {
             // The first handler that returns true ends the loop, so later handlers are never
             // asked. If the list is empty, the command counts as unsupported.
             foreach( var eventHandler in EventHandlersOnCommandUpdate )
-                if( eventHandler.Invoke( Item, arg1, arg2 ) )
+                if( eventHandler.Invoke( Item, CmdUI, Hint ) )
                     return true; // true indicates command supported
             return false;
         }
@@ -263,35 +263,35 @@ namespace DrabeTix.IdsKernel
 
         #region OnContextMenu ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnContextMenu OnContextMenu;
-        protected virtual void raise_OnContextMenu( IItem value0, IMenu value1 ) { if( OnContextMenu != null ) OnContextMenu.Invoke( value0, value1 ); }
-        public unsafe void raiseOnContextMenu( idskernel.Item* pSender, idskernel.Menu* arg1 )
+        protected virtual void raise_OnContextMenu( IItem Item, IMenu Menu ) { if( OnContextMenu != null ) OnContextMenu.Invoke( Item, Menu ); }
+        public unsafe void raiseOnContextMenu( idskernel.Item* pSender, idskernel.Menu* pMenu )
         {
-            raise_OnContextMenu(new ItemImpl(new IntPtr(pSender)),new MenuImpl(new IntPtr(arg1)));
+            raise_OnContextMenu(new ItemImpl(new IntPtr(pSender)),new MenuImpl(new IntPtr(pMenu)));
         }
         #endregion
 
         #region OnQueryFileFilter ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnQueryFileFilter OnQueryFileFilter;
-        protected virtual void raise_OnQueryFileFilter( IParam value0, IStringVector value1, IQueryHint value2 ) { if( OnQueryFileFilter != null ) OnQueryFileFilter.Invoke( value0, value1, value2 ); }
+        protected virtual void raise_OnQueryFileFilter( IParam Param, IStringVector Vector, IQueryHint Hint ) { if( OnQueryFileFilter != null ) OnQueryFileFilter.Invoke( Param, Vector, Hint ); }
         /// <summary>
         /// All three native pointers are wrapped in new objects before the handlers run. Handlers
         /// fill the string vector through the wrapper.
         /// </summary>
-        public unsafe void raiseOnQueryFileFilter( idskernel.Param* pSender, idskernel.StringVector* arg1, idskernel.QueryHint* arg2 )
+        public unsafe void raiseOnQueryFileFilter( idskernel.Param* pSender, idskernel.StringVector* pVector, idskernel.QueryHint* pHint )
         {
-            raise_OnQueryFileFilter(new ParamImpl(new IntPtr(pSender)),new StringVectorImpl(new IntPtr(arg1)),new QueryHintImpl(new IntPtr(arg2)));
+            raise_OnQueryFileFilter(new ParamImpl(new IntPtr(pSender)),new StringVectorImpl(new IntPtr(pVector)),new QueryHintImpl(new IntPtr(pHint)));
         }
         #endregion
 
         #region OnQueryTagList ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnQueryTagList OnQueryTagList;
-        protected virtual void raise_OnQueryTagList( IParam value0, IStringVector value1, IStringVector value2 ) { if( OnQueryTagList != null ) OnQueryTagList.Invoke( value0, value1, value2 ); }
+        protected virtual void raise_OnQueryTagList( IParam Param, IStringVector Display, IStringVector Value ) { if( OnQueryTagList != null ) OnQueryTagList.Invoke( Param, Display, Value ); }
         /// <summary>
         /// Both string vectors get separate new wrappers around their native pointers.
         /// </summary>
-        public unsafe void raiseOnQueryTagList( idskernel.Param* pSender, idskernel.StringVector* arg1, idskernel.StringVector* arg2 )
+        public unsafe void raiseOnQueryTagList( idskernel.Param* pSender, idskernel.StringVector* pDisplay, idskernel.StringVector* pValue )
         {
-            raise_OnQueryTagList(new ParamImpl(new IntPtr(pSender)),new StringVectorImpl(new IntPtr(arg1)),new StringVectorImpl(new IntPtr(arg2)));
+            raise_OnQueryTagList(new ParamImpl(new IntPtr(pSender)),new StringVectorImpl(new IntPtr(pDisplay)),new StringVectorImpl(new IntPtr(pValue)));
         }
         #endregion
 
@@ -300,16 +300,16 @@ namespace DrabeTix.IdsKernel
         /// Child notifications carry the child as sender, not this item.
         /// </summary>
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnChildEvent OnChildEvent;
-        protected virtual void raise_OnChildEvent( IItem value0, IEvent value1 ) { if( OnChildEvent != null ) OnChildEvent.Invoke( value0, value1 ); }
-        public unsafe void raiseOnChildEvent( idskernel.Item* pSender, idskernel.Event* arg1 )
+        protected virtual void raise_OnChildEvent( IItem Item, IEvent Event ) { if( OnChildEvent != null ) OnChildEvent.Invoke( Item, Event ); }
+        public unsafe void raiseOnChildEvent( idskernel.Item* pSender, idskernel.Event* pEvent )
         {
-            raise_OnChildEvent(new ItemImpl(new IntPtr(pSender)),new EventImpl(new IntPtr(arg1)));
+            raise_OnChildEvent(new ItemImpl(new IntPtr(pSender)),new EventImpl(new IntPtr(pEvent)));
         }
         #endregion
 
         #region OnChildRename ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnChildRename OnChildRename;
-        protected virtual void raise_OnChildRename( IItem value0 ) { if( OnChildRename != null ) OnChildRename.Invoke( value0 ); }
+        protected virtual void raise_OnChildRename( IItem Item ) { if( OnChildRename != null ) OnChildRename.Invoke( Item ); }
         public unsafe void raiseOnChildRename( idskernel.Item* pSender )
         {
             raise_OnChildRename(new ItemImpl(new IntPtr(pSender)));
@@ -318,7 +318,7 @@ namespace DrabeTix.IdsKernel
 
         #region OnChildRemove ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnChildRemove OnChildRemove;
-        protected virtual void raise_OnChildRemove( IItem value0 ) { if( OnChildRemove != null ) OnChildRemove.Invoke( value0 ); }
+        protected virtual void raise_OnChildRemove( IItem Item ) { if( OnChildRemove != null ) OnChildRemove.Invoke( Item ); }
         public unsafe void raiseOnChildRemove( idskernel.Item* pSender )
         {
             raise_OnChildRemove(new ItemImpl(new IntPtr(pSender)));
@@ -327,7 +327,7 @@ namespace DrabeTix.IdsKernel
 
         #region OnChildInsert ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnChildInsert OnChildInsert;
-        protected virtual void raise_OnChildInsert( IItem value0 ) { if( OnChildInsert != null ) OnChildInsert.Invoke( value0 ); }
+        protected virtual void raise_OnChildInsert( IItem Item ) { if( OnChildInsert != null ) OnChildInsert.Invoke( Item ); }
         public unsafe void raiseOnChildInsert( idskernel.Item* pSender )
         {
             raise_OnChildInsert(new ItemImpl(new IntPtr(pSender)));
@@ -336,7 +336,7 @@ namespace DrabeTix.IdsKernel
 
         #region OnChildSelect ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnChildSelect OnChildSelect;
-        protected virtual void raise_OnChildSelect( IItem value0 ) { if( OnChildSelect != null ) OnChildSelect.Invoke( value0 ); }
+        protected virtual void raise_OnChildSelect( IItem Item ) { if( OnChildSelect != null ) OnChildSelect.Invoke( Item ); }
         public unsafe void raiseOnChildSelect( idskernel.Item* pSender )
         {
             raise_OnChildSelect(new ItemImpl(new IntPtr(pSender)));
@@ -345,7 +345,7 @@ namespace DrabeTix.IdsKernel
 
         #region OnChildReadonly ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnChildReadonly OnChildReadonly;
-        protected virtual void raise_OnChildReadonly( IItem value0 ) { if( OnChildReadonly != null ) OnChildReadonly.Invoke( value0 ); }
+        protected virtual void raise_OnChildReadonly( IItem Item ) { if( OnChildReadonly != null ) OnChildReadonly.Invoke( Item ); }
         public unsafe void raiseOnChildReadonly( idskernel.Item* pSender )
         {
             raise_OnChildReadonly(new ItemImpl(new IntPtr(pSender)));
@@ -354,7 +354,7 @@ namespace DrabeTix.IdsKernel
 
         #region OnChildVisible ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnChildVisible OnChildVisible;
-        protected virtual void raise_OnChildVisible( IItem value0 ) { if( OnChildVisible != null ) OnChildVisible.Invoke( value0 ); }
+        protected virtual void raise_OnChildVisible( IItem Item ) { if( OnChildVisible != null ) OnChildVisible.Invoke( Item ); }
         public unsafe void raiseOnChildVisible( idskernel.Item* pSender )
         {
             raise_OnChildVisible(new ItemImpl(new IntPtr(pSender)));
@@ -363,7 +363,7 @@ namespace DrabeTix.IdsKernel
 
         #region OnChildValueChange ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnChildValueChange OnChildValueChange;
-        protected virtual void raise_OnChildValueChange( IParam value0 ) { if( OnChildValueChange != null ) OnChildValueChange.Invoke( value0 ); }
+        protected virtual void raise_OnChildValueChange( IParam Param ) { if( OnChildValueChange != null ) OnChildValueChange.Invoke( Param ); }
         public unsafe void raiseOnChildValueChange( idskernel.Param* pSender )
         {
             raise_OnChildValueChange(new ParamImpl(new IntPtr(pSender)));
@@ -403,7 +403,7 @@ namespace DrabeTix.IdsKernel
         /// gives false.
         /// </summary>
         [return: MarshalAs( UnmanagedType.U1 )]
-        protected virtual bool raise_OnChildCommand( IItem value0, int value1, IQueryHint value2 ) { if( OnChildCommand != null ) return OnChildCommand.Invoke( value0, value1, value2 ); else return false; }
+        protected virtual bool raise_OnChildCommand( IItem Item, int Id, IQueryHint Hint ) { if( OnChildCommand != null ) return OnChildCommand.Invoke( Item, Id, Hint ); else return false; }
         #endregion
 
         #region OnChildCommandUpdate ...
@@ -415,12 +415,12 @@ namespace DrabeTix.IdsKernel
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnChildCommandUpdate OnChildCommandUpdate { add { EventHandlersOnChildCommandUpdate.Add( value ); } remove { EventHandlersOnChildCommandUpdate.Remove( value ); } }
         /// <summary>true indicates command supported</summary>
         [return: MarshalAs( UnmanagedType.U1 )]
-        public virtual bool raise_OnChildCommandUpdate( IItem Item, ICmdUI arg1, IQueryHint arg2 )
+        public virtual bool raise_OnChildCommandUpdate( IItem Item, ICmdUI CmdUI, IQueryHint Hint )
         {
             // Same rule as the item's own command update: the first true wins and stops the loop,
             // and an empty list reports the command as unsupported.
             foreach( var eventHandler in EventHandlersOnChildCommandUpdate )
-                if( eventHandler.Invoke( Item, arg1, arg2 ) )
+                if( eventHandler.Invoke( Item, CmdUI, Hint ) )
                     return true; // true indicates command supported
             return false;
         }
@@ -434,28 +434,28 @@ namespace DrabeTix.IdsKernel
 
         #region OnChildContextMenu ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnChildContextMenu OnChildContextMenu;
-        protected virtual void raise_OnChildContextMenu( IItem value0, IMenu value1 ) { if( OnChildContextMenu != null ) OnChildContextMenu.Invoke( value0, value1 ); }
-        public unsafe void raiseOnChildContextMenu( idskernel.Item* pSender, idskernel.Menu* arg1 )
+        protected virtual void raise_OnChildContextMenu( IItem Item, IMenu Menu ) { if( OnChildContextMenu != null ) OnChildContextMenu.Invoke( Item, Menu ); }
+        public unsafe void raiseOnChildContextMenu( idskernel.Item* pSender, idskernel.Menu* pMenu )
         {
-            raise_OnChildContextMenu(new ItemImpl(new IntPtr(pSender)),new MenuImpl(new IntPtr(arg1)));
+            raise_OnChildContextMenu(new ItemImpl(new IntPtr(pSender)),new MenuImpl(new IntPtr(pMenu)));
         }
         #endregion
 
         #region OnChildQueryFileFilter ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnChildQueryFileFilter OnChildQueryFileFilter;
-        protected virtual void raise_OnChildQueryFileFilter( IParam value0, IStringVector value1, IQueryHint value2 ) { if( OnChildQueryFileFilter != null ) OnChildQueryFileFilter.Invoke( value0, value1, value2 ); }
-        public unsafe void raiseOnChildQueryFileFilter( idskernel.Param* pSender, idskernel.StringVector* arg1, idskernel.QueryHint* arg2 )
+        protected virtual void raise_OnChildQueryFileFilter( IParam Param, IStringVector Vector, IQueryHint Hint ) { if( OnChildQueryFileFilter != null ) OnChildQueryFileFilter.Invoke( Param, Vector, Hint ); }
+        public unsafe void raiseOnChildQueryFileFilter( idskernel.Param* pSender, idskernel.StringVector* pVector, idskernel.QueryHint* pHint )
         {
-            raise_OnChildQueryFileFilter(new ParamImpl(new IntPtr(pSender)),new StringVectorImpl(new IntPtr(arg1)),new QueryHintImpl(new IntPtr(arg2)));
+            raise_OnChildQueryFileFilter(new ParamImpl(new IntPtr(pSender)),new StringVectorImpl(new IntPtr(pVector)),new QueryHintImpl(new IntPtr(pHint)));
         }
         #endregion
 
         #region OnChildQueryTagList ...
         public virtual event DrabeTix.IdsKernel.EventHandler.IItem.OnChildQueryTagList OnChildQueryTagList;
-        protected virtual void raise_OnChildQueryTagList( IParam value0, IStringVector value1, IStringVector value2 ) { if( OnChildQueryTagList != null ) OnChildQueryTagList.Invoke( value0, value1, value2 ); }
-        public unsafe void raiseOnChildQueryTagList( idskernel.Param* pSender, idskernel.StringVector* arg1, idskernel.StringVector* arg2 )
+        protected virtual void raise_OnChildQueryTagList( IParam Param, IStringVector Display, IStringVector Value ) { if( OnChildQueryTagList != null ) OnChildQueryTagList.Invoke( Param, Display, Value ); }
+        public unsafe void raiseOnChildQueryTagList( idskernel.Param* pSender, idskernel.StringVector* pDisplay, idskernel.StringVector* pValue )
         {
-            raise_OnChildQueryTagList(new ParamImpl(new IntPtr(pSender)),new StringVectorImpl(new IntPtr(arg1)),new StringVectorImpl(new IntPtr(arg2)));
+            raise_OnChildQueryTagList(new ParamImpl(new IntPtr(pSender)),new StringVectorImpl(new IntPtr(pDisplay)),new StringVectorImpl(new IntPtr(pValue)));
         }
         #endregion
 
