@@ -20,18 +20,18 @@ namespace DrabeTix.IdsKernel
             {
                 // Returns a new array copied from the kernel vector. Changes to it reach the
                 // kernel only by assigning the property.
-                IStringVector value = ((IStrings)Params.At(5551u)).Value;
-                int num = 0;
+                IStringVector phrases = ((IStrings)Params.At(5551u)).Value;
+                int index = 0;
                 // checked turns a count beyond int range into an OverflowException.
-                string[] array = new string[checked((int)value.Count)];
-                System.Collections.IEnumerator enumerator = value.GetEnumerator();
+                string[] array = new string[checked((int)phrases.Count)];
+                System.Collections.IEnumerator enumerator = phrases.GetEnumerator();
                 try
                 {
                     while (enumerator.MoveNext())
                     {
                         string s = (string)enumerator.Current;
-                        array[num] = s;
-                        num = checked(num + 1);
+                        array[index] = s;
+                        index = checked(index + 1);
                     }
                 }
                 finally
@@ -44,19 +44,19 @@ namespace DrabeTix.IdsKernel
             }
             set
             {
-                IStringVector value2 = ((IStrings)Params.At(5551u)).Value;
+                IStringVector phrases = ((IStrings)Params.At(5551u)).Value;
                 // Clearing first gives replace semantics; an empty array empties the list. A null
                 // array throws after the list has already been cleared.
-                value2.clear();
-                int num = 0;
+                phrases.clear();
+                int index = 0;
                 if (checked(0 < value.Length))
                 {
                     do
                     {
-                        value2.add(value[num]);
-                        num = checked(num + 1);
+                        phrases.add(value[index]);
+                        index = checked(index + 1);
                     }
-                    while (checked(num < value.Length));
+                    while (checked(index < value.Length));
                 }
             }
         }
@@ -80,17 +80,17 @@ namespace DrabeTix.IdsKernel
         {
             get
             {
-                IStringVector value = ((IStrings)Params.At(5556u)).Value;
-                int num = 0;
-                string[] array = new string[checked((int)value.Count)];
-                System.Collections.IEnumerator enumerator = value.GetEnumerator();
+                IStringVector exclusions = ((IStrings)Params.At(5556u)).Value;
+                int index = 0;
+                string[] array = new string[checked((int)exclusions.Count)];
+                System.Collections.IEnumerator enumerator = exclusions.GetEnumerator();
                 try
                 {
                     while (enumerator.MoveNext())
                     {
                         string s = (string)enumerator.Current;
-                        array[num] = s;
-                        num = checked(num + 1);
+                        array[index] = s;
+                        index = checked(index + 1);
                     }
                 }
                 finally
@@ -102,19 +102,19 @@ namespace DrabeTix.IdsKernel
             }
             set
             {
-                IStringVector value2 = ((IStrings)Params.At(5556u)).Value;
+                IStringVector exclusions = ((IStrings)Params.At(5556u)).Value;
                 // Replaces the whole exclusion list, with the same empty and null behaviour as the
                 // phrase list setter.
-                value2.clear();
-                int num = 0;
+                exclusions.clear();
+                int index = 0;
                 if (checked(0 < value.Length))
                 {
                     do
                     {
-                        value2.add(value[num]);
-                        num = checked(num + 1);
+                        exclusions.add(value[index]);
+                        index = checked(index + 1);
                     }
-                    while (checked(num < value.Length));
+                    while (checked(index < value.Length));
                 }
             }
         }
@@ -254,8 +254,8 @@ namespace DrabeTix.IdsKernel
             {
                 // Changes only entries already in the vector. If an id is absent, its bit is
                 // dropped without error, and bits above bit 2 are ignored.
-                IBoolVector value2 = ((IBools)Params.At(5561u)).Value;
-                System.Collections.IEnumerator enumerator = value2.GetEnumerator();
+                IBoolVector scopes = ((IBools)Params.At(5561u)).Value;
+                System.Collections.IEnumerator enumerator = scopes.GetEnumerator();
                 try
                 {
                     while (enumerator.MoveNext())
@@ -269,13 +269,13 @@ namespace DrabeTix.IdsKernel
                             case 21470u:
                                 // Casting to byte keeps the low byte; only bit 0 is tested, so the
                                 // result matches the int shifts below.
-                                value2.change(boolPair.Id, ((uint)(byte)value & 1u) != 0);
+                                scopes.change(boolPair.Id, ((uint)(byte)value & 1u) != 0);
                                 break;
                             case 21471u:
-                                value2.change(boolPair.Id, ((uint)(int)value >> 1 & 1u) != 0);
+                                scopes.change(boolPair.Id, ((uint)(int)value >> 1 & 1u) != 0);
                                 break;
                             case 21472u:
-                                value2.change(boolPair.Id, ((uint)(int)value >> 2 & 1u) != 0);
+                                scopes.change(boolPair.Id, ((uint)(int)value >> 2 & 1u) != 0);
                                 break;
                         }
                     }
@@ -322,19 +322,19 @@ namespace DrabeTix.IdsKernel
         {
             get
             {
-                IStringVector value = ((IStrings)Params.At(5551u)).Value;
-                int num = 0;
+                IStringVector phrases = ((IStrings)Params.At(5551u)).Value;
+                int index = 0;
                 // checked turns a count beyond int range into an OverflowException instead of a
                 // wrong array size.
-                string[] array = new string[checked((int)value.Count)];
-                System.Collections.IEnumerator enumerator = value.GetEnumerator();
+                string[] array = new string[checked((int)phrases.Count)];
+                System.Collections.IEnumerator enumerator = phrases.GetEnumerator();
                 try
                 {
                     while (enumerator.MoveNext())
                     {
                         string s = (string)enumerator.Current;
-                        array[num] = s;
-                        num = checked(num + 1);
+                        array[index] = s;
+                        index = checked(index + 1);
                     }
                 }
                 finally
@@ -346,19 +346,19 @@ namespace DrabeTix.IdsKernel
             }
             set
             {
-                IStringVector value2 = ((IStrings)Params.At(5551u)).Value;
+                IStringVector phrases = ((IStrings)Params.At(5551u)).Value;
                 // Replaces the list; an empty array leaves it empty, and a null array throws after
                 // the clear.
-                value2.clear();
-                int num = 0;
+                phrases.clear();
+                int index = 0;
                 if (checked(0 < value.Length))
                 {
                     do
                     {
-                        value2.add(value[num]);
-                        num = checked(num + 1);
+                        phrases.add(value[index]);
+                        index = checked(index + 1);
                     }
-                    while (checked(num < value.Length));
+                    while (checked(index < value.Length));
                 }
             }
         }
