@@ -49,14 +49,14 @@ namespace DrabeTix.IdsKernel {
         public virtual DrabeTix.IdsKernel.AmountInputFormats ParamInputFormat {
             get {
                 // The input formats are held in the bool vector of parameter 6200 and converted
-                // through Module1.ehi and Module1.ehj.
-                DrabeTix.IdsKernel.AmountInputFormats ret = DrabeTix.IdsKernel.Module1.ehi(((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(6200))))).Value);
+                // through Module1.ToAmountInputFormats and Module1.CopyAmountInputFormats.
+                DrabeTix.IdsKernel.AmountInputFormats ret = DrabeTix.IdsKernel.Module1.ToAmountInputFormats(((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(6200))))).Value);
                 // Keeps this wrapper reachable until the Module1 call has returned.
                 System.GC.KeepAlive(this);
                 return ret;
             }
             set {
-                DrabeTix.IdsKernel.Module1.ehj(value, ((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(6200))))).Value);
+                DrabeTix.IdsKernel.Module1.CopyAmountInputFormats(value, ((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(6200))))).Value);
                 System.GC.KeepAlive(this);
             }
         }

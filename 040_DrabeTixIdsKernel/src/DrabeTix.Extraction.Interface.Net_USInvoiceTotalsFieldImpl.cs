@@ -290,19 +290,19 @@ namespace DrabeTix.IdsKernel {
             }
         }
         /// <summary>
-        /// The currency is held in the bool vector of parameter 5249. Module1.ehe reads the enum
-        /// from that vector and Module1.ehf writes it back.
+        /// The currency is held in the bool vector of parameter 5249. Module1.ToAmountCurrencies
+        /// reads the enum from that vector and Module1.CopyAmountCurrencies writes it back.
         /// </summary>
         public virtual DrabeTix.IdsKernel.AmountCurrencies ParamCurrency {
             get {
-                DrabeTix.IdsKernel.AmountCurrencies ret = DrabeTix.IdsKernel.Module1.ehe(((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(5249))))).Value);
+                DrabeTix.IdsKernel.AmountCurrencies ret = DrabeTix.IdsKernel.Module1.ToAmountCurrencies(((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(5249))))).Value);
                 // Keeps this wrapper reachable until the Module1 call has returned, so it cannot
                 // be collected while the vector taken from its Params is still in use.
                 System.GC.KeepAlive(this);
                 return ret;
             }
             set {
-                DrabeTix.IdsKernel.Module1.ehf(value, ((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(5249))))).Value);
+                DrabeTix.IdsKernel.Module1.CopyAmountCurrencies(value, ((DrabeTix.IdsKernel.IBools)(this.Params.At(((uint)(5249))))).Value);
                 System.GC.KeepAlive(this);
             }
         }

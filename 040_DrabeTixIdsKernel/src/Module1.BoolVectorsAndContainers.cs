@@ -11,7 +11,7 @@ internal partial class Module1
 	/// AmountCurrency, so an Id with no matching enum member is still stored under that numeric
 	/// value. Ids absent from the vector keep the default of a new AmountCurrencies.
 	/// </summary>
-	internal static AmountCurrencies ehe(IBoolVector boolVector)
+	internal static AmountCurrencies ToAmountCurrencies(IBoolVector boolVector)
 	{
 		System.Collections.IEnumerator enumerator;
 		System.IDisposable disposable;
@@ -44,7 +44,7 @@ internal partial class Module1
 	/// entries with no enum member are left as they were. An enum with no members writes nothing,
 	/// which is why the loop is guarded before the do.
 	/// </summary>
-	internal static void ehf(AmountCurrencies bools, IBoolVector boolVector)
+	internal static void CopyAmountCurrencies(AmountCurrencies bools, IBoolVector boolVector)
 	{
 		int num;
 		AmountCurrency[] array = (AmountCurrency[])System.Enum.GetValues(typeof(AmountCurrency));
@@ -61,9 +61,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same read pattern as ehe, for AmountAncientCurrency.
+	/// Same read pattern as ToAmountCurrencies, for AmountAncientCurrency.
 	/// </summary>
-	internal static AmountAncientCurrencies ehg(IBoolVector boolVector)
+	internal static AmountAncientCurrencies ToAmountAncientCurrencies(IBoolVector boolVector)
 	{
 		System.Collections.IEnumerator enumerator;
 		System.IDisposable disposable;
@@ -90,9 +90,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same write pattern as ehf, for AmountAncientCurrency.
+	/// Same write pattern as CopyAmountCurrencies, for AmountAncientCurrency.
 	/// </summary>
-	internal static void ehh(AmountAncientCurrencies bools, IBoolVector boolVector)
+	internal static void CopyAmountAncientCurrencies(AmountAncientCurrencies bools, IBoolVector boolVector)
 	{
 		int num;
 		AmountAncientCurrency[] array = (AmountAncientCurrency[])System.Enum.GetValues(typeof(AmountAncientCurrency));
@@ -109,9 +109,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same read pattern as ehe, for AmountInputFormat.
+	/// Same read pattern as ToAmountCurrencies, for AmountInputFormat.
 	/// </summary>
-	internal static AmountInputFormats ehi(IBoolVector boolVector)
+	internal static AmountInputFormats ToAmountInputFormats(IBoolVector boolVector)
 	{
 		System.Collections.IEnumerator enumerator;
 		System.IDisposable disposable;
@@ -138,9 +138,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same write pattern as ehf, for AmountInputFormat.
+	/// Same write pattern as CopyAmountCurrencies, for AmountInputFormat.
 	/// </summary>
-	internal static void ehj(AmountInputFormats bools, IBoolVector boolVector)
+	internal static void CopyAmountInputFormats(AmountInputFormats bools, IBoolVector boolVector)
 	{
 		int num;
 		AmountInputFormat[] array = (AmountInputFormat[])System.Enum.GetValues(typeof(AmountInputFormat));
@@ -157,9 +157,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same read pattern as ehe, for PatchcodeType.
+	/// Same read pattern as ToAmountCurrencies, for PatchcodeType.
 	/// </summary>
-	internal static PatchcodeTypes ehk(IBoolVector boolVector)
+	internal static PatchcodeTypes ToPatchcodeTypes(IBoolVector boolVector)
 	{
 		System.Collections.IEnumerator enumerator;
 		System.IDisposable disposable;
@@ -186,9 +186,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same write pattern as ehf, for PatchcodeType.
+	/// Same write pattern as CopyAmountCurrencies, for PatchcodeType.
 	/// </summary>
-	internal static void ehl(PatchcodeTypes bools, IBoolVector boolVector)
+	internal static void CopyPatchcodeTypes(PatchcodeTypes bools, IBoolVector boolVector)
 	{
 		int num;
 		PatchcodeType[] array = (PatchcodeType[])System.Enum.GetValues(typeof(PatchcodeType));
@@ -205,9 +205,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same read pattern as ehe, for BarcodeType.
+	/// Same read pattern as ToAmountCurrencies, for BarcodeType.
 	/// </summary>
-	internal static BarcodeTypes ehm(IBoolVector boolVector)
+	internal static BarcodeTypes ToBarcodeTypes(IBoolVector boolVector)
 	{
 		System.Collections.IEnumerator enumerator;
 		System.IDisposable disposable;
@@ -234,9 +234,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same write pattern as ehf, for BarcodeType.
+	/// Same write pattern as CopyAmountCurrencies, for BarcodeType.
 	/// </summary>
-	internal static void ehn(BarcodeTypes bools, IBoolVector boolVector)
+	internal static void CopyBarcodeTypes(BarcodeTypes bools, IBoolVector boolVector)
 	{
 		int num;
 		BarcodeType[] array = (BarcodeType[])System.Enum.GetValues(typeof(BarcodeType));
@@ -253,9 +253,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same read pattern as ehe, for Barcode2DType.
+	/// Same read pattern as ToAmountCurrencies, for Barcode2DType.
 	/// </summary>
-	internal static Barcode2DTypes eho(IBoolVector boolVector)
+	internal static Barcode2DTypes ToBarcode2DTypes(IBoolVector boolVector)
 	{
 		System.Collections.IEnumerator enumerator;
 		System.IDisposable disposable;
@@ -282,9 +282,9 @@ internal partial class Module1
 	}
 
 	/// <summary>
-	/// Same write pattern as ehf, for Barcode2DType.
+	/// Same write pattern as CopyAmountCurrencies, for Barcode2DType.
 	/// </summary>
-	internal static void ehp(Barcode2DTypes bools, IBoolVector boolVector)
+	internal static void CopyBarcode2DTypes(Barcode2DTypes bools, IBoolVector boolVector)
 	{
 		int num;
 		Barcode2DType[] array = (Barcode2DType[])System.Enum.GetValues(typeof(Barcode2DType));
