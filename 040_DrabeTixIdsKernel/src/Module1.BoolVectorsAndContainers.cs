@@ -46,17 +46,17 @@ internal partial class Module1
 	/// </summary>
 	internal static void CopyAmountCurrencies(AmountCurrencies bools, IBoolVector boolVector)
 	{
-		int num;
-		AmountCurrency[] array = (AmountCurrency[])System.Enum.GetValues(typeof(AmountCurrency));
-		num = 0;
-		if (0 < array.Length)
+		int index;
+		AmountCurrency[] members = (AmountCurrency[])System.Enum.GetValues(typeof(AmountCurrency));
+		index = 0;
+		if (0 < members.Length)
 		{
 			do
 			{
-				AmountCurrency amountCurrency = array[num];
+				AmountCurrency amountCurrency = members[index];
 				boolVector.change((uint)amountCurrency, bools[amountCurrency]);
-				num++;
-			} while (num < array.Length);
+				index++;
+			} while (index < members.Length);
 		}
 	}
 
@@ -94,17 +94,17 @@ internal partial class Module1
 	/// </summary>
 	internal static void CopyAmountAncientCurrencies(AmountAncientCurrencies bools, IBoolVector boolVector)
 	{
-		int num;
-		AmountAncientCurrency[] array = (AmountAncientCurrency[])System.Enum.GetValues(typeof(AmountAncientCurrency));
-		num = 0;
-		if (0 < array.Length)
+		int index;
+		AmountAncientCurrency[] members = (AmountAncientCurrency[])System.Enum.GetValues(typeof(AmountAncientCurrency));
+		index = 0;
+		if (0 < members.Length)
 		{
 			do
 			{
-				AmountAncientCurrency amountAncientCurrency = array[num];
+				AmountAncientCurrency amountAncientCurrency = members[index];
 				boolVector.change((uint)amountAncientCurrency, bools[amountAncientCurrency]);
-				num++;
-			} while (num < array.Length);
+				index++;
+			} while (index < members.Length);
 		}
 	}
 
@@ -142,17 +142,17 @@ internal partial class Module1
 	/// </summary>
 	internal static void CopyAmountInputFormats(AmountInputFormats bools, IBoolVector boolVector)
 	{
-		int num;
-		AmountInputFormat[] array = (AmountInputFormat[])System.Enum.GetValues(typeof(AmountInputFormat));
-		num = 0;
-		if (0 < array.Length)
+		int index;
+		AmountInputFormat[] members = (AmountInputFormat[])System.Enum.GetValues(typeof(AmountInputFormat));
+		index = 0;
+		if (0 < members.Length)
 		{
 			do
 			{
-				AmountInputFormat amountInputFormat = array[num];
+				AmountInputFormat amountInputFormat = members[index];
 				boolVector.change((uint)amountInputFormat, bools[amountInputFormat]);
-				num++;
-			} while (num < array.Length);
+				index++;
+			} while (index < members.Length);
 		}
 	}
 
@@ -190,17 +190,17 @@ internal partial class Module1
 	/// </summary>
 	internal static void CopyPatchcodeTypes(PatchcodeTypes bools, IBoolVector boolVector)
 	{
-		int num;
-		PatchcodeType[] array = (PatchcodeType[])System.Enum.GetValues(typeof(PatchcodeType));
-		num = 0;
-		if (0 < array.Length)
+		int index;
+		PatchcodeType[] members = (PatchcodeType[])System.Enum.GetValues(typeof(PatchcodeType));
+		index = 0;
+		if (0 < members.Length)
 		{
 			do
 			{
-				PatchcodeType patchcodeType = array[num];
+				PatchcodeType patchcodeType = members[index];
 				boolVector.change((uint)patchcodeType, bools[patchcodeType]);
-				num++;
-			} while (num < array.Length);
+				index++;
+			} while (index < members.Length);
 		}
 	}
 
@@ -238,17 +238,17 @@ internal partial class Module1
 	/// </summary>
 	internal static void CopyBarcodeTypes(BarcodeTypes bools, IBoolVector boolVector)
 	{
-		int num;
-		BarcodeType[] array = (BarcodeType[])System.Enum.GetValues(typeof(BarcodeType));
-		num = 0;
-		if (0 < array.Length)
+		int index;
+		BarcodeType[] members = (BarcodeType[])System.Enum.GetValues(typeof(BarcodeType));
+		index = 0;
+		if (0 < members.Length)
 		{
 			do
 			{
-				BarcodeType barcodeType = array[num];
+				BarcodeType barcodeType = members[index];
 				boolVector.change((uint)barcodeType, bools[barcodeType]);
-				num++;
-			} while (num < array.Length);
+				index++;
+			} while (index < members.Length);
 		}
 	}
 
@@ -286,17 +286,17 @@ internal partial class Module1
 	/// </summary>
 	internal static void CopyBarcode2DTypes(Barcode2DTypes bools, IBoolVector boolVector)
 	{
-		int num;
-		Barcode2DType[] array = (Barcode2DType[])System.Enum.GetValues(typeof(Barcode2DType));
-		num = 0;
-		if (0 < array.Length)
+		int index;
+		Barcode2DType[] members = (Barcode2DType[])System.Enum.GetValues(typeof(Barcode2DType));
+		index = 0;
+		if (0 < members.Length)
 		{
 			do
 			{
-				Barcode2DType barcode2DType = array[num];
+				Barcode2DType barcode2DType = members[index];
 				boolVector.change((uint)barcode2DType, bools[barcode2DType]);
-				num++;
-			} while (num < array.Length);
+				index++;
+			} while (index < members.Length);
 		}
 	}
     
