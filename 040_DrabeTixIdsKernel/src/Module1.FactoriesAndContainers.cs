@@ -6,7 +6,7 @@ using System.Security;
 
 internal unsafe partial class Module1
 {
-    internal static void dkh(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mg* b
     )
     {
@@ -14,504 +14,504 @@ internal unsafe partial class Module1
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dkj(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mh* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dkl(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mi* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dkn(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mj* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dkp(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mk* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dkr(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ml* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dkt(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mm* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dkv(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mn* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dkx(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mo* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dkz(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mp* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dlb(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mq* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dld(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mr* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dlf(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ms* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dlh(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mt* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dlj(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mu* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dll(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mv* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dln(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mw* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dlp(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mx* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dlr(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.my* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dlt(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.mz* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dlv(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.na* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dlx(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nb* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dlz(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nc* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dmb(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nd* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dmd(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ne* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dmf(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nf* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dmh(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ng* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dmj(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nh* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dml(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ni* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dmn(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nj* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dmp(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nk* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dmr(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nl* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dmt(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nm* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dmv(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nn* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dmx(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.no* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dmz(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.np* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dnb(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nq* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dnd(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nr* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dnf(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ns* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dnh(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nt* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dnj(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nu* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dnl(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nv* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dnn(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nw* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dnp(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nx* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dnr(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ny* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dow(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.nz* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void doy(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.oa* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dpa(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ob* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dpc(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.oc* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dpe(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.od* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dpg(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.oe* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dpi(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.of* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dpk(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.og* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dpm(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.oh* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dpo(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.oi* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dpq(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.oj* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dps(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ok* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dpu(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ol* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dpw(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.om* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dpy(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.oo* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqa(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.op* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqc(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.oq* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqe(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.os* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqg(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ot* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqi(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ou* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqk(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ov* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqm(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ow* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqo(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.ox* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqq(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.oy* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqs(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.oz* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqu(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.pa* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqw(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.pb* b
     )
     {
         Module1.epn((idskernel.InterfaceFactory*)b);
     }
 
-    internal static void dqy(
+    internal static void DestroyFactory(
         DrabeTix.IdsKernel.pc* b
     )
     {
