@@ -387,11 +387,11 @@ internal partial class Module1
     {
     }
 
-    internal static unsafe void CopyContainer(std._Container_base0* c, std._Container_base0* A_0)
+    internal static unsafe void CopyContainer(std._Container_base0* c, std._Container_base0* right)
     {
     }
 
-    internal static unsafe void AllocContainerProxy(std._Container_base0* c, std._Fake_allocator* A_0)
+    internal static unsafe void AllocContainerProxy(std._Container_base0* c, std._Fake_allocator* allocator)
     {
     }
 
@@ -411,7 +411,7 @@ internal partial class Module1
         }
     }
 
-    internal static unsafe std._Fake_proxy_ptr_impl* CreateFakeProxy(std._Fake_proxy_ptr_impl* c, std._Fake_allocator* A_0, std._Container_base0* A_1)
+    internal static unsafe std._Fake_proxy_ptr_impl* CreateFakeProxy(std._Fake_proxy_ptr_impl* c, std._Fake_allocator* allocator, std._Container_base0* container)
     {
         return c;
     }
@@ -421,7 +421,7 @@ internal partial class Module1
     }
 
     [SpecialName]
-    internal static unsafe std.eq* AssignEq(std.eq* c, std.eq* A_0)
+    internal static unsafe std.eq* AssignEq(std.eq* c, std.eq* right)
     {
         return c;
     }
@@ -465,13 +465,13 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// The handle is freed in both cases. Bit 0 of A_0 chooses whether the storage itself is
+    /// The handle is freed in both cases. Bit 0 of flags chooses whether the storage itself is
     /// released as well, and the size 4 is that of the single handle slot.
     /// </summary>
-    internal static unsafe void* DeleteFieldDescription(RsoApiWrapper.RsoFieldDescriptionManaged* c, uint A_0)
+    internal static unsafe void* DeleteFieldDescription(RsoApiWrapper.RsoFieldDescriptionManaged* c, uint flags)
     {
         FreeHandle((er*)c);
-        if ((A_0 & 1u) != 0u)
+        if ((flags & 1u) != 0u)
         {
             delete(c, 4u);
         }
