@@ -442,11 +442,11 @@ internal unsafe partial class Module1
 
     internal static void ThrowLastError()
     {
-        uint num = GetLastError();
+        uint lastError = GetLastError();
         // Positive Win32 codes become failure HRESULTs by keeping the low 16 bits and setting
         // 0x80070000, so error 5 becomes 0x80070005. Zero and values with the top bit already set
         // pass through unchanged.
-        uint uDosErr = checked((uint)(((int)num > 0) ? (num & 0xFFFFu | 0x80070000u) : num));
+        uint uDosErr = checked((uint)(((int)lastError > 0) ? (lastError & 0xFFFFu | 0x80070000u) : lastError));
         ThrowOnFailure((int)uDosErr);
     }
 
@@ -478,16 +478,16 @@ internal unsafe partial class Module1
 
     internal unsafe static int StringCchCopyW(ushort* pszDest, ulong cchDest, ushort* pszSrc)
     {
-        int num = 0;
+        int hr = 0;
         // A zero capacity, or one above the int range, is rejected before any copy. The terminator
         // write below then runs only for oversized capacities, because zero leaves no room even
         // for it.
         if (cchDest == 0 || cchDest > 2147483647L)
         {
-            num = -2147024809;
+            hr = -2147024809;
         }
-        int result = num;
-        if (num >= 0)
+        int result = hr;
+        if (hr >= 0)
         {
             // Limits the source to 2147483646 characters, so the copy plus its terminator stays
             // within the int range.
@@ -531,15 +531,15 @@ internal unsafe partial class Module1
 
     internal unsafe static int AdmParseAddWordToLastLine(CAdmParse* e, ushort* lpszFrom, ushort* lpszTo)
     {
-        ushort* num = lpszTo;
+        ushort* wordEnd = lpszTo;
         // Saves the character at lpszTo and writes a terminator there, so the word from lpszFrom
         // up to lpszTo can be passed on as a string. The saved character is restored afterwards,
         // so the caller's buffer must be writable. The word always goes to the line at index count
         // minus one.
-        int result = *num;
+        int result = *wordEnd;
         *(short*)lpszTo = 0;
         fet(feo(e, fem(e) - 1), lpszFrom);
-        *num = (ushort)result;
+        *wordEnd = (ushort)result;
         return 1;
     }
 
@@ -593,10 +593,10 @@ internal unsafe partial class Module1
         *(long*)e = 0L;
         // The pointer is zeroed first, so it stays null when creation fails. A failure code of
         // -2147467262 is tolerated and leaves it null; any other negative code raises an error.
-        int num = fha(e, p);
-        if (num < 0 && num != -2147467262)
+        int hr = fha(e, p);
+        if (hr < 0 && hr != -2147467262)
         {
-            _com_issue_error(num);
+            _com_issue_error(hr);
         }
         return e;
     }
@@ -896,14 +896,14 @@ internal unsafe partial class Module1
 
     internal unsafe static int UIntAdd(uint uAugend, uint uAddend, uint* puResult)
     {
-        uint num = uAugend + uAddend;
+        uint sum = uAugend + uAddend;
         // An unsigned sum that wraps around ends up smaller than either operand: 0xFFFFFFFF + 2
         // gives 1, which is less than 2. On overflow *puResult is left untouched.
-        if (num < uAddend)
+        if (sum < uAddend)
         {
             return -2147024362;
         }
-        *puResult = num;
+        *puResult = sum;
         return 0;
     }
 
@@ -911,10 +911,10 @@ internal unsafe partial class Module1
     {
         // The product is formed in 64 bits, so overflow can be detected: 65536 * 65536 =
         // 4294967296 exceeds uint.MaxValue and is rejected, leaving *puResult untouched.
-        ulong num = (ulong)uMultiplicand * (ulong)uMultiplier;
-        if (num <= uint.MaxValue)
+        ulong product = (ulong)uMultiplicand * (ulong)uMultiplier;
+        if (product <= uint.MaxValue)
         {
-            *puResult = (uint)num;
+            *puResult = (uint)product;
             return 0;
         }
         return -2147024362;
@@ -941,10 +941,10 @@ internal unsafe partial class Module1
         }
         // The new data is built from both e and s before e's old data is released, because the
         // concatenation still reads it. Releasing first would append to freed data.
-        ulong num = (ulong)(*(long*)e);
-        if (num != 0ul)
+        ulong oldData = (ulong)(*(long*)e);
+        if (oldData != 0ul)
         {
-            egv(num);
+            egv(oldData);
             *(long*)e = 0L;
         }
         *(long*)e = (long)p;
@@ -1125,10 +1125,10 @@ internal unsafe partial class Module1
         *(long*)e = 0L;
         // Same pattern as ConstructPipeState. The handle is cleared first, -2147467262 leaves it
         // null without an error, and other failures raise one.
-        int num = gdh(e, clsid, pOuter, dwClsContext);
-        if (num < 0 && num != -2147467262)
+        int hr = gdh(e, clsid, pOuter, dwClsContext);
+        if (hr < 0 && hr != -2147467262)
         {
-            _com_issue_error(num);
+            _com_issue_error(hr);
         }
         return e;
     }
@@ -1182,10 +1182,10 @@ internal unsafe partial class Module1
         *(long*)e = 0L;
         // Same pattern as CreateOracleConfig: a tolerated -2147467262 leaves the handle null, and
         // other failures raise an error.
-        int num = gej(e, clsid, pOuter, dwClsContext);
-        if (num < 0 && num != -2147467262)
+        int hr = gej(e, clsid, pOuter, dwClsContext);
+        if (hr < 0 && hr != -2147467262)
         {
-            _com_issue_error(num);
+            _com_issue_error(hr);
         }
         return e;
     }
