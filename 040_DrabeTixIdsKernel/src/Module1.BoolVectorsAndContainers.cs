@@ -1073,15 +1073,15 @@ internal partial class Module1
 		{
 			csv();
 		}
-		uint num = _Count * 24u;
+		uint byteCount = _Count * 24u;
 		void* result;
-		if (num >= 4096u)
+		if (byteCount >= 4096u)
 		{
-			result = csi(num);
+			result = csi(byteCount);
 		}
-		else if (num != 0u)
+		else if (byteCount != 0u)
 		{
-			result = @new(num);
+			result = @new(byteCount);
 		}
 		else
 		{

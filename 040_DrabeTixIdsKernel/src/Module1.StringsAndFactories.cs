@@ -35,8 +35,8 @@ internal partial class Module1
     internal static unsafe DrabeTix.IdsKernel.IMenu GetMenu(idskernel.Object* pObject)
     {
         DrabeTix.IdsKernel.IMenu result;
-        idskernel.IIMId* num = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
-        result = Module1.GetMenu((idskernel.Object*)pObject, (idskernel.IIMId*)num);
+        idskernel.IIMId* id = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
+        result = Module1.GetMenu((idskernel.Object*)pObject, (idskernel.IIMId*)id);
         return result;
     }
     
@@ -63,8 +63,8 @@ internal partial class Module1
     internal static unsafe DrabeTix.IdsKernel.IEvent GetEvent(idskernel.Object* pObject)
     {
         DrabeTix.IdsKernel.IEvent result;
-        idskernel.IIMId* num = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
-        result = Module1.GetEvent((idskernel.Object*)pObject, (idskernel.IIMId*)num);
+        idskernel.IIMId* id = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
+        result = Module1.GetEvent((idskernel.Object*)pObject, (idskernel.IIMId*)id);
         return result;
     }
     
@@ -91,8 +91,8 @@ internal partial class Module1
     internal static unsafe DrabeTix.IdsKernel.IItem GetItem(idskernel.Object* pObject)
     {
         DrabeTix.IdsKernel.IItem result;
-        idskernel.IIMId* num = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
-        result = Module1.GetItem((idskernel.Object*)pObject, (idskernel.IIMId*)num);
+        idskernel.IIMId* id = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
+        result = Module1.GetItem((idskernel.Object*)pObject, (idskernel.IIMId*)id);
         return result;
     }
     
@@ -278,15 +278,15 @@ internal partial class Module1
         }
         // The 4096 threshold below is measured in bytes, not chars. For example, 2048 wide chars
         // are 4096 bytes and already take the aligned path.
-        uint num = (uint)((ulong)_Count * 2uL);
+        uint byteCount = (uint)((ulong)_Count * 2uL);
         void* ptr;
-        if (4096u <= num)
+        if (4096u <= byteCount)
         {
-            ptr = AllocateAligned(num);
+            ptr = AllocateAligned(byteCount);
         }
-        else if (num != 0u)
+        else if (byteCount != 0u)
         {
-            ptr = @new(num);
+            ptr = @new(byteCount);
         }
         else
         {
@@ -432,8 +432,8 @@ internal partial class Module1
     internal static unsafe DrabeTix.IdsKernel.IEnumerator GetEnumerator(idskernel.Object* pObject)
     {
         DrabeTix.IdsKernel.IEnumerator result;
-        idskernel.IIMId* num = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
-        result = Module1.GetEnumerator((idskernel.Object*)pObject, (idskernel.IIMId*)num);
+        idskernel.IIMId* id = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
+        result = Module1.GetEnumerator((idskernel.Object*)pObject, (idskernel.IIMId*)id);
         return result;
     }
     
@@ -444,8 +444,8 @@ internal partial class Module1
     internal static unsafe DrabeTix.IdsKernel.ClassContextImpl GetClassContext(idskernel.Object* pObject)
     {
         DrabeTix.IdsKernel.ClassContextImpl result;
-        idskernel.IIMId* num = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
-        result = Module1.GetClassContext((idskernel.Object*)pObject, (idskernel.IIMId*)num);
+        idskernel.IIMId* id = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
+        result = Module1.GetClassContext((idskernel.Object*)pObject, (idskernel.IIMId*)id);
         return result;
     }
     

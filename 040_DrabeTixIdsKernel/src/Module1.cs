@@ -667,10 +667,10 @@ internal partial class Module1
 		{
 			csv();
 		}
-		uint num = _Count * 24;
+		uint byteCount = _Count * 24;
 		// A request of 4096 bytes or more goes through csi and a smaller one through new, while a
 		// count of zero yields null with no allocation.
-		void* ptr = ((num < 4096) ? ((num == 0) ? ((void*)0) : @new(num)) : csi(num));
+		void* ptr = ((byteCount < 4096) ? ((byteCount == 0) ? ((void*)0) : @new(byteCount)) : csi(byteCount));
 		return (std.fc*)ptr;
 	}
 

@@ -162,15 +162,15 @@ internal partial class Module1
 		{
 			adc();
 		}
-		uint num = _Count << 1;
+		uint byteCount = _Count << 1;
 		void* result;
-		if (num >= 4096u)
+		if (byteCount >= 4096u)
 		{
-			result = AllocateAlignedBytes(num);
+			result = AllocateAlignedBytes(byteCount);
 		}
-		else if (num != 0u)
+		else if (byteCount != 0u)
 		{
-			result = @new(num);
+			result = @new(byteCount);
 		}
 		else
 		{
@@ -921,15 +921,15 @@ internal partial class Module1
 		{
 			adc();
 		}
-		uint num = _Count * 24;
+		uint byteCount = _Count * 24;
 		void* result;
-		if (num >= 4096u)
+		if (byteCount >= 4096u)
 		{
-			result = AllocateAlignedBytes(num);
+			result = AllocateAlignedBytes(byteCount);
 		}
-		else if (num != 0u)
+		else if (byteCount != 0u)
 		{
-			result = @new(num);
+			result = @new(byteCount);
 		}
 		else
 		{
