@@ -36,7 +36,7 @@ internal partial class Module1
     {
         DrabeTix.IdsKernel.IMenu result;
         idskernel.IIMId* id = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
-        result = Module1.GetMenu((idskernel.Object*)pObject, (idskernel.IIMId*)id);
+        result = Module1.GetMenu(pObject, id);
         return result;
     }
     
@@ -64,7 +64,7 @@ internal partial class Module1
     {
         DrabeTix.IdsKernel.IEvent result;
         idskernel.IIMId* id = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
-        result = Module1.GetEvent((idskernel.Object*)pObject, (idskernel.IIMId*)id);
+        result = Module1.GetEvent(pObject, id);
         return result;
     }
     
@@ -92,7 +92,7 @@ internal partial class Module1
     {
         DrabeTix.IdsKernel.IItem result;
         idskernel.IIMId* id = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
-        result = Module1.GetItem((idskernel.Object*)pObject, (idskernel.IIMId*)id);
+        result = Module1.GetItem(pObject, id);
         return result;
     }
     
@@ -433,7 +433,7 @@ internal partial class Module1
     {
         DrabeTix.IdsKernel.IEnumerator result;
         idskernel.IIMId* id = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
-        result = Module1.GetEnumerator((idskernel.Object*)pObject, (idskernel.IIMId*)id);
+        result = Module1.GetEnumerator(pObject, id);
         return result;
     }
     
@@ -445,7 +445,7 @@ internal partial class Module1
     {
         DrabeTix.IdsKernel.ClassContextImpl result;
         idskernel.IIMId* id = DrabeTix.IdsKernel.IIMIdHolder.Instance().GetId();
-        result = Module1.GetClassContext((idskernel.Object*)pObject, (idskernel.IIMId*)id);
+        result = Module1.GetClassContext(pObject, id);
         return result;
     }
     
