@@ -567,15 +567,15 @@ internal partial class Module1
     {
         // This reserves 8 bytes for the marker header. If the addition wraps, the result is 0
         // instead of a value smaller than the request.
-        uint num = (uint)((ulong)_Size + 8uL);
+        uint size = (uint)((ulong)_Size + 8uL);
         int result;
-        if (num <= _Size)
+        if (size <= _Size)
         {
             result = 0;
         }
         else
         {
-            result = (int)num;
+            result = (int)size;
         }
         return (uint)result;
     }
@@ -707,8 +707,8 @@ internal partial class Module1
             }
             while ((sbyte)(*ptr) != 0);
         }
-        int num = (int)((int)ptr - (int)_Ptr);
-        return cva(self, _Ptr, (uint)num);
+        int length = (int)((int)ptr - (int)_Ptr);
+        return cva(self, _Ptr, (uint)length);
     }
     
     internal static unsafe std.hp* ForwardNarrowAllocator(std.hp* _Arg)

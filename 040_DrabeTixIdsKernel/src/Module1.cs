@@ -12,15 +12,15 @@ internal partial class Module1
 
 	internal unsafe static char* cky(std.ep* b)
 	{
-		int num;
+		int onHeap;
 		// When the capacity word at offset 20 is 8 or more, the characters live on the heap and
 		// the first word holds their pointer; below 8 they sit inline in the object itself, so the
 		// object's own address is the text.
 		char* result = (char*)b;
 		// The threshold of 8 is the inline buffer size in UTF-16 units; a capacity of 7 still
 		// reads inline, and 8 switches to the pointer.
-		num = ((8u <= *(uint*)((nuint)b + (nuint)20u)) ? 1 : 0);
-		if (num != 0)
+		onHeap = ((8u <= *(uint*)((nuint)b + (nuint)20u)) ? 1 : 0);
+		if (onHeap != 0)
 		{
 			result = *(char**)b;
 		}
@@ -29,10 +29,10 @@ internal partial class Module1
 
 	internal unsafe static char* ckz(std.bf* b)
 	{
-		int num;
+		int onHeap;
 		char* result = (char*)b;
-		num = ((8u <= *(uint*)((nuint)b + (nuint)20u)) ? 1 : 0);
-		if (num != 0)
+		onHeap = ((8u <= *(uint*)((nuint)b + (nuint)20u)) ? 1 : 0);
+		if (onHeap != 0)
 		{
 			result = *(char**)b;
 		}
@@ -58,11 +58,11 @@ internal partial class Module1
 	[return: MarshalAs(UnmanagedType.U1)]
 	internal unsafe static bool cle(std.ep* b)
 	{
-		int num;
+		int onHeap;
 		// Reports whether the string's text sits on the heap rather than inline, using the same
 		// capacity rule as the pointer lookups above.
-		num = ((8u <= *(uint*)((nuint)b + (nuint)20u)) ? 1 : 0);
-		return (byte)num > 0;
+		onHeap = ((8u <= *(uint*)((nuint)b + (nuint)20u)) ? 1 : 0);
+		return (byte)onHeap > 0;
 	}
 
 	internal unsafe static std.es* clf(std.er* b)
@@ -632,9 +632,9 @@ internal partial class Module1
 	{
 		// Ownership of the pending node is handed to the caller; clearing the field keeps cph from
 		// freeing it a second time.
-		std.fc* num = *(std.fc**)((byte*)b + 4);
+		std.fc* node = *(std.fc**)((byte*)b + 4);
 		*(int*)((byte*)b + 4) = 0;
-		return num;
+		return node;
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
