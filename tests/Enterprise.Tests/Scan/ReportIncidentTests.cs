@@ -16,7 +16,7 @@ namespace Enterprise.Tests
 		public void ReportSapIncidentSendsTheTextWithTheLogAndCancelSendsNothing()
 		{
 			SAPLinkTests.Configuration("");
-			File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("SAPNCO_SYSTEMS"), "SC3SAP.xml"), "<system user='SCANNER' password='secret' client='100'/>");
+			File.WriteAllText(Path.Combine(Environment.GetEnvironmentVariable("SAPNCO_SYSTEMS"), "TESTSAP.xml"), "<system user='SCANNER' password='secret' client='100'/>");
 			const string install = @"SOFTWARE\NORDAZA\NORDAZA_ARCHIVE\CLIENT_INST_SCAN";
 			const string extension = @"Software\NORDAZA\NORDAZA_ARCHIVE\6.0\Scan\HKLM\Extensions\Nordaza.Scan.Extension.SAPExtension.ScanExtentionSAP";
 			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(install))
@@ -36,7 +36,7 @@ namespace Enterprise.Tests
 				}
 				// The first report asks for the SAP login; the second goes straight to the dialog.
 				string windows = ScanAppTests.RunApp(TestFiles.NewFolder(), ScanAppTests.FreePort(), delegate { },
-					ScanToolsTests.Tools(312, "SAP Login") + "xdotool type SC3SAP; xdotool key Tab; xdotool type 00; xdotool key Tab; xdotool type 100; xdotool key Tab; " +
+					ScanToolsTests.Tools(312, "SAP Login") + "xdotool type TESTSAP; xdotool key Tab; xdotool type 00; xdotool key Tab; xdotool type 100; xdotool key Tab; " +
 					"xdotool type EN; xdotool key Tab; xdotool type SCANNER; xdotool key Tab; xdotool type secret; xdotool key Return; " +
 					"timeout 10 xdotool search --sync --name '^Report SAP Incident$'; sleep 1; xdotool type 'Scanner jams'; xdotool key Return; sleep 3; " +
 					ScanToolsTests.Tools(312, "Report SAP Incident") + "xdotool type 'not sent'; xdotool key Escape; sleep 2; " +
@@ -46,7 +46,7 @@ namespace Enterprise.Tests
 				Assert.Contains("\"Workstation Options\"", File.ReadAllText(answering));
 				string incident = Assert.Single(Directory.GetDirectories(incidents));
 				Assert.Equal("Scanner jams", File.ReadAllText(Path.Combine(incident, "incident.txt")));
-				Assert.Contains("logged on to SC3SAP", File.ReadAllText(Path.Combine(incident, "Nordaza.Scan.App.log")));
+				Assert.Contains("logged on to TESTSAP", File.ReadAllText(Path.Combine(incident, "Nordaza.Scan.App.log")));
 			}
 			finally
 			{
