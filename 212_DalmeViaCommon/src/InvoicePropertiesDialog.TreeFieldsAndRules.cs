@@ -1000,15 +1000,15 @@ namespace DalmeVia.Common
         private void removeCustomColumnToolStripMenuItem_Click(object sender, EventArgs e)
         {
             TreeNode tn = this.actTreenode;
-            string str1 = tn.FullPath;
-            string str2 = str1.Split(new char[] { '\\' })[2];
+            string nodePath = tn.FullPath;
+            string tableName = nodePath.Split(new char[] { '\\' })[2];
             // The column key is the table name (index 2) plus the column name (index 4), matching
             // the element keys built in fillTreeView.
-            string str3 = str2 + str1.Split(new char[] { '\\' })[4];
-            OutputField of = this.Channel[str3];
+            string columnKey = tableName + nodePath.Split(new char[] { '\\' })[4];
+            OutputField of = this.Channel[columnKey];
             outputChannelDialog.CurrentField = of;
-            if (this.fieldpath.ContainsKey(str2 + tn.Text))
-                this.fieldpath.Remove(str2 + tn.Text);
+            if (this.fieldpath.ContainsKey(tableName + tn.Text))
+                this.fieldpath.Remove(tableName + tn.Text);
             while (tn.Parent.Text != "Elements")
             {
                 tn = tn.Parent;

@@ -755,9 +755,9 @@ namespace Nordaza.Scan.DocumentModel
 
 				throw;
 			}
-			catch( System.Exception ex2)
+			catch( System.Exception ex)
 			{
-				createImageException = ex2;
+				createImageException = ex;
 
 				throw;
 			}
@@ -982,9 +982,9 @@ namespace Nordaza.Scan.DocumentModel
 
 						throw;
 					}
-					catch( System.Exception ex2)
+					catch( System.Exception ex)
 					{
-						readStreamException = ex2;
+						readStreamException = ex;
 
 						throw;
 					}

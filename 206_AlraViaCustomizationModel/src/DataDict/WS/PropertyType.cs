@@ -59,17 +59,17 @@ namespace AlraVia.Customization.Model.DataDict.WS
       // Only a change of the identifier triggers the rename, and only while connected.
       if (!(modelItemAttribute.SourceName == "ixos.dms:Id") || !this.Connected)
         return;
-      string str1 = valueOld as string;
-      string str2 = valueNew as string;
+      string oldId = valueOld as string;
+      string newId = valueNew as string;
       // An unchanged identifier, including two values that are both null or not strings, renames
       // nothing.
-      if (str1 == str2)
+      if (oldId == newId)
         return;
       ArrayList arrayList = new ArrayList();
       foreach (AlraVia.Customization.Model.Project.WS.Project project in (IEnumerable<AlraVia.Customization.Model.Project.IProject>) this.Model.Projects)
       {
         AlraVia.Customization.Model.Project.IProjectInternal projectInternal = project.ProjectInternal;
-        projectInternal.RenamePropertyType((IPropertyType) this, str1, str2);
+        projectInternal.RenamePropertyType((IPropertyType) this, oldId, newId);
         arrayList.Add((object) project);
       }
       base.OnChanged();

@@ -256,11 +256,11 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                         DorraTecWS.FormatString("ExternalRelationType.Validate.SourceEntityTypeMissing",
                             externalRelationType.SourceEntityTypeIdentifier, DisplayIdentifier,
                             entityType.DisplayIdentifier));
-                    string text1 = DorraTecWS.FormatString("ExternalDataDictionary.Validate.ErrorText",
+                    string logMessage = DorraTecWS.FormatString("ExternalDataDictionary.Validate.ErrorText",
                         entityType.SourceText, validateError.Description);
                     // Missing entity types are logged only as Info, while mapping problems below
                     // are logged as Error; the validation error is Error in every case.
-                    CafeLog.WriteMessage(LogType.Info, text1, false);
+                    CafeLog.WriteMessage(LogType.Info, logMessage, false);
                 }
                 else if (RelationType.TargetEntityType == null)
                 {
@@ -272,14 +272,14 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                         DorraTecWS.FormatString("ExternalRelationType.Validate.TargetEntityTypeMissing",
                             externalRelationType.TargetEntityTypeIdentifier, DisplayIdentifier,
                             entityType.DisplayIdentifier));
-                    string text1 = DorraTecWS.FormatString("ExternalDataDictionary.Validate.ErrorText",
+                    string logMessage = DorraTecWS.FormatString("ExternalDataDictionary.Validate.ErrorText",
                         entityType.SourceText, validateError.Description);
-                    CafeLog.WriteMessage(LogType.Info, text1, false);
+                    CafeLog.WriteMessage(LogType.Info, logMessage, false);
                 }
                 else if (RelationType.PropertyMappings.Count == 0) // rel does not ave maps - this is not possible 
                 {
-                    string text1 = "Mappings must not be empty in " + LogIdentity + ".";
-                    CafeLog.WriteMessage(LogType.Error, text1, false);
+                    string logMessage = "Mappings must not be empty in " + LogIdentity + ".";
+                    CafeLog.WriteMessage(LogType.Error, logMessage, false);
                     validateError = new ValidateError(
                         ValidateErrorType.Invalid, "",
                         DorraTecWS.GetString("ExternalRelationDescriptor.ValidationError.MissingMappings"));
@@ -291,8 +291,8 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                     {
                         if (propertyMapping.SourcePropertyType == null)
                         {
-                            string text1 = "Source property type is missing in the mappings of " + LogIdentity + ".";
-                            CafeLog.WriteMessage(LogType.Error, text1, false);
+                            string logMessage = "Source property type is missing in the mappings of " + LogIdentity + ".";
+                            CafeLog.WriteMessage(LogType.Error, logMessage, false);
                             validateError = new ValidateError(
                                 ValidateErrorType.Invalid, "",
                                 DorraTecWS.GetString(
@@ -303,8 +303,8 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                         }
                         if (propertyMapping.TargetPropertyType == null)
                         {
-                            string text1 = "Target property type is missing in the mappings of " + LogIdentity + ".";
-                            CafeLog.WriteMessage(LogType.Error, text1, false);
+                            string logMessage = "Target property type is missing in the mappings of " + LogIdentity + ".";
+                            CafeLog.WriteMessage(LogType.Error, logMessage, false);
                             validateError = new ValidateError(
                                 ValidateErrorType.Invalid, "",
                                 DorraTecWS.GetString(

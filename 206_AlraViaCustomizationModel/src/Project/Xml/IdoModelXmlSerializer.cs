@@ -401,12 +401,12 @@ namespace AlraVia.Customization.Model.Project.Xml
 					// Derived types are built from the source property sets of each already-loaded
 					// base part.
 					ICollection<IProjectPart> projectObjectImpls = GetProjectObjectImpls(projectObjectInfo.BaseObjectTypeName, null);
-					foreach (IBaseProjectObject item2 in projectObjectImpls)
+					foreach (IBaseProjectObject baseProjectObject in projectObjectImpls)
 					{
-						ICollection sourcePropertySets2 = item2.GetSourcePropertySets(projectObjectInfo);
-						foreach (IPropertySetInternal item3 in sourcePropertySets2)
+						ICollection sourcePropertySets = baseProjectObject.GetSourcePropertySets(projectObjectInfo);
+						foreach (IPropertySetInternal propertySet in sourcePropertySets)
 						{
-							InitProjectObjectImpl(objectType, item2, item3);
+							InitProjectObjectImpl(objectType, baseProjectObject, propertySet);
 						}
 					}
 				}
@@ -414,9 +414,9 @@ namespace AlraVia.Customization.Model.Project.Xml
 			else if (projectObjectInfo.EntityTypeName != null)
 			{
 				ICollection<IEntity> projectRecords = GetProjectRecords(projectObjectInfo.EntityTypeName);
-				foreach (IEntity item4 in projectRecords ?? new List<IEntity>())
+				foreach (IEntity projectRecord in projectRecords ?? new List<IEntity>())
 				{
-					InitProjectObjectImpl(objectType, null, item4);
+					InitProjectObjectImpl(objectType, null, projectRecord);
 				}
 			}
 			return new List<IProjectPart>(projectObjectMaps[objectType].Values);

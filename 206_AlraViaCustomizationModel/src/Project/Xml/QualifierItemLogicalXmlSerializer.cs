@@ -23,11 +23,11 @@ namespace AlraVia.Customization.Model.Project.Xml
 		            object persistenceObject,
 		            params object[] context)
 	    {
-	        QualifierItem item2 = item as QualifierItem;
-	        if (null == item2)
+	        QualifierItem qualifierItem = item as QualifierItem;
+	        if (null == qualifierItem)
 	        {
-	            item2 = new QualifierItem();
-				item2.ParentItem = parentItem as IModelItem;
+	            qualifierItem = new QualifierItem();
+				qualifierItem.ParentItem = parentItem as IModelItem;
 			}
 
 			XmlNode node = persistenceObject as XmlNode;
@@ -37,13 +37,13 @@ namespace AlraVia.Customization.Model.Project.Xml
 			switch ( name.ToLower() )
 			{
 				case "and":
-					item2.QualifierItemType = AlraVia.Customization.Model.Project.WS.QualifierItemType.And;
+					qualifierItem.QualifierItemType = AlraVia.Customization.Model.Project.WS.QualifierItemType.And;
 					break;
 				case "or":
-					item2.QualifierItemType = AlraVia.Customization.Model.Project.WS.QualifierItemType.Or;
+					qualifierItem.QualifierItemType = AlraVia.Customization.Model.Project.WS.QualifierItemType.Or;
 					break;
 				case "not":
-					item2.QualifierItemType = AlraVia.Customization.Model.Project.WS.QualifierItemType.Not;
+					qualifierItem.QualifierItemType = AlraVia.Customization.Model.Project.WS.QualifierItemType.Not;
 					break;
 				case "equal":
 				case "notequal":
@@ -51,13 +51,13 @@ namespace AlraVia.Customization.Model.Project.Xml
 				case "lessequal":
 				case "greater":
 				case "greaterequal":
-					item2.QualifierItemType = AlraVia.Customization.Model.Project.WS.QualifierItemType.Compare;
+					qualifierItem.QualifierItemType = AlraVia.Customization.Model.Project.WS.QualifierItemType.Compare;
 					break;
 			}
 			// Children are parsed after the type is set, and each child receives this item as its
 			// parent.
-			parseDOM( node, item2 );
-			return item2;
+			parseDOM( node, qualifierItem );
+			return qualifierItem;
 		}
 
 	    public override

@@ -444,17 +444,17 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
             XmlNode value = node.Attributes.GetNamedItem("value");
             String str = value.Value;
 
-            String str1 = null;
-            String str2 = null;
+            String dataTypeName = null;
+            String formatName = null;
 
             if (datatype != null)
-                str1 = datatype.Value;
+                dataTypeName = datatype.Value;
             if (format != null)
-                str2 = format.Value;
+                formatName = format.Value;
 
-            if (str1 != null || str2 != null)
+            if (dataTypeName != null || formatName != null)
             {
-                obj = objectFromString(str, str1, str2);
+                obj = objectFromString(str, dataTypeName, formatName);
             }
             else
             {
