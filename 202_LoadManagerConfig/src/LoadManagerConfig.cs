@@ -16,7 +16,7 @@ namespace LoadManagerConfig
             Assembly clusterAssembly = Assembly.LoadFrom(System.IO.Path.Combine(installdir, "DrabeTix.Cluster.dll"));
             Type appType = clusterAssembly.GetType("DrabeTix.Cluster.IApplication");
             IApplication app = null;
-            object dict1 = null;
+            object clusterNodeSettings = null;
             for (int retry = 0; retry < 10; retry++)
             {
                 //We have to call the remoting object until a call succeeds, because there is no
@@ -26,7 +26,7 @@ namespace LoadManagerConfig
                 {
                     if (app != null)
                     {
-                        dict1 = app.ClusterNodeSettings;
+                        clusterNodeSettings = app.ClusterNodeSettings;
                     }
                 }
                 catch (Exception)
@@ -55,7 +55,7 @@ namespace LoadManagerConfig
 
                     // Settings come from Clone on the service's current dictionary; this copy is what
                     // gets edited and written back.
-                    ClusterNodeDictionary settings = (ClusterNodeDictionary)cloneMethodInfo.Invoke(dict1, null);
+                    ClusterNodeDictionary settings = (ClusterNodeDictionary)cloneMethodInfo.Invoke(clusterNodeSettings, null);
 
                     // The unboxing cast only works if the stored value is a boxed Int32; anything
                     // else throws InvalidCastException, which the catch below only logs.

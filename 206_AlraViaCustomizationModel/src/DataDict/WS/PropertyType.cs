@@ -42,12 +42,12 @@ namespace AlraVia.Customization.Model.DataDict.WS
     {
       base.OnInitAttributes(attributeCollection);
       // Multivalue defaults to false and is neither validated nor written through.
-      AbstractAttribute attribute1 = this.AddAttribute(attributeCollection, "IsMultivalue", "ixos.dms:Multivalue");
-      attribute1.IsSystemType = true;
-      attribute1.InitialValue = (object) false;
-      attribute1.Type = typeof (bool);
-      attribute1.EnableValidation = false;
-      attribute1.EnableWriteThrough = false;
+      AbstractAttribute isMultivalueAttribute = this.AddAttribute(attributeCollection, "IsMultivalue", "ixos.dms:Multivalue");
+      isMultivalueAttribute.IsSystemType = true;
+      isMultivalueAttribute.InitialValue = (object) false;
+      isMultivalueAttribute.Type = typeof (bool);
+      isMultivalueAttribute.EnableValidation = false;
+      isMultivalueAttribute.EnableWriteThrough = false;
     }
 
     public override void OnAttributeValueModified(
@@ -87,14 +87,14 @@ namespace AlraVia.Customization.Model.DataDict.WS
       if (saveSucceeded)
       {
         AlraVia.Customization.Model.WS.EditContext editContext = this.Model.EditContext as AlraVia.Customization.Model.WS.EditContext;
-        WSEntity wsEntity1 = (WSEntity) null;
-        editContext.WSTypesCache.TryGetValue(this.Identifier, out wsEntity1);
+        WSEntity cachedEntity = (WSEntity) null;
+        editContext.WSTypesCache.TryGetValue(this.Identifier, out cachedEntity);
         WSEntity sourceObject = this.SourceObject as WSEntity;
         // The source is swapped only when both the current and the cached server entity exist and
         // differ.
-        if (sourceObject != null && wsEntity1 != null && sourceObject != wsEntity1)
+        if (sourceObject != null && cachedEntity != null && sourceObject != cachedEntity)
         {
-          this.SetSourceObjectRecursive(wsEntity1);
+          this.SetSourceObjectRecursive(cachedEntity);
           this.Reload(false);
           base.OnChanged();
         }

@@ -322,19 +322,19 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
                 // Only the current language entry is replaced; other languages are kept. Writing
                 // back through the Ex setter updates the XML locale entries.
                 case "ShortDisplayName":
-                    LocalizedString localizedString1 = this.ShortDisplayNameEx;
-                    localizedString1.SetString(LocalizedString.GetCurrentLanguageName(), value as string);
-                    this.ShortDisplayNameEx = localizedString1;
+                    LocalizedString shortDisplayName = this.ShortDisplayNameEx;
+                    shortDisplayName.SetString(LocalizedString.GetCurrentLanguageName(), value as string);
+                    this.ShortDisplayNameEx = shortDisplayName;
                     break;
                 case "LongDisplayName":
-                    LocalizedString localizedString2 = this.LongDisplayNameEx;
-                    localizedString2.SetString(LocalizedString.GetCurrentLanguageName(), value as string);
-                    this.LongDisplayNameEx = localizedString2;
+                    LocalizedString longDisplayName = this.LongDisplayNameEx;
+                    longDisplayName.SetString(LocalizedString.GetCurrentLanguageName(), value as string);
+                    this.LongDisplayNameEx = longDisplayName;
                     break;
                 case "Description":
-                    LocalizedString localizedString3 = this.DescriptionEx;
-                    localizedString3.SetString(LocalizedString.GetCurrentLanguageName(), value as string);
-                    this.DescriptionEx = localizedString3;
+                    LocalizedString description = this.DescriptionEx;
+                    description.SetString(LocalizedString.GetCurrentLanguageName(), value as string);
+                    this.DescriptionEx = description;
                     break;
                 default:
                     base.OnWriteAttributeValueToSource(modelItemAttribute, value);
