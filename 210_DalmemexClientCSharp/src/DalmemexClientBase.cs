@@ -591,7 +591,7 @@ namespace Dalmemex.Client.CSharp
                 {
                     // Each element must implement IDalmemexAttribute; any other object becomes null
                     // and throws NullReferenceException at the property access.
-                    o = (object)a;
+                    o = a;
                     attribute = o as IDalmemexAttribute;
                     attrList.Add(new DalmemexAttribute(attribute.Id, attribute.GetValues()));
                 }
@@ -4692,7 +4692,7 @@ namespace Dalmemex.Client.CSharp
 
                 foreach (object a in attributes)
                 {
-                    o = (object)a;
+                    o = a;
                     // Elements must implement IDalmemexCustomAttribute; any other object becomes null
                     // and throws NullReferenceException.
                     attribute = o as IDalmemexCustomAttribute;

@@ -87,7 +87,7 @@ namespace AlraVia.Customization.Model.DataDict.WS
       if (saveSucceeded)
       {
         AlraVia.Customization.Model.WS.EditContext editContext = this.Model.EditContext as AlraVia.Customization.Model.WS.EditContext;
-        WSEntity cachedEntity = (WSEntity) null;
+        WSEntity cachedEntity = null;
         editContext.WSTypesCache.TryGetValue(this.Identifier, out cachedEntity);
         WSEntity sourceObject = this.SourceObject as WSEntity;
         // The source is swapped only when both the current and the cached server entity exist and
