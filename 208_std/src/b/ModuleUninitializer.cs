@@ -64,12 +64,12 @@ namespace b
         [SecurityCritical]
         private void SingletonDomainUnload(object source, EventArgs arguments)
         {
-            bool flag = false;
+            bool lockTaken = false;
             RuntimeHelpers.PrepareConstrainedRegions();
             try
             {
                 RuntimeHelpers.PrepareConstrainedRegions();
-                Monitor.Enter(@lock, ref flag);
+                Monitor.Enter(@lock, ref lockTaken);
                 foreach (EventHandler h in this)
                 {
                     h(source, arguments);
@@ -77,7 +77,7 @@ namespace b
             }
             finally
             {
-                if (flag)
+                if (lockTaken)
                 {
                     Monitor.Exit(@lock);
                 }

@@ -394,16 +394,16 @@ namespace AlraVia.Customization.Model.Project.WS
                                                         // A parameter of the same name may occur in several
                                                         // qualifier types; only the first is added and later
                                                         // duplicates are skipped.
-                                                        bool flag = false;
+                                                        bool alreadyAdded = false;
                                                         foreach (IField f in modelItemCollection)
                                                         {
                                                             if (f.FieldType == FieldType.Parameter && f.Identifier == p.Identifier)
                                                             {
-                                                                flag = true;
+                                                                alreadyAdded = true;
                                                                 break;
                                                             }
                                                         }
-                                                        if (flag)
+                                                        if (alreadyAdded)
                                                         {
                                                             // This break only leaves the parameter loop, so the
                                                             // next qualifier type is still searched for the same

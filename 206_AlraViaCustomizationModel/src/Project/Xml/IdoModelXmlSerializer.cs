@@ -450,15 +450,15 @@ namespace AlraVia.Customization.Model.Project.Xml
 			{
 				return;
 			}
-			bool flag = false;
+			bool initialized = false;
 			try
 			{
 				InitProjectObjectImpls(entity, objectType);
-				flag = true;
+				initialized = true;
 			}
 			finally
 			{
-				if (!flag)
+				if (!initialized)
 				{
 					projectObjectMaps.Remove(objectType);
 				}
@@ -492,14 +492,14 @@ namespace AlraVia.Customization.Model.Project.Xml
 					{
 						LoadProjectObjectImpls(entity, projectObjectInfo.ObjectType);
 						ICollection<IProjectPart> projectObjectImpls = GetProjectObjectImpls(projectObjectInfo.ObjectType);
-						int num = 0;
+						int loadedCount = 0;
 						IModelItem modelItem = (IModelItem)this.customizationModel;
 						// Progress uses 1 to open, 0 for each step and -1 to close the feedback
 						// sequence.
 						modelItem.OnProgressFeedback(modelItem, "Loading content", 1);
 						foreach (ILoadableProjectObject item in projectObjectImpls)
 						{
-							modelItem.OnProgressFeedback(modelItem, "Loading content of project entity " + ++num + " ... ", 0);
+							modelItem.OnProgressFeedback(modelItem, "Loading content of project entity " + ++loadedCount + " ... ", 0);
 							item.Load(projectLoadInfo.LoadingLevel);
 						}
 						modelItem.OnProgressFeedback(modelItem, "Loading content", -1);

@@ -281,12 +281,12 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
                 this.setProperty("EntityType", et);
                 this.setProperty("EntityTypeIdentifier", et.Identifier);
                 string value = "";
-                bool flag = true;
+                bool isFirst = true;
                 while (et != null)
                 {
-                    value = et.Identifier + (flag ? "" : ("." + value));
+                    value = et.Identifier + (isFirst ? "" : ("." + value));
                     et = et.SuperEntityType;
-                    flag = false;
+                    isFirst = false;
                 }
                 this.setProperty("EntityTypeString", value);
             }
@@ -429,13 +429,13 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
             stringBuilder.Append(this.getIdentifier());
             stringBuilder.Append("{");
             IEnumerator enumerator = this._propertySet.Keys.GetEnumerator();
-            bool flag = true;
+            bool isFirst = true;
             while (enumerator.MoveNext())
             {
                 string text = (string)enumerator.Current;
-                stringBuilder.Append((flag ? "" : ";") + text);
+                stringBuilder.Append((isFirst ? "" : ";") + text);
                 stringBuilder.Append("=" + this._propertySet[text]);
-                flag = false;
+                isFirst = false;
             }
             stringBuilder.Append("}");
             stringBuilder.Append(" EntityType=" + ((this.entityType == null) ? null : this.entityType.Identifier));
