@@ -257,20 +257,20 @@ public class WordTranslationDialog : Form
 
 	public void loadCurrencyList(List<Currency> cuList, string defCur)
 	{
-		int num = 0;
+		int maxNotationCount = 0;
 		Table.Tag = false;
 		Table2.Tag = true;
 		foreach (Currency cu in cuList)
 		{
-			if (cu.Notations.Count > num)
+			if (cu.Notations.Count > maxNotationCount)
 			{
-				num = cu.Notations.Count;
+				maxNotationCount = cu.Notations.Count;
 			}
 		}
 		// Column count is the largest notation count plus the Active and ISO columns. For example,
 		// currencies with 1 and 3 notations give 5 columns.
 		Table2.RowCount = cuList.Count;
-		Table2.ColumnCount = num + 2;
+		Table2.ColumnCount = maxNotationCount + 2;
 		selectDataGrid2();
 		for (int i = 0; i < cuList.Count; i++)
 		{
@@ -616,18 +616,18 @@ public class WordTranslationDialog : Form
 			return;
 		}
 		// The new row is inserted above the current row.
-		int num = ml.RowIndex;
-		if (num < 0)
+		int insertIndex = ml.RowIndex;
+		if (insertIndex < 0)
 		{
-			num = 0;
+			insertIndex = 0;
 		}
 		try
 		{
-			Table.Rows.Insert(num, 1);
-			Table.Rows[num].Cells[0].Selected = true;
-			Table.Rows[num].Cells[0].Value = "";
-			Table.Rows[num].Cells[1].Value = "";
-			Table.CurrentCell = Table.Rows[num].Cells[0];
+			Table.Rows.Insert(insertIndex, 1);
+			Table.Rows[insertIndex].Cells[0].Selected = true;
+			Table.Rows[insertIndex].Cells[0].Value = "";
+			Table.Rows[insertIndex].Cells[1].Value = "";
+			Table.CurrentCell = Table.Rows[insertIndex].Cells[0];
 		}
 		catch (Exception)
 		{
