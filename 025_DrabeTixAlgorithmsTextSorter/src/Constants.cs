@@ -1,7 +1,6 @@
 namespace DrabeTix.Algorithms.TextSorter {
     /// <summary>
-    /// The despeckling and line-merging values that TextSorter and TextSegment read;
-    /// OcrConsiderationFactor is read by neither.
+    /// The despeckling and line-merging values of TextSorter and TextSegment.
     /// </summary>
     public static class Constants {
         // constants for the despeckling
