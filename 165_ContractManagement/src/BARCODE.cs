@@ -37,7 +37,7 @@ namespace ContractManagement
             ILapiSession dataSession = null;
             try
             {
-                dataSession = SessionManager.GetApweldaVor().GetSession(m_conInfo);
+                dataSession = SessionManager.GetApiManager().GetSession(m_conInfo);
                 // If this call throws partway, the out values may hold whatever it had assigned
                 // before failing, not the defaults.
                 dataSession.GetBarcodelinkedData(barcodeID, out nodeID, out volID, out docName, out targetPath);

@@ -114,7 +114,7 @@ namespace Nordaza.Scan.App
 
 				// The session is static and shared, and the export thread later reads it from
 				// here.
-				SessionManager.Session = SessionManager.GetApweldaVor().GetSession(lci);
+				SessionManager.Session = SessionManager.GetApiManager().GetSession(lci);
 
 				// read document attributes from Livelink:
 				Nordaza.Scan.Indexing.Import.Livelink.LivelinkImport llimport = new Nordaza.Scan.Indexing.Import.Livelink.LivelinkImport(SessionManager.Session);

@@ -3,7 +3,7 @@ using System.Security;
 namespace Nordaza.Scan.Extension.Livelink
 {
 	/// <summary>
-	/// The connection details a session manager (ILapweldaVor) opens a content server session
+	/// The connection details a session manager (ILapiManager) opens a content server session
 	/// with: the login, the server (host and port for a direct connection, the CGI url for a url
 	/// connection), the certificate check, the HTTP login, and the cookies of an existing session.
 	/// </summary>

@@ -12,7 +12,7 @@ namespace Nordaza.Scan.Extension.Livelink {
 	/// Caches a single session and hands it back to every caller until the connection details
 	/// change.
 	/// </summary>
-	public sealed class LLManagerImpl:ILapweldaVor
+	public sealed class LLManagerImpl:ILapiManager
 	{
 
 		public LLManagerImpl()
@@ -23,7 +23,7 @@ namespace Nordaza.Scan.Extension.Livelink {
 
         private LLConnectInfo m_ConnnectInfo = null;
 
-		public ILapweldaVor Manager {
+		public ILapiManager Manager {
 			get { 
 				return this; 
 			}

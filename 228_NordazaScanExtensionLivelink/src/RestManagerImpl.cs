@@ -3,9 +3,9 @@ using System;
 namespace Nordaza.Scan.Extension.Livelink
 {
     /// <summary>
-    /// REST implementation of ILapweldaVor
+    /// REST implementation of ILapiManager
     /// </summary>
-    public sealed class RestManagerImpl : ILapweldaVor
+    public sealed class RestManagerImpl : ILapiManager
     {
         /// <summary>
         /// Caches a single session, reused while its connection info and ticket stay valid.
@@ -20,7 +20,7 @@ namespace Nordaza.Scan.Extension.Livelink
         {
         }
 
-        public ILapweldaVor Manager => this;
+        public ILapiManager Manager => this;
 
         public ILapiSession GetSession(LLConnectInfo info)
         {

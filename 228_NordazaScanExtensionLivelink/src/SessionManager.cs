@@ -41,7 +41,7 @@ namespace Nordaza.Scan.Extension.Livelink
         /// </summary>
         private static int ConnectionTimeOut = 0;
 
-        private ILapweldaVor m_ApweldaVor = null;
+        private ILapiManager m_ApiManager = null;
         private RMManager m_RMManager = null;
         private ILapiSession m_Session = null;
         private IRMSession m_RMSession = null;
@@ -56,11 +56,11 @@ namespace Nordaza.Scan.Extension.Livelink
         {
             if (UseRESTImplementation)
             {
-                m_ApweldaVor = new RestManagerImpl();
+                m_ApiManager = new RestManagerImpl();
             }
             else
             {
-                m_ApweldaVor = new LLManagerImpl();
+                m_ApiManager = new LLManagerImpl();
                 m_RMManager = new RMManager();
             }
 
@@ -135,12 +135,12 @@ namespace Nordaza.Scan.Extension.Livelink
         }
 
         /// <summary>
-        /// Builds a new manager from the current flag on every call; it is not the m_ApweldaVor
+        /// Builds a new manager from the current flag on every call; it is not the m_ApiManager
         /// this instance logs on with.
         /// </summary>
-        public static ILapweldaVor GetApweldaVor()
+        public static ILapiManager GetApiManager()
         {
-            ILapweldaVor mgr = null;
+            ILapiManager mgr = null;
             if (UseRESTImplementation)
             {
                 mgr = new RestManagerImpl().Manager;
@@ -374,7 +374,7 @@ namespace Nordaza.Scan.Extension.Livelink
             return m_RMSession;
         }
 
-        private ILapiSession GetLapiSession(ILapweldaVor lapweldaVor, Config config, IWin32Window window, ref string cookie)
+        private ILapiSession GetLapiSession(ILapiManager lapiManager, Config config, IWin32Window window, ref string cookie)
         {
             ILapiSession session = null;
             // GetSession fills the cookie in connectInfo; the caller passes it on as the bootstrap
@@ -383,7 +383,7 @@ namespace Nordaza.Scan.Extension.Livelink
 
             try
             {
-                session = lapweldaVor.GetSession(connectInfo);
+                session = lapiManager.GetSession(connectInfo);
                 cookie = connectInfo.cookie;
                 // Recorded before the two-factor check, so it follows the last session returned
                 // even if that session is then discarded.
@@ -399,7 +399,7 @@ namespace Nordaza.Scan.Extension.Livelink
                 // timeout the manager already had.
                 if (SessionManager.ConnectionTimeOut > 100000)
                 {
-                    lapweldaVor.SetConnectionTimeOut(SessionManager.ConnectionTimeOut);
+                    lapiManager.SetConnectionTimeOut(SessionManager.ConnectionTimeOut);
                 }
 
                 return session;
@@ -467,7 +467,7 @@ namespace Nordaza.Scan.Extension.Livelink
 
                 if (UseRESTImplementation)
                 {
-                    m_Session = GetLapiSession(m_ApweldaVor, config, window, ref bootstrap);
+                    m_Session = GetLapiSession(m_ApiManager, config, window, ref bootstrap);
                     // In REST mode the same object serves as the RM session; the cast gives null
                     // if it does not implement IRMSession.
                     m_RMSession = m_Session as IRMSession;
@@ -478,7 +478,7 @@ namespace Nordaza.Scan.Extension.Livelink
                     // LAPI connectors e.g. DMS implementation
                     m_RMSession = null;
 
-                    m_Session = GetLapiSession(m_ApweldaVor, config, window, ref bootstrap);
+                    m_Session = GetLapiSession(m_ApiManager, config, window, ref bootstrap);
                     
                     
                     // The RM logon runs only after a successful LAPI logon and reuses its

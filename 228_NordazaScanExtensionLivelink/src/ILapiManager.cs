@@ -16,7 +16,7 @@ namespace Nordaza.Scan.Extension.Livelink
 	/// </summary>
 	[Guid("6A939E4C-0B7E-410B-B8D1-2928058311B9")]
 	[ComVisible(true)]
-	public interface ILapweldaVor
+	public interface ILapiManager
 	{
 		/// <summary>
 		/// Gets the LAPI session.
