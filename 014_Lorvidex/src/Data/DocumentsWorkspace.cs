@@ -46,8 +46,8 @@ namespace Lorvidex.Data
         {
             // Registers the ribbon tabs as visible as soon as the workspace is constructed, before
             // Run or Show.
-            UWeldaVor.Register("RibbonTab.DataEntry", Visibility.Visible);
-            UWeldaVor.Register("RibbonTab.DataEntry.Documents", Visibility.Visible);
+            UIManager.Register("RibbonTab.DataEntry", Visibility.Visible);
+            UIManager.Register("RibbonTab.DataEntry.Documents", Visibility.Visible);
 
             this.aspect = aspect;
 

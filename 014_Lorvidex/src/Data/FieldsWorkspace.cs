@@ -52,8 +52,8 @@ namespace Lorvidex.Data
         public FieldsWorkspace(IUnityContainer services, ValidationAspect aspect)
             : base(services, aspect)
         {
-            UWeldaVor.Register("RibbonTab.DataEntry", Visibility.Visible);
-            UWeldaVor.Register("RibbonTab.DataEntry.Fields", Visibility.Visible);
+            UIManager.Register("RibbonTab.DataEntry", Visibility.Visible);
+            UIManager.Register("RibbonTab.DataEntry.Fields", Visibility.Visible);
 
             this.aspect = aspect;
 

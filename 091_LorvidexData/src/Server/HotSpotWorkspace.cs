@@ -31,7 +31,7 @@ namespace Lorvidex.Data.Server
         public HotSpotWorkspace(IUnityContainer services, ValidationAspect aspect) : base(services, aspect)
         {
             // Keeps the Home ribbon tab visible while this page is active.
-            this.UWeldaVor.Register("RibbonTab.Home", System.Windows.Visibility.Visible);
+            this.UIManager.Register("RibbonTab.Home", System.Windows.Visibility.Visible);
         }
         #endregion
 

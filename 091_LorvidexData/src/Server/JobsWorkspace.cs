@@ -30,7 +30,7 @@ namespace Lorvidex.Data.Server
             : base(services, aspect)
         {
             // Keeps the Home ribbon tab visible while this page is active.
-            this.UWeldaVor.Register("RibbonTab.Home", System.Windows.Visibility.Visible);
+            this.UIManager.Register("RibbonTab.Home", System.Windows.Visibility.Visible);
         }
         #endregion
 

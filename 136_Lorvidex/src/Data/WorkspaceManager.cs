@@ -395,9 +395,9 @@ namespace Lorvidex.Data
     public abstract class Workspace : ViewModel
     {
         /// <summary>
-        /// UWeldaVor
+        /// UIManager
         /// </summary>
-        public UWeldaVor UWeldaVor { get; private set; }
+        public UIManager UIManager { get; private set; }
 
         /// <summary>
         /// Constructor
@@ -406,7 +406,7 @@ namespace Lorvidex.Data
         /// <param name="parent"></param>
         public Workspace(IUnityContainer services, ViewModel parent) : base(services, parent)
         {
-            UWeldaVor = new UWeldaVor(services);
+            UIManager = new UIManager(services);
         }
 
         /// <summary>

@@ -7,18 +7,18 @@ using Microsoft.Practices.Unity;
 #endregion
 
 namespace Lorvidex {
-	#region UWeldaVor
+	#region UIManager
 
 	/// <summary>
 	/// A string-keyed store for UI state. Registering an existing key replaces its value, and a
 	/// null key throws ArgumentNullException.
 	/// </summary>
-	public class UWeldaVor {
+	public class UIManager {
 
 		private readonly IUnityContainer services;
 		private readonly Dictionary<string, object> serviceDictonary = new Dictionary<string, object>();
 
-		public UWeldaVor(IUnityContainer services) {
+		public UIManager(IUnityContainer services) {
 			this.services = services;
 		}
 
