@@ -229,11 +229,11 @@ namespace DrabeTix.Runtime.Link
                 return null;
 
             string fieldName = resultField.FieldName;
-            int rowOpeningBracralePosition = fieldName.LastIndexOf('[');
-            if (rowOpeningBracralePosition <= 0 || rowOpeningBracralePosition >= fieldName.Length)
+            int rowOpeningBracketPosition = fieldName.LastIndexOf('[');
+            if (rowOpeningBracketPosition <= 0 || rowOpeningBracketPosition >= fieldName.Length)
                 return null;
 
-            return fieldName.Substring(0, rowOpeningBracralePosition);
+            return fieldName.Substring(0, rowOpeningBracketPosition);
         }
 
         /// <summary>
@@ -247,15 +247,15 @@ namespace DrabeTix.Runtime.Link
                 return -1;
 
             string fieldName = resultField.FieldName;
-            int rowOpeningBracralePosition = fieldName.IndexOf('[');
-            if (rowOpeningBracralePosition < 0 || rowOpeningBracralePosition >= fieldName.Length)
+            int rowOpeningBracketPosition = fieldName.IndexOf('[');
+            if (rowOpeningBracketPosition < 0 || rowOpeningBracketPosition >= fieldName.Length)
                 return -1;
 
-            int rowClosingBracralePosition = fieldName.IndexOf(']', rowOpeningBracralePosition);
-            if (rowClosingBracralePosition <= rowOpeningBracralePosition + 1 || rowClosingBracralePosition >= fieldName.Length)
+            int rowClosingBracketPosition = fieldName.IndexOf(']', rowOpeningBracketPosition);
+            if (rowClosingBracketPosition <= rowOpeningBracketPosition + 1 || rowClosingBracketPosition >= fieldName.Length)
                 return -1;
 
-            string rowStrPart = fieldName.Substring(rowOpeningBracralePosition + 1, rowClosingBracralePosition - rowOpeningBracralePosition - 1);
+            string rowStrPart = fieldName.Substring(rowOpeningBracketPosition + 1, rowClosingBracketPosition - rowOpeningBracketPosition - 1);
 
             try
             {
@@ -277,12 +277,12 @@ namespace DrabeTix.Runtime.Link
                 return null;
 
             string fieldName = resultField.FieldName;
-            int rowOpeningBracralePosition = fieldName.LastIndexOf('[');
-            if (rowOpeningBracralePosition <= 0 || rowOpeningBracralePosition >= fieldName.Length)
+            int rowOpeningBracketPosition = fieldName.LastIndexOf('[');
+            if (rowOpeningBracketPosition <= 0 || rowOpeningBracketPosition >= fieldName.Length)
                 return null;
 
-            int dotPosition = fieldName.IndexOf('.', rowOpeningBracralePosition);
-            if (dotPosition <= rowOpeningBracralePosition + 1 || dotPosition >= fieldName.Length - 1)
+            int dotPosition = fieldName.IndexOf('.', rowOpeningBracketPosition);
+            if (dotPosition <= rowOpeningBracketPosition + 1 || dotPosition >= fieldName.Length - 1)
                 return null;
 
             return fieldName.Substring(dotPosition + 1);
