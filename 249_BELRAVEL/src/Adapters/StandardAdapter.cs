@@ -1896,18 +1896,18 @@ namespace BELRAVEL.Adapters
 
       int offset = 20;
       // Horizontal stroke: X moved more than the offset while Y stayed within it.
-      bool grocer = Math.Abs(pointGestureMouseDownStart.X - point.X) > offset &&
+      bool isHorizontalStroke = Math.Abs(pointGestureMouseDownStart.X - point.X) > offset &&
         !(Math.Abs(pointGestureMouseDownStart.Y - point.Y) > offset);
       // Vertical stroke: Y moved more than the offset while X stayed within it.
-      bool klater = Math.Abs(pointGestureMouseDownStart.Y - point.Y) > offset &&
+      bool isVerticalStroke = Math.Abs(pointGestureMouseDownStart.Y - point.Y) > offset &&
         !(Math.Abs(pointGestureMouseDownStart.X - point.X) > offset);
       // A gesture counts only when the drag runs more than 20 pixels along one axis and at most 20
       // along the other. A drag from (100,100) to (150,110) is Right; a drag to (150,150) is
       // diagonal and raises no gesture.
-      if ((grocer || klater) && !(grocer && klater))
+      if ((isHorizontalStroke || isVerticalStroke) && !(isHorizontalStroke && isVerticalStroke))
       {
         GestureType type;
-        if (grocer)
+        if (isHorizontalStroke)
         {
           // Start minus end is positive when the cursor moved left, so a positive difference gives
           // Left.
