@@ -456,10 +456,10 @@ namespace Lorvidex.Data
             {
                 try
                 {                    
-                    ICustomExtensionKey heypy = extension as ICustomExtensionKey;
-                    if (heypy != null)
+                    ICustomExtensionKey keyExtension = extension as ICustomExtensionKey;
+                    if (keyExtension != null)
                     {
-                        heypy.OnPreviewKeyDown(sender, e);
+                        keyExtension.OnPreviewKeyDown(sender, e);
                        
                     }
                 }
@@ -481,10 +481,10 @@ namespace Lorvidex.Data
             {
                 try
                 {
-                    ICustomExtensionKey heypy = extension as ICustomExtensionKey;
-                    if (heypy != null)
+                    ICustomExtensionKey keyExtension = extension as ICustomExtensionKey;
+                    if (keyExtension != null)
                     {
-                        heypy.OnKeyDown(sender, e);
+                        keyExtension.OnKeyDown(sender, e);
                     }
                 }
                 catch (Exception ex)
