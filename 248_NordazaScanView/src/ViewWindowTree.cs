@@ -1511,11 +1511,11 @@ namespace Nordaza.Scan.View
                             {
                                 NodeCollection foldNodes = new NodeCollection();
                                 foldNodes = macro.Nodes;
-                                foreach (Node foldy in foldNodes)
+                                foreach (Node foldNode in foldNodes)
                                 {
-                                    if ((NodeType)foldy.Tag == NodeType.NoneType && ((string)foldy.Key).ToString() == noneString)
+                                    if ((NodeType)foldNode.Tag == NodeType.NoneType && ((string)foldNode.Key).ToString() == noneString)
                                     {
-                                        foldy.Nodes.Add(tn0);
+                                        foldNode.Nodes.Add(tn0);
                                         return true;
                                     }
                                 }
@@ -1581,11 +1581,11 @@ namespace Nordaza.Scan.View
                                     {
                                         NodeCollection foldNodes = new NodeCollection();
                                         foldNodes = itemBatch.Nodes;
-                                        foreach (Node foldy in foldNodes)
+                                        foreach (Node foldNode in foldNodes)
                                         {
-                                            if ((NodeType)foldy.Tag == NodeType.NoneType)
+                                            if ((NodeType)foldNode.Tag == NodeType.NoneType)
                                             {
-                                                foldy.Nodes.Add(tn0);
+                                                foldNode.Nodes.Add(tn0);
                                                 return true;
                                             }
                                         }
