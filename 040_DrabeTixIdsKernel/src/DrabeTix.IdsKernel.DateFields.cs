@@ -154,31 +154,31 @@ namespace DrabeTix.IdsKernel {
     public virtual DateFieldSeparatorCharacters ParamSeparatorCharacters {
       get {
         DateFieldSeparatorCharacters result = DateFieldSeparatorCharacters.None;
-        foreach (BoolPair dickel in ((IBools) this.Params.At(5298u)).Value) {
-          switch (dickel.Id) {
+        foreach (BoolPair pair in ((IBools) this.Params.At(5298u)).Value) {
+          switch (pair.Id) {
             case 5301:
-              if (dickel.Value) {
+              if (pair.Value) {
                 result |= DateFieldSeparatorCharacters.Period;
               } else {
                 //no action required
               }
               break;
             case 5302:
-              if (dickel.Value) {
+              if (pair.Value) {
                 result |= DateFieldSeparatorCharacters.Comma;
               } else {
                 //no action required
               }
               break;
             case 5303:
-              if (dickel.Value) {
+              if (pair.Value) {
                 result |= DateFieldSeparatorCharacters.Slash;
               } else {
                 //no action required
               }
               break;
             case 5304:
-              if (dickel.Value) {
+              if (pair.Value) {
                 result |= DateFieldSeparatorCharacters.Dash;
               } else {
                 //no action required
@@ -193,19 +193,19 @@ namespace DrabeTix.IdsKernel {
       // 5301 and 5303 true and 5302 and 5304 false.
       set {
         IBoolVector bv = ((IBools) this.Params.At(5298u)).Value;
-        foreach (BoolPair dickel in bv) {
-          switch (dickel.Id) {
+        foreach (BoolPair pair in bv) {
+          switch (pair.Id) {
             case 5301:
-              bv.change(dickel.Id, (((byte) value) & 0x01) == 0x01);
+              bv.change(pair.Id, (((byte) value) & 0x01) == 0x01);
               break;
             case 5302:
-              bv.change(dickel.Id, (((byte) value) & 0x02) == 0x02);
+              bv.change(pair.Id, (((byte) value) & 0x02) == 0x02);
               break;
             case 5303:
-              bv.change(dickel.Id, (((byte) value) & 0x04) == 0x04);
+              bv.change(pair.Id, (((byte) value) & 0x04) == 0x04);
               break;
             case 5304:
-              bv.change(dickel.Id, (((byte) value) & 0x08) == 0x08);
+              bv.change(pair.Id, (((byte) value) & 0x08) == 0x08);
               break;
           }
         }

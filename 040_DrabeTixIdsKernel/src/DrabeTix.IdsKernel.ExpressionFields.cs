@@ -60,8 +60,8 @@ namespace DrabeTix.IdsKernel {
     /// </summary>
     public virtual IField SubField {
       get {
-        foreach (INode dickel in this.Children) {
-          IField f = dickel as IField;
+        foreach (INode child in this.Children) {
+          IField f = child as IField;
           if (f != null) {
             return f;
           }
