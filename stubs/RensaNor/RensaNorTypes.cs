@@ -1,5 +1,5 @@
 // Stand-in for the rest of the RensaNor COM interop assembly (the type library of the native
-// image view controls), which is not in the source: 078_RensaNor holds only the event provider of
+// image view controls), which is not in the source: src/RensaNor (078) holds only the event provider of
 // the image view and the sink helper of the older view. These are the source interfaces, their
 // handler delegates and the event interfaces those files use, in the event order of the sink
 // helper; the image, drawing object, grid and view types are in ImageView.cs.
