@@ -7,515 +7,515 @@ using System.Security;
 internal unsafe partial class Module1
 {
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mg* b
+        DrabeTix.IdsKernel.mg* self
     )
     {
         // Each typed factory pointer is released through the common InterfaceFactory path.
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mh* b
+        DrabeTix.IdsKernel.mh* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mi* b
+        DrabeTix.IdsKernel.mi* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mj* b
+        DrabeTix.IdsKernel.mj* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mk* b
+        DrabeTix.IdsKernel.mk* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ml* b
+        DrabeTix.IdsKernel.ml* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mm* b
+        DrabeTix.IdsKernel.mm* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mn* b
+        DrabeTix.IdsKernel.mn* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mo* b
+        DrabeTix.IdsKernel.mo* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mp* b
+        DrabeTix.IdsKernel.mp* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mq* b
+        DrabeTix.IdsKernel.mq* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mr* b
+        DrabeTix.IdsKernel.mr* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ms* b
+        DrabeTix.IdsKernel.ms* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mt* b
+        DrabeTix.IdsKernel.mt* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mu* b
+        DrabeTix.IdsKernel.mu* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mv* b
+        DrabeTix.IdsKernel.mv* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mw* b
+        DrabeTix.IdsKernel.mw* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mx* b
+        DrabeTix.IdsKernel.mx* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.my* b
+        DrabeTix.IdsKernel.my* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.mz* b
+        DrabeTix.IdsKernel.mz* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.na* b
+        DrabeTix.IdsKernel.na* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nb* b
+        DrabeTix.IdsKernel.nb* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nc* b
+        DrabeTix.IdsKernel.nc* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nd* b
+        DrabeTix.IdsKernel.nd* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ne* b
+        DrabeTix.IdsKernel.ne* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nf* b
+        DrabeTix.IdsKernel.nf* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ng* b
+        DrabeTix.IdsKernel.ng* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nh* b
+        DrabeTix.IdsKernel.nh* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ni* b
+        DrabeTix.IdsKernel.ni* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nj* b
+        DrabeTix.IdsKernel.nj* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nk* b
+        DrabeTix.IdsKernel.nk* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nl* b
+        DrabeTix.IdsKernel.nl* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nm* b
+        DrabeTix.IdsKernel.nm* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nn* b
+        DrabeTix.IdsKernel.nn* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.no* b
+        DrabeTix.IdsKernel.no* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.np* b
+        DrabeTix.IdsKernel.np* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nq* b
+        DrabeTix.IdsKernel.nq* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nr* b
+        DrabeTix.IdsKernel.nr* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ns* b
+        DrabeTix.IdsKernel.ns* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nt* b
+        DrabeTix.IdsKernel.nt* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nu* b
+        DrabeTix.IdsKernel.nu* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nv* b
+        DrabeTix.IdsKernel.nv* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nw* b
+        DrabeTix.IdsKernel.nw* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nx* b
+        DrabeTix.IdsKernel.nx* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ny* b
+        DrabeTix.IdsKernel.ny* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.nz* b
+        DrabeTix.IdsKernel.nz* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.oa* b
+        DrabeTix.IdsKernel.oa* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ob* b
+        DrabeTix.IdsKernel.ob* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.oc* b
+        DrabeTix.IdsKernel.oc* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.od* b
+        DrabeTix.IdsKernel.od* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.oe* b
+        DrabeTix.IdsKernel.oe* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.of* b
+        DrabeTix.IdsKernel.of* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.og* b
+        DrabeTix.IdsKernel.og* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.oh* b
+        DrabeTix.IdsKernel.oh* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.oi* b
+        DrabeTix.IdsKernel.oi* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.oj* b
+        DrabeTix.IdsKernel.oj* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ok* b
+        DrabeTix.IdsKernel.ok* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ol* b
+        DrabeTix.IdsKernel.ol* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.om* b
+        DrabeTix.IdsKernel.om* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.oo* b
+        DrabeTix.IdsKernel.oo* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.op* b
+        DrabeTix.IdsKernel.op* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.oq* b
+        DrabeTix.IdsKernel.oq* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.os* b
+        DrabeTix.IdsKernel.os* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ot* b
+        DrabeTix.IdsKernel.ot* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ou* b
+        DrabeTix.IdsKernel.ou* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ov* b
+        DrabeTix.IdsKernel.ov* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ow* b
+        DrabeTix.IdsKernel.ow* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.ox* b
+        DrabeTix.IdsKernel.ox* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.oy* b
+        DrabeTix.IdsKernel.oy* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.oz* b
+        DrabeTix.IdsKernel.oz* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.pa* b
+        DrabeTix.IdsKernel.pa* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.pb* b
+        DrabeTix.IdsKernel.pb* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static void DestroyFactory(
-        DrabeTix.IdsKernel.pc* b
+        DrabeTix.IdsKernel.pc* self
     )
     {
-        Module1.epn((idskernel.InterfaceFactory*)b);
+        Module1.epn((idskernel.InterfaceFactory*)self);
     }
 
     internal static interfacecore.hj* ctp(
