@@ -42,16 +42,16 @@ namespace DrabeTix.IdsKernel {
             }
             [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set {
-                int num;
+                int intValue;
                 // Only 0 or 1 is ever written, so a stored 2 that is read and written back becomes
                 // 1.
                 if ((value == false)) {
-                    num = 0;
+                    intValue = 0;
                 }
                 else {
-                    num = 1;
+                    intValue = 1;
                 }
-                ((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5325))))).Value = num;
+                ((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5325))))).Value = intValue;
             }
         }
         public virtual bool ParamUseKeyHeight {
@@ -70,15 +70,15 @@ namespace DrabeTix.IdsKernel {
             }
             [param: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)]
             set {
-                int num;
+                int intValue;
                 // Only 0 or 1 is ever written.
                 if ((value == false)) {
-                    num = 0;
+                    intValue = 0;
                 }
                 else {
-                    num = 1;
+                    intValue = 1;
                 }
-                ((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5326))))).Value = num;
+                ((DrabeTix.IdsKernel.IInt)(this.Params.At(((uint)(5326))))).Value = intValue;
             }
         }
         public virtual int ParamValueHeightOffset {

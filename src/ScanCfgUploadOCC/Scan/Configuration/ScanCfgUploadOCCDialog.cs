@@ -87,7 +87,7 @@ namespace Scan.Configuration
 		private void ScanCfgUploadOCCDialog_Load(object sender, EventArgs e)
 		{
 			// get OCC server information from registry
-			OCCRegistrySettings occRegistrySettings = new OCCRegistrySettings(2);
+			OCCRegistrySettings occRegistrySettings = new OCCRegistrySettings(RegistrySettingsScope.Export);
 			this.serverName = occRegistrySettings.OCCServerName;
 			this.serverPort = occRegistrySettings.OCCServerPort;
 
