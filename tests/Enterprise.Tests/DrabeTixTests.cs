@@ -86,5 +86,18 @@ namespace Enterprise.Tests
 			Assert.Contains("warning at the level", written);
 			Assert.Contains("error above the level", written);
 		}
+
+		[Fact]
+		public void FilterColumnsDictionaryClonesItsColumns()
+		{
+			Filter filter = new Filter();
+			FilterColumnsDictionary columns = new FilterColumnsDictionary();
+			columns["PID"] = filter["PID"];
+
+			FilterColumnsDictionary clone = (FilterColumnsDictionary)columns.Clone();
+
+			Assert.Equal(1, clone.Count);
+			Assert.Same(filter["PID"], clone["PID"]);
+		}
 	}
 }

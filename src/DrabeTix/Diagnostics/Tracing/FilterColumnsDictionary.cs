@@ -45,7 +45,7 @@ namespace DrabeTix.Diagnostics.Tracing
 			{
 				FilterColumnsDictionary clone = new FilterColumnsDictionary();
 				foreach(DictionaryEntry entry in this.InnerHashtable)
-					clone[(string)entry.Key] = (FilterColumn)((ICloneable)entry.Value).Clone();
+					clone[(string)entry.Key] = (FilterColumn)entry.Value;
 				return clone;
 			}
 		}
