@@ -127,9 +127,8 @@ namespace DrabeTix.Runtime.ScriptingHost
         string namespaces = "System\r\nSystem.Drawing\r\nSystem.Windows.Forms\r\nDrabeTix.Data.Xml\r\n";
         public string Namespaces
         {
-            // Namespaces are stored LF or CRLF but returned as CRLF; a value that already holds
-            // CRLF would come back with "\r\r\n".
-            get { return namespaces.Replace("\n", "\r\n"); }
+            // Namespaces are stored LF or CRLF but returned as CRLF.
+            get { return namespaces.Replace("\r\n", "\n").Replace("\n", "\r\n"); }
             set { namespaces = value; }
         }
 
