@@ -1216,12 +1216,12 @@ internal partial class Module1
 
 	internal unsafe static int LoadKlConfig(KeyListRecord* self, IConfigNode* a_pNode)
 	{
-		return eov((CElementFactoryFileSystem.CElement*)self, a_pNode, KeyListRecord.EConfigProcAction.Save);
+		return eov((CElementFactoryFileSystem.CElement*)self, a_pNode, KeyListRecord.EConfigProcAction.Load);
 	}
 
 	internal unsafe static int SaveKlConfig(KeyListRecord* self, IConfigNode* a_pNode)
 	{
-		return eov((CElementFactoryFileSystem.CElement*)self, a_pNode, KeyListRecord.EConfigProcAction.Load);
+		return eov((CElementFactoryFileSystem.CElement*)self, a_pNode, KeyListRecord.EConfigProcAction.Save);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -1279,12 +1279,12 @@ internal partial class Module1
 
 	internal unsafe static int LoadLpConfig(PairRecord* self, IConfigNode* a_pNode)
 	{
-		return eoo((CElementFactoryDPCustom.CElement*)self, a_pNode, PairRecord.EConfigProcAction.Save);
+		return eoo((CElementFactoryDPCustom.CElement*)self, a_pNode, PairRecord.EConfigProcAction.Load);
 	}
 
 	internal unsafe static int SaveLpConfig(PairRecord* self, IConfigNode* a_pNode)
 	{
-		return eoo((CElementFactoryDPCustom.CElement*)self, a_pNode, PairRecord.EConfigProcAction.Load);
+		return eoo((CElementFactoryDPCustom.CElement*)self, a_pNode, PairRecord.EConfigProcAction.Save);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -1342,12 +1342,12 @@ internal partial class Module1
 
 	internal unsafe static int LoadLlConfig(LinkListRecord* self, IConfigNode* a_pNode)
 	{
-		return eoh((CElementFactoryOracle.CElement*)self, a_pNode, LinkListRecord.EConfigProcAction.Save);
+		return eoh((CElementFactoryOracle.CElement*)self, a_pNode, LinkListRecord.EConfigProcAction.Load);
 	}
 
 	internal unsafe static int SaveLlConfig(LinkListRecord* self, IConfigNode* a_pNode)
 	{
-		return eoh((CElementFactoryOracle.CElement*)self, a_pNode, LinkListRecord.EConfigProcAction.Load);
+		return eoh((CElementFactoryOracle.CElement*)self, a_pNode, LinkListRecord.EConfigProcAction.Save);
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
@@ -1416,11 +1416,11 @@ internal partial class Module1
 
 	internal unsafe static int LoadLjConfig(JoinRecord* self, IConfigNode* a_pNode)
 	{
-		return enz((CElementFactoryDPLivelink.CElement*)self, a_pNode, JoinRecord.EConfigProcAction.Save);
+		return enz((CElementFactoryDPLivelink.CElement*)self, a_pNode, JoinRecord.EConfigProcAction.Load);
 	}
 
 	internal unsafe static int SaveLjConfig(JoinRecord* self, IConfigNode* a_pNode)
 	{
-		return enz((CElementFactoryDPLivelink.CElement*)self, a_pNode, JoinRecord.EConfigProcAction.Load);
+		return enz((CElementFactoryDPLivelink.CElement*)self, a_pNode, JoinRecord.EConfigProcAction.Save);
 	}
 }
