@@ -72,6 +72,9 @@ namespace DrabeTix.Act.Core {
 		// the classifier instance
 		private object classifier;
 
+		// the assembly of the classifier type
+		private Assembly classifierAssembly;
+
 		// the name of the file loaded last
 		private string loadedFileName = "";
 
@@ -89,6 +92,7 @@ namespace DrabeTix.Act.Core {
 
 			Assembly assy = Assembly.LoadFrom(assemblyName);
 			classifier = assy.CreateInstance( typeName );
+			classifierAssembly = assy;
 		}
 
 		internal IBase IBase {
@@ -126,6 +130,7 @@ namespace DrabeTix.Act.Core {
 			using(Stream stream = fileAccessHelper.GetInputStream(fileName, ref objOriginalFile)){
 				loadedFileName = fileName;
 				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Binder = new ClassifierBinder(classifierAssembly, null);
 				classifier = formatter.Deserialize(stream);
 			}
 			return bret;
@@ -156,6 +161,7 @@ namespace DrabeTix.Act.Core {
 			using(Stream stream = fileAccessHelper.GetInputStream(fileName, ref objOriginalFile)){
 					loadedFileName = fileName;
 				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Binder = new ClassifierBinder(classifierAssembly, header);
 				readHeader = formatter.Deserialize(stream);
 				
 				if( readHeader.Equals( header ) ) {
@@ -215,6 +221,7 @@ namespace DrabeTix.Act.Core {
 			using (MemoryStream stream = new MemoryStream(invertedIndex))
 			{
 				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Binder = new ClassifierBinder(classifierAssembly, null);
 				this.classifier = formatter.Deserialize(stream);
 			}
 

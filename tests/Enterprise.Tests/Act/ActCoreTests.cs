@@ -1,3 +1,7 @@
+using System;
+using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
 using DrabeTix.Act.Core;
 using Xunit;
 
@@ -24,6 +28,33 @@ namespace Enterprise.Tests
 
 			Assert.Equal(6, classification.NoOfDocuments);
 			Assert.Equal("Invoice", result.PrimeResult.CategoryName);
+		}
+
+		// An index taken from a trained classifier and set into a new one classifies as before; an
+		// index that holds another type (here an address) in place of a classifier is refused.
+		[Fact]
+		public void AClassifierIndexSetAgainClassifiesAndAForeignIndexIsRefused()
+		{
+			IClassifierFactory factory = ClassifierFactory.CreateClassifier(typeof(ClassifyEngine).Assembly.Location, "DrabeTix.Act.Core.ClassifyEngine");
+			ITraining training = factory.GetTrainingInterface();
+			training.StartTraining();
+			training.AddDocument("Invoice", "inv1", "Invoice number 4711 total amount due VAT 19% payable within 30 days");
+			training.AddDocument("Invoice", "inv2", "Invoice no 815 net amount VAT total amount due payment terms 14 days");
+			training.AddDocument("Reminder", "rem1", "Reminder: your payment is overdue, second dunning notice, please pay immediately");
+			training.AddDocument("Reminder", "rem2", "Payment reminder overdue account dunning level two please settle immediately");
+			training.FinishTraining();
+			IClassifierFactory loaded = ClassifierFactory.CreateClassifier(typeof(ClassifyEngine).Assembly.Location, "DrabeTix.Act.Core.ClassifyEngine");
+			loaded.GetPersistenceInterface().SetIndex(factory.GetPersistenceInterface().GetIndex());
+			byte[] foreign;
+			using (MemoryStream stream = new MemoryStream())
+			{
+				new BinaryFormatter().Serialize(stream, new Uri("http://localhost/"));
+				foreign = stream.ToArray();
+			}
+
+			DocumentResult result = loaded.GetClassificationInterface().ClassifyText(new ClassificationInput("Invoice 999 total amount due VAT payable within 30 days"));
+			Assert.Equal("Invoice", result.PrimeResult.CategoryName);
+			Assert.Throws<SerializationException>(() => loaded.GetPersistenceInterface().SetIndex(foreign));
 		}
 	}
 }
