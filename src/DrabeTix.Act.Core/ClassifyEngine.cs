@@ -995,6 +995,7 @@ namespace DrabeTix.Act.Core
 			using (FileStream dataStream = fileAccessHelper.GetInputStream(fileName, ref readHeader))
 			{
 				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Binder = new ClassifierBinder(typeof(ClassifyEngine).Assembly, null);
 				retval = (ClassifyEngine)formatter.Deserialize(dataStream);
 			}
 			return retval;
@@ -1009,6 +1010,7 @@ namespace DrabeTix.Act.Core
 			using (FileStream dataStream = fileAccessHelper.GetInputStream(fileName, ref fileHeader))
 			{
 				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Binder = new ClassifierBinder(typeof(ClassifyEngine).Assembly, header);
 				readHeader = formatter.Deserialize(dataStream);
 				if (readHeader.Equals(header))
 				{
@@ -1073,6 +1075,7 @@ namespace DrabeTix.Act.Core
 			using (MemoryStream dataStream = new MemoryStream(invertedIndex))
 			{
 				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Binder = new ClassifierBinder(typeof(ClassifyEngine).Assembly, null);
 				ClassifierEngine_ = (ClassifyEngine)formatter.Deserialize(dataStream);
 			}
 			return ClassifierEngine_;

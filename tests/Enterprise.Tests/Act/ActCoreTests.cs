@@ -3,6 +3,7 @@ using System.IO;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using DrabeTix.Act.Core;
+using DrabeTix.Act.Engine;
 using Xunit;
 
 namespace Enterprise.Tests
@@ -55,6 +56,38 @@ namespace Enterprise.Tests
 			DocumentResult result = loaded.GetClassificationInterface().ClassifyText(new ClassificationInput("Invoice 999 total amount due VAT payable within 30 days"));
 			Assert.Equal("Invoice", result.PrimeResult.CategoryName);
 			Assert.Throws<SerializationException>(() => loaded.GetPersistenceInterface().SetIndex(foreign));
+		}
+
+		// A classifier saved with its header to a file loads back and classifies as before; a file
+		// whose header is followed by another type (here an address) in place of the classifier is
+		// refused.
+		[Fact]
+		public void AClassifierFileLoadsBackAndAForeignFileIsRefused()
+		{
+			ClassifyEngine engine = new ClassifyEngine();
+			engine.StartTraining();
+			engine.AddDocument("Invoice", "inv1", "Invoice number 4711 total amount due VAT 19% payable within 30 days");
+			engine.AddDocument("Invoice", "inv2", "Invoice no 815 net amount VAT total amount due payment terms 14 days");
+			engine.AddDocument("Reminder", "rem1", "Reminder: your payment is overdue, second dunning notice, please pay immediately");
+			engine.AddDocument("Reminder", "rem2", "Payment reminder overdue account dunning level two please settle immediately");
+			engine.FinishTraining();
+			ActHeader header = new ActHeader();
+			header.NoOfDocuments = 4;
+			string folder = TestFiles.NewFolder();
+			string file = Path.Combine(folder, "act.cache");
+			string foreignFile = Path.Combine(folder, "foreign.cache");
+			engine.Save(file, header);
+			using (FileStream stream = File.Create(foreignFile))
+			{
+				BinaryFormatter formatter = new BinaryFormatter();
+				formatter.Serialize(stream, header);
+				formatter.Serialize(stream, new Uri("http://localhost/"));
+			}
+			object readHeader;
+
+			ClassifyEngine loaded = ClassifyEngine.Load(file, header, null, out readHeader);
+			Assert.Equal("Invoice", loaded.ClassifyText(new ClassificationInput("Invoice 999 total amount due VAT payable within 30 days")).PrimeResult.CategoryName);
+			Assert.Throws<SerializationException>(() => ClassifyEngine.Load(foreignFile, header, null, out readHeader));
 		}
 	}
 }
