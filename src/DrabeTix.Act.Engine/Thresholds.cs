@@ -64,16 +64,17 @@ namespace DrabeTix.Act.Engine
 		}
 
 		/// <summary>
-		/// The getter rebuilds the list from the dictionary each call, so edits to the returned
-		/// list are lost; the setter drops the dictionary so it is rebuilt from the new list.
+		/// Once the dictionary is built the getter rebuilds the list from it each call, so edits to
+		/// the returned list are lost; the setter drops the dictionary so it is rebuilt from the new
+		/// list.
 		/// </summary>
 		public List<ThresholdPairResultClass> ThresholdPairResultClasses
 		{
 			get
 			{
-				thresholdPairResultClasses.Clear();
 				if (documentThresholds != null)
 				{
+					thresholdPairResultClasses.Clear();
 					foreach (var documentThreshold in documentThresholds)
 					{
 						var thresholdPairResultClass = new ThresholdPairResultClass();

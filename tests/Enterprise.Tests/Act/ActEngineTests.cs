@@ -46,5 +46,23 @@ namespace Enterprise.Tests
 			Assert.Equal(4, engine.NoOfDocuments);
 			Assert.Equal("Invoice", result.ClassificationResults[0].CategoryName);
 		}
+
+		// Per-class thresholds read from their XML and saved again, before any classification has
+		// looked one up, are saved again.
+		[Fact]
+		public void PerClassThresholdsReadFromXmlAreSavedAgain()
+		{
+			Thresholds thresholds = new Thresholds(0.5f, 0.1f);
+			thresholds.SelectedClass = "Invoice";
+			thresholds.CreateSelectedThresholdPair();
+			XmlSerializer serializer = new XmlSerializer(typeof(Thresholds));
+			StringWriter saved = new StringWriter();
+			serializer.Serialize(saved, thresholds);
+			Thresholds read = (Thresholds)serializer.Deserialize(new StringReader(saved.ToString()));
+			StringWriter savedAgain = new StringWriter();
+			serializer.Serialize(savedAgain, read);
+
+			Assert.Contains("Invoice", savedAgain.ToString());
+		}
 	}
 }
