@@ -304,9 +304,9 @@ namespace DrabeTix.Art.Repository.Gui.Retrieval
 			try
 			{
 				this.applyPending = true;
-				// Assigning the whole settings object back makes the model raise SettingsChanged
+				// Handing the whole settings object back makes the model raise SettingsChanged
 				// for other listeners.
-				this.model.RetrievalSettings = this.settings;
+				this.model.SetRetrievalSettings(this.settings, this.model.DocumentType);
 			}
 			finally
 			{

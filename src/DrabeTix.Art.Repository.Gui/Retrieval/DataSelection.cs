@@ -107,7 +107,7 @@ namespace DrabeTix.Art.Repository.Gui.Retrieval
 			try
 			{
 				this.applyPending = true;
-				this.model.RetrievalSettings = this.settings;
+				this.model.SetRetrievalSettings(this.settings, this.model.DocumentType);
 			}
 			finally
 			{

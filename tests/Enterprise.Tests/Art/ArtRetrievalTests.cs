@@ -59,5 +59,23 @@ namespace Enterprise.Tests
 
 			Assert.Equal(1, result.Rows.Count);
 		}
+
+		// Ticking a column in the data selection keeps the document type the model was given, so a
+		// later field refresh still loads that type's fields only.
+		[Fact]
+		public void TickingAColumnKeepsTheModelsDocumentType()
+		{
+			NormDesignerTests.EnsureDisplay();
+			Model model = new Model();
+			model.SetRetrievalSettings(new RetrievalSettings(), "Invoice");
+			using (DataSelection selection = new DataSelection())
+			{
+				selection.Model = model;
+				System.Windows.Forms.ListView columns = (System.Windows.Forms.ListView)selection.Controls.Find("lvDocumentColumns", false)[0];
+				columns.Items[0].Checked = !columns.Items[0].Checked;
+			}
+
+			Assert.Equal("Invoice", model.DocumentType);
+		}
 	}
 }
