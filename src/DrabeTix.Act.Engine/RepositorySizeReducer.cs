@@ -48,9 +48,9 @@ namespace DrabeTix.Act.Engine
             // Analyze the whole classifier for class sizes
             IList<DocumentResult> originalResults = engine.Analysis.AnalyzeClassifier(AnalyzeMode.Samples);
             orignalTotalCosts = GetTotalCosts(originalResults);
-            this.OnReduceStepPerformed("Classifier Analyzed, totalCosts " + orignalTotalCosts.ToString("0.00"));
+            bool cancelled = this.OnReduceStepPerformed("Classifier Analyzed, totalCosts " + orignalTotalCosts.ToString("0.00"));
             Dictionary<string, ClassViewItem> classSizes = engine.ClassOverview.GetClassViewItems(false);
-            this.OnReduceStepPerformed("Class Sizes determined");
+            cancelled = this.OnReduceStepPerformed("Class Sizes determined") || cancelled;
 
             ClassifySettings settings = new ClassifySettings();
 
@@ -60,6 +60,8 @@ namespace DrabeTix.Act.Engine
 
             foreach (DocumentResult origRes in originalResults)
             {
+                if (cancelled)
+                    break;
                 int docID = int.Parse(origRes.DocumentName);
 
                 if (engine.Parameters.Thresholds.GetDocumentState(origRes) == State.Correct)
@@ -80,18 +82,18 @@ namespace DrabeTix.Act.Engine
 
                             deactivateCounts[origRes.CategoryName]++;
                             classSizes[origRes.CategoryName].SampleCount--;
-                            this.OnReduceStepPerformed(string.Format("{0} deactivated sample {1} of class {2} with {3} samples",
+                            cancelled = this.OnReduceStepPerformed(string.Format("{0} deactivated sample {1} of class {2} with {3} samples",
                                 correctCounter, docID, origRes.CategoryName, classSizes[origRes.CategoryName].SampleCount));
                         }
                         else
                         {
-                            this.OnReduceStepPerformed(string.Format("{0} kept sample {1} of class {2} with {3} samples, to stay correct",
+                            cancelled = this.OnReduceStepPerformed(string.Format("{0} kept sample {1} of class {2} with {3} samples, to stay correct",
                                 correctCounter, docID, origRes.CategoryName, classSizes[origRes.CategoryName].SampleCount));
                         }
                     }
                     else
                     {
-                        this.OnReduceStepPerformed(string.Format("{0} kept sample {1} of class {2} with {3} samples, to keep enough samples in class",
+                        cancelled = this.OnReduceStepPerformed(string.Format("{0} kept sample {1} of class {2} with {3} samples, to keep enough samples in class",
                                 correctCounter, docID, origRes.CategoryName, classSizes[origRes.CategoryName].SampleCount));
                     }
 
@@ -99,11 +101,11 @@ namespace DrabeTix.Act.Engine
                 }
             }
 
-            this.OnReduceStepPerformed(string.Format("{0} of {1} correct samples deactivated", deactivatedSampleIds.Count, correctCounter));
+            cancelled = this.OnReduceStepPerformed(string.Format("{0} of {1} correct samples deactivated", deactivatedSampleIds.Count, correctCounter)) || cancelled;
 
             // Reactivate those samples, which without other samples are no longer correct
             int docCount = 0;
-            for (int reactivateCounter = 0; reactivateCounter < deactivatedSampleIds.Count; reactivateCounter++)
+            for (int reactivateCounter = 0; !cancelled && reactivateCounter < deactivatedSampleIds.Count; reactivateCounter++)
             {
                 int sampleId = deactivatedSampleIds[reactivateCounter];
                 DocumentResult reClassifiedRes = new DocumentResult();
@@ -121,13 +123,21 @@ namespace DrabeTix.Act.Engine
                     classSizes[reClassifiedRes.CategoryName].SampleCount++;
                     deactivatedSampleIds.RemoveAt(reactivateCounter);
                     deactivateCounts[reClassifiedRes.CategoryName]--;
-                    this.OnReduceStepPerformed(string.Format("{0} reactivated Sample {1} of class {2} with {3} samples",
+                    cancelled = this.OnReduceStepPerformed(string.Format("{0} reactivated Sample {1} of class {2} with {3} samples",
                         docCount, sampleId, reClassifiedRes.CategoryName, classSizes[reClassifiedRes.CategoryName].SampleCount));
                     docCount++;
                     reactivateCounter--;
                 }
             }
 
+            if (cancelled)
+            {
+                // A cancelled reduction activates the samples deactivated so far again and leaves
+                // none to delete.
+                engine.ActivateDocuments(deactivatedSampleIds.ToArray());
+                deactivatedSampleIds.Clear();
+                return;
+            }
             this.OnReduceStepPerformed(string.Format("{0} of {1} correct samples deactivated after reactivating {2} documents",
                     deactivatedSampleIds.Count, correctCounter, docCount));
             // reanalyze the classifier

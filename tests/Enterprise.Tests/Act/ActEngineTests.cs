@@ -1,3 +1,6 @@
+using System.ComponentModel;
+using System.IO;
+using System.Xml.Serialization;
 using DrabeTix.Act.Core;
 using DrabeTix.Act.Engine;
 using DrabeTix.Data.Xml;
@@ -63,6 +66,32 @@ namespace Enterprise.Tests
 			serializer.Serialize(savedAgain, read);
 
 			Assert.Contains("Invoice", savedAgain.ToString());
+		}
+
+		// A subscriber that cancels the repository reduction at its first deactivated sample stops
+		// it there: the reduction ends without its later analyses, every sample is active again and
+		// none is left to delete.
+		[Fact]
+		public void ACancelledRepositoryReductionStopsAndLeavesNoSampleToDelete()
+		{
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				string folder = TestFiles.NewFolder();
+				string settingsXml = ActModuleTests.TrainedRepository(server, "Reduce", folder);
+				ParameterSerializer settings = (ParameterSerializer)new XmlSerializer(typeof(ParameterSerializer)).Deserialize(new StringReader(settingsXml));
+				settings.Initialize("Reduce", folder);
+				ActEngine engine = new ActEngine();
+				engine.SetParameters(settings, new ParameterEventArgs());
+				RepositorySizeReducer reducer = new RepositorySizeReducer(engine);
+				reducer.ReduceStepPerformed += delegate(object sender, CancelEventArgs e) { e.Cancel = reducer.ReduceProtocoll[reducer.ReduceProtocoll.Count - 1].Contains("deactivated sample"); };
+
+				reducer.DetermineSamplesToDelete(0);
+
+				Assert.Contains(reducer.ReduceProtocoll, line => line.Contains("deactivated sample"));
+				Assert.DoesNotContain(reducer.ReduceProtocoll, line => line.StartsWith("Classifier Analyzed, Original"));
+				Assert.Empty(reducer.DeactivatedSampleIds);
+				Assert.Equal(4, engine.GetActiveDocuments().Length);
+			}
 		}
 	}
 }
