@@ -310,9 +310,12 @@ namespace AlraVia.Customization.Model.Project.Xml
 				}
 				else
 				{
-					// For any other class name, the type is built by reflection from its string
-					// constructor; with no such constructor the result stays null.
-					System.Type t = System.Type.GetType(className);
+					// For another class name of the known data types, the type is found among the
+					// runtime's own types and built by reflection from its string constructor; with
+					// no such constructor the result stays null. dataTypeForClassName throws for
+					// any other name.
+					QualifierTypes.DataTypeUtil.dataTypeForClassName(className);
+					System.Type t = typeof(System.Object).Assembly.GetType(className);
 					System.Reflection.ConstructorInfo ctor = t.GetConstructor(new System.Type[] {typeof(string)} );
 					if  ( ctor != null )
 					{

@@ -361,7 +361,10 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
                 }
                 else
                 {
-                    Type type = Type.GetType(className);
+                    // Only a class name of the known data types is resolved, and only among the
+                    // runtime's own types; dataTypeForClassName throws for any other.
+                    dataTypeForClassName(className);
+                    Type type = typeof(Object).Assembly.GetType(className);
 
                     ConstructorInfo constructorInfo = type.GetConstructor(new Type[]{typeof(String)});
 

@@ -327,7 +327,10 @@ namespace AlraVia.adc.ido.util {
 					obj = objectString;
 				}
 				else {
-					Type clazz = Type.GetType(className);				
+					// Only a class name of the known data types is resolved, and only among the
+					// runtime's own types; dataTypeForClassName throws for any other.
+					dataTypeForClassName(className);
+					Type clazz = typeof(Object).Assembly.GetType(className);				
 					ConstructorInfo c = clazz.GetConstructor(new Type[] {typeof(String)});
 					if (c != null) {
 						obj = c.Invoke(new Object[] { objectString});
