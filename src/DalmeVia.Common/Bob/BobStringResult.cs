@@ -95,7 +95,7 @@ namespace Bob
 		/// 
 		public BobStringResult(CompactField cf):
 			this(cf.Name, cf.NormedValue, cf.Page, cf.Rect, cf.Confidence, cf.OcrQuality, 
-			(cf.State == DataState.Modified ? BobResultState.Ok : BobResultState.Error))
+			(cf.State == DataState.Modified || cf.State == DataState.New ? BobResultState.Ok : BobResultState.Error))
 		{
 			this.RawResult = cf.RawValue;
 		}

@@ -34,6 +34,18 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void AListReadBackFromItsCompactFieldsKeepsItsFoundValuesValid()
+		{
+			// An IBAN list the list function found, stored as the compact fields of the temp data
+			// and read back from them as the learning does.
+			var ibans = new BobStringsResult("IbanNumbers", new[] { new BobStringResult("0", "DE89370400440532013000", 1, new Rectangle(5, 300, 200, 12)) });
+
+			var read = new BobStringsResult(ibans.ToCompactFields(), "IbanNumbers");
+
+			Assert.Equal(BobResultState.Ok, read.Elements.Single().State);
+		}
+
+		[Fact]
 		public void AnAmountBlockReadBackFromTheDataPoolDerivesTheRateOfATaxLineWithoutOne()
 		{
 			// The amount block's tax line as the extraction wrote it to the document (net 100, VAT 19,
