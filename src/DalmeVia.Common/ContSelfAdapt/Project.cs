@@ -165,7 +165,8 @@ namespace ContSelfAdapt
 
     /// <summary>
     /// Writes one tab-separated row in delta form: from column 1 on, a value equal to the previous
-    /// row's value is written as an empty field. Column 0 (the row id) is never written. Example:
+    /// row's value is written as an empty field, and an empty value that differs from it as
+    /// "__empty__". Column 0 (the row id) is never written. Example:
     /// previous {5,"A","x"} and current {6,"A","y"} gives the line "\ty". Returns the current
     /// values so the caller can pass them as the next row's previous values.
     /// </summary>
@@ -179,7 +180,7 @@ namespace ContSelfAdapt
           if (columnValues[j] == PreviousColumnValues[j])
             s = "";
           else
-            s = columnValues[j];
+            s = columnValues[j] == "" ? "__empty__" : columnValues[j];
         }
         else
         {
@@ -491,10 +492,10 @@ namespace ContSelfAdapt
     
     /// <summary>
     /// Expands one delta-encoded line: an empty field takes the previous row's value at the same
-    /// index. The first line (previous is null) is taken as is. When replace is set, escapes are
-    /// reversed before the empty check, so a value that unescapes to empty still counts as
-    /// "repeat". Each line must have no more columns than the previous one, or the index runs past
-    /// its end.
+    /// index, and "__empty__" gives an empty value. The first line (previous is null) is taken as
+    /// is. When replace is set, escapes are reversed before the empty check, so a value that
+    /// unescapes to empty still counts as "repeat". Each line must have no more columns than the
+    /// previous one, or the index runs past its end.
     /// </summary>
     private static List<string> AssembleLine(string[] PreviousColumnValues, string line, bool replace)
     {
@@ -510,6 +511,8 @@ namespace ContSelfAdapt
 
             if (PreviousColumnValues != null && s == "")
                 combined.Add(PreviousColumnValues[i]);
+            else if (s == "__empty__")
+                combined.Add("");
             else
                 combined.Add(s);
         }

@@ -40,5 +40,32 @@ namespace Enterprise.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void AnEmptyModelTextAfterAFilledOneComesBackEmptyFromTheModelExport()
+		{
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				using (var connection = new SqlConnection(server.ConnectionString()))
+				{
+					connection.Open();
+					new SqlCommand("CREATE DATABASE [Feedback]", connection).ExecuteNonQuery();
+				}
+				using (var feedback = new SqlConnection(server.ConnectionString("Feedback")))
+				{
+					feedback.Open();
+					ContSelfAdapt.Project.FB_DBsExist(feedback);
+					// two models the learning left for the application, the second with an empty text
+					new SqlCommand("INSERT INTO [FB_Param] ([AppName], [M_Id], [U_Id], [IsCharParam], [ParamChar], [Conf], [Version], [ChangeCount]) VALUES ('Invoices', 1, 0, 1, N'model', 0, 0, 0);" +
+						"INSERT INTO [FB_Param] ([AppName], [M_Id], [U_Id], [IsCharParam], [ParamChar], [Conf], [Version], [ChangeCount]) VALUES ('Invoices', 2, 0, 1, N'', 0, 0, 0)", feedback).ExecuteNonQuery();
+					string backup = TestFiles.NewFolder();
+
+					ContSelfAdapt.Project.ExportData("Invoices", feedback, backup);
+					ContSelfAdapt.Project.ImportData("Invoices", feedback, backup);
+
+					Assert.Equal("", new SqlCommand("SELECT [ParamChar] FROM [FB_Param] WHERE [AppName] = 'Invoices' AND [M_Id] = 2", feedback).ExecuteScalar());
+				}
+			}
+		}
 	}
 }
