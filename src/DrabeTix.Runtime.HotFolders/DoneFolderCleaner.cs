@@ -17,13 +17,13 @@ namespace DrabeTix.Runtime.HotFolders
         }
         
         /// <summary>
-        /// Any exception ends the loop for good; cleanup then stops until the process restarts.
+        /// An exception ends only the current pass; the next pass runs 60 seconds later.
         /// </summary>
         private static void cleanUp()
         {
-            try
+            while (true)
             {
-                while (true)
+                try
                 {
                     trace.WriteFiner("CleanUp sleeping.");
                     // One pass runs every 60 seconds.
@@ -37,11 +37,11 @@ namespace DrabeTix.Runtime.HotFolders
                     }
                     trace.WriteFiner("CleanUp done.");
                 }
-            }
-            catch (System.Exception ex)
-            {
-                trace.WriteError("Error deleting done files: " + ex.Message, ex);
-                EventLogHelper.WriteError("Error deleting done files.", ex);
+                catch (System.Exception ex)
+                {
+                    trace.WriteError("Error deleting done files: " + ex.Message, ex);
+                    EventLogHelper.WriteError("Error deleting done files.", ex);
+                }
             }
         }
     }

@@ -169,6 +169,41 @@ namespace Enterprise.Tests
 			}
 		}
 
+		// The cleaner passes once a minute over the instances; a pass that fails, here on a file
+		// where the done folder belongs, does not stop the later passes.
+		[Fact]
+		public void DoneFolderIsCleanedAgainAfterACleanUpFailed()
+		{
+			FileSystemConnectorConfiguration config = NewHotFolder();
+			string done = Path.Combine(engine.ConnectorBaseFolder, config.InstanceGuid.ToString(), Engine.FOLDERNAME_DONE);
+			try
+			{
+				if (Directory.Exists(done))
+				{
+					Directory.Delete(done, true);
+				}
+				File.WriteAllText(done, "");
+				Thread.Sleep(65000);
+				File.Delete(done);
+				Directory.CreateDirectory(done);
+				for (int i = 0; i < 1001; i++)
+				{
+					File.WriteAllText(Path.Combine(done, string.Format("DSH{0:D6}.data", i)), "");
+				}
+				string[] files = Directory.GetFiles(done);
+				for (int i = 0; i < 260 && files.Length > 10; i++)
+				{
+					Thread.Sleep(500);
+					files = Directory.GetFiles(done);
+				}
+				Assert.Equal(10, files.Length);
+			}
+			finally
+			{
+				engine.RemoveInstance(config.InstanceGuid);
+			}
+		}
+
 		/// <summary>A file system connector instance on a fresh input folder, with a sitemap whose one pipeline stamps every document.</summary>
 		private FileSystemConnectorConfiguration NewHotFolder()
 		{
