@@ -24,8 +24,6 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
         private SharePointConnectorConfiguration configuration;
         private SharePointServer sharePointServer;
         private BaseList sharePointList;
-        private byte[] key = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
-        private byte[] iv = { 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00, 0x00 };
         #endregion
 
         #region IConnector interface members
@@ -84,7 +82,7 @@ namespace DrabeTix.Runtime.HotFolders.Connectors
         {
 
             configuration = (SharePointConnectorConfiguration)config;
-            sharePointServer = configuration.CurrentUserMode ? new SharePointServer() : new SharePointServer(configuration.User, Cryptography.Decrypt(configuration.Password, key, iv));
+            sharePointServer = configuration.CurrentUserMode ? new SharePointServer() : new SharePointServer(configuration.User, Cryptography.Decrypt(configuration.Password));
             sharePointList = sharePointServer.GetList(configuration.SourceListInformation);
         }
 

@@ -40,5 +40,20 @@ namespace Enterprise.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void ConnectorLogsOnWithThePasswordItsSettingsControlStored()
+		{
+			using (SharePointSite.SharePointSite site = new SharePointSite.SharePointSite("http://127.0.0.1:" + FreePort() + "/sites/archive", TestFiles.NewFolder()))
+			{
+				SharePointConnectorConfiguration config = new SharePointConnectorConfiguration(Guid.NewGuid());
+				config.SourceListInformation = new ListInformation { Format = ListFormat.DocumentLibrary, Url = site.Url, Id = site.LibraryId, Title = site.LibraryTitle };
+				config.CurrentUserMode = false;
+				config.User = "scanner";
+				// what SharePointConfigurationControl's DoEncryption stores for a typed password
+				config.Password = DrabeTix.Diagnostics.Tracing.Cryptography.Encrypt("secret");
+				new SharepointConnector().SetConfiguration(config);
+			}
+		}
 	}
 }
