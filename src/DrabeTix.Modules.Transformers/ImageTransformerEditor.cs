@@ -156,10 +156,16 @@ namespace DrabeTix.Modules.Transformers
 		}
 
 		/// <summary>
-		/// Returns the same instance the handlers have edited live.
+		/// Returns the same instance the handlers have edited live; a mode other than custom
+		/// gets the standard project name, as MigrateOldSettings gives it, so that the custom
+		/// path left from an earlier choice does not bring the custom mode back on load.
 		/// </summary>
 		public object Save()
 		{
+			if (settings.IppMode != ImagingMode.IPP_CUSTOM)
+			{
+				settings.IppFile = SplitterHelper.StdRecoStarProjectName;
+			}
 			return settings;
 		}
 
@@ -196,8 +202,8 @@ namespace DrabeTix.Modules.Transformers
 		private void rbCustom_CheckedChanged(object sender, System.EventArgs e)
 		{
 			settings.IppMode = ImagingMode.IPP_CUSTOM;
-			// The previous path stays in the text box and in IppFile, so switching back to custom
-			// keeps it.
+			// The previous path stays in IppFile until the settings are saved in another mode, so
+			// switching back to custom before that keeps it.
 			btnSelect.Enabled = true;
 		}
 

@@ -63,5 +63,26 @@ namespace Enterprise.Tests
 				Assert.Single(settings.Countries);
 			}
 		}
+
+		// A saved custom profile switched to binary and saved is opened again as binary, as the
+		// runtime's migration of the settings reads it.
+		[Fact]
+		public void CustomProfileSwitchedToBinaryStaysBinaryWhenReopened()
+		{
+			NormDesignerTests.EnsureDisplay();
+			ImageTransformerSettings settings = new ImageTransformerSettings();
+			settings.IppFile = "custom.rsp";
+			using (Form form = new Form())
+			{
+				ImageTransformerEditor editor = new ImageTransformerEditor();
+				editor.Configure(settings, null);
+				form.Controls.Add(editor);
+				form.Show();
+				((RadioButton)editor.Controls.Find("rbBinary", true)[0]).Checked = true;
+				Application.DoEvents();
+				ImageTransformerSettings saved = (ImageTransformerSettings)editor.Save();
+				Assert.Equal(DrabeTix.Splitter.ImagingMode.IPP_BIN, ImageTransformerEditor.MigrateOldSettings(saved).IppMode);
+			}
+		}
 	}
 }
