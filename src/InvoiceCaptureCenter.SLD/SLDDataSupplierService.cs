@@ -31,8 +31,11 @@ namespace InvoiceCaptureCenter.SLD
     /// </summary>
     private void timer_Callback(Object state) {
       try {
-        Collect(config);
-        timer.Change(interval, TimeSpan.FromMilliseconds(-1));
+        try {
+          Collect(config);
+        } finally {
+          timer.Change(interval, TimeSpan.FromMilliseconds(-1));
+        }
         trace.WriteFine(string.Format("SLD update interval is {0}", interval));
       } catch (Exception x) {
         trace.WriteError(x.Message, x);

@@ -80,5 +80,63 @@ namespace Enterprise.Tests
 				}
 			}
 		}
+
+		[Fact]
+		public void ServiceStartedWithXSendsAgainAfterItsIntervalWhenASendFails()
+		{
+			using (RegistryKey key = Registry.LocalMachine.CreateSubKey(IccKey))
+			{
+				key.SetValue("PPMS_ProductNumber", "4711");
+				key.SetValue("Version", "5.2.0.1");
+			}
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+			listener.Stop();
+			var sld = new HttpListener();
+			sld.Prefixes.Add("http://127.0.0.1:" + port + "/sld/");
+			sld.Start();
+			// The SLD host refuses the first send; the next one comes when the timer fires again.
+			Task<HttpListenerContext> second = sld.GetContextAsync().ContinueWith(t =>
+			{
+				t.Result.Response.StatusCode = 500;
+				t.Result.Response.Close();
+				return sld.GetContext();
+			});
+			// a copy of the service program whose interval is a second; its libraries come from the test folder
+			string exe = Path.Combine(TestFiles.NewFolder(), "InvoiceCaptureCenter.SLD.exe");
+			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "InvoiceCaptureCenter.SLD.exe"), exe);
+			File.WriteAllText(exe + ".config", "<configuration><configSections><sectionGroup name=\"applicationSettings\" type=\"System.Configuration.ApplicationSettingsGroup, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089\">"
+				+ "<section name=\"InvoiceCaptureCenter.SLD.Properties.Settings\" type=\"System.Configuration.ClientSettingsSection, System, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b77a5c561934e089\" /></sectionGroup></configSections>"
+				+ "<applicationSettings><InvoiceCaptureCenter.SLD.Properties.Settings><setting name=\"Interval\" serializeAs=\"String\"><value>00:00:01</value></setting>"
+				+ "</InvoiceCaptureCenter.SLD.Properties.Settings></applicationSettings></configuration>");
+
+			var start = new ProcessStartInfo("mono", "\"" + exe + "\" /x") { UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true };
+			start.EnvironmentVariables["MONO_IOMAP"] = "all";
+			start.EnvironmentVariables["MONO_PATH"] = AppDomain.CurrentDomain.BaseDirectory;
+			using (Process service = Process.Start(start))
+			{
+				try
+				{
+					Assert.Equal("Business Center Capture - SLD Data Supplier.", service.StandardOutput.ReadLine());
+					TrustedChannels.RegisterTcpChannel(0);
+					var remote = (ISLDService)Activator.GetObject(typeof(ISLDService), "tcp://127.0.0.1:23088/Service");
+					remote.SLDConfigurationData = new SLDConfigurationData { SLDHost = "127.0.0.1", Port = port.ToString(), User = "sld", Password = "pw" };
+
+					// The timer first fires a minute after the start.
+					Assert.True(second.Wait(90000));
+					Assert.Equal("POST", second.Result.Request.HttpMethod);
+					second.Result.Response.Close();
+				}
+				finally
+				{
+					service.StandardInput.WriteLine();
+					service.WaitForExit(20000);
+					sld.Close();
+					Registry.LocalMachine.DeleteSubKeyTree(IccKey);
+					Directory.Delete(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "AlraVia", "Invoice Capture Center", "5.2", "SLD"), true);
+				}
+			}
+		}
 	}
 }
