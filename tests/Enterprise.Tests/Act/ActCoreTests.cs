@@ -37,13 +37,7 @@ namespace Enterprise.Tests
 		public void AClassifierIndexSetAgainClassifiesAndAForeignIndexIsRefused()
 		{
 			IClassifierFactory factory = ClassifierFactory.CreateClassifier(typeof(ClassifyEngine).Assembly.Location, "DrabeTix.Act.Core.ClassifyEngine");
-			ITraining training = factory.GetTrainingInterface();
-			training.StartTraining();
-			training.AddDocument("Invoice", "inv1", "Invoice number 4711 total amount due VAT 19% payable within 30 days");
-			training.AddDocument("Invoice", "inv2", "Invoice no 815 net amount VAT total amount due payment terms 14 days");
-			training.AddDocument("Reminder", "rem1", "Reminder: your payment is overdue, second dunning notice, please pay immediately");
-			training.AddDocument("Reminder", "rem2", "Payment reminder overdue account dunning level two please settle immediately");
-			training.FinishTraining();
+			Train(factory.GetTrainingInterface());
 			IClassifierFactory loaded = ClassifierFactory.CreateClassifier(typeof(ClassifyEngine).Assembly.Location, "DrabeTix.Act.Core.ClassifyEngine");
 			loaded.GetPersistenceInterface().SetIndex(factory.GetPersistenceInterface().GetIndex());
 			byte[] foreign;
@@ -65,12 +59,7 @@ namespace Enterprise.Tests
 		public void AClassifierFileLoadsBackAndAForeignFileIsRefused()
 		{
 			ClassifyEngine engine = new ClassifyEngine();
-			engine.StartTraining();
-			engine.AddDocument("Invoice", "inv1", "Invoice number 4711 total amount due VAT 19% payable within 30 days");
-			engine.AddDocument("Invoice", "inv2", "Invoice no 815 net amount VAT total amount due payment terms 14 days");
-			engine.AddDocument("Reminder", "rem1", "Reminder: your payment is overdue, second dunning notice, please pay immediately");
-			engine.AddDocument("Reminder", "rem2", "Payment reminder overdue account dunning level two please settle immediately");
-			engine.FinishTraining();
+			Train(engine);
 			ActHeader header = new ActHeader();
 			header.NoOfDocuments = 4;
 			string folder = TestFiles.NewFolder();
@@ -88,6 +77,17 @@ namespace Enterprise.Tests
 			ClassifyEngine loaded = ClassifyEngine.Load(file, header, null, out readHeader);
 			Assert.Equal("Invoice", loaded.ClassifyText(new ClassificationInput("Invoice 999 total amount due VAT payable within 30 days")).PrimeResult.CategoryName);
 			Assert.Throws<SerializationException>(() => ClassifyEngine.Load(foreignFile, header, null, out readHeader));
+		}
+
+		/// <summary>Trains the classifier on two invoices and two reminders.</summary>
+		private static void Train(ITraining training)
+		{
+			training.StartTraining();
+			training.AddDocument("Invoice", "inv1", "Invoice number 4711 total amount due VAT 19% payable within 30 days");
+			training.AddDocument("Invoice", "inv2", "Invoice no 815 net amount VAT total amount due payment terms 14 days");
+			training.AddDocument("Reminder", "rem1", "Reminder: your payment is overdue, second dunning notice, please pay immediately");
+			training.AddDocument("Reminder", "rem2", "Payment reminder overdue account dunning level two please settle immediately");
+			training.FinishTraining();
 		}
 	}
 }

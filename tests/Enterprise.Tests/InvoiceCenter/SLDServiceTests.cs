@@ -89,10 +89,7 @@ namespace Enterprise.Tests
 				key.SetValue("PPMS_ProductNumber", "4711");
 				key.SetValue("Version", "5.2.0.1");
 			}
-			var listener = new TcpListener(IPAddress.Loopback, 0);
-			listener.Start();
-			int port = ((IPEndPoint)listener.LocalEndpoint).Port;
-			listener.Stop();
+			int port = ScanAppTests.FreePort();
 			var sld = new HttpListener();
 			sld.Prefixes.Add("http://127.0.0.1:" + port + "/sld/");
 			sld.Start();
