@@ -26,8 +26,8 @@ namespace DrabeTix.Modules.Transformers
             {
                 if (value != cutMode)
                 {
-                    NotifyPropertyChanged("CutMode");
                     cutMode = value;
+                    NotifyPropertyChanged("CutMode");
                 }
             }
         }
@@ -58,8 +58,8 @@ namespace DrabeTix.Modules.Transformers
             {
                 if (value != pagesPerDocument)
                 {
-                    NotifyPropertyChanged("PagesPerDocument");
                     pagesPerDocument = value;
+                    NotifyPropertyChanged("PagesPerDocument");
                 }
             }
         }
