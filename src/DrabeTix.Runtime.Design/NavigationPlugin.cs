@@ -542,7 +542,7 @@ namespace DrabeTix.Runtime.Design
       [CommandHandler("command:AddInput.*", CommandHandlerType.IgnoreProject)]
       protected void OnCommandAddInput(object sender, CommandRoutedEventArgs args)
       {
-         List<InputItem> inputItems = RunExtensionProvider.GetRunExtensions()[0].GetInputItems(this.currentProject.Sitemap.BasePath);
+         List<InputItem> inputItems = RunExtensionProvider.GetRunExtensions().Find(e => "command:AddInput." + e == args.Command.ToString()).GetInputItems(this.currentProject.Sitemap.BasePath);
          Add(inputItems);
       }
 
@@ -634,7 +634,7 @@ namespace DrabeTix.Runtime.Design
          {
             // These items are run and shown, but they are never added to the list view or the
             // project. That is why ShowResult gets a null row below.
-            List<InputItem> inputItems = RunExtensionProvider.GetRunExtensions()[0].GetInputItems(this.currentProject.Sitemap.BasePath);
+            List<InputItem> inputItems = RunExtensionProvider.GetRunExtensions().Find(e => "command:RunDocument." + e == args.Command.ToString()).GetInputItems(this.currentProject.Sitemap.BasePath);
             List<InputListViewItem> listViewItems = new List<InputListViewItem>();
             foreach (InputItem item in inputItems)
             {
