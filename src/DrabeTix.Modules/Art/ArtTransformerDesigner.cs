@@ -903,7 +903,7 @@ namespace DrabeTix.Modules.Art
 
                     if (!exists)
                     {
-                        var newComputerConnection = new ServerConnection(computerNames[0], computerNames[1], settings.LoginUser, settings.LoginPassword, RepositoryMode.ART, settings.DatabaseName);
+                        var newComputerConnection = new ServerConnection(computerNames[0], computerNames[1], settings.LoginUser, settings.GetDecryptedPassword(), RepositoryMode.ART, settings.DatabaseName);
                         computerConnections.Add(newComputerConnection);
                     }
 
