@@ -955,10 +955,11 @@ namespace DalmeVia.Common
                         i++;
                     }
                     // A step name without an underscore gets _Cust, so Validation becomes
-                    // Validation_Cust, which is not in RoList and stays editable.
+                    // Validation_Cust, which is not in RoList and is editable again.
                     if (!nf.StepName.Contains('_'))
                     {
                         nf.StepName += "_Cust";
+                        nf.Ronly = false;
                     }
                     if (i > 1)
                     {

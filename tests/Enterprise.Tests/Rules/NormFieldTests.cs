@@ -1,4 +1,9 @@
+using System;
+using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using System.Xml;
 using DalmeVia.Common;
 using Xunit;
@@ -20,6 +25,48 @@ namespace Enterprise.Tests
 
 			Assert.Equal(new[] { "TransChars", "Length", "Message" }, written.ChildNodes.Cast<XmlNode>().Select(step => step.Name).ToArray());
 			Assert.Equal("Number missing", written.SelectSingleNode("Message").InnerText);
+		}
+
+		// A rule of a readonly step imported from a file goes to the step's _Cust copy, where it can be edited.
+		[Fact]
+		public void RuleOfAReadonlyStepIsImportedEditable()
+		{
+			NormDesignerTests.EnsureDisplay();
+			string folder = TestFiles.NewFolder();
+			string file = Path.Combine(folder, "rules.xml");
+			File.WriteAllText(file, "<components><component name='Total'><setting name='Extraction'><NormField name='Validation' description='Total check'>" +
+				"<Length min='1' /></NormField></setting></component></components>");
+			// the dialog opens in the folder the settings remember, not in a missing one of an earlier run
+			object settings = typeof(NormFieldManager).Assembly.GetType("DalmeVia.Common.Properties.Settings").GetProperty("Default").GetValue(null);
+			settings.GetType().GetProperty("OpenFilePath").SetValue(settings, folder);
+			NormFieldManager manager = new NormFieldManager(0);
+			// the user, on a thread of its own: names the file in the open dialog and presses Open
+			var user = new Thread(() =>
+			{
+				for (int i = 0; i < 300; i++)
+				{
+					Thread.Sleep(100);
+					Form dialog;
+					try { dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "DialogForm" && f.Visible && f.IsHandleCreated); }
+					catch (InvalidOperationException) { continue; }
+					if (dialog == null)
+						continue;
+					object open = dialog.GetType().GetField("owner", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+					dialog.Invoke((Action)(() =>
+					{
+						((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(open)).Text = file;
+						((Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(open)).PerformClick();
+					}));
+					return;
+				}
+			}) { IsBackground = true };
+			user.Start();
+
+			manager.ImportNormfields();
+
+			NormField imported = manager.NormFieldList.Single(nf => nf.Description == "Total check");
+			Assert.Equal("Validation_Cust", imported.StepName);
+			Assert.False(imported.Ronly);
 		}
 	}
 }
