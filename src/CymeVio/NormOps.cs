@@ -378,7 +378,9 @@ namespace CymeVio
                                 // Dates are parsed from the untrimmed original text, while numbers
                                 // use the cleaned val.
                                 bool dateParsed = TryParseDate(ToNormString, ci, out date);
-                                if (!dateParsed)
+                                // A zh-TW era year such as 113 parses as a year below 1000, which
+                                // special parsing reads again with the 1911 offset.
+                                if (!dateParsed || (ci.Name == "zh-TW" && date.Year < 1000))
                                 {
                                     dateParsed = SpecialCountryParsing(ToNormString, ci, out date);
                                     if (dateParsed)
@@ -652,8 +654,8 @@ namespace CymeVio
             if (succ)
             {
                 // Only zh-TW results get 1911 added to the parsed year, so "113/05/01" yields
-                // 2024-05-01. This runs only after ordinary parsing has already failed for this
-                // culture.
+                // 2024-05-01. This runs only after ordinary parsing has failed for this culture
+                // or given a year below 1000.
                 date = date.AddYears(1911);
             }
             return succ;

@@ -73,6 +73,16 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void NormOpsReadsATaiwaneseEraYearDate()
+		{
+			NormOps norm = new NormOps();
+			norm.setCultureList(norm.DateType, "zh-TW");
+			string normed = "";
+			Assert.Equal(DataState.dsDone, norm.normalize(norm.DateType, "113/05/01", ref normed));
+			Assert.Equal("2024-05-01", normed);
+		}
+
+		[Fact]
 		public void NlpEngineRanksTheClassWhoseTextIsMostAlike()
 		{
 			NLPClassificationEngine engine = new NLPClassificationEngine();
