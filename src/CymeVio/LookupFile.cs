@@ -262,17 +262,17 @@ namespace CymeVio
             if (connection.State == System.Data.ConnectionState.Open)
                 return;
 
-            //sonst Oeffnen Verbindung
-            connection.Open();
-            // Polls up to 10 times, once per second, after Open returns.
+            // Opens up to 10 times, once per second.
             int maxLoop = 10;
 
             for (int i = 1; i <= maxLoop; i++)
             {
                 try
                 {
-                    // The exception only jumps to the catch block, which waits a second before the
-                    // next poll.
+                    //sonst Oeffnen Verbindung
+                    connection.Open();
+                    // A failed open only jumps to the catch block, which waits a second before the
+                    // next try.
                     if (connection.State == ConnectionState.Open)
                     {
                         trace.WriteWarning("database " + connection.Database + " open after waiting " + (i - 1).ToString() + " seconds");

@@ -5,7 +5,7 @@ using System.IO;
 namespace Enterprise.Tests
 {
 	/// <summary>
-	/// The SQL Server stand-in (stubs/SqlServer) as its own process on a free loopback port, its databases
+	/// The SQL Server stand-in (stubs/SqlServer) as its own process on a free loopback port (or the one given), its databases
 	/// in a fresh folder; Dispose ends it. Connection strings use an SQL login, as runs here must.
 	/// </summary>
 	public sealed class SqlServerStandIn : IDisposable
@@ -26,11 +26,11 @@ namespace Enterprise.Tests
 			Folder = folder;
 		}
 
-		public static SqlServerStandIn Start()
+		public static SqlServerStandIn Start(int onPort = 0)
 		{
 			string folder = TestFiles.NewFolder();
 			string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SqlServer.exe");
-			var start = new ProcessStartInfo("mono", "\"" + exe + "\" 0 \"" + folder + "\"")
+			var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + onPort + " \"" + folder + "\"")
 			{
 				UseShellExecute = false,
 				RedirectStandardOutput = true,

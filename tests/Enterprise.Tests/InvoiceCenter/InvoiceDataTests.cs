@@ -1,4 +1,6 @@
 using System.Collections.Specialized;
+using System.Data;
+using System.Data.SqlClient;
 using System.Drawing;
 using System.Xml;
 using DrabeTix.Data.Xml;
@@ -102,6 +104,29 @@ namespace Enterprise.Tests
 			rules.Transform(net, args, "");
 			Assert.Equal(DataState.Valid, net.State);
 			Assert.Null(net.Annotations["columnDiff"]);
+		}
+
+		[Fact]
+		public void WaitUntilOpenOpensTheConnectionOnceTheServerIsBack()
+		{
+			// the database server comes up two seconds after the call
+			int port = ScanAppTests.FreePort();
+			SqlServerStandIn server = null;
+			var later = new System.Threading.Thread(() => { System.Threading.Thread.Sleep(2000); server = SqlServerStandIn.Start(port); });
+			later.Start();
+			try
+			{
+				using (var connection = new SqlConnection("Data Source=127.0.0.1," + port + ";User ID=" + SqlServerStandIn.User + ";Password=" + SqlServerStandIn.Password + ";Pooling=false;Connect Timeout=1"))
+				{
+					IcFld.waitUntilOpen(connection);
+					Assert.Equal(ConnectionState.Open, connection.State);
+				}
+			}
+			finally
+			{
+				later.Join();
+				server?.Dispose();
+			}
 		}
 	}
 }
