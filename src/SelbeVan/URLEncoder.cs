@@ -131,8 +131,6 @@ namespace SelbeVan
 				string[] doc = { "", "", "", "", "", "", "", "", "" };
 				ParseRevnum(incoming_doc, doc);
 
-				// The locale check sits inside this branch, so it runs only while the product
-				// version is still being compared.
 				if (correct_ver && product_ver != doc[3])
 				{
 					if (product_ver == "NotAPossibleValue")
@@ -144,16 +142,16 @@ namespace SelbeVan
 					{
 						correct_ver = false;
 					}
-					if (correct_locale && rev_locale.CompareTo(doc[2]) != 0)
+				}
+				if (correct_locale && rev_locale.CompareTo(doc[2]) != 0)
+				{
+					if (rev_locale == "NotAPossibleValue")
 					{
-						if (rev_locale == "NotAPossibleValue")
-						{
-							rev_locale = doc[2];
-						}
-						else if (rev_locale.CompareTo(doc[2]) != 0)
-						{
-							correct_locale = false;
-						}
+						rev_locale = doc[2];
+					}
+					else if (rev_locale.CompareTo(doc[2]) != 0)
+					{
+						correct_locale = false;
 					}
 				}
 

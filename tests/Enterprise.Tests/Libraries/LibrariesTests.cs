@@ -47,5 +47,13 @@ namespace Enterprise.Tests
 			Assert.Equal("Vignette", plain);
 			Assert.Equal("", encoder.CreateEncodedPELBETORUrl("http://help.local/x", "prod", "1.0", "en", "ctx", "mod", ""));
 		}
+
+		[Fact]
+		public void HelpListKeepsTheRevisionOfEachDocumentOfTheSameVersion()
+		{
+			var documents = new System.Collections.Generic.List<string> { "ABC100-1a-x.f", "ABC100-2b-x.f" };
+			string url = new SelbeVan.URLEncoder().CreateOFHUrl("http://help.local/ofh", documents, "t1", "", "en", true);
+			Assert.StartsWith("http://help.local/ofh?type=ofh1&ml=en$ABC100-1Ax.f,100-2Bx.f&t=t1&key=", url);
+		}
 	}
 }
