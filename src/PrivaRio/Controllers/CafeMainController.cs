@@ -129,7 +129,7 @@ namespace AlraVia.Cafe.Controllers
         public IViewHandler ViewHandler
         {
             get { return viewHandler; }
-            set { viewHandler = null; }
+            set { viewHandler = value; }
         }
 
         public CafeRootController RootController

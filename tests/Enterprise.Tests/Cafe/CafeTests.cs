@@ -295,6 +295,15 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void AViewHandlerSetOnTheMainControllerAppliesTheChanges()
+		{
+			CafeMainController main = new CafeMainController(app.AppState, app);
+			main.ViewHandler = new ViewHandler(app.AppState, "Other");
+			Assert.True(main.ApplyChanges());
+			Assert.Equal("Other", main.ApplicationName);
+		}
+
+		[Fact]
 		public void AreaMenuCommandHidesAndShowsTheArea()
 		{
 			HelpAreaView assistance = Find<HelpAreaView>(app.MainForm);
