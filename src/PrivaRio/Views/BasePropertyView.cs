@@ -510,12 +510,12 @@ namespace AlraVia.Cafe.Views
 				{
 					// If any controller's item is not supported, the view is left empty and the
 					// values are reset instead of binding. A null item reaches SupportsModelItem
-					// as null, and if it is rejected, modelItem.Identifier is dereferenced.
+					// as null, and if it is rejected, the log message names no item.
 					IModelItem modelItem = GetModelItemFromController(controller, useWorkingCopy);
 					if (!SupportsModelItem(modelItem))
 					{
 						supportsModelItems = false;
-						string logMessage = IXCafe.FormatString("BasePropertyView.ModelItemNotSupported", modelItem.Identifier, this.GetType().FullName);
+						string logMessage = IXCafe.FormatString("BasePropertyView.ModelItemNotSupported", (modelItem != null) ? modelItem.Identifier : null, this.GetType().FullName);
 						CafeLog.WriteMessage(LogType.Info, logMessage);
 						break;
 					}

@@ -304,6 +304,16 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void AControllerWithoutItemLeavesThePropertyViewEmpty()
+		{
+			using (BasePropertyView view = new BasePropertyView())
+			{
+				view.Controller = new AbstractController(null, null, app.AppState, books.Children[0].Descriptor, books);
+				Assert.Equal(0, view.ModelItemCollection.Count);
+			}
+		}
+
+		[Fact]
 		public void AreaMenuCommandHidesAndShowsTheArea()
 		{
 			HelpAreaView assistance = Find<HelpAreaView>(app.MainForm);
