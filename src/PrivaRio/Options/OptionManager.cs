@@ -234,9 +234,8 @@ namespace AlraVia.Cafe.Options {
                 return valueAsString;
             }
             else {
-                // Callers must not pass null here, because ToString would throw; Save checks for
-                // null first.
-                return valueAsObject.ToString();
+                // A null value, such as an option without default, gives an empty string.
+                return (valueAsObject != null) ? valueAsObject.ToString() : String.Empty;
             }
         }
 
@@ -284,8 +283,6 @@ namespace AlraVia.Cafe.Options {
         /// </summary>
         /// <param name="Option">Option to write the logging message for.</param>
         public void WriteLoggingIntro(IOption option) {
-            // A null option value would make ConvertOptionValueToString throw while this message
-            // is built.
             CafeLog.WriteMessage(LogType.Info, "Option \"" + option.Id + "\": Name = \"" + option.Text + "\", Value = \"" + ConvertOptionValueToString(option.Value) + "\".");
         }
 

@@ -6,6 +6,7 @@ using AlraVia.Cafe.Config;
 using AlraVia.Cafe.Controllers;
 using AlraVia.Cafe.Events;
 using AlraVia.Cafe.Model;
+using AlraVia.Cafe.Options;
 using AlraVia.Cafe.Views;
 using Xunit;
 
@@ -292,6 +293,25 @@ namespace Enterprise.Tests
 		{
 			IModelItem b1 = books.ModelItemCollection[0];
 			Assert.Equal(b1.ToString(), EvalModelItem.GetObjectPropertyFromItem(b1, "ToString()"));
+		}
+
+		/// <summary>A persistent option with no default value, stored nowhere yet.</summary>
+		private class NoDefaultOption : AbstractOption
+		{
+			public NoDefaultOption()
+			{
+				id = "CafeTests.NoDefault";
+				type = typeof(string);
+			}
+		}
+
+		[Fact]
+		public void AnOptionWithoutDefaultValueIsAdded()
+		{
+			OptionManager manager = new OptionManager();
+			NoDefaultOption option = new NoDefaultOption();
+			manager.AddOption(option);
+			Assert.Same(option, manager.GetOption("CafeTests.NoDefault"));
 		}
 
 		[Fact]
