@@ -138,15 +138,16 @@ namespace AlraVia.Customization.Model.DataDict.WS
          set
          {
             UserManagementDirectory directory = UserManagementService.CurrentDirectory;
-            // The setter never stores the name or changes UserOrGroupId; it only makes sure a
-            // group of that name exists in the "_internal" directory, creating one when it is
-            // missing.
+            // Looks up a group of that name in the "_internal" directory, creating one when it is
+            // missing, and assigns its id to the ACE.
             Principal principal = directory.CheckUserOrGroup(value, "_internal", UserManagementService.CurrentDirectory.GroupObjectTypeInfo);
             if (principal == null)
             {
                // create new group in internal directory
                directory.CreatePrincipal(value, "_internal", UserManagementService.CurrentDirectory.GroupObjectTypeInfo);
+               principal = directory.CheckUserOrGroup(value, "_internal", UserManagementService.CurrentDirectory.GroupObjectTypeInfo);
             }
+            UserOrGroupId = principal.Id;
          }
       }
 
