@@ -880,9 +880,12 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
             // set the ExternalDataDictionaryDisplayName of all relevant EntityTypeIdentifiers
             foreach (ExternalItemTypeRef externalItemTypeRef in this.ItemTypeRefs)
             {
-                // result is passed by ref and accumulates across all calls, so it reports true if
-                // any replacement happened.
-                externalItemTypeRef.EntityTypeIdentifier = ExternalDataDictionariesUtil.ReplaceExternalDataDictionaryDisplayName(externalItemTypeRef.EntityTypeIdentifier, newDisplayName, ref result);
+                // Only refs into the renamed data dictionary change. result is passed by ref and
+                // accumulates across all calls, so it reports true if any replacement happened.
+                if (ExternalDataDictionariesUtil.ExtractExternalDataDictionaryDisplayName(externalItemTypeRef.EntityTypeIdentifier, false) == oldDisplayName)
+                {
+                    externalItemTypeRef.EntityTypeIdentifier = ExternalDataDictionariesUtil.ReplaceExternalDataDictionaryDisplayName(externalItemTypeRef.EntityTypeIdentifier, newDisplayName, ref result);
+                }
             }
 
             // set the ExternalDataDictionaryDisplayName of all relevant PropertyTypes
@@ -890,12 +893,18 @@ namespace AlraVia.Customization.Model.DataDict.WSExternal
             {
                 foreach (ExternalPropertyTypeRef externalPropertyTypeRef in externalPropertyMapping.PropertyTypeRefs)
                 {
-                    externalPropertyTypeRef.Identifier = ExternalDataDictionariesUtil.ReplaceExternalDataDictionaryDisplayName(externalPropertyTypeRef.Identifier, newDisplayName, ref result);
+                    if (ExternalDataDictionariesUtil.ExtractExternalDataDictionaryDisplayName(externalPropertyTypeRef.Identifier, false) == oldDisplayName)
+                    {
+                        externalPropertyTypeRef.Identifier = ExternalDataDictionariesUtil.ReplaceExternalDataDictionaryDisplayName(externalPropertyTypeRef.Identifier, newDisplayName, ref result);
+                    }
                 }
             }
 
             // update the own identifier
-            this.Identifier = ExternalDataDictionariesUtil.ReplaceExternalDataDictionaryDisplayName(this.Identifier, newDisplayName, ref result);
+            if (ExternalDataDictionariesUtil.ExtractExternalDataDictionaryDisplayName(this.Identifier, false) == oldDisplayName)
+            {
+                this.Identifier = ExternalDataDictionariesUtil.ReplaceExternalDataDictionaryDisplayName(this.Identifier, newDisplayName, ref result);
+            }
             ((IRelationDescriptor)this.ParentItem).Identifier = this.Identifier;
 
             return result;
