@@ -116,18 +116,18 @@ namespace AlraVia.Customization.Model.Project.Serialize
 
             obj = GetProfileSetting(profileSettings, this.Identifier, 
                 EntityContainerSetting.ShowFullTextFieldInQueryForm);
-            // As with visibility, a stored true gives false; any other value, including a missing
-            // one, gives true.
-            tab.ShowFullTextFieldInQueryForm = ((true.Equals(obj)) ? false : true);
+            // The field is shown only when true is stored; any other value, including a missing
+            // one, gives false.
+            tab.ShowFullTextFieldInQueryForm = ((true.Equals(obj)) ? true : false);
 
             obj = GetProfileSetting(profileSettings, this.Identifier, 
                 EntityContainerSetting.ShowFullTextFieldInHitlist);
-            tab.ShowFullTextFieldInHitlist = ((true.Equals(obj)) ? false : true);
+            tab.ShowFullTextFieldInHitlist = ((true.Equals(obj)) ? true : false);
 
             obj = GetProfileSetting(profileSettings, this.Identifier, 
                     EntityContainerSetting.BatchEditingEnabled);
 
-            // Unlike the flags above, batch editing is enabled only when true is stored.
+            // Like the full-text flags, batch editing is enabled only when true is stored.
             tab.BatchEditingEnabled = ((true.Equals(obj)) ? true : false);
 
             IEntityContainerType entityContainerType = tab.ReferencedEntityContainerType;
