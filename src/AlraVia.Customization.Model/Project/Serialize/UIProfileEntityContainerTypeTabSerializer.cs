@@ -84,9 +84,8 @@ namespace AlraVia.Customization.Model.Project.Serialize
             //
             IDictionary<string, Object> profileSettings = uiProfile.ProfileSettings;
             
-            // Profile settings are keyed by this serializer's identifier, not by the tab's profile
-            // identifier used for the form settings.
-            IList sortOrderList = GetProfileSetting(profileSettings, this.Identifier, EntityContainerSetting.HitListSortOrder) as IList;
+            // Profile settings are keyed by the tab's profile identifier, as are the form settings.
+            IList sortOrderList = GetProfileSetting(profileSettings, profileIdentifier, EntityContainerSetting.HitListSortOrder) as IList;
 
             IList sortOrders = new ArrayList() ;
             
@@ -114,17 +113,17 @@ namespace AlraVia.Customization.Model.Project.Serialize
             // The tab always gets a list, which is empty when no sort order is stored.
             tab.HitListSortOrder = sortOrders ;
 
-            obj = GetProfileSetting(profileSettings, this.Identifier, 
+            obj = GetProfileSetting(profileSettings, profileIdentifier, 
                 EntityContainerSetting.ShowFullTextFieldInQueryForm);
             // The field is shown only when true is stored; any other value, including a missing
             // one, gives false.
             tab.ShowFullTextFieldInQueryForm = ((true.Equals(obj)) ? true : false);
 
-            obj = GetProfileSetting(profileSettings, this.Identifier, 
+            obj = GetProfileSetting(profileSettings, profileIdentifier, 
                 EntityContainerSetting.ShowFullTextFieldInHitlist);
             tab.ShowFullTextFieldInHitlist = ((true.Equals(obj)) ? true : false);
 
-            obj = GetProfileSetting(profileSettings, this.Identifier, 
+            obj = GetProfileSetting(profileSettings, profileIdentifier, 
                     EntityContainerSetting.BatchEditingEnabled);
 
             // Like the full-text flags, batch editing is enabled only when true is stored.
