@@ -25,7 +25,7 @@ namespace AlraVia.Customization.Model.Project.WS
 		/// WSEntity constructor wraps an existing server entity instead.
 		/// </summary>
 		public InputValidationEx(string identifier) :
-			base(identifier, "nordaza.Customization:GUIProfile", "data.xml", "text/xml")
+			base(identifier, "nordaza.Customization:InputValidation", "data.xml", "text/xml")
 		{
 			Init();
 		}
