@@ -160,8 +160,8 @@ namespace AlraVia.Customization.Model.Project.Adc
         public virtual XmlElement toDOM(XmlDocument document)
         {
             XmlElement root = document.CreateElement("boolean");
-            // bool concatenation yields "True" or "False", yet parseDOM compares against lowercase
-            // "true", so a value written here reads back as false.
+            // bool concatenation yields "True" or "False"; parseDOM compares case-insensitively,
+            // so both read back.
             root.SetAttribute("value", _value + "");
             if (_invalidQualifierItem != null)
             {
@@ -207,9 +207,9 @@ namespace AlraVia.Customization.Model.Project.Adc
             XmlNode n = m.GetNamedItem("value");
             if (n != null)
             {
-                // Only the exact lowercase "true" gives true; any other text, including "True",
-                // gives false. A missing attribute leaves the current value unchanged.
-                _value = "true".Equals(n.Value);
+                // "true" in any case gives true; any other text gives false. A missing
+                // attribute leaves the current value unchanged.
+                _value = "true".Equals(n.Value, StringComparison.OrdinalIgnoreCase);
             }
 
             foreach (XmlNode child in node.ChildNodes)
