@@ -134,13 +134,13 @@ namespace RsoApi
 		}
 
         /// <summary>
-        /// Only the field zone is refreshed per call; this assumes the first reco operator under
-        /// "Unknown" is the box read field.
+        /// Only the field zone is refreshed per call; as in CreateProject it goes to the box search
+        /// field, the field registration of "Unknown", and the read zone stays relative to it.
         /// </summary>
         public void SetRuntimeParameter(RsoFieldDescription fieldDescription, PProject project)
         {
-            var boxRead = ((FormOperator)project.Operator).Forms.FormRecoOperator("Unknown").RecoOperators.PRecoOperator(0) as BoxReadField;
-            RsoHelper.SetRecoStarFieldZone(fieldDescription, boxRead.Zone);
+            var boxSearch = ((FormOperator)project.Operator).Forms.FormRecoOperator("Unknown").FieldRegistration as BoxSearchField;
+            RsoHelper.SetRecoStarFieldZone(fieldDescription, boxSearch.Zone);
         }
 
         /// <summary>

@@ -62,6 +62,18 @@ namespace Enterprise.Tests
 			Assert.Equal(new Rectangle(100, 105, 150, 60), rows[0][0].Geometry.ToRectangle());
 		}
 
+		[Fact]
+		public void AReusedBoxReadProjectSearchesTheZoneOfTheNextField()
+		{
+			RsoBoxReadProjectCreator creator = new RsoBoxReadProjectCreator();
+			PProject project = creator.CreateProject(new RsoBoxReadFieldDescription { Country = "GERMANY", Zone = new RectangleF(0, 25, 100, 25) });
+
+			creator.SetRuntimeParameter(new RsoBoxReadFieldDescription { Country = "GERMANY", Zone = new RectangleF(10, 50, 80, 20) }, project);
+
+			RecoStar.Parameter.PZone zone = ((RecoStar.Parameter.Recognition.BoxSearchField)((RecoStar.Parameter.Recognition.FormOperator)project.Operator).Forms.FormRecoOperator("Unknown").FieldRegistration).Zone;
+			Assert.Equal(new[] { 1000, 5000, 8000, 2000 }, new[] { zone.Left, zone.Top, zone.Width, zone.Height });
+		}
+
 		static void AddText(TiffText text, string s, int x, int y)
 		{
 			foreach (char c in s)
