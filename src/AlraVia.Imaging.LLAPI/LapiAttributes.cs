@@ -206,18 +206,12 @@ namespace AlraVia.Imaging.LLAPI
 				// The set's rows are stored under the set ID inside the top level value.
 				LLAssoc setsInValue = (LLAssoc)staticValue[setId.ToString(CultureInfo.InvariantCulture)];
 				values = (LLList)setsInValue["VALUES"];
-				// An existing row: its value is replaced and every later row is removed, so
-				// setting row 1 of 4 leaves 2 rows.
+				// An existing row: only its value is replaced; the other rows stay as they are.
 				if (pathAttrIndex < values.Count)
 				{
 					staticValue = (LLAssoc)values[pathAttrIndex];
 					LLAssoc staticValueInSetAttr = (LLAssoc)staticValue[attrId.ToString(CultureInfo.InvariantCulture)];
 					staticValueInSetAttr["VALUES"] = attrValues;
-					int count = values.Count;
-					// Rows are removed from the end backwards so the indexes still to remove stay
-					// valid.
-					for (int i = count - 1; i > pathAttrIndex; i--)
-						values.RemoveAt(i);
 				}
 				else
 				{

@@ -76,6 +76,25 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void SettingARowOfACategorySetKeepsTheRowsAfterIt()
+		{
+			var street = new LLAssoc { { "DISPLAYNAME", new LLString("Street") }, { "ID", new LLInteger(3) } };
+			var address = new LLAssoc { { "DISPLAYNAME", new LLString("Address") }, { "ID", new LLInteger(2) }, { "CHILDREN", new LLList(new object[] { street }, false) } };
+			Func<string, LLAssoc> row = s => new LLAssoc { { "3", new LLAssoc { { "ID", new LLInteger(3) }, { "VALUES", new LLList(new object[] { s }, false) } } } };
+			var rows = new LLAssoc { { "ID", new LLInteger(2) }, { "VALUES", new LLList(new object[] { row("Main St"), row("High St"), row("Mill Rd") }, false) } };
+			var catVersion = new LLAssoc
+			{
+				{ "DEFINITION", new LLAssoc { { "CHILDREN", new LLList(new object[] { address }, false) } } },
+				{ "DATA", new LLAssoc { { "VALUES", new LLList(new object[] { new LLAssoc { { "2", rows } } }, false) } } },
+			};
+
+			LapiAttributes.AttrSetValues(catVersion, "Street", LapiAttributes.ATTR_DATAVALUES, new LLList(new object[] { "Address", 0 }, false), new LLList(new object[] { "Station Rd" }, false));
+
+			LLList last = LapiAttributes.AttrGetValues(catVersion, "Street", LapiAttributes.ATTR_DATAVALUES, new LLList(new object[] { "Address", 2 }, false));
+			Assert.Equal("Mill Rd", (string)(LLString)last[0]);
+		}
+
+		[Fact]
 		public void ValuesRoundTripThroughTheWireForm()
 		{
 			var assoc = new LLAssoc
