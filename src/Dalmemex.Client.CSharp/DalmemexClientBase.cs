@@ -4368,7 +4368,7 @@ namespace Dalmemex.Client.CSharp
 
             if (logger.IsDebugEnabled)
             {
-                logger.DebugFormat("DalmemexClientBase::AddResourcesToAccessRole");
+                logger.DebugFormat("DalmemexClientBase::RemoveResourcesFromAccessRole");
             }
 
             IDalmemexUserGroupV2 cl = UserGroupWebService as IDalmemexUserGroupV2;
@@ -4383,13 +4383,13 @@ namespace Dalmemex.Client.CSharp
             {
                 try
                 {
-                    status = cl.AddResourcesToAccessRole(accessRoleName, accessRoleResourcesList);
+                    status = cl.RemoveResourcesFromAccessRole(accessRoleName, accessRoleResourcesList);
                 }
                 catch (DalmemexException ex)
                 {
                     if (logger.IsErrorEnabled)
                     {
-                        logger.ErrorFormat("DalmemexClientBase::AddResourcesToAccessRole an exception occurred {0}", ex);
+                        logger.ErrorFormat("DalmemexClientBase::RemoveResourcesFromAccessRole an exception occurred {0}", ex);
                     }
                     if (ex.ErrorCode == DalmemexAsGlobals.DALMEMEX_RCS_TTL_EXPIRED && !retried)
                     {
@@ -4403,9 +4403,9 @@ namespace Dalmemex.Client.CSharp
                 {
                     if (logger.IsErrorEnabled)
                     {
-                        logger.ErrorFormat("DalmemexClientBase::AddResourcesToAccessRole an exception occurred {0}", ex);
+                        logger.ErrorFormat("DalmemexClientBase::RemoveResourcesFromAccessRole an exception occurred {0}", ex);
                     }
-                    throw new DalmemexException("Exception caught in AddResourcesToAccessRole", ex);
+                    throw new DalmemexException("Exception caught in RemoveResourcesFromAccessRole", ex);
                 }
 
                 break;

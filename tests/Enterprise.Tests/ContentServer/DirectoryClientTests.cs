@@ -1,5 +1,8 @@
+using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
 using System.ServiceModel;
 using System.Text;
 using Dalmemex.Client.CSharp;
@@ -69,6 +72,38 @@ namespace Enterprise.Tests
 				Assert.True(client.LoginWithPassword("jdoe", "Secret!1", null, ref status));
 				Assert.Equal(Reason.NONE, status.Reason);
 			}
+		}
+
+		/// <summary>
+		/// The user and group service as the client holds it: each call answers status 0 and is noted by name.
+		/// </summary>
+		class UserGroupCalls : RealProxy
+		{
+			public readonly List<string> Names = new List<string>();
+
+			public UserGroupCalls() : base(typeof(IDalmemexUserGroupV2)) { }
+
+			public override IMessage Invoke(IMessage msg)
+			{
+				var call = (IMethodCallMessage)msg;
+				Names.Add(call.MethodName);
+				return new ReturnMessage(0, null, 0, call.LogicalCallContext, call);
+			}
+		}
+
+		class AdminClientOn : DalmemexAdminClient
+		{
+			public AdminClientOn(IDalmemexUserGroup service) { _usergroupWebServiceCaller = service; }
+		}
+
+		[Fact]
+		public void RemovingResourcesFromAnAccessRoleAsksTheServiceToRemoveThem()
+		{
+			var service = new UserGroupCalls();
+			var client = new AdminClientOn((IDalmemexUserGroup)service.GetTransparentProxy());
+
+			Assert.Equal(0, client.RemoveResourcesFromAccessRole("scanning", new List<string> { "archive-resource" }));
+			Assert.Equal(new[] { "RemoveResourcesFromAccessRole" }, service.Names);
 		}
 
 		[Fact]
