@@ -115,6 +115,7 @@ namespace ZENRATOR.Table {
                 if (Cut != null) {
                     int start, end;
                     Cut.Work(value, out start, out end);
+                    value = value.Substring(start, value.Length - start - end);
                 }
                 return ParseDecimalString(value);
             }
@@ -178,6 +179,7 @@ namespace ZENRATOR.Table {
                 char ch = value[i];
                 if (Char.IsDigit(ch)) {
                     result = ch.ToString() + result;
+                    continue;
                 }
                 else if (ch == ' ') {
                     continue;

@@ -50,5 +50,16 @@ namespace Enterprise.Tests
 			TableLine[] lines = TableWrapper.Extract(new FulltextContainerSimple(new[] { Page(Items2, 900, 0, parameters) }), model, columns, parameters);
 			Assert.Equal(Items2.Select(i => string.Join("|", i)), lines.Select(l => string.Join("|", l.Cells.OrderBy(c => c.Zone.Left).Select(c => c.Value))));
 		}
+
+		// A price column whose cut has learnt the prefix "Qty:" normalizes the number that the cut leaves.
+		[Fact]
+		public void ANumericColumnNormalizesTheValueItsCutLeaves()
+		{
+			var cut = new ZENRATOR.IntelligentNormalization.Cut();
+			cut.Learn("12.50", "Qty:12.50");
+			var column = new ColumnDescription("Price", TableItemType.Amount, new TableParams()) { Cut = cut };
+
+			Assert.Equal("7.25", column.Normalize("Qty:7.25"));
+		}
 	}
 }
