@@ -529,12 +529,14 @@ namespace DrabeTix.Art.Repository.InterfaceImplementation
             engine.Settings = this.settings;
             IDataAccessV3_3 data = engine.GetDataAccess();
             string dbDefaultSchemaName = GetDatabaseDefaultSchemaName();
+            bool madeReadOnly = false;
             try
             {
                 // The repository is made read-only while it is being exported, so the five
-                // separate bcp snapshots stay consistent with each other. The finally block always
-                // clears the flag, even when an earlier repository was already read-only.
-                data.SetReadOnly(true);
+                // separate bcp snapshots stay consistent with each other. The finally block clears
+                // the flag only when this export set it, so a repository that was already
+                // read-only stays read-only.
+                madeReadOnly = data.SetReadOnly(true);
                 string serverSwitches = CreateBcpServerArguments(engine.Settings);
                 string repositoryExportDirectory = exportDirectory;
                 // The name is spliced into a SQL string literal inside a quoted command-line
@@ -633,7 +635,10 @@ namespace DrabeTix.Art.Repository.InterfaceImplementation
             }
             finally
             {
-                data.SetReadOnly(false);
+                if (madeReadOnly)
+                {
+                    data.SetReadOnly(false);
+                }
             }
         }
 

@@ -197,6 +197,28 @@ namespace Enterprise.Tests
 			Assert.False(access.GetReadOnly());
 		}
 
+		// A repository that an administrator has made read-only is read-only still after its export.
+		[Fact]
+		public void ExportKeepsARepositoryReadOnly()
+		{
+			string path = Environment.GetEnvironmentVariable("PATH");
+			if (!path.Contains(AppDomain.CurrentDomain.BaseDirectory))
+				Environment.SetEnvironmentVariable("PATH", AppDomain.CurrentDomain.BaseDirectory + Path.PathSeparator + path);
+			string database = "Art" + Guid.NewGuid().ToString("N").Substring(0, 8);
+			Execute("master", "CREATE DATABASE [" + database + "]");
+			EngineV3 engine = Engine(database);
+			engine.Settings.RepositoryName = "Invoices";
+			engine.Settings.RepositoryMode = RepositoryMode.ART;
+			IRepositoryAdministration administration = engine.GetRepositoryAdministration();
+			administration.CreateRepositorySchema();
+			administration.CreateRepository();
+			engine.GetDataAccess().SetReadOnly(true);
+
+			administration.ExportEntireRepository(Path.Combine(TestFiles.NewFolder(), "Invoices.export"));
+
+			Assert.True(engine.GetDataAccess().GetReadOnly());
+		}
+
 		static int RunUpdateSnapMatchIndex(out string output, params string[] args)
 		{
 			MethodInfo main = Type.GetType("DrabeTix.SnapMatch.UpdateIndex.Program, UpdateSnapMatchIndex", true)
