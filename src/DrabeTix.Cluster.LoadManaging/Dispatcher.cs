@@ -366,8 +366,8 @@ namespace DrabeTix.Cluster
 			}
 			foreach (string operationTypeName in operationTypeNames)	
 			{
-				// Polls every 5 seconds while this runs on the UI thread, where DequeueOperation
-				// and dispatch passes are also run.
+				// Polls every 5 seconds while this runs on the UI thread; DoEvents runs the
+				// DequeueOperation and dispatch passes posted to that thread between polls.
 				while (true)
 				{
 					bool cont = false;
@@ -384,6 +384,7 @@ namespace DrabeTix.Cluster
 						break;
 					}
 					Thread.Sleep(TimeSpan.FromSeconds(5));
+					System.Windows.Forms.Application.DoEvents();
 				}
 			}
 			trace.WriteFine(string.Format("Operation types {0} suspended.", tracemessage));

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Xml;
 using DrabeTix.Cluster;
 using DrabeTix.Collections;
@@ -119,6 +121,41 @@ namespace Enterprise.Tests
 			Assert.Equal(2, monitor.ClusterNodes.List.Count);
 			Assert.Equal(before + 2, monitor.ClusterNodes.List.Sum(n => (long)n.SucceededOperations));
 			Assert.DoesNotContain(monitor.History.List, m => m.TraceType == TraceType.Error);
+		}
+
+		/// <summary>
+		/// Suspending a sitemap's operation type while an operation of it is working waits until
+		/// that operation has finished and returns; the operation is held on its stylesheet, a pipe
+		/// the test writes only after the suspend call.
+		/// </summary>
+		[Fact]
+		public void SuspendReturnsOnceTheWorkingOperationOfItsTypeHasFinished()
+		{
+			string folder = TestFiles.NewFolder();
+			string sitemap = ExportSitemap(folder);
+			string xsl = Path.Combine(folder, "copy.xsl");
+			Process.Start("mkfifo", "\"" + xsl + "\"").WaitForExit();
+			File.WriteAllText(sitemap, File.ReadAllText(sitemap).Replace("<Format>",
+				"<ApplyXslTransformation>true</ApplyXslTransformation><XslTransformationFile>" + xsl + "</XslTransformationFile><Format>"));
+			DataPool pool = new DataPool();
+			pool.RootNode.Documents.Add(new Document(pool, "Invoice"));
+			ServerClusterStrategy server = new ServerClusterStrategy(new SystemConfiguration(StartUpMode.Remote));
+			Task<XmlDocument> run = Task.Run(() => server.Run(sitemap, pool.XmlDocument));
+			Task suspend;
+			// Opens once the node reads the stylesheet.
+			using (StreamWriter writer = new StreamWriter(xsl))
+			{
+				Thread.Sleep(1000);
+				suspend = Task.Run(() => loadManager.LoadManager.Suspend(new[] { "Sitemap_export" }));
+				Thread.Sleep(1000);
+				writer.Write("<xsl:stylesheet version='1.0' xmlns:xsl='http://www.w3.org/1999/XSL/Transform'><xsl:template match='/'><xsl:copy-of select='.' /></xsl:template></xsl:stylesheet>");
+			}
+
+			Assert.True(suspend.Wait(30000));
+			loadManager.LoadManager.Resume(new[] { "Sitemap_export" });
+			Assert.True(run.Wait(30000));
+			Assert.True(File.Exists(Path.Combine(folder, "out", "Invoice_0000.xml")));
+			server.Shutdown();
 		}
 
 		/// <summary>
