@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
-using System.Runtime.Remoting.Messaging;
-using System.Runtime.Remoting.Proxies;
 using System.ServiceModel;
 using System.Text;
 using Dalmemex.Client.CSharp;
@@ -74,23 +72,6 @@ namespace Enterprise.Tests
 			}
 		}
 
-		/// <summary>
-		/// The user and group service as the client holds it: each call answers status 0 and is noted by name.
-		/// </summary>
-		class UserGroupCalls : RealProxy
-		{
-			public readonly List<string> Names = new List<string>();
-
-			public UserGroupCalls() : base(typeof(IDalmemexUserGroupV2)) { }
-
-			public override IMessage Invoke(IMessage msg)
-			{
-				var call = (IMethodCallMessage)msg;
-				Names.Add(call.MethodName);
-				return new ReturnMessage(0, null, 0, call.LogicalCallContext, call);
-			}
-		}
-
 		class AdminClientOn : DalmemexAdminClient
 		{
 			public AdminClientOn(IDalmemexUserGroup service) { _usergroupWebServiceCaller = service; }
@@ -99,11 +80,12 @@ namespace Enterprise.Tests
 		[Fact]
 		public void RemovingResourcesFromAnAccessRoleAsksTheServiceToRemoveThem()
 		{
-			var service = new UserGroupCalls();
+			// the user and group service as the client holds it: each call answers status 0 and is noted by name
+			var service = new LivelinkExportTests.Answering(typeof(IDalmemexUserGroupV2), call => null);
 			var client = new AdminClientOn((IDalmemexUserGroup)service.GetTransparentProxy());
 
 			Assert.Equal(0, client.RemoveResourcesFromAccessRole("scanning", new List<string> { "archive-resource" }));
-			Assert.Equal(new[] { "RemoveResourcesFromAccessRole" }, service.Names);
+			Assert.Equal(new[] { "RemoveResourcesFromAccessRole" }, service.Calls);
 		}
 
 		[Fact]

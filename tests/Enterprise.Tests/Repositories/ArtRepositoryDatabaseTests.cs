@@ -154,10 +154,8 @@ namespace Enterprise.Tests
 			Assert.Equal("R-4712", access.GetDocument(id, true).Fields.Single(f => f.Name == "Number").RawValue);
 		}
 
-		// Export writes the repository through bcp (the stand-in, found on the PATH) into a zip
-		// file, and import loads that file into another repository: the sample comes back whole.
-		[Fact]
-		public void AnExportedRepositoryImportsIntoAnotherWithItsSamples()
+		// A new database with the ART repository "Invoices", and the bcp stand-in on the PATH for its export.
+		EngineV3 InvoicesRepositoryToExport()
 		{
 			string path = Environment.GetEnvironmentVariable("PATH");
 			if (!path.Contains(AppDomain.CurrentDomain.BaseDirectory))
@@ -170,6 +168,16 @@ namespace Enterprise.Tests
 			IRepositoryAdministration administration = engine.GetRepositoryAdministration();
 			administration.CreateRepositorySchema();
 			administration.CreateRepository();
+			return engine;
+		}
+
+		// Export writes the repository through bcp (the stand-in, found on the PATH) into a zip
+		// file, and import loads that file into another repository: the sample comes back whole.
+		[Fact]
+		public void AnExportedRepositoryImportsIntoAnotherWithItsSamples()
+		{
+			EngineV3 engine = InvoicesRepositoryToExport();
+			IRepositoryAdministration administration = engine.GetRepositoryAdministration();
 			DocumentV3 sample = new DocumentV3();
 			sample.Name = "R-4711";
 			sample.State = "active";
@@ -183,7 +191,7 @@ namespace Enterprise.Tests
 			string export = Path.Combine(TestFiles.NewFolder(), "Invoices.export");
 
 			administration.ExportEntireRepository(export);
-			EngineV3 copy = Engine(database);
+			EngineV3 copy = Engine(engine.Settings.DatabaseName);
 			copy.Settings.RepositoryName = "Copy";
 			copy.Settings.RepositoryMode = RepositoryMode.ART;
 			copy.GetRepositoryAdministration().ImportEntireRepository(export);
@@ -201,17 +209,8 @@ namespace Enterprise.Tests
 		[Fact]
 		public void ExportKeepsARepositoryReadOnly()
 		{
-			string path = Environment.GetEnvironmentVariable("PATH");
-			if (!path.Contains(AppDomain.CurrentDomain.BaseDirectory))
-				Environment.SetEnvironmentVariable("PATH", AppDomain.CurrentDomain.BaseDirectory + Path.PathSeparator + path);
-			string database = "Art" + Guid.NewGuid().ToString("N").Substring(0, 8);
-			Execute("master", "CREATE DATABASE [" + database + "]");
-			EngineV3 engine = Engine(database);
-			engine.Settings.RepositoryName = "Invoices";
-			engine.Settings.RepositoryMode = RepositoryMode.ART;
+			EngineV3 engine = InvoicesRepositoryToExport();
 			IRepositoryAdministration administration = engine.GetRepositoryAdministration();
-			administration.CreateRepositorySchema();
-			administration.CreateRepository();
 			engine.GetDataAccess().SetReadOnly(true);
 
 			administration.ExportEntireRepository(Path.Combine(TestFiles.NewFolder(), "Invoices.export"));

@@ -171,7 +171,7 @@ namespace Enterprise.Tests
 		/// An interface whose calls are recorded and answered by the given function, or with the
 		/// return type's default where it gives null.
 		/// </summary>
-		class Answering : RealProxy
+		internal class Answering : RealProxy
 		{
 			public readonly List<string> Calls = new List<string>();
 			private readonly Func<IMethodCallMessage, IMessage> m_answer;
