@@ -54,7 +54,7 @@ namespace Bob
         protected override void DefineTypes()
         {
             this.Parameters = typeof(SummaryParams);
-            this.ResultType = typeof(BobStringResult);
+            this.ResultType = typeof(BobTableResult);
         }
         
         protected override void DefineUI()

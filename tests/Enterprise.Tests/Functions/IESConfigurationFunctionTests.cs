@@ -85,6 +85,26 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// A summary operator's table, handed back as the table's compact fields, is read by the
+		/// application as the table it is.
+		/// </summary>
+		[Fact]
+		public void SummaryTableIsReadBackFromItsCompactFields()
+		{
+			BobApplication application = Customized("<create_profile><scenario_id>pf11_custom</scenario_id><custom_operator_set>"
+				+ Operator("Summary", "contentsummery", "<custom_operator_set>"
+					+ Operator("Brief", "internationalpresstelecommunicationscouncil", "<no_of_sentences>1</no_of_sentences><percentage>0</percentage>") + "</custom_operator_set>")
+				+ "</custom_operator_set></create_profile>");
+			BobRuntimeDocument letter = Extract(application, new LocalRepo(), "request", TestFiles.NewFolder(), new[] {
+				(100, 200, "We are very happy with the excellent service and the friendly staff."),
+				(100, 250, "The desk was delivered on time.") });
+			var summary = (BobTableResult)Result(letter, application, "Custom_Summary");
+
+			var read = Assert.IsType<BobTableResult>(application.ConvertToBobResults(summary.ToCompactFields()).Single());
+			Assert.Equal(((BobStringResult)summary.Items.Single().Cells.Single()).Value, ((BobStringResult)read.Items.Single().Cells.Single()).Value);
+		}
+
+		/// <summary>
 		/// A document-separation operator separates a scanned batch after its pages were learned
 		/// with their validated document numbers: before learning all pages are one document.
 		/// </summary>
