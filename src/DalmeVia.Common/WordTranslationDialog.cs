@@ -217,9 +217,9 @@ public class WordTranslationDialog : Form
 			xmlDocument.LoadXml("<?xml version=\"1.0\" encoding=\"UTF-8\"?><Translation></Translation>");
 		}
 
-        // The string comparison is case-sensitive. normField is only read when transformRef is not
-        // "Currencies".
-        if ((transformRef == "Currencies" || normField.Contains("InvoiceCurrency")) && Text == "Translate words")
+        // transformRef is compared case-sensitively, the title regardless of case. normField is only
+        // read when transformRef is not "Currencies".
+        if ((transformRef == "Currencies" || normField.Contains("InvoiceCurrency")) && string.Equals(Text, "Translate words", StringComparison.OrdinalIgnoreCase))
         {
             initViewCurrency(xmlDocument);
         }

@@ -154,6 +154,36 @@ namespace Enterprise.Tests
 			}
 		}
 
+		/// <summary>
+		/// A translation table of the invoice currency's rule, loaded into the translation dialog
+		/// with its own title, shows as currencies: the one the table names is active with its
+		/// notation.
+		/// </summary>
+		[Fact]
+		public void TranslationTableOfTheInvoiceCurrencyShowsItsCurrencies()
+		{
+			try
+			{
+				ProjectDescriptor profile = GermanProfile();
+				File.WriteAllText(Path.Combine(Path.GetDirectoryName(profile.RdaProjectFile), "Recognition", "Invoice", "extraction", "CurrencyNames.xml"),
+					"<Translation><Translate From='Euro' To='EUR' /></Translation>");
+				NormField rule = new NormField();
+				rule.Add("InvoiceCurrency");
+				using (var dialog = new WordTranslationDialog { normField = rule })
+				{
+					dialog.loadTranslationList("CurrencyNames");
+					Assert.Contains(dialog.Table2, dialog.Controls.Cast<Control>());
+					DataGridViewRow euro = dialog.Table2.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[1].Value == "EUR");
+					Assert.Equal(true, euro.Cells[0].Value);
+					Assert.Equal("Euro", euro.Cells[2].Value.ToString());
+				}
+			}
+			finally
+			{
+				ProjectManagerTests.ForgetHome();
+			}
+		}
+
 		[Fact]
 		public void OkWithoutAVatRateIsRefusedAndTheDialogStaysOpen()
 		{
