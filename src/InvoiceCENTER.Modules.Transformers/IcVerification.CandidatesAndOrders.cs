@@ -359,9 +359,7 @@ namespace InvoiceCENTER.Modules.Transformers
             {
                 if ((string.Compare(alt.Value, delCat) == 0) || (string.Compare(alt.Value, keepCat) == 0))
                 {
-                    // This tests the Sources count of the main field, yet reads Sources[0] of the
-                    // alternative.
-                    if (invCat.Sources.Count != 0)
+                    if (alt.Sources.Count != 0)
                     {
                         ImageSource imSrc = (ImageSource)alt.Sources[0];
                         if ((null != imSrc) && (!result.ContainsKey(imSrc.Url)))

@@ -248,6 +248,51 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void TheVerificationTransformerTakesARussianCategoryAlternativeWithoutAPage()
+		{
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				try
+				{
+					ProjectDescriptor profile = Profile(server);
+					InvoiceDocumentTypeStrategy invoice = (InvoiceDocumentTypeStrategy)profile.Project.OutputChannels[0].Strategy;
+					invoice.Country = Country.GetCountry("ru-RU");
+					invoice.CompanyCodeDetection = CompanyCodeDetectionType.systemDetermined;
+					invoice.DefaultCompanyCode = "1000";
+					invoice.DefaultSAPSystem = "ERP";
+					profile.Project.Save();
+					string folder = Path.Combine(Path.GetDirectoryName(profile.RecognitionSitemapFileName), "Invoice");
+					Directory.CreateDirectory(folder);
+					File.WriteAllText(Path.Combine(folder, "__PreconfiguredInvoicePipe.xsd"), InvoicePipeSchema);
+
+					// the category read on page 1 is the VAT invoice; its alternative, the TORG 12, has no page
+					DataPool pool = new DataPool();
+					Document read = new Document(pool, "Invoice");
+					pool.RootNode.Documents.Add(read);
+					read.State = DataState.Changed;
+					read.Fields.Add(SnapMatch(pool, "SM_InvoiceVendor", "VENDORID", "100001", "VATID", "DE123456789", "COMPANYCODE", "1000", "SYSTEM", "ERP"));
+					read.Fields.Add(SnapMatch(pool, "SM_InvoiceRecipient", "COMPANYCODE", "1000", "COMPANY", "Capture Corp", "SYSTEM", "ERP"));
+					read.Fields.Add(new Field(pool, "InvoiceVendorNumber", "100001"));
+					Field category = new Field(pool, "InvoiceCategory", "VAT invoice goods");
+					category.Sources.Add(new ImageSource(pool, Path.Combine(TestFiles.NewFolder(), "page1.tif")));
+					category.Alternatives.Add(new Field(pool, "InvoiceCategory", "TORG12 (goods)"));
+					read.Fields.Add(category);
+					read.Fields.Add(new Table(pool, "InvoiceItems"));
+
+					XmlDocument result = IcTransformerTests.RunIn(profile, "IcVerification", pool.XmlDocument, "<settings />",
+						"<components><component name='Application'><setting><ParseCultureList>ru-RU</ParseCultureList></setting></component></components>");
+
+					Document export = (Document)new DataPool(result).RootNode.SelectSingleNode("*[@producer='EXPORT']");
+					Assert.NotNull(export);
+				}
+				finally
+				{
+					ProjectManagerTests.ForgetHome();
+				}
+			}
+		}
+
+		[Fact]
 		public void TheValidationClientsVendorSearchFindsTheVendorsOfTheCurrentProfile()
 		{
 			using (SqlServerStandIn server = SqlServerStandIn.Start())
