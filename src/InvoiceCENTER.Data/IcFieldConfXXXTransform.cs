@@ -922,6 +922,7 @@ namespace InvoiceCENTER.Data
                                             {
                                                 StateDS = DataState.ILLEGAL;
                                             }
+                                            reader.Close();
                                         }
 
                                         if (fldArg[dbref.Value].GetType() == typeof(string) || fldArg[dbref.Value].GetType() == typeof(NormOps)

@@ -107,6 +107,30 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void DbContainsChecksSeveralOrderNumbersOnOneConnection()
+		{
+			XmlDocument conf = new XmlDocument();
+			conf.LoadXml("<sitemap><component name='InvoiceOrderNumber'><setting><NormField name='PreVote'><dbContains ref='OrdersDB'/></NormField></setting></component>"
+				+ "<component name='InvoiceDeliveryNote'><setting><NormField name='PreVote'><dbContains ref='OrdersDB'/></NormField></setting></component></sitemap>");
+			IcFieldConfXXXTransform rules = new IcFieldConfXXXTransform(conf, "PreVote");
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			using (var connection = new SqlConnection(server.ConnectionString()))
+			{
+				connection.Open();
+				new SqlCommand("CREATE TABLE [Positions] ([ORDERID] nvarchar(20) NOT NULL); INSERT INTO [Positions] VALUES (N'4500000001')", connection).ExecuteNonQuery();
+				DataPool pool = new DataPool();
+				Field order = new Field(pool, "InvoiceOrderNumber", "4500000001", DataState.Changed);
+				Field note = new Field(pool, "InvoiceDeliveryNote", "4500000002", DataState.Changed);
+				ListDictionary args = new ListDictionary { { "step", "PreVote" }, { "OrdersDB", connection }, { "PositionsTable", "Positions" } };
+
+				rules.Transform(order, args, "");
+				rules.Transform(note, args, "");
+				Assert.Equal(DataState.Valid, order.State);
+				Assert.Equal(DataState.ILLEGAL, note.State);
+			}
+		}
+
+		[Fact]
 		public void WaitUntilOpenOpensTheConnectionOnceTheServerIsBack()
 		{
 			// the database server comes up two seconds after the call
