@@ -48,8 +48,8 @@ namespace InvoiceCENTER
 			
 			//Configure snapmap linematcher
 			LineMatcherParameters parametersSnapmap = LineMatcherParameters.GetDefaultParameters();
-			// The second matcher differs only in snapmap mode and the quantity handling. Both use
-			// the same connection and tables.
+			// The second matcher differs only in snapmap mode. Both use the same connection and
+			// tables.
 			parametersSnapmap.SelectedMatchMode = LineMatcherParameters.MatchMode.SnapmapAssignment;
 			if (mappingAmountTolerancePercent) parametersSnapmap.AmountRelativeTolerance = mappingAmountTolerance;
 			else parametersSnapmap.Tolerance = mappingAmountTolerance;
@@ -57,13 +57,11 @@ namespace InvoiceCENTER
 			if (mappingQuantityTolerancePercent)
 			{
 				parametersSnapmap.QuantityRelativeTolerance = mappingQuantityTolerance;
+				parametersSnapmap.QuantityTolerance = 0;
 			}
 			else 
 			{
 				parametersSnapmap.QuantityTolerance = mappingQuantityTolerance;
-				// This overwrites the value just set, so the snapmap absolute quantity tolerance
-				// is always zero. The assigner gets zero in the opposite branch instead.
-				parametersSnapmap.QuantityTolerance = 0;
 			}
 
 			if (mappingUnitPriceTolerancePercent)

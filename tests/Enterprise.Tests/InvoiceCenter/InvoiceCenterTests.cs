@@ -135,6 +135,39 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void LineMatchingOfUncheckedItemsAllowsTheAbsoluteQuantityTolerance()
+		{
+			// Two order lines of 10.00; the item's quantity was read as 3, one off the second line's 4.
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				using (var connection = new SqlConnection(server.ConnectionString()))
+				{
+					connection.Open();
+					string text = " nvarchar(255) NOT NULL DEFAULT ''";
+					new SqlCommand("CREATE TABLE [POHeaders] ([Id] int IDENTITY(1,1) PRIMARY KEY, [ORDERID]" + text + ", [VENDORID]" + text + ", [DELIVERY]" + text + ", [DELIVERYDATE]" + text +
+						", [CURRENCY]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text + ", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ", [COMPANYCODE]" + text + ");" +
+						"CREATE TABLE [POItems] ([Id] int IDENTITY(1,1) PRIMARY KEY, [AMOUNT]" + text + ", [QUANTITY]" + text + ", [UNITPRICE]" + text + ", [ORDERID]" + text + ", [POSITION]" + text +
+						", [ITEMTYPE]" + text + ", [DELIVERY]" + text + ", [CONDITION]" + text + ", [DESCRIPTION]" + text + ", [UNIT]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text +
+						", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ");" +
+						"INSERT INTO [POHeaders] ([ORDERID], [VENDORID], [CURRENCY], [SYSTEM], [COMPANYCODE]) VALUES (N'4500000001', N'100001', N'EUR', N'ERP', N'1000');" +
+						"INSERT INTO [POItems] ([AMOUNT], [QUANTITY], [UNITPRICE], [ORDERID], [POSITION], [ITEMTYPE], [DESCRIPTION], [SYSTEM]) VALUES " +
+						"(N'10.00', N'2', N'5.00', N'4500000001', N'00010', N'PURCHASE_ORDER_ITEM', N'Nuts', N'ERP'), (N'10.00', N'4', N'2.50', N'4500000001', N'00020', N'PURCHASE_ORDER_ITEM', N'Bolts', N'ERP')", connection).ExecuteNonQuery();
+				}
+				DataPool pool = new DataPool();
+				Document invoice = new Document(pool, "Invoice");
+				pool.RootNode.Documents.Add(invoice);
+				Table items = Items(pool, invoice, "10.00");
+				((TableRow)items.Rows[0]).Fields.Add(new Field(pool, "ItemQuantity", "3"));
+				((TableRow)items.Rows[0]).Fields.Add(new Field(pool, "ItemUnitPrice", "2.50"));
+				LineMatch matcher = new LineMatch(new SqlConnection(server.ConnectionString()), "POHeaders", "POItems", 0, false, 1, false, 0, false, false);
+
+				matcher.Match("100001", "1000", "ERP", invoice, new[] { new Field(pool, "InvoiceOrderNumbers", "4500000001") }, new Field[0], items);
+
+				Assert.Equal("00020", ((TableRow)items.Rows[0]).Fields["ItemPOLineNumber"]?.Value);
+			}
+		}
+
+		[Fact]
 		public void MergeModeKeepsTheItemsTypedWithoutAPlaceOnThePage()
 		{
 			// An invoice item typed in by hand has no source on the page; the merge sorts it with the
