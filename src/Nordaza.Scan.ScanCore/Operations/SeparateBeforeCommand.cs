@@ -52,9 +52,9 @@ namespace Nordaza.Scan.ScanCore.Operations
 
 				IDocument document = newSelection[i];
 				int pageCount = newSelection.GetPageSelection( document ).Count;
-				// Assumes every document in the selection has at least one selected page; an empty
-				// page selection would index -1.
-				IPage lastPage = newSelection.GetPageSelection(document)[pageCount-1];
+				// A document selected as a whole has no page of its own selected; its first page then
+				// stands for the last selected one, so the document is left whole.
+				IPage lastPage = pageCount > 0 ? newSelection.GetPageSelection(document)[pageCount-1] : document.PageAt(0);
 
 				// If the last selected page is the first page of the document,
 				// separation would have no effect

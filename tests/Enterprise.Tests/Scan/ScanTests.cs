@@ -204,6 +204,32 @@ namespace Enterprise.Tests
 			}
 		}
 
+		[Fact]
+		public void SeparateBeforeCutsAtTheLastSelectedPageAndLeavesADocumentSelectedAsAWhole()
+		{
+			using (PersistentStock stock = OpenStock(TestFiles.NewFolder()))
+			{
+				IDocumentSelection selection = new SelectionFactory().CreateSelection(stock);
+				using (new StockWriteLock(stock))
+				{
+					AddDocument(stock, "whole", 100, 110, 120);
+					AddDocument(stock, "paged", 200, 210);
+					selection.AddDocument(stock.Stock.DocumentAt(0));
+					selection.AddDocument(stock.Stock.DocumentAt(1));
+					selection.GetPageSelection(stock.Stock.DocumentAt(1)).AddPage(stock.Stock.DocumentAt(1).PageAt(1));
+				}
+				new SeparateBeforeCommand(selection, new Callback()).Process();
+
+				using (new StockReadLock(stock))
+				{
+					Assert.Equal(3, stock.Stock.DocumentCount);
+					Assert.Equal(3, stock.Stock.DocumentAt(0).PageCount);
+					Assert.Equal(200, stock.Stock.DocumentAt(1).PageAt(0).Image.Size.Width);
+					Assert.Equal(210, stock.Stock.DocumentAt(2).PageAt(0).Image.Size.Width);
+				}
+			}
+		}
+
 		/// <summary>
 		/// An attribute buffer as the indexing mask fills it from the batch.
 		/// </summary>
