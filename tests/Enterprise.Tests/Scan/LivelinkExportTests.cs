@@ -188,6 +188,17 @@ namespace Enterprise.Tests
 		}
 
 		/// <summary>
+		/// The logon control's settings are optional: without them its boxes stay as they are.
+		/// </summary>
+		[Fact]
+		public void TheLogonControlTakesNoSettings()
+		{
+			CafeTestApplication.EnsureDisplay();
+			using (LoginControl control = new LoginControl())
+				control.SetConfig(null);
+		}
+
+		/// <summary>
 		/// The REST export into a document that already exists: when the upload of the new version
 		/// fails, the rollback deletes no version, so the document keeps the versions it had.
 		/// </summary>

@@ -107,35 +107,35 @@ namespace Nordaza.Scan.Extension.Livelink
 				textBoxBpmDomain.Text = config.BpmDomain;
 				textBoxBpmServer.Text = config.BpmServer;
 				checkBoxBpmSSL.Checked = config.BpmSecure;
-			}
 
-			m_UserRM.Checked = config.UseRMService;
-			if ((config.RMAWSUrl == null) || (config.RMAWSUrl == string.Empty))
-			{
-				if (config.Server != null)
+				m_UserRM.Checked = config.UseRMService;
+				if ((config.RMAWSUrl == null) || (config.RMAWSUrl == string.Empty))
 				{
-					m_AuthenticationUrl.Text = "http://" + config.Server +
-								"/les-services/Authentication.svc?wsdl";
+					if (config.Server != null)
+					{
+						m_AuthenticationUrl.Text = "http://" + config.Server +
+									"/les-services/Authentication.svc?wsdl";
+					}
 				}
-			}
-			else
-			{
-				// Setting this text raises m_AuthenticationUrl_TextChanged, which may rewrite the
-				// records URL host before the records URL below is filled in.
-				m_AuthenticationUrl.Text = config.RMAWSUrl;
-			}
+				else
+				{
+					// Setting this text raises m_AuthenticationUrl_TextChanged, which may rewrite the
+					// records URL host before the records URL below is filled in.
+					m_AuthenticationUrl.Text = config.RMAWSUrl;
+				}
 
-			if ((config.RMRWSUrl == null) || (config.RMRWSUrl == string.Empty))
-			{
-				if (config.Server != null)
+				if ((config.RMRWSUrl == null) || (config.RMRWSUrl == string.Empty))
 				{
-					m_RecordsManagementUrl.Text = "http://" + config.Server +
-						"/les-services-recordsmanagement/RecordsManagement.svc?wsdl";
+					if (config.Server != null)
+					{
+						m_RecordsManagementUrl.Text = "http://" + config.Server +
+							"/les-services-recordsmanagement/RecordsManagement.svc?wsdl";
+					}
 				}
-			}
-			else
-			{
-				m_RecordsManagementUrl.Text = config.RMRWSUrl;
+				else
+				{
+					m_RecordsManagementUrl.Text = config.RMRWSUrl;
+				}
 			}
 
 			// Matches the enable state of the URL boxes to the loaded RM flag, since
