@@ -21,7 +21,7 @@ namespace Nordaza.Scan.Indexing
 		/// All three getters forward to this field unchanged. The proxy adds no caching or checks,
 		/// so values and exceptions come straight from IDocumentAttributes.
 		/// </summary>
-		Nordaza.Scan.ScanCore.ProcessingExtension.IDocumentAttributes m_docAttrs;		
+		Nordaza.Scan.ScanCore.ProcessingExtension.IDocumentAttributes m_docAttrs = new DocumentAttributes();		
 
         /// <summary>
         /// Returns the selected batch name

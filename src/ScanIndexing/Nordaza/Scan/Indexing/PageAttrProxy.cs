@@ -26,6 +26,7 @@ namespace Nordaza.Scan.Indexing
 		
 		public PageAttrProxy()
 		{
+			m_pageAttrs = new PageAttributes();
 		}
 
 		/// <summary>
