@@ -79,14 +79,14 @@ namespace BELRAVEL.Adapters
 
 		protected override void OnMouseDown(MouseEventArgs e, Point point)
 		{
-			// Pressing sets active and releasing toggles, so one full click inside a word ends
-			// with the state flipped from its value at press time only if it was already active.
-			Active = true;
+			// Pressing toggles the word; a sweep with the button held then toggles each word it
+			// enters, and releasing changes nothing.
+			Active = !Active;
 		}
 
 		protected override void OnMouseUp(MouseEventArgs e, Point point)
 		{
-			Active = !Active;
+			base.OnMouseUp(e, point);
 		}
 
 		private readonly PageCharacterCollection characters = new PageCharacterCollection();

@@ -205,6 +205,29 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void ClickingAWordOfThePageOverlayMarksIt()
+		{
+			NormDesignerTests.EnsureDisplay();
+			using (BELRAVEL.BELRAVELControl control = new BELRAVEL.BELRAVELControl())
+			{
+				System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+				object adapter = System.Activator.CreateInstance(typeof(BELRAVEL.BELRAVELControl).Assembly.GetType("BELRAVEL.Adapters.ExtendedAdapter"), all, null, new object[] { control.Controller, control, control.ImageControl }, null);
+				object pageData = adapter.GetType().GetField("pageData", all).GetValue(adapter);
+				IList lines = (IList)pageData.GetType().GetProperty("Lines").GetValue(pageData);
+				System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+				xml.LoadXml("<page><line box=\"0 0 100 20\" value=\"Total 12\"><word box=\"0 0 50 20\" value=\"Total\" /></line></page>");
+				lines.GetType().GetMethod("AddLinesFromXml").Invoke(lines, new object[] { adapter, xml.DocumentElement });
+				object word = ((IList)lines[0].GetType().GetProperty("Words").GetValue(lines[0]))[0];
+
+				System.Windows.Forms.MouseEventArgs click = new System.Windows.Forms.MouseEventArgs(System.Windows.Forms.MouseButtons.Left, 1, 10, 10, 0);
+				typeof(System.Windows.Forms.Control).GetMethod("OnMouseDown", all).Invoke(control.ImageControl, new object[] { click });
+				typeof(System.Windows.Forms.Control).GetMethod("OnMouseUp", all).Invoke(control.ImageControl, new object[] { click });
+
+				Assert.True((bool)word.GetType().GetProperty("Active").GetValue(word));
+			}
+		}
+
+		[Fact]
 		public void ImageFileReadsPagesAndRotatesThem()
 		{
 			string file = Path.Combine(TestFiles.NewFolder(), "two.tif");
