@@ -228,6 +228,25 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void FieldValueJoinsTwoResultBoxesOfOneLineWithASpace()
+		{
+			NormDesignerTests.EnsureDisplay();
+			using (BELRAVEL.BELRAVELControl control = new BELRAVEL.BELRAVELControl())
+			{
+				System.Reflection.BindingFlags all = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+				object adapter = typeof(BELRAVEL.Controller).GetField("adapter", all).GetValue(control.Controller);
+				object pageText = adapter.GetType().GetField("pageText", all).GetValue(adapter);
+				object paragraphs = pageText.GetType().GetProperty("Paragraphs").GetValue(pageText);
+				// Boxes picked from a field's results carry text and zone but no word.
+				System.Type paragraph = typeof(BELRAVEL.BELRAVELControl).Assembly.GetType("BELRAVEL.Data.Paragraphs.Paragraph");
+				paragraphs.GetType().GetMethod("Add").Invoke(paragraphs, new[] { System.Activator.CreateInstance(paragraph, "Total", new Rectangle(100, 200, 150, 40)) });
+				paragraphs.GetType().GetMethod("Add").Invoke(paragraphs, new[] { System.Activator.CreateInstance(paragraph, "12.50", new Rectangle(300, 205, 120, 40)) });
+
+				Assert.Equal("Total 12.50", adapter.GetType().GetMethod("GetFieldValue").Invoke(adapter, null));
+			}
+		}
+
+		[Fact]
 		public void ImageFileReadsPagesAndRotatesThem()
 		{
 			string file = Path.Combine(TestFiles.NewFolder(), "two.tif");

@@ -73,10 +73,10 @@ namespace BELRAVEL.Data.Paragraphs
 
 		/// <summary>
 		/// Checks if the paragraph is on the same line as a given paragraah.
-		/// It adds a border to the zone of the paragraph, to take spaces into account.
+		/// Where either paragraph has no word, the tops of the zones may differ by space.
 		/// </summary>
 		/// <param name="paragraph">paragraph to compare with</param>
-		/// <param name="space">space that will be added to each paragraph</param>
+		/// <param name="space">largest difference between the tops of the two zones, where either has no word</param>
 		/// <returns>true if it has the same line y-direction, 
 		/// false if not the same line</returns>
 		bool SameLine(IParagraph paragraph, int space);

@@ -107,11 +107,11 @@ namespace BELRAVEL.Data.Paragraphs
 
         public bool SameLine(IParagraph paragraph, int space)
         {
-            // Paragraphs built only from text and zone have no Word, so they are never on the same
-            // line as anything.
+            // Paragraphs built only from text and zone have no Word; for them the tops of the zones
+            // may differ by at most space.
             if (null == this.Word || null == paragraph.Word)
             {
-                return false;
+                return Math.Abs(this.Zone.Y - paragraph.Zone.Y) <= space;
             }
 
             return this.Word.Line.Equals(paragraph.Word.Line);
