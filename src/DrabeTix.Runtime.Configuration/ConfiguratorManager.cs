@@ -379,7 +379,7 @@ namespace DrabeTix.Runtime.Configuration
 				objDataElement.RemoveAll();
 			}
 			SerializeElementsXmlWriter writer = new SerializeElementsXmlWriter();
-			writer.Write(oc.Serialize(obj, key), objDataElement);
+			writer.Write(oc.Serialize(obj, key, customIgnoreAttribute), objDataElement);
 
 			try
 			{

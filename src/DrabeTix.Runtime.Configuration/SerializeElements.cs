@@ -86,13 +86,13 @@ namespace DrabeTix.Runtime.Configuration
 	/// </summary>
 	public class ObjectConfigurator2
 	{
-		public ISerializeElement Serialize(object obj, string name)
+		public ISerializeElement Serialize(object obj, string name, Type customIgnoreAttribute = null)
 		{
 			SerializeElementGroup group = new SerializeElementGroup(name, obj.GetType().AssemblyQualifiedName);
 			foreach (PropertyInfo property in obj.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
 			{
 				if (!property.CanRead || !property.CanWrite || property.GetIndexParameters().Length > 0
-					|| property.IsDefined(typeof(XmlIgnoreAttribute), true))
+					|| property.IsDefined(typeof(XmlIgnoreAttribute), true) || (customIgnoreAttribute != null && property.IsDefined(customIgnoreAttribute, true)))
 					continue;
 				object value = property.GetValue(obj, null);
 				if (value == null)

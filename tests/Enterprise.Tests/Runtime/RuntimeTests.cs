@@ -80,6 +80,30 @@ namespace Enterprise.Tests
 			configurator.Configure(read, "Connection");
 			Assert.Equal(8080, Assert.IsType<PortProxySettings>(read.Proxy).Port);
 		}
+
+		[Fact]
+		public void SettingsSavedWithAnIgnoreAttributeLeaveOutThePropertiesMarkedWithIt()
+		{
+			string file = Path.Combine(TestFiles.NewFolder(), "user.config");
+			XmlConfigurator2 configurator = ConfiguratorManager.GetCustomConfigurator2(file);
+			configurator.Serialize(new LoginSettings { User = "anna", Password = "secret" }, "Login", typeof(NotSavedAttribute));
+
+			XmlDocument saved = new XmlDocument();
+			saved.Load(file);
+			Assert.Equal("anna", saved.SelectSingleNode("//Login/User").InnerText);
+			Assert.Null(saved.SelectSingleNode("//Login/Password"));
+		}
+	}
+
+	public class NotSavedAttribute : System.Attribute
+	{
+	}
+
+	public class LoginSettings
+	{
+		public string User { get; set; }
+		[NotSaved]
+		public string Password { get; set; }
 	}
 
 	public class ProxySettings
