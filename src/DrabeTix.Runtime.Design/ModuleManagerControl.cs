@@ -324,9 +324,10 @@ namespace DrabeTix.Runtime.Design
                     // fill the module manager
                     FillModulesView();
 
-                    // show info
-                    MessageBox.Show(String.Format("Project '{0}' successfully adapted.", newPath.Name),
-                        Properties.Resources.VisualDesigner, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    // show info; a failed build has shown its own error and returned no output
+                    if (result != string.Empty)
+                        MessageBox.Show(String.Format("Project '{0}' successfully adapted.", newPath.Name),
+                            Properties.Resources.VisualDesigner, MessageBoxButtons.OK, MessageBoxIcon.Information);
                 }
             }
         }

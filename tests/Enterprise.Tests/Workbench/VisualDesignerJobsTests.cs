@@ -65,6 +65,21 @@ namespace Enterprise.Tests
 			Assert.Equal(2, Directory.GetFiles(Path.Combine(folder, "Cache"), "result.xml", SearchOption.AllDirectories).Length);
 		}
 
+		[Fact]
+		public void AnAdoptedProjectThatCannotBeBuiltIsNotReportedAsAdapted()
+		{
+			// The user adds an existing project in the toolbox (Add existing project); the module
+			// manager copies it into the project's Modules folder and builds it, but there is no
+			// msbuild in the framework folder, so the build fails with its error.
+			Dictionary<string, string> screens = RunUser(out string folder,
+				"mkdir Mod; printf '%s' '<Project xmlns=\"http://schemas.microsoft.com/developer/msbuild/2003\"><PropertyGroup><AssemblyName>Mod</AssemblyName></PropertyGroup></Project>' > Mod/Mod.csproj\n" +
+				"press '^Add existing project$' 20 8; wait_for '^Open$'; sleep 1; xdotool type --delay 20 \"$PWD/Mod/Mod.csproj\"; xdotool key Return; sleep 5; show built\n" +
+				"xdotool key Return; sleep 3; show after; kill $p\n");
+			Assert.Contains("\"Create Project Module\"", screens["built"]);
+			Assert.True(File.Exists(Path.Combine(folder, "Modules", "Mod", "Mod.csproj")));
+			Assert.DoesNotContain("\"Visual Designer\"", screens["after"]);
+		}
+
 		/// <summary>
 		/// Writes the sitemap and two scanned pages into a new folder and runs the workbench on it under
 		/// Xvfb with the visual designer's manifests (the designer, guidance, test documents, properties,
