@@ -1445,24 +1445,20 @@ namespace Dalmemex.Client.CSharp
                 try
                 {
                     // add the user password
+                    List<DalmemexAttribute> userAttributes = attributes;
                     if (userPassword != null)
                     {
                         List<object> values = new List<object>();
                         values.Add(userPassword);
 
                         DalmemexAttribute passwordAttribute = new DalmemexAttribute(USER_PASSWORD_NAME, values.ToArray());
-                        // A null attribute list is replaced by a new list only when a password is
-                        // given.
-                        if (attributes == null)
-                        {
-                            attributes = new List<DalmemexAttribute>();
-                        }
-                        // This runs inside the retry loop, so a retried call appends a second
-                        // password attribute to the same list.
-                        attributes.Add(passwordAttribute);
+                        // The password goes into a copy of the caller's list (a new list when none
+                        // is given), so the caller's list stays as it is and a retry sends it once.
+                        userAttributes = (attributes == null) ? new List<DalmemexAttribute>() : new List<DalmemexAttribute>(attributes);
+                        userAttributes.Add(passwordAttribute);
                     }
 
-                    user = cl.CreateUser(parentEntryDN, name, description, attributes);
+                    user = cl.CreateUser(parentEntryDN, name, description, userAttributes);
                 }
                 catch (DalmemexException ex)
                 {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.Remoting.Messaging;
 using System.ServiceModel;
 using System.Text;
 using Dalmemex.Client.CSharp;
@@ -86,6 +87,31 @@ namespace Enterprise.Tests
 
 			Assert.Equal(0, client.RemoveResourcesFromAccessRole("scanning", new List<string> { "archive-resource" }));
 			Assert.Equal(new[] { "RemoveResourcesFromAccessRole" }, service.Calls);
+		}
+
+		[Fact]
+		public void CreatingAUserAgainAfterAnExpiredTicketSendsThePasswordOnce()
+		{
+			using (var server = StartServer())
+			{
+				// the first CreateUser fails with an expired ticket; each call notes how many password attributes it got
+				var passwords = new List<int>();
+				var service = new LivelinkExportTests.Answering(typeof(IDalmemexUserGroupV2), call =>
+				{
+					if (call.MethodName != "CreateUser")
+						return null;
+					passwords.Add(((List<DalmemexAttribute>)call.Args[3]).FindAll(a => a.Id == DalmemexClientBase.USER_PASSWORD_NAME).Count);
+					return passwords.Count == 1 ? new ReturnMessage(new DalmemexException("ticket expired", DalmemexAsGlobals.DALMEMEX_RCS_TTL_EXPIRED), call) : null;
+				});
+				var client = WithBindings(new AdminClientOn((IDalmemexUserGroup)service.GetTransparentProxy()));
+				client.CreateAdminClient(server.Url, "admin", "Admin!1");
+				var attributes = new List<DalmemexAttribute>();
+
+				client.CreateUser("ou=Root,dc=example", "asmith", "Anne Smith", "Secret!2", attributes);
+
+				Assert.Equal(new[] { 1, 1 }, passwords);
+				Assert.Empty(attributes);
+			}
 		}
 
 		[Fact]
