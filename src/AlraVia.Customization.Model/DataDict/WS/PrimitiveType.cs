@@ -598,13 +598,13 @@ namespace AlraVia.Customization.Model.DataDict.WS
                     // Once the repository has confirmed the type, the scale is no longer checked.
                     if (primitiveType.SourceType != SourceType.RepositoryConfirmed)
                     {
-                        // Scale must lie between 1 and precision - 1, e.g. precision 10 allows
-                        // scale 1..9; precision 1 leaves no legal scale.
-                        if (scale < 1 || scale > (primitiveType.Precision - 1))
+                        // Scale must lie between 0 and the precision, e.g. precision 10 allows
+                        // scale 0..10.
+                        if (scale < 0 || scale > primitiveType.Precision)
                         {
                             validateError = new ValidateError(ValidateErrorType.ExplicitError,
                                                                 "Scale",
-                                                                DorraTecWS.FormatString("PrimitiveType.ValidationError.ScaleRange", 1));
+                                                                DorraTecWS.FormatString("PrimitiveType.ValidationError.ScaleRange", 0));
                         }
                     }
                 }
