@@ -755,12 +755,12 @@ namespace AlraVia.Customization.Model.Project.Xml
 		/// <returns>the value of the property</returns>
 		public object getProperty(string name)
 		{
-			// Description and LongDisplayName load all entities first. ShortDisplayName reads only
-			// the root object, so asking for it stays cheap.
+			// Description and LongDisplayName make the root object, then load all entities.
+			// ShortDisplayName reads only the root object, so asking for it stays cheap.
 			if (name.Equals("Description"))
 			{
-				Load(LoadLevel.LoadEntities);
 				ProjectModelInternal prj = (ProjectModelInternal)MakeProjectObjectImpl(ImplConstants.DmsEtProject, null);
+				Load(LoadLevel.LoadEntities);
 				return prj.getDescription();
 			}
 			if (name.Equals("ShortDisplayName"))
@@ -770,8 +770,8 @@ namespace AlraVia.Customization.Model.Project.Xml
 			}
 			if (name.Equals("LongDisplayName"))
 			{
-				Load(LoadLevel.LoadEntities);
 				ProjectModelInternal prj = (ProjectModelInternal) MakeProjectObjectImpl(ImplConstants.DmsEtProject, null);
+				Load(LoadLevel.LoadEntities);
 				return prj.getLongDisplayName();
 			}
 			return null;
