@@ -12,7 +12,7 @@ namespace AlraVia.Customization.Model.Project.Xml
 {
 	/// <summary>
 	/// Reads and writes a named parameter operand; the parsed name and property are kept in fields,
-	/// so Save relies on the same instance having run Load.
+	/// so Save writes a nested property only on the same instance that ran Load.
 	/// </summary>
 	public class QualifierOperandParameterXmlSerializer : AbstractModelObjectSerializer
 	{
@@ -118,9 +118,9 @@ namespace AlraVia.Customization.Model.Project.Xml
 		{
 			XmlDocument xmlDoc = CafeXmlUtil.GetDocument(xmlNode);
 			XmlElement newXmlNode = xmlDoc.CreateElement("parameter");
-			// _identifier comes from an earlier parseDOM on this instance; on a fresh instance it
-			// is null.
-			newXmlNode.SetAttribute( "name", _identifier );
+			// The name is the argument's first token, as the parser and parseDOM store it; only an
+			// argument without a token falls back to _identifier from parseDOM on this instance.
+			newXmlNode.SetAttribute( "name", qualifierArgument.Tokens.Count > 0 ? ( string )qualifierArgument.Tokens[0] : _identifier );
 			// A parsed nested property is written as a child element; otherwise the property attribute is written.
 			if ( _property != null && _property != qualifierArgument )
 			{
