@@ -266,7 +266,7 @@ namespace InvoiceCENTER.Modules.Transformers
                                 {
                                     for (int i = 0; i < fList.Count; i++)
                                     {
-                                        ImageSource src = (ImageSource)fList[i].Sources[0];
+                                        ImageSource src = fList[i].Sources.Count != 0 ? (ImageSource)fList[i].Sources[0] : null;
                                         // Entries are removed only while more than one remains, so
                                         // a field is never emptied by a deleted category. Which
                                         // entry survives depends on list order.
@@ -295,7 +295,7 @@ namespace InvoiceCENTER.Modules.Transformers
                                 }
                                 for (int i = 0; i < itItems.Rows.Count; i++)
                                 {
-                                    ImageSource src = (ImageSource)itItems.Rows[i].Sources[0];
+                                    ImageSource src = itItems.Rows[i].Sources.Count != 0 ? (ImageSource)itItems.Rows[i].Sources[0] : null;
                                     if ((null != src) && (string.Compare(src.Url, url) == 0))
                                     {
                                         // RemoveAt(i--) steps the index back after removing a row,
