@@ -251,87 +251,77 @@ namespace Enterprise.Tests
 		/// Runs the verification transformer of a Russian invoice profile on a read document whose
 		/// vendor and recipient were matched; fill adds the fields under test. Returns the EXPORT document.
 		/// </summary>
-		static Document RussianVerification(SqlServerStandIn server, System.Action<DataPool, Document> fill)
+		static Document RussianVerification(System.Action<DataPool, Document> fill)
 		{
-			ProjectDescriptor profile = Profile(server);
-			InvoiceDocumentTypeStrategy invoice = (InvoiceDocumentTypeStrategy)profile.Project.OutputChannels[0].Strategy;
-			invoice.Country = Country.GetCountry("ru-RU");
-			invoice.CompanyCodeDetection = CompanyCodeDetectionType.systemDetermined;
-			invoice.DefaultCompanyCode = "1000";
-			invoice.DefaultSAPSystem = "ERP";
-			profile.Project.Save();
-			string folder = Path.Combine(Path.GetDirectoryName(profile.RecognitionSitemapFileName), "Invoice");
-			Directory.CreateDirectory(folder);
-			File.WriteAllText(Path.Combine(folder, "__PreconfiguredInvoicePipe.xsd"), InvoicePipeSchema);
+			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			{
+				try
+				{
+					ProjectDescriptor profile = Profile(server);
+					InvoiceDocumentTypeStrategy invoice = (InvoiceDocumentTypeStrategy)profile.Project.OutputChannels[0].Strategy;
+					invoice.Country = Country.GetCountry("ru-RU");
+					invoice.CompanyCodeDetection = CompanyCodeDetectionType.systemDetermined;
+					invoice.DefaultCompanyCode = "1000";
+					invoice.DefaultSAPSystem = "ERP";
+					profile.Project.Save();
+					string folder = Path.Combine(Path.GetDirectoryName(profile.RecognitionSitemapFileName), "Invoice");
+					Directory.CreateDirectory(folder);
+					File.WriteAllText(Path.Combine(folder, "__PreconfiguredInvoicePipe.xsd"), InvoicePipeSchema);
 
-			DataPool pool = new DataPool();
-			Document read = new Document(pool, "Invoice");
-			pool.RootNode.Documents.Add(read);
-			read.State = DataState.Changed;
-			read.Fields.Add(SnapMatch(pool, "SM_InvoiceVendor", "VENDORID", "100001", "VATID", "DE123456789", "COMPANYCODE", "1000", "SYSTEM", "ERP"));
-			read.Fields.Add(SnapMatch(pool, "SM_InvoiceRecipient", "COMPANYCODE", "1000", "COMPANY", "Capture Corp", "SYSTEM", "ERP"));
-			read.Fields.Add(new Field(pool, "InvoiceVendorNumber", "100001"));
-			fill(pool, read);
-			read.Fields.Add(new Table(pool, "InvoiceItems"));
+					DataPool pool = new DataPool();
+					Document read = new Document(pool, "Invoice");
+					pool.RootNode.Documents.Add(read);
+					read.State = DataState.Changed;
+					read.Fields.Add(SnapMatch(pool, "SM_InvoiceVendor", "VENDORID", "100001", "VATID", "DE123456789", "COMPANYCODE", "1000", "SYSTEM", "ERP"));
+					read.Fields.Add(SnapMatch(pool, "SM_InvoiceRecipient", "COMPANYCODE", "1000", "COMPANY", "Capture Corp", "SYSTEM", "ERP"));
+					read.Fields.Add(new Field(pool, "InvoiceVendorNumber", "100001"));
+					fill(pool, read);
+					read.Fields.Add(new Table(pool, "InvoiceItems"));
 
-			XmlDocument result = IcTransformerTests.RunIn(profile, "IcVerification", pool.XmlDocument, "<settings />",
-				"<components><component name='Application'><setting><ParseCultureList>ru-RU</ParseCultureList></setting></component></components>");
-			return (Document)new DataPool(result).RootNode.SelectSingleNode("*[@producer='EXPORT']");
+					XmlDocument result = IcTransformerTests.RunIn(profile, "IcVerification", pool.XmlDocument, "<settings />",
+						"<components><component name='Application'><setting><ParseCultureList>ru-RU</ParseCultureList></setting></component></components>");
+					return (Document)new DataPool(result).RootNode.SelectSingleNode("*[@producer='EXPORT']");
+				}
+				finally
+				{
+					ProjectManagerTests.ForgetHome();
+				}
+			}
 		}
 
 		[Fact]
 		public void TheVerificationTransformerTakesARussianCategoryAlternativeWithoutAPage()
 		{
-			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			// the category read on page 1 is the VAT invoice; its alternative, the TORG 12, has no page
+			Document export = RussianVerification((pool, read) =>
 			{
-				try
-				{
-					// the category read on page 1 is the VAT invoice; its alternative, the TORG 12, has no page
-					Document export = RussianVerification(server, (pool, read) =>
-					{
-						Field category = new Field(pool, "InvoiceCategory", "VAT invoice goods");
-						category.Sources.Add(new ImageSource(pool, Path.Combine(TestFiles.NewFolder(), "page1.tif")));
-						category.Alternatives.Add(new Field(pool, "InvoiceCategory", "TORG12 (goods)"));
-						read.Fields.Add(category);
-					});
-					Assert.NotNull(export);
-				}
-				finally
-				{
-					ProjectManagerTests.ForgetHome();
-				}
-			}
+				Field category = new Field(pool, "InvoiceCategory", "VAT invoice goods");
+				category.Sources.Add(new ImageSource(pool, Path.Combine(TestFiles.NewFolder(), "page1.tif")));
+				category.Alternatives.Add(new Field(pool, "InvoiceCategory", "TORG12 (goods)"));
+				read.Fields.Add(category);
+			});
+			Assert.NotNull(export);
 		}
 
 		[Fact]
 		public void TheVerificationTransformerDropsTheTorg12sPageFromADateWhoseAlternativeHasNoPage()
 		{
-			using (SqlServerStandIn server = SqlServerStandIn.Start())
+			// the VAT invoice is page 1, the TORG 12 page 2; the date read on page 2 has an alternative without a page
+			Document export = RussianVerification((pool, read) =>
 			{
-				try
-				{
-					// the VAT invoice is page 1, the TORG 12 page 2; the date read on page 2 has an alternative without a page
-					Document export = RussianVerification(server, (pool, read) =>
-					{
-						string pages = TestFiles.NewFolder();
-						Field category = new Field(pool, "InvoiceCategory", "VAT invoice goods");
-						category.Sources.Add(new ImageSource(pool, Path.Combine(pages, "page1.tif")));
-						Field torg12 = new Field(pool, "InvoiceCategory", "TORG12 (goods)");
-						torg12.Sources.Add(new ImageSource(pool, Path.Combine(pages, "page2.tif")));
-						category.Alternatives.Add(torg12);
-						read.Fields.Add(category);
-						Field date = new Field(pool, "InvoiceDate", "01.02.2026");
-						date.Sources.Add(new ImageSource(pool, Path.Combine(pages, "page2.tif")));
-						date.Alternatives.Add(new Field(pool, "InvoiceDate", "02.02.2026"));
-						read.Fields.Add(date);
-					});
-					Assert.NotNull(export);
-				}
-				finally
-				{
-					ProjectManagerTests.ForgetHome();
-				}
-			}
+				string pages = TestFiles.NewFolder();
+				Field category = new Field(pool, "InvoiceCategory", "VAT invoice goods");
+				category.Sources.Add(new ImageSource(pool, Path.Combine(pages, "page1.tif")));
+				Field torg12 = new Field(pool, "InvoiceCategory", "TORG12 (goods)");
+				torg12.Sources.Add(new ImageSource(pool, Path.Combine(pages, "page2.tif")));
+				category.Alternatives.Add(torg12);
+				read.Fields.Add(category);
+				Field date = new Field(pool, "InvoiceDate", "01.02.2026");
+				date.Sources.Add(new ImageSource(pool, Path.Combine(pages, "page2.tif")));
+				date.Alternatives.Add(new Field(pool, "InvoiceDate", "02.02.2026"));
+				read.Fields.Add(date);
+			});
+			Assert.NotNull(export);
 		}
 
 		[Fact]

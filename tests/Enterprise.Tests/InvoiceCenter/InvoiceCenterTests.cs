@@ -97,6 +97,22 @@ namespace Enterprise.Tests
 			Assert.True(new CurrencySearch(new List<string> { "Rs." }).find(invoice, ".xml"));
 		}
 
+		/// <summary>
+		/// Creates the PO download tables, with order 4500000001 of vendor 100001 and the given item
+		/// rows (amount, quantity, unit price, order, position, type, description, system).
+		/// </summary>
+		static void OrderTables(SqlConnection connection, string itemRows)
+		{
+			string text = " nvarchar(255) NOT NULL DEFAULT ''";
+			new SqlCommand("CREATE TABLE [POHeaders] ([Id] int IDENTITY(1,1) PRIMARY KEY, [ORDERID]" + text + ", [VENDORID]" + text + ", [DELIVERY]" + text + ", [DELIVERYDATE]" + text +
+				", [CURRENCY]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text + ", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ", [COMPANYCODE]" + text + ");" +
+				"CREATE TABLE [POItems] ([Id] int IDENTITY(1,1) PRIMARY KEY, [AMOUNT]" + text + ", [QUANTITY]" + text + ", [UNITPRICE]" + text + ", [ORDERID]" + text + ", [POSITION]" + text +
+				", [ITEMTYPE]" + text + ", [DELIVERY]" + text + ", [CONDITION]" + text + ", [DESCRIPTION]" + text + ", [UNIT]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text +
+				", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ");" +
+				"INSERT INTO [POHeaders] ([ORDERID], [VENDORID], [CURRENCY], [SYSTEM], [COMPANYCODE]) VALUES (N'4500000001', N'100001', N'EUR', N'ERP', N'1000');" +
+				"INSERT INTO [POItems] ([AMOUNT], [QUANTITY], [UNITPRICE], [ORDERID], [POSITION], [ITEMTYPE], [DESCRIPTION], [SYSTEM]) VALUES " + itemRows, connection).ExecuteNonQuery();
+		}
+
 		[Fact]
 		public void LineMatchingAssignsTheOrderLineOfTheDatabaseWhoseAmountTheItemHas()
 		{
@@ -108,15 +124,7 @@ namespace Enterprise.Tests
 					connection.Open();
 					new SqlCommand("CREATE DATABASE [RdaDb10]", connection).ExecuteNonQuery();
 					connection.ChangeDatabase("RdaDb10");
-					string text = " nvarchar(255) NOT NULL DEFAULT ''";
-					new SqlCommand("CREATE TABLE [POHeaders] ([Id] int IDENTITY(1,1) PRIMARY KEY, [ORDERID]" + text + ", [VENDORID]" + text + ", [DELIVERY]" + text + ", [DELIVERYDATE]" + text +
-						", [CURRENCY]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text + ", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ", [COMPANYCODE]" + text + ");" +
-						"CREATE TABLE [POItems] ([Id] int IDENTITY(1,1) PRIMARY KEY, [AMOUNT]" + text + ", [QUANTITY]" + text + ", [UNITPRICE]" + text + ", [ORDERID]" + text + ", [POSITION]" + text +
-						", [ITEMTYPE]" + text + ", [DELIVERY]" + text + ", [CONDITION]" + text + ", [DESCRIPTION]" + text + ", [UNIT]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text +
-						", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ");" +
-						"INSERT INTO [POHeaders] ([ORDERID], [VENDORID], [CURRENCY], [SYSTEM], [COMPANYCODE]) VALUES (N'4500000001', N'100001', N'EUR', N'ERP', N'1000');" +
-						"INSERT INTO [POItems] ([AMOUNT], [QUANTITY], [UNITPRICE], [ORDERID], [POSITION], [ITEMTYPE], [DESCRIPTION], [SYSTEM]) VALUES " +
-						"(N'20.50', N'1', N'20.50', N'4500000001', N'00010', N'PURCHASE_ORDER_ITEM', N'Bolts', N'ERP'), (N'10.00', N'2', N'5.00', N'4500000001', N'00020', N'PURCHASE_ORDER_ITEM', N'Nuts', N'ERP')", connection).ExecuteNonQuery();
+					OrderTables(connection, "(N'20.50', N'1', N'20.50', N'4500000001', N'00010', N'PURCHASE_ORDER_ITEM', N'Bolts', N'ERP'), (N'10.00', N'2', N'5.00', N'4500000001', N'00020', N'PURCHASE_ORDER_ITEM', N'Nuts', N'ERP')");
 				}
 				DataPool pool = new DataPool();
 				Document invoice = new Document(pool, "Invoice");
@@ -143,15 +151,7 @@ namespace Enterprise.Tests
 				using (var connection = new SqlConnection(server.ConnectionString()))
 				{
 					connection.Open();
-					string text = " nvarchar(255) NOT NULL DEFAULT ''";
-					new SqlCommand("CREATE TABLE [POHeaders] ([Id] int IDENTITY(1,1) PRIMARY KEY, [ORDERID]" + text + ", [VENDORID]" + text + ", [DELIVERY]" + text + ", [DELIVERYDATE]" + text +
-						", [CURRENCY]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text + ", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ", [COMPANYCODE]" + text + ");" +
-						"CREATE TABLE [POItems] ([Id] int IDENTITY(1,1) PRIMARY KEY, [AMOUNT]" + text + ", [QUANTITY]" + text + ", [UNITPRICE]" + text + ", [ORDERID]" + text + ", [POSITION]" + text +
-						", [ITEMTYPE]" + text + ", [DELIVERY]" + text + ", [CONDITION]" + text + ", [DESCRIPTION]" + text + ", [UNIT]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text +
-						", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ");" +
-						"INSERT INTO [POHeaders] ([ORDERID], [VENDORID], [CURRENCY], [SYSTEM], [COMPANYCODE]) VALUES (N'4500000001', N'100001', N'EUR', N'ERP', N'1000');" +
-						"INSERT INTO [POItems] ([AMOUNT], [QUANTITY], [UNITPRICE], [ORDERID], [POSITION], [ITEMTYPE], [DESCRIPTION], [SYSTEM]) VALUES " +
-						"(N'10.00', N'2', N'5.00', N'4500000001', N'00010', N'PURCHASE_ORDER_ITEM', N'Nuts', N'ERP'), (N'10.00', N'4', N'2.50', N'4500000001', N'00020', N'PURCHASE_ORDER_ITEM', N'Bolts', N'ERP')", connection).ExecuteNonQuery();
+					OrderTables(connection, "(N'10.00', N'2', N'5.00', N'4500000001', N'00010', N'PURCHASE_ORDER_ITEM', N'Nuts', N'ERP'), (N'10.00', N'4', N'2.50', N'4500000001', N'00020', N'PURCHASE_ORDER_ITEM', N'Bolts', N'ERP')");
 				}
 				DataPool pool = new DataPool();
 				Document invoice = new Document(pool, "Invoice");
@@ -179,15 +179,7 @@ namespace Enterprise.Tests
 					connection.Open();
 					new SqlCommand("CREATE DATABASE [RdaDb11]", connection).ExecuteNonQuery();
 					connection.ChangeDatabase("RdaDb11");
-					string text = " nvarchar(255) NOT NULL DEFAULT ''";
-					new SqlCommand("CREATE TABLE [POHeaders] ([Id] int IDENTITY(1,1) PRIMARY KEY, [ORDERID]" + text + ", [VENDORID]" + text + ", [DELIVERY]" + text + ", [DELIVERYDATE]" + text +
-						", [CURRENCY]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text + ", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ", [COMPANYCODE]" + text + ");" +
-						"CREATE TABLE [POItems] ([Id] int IDENTITY(1,1) PRIMARY KEY, [AMOUNT]" + text + ", [QUANTITY]" + text + ", [UNITPRICE]" + text + ", [ORDERID]" + text + ", [POSITION]" + text +
-						", [ITEMTYPE]" + text + ", [DELIVERY]" + text + ", [CONDITION]" + text + ", [DESCRIPTION]" + text + ", [UNIT]" + text + ", [RESERVE1]" + text + ", [RESERVE2]" + text +
-						", [CUSTOM1]" + text + ", [CUSTOM2]" + text + ", [SYSTEM]" + text + ");" +
-						"INSERT INTO [POHeaders] ([ORDERID], [VENDORID], [CURRENCY], [SYSTEM], [COMPANYCODE]) VALUES (N'4500000001', N'100001', N'EUR', N'ERP', N'1000');" +
-						"INSERT INTO [POItems] ([AMOUNT], [QUANTITY], [UNITPRICE], [ORDERID], [POSITION], [ITEMTYPE], [DESCRIPTION], [SYSTEM]) VALUES " +
-						"(N'10.00', N'2', N'5.00', N'4500000001', N'00020', N'PURCHASE_ORDER_ITEM', N'Nuts', N'ERP')", connection).ExecuteNonQuery();
+					OrderTables(connection, "(N'10.00', N'2', N'5.00', N'4500000001', N'00020', N'PURCHASE_ORDER_ITEM', N'Nuts', N'ERP')");
 				}
 				DataPool pool = new DataPool();
 				Document invoice = new Document(pool, "Invoice");
