@@ -169,6 +169,14 @@ namespace Nordaza.Scan.DocumentModel
 			writer.WriteStartElement("Stock");
 			SerializeAttributes( writer);
 
+			// serialize document references, which Deserialize reads back
+			foreach(Document doc in m_documents)
+			{
+				writer.WriteStartElement("Document");
+				writer.WriteAttributeString( "UniqueID", doc.UniqueID.ToString());
+				writer.WriteEndElement();
+			}
+
 			writer.WriteEndElement();
 		}
 		public void Deserialize(XmlReader reader)

@@ -94,6 +94,24 @@ namespace Enterprise.Tests
 			}
 		}
 
+		[Fact]
+		public void BatchSerializedThroughItsInterfaceKeepsItsDocumentsWhenReadBack()
+		{
+			using (PersistentStock stock = OpenStock(TestFiles.NewFolder()))
+			using (new StockWriteLock(stock))
+			{
+				AddDocument(stock, "invoices", 300);
+				AddDocument(stock, "letters", 320);
+				StringWriter text = new StringWriter();
+				stock.Stock.Serialize(new System.Xml.XmlTextWriter(text));
+
+				stock.Stock.Deserialize(new System.Xml.XmlTextReader(new StringReader(text.ToString())));
+
+				Assert.Equal(2, stock.Stock.DocumentCount);
+				Assert.Equal("letters", stock.Stock.DocumentAt(1).Group);
+			}
+		}
+
 		static IDocumentSelection SelectAll(PersistentStock stock)
 		{
 			IDocumentSelection selection = new SelectionFactory().CreateSelection(stock);
