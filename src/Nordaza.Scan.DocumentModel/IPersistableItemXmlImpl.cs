@@ -90,13 +90,14 @@ namespace Nordaza.Scan.DocumentModel
 
 			if ( type == typeof ( string   ).ToString() ) return s ;
 
-			// These numeric parses use the current culture, while WriteAttribute formats with the
-			// current culture too, so a file written under one culture may not parse under
-			// another.
-			if ( type == typeof ( long     ).ToString() ) return long    .Parse ( s ) ;
-			if ( type == typeof ( int      ).ToString() ) return int     .Parse ( s ) ;
-			if ( type == typeof ( float    ).ToString() ) return float   .Parse ( s ) ;
-			if ( type == typeof ( decimal  ).ToString() ) return decimal .Parse ( s ) ;
+			// Numbers are read with the invariant culture, as WriteAttribute writes them, so a
+			// file written under one culture parses the same under another; a float or decimal
+			// that does not read so was written by an earlier version in the current culture,
+			// and is read in it.
+			if ( type == typeof ( long     ).ToString() ) return long    .Parse ( s , CultureInfo.InvariantCulture ) ;
+			if ( type == typeof ( int      ).ToString() ) return int     .Parse ( s , CultureInfo.InvariantCulture ) ;
+			if ( type == typeof ( float    ).ToString() ) { float   f ; return float   .TryParse ( s , NumberStyles.Float , CultureInfo.InvariantCulture , out f ) ? f : float   .Parse ( s ) ; }
+			if ( type == typeof ( decimal  ).ToString() ) { decimal d ; return decimal .TryParse ( s , NumberStyles.Float , CultureInfo.InvariantCulture , out d ) ? d : decimal .Parse ( s ) ; }
 
 			if ( type == typeof ( bool     ).ToString() ) return bool.Parse ( s ) ;
 			// The invariant culture matches the format used when writing dates, so the round trip
@@ -125,10 +126,10 @@ namespace Nordaza.Scan.DocumentModel
 
 			if ( typeof ( string   ) == t ) { writer.WriteString (         (string) value ) ; return ; }
 
-			if ( typeof ( long     ) == t ) { writer.WriteString ( ( (long)     value ).ToString () ) ; return ; }
-			if ( typeof ( int      ) == t ) { writer.WriteString ( ( (int)      value ).ToString () ) ; return ; }
-			if ( typeof ( float    ) == t ) { writer.WriteString ( ( (float)    value ).ToString () ) ; return ; }
-			if ( typeof ( decimal  ) == t ) { writer.WriteString ( ( (decimal)  value ).ToString () ) ; return ; }
+			if ( typeof ( long     ) == t ) { writer.WriteString ( ( (long)     value ).ToString ( CultureInfo.InvariantCulture ) ) ; return ; }
+			if ( typeof ( int      ) == t ) { writer.WriteString ( ( (int)      value ).ToString ( CultureInfo.InvariantCulture ) ) ; return ; }
+			if ( typeof ( float    ) == t ) { writer.WriteString ( ( (float)    value ).ToString ( CultureInfo.InvariantCulture ) ) ; return ; }
+			if ( typeof ( decimal  ) == t ) { writer.WriteString ( ( (decimal)  value ).ToString ( CultureInfo.InvariantCulture ) ) ; return ; }
 
 			if ( typeof ( bool     ) == t ) { writer.WriteString ( ( (bool)     value ).ToString () ) ; return ; }
 			if ( typeof ( DateTime ) == t ) { writer.WriteString ( ( (DateTime) value ).ToString ( CultureInfo.InvariantCulture ) ) ; return ; }

@@ -112,6 +112,36 @@ namespace Enterprise.Tests
 			}
 		}
 
+		[Fact]
+		public void AnAmountStoredUnderACommaCultureReadsTheSameUnderADotCulture()
+		{
+			System.Globalization.CultureInfo culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+			string dir = TestFiles.NewFolder();
+			try
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+				using (PersistentStock stock = OpenStock(dir))
+				using (new StockWriteLock(stock))
+				{
+					AddDocument(stock, "invoices", 300);
+					AttributeBuffer buffer = new AttributeBuffer();
+					buffer.SetAttribute("Amount", 12.5m);
+					stock.Stock.DocumentAt(0).FlushBuffer(buffer);
+				}
+
+				System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("en-US");
+				using (PersistentStock stock = OpenStock(dir))
+				using (new StockReadLock(stock))
+				{
+					Assert.Equal(12.5m, stock.Stock.DocumentAt(0)["Amount"]);
+				}
+			}
+			finally
+			{
+				System.Threading.Thread.CurrentThread.CurrentCulture = culture;
+			}
+		}
+
 		static IDocumentSelection SelectAll(PersistentStock stock)
 		{
 			IDocumentSelection selection = new SelectionFactory().CreateSelection(stock);
