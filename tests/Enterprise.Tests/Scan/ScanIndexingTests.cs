@@ -127,6 +127,21 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void ARowAddedToASetGivesItsInnerSetRowsOfItsOwn()
+		{
+			Field taxes = new Field("Taxes", "Taxes", new FieldTypeSet(), false);
+			for (int i = 0; i < 2; i++)
+				taxes.Children.Add(i, new Field("Rate" + i, "Rate", new FieldTypeString(), false));
+			Field set = new Field("Lines", "Lines", new FieldTypeSet(), false);
+			set.Children.Add(0, taxes);
+
+			set.UpdateChildrenCount(2);
+			set.Children[1].Single().UpdateChildrenCount(1);
+
+			Assert.Equal(2, taxes.Children.Count);
+		}
+
+		[Fact]
 		public void ASetReadBackKeepsTheRowsAfterAnEmptyRow()
 		{
 			// The saved rows of a set whose first row has no fields left.

@@ -1313,6 +1313,10 @@ namespace Nordaza.Scan.Indexing
             // empty strings, so the clone does not carry over the original's default values.
             result.DefaultValueCount = this.DefaultValueCount;
 
+            // This gives the clone its own rows of cloned children, so rows added to or removed
+            // from the clone do not reach the original.
+            result.Children = this.Children.Clone();
+
             return result;
         }
 

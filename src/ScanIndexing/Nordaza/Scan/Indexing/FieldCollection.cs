@@ -115,6 +115,15 @@ namespace Nordaza.Scan.Indexing
             }
         }
 
+        public FieldCollection Clone()
+        {
+            // Each row, an empty one too, is copied with clones of its fields.
+            FieldCollection result = new FieldCollection();
+            foreach (List<Field> row in m_fields)
+                result.m_fields.Add(row.ConvertAll(field => field.Clone()));
+            return result;
+        }
+
         public void RemoveAt(int index)
         {
             if ((index >= 0) && (index < m_fields.Count))
