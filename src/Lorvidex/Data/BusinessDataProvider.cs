@@ -42,8 +42,8 @@ namespace Lorvidex.Data
         {
             try
             {
-                // Null covers three cases alike: no more data, a null item from the source, or any
-                // exception. Callers cannot tell them apart.
+                // Null covers two cases alike: no more data or a null item from the source. An
+                // exception of the source passes to the caller.
                 if (!this.HasMoreData)
                 {
                     return null;
@@ -62,7 +62,7 @@ namespace Lorvidex.Data
             }
             catch
             {
-                return null;
+                throw;
             }
         }
 
@@ -88,7 +88,7 @@ namespace Lorvidex.Data
             }
             catch
             {
-                return null;
+                throw;
             }
         }
 
@@ -120,9 +120,8 @@ namespace Lorvidex.Data
         {
             if (disposing && this.Model != null)
             {
-                // Only the reference is dropped. Afterwards HasMoreData throws
-                // NullReferenceException, while GetNextData and SkipNextData catch it and return
-                // null.
+                // Only the reference is dropped. Afterwards HasMoreData, GetNextData and
+                // SkipNextData throw NullReferenceException.
                 this.Model = null;
             }
         }

@@ -139,6 +139,17 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void AFolderProviderOnAMissingFolderFailsInsteadOfReportingNoData()
+		{
+			IUnityContainer services = new UnityContainer();
+			services.RegisterInstance<ILoggerFacade>(new ListLogger());
+			string folder = Path.Combine(TestFiles.NewFolder(), "pools");
+			BusinessDataProvider provider = new BusinessDataProvider(services, null, new DirectoryDataProvider(services, folder, Path.Combine(folder, "schema.xml"), "*.data"));
+
+			Assert.Throws<DirectoryNotFoundException>(() => provider.GetNextData());
+		}
+
+		[Fact]
 		public void TheShellSwitchesAreReadAsTheBootstrapperAsksForThem()
 		{
 			Option role = new Option("role", "Run current user with given role.", "string");
