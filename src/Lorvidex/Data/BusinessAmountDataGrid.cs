@@ -65,7 +65,7 @@ namespace Lorvidex.Data
 
         /// <summary>
         /// Rebuilds the single row from the model, recording visible columns and hidden Boolean
-        /// columns; any exception is swallowed, so the grid can be left partly filled.
+        /// columns; an exception passes to the caller.
         /// </summary>
         public override void fillDataTable()
         {
@@ -88,12 +88,9 @@ namespace Lorvidex.Data
                         {
                             IField m = Model.Fields[fieldname];
 
-                            // The transform runs before the null check and is handed m even when
-                            // the field is missing from the model.
-                            bfrt.Transform(m, Model.Name, DalmeVia.Common.NormActionPoint.Validation, of.CommonProperties.NotNull);
-
                             if (m != null)
                             {
+                                bfrt.Transform(m, Model.Name, DalmeVia.Common.NormActionPoint.Validation, of.CommonProperties.NotNull);
                                 columns.Add(of.DataSourceField.Name);
                                 // Untouched or empty fields are reset to a success state so only a
                                 // later check can mark them as errors; NotNull fields get the
@@ -141,6 +138,7 @@ namespace Lorvidex.Data
             }
             catch (Exception ex)
             {
+                throw;
             }
         }
 
