@@ -180,34 +180,34 @@ namespace BELRAVEL.Runtime
 		}
 
 		/// <summary>
-		/// Each dotted part is compared on its own against 22, 4, 0 and 1289, stopping at the first
-		/// failure. "22.4" passes and "23" is rejected. A non-numeric or empty part throws
-		/// FormatException.
+		/// The dotted parts are compared in order against 22, 4, 0 and 1289; the first part that
+		/// differs decides. "22.4" and "21.5" pass and "23" is rejected. A non-numeric or empty
+		/// part throws FormatException.
 		/// </summary>
 		private bool CheckSupportedRuntime(IManifest manifest)
 		{
-			bool runtimeOk = true;
+			int order = 0;
 			string supportedRuntime = manifest.SupportedRuntime;
 			if(supportedRuntime != null)
 			{
 				int i = 0;
 				string[] split = supportedRuntime.Split('.');
 				int count = split.Length;
-				if(runtimeOk && count > i)
-					runtimeOk &= IsGreaterOrEqualThan(22, split[i++]);
-				if(runtimeOk && count > i)
-					runtimeOk &= IsGreaterOrEqualThan(4, split[i++]);
-				if(runtimeOk && count > i)
-					runtimeOk &= IsGreaterOrEqualThan(0, split[i++]);
-				if(runtimeOk && count > i)
-					runtimeOk &= IsGreaterOrEqualThan(1289, split[i++]);
+				if(order == 0 && count > i)
+					order = CompareTo(22, split[i++]);
+				if(order == 0 && count > i)
+					order = CompareTo(4, split[i++]);
+				if(order == 0 && count > i)
+					order = CompareTo(0, split[i++]);
+				if(order == 0 && count > i)
+					order = CompareTo(1289, split[i++]);
 			}
-			return runtimeOk;
+			return order >= 0;
 		}
 
-		private bool IsGreaterOrEqualThan(int n, string s)
+		private int CompareTo(int n, string s)
 		{
-			return n >= Convert.ToInt32(s);
+			return n.CompareTo(Convert.ToInt32(s));
 		}
 
 		/// <summary>

@@ -192,6 +192,20 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void PluginRegistryTakesAPluginForAnOlderRuntimeWithAHigherMinorPart()
+		{
+			string folder = TestFiles.NewFolder();
+			string lib = typeof(MultiToSingleConverter).Assembly.Location;
+			File.WriteAllText(Path.Combine(folder, "older.plugin"), "<plugin name=\"Older\" lib=\"" + lib + "\" version=\"21.5\" caption=\"Split\"><supportedRuntime version=\"21.5\" /></plugin>");
+			File.WriteAllText(Path.Combine(folder, "newer.plugin"), "<plugin name=\"Newer\" lib=\"" + lib + "\" version=\"22.5\" caption=\"Split\"><supportedRuntime version=\"22.5\" /></plugin>");
+
+			BELRAVEL.Runtime.PluginRegistry registry = new BELRAVEL.Runtime.PluginRegistry(folder);
+
+			Assert.NotNull(registry.GetManifest("Older"));
+			Assert.Null(registry.GetManifest("Newer"));
+		}
+
+		[Fact]
 		public void NavigatorLabelTakesANullText()
 		{
 			NormDesignerTests.EnsureDisplay();
