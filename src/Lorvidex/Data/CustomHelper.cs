@@ -33,13 +33,17 @@ namespace Lorvidex.Data
         {
             get
             {
-                // Throws when no field is selected, because GetSelectedBusinessField returns null
+                // False when no field is selected, because GetSelectedBusinessField returns null
                 // then.
-                return this.GetSelectedBusinessField().IsConfirmed;
+                return this.GetSelectedBusinessField()?.IsConfirmed == true;
             }
             set
             {
-                this.GetSelectedBusinessField().IsConfirmed = value;
+                var businessField = this.GetSelectedBusinessField();
+                if (businessField != null)
+                {
+                    businessField.IsConfirmed = value;
+                }
             }
         }
 

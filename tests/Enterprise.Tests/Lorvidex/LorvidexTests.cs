@@ -150,6 +150,15 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void AScriptReadsAndSetsIsConfirmedWithNoFieldSelected()
+		{
+			CustomHelper helper = new CustomHelper();
+
+			helper.IsConfirmed = true;
+			Assert.False(helper.IsConfirmed);
+		}
+
+		[Fact]
 		public void TheShellSwitchesAreReadAsTheBootstrapperAsksForThem()
 		{
 			Option role = new Option("role", "Run current user with given role.", "string");
