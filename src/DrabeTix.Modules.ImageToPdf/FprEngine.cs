@@ -305,7 +305,7 @@ namespace DrabeTix.Modules.ImageToPdf
         }
 
         /// <summary>
-        /// Builds, runs and terminates a throw-away project per call, so blank pages get a valid
+        /// Builds, runs, terminates and disposes a throw-away project per call, so blank pages get a valid
         /// result independent of the main project's settings except its country. The resource name
         /// must match the embedded Empty.rsp; a missing resource gives a null stream, and the
         /// reader then throws. Initialize must have run, since the country is taken from
@@ -327,26 +327,32 @@ namespace DrabeTix.Modules.ImageToPdf
             {
                 throw new Exception("Module ImageToPdf: Can not load empty project from resource. " + recoMessageHandler.LastErrorMessage);
             }
-            (project.Operator as RecoStar.Parameter.Recognition.FullPageOperator).Country = this.formOperator.Country;
-
-            if (!project.CheckRequirements() || !project.Init())
-            {
-                throw new Exception("Module ImageToPdf: Initializing empty project failed. " + recoMessageHandler.LastErrorMessage);
-            }
-
-            // Recognize
             PTagWorkItem tagItem = null;
-            if (!project.Work(image, false))
+            try
             {
-                if (recoMessageHandler.LastMessageCategory == EMessageCategory.Error)
-                {
-                    throw new Exception("Module ImageToPdf: Recognizing empty image failed. " + recoMessageHandler.LastErrorMessage);
-                }
-            }
-            tagItem = project.OutputWorkItem as PTagWorkItem;
+                (project.Operator as RecoStar.Parameter.Recognition.FullPageOperator).Country = this.formOperator.Country;
 
-            // Free resources
-            project.Term();
+                if (!project.CheckRequirements() || !project.Init())
+                {
+                    throw new Exception("Module ImageToPdf: Initializing empty project failed. " + recoMessageHandler.LastErrorMessage);
+                }
+
+                // Recognize
+                if (!project.Work(image, false))
+                {
+                    if (recoMessageHandler.LastMessageCategory == EMessageCategory.Error)
+                    {
+                        throw new Exception("Module ImageToPdf: Recognizing empty image failed. " + recoMessageHandler.LastErrorMessage);
+                    }
+                }
+                tagItem = project.OutputWorkItem as PTagWorkItem;
+            }
+            finally
+            {
+                // Free resources, on the error paths too
+                project.Term();
+                project.Dispose();
+            }
             project = null;
 
             return tagItem;
