@@ -224,8 +224,9 @@ namespace DrabeTix.Rules.OcrNorm.OCRFormat
 			isoCodes.Add("ZAMBIANKWACHA","ZMK");
 			isoCodes.Add("ZIMBABWEDOLLAR","ZWL");
 
-			// Symbol and abbreviation keys. A key is reachable only in the form FormatCurrency
-			// produces: upper case, without '.', ',', space, apostrophe or '?'. A case label in
+			// Symbol and abbreviation keys. A key is reachable in the form FormatCurrency
+			// produces: upper case, without '.', ',', space, apostrophe or '?'; a key with a dot,
+			// such as "BS.", also as the input in upper case without spaces. A case label in
 			// FormatCurrency with the same text wins over the key here, e.g. "F", "L", "€" and
 			// "£".
 			isoCodes.Add("₱","PHP");
@@ -354,6 +355,11 @@ namespace DrabeTix.Rules.OcrNorm.OCRFormat
 					// default is taken only when no case label matches, wherever it stands in the
 					// switch.
 					default:
+						// Keys with a dot, such as "BS." for the boliviano, are tried before the
+						// dot is lost, since "BS" is the bolivar's key.
+						string withDots = val.Replace(" ","").ToUpper();
+						if(isoCodes.ContainsKey(withDots))
+							return(isoCodes[withDots]);
 						// Keys are tried before codes. "aud" is no key, but its upper-case form is
 						// a code, so "AUD" comes back.
 						if(isoCodes.ContainsKey(string2))					

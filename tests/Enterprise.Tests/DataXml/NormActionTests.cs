@@ -62,6 +62,7 @@ namespace Enterprise.Tests
 		[InlineData("date", "20201231", true, "31.12.2020")]
 		[InlineData("date", "xx", false, "xx")]
 		[InlineData("currency", "€", true, "EUR")]
+		[InlineData("currency", "Bs.", true, "BOB")]
 		[InlineData("phrase", "Rechnunq", true, "Invoice")]
 		[InlineData("phrase", "Lieferschein", false, "Lieferschein")]
 		[InlineData("regex", "AB-12-3", true, "AB-##-#")]
