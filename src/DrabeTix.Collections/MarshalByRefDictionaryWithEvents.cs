@@ -3,8 +3,9 @@ using System;
 namespace DrabeTix.Collections
 {
 	/// <summary>
-	/// Raises StateChanged for inserts, including the indexer on a new key, and for removes. It
-	/// also does so for state changes of values that implement IDictionaryEntryStateChanged.
+	/// Raises StateChanged for inserts, including the indexer on a new key, for removes, and for
+	/// a value the indexer replaces (removed, then inserted). It also does so for state changes of
+	/// values that implement IDictionaryEntryStateChanged.
 	/// </summary>
 	public class MarshalByRefDictionaryWithEvents<TKey, TValue> : MarshalByRefDictionary<TKey, TValue>
 	{
@@ -62,6 +63,17 @@ namespace DrabeTix.Collections
 			}
 			catch
 			{
+			}
+		}
+
+		protected override void OnSetComplete(object key, object oldValue, object newValue)
+		{
+			// A value replaced through the indexer is reported as removed and the new one as
+			// inserted; a new key is reported by OnInsertComplete alone.
+			if (oldValue != null)
+			{
+				this.OnRemoveComplete(key, oldValue);
+				this.OnInsertComplete(key, newValue);
 			}
 		}
 

@@ -25,7 +25,8 @@ namespace DrabeTix.Collections
 			try
 			{
 				#region register with IDictionaryEntryStateChanged objects
-				// The subscription lasts until the entry is removed through Remove or Clear.
+				// The subscription lasts until the entry is removed through Remove or Clear, or
+				// replaced through the indexer.
 				IDictionaryEntryStateChanged icisc = value as IDictionaryEntryStateChanged;
 				if (icisc != null)
 					icisc.StateChanged += Entry_StateChanged;
@@ -62,6 +63,17 @@ namespace DrabeTix.Collections
 			}
 			catch
 			{
+			}
+		}
+
+		protected override void OnSetComplete(Object key, Object oldValue, Object newValue)
+		{
+			// A value replaced through the indexer is reported as removed and the new one as
+			// inserted; a new key is reported by OnInsertComplete alone.
+			if (oldValue != null)
+			{
+				OnRemoveComplete(key, oldValue);
+				OnInsertComplete(key, newValue);
 			}
 		}
 		#endregion OnInsertComplete, OnRemoveComplete

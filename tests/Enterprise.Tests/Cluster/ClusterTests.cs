@@ -199,6 +199,19 @@ namespace Enterprise.Tests
 			Assert.Equal(new[] { "third", "first again" }, new[] { proxy.List[0].Message, proxy.List[1].Message });
 		}
 
+		/// <summary>As the Load Manager's SetOperationType does: a type set again under its name replaces the old one.</summary>
+		[Fact]
+		public void OperationTypeSetAgainUnderItsNameIsReportedAsReplaced()
+		{
+			OperationTypeDictionary types = new OperationTypeDictionary();
+			List<DictionaryStateChangedAction> seen = new List<DictionaryStateChangedAction>();
+			types.StateChanged += delegate(object sender, DictionaryStateChangedEventArgs e) { seen.Add(e.Action); };
+			types["Sitemap_export"] = new OperationType();
+			types["Sitemap_export"] = new OperationType();
+
+			Assert.Equal(new[] { DictionaryStateChangedAction.Inserted, DictionaryStateChangedAction.Removed, DictionaryStateChangedAction.Inserted }, seen.ToArray());
+		}
+
 		[Fact]
 		public void MonitorReloadsWhenTheChangesItMissedAreNoLongerKept()
 		{
