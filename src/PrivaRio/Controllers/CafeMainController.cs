@@ -401,7 +401,9 @@ namespace AlraVia.Cafe.Controllers
             if (optionsForm.DialogResult == DialogResult.OK)
             {
                 optionsForm.UpdateOptions();
+                userSettings = new UserSettings();
                 IXCafe.OptionManager.Save(userSettings);
+                userSettings.Close();
             }
 
             StringCollection titles = new StringCollection();

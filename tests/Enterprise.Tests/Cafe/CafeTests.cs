@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Specialized;
 using System.Linq;
 using System.Windows.Forms;
+using AlraVia.Cafe;
 using AlraVia.Cafe.Commands;
 using AlraVia.Cafe.Config;
 using AlraVia.Cafe.Controllers;
@@ -68,8 +70,8 @@ namespace Enterprise.Tests
 			return null;
 		}
 
-		/// <summary>Runs the action that opens a modal dialog, and closes the dialog once it shows; returns its title and page texts.</summary>
-		private static string[] WithDialog(Action open)
+		/// <summary>Runs the action that opens a modal dialog, and closes the dialog once it shows (with Cancel unless told); returns its title and page texts.</summary>
+		private static string[] WithDialog(Action open, DialogResult result = DialogResult.Cancel)
 		{
 			string[] seen = null;
 			Timer timer = new Timer { Interval = 100 };
@@ -80,7 +82,7 @@ namespace Enterprise.Tests
 					return;
 				timer.Stop();
 				seen = new[] { dialog.GetType().Name, dialog.Text }.Concat(Texts(dialog)).ToArray();
-				dialog.DialogResult = DialogResult.Cancel;
+				dialog.DialogResult = result;
 			};
 			timer.Start();
 			open();
@@ -312,6 +314,29 @@ namespace Enterprise.Tests
 			NoDefaultOption option = new NoDefaultOption();
 			manager.AddOption(option);
 			Assert.Same(option, manager.GetOption("CafeTests.NoDefault"));
+		}
+
+		/// <summary>A persistent list of folders that no options page shows.</summary>
+		private class FoldersOption : AbstractOption
+		{
+			public FoldersOption()
+			{
+				id = "CafeTests.Folders";
+				type = typeof(StringCollection);
+			}
+		}
+
+		[Fact]
+		public void OptionsClosedWithOkAreSaved()
+		{
+			FoldersOption folders = new FoldersOption();
+			IXCafe.OptionManager.AddOption(folders);
+			string folder = "Scans" + Environment.TickCount;
+			folders.Value = new StringCollection { folder };
+			WithDialog(() => MenuItem(3, "&Options").PerformClick(), DialogResult.OK);
+			UserSettings settings = new UserSettings();
+			Assert.Equal(folder, settings.GetEntry("Options", "CafeTests.Folders"));
+			settings.Close();
 		}
 
 		[Fact]
