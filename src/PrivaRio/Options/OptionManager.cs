@@ -194,10 +194,12 @@ namespace AlraVia.Cafe.Options {
         object ConvertOptionValueToType(string valueAsString, Type type) {
             if (type == typeof(StringCollection)) {
                 StringCollection valueAsStringCollection = new StringCollection();
-                // Splitting on spaces, commas and line breaks, then skipping empty parts and
-                // duplicates, turns "a, b,a" into the collection {a, b}.
-                string[] valueAsStringArray = valueAsString.Split(new char[] { ' ', ',', '\n', '\t', '\r' });
-                foreach (string value in valueAsStringArray) {
+                // Splitting on commas, tabs and line breaks, trimming each part, then skipping empty
+                // parts and duplicates, turns "a, b,a" into the collection {a, b}; spaces inside an
+                // item, as in a folder path, are kept.
+                string[] valueAsStringArray = valueAsString.Split(new char[] { ',', '\n', '\t', '\r' });
+                foreach (string part in valueAsStringArray) {
+                    string value = part.Trim();
                     if (value != "" && !valueAsStringCollection.Contains(value)) {
                         valueAsStringCollection.Add(value);
                     }

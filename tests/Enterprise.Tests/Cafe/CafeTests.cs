@@ -340,6 +340,22 @@ namespace Enterprise.Tests
 		}
 
 		[Fact]
+		public void AFolderListWithASpaceReadsBackAsSaved()
+		{
+			OptionManager manager = new OptionManager();
+			FoldersOption folders = new FoldersOption();
+			manager.AddOption(folders);
+			folders.Value = new StringCollection { @"C:\My Scans", @"D:\Archive" };
+			UserSettings settings = new UserSettings();
+			manager.Save(settings);
+			settings.Close();
+
+			FoldersOption read = new FoldersOption();
+			new OptionManager().AddOption(read);
+			Assert.Equal(new[] { @"C:\My Scans", @"D:\Archive" }, ((StringCollection)read.Value).Cast<string>());
+		}
+
+		[Fact]
 		public void AViewHandlerSetOnTheMainControllerAppliesTheChanges()
 		{
 			CafeMainController main = new CafeMainController(app.AppState, app);
