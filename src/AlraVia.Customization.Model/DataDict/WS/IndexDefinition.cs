@@ -304,8 +304,8 @@ namespace AlraVia.Customization.Model.DataDict.WS
         protected override WSPropertySet CreateSourceObjectForCommit(bool forceCreatePropertiesModified)
         {
             WSIndexDefinition wsIndexDefinitions = null;
-            // When no descriptor is modified, this returns null, so this override contributes no
-            // commit object. When some are modified, the base is told to build the property set
+            // When no descriptor is modified, the base builds the commit object from the modified
+            // properties alone. When some are modified, the base is told to build the property set
             // anyway, so the descriptor array has an object to attach to.
             if (wsIndexPropertyDescriptorsModifiedList != null && 0 < wsIndexPropertyDescriptorsModifiedList.Count)
             {
@@ -321,6 +321,10 @@ namespace AlraVia.Customization.Model.DataDict.WS
                 }
 
                 wsIndexDefinitions.wsIndexPropDescs = wsIndexPropDescs;
+            }
+            else
+            {
+                wsIndexDefinitions = base.CreateSourceObjectForCommit(forceCreatePropertiesModified) as AlraVia.WSService.WSIndexDefinition;
             }
             return wsIndexDefinitions;
         }
