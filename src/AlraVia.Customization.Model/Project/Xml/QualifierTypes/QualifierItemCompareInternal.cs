@@ -23,6 +23,25 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
         /// </summary>
         private static System.Collections.Generic.IDictionary<string, Operator> _knownOperators = new System.Collections.Generic.Dictionary<string, Operator>();
 
+        /// <summary>
+        /// One instance of each operator, made in text order after _knownOperators, so that their
+        /// constructors register them before any element is parsed.
+        /// </summary>
+        public static Operator equalTo = new _equalTo();
+        public static Operator NotEqual = new _NotEqual();
+        public static Operator Null = new _Null();
+        public static Operator NotNull = new _NotNull();
+        public static Operator Less = new _Less();
+        public static Operator LessEqual = new _LessEqual();
+        public static Operator Greater = new _Greater();
+        public static Operator GreaterEqual = new _GreaterEqual();
+        public static Operator Like = new _Like(true);
+        public static Operator CaseInsensitiveLike = new _Like(false);
+        public static Operator Between = new _Between();
+        public static Operator In = new _In();
+        public static Operator With = new _With();
+        public static Operator IsDefined = new _IsDefined();
+
         #region interface QualifierOperatorInternal
         public interface Operator
         {
@@ -35,15 +54,20 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
         #region Operator Classes
 
         /// <summary>
-        /// This operator has no constructor that registers it, so it only enters the registry if
-        /// some other code adds it explicitly.
+        /// The equality operator. It registers and writes itself as "equal", the element name
+        /// listed in _xmlTags, so a written comparison is read back.
         /// </summary>
         private class _equalTo : Operator
         {
 
             public virtual string getIdentifier()
             {
-                return "equalTo";
+                return "equal";
+            }
+
+            internal _equalTo()
+            {
+                QualifierItemCompareInternal.addOperator("equal", this);
             }
 
             public virtual bool eval(object leftSide, object rightSide)
@@ -72,7 +96,7 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
         }
 
         /// <summary>
-        /// This operator also has no registering constructor. Its element name "isa" is the same as
+        /// This operator has no registering constructor. Its element name "isa" is the same as
         /// the one QualifierItemIsAInternal writes.
         /// </summary>
         private class _instanceOf : Operator
@@ -967,8 +991,7 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
         }
         /// <summary>
         /// Initialising this field registers the element names with XMLFactory as a side effect.
-        /// Some of these names differ from the operator identifiers: "equal" here versus "equalTo",
-        /// and "caseinsensitivelike" and "isa" are not listed.
+        /// Some operator identifiers are not listed: "caseinsensitivelike", "with" and "isa".
         /// </summary>
         private static System.Collections.Generic.IDictionary<string, System.Type>[] _xmlTags = new System.Collections.Generic.IDictionary<string, System.Type>[]
         {
