@@ -720,6 +720,9 @@ namespace AlraVia.Customization.Model.Project.WS
 
                     xmlStringToOperatorMap[op.ToXmlString().ToLowerInvariant()] = op;
                 }
+                // Save writes a case-insensitive like as "caseinsensitivelike"; the casesensitive
+                // attribute carries the flag.
+                xmlStringToOperatorMap["caseinsensitivelike"] = QualifierItemOperator.Like;
             }
 
             // Lookup is case-insensitive. A null xmlString throws here, unlike the model-string

@@ -696,10 +696,11 @@ public class QualifierItemCompareXmlSerializer: AlraVia.Cafe.Model.Serialize.Abs
         _rightSide = queryParser.RightOperandList;
         string operatorString = queryParser.OperatorString;
         _operator = AlraVia.Customization.Model.Project.WS.QualifierItemOperatorExtensions.ModelStringToQualifierTypeOperator(operatorString);
+        _isCaseSensitive = !queryParser.CaseInsensitive;
         
         System.Xml.XmlDocument document = node.OwnerDocument;
 
-        // The case flag comes from instance state and not from the parsed text.
+        // The case flag comes from the parsed text, as the operands and the operator do.
         System.Xml.XmlElement compareElement = CreateXmlElement(_operator, !_isCaseSensitive, node);
 
         if (_operator == AlraVia.Customization.Model.Project.WS.QualifierItemOperator.IsA) {

@@ -991,7 +991,7 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
         }
         /// <summary>
         /// Initialising this field registers the element names with XMLFactory as a side effect.
-        /// Some operator identifiers are not listed: "caseinsensitivelike", "with" and "isa".
+        /// Some operator identifiers are not listed: "with" and "isa".
         /// </summary>
         private static System.Collections.Generic.IDictionary<string, System.Type>[] _xmlTags = new System.Collections.Generic.IDictionary<string, System.Type>[]
         {
@@ -1004,6 +1004,7 @@ namespace AlraVia.Customization.Model.Project.Xml.QualifierTypes
             XMLFactory.addXMLTag("greater", typeof (QualifierItemCompareInternal)), 
             XMLFactory.addXMLTag("greaterequal", typeof (QualifierItemCompareInternal)),
             XMLFactory.addXMLTag("like", typeof (QualifierItemCompareInternal)),
+            XMLFactory.addXMLTag("caseinsensitivelike", typeof (QualifierItemCompareInternal)),
             XMLFactory.addXMLTag("in", typeof (QualifierItemCompareInternal)), 
             XMLFactory.addXMLTag("between", typeof (QualifierItemCompareInternal)), 
             XMLFactory.addXMLTag("isdefined", typeof (QualifierItemCompareInternal))
