@@ -219,8 +219,7 @@ namespace AlraVia.Customization.Model.Project.WS
 					break;
 
 				// The format settings come from the profile's entry for this identifier; with no
-				// entry the value stays null, and the typed getters that cast to TriState would
-				// then fail.
+				// entry a format stays null and a TriState setting is UseDefault.
 				case "DateFormat":
 					IUIProfile DFuiProfile = this.UIProfile;
 					IUIProfilePropertyType DFuiPropertyType = DFuiProfile.UIProfilePropertyTypes[this.Identifier];
@@ -249,6 +248,7 @@ namespace AlraVia.Customization.Model.Project.WS
 					break;
 
 				case "ShowGroupingSeparatorDecimal":
+					value = TriState.UseDefault;
 					IUIProfile SGSDuiProfile = this.UIProfile;
 					IUIProfilePropertyType SGSDuiPropertyType = SGSDuiProfile.UIProfilePropertyTypes[this.Identifier];
 					if (SGSDuiPropertyType != null)
@@ -258,6 +258,7 @@ namespace AlraVia.Customization.Model.Project.WS
 					break;
 
 				case "FillToPrecisionDecimal":
+					value = TriState.UseDefault;
 					IUIProfile FTPDuiProfile = this.UIProfile;
 					IUIProfilePropertyType FTPDuiPropertyType = FTPDuiProfile.UIProfilePropertyTypes[this.Identifier];
 					if (FTPDuiPropertyType != null)
@@ -267,6 +268,7 @@ namespace AlraVia.Customization.Model.Project.WS
 					break;
 
 				case "ShowGroupingSeparatorInteger":
+					value = TriState.UseDefault;
 					IUIProfile SGSIuiProfile = this.UIProfile;
 					IUIProfilePropertyType SGSIuiPropertyType = SGSIuiProfile.UIProfilePropertyTypes[this.Identifier];
 					if (SGSIuiPropertyType != null)
@@ -276,6 +278,7 @@ namespace AlraVia.Customization.Model.Project.WS
 					break;
 
 				case "FillToPrecisionInteger":
+					value = TriState.UseDefault;
 					IUIProfile FTPIuiProfile = this.UIProfile;
 					IUIProfilePropertyType FTPIuiPropertyType = FTPIuiProfile.UIProfilePropertyTypes[this.Identifier];
 					if (FTPIuiPropertyType != null)
