@@ -303,10 +303,10 @@ namespace AlraVia.Customization.Model.Project.WS
             {
                 switch(docuLinkDataType)
                 {
-                    // No parse failure reaches the caller in this switch. Each case falls back to
-                    // a default value instead: false for Boolean, today for Date, now for DateTime
-                    // and Time, zero for numbers, and an empty string for String. A caller cannot
-                    // tell a fallback from a real value.
+                    // No parse failure reaches the caller in this switch. The date kinds give null
+                    // for text that is not a date; the other cases fall back to a default value:
+                    // false for Boolean, zero for numbers, and an empty string for String. A caller
+                    // cannot tell such a fallback from a real value.
                     case DocuLinkDataType.Boolean:
                         try
                         {
@@ -330,7 +330,7 @@ namespace AlraVia.Customization.Model.Project.WS
                         }
                         catch
                         {
-                            returnValue = DateTime.Today;
+                            returnValue = null;
                             break;
                         }
                         break;
@@ -374,7 +374,7 @@ namespace AlraVia.Customization.Model.Project.WS
                         }
                         catch
                         {
-                            returnValue = DateTime.Now;
+                            returnValue = null;
                             break;
                         }
                         break;
@@ -424,7 +424,7 @@ namespace AlraVia.Customization.Model.Project.WS
                         }
                         catch
                         {
-                            returnValue = DateTime.Now;
+                            returnValue = null;
                             break;
                         }
                         break;
