@@ -196,7 +196,7 @@ namespace AlraVia.Customization.Model.Project.WS
 
 				case "DateFormat":
 					// Each format is taken from the profile entry whose key is this field's
-					// Identifier. With no entry the value is null.
+					// Identifier. With no entry a format is null and a TriState setting UseDefault.
 					IUIProfile profileDF = this.UIProfile;
 					IUIProfilePropertyType uiProfilePropertyTypeDF = profileDF.UIProfilePropertyTypes[this.Identifier];
 					if (uiProfilePropertyTypeDF != null)
@@ -218,6 +218,7 @@ namespace AlraVia.Customization.Model.Project.WS
 					break;
 
 				case "ShowGroupingSeparatorDecimal":
+					valueToGet = TriState.UseDefault;
 					IUIProfile profileGSD = this.UIProfile;
 					IUIProfilePropertyType uiProfilePropertyTypeGSD = profileGSD.UIProfilePropertyTypes[this.Identifier];
 					if (uiProfilePropertyTypeGSD != null)
@@ -225,6 +226,7 @@ namespace AlraVia.Customization.Model.Project.WS
 					break;
 
 				case "FillToPrecisionDecimal":
+					valueToGet = TriState.UseDefault;
 					IUIProfile profileFTPD = this.UIProfile;
 					IUIProfilePropertyType uiProfilePropertyTypeFTPD = profileFTPD.UIProfilePropertyTypes[this.Identifier];
 					if (uiProfilePropertyTypeFTPD != null)
@@ -232,6 +234,7 @@ namespace AlraVia.Customization.Model.Project.WS
 					break;
 
 				case "ShowGroupingSeparatorInteger":
+					valueToGet = TriState.UseDefault;
 					IUIProfile profileGSI = this.UIProfile;
 					IUIProfilePropertyType uiProfilePropertyTypeGSI = profileGSI.UIProfilePropertyTypes[this.Identifier];
 					if (uiProfilePropertyTypeGSI != null)
@@ -239,6 +242,7 @@ namespace AlraVia.Customization.Model.Project.WS
 					break;
 
 				case "FillToPrecisionInteger":
+					valueToGet = TriState.UseDefault;
 					IUIProfile profileFTPI = this.UIProfile;
 					IUIProfilePropertyType uiProfilePropertyTypeFTPI = profileFTPI.UIProfilePropertyTypes[this.Identifier];
 					if (uiProfilePropertyTypeFTPI != null)
