@@ -26,13 +26,12 @@ namespace SelbeVan
             }
         }
 
-        public string Decrypt(string cipherText, string passPhrase, string salt, string iv)
+        public string Decrypt(string cipherText, string passPhrase, string salt, string iv, int? iterationCount = 1000)
         {
             using (var aesManaged = new AesManaged())
             {
-                // The iteration count is fixed at 1000 here, so text encrypted with any other
-                // count will not decrypt.
-                using (var cryptoTransform = DoCryptoTransform(aesManaged, salt, iv, passPhrase, iterationCount: 1000, shouldCreateEncryptor: false))
+                // Passing null as iterationCount throws at .Value.
+                using (var cryptoTransform = DoCryptoTransform(aesManaged, salt, iv, passPhrase, iterationCount.Value, shouldCreateEncryptor: false))
                 {
                     var cipherBytes = Convert.FromBase64String(cipherText);
                     var plainTextBytes = cryptoTransform.TransformFinalBlock(cipherBytes, 0, cipherBytes.Length);

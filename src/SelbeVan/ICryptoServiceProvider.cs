@@ -7,6 +7,6 @@ namespace SelbeVan
 		/// The IV and salt are hex strings.
 		/// </summary>
 		string Encrypt(string plainText, string passPhrase, string salt, string iv, int? iterationCount);
-		string Decrypt(string cipherText, string passPhrase, string salt, string iv);
+		string Decrypt(string cipherText, string passPhrase, string salt, string iv, int? iterationCount);
 	}
 }

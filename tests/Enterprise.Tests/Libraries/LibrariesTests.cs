@@ -43,7 +43,7 @@ namespace Enterprise.Tests
 			Assembly selbeVan = typeof(SelbeVan.URLEncoder).Assembly;
 			string dayKey = (string)selbeVan.GetType("SelbeVan.Utils").GetMethod("GetKey", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, null);
 			object crypto = Activator.CreateInstance(selbeVan.GetType("SelbeVan.CryptoServiceProvider"), true);
-			string plain = (string)crypto.GetType().GetMethod("Decrypt").Invoke(crypto, new object[] { key[1], dayKey, key[2], key[0] });
+			string plain = (string)crypto.GetType().GetMethod("Decrypt").Invoke(crypto, new object[] { key[1], dayKey, key[2], key[0], 1000 });
 			Assert.Equal("Vignette", plain);
 			Assert.Equal("", encoder.CreateEncodedPELBETORUrl("http://help.local/x", "prod", "1.0", "en", "ctx", "mod", ""));
 		}
