@@ -80,13 +80,16 @@ namespace DalmeVia.Common
             RwList.Add("PreInvoiceNorm_Cust");
 
             // Products 1 to 3 start from the template file next to the executing assembly; a
-            // missing file throws from XmlDocument.Load.
+            // missing file throws from XmlDocument.Load. The template's path is not kept as
+            // configPath here, so a save does not write the project's rules over the shared
+            // template.
             if (product == 1 || product == 2 || product == 3) // Bob
             {
                 string bootstrapOptions = Path.Combine(
                                                 Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location),
                                                 "pluginsBob", "BobTemplates", "configurationBobTemplate.xml");
                 Init(bootstrapOptions);                
+                configPath = null;
             }
         }
 
@@ -121,7 +124,7 @@ namespace DalmeVia.Common
             var sourceRootNode = sourceXmlDoc.AppendChild(sourceXmlDoc.CreateElement("root"));
             // The components nodes of every output channel are gathered under one root. Init
             // selects with //, so the extra nesting does not hide them. This document has no
-            // BaseURI, so configPath keeps what an earlier Init set.
+            // BaseURI, so configPath stays null and saveConfigurationXml writes nothing.
             foreach (XmlNode normFieldComponentsNode in normFieldComponentsNodes)
             {
                 sourceRootNode.AppendChild(sourceXmlDoc.ImportNode(normFieldComponentsNode, true));

@@ -27,6 +27,29 @@ namespace Enterprise.Tests
 			Assert.Equal("Number missing", written.SelectSingleNode("Message").InnerText);
 		}
 
+		// Saving the rules of a manager opened on a project file leaves the shipped template as it was.
+		[Fact]
+		public void SavingAProjectsRulesKeepsTheTemplate()
+		{
+			string template = Path.Combine(Path.GetDirectoryName(typeof(NormFieldManager).Assembly.Location), "pluginsBob", "BobTemplates", "configurationBobTemplate.xml");
+			byte[] shipped = File.ReadAllBytes(template);
+			string project = Path.Combine(TestFiles.NewFolder(), "project.rpj");
+			File.WriteAllText(project, "<ProjectData><OutputChannels><OutputChannel><Strategy><Cultures>de-DE</Cultures></Strategy><NormFieldComponents><components>" +
+				"<component name='Total'><setting><NormField name='ExpSAP' description='Total export'><Length min='1' /></NormField></setting></component>" +
+				"</components></NormFieldComponents></OutputChannel></OutputChannels></ProjectData>");
+			try
+			{
+				new NormFieldManager(project).saveConfigurationXml(null);
+
+				Assert.Equal(shipped, File.ReadAllBytes(template));
+			}
+			finally
+			{
+				if (!File.ReadAllBytes(template).SequenceEqual(shipped))
+					File.WriteAllBytes(template, shipped);
+			}
+		}
+
 		// A rule of a readonly step imported from a file goes to the step's _Cust copy, where it can be edited.
 		[Fact]
 		public void RuleOfAReadonlyStepIsImportedEditable()
