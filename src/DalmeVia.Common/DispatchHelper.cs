@@ -79,7 +79,7 @@ namespace DalmeVia.Common
             clientConfig = ClientConfig.ReadFromXml(defaultPath);
 
             // The config folder is the directory of the default server reference. For example,
-            // \\host\share\Config\ServerConfig.dcf gives \\host\share\Config.
+            // \\host\share\Config\ServerConfig.dfc gives \\host\share\Config.
             configHome = System.IO.Path.GetDirectoryName(clientConfig.DefaultServerConfigLocator.Reference);
 
             // configHome is stored before this check, so after a throw a later call returns the

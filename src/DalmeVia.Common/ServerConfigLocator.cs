@@ -10,7 +10,7 @@ namespace DalmeVia.Common
         /// Computed once from DefaultLocation, so assigning DefaultLocation later does not change
         /// it.
         /// </summary>
-        public static string DefaultReference = DefaultLocation + @"\ServerConfig.dcf";
+        public static string DefaultReference = DefaultLocation + @"\ServerConfig.dfc";
 
         [XmlAttribute]
         public string VisualName;
