@@ -23,6 +23,9 @@ namespace Enterprise.Tests
 			start.EnvironmentVariables["MONO_IOMAP"] = "all";
 			Service = Process.Start(start);
 			StartLine = Service.StandardOutput.ReadLine();
+			// The process's one TCP channel, as the hot folder engine registers it; the configurator's
+			// proxy would otherwise leave a client-only channel under its name.
+			DrabeTix.Diagnostics.Tracing.TrustedChannels.RegisterTcpChannel(0);
 		}
 
 		public void Dispose()
